@@ -1,0 +1,179 @@
+using Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationChanged;
+using Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationContext;
+using Melvimex.Analytics.Models.Com.Melvimex.Client.RecipientContext;
+using Melvimex.Analytics.Models.Com.Melvimex.Client.ZofpDraftContext;
+using Melvimex.Analytics.Models.Com.Melvimex.MelvimexMessageSent;
+using Melvimex.Messages;
+using ClientViolationLevel = Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationContext.EViolationLevel;
+using ZofpViolationLevel = Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationChanged.EViolationLevel;
+using ClientViolationType = Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationContext.EViolationType;
+using ZofpViolationType = Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationChanged.EViolationType;
+using RecipientType = Melvimex.Recipients.RecipientType;
+using ClientRecipientType = Melvimex.Analytics.Models.Com.Melvimex.Client.RecipientContext.ERecipientType;
+using CommunicationViolationLevel = Melvimex.Communication.Api.Models.EViolationLevel;
+using CommunicationViolationType = Melvimex.Communication.Api.Models.EViolationType;
+using ActionType = Melvimex.Messages.ActionType;
+
+namespace Melvimex.Internal.Models.Extensions
+{
+    /// <summary>
+    /// Maps client-side message, recipient and business-rule values to the enum values used by the
+    /// analytics events.
+    /// </summary>
+    public static class AnalyticsExtensions
+    {
+        /// <summary>
+        /// The flags are checked in a fixed order and the first one set wins: reply-all, then
+        /// reply-to-sender, then forward single, then forward all. With none set the draft counts
+        /// as NEW.
+        /// </summary>
+        public static EDraftType DetermineDraftType(this IMelvimexMessageConversation conversation)
+        {
+            if (conversation.IsReplyAllOriginalValue)
+            {
+                return EDraftType.REPLYALL;
+            }
+
+            if (conversation.IsReplyToSenderOriginalValue)
+            {
+                return EDraftType.REPLYSENDER;
+            }
+
+            if (conversation.IsForwardSingleOriginalValue)
+            {
+                return EDraftType.FORWARDSINGLE;
+            }
+
+            if (conversation.IsForwardAllOriginalValue)
+            {
+                return EDraftType.FORWARDALL;
+            }
+            
+            return EDraftType.NEW;
+        }
+        
+        /// <summary>
+        /// Returns null unless expiration is explicitly set (true, not null) and a method is given.
+        /// AnonymizePII maps to AnonymizePii and every other method maps to DeleteMail.
+        /// </summary>
+        public static EExpirationAction? GetMessageExpirationAction(this ExpirationMethod? expirationMethod, bool? expirationSet)
+        {
+            return expirationSet == true && expirationMethod.HasValue
+                ? expirationMethod == ExpirationMethod.AnonymizePII ? EExpirationAction.AnonymizePii : EExpirationAction.DeleteMail
+                : null;
+        }
+
+        /// <summary>
+        /// Forbid is reported as Block. Any action type other than Warn or Forbid becomes Unknown.
+        /// </summary>
+        public static ClientViolationLevel TransformViolationLevelContextClient(this ActionType actionType)
+        {
+            return actionType switch
+            {
+                ActionType.Warn => ClientViolationLevel.Warn,
+                ActionType.Forbid => ClientViolationLevel.Block,
+                _ => ClientViolationLevel.Unknown
+            };
+        }
+
+        /// <summary>
+        /// Any recipient type other than Normal or ExternalOrganization is reported as Unsecure.
+        /// </summary>
+        public static ClientRecipientType TransformRecipientType(this RecipientType recipientType)
+        {
+            return recipientType switch
+            {
+                RecipientType.Normal => ClientRecipientType.Normal,
+                RecipientType.ExternalOrganization => ClientRecipientType.ExternalOrganization,
+                _ => ClientRecipientType.Unsecure
+            };
+        }
+
+        /// <summary>
+        /// This is the same mapping as the context variant but targets the violation-changed event
+        /// enum, so the two must be kept in step.
+        /// </summary>
+        public static ZofpViolationLevel TransformViolationLevelEventClient(this ActionType actionType)
+        {
+            return actionType switch
+            {
+                ActionType.Warn => ZofpViolationLevel.Warn,
+                ActionType.Forbid => ZofpViolationLevel.Block,
+                _ => ZofpViolationLevel.Unknown
+            };
+        }
+        
+        /// <summary>
+        /// The communication level Warning maps to Warn. Values other than Warning or Block become
+        /// Unknown.
+        /// </summary>
+        public static ZofpViolationLevel TransformViolationLevelEventClient(this CommunicationViolationLevel violationLevel)
+        {
+            return violationLevel switch
+            {
+                CommunicationViolationLevel.Warning => ZofpViolationLevel.Warn,
+                CommunicationViolationLevel.Block => ZofpViolationLevel.Block,
+                _ => ZofpViolationLevel.Unknown
+            };
+        }
+        
+        /// <summary>
+        /// NumbersInBody is reported as NumbersInContent. Unlisted values become NotSet, which is
+        /// kept apart from Unknown.
+        /// </summary>
+        public static ZofpViolationType TransformViolationType(this CommunicationViolationType violationType)
+        {
+            return violationType switch
+            {
+                CommunicationViolationType.Unknown => ZofpViolationType.Unknown,
+                CommunicationViolationType.Subject => ZofpViolationType.Subject,
+                CommunicationViolationType.Content => ZofpViolationType.Content,
+                CommunicationViolationType.NumbersInSubject => ZofpViolationType.NumbersInSubject,
+                CommunicationViolationType.NumbersInBody => ZofpViolationType.NumbersInContent,
+                CommunicationViolationType.ExternalOrganization => ZofpViolationType.ExternalOrganization,
+                _ => ZofpViolationType.NotSet
+            };
+        }
+        
+        /// <summary>
+        /// Null falls through to the default arm and becomes NotSet, just like any unlisted value.
+        /// </summary>
+        public static ClientViolationType TransformViolationTypeContextClient(this CommunicationViolationType? violationType)
+        {
+            return violationType switch
+            {
+                CommunicationViolationType.Unknown => ClientViolationType.Unknown,
+                CommunicationViolationType.Subject => ClientViolationType.Subject,
+                CommunicationViolationType.Content => ClientViolationType.Content,
+                CommunicationViolationType.NumbersInSubject => ClientViolationType.NumbersInSubject,
+                CommunicationViolationType.NumbersInBody => ClientViolationType.NumbersInContent,
+                CommunicationViolationType.ExternalOrganization => ClientViolationType.ExternalOrganization,
+                _ => ClientViolationType.NotSet
+            };
+        }
+
+        public static EBusinessRuleType TransformBusinessRuleType(this bool isServerSideBusinessRule)
+        {
+            // Client side business rule check
+            if (!isServerSideBusinessRule)
+            {
+                return EBusinessRuleType.Client;
+            }
+
+            // Server side business rule check
+            return EBusinessRuleType.Server;
+        }
+        
+        public static EViolationStatus TransformHandledStatus(this bool isHandled)
+        {
+            // User did not handle violation
+            if (!isHandled)
+            {
+                return EViolationStatus.Unhandled;
+            }
+
+            // User handled violation (fix or sent anyway)
+            return EViolationStatus.Handled;
+        }
+    }
+}

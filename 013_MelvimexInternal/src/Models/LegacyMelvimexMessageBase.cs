@@ -1,0 +1,59 @@
+using System;
+using Melvimex.Common.Commands;
+using Melvimex.Common.Interfaces;
+using Melvimex.Common.Properties;
+using Melvimex.Core.Language.Translation.Service.Contracts;
+using Melvimex.Core.Message.Helper.Contracts;
+using Melvimex.Core.Message.Model;
+using Melvimex.Core.Message.Service.Contracts;
+using Melvimex.Internal.Models.Interfaces;
+using Melvimex.Messages;
+using Melvimex.Rules;
+using Melvimex.Rules.Model.Results;
+using Melvimex.Rules.Service.Contracts;
+
+namespace Melvimex.Internal.Models
+{
+    #pragma warning disable CS0618
+    /// <summary>
+    ///     This is a base class for <see cref="ILegacyMelvimexMessageBase" /> and is only used for legacy reasons where no
+    ///     IMelvimexMessageFactory is available.
+    /// </summary>
+    [Obsolete("Use Melvimex.Messages.IMelvimexMessageBase instead.")]
+    public abstract class LegacyMelvimexMessageBase<T> : MelvimexBase, ILegacyMelvimexMessageBase
+        where T : IMelvimexMessageBase
+    {
+        /// <summary>
+        /// Every member below forwards to this wrapped message, so it must be set before any of
+        /// them is used.
+        /// </summary>
+        protected T MelvimexMessage { get; set; }
+        public MelvimexMessageId MelvimexMessageId => MelvimexMessage.MelvimexMessageId;
+
+        /// <summary>
+        /// Setting MessageIndex, like CanRender, writes straight through to the wrapped message.
+        /// </summary>
+        public long MessageIndex
+        {
+            get => MelvimexMessage.MessageIndex;
+            set => MelvimexMessage.MessageIndex = value;
+        }
+
+        public bool IsDraft => MelvimexMessage.IsDraft;
+
+        public bool IsEnabled => MelvimexMessage.IsEnabled;
+
+        public bool CanRender
+        {
+            get => MelvimexMessage.CanRender;
+            set => MelvimexMessage.CanRender = value;
+        }
+
+        public bool IsReplyOrQuote => MelvimexMessage.IsReplyOrQuote;
+
+        public bool IsReply => MelvimexMessage.IsReply;
+
+        public bool IsQuote => MelvimexMessage.IsQuote;
+    }
+    #pragma warning restore CS0618
+}

@@ -1,0 +1,14 @@
+namespace Melvimex.Messages
+{
+    public enum ActionType
+    {
+        /// <summary>
+        /// Unknown is 0, the default of an unset field.
+        /// </summary>
+        Unknown,
+        Suggestion,
+        Warning,
+        Error,
+        AutoResolve
+    }
+}

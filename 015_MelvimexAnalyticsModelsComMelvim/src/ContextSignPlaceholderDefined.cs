@@ -1,0 +1,42 @@
+namespace Melvimex.Analytics.Models.Com.Melvimex
+{
+    using System.Collections.Generic;
+    using System.ComponentModel.DataAnnotations;
+    using Newtonsoft.Json;
+    using RecipientContextPlatform = global::Melvimex.Analytics.Models.Com.Melvimex.Platform.RecipientContext;
+    using MelvimexClientContextPlatform = global::Melvimex.Analytics.Models.Com.Melvimex.Platform.MelvimexClientContext;
+
+    /// <summary>
+    /// The Context attached to event schema `iglu:com.melvimex/sign_placeholder_defined/jsonschema/1-0-0`
+    /// </summary>
+    /// <remarks>
+    /// Contexts attached to the `sign_placeholder_defined` event.
+    /// </remarks>
+    public class ContextSignPlaceholderDefined
+    {
+        /// <summary>
+        /// DocumentContext
+        /// </summary>
+        [JsonProperty(PropertyName = "document_context")]
+        [Display(Name = "DocumentContext")]
+        public List<DocumentContext> DocumentContext;
+        /// <summary>
+        /// RecipientContext
+        /// </summary>
+        [JsonProperty(PropertyName = "recipient_context")]
+        [Display(Name = "RecipientContext")]
+        public List<global::Melvimex.Analytics.Models.Com.Melvimex.Client.RecipientContext> RecipientContextClient;
+        /// <summary>
+        /// RecipientContext
+        /// </summary>
+        [JsonProperty(PropertyName = "recipient_context")]
+        [Display(Name = "RecipientContext")]
+        public List<RecipientContextPlatform> RecipientContextPlatform;
+        /// <summary>
+        /// MelvimexClientContext
+        /// </summary>
+        [JsonProperty(PropertyName = "melvimex_client_context")]
+        [Display(Name = "MelvimexClientContext")]
+        public MelvimexClientContextPlatform MelvimexClientContextPlatform;
+    }
+}

@@ -1,0 +1,45 @@
+namespace Melvimex.Communication.Sign.Resources.Document.Id.Validate;
+
+using Api.Base;
+using System.Net;
+using System.Net.Http;
+
+/// <summary>
+/// Response to a validate call. Only a 200 reply decodes to a typed body.
+/// </summary>
+public class GetResponse: Response
+{
+    private ResponseContent _typedContent;
+    
+    /// <summary>
+    /// Returns the HTTP body content as a typed object, the type depends on the returned HTTP status code
+    /// </summary>
+    public override ResponseContent Content
+    {
+        get
+        {
+            // Caches the decoded body. Any code other than 200 leaves it null.
+            if (_typedContent != null)
+                return _typedContent;
+            switch (StatusCode)
+            {
+                case HttpStatusCode.OK:
+                    _typedContent = RawContent.ReadAsAsync<GetOKContent>().ConfigureAwait(false).GetAwaiter().GetResult();
+                break;
+                            
+            }
+            return _typedContent;
+        }
+    }
+    
+    /// <summary>
+    /// Returns a typed response object, the response type equals GetOKContent() and returned HTTP status code equals 200.
+    /// </summary>
+    public virtual GetOKContent ContentOK
+    {
+        get
+        {
+            return Content as GetOKContent;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using Newtonsoft.Json;
+using Melvimex.Communication.Api.Base;
+using Melvimex.Communication.Api.Models;
+
+namespace Melvimex.Communication.Api.Resources.Accounts.AccountByUuid.Merge.Account
+{
+	/// <summary>
+	/// Carries only the raw status, headers and content.
+	/// </summary>
+	public class PostResponse : Base.Response
+	{
+	}
+}

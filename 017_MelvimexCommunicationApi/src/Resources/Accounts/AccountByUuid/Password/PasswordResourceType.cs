@@ -1,0 +1,99 @@
+using Newtonsoft.Json;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
+using Melvimex.Communication.Api.Base;
+
+namespace Melvimex.Communication.Api.Resources.Accounts.AccountByUuid.Password
+{
+	/// <summary>
+	/// Client for setting the password of one account. The response is returned raw, just like
+	/// every other call.
+	/// </summary>
+	public class PasswordResourceType
+	{
+		private readonly ApiClient proxy;
+
+		internal PasswordResourceType(ApiClient proxy)
+		{
+			this.proxy = proxy;
+		}
+
+		public string Url
+		{
+			get
+			{
+				return "accounts/{account_uuid}/password";
+			}
+		}
+
+		/// <summary>
+		/// Set a new password
+		/// </summary>
+		/// <param name="accountUuid">
+		/// Account uuid
+		/// </param>
+		/// <exception cref="System.Net.WebException">
+		/// A network error occurred.
+		/// </exception>
+		/// <exception cref="System.OperationCanceledException">
+		/// The association operation was canceled. This exception is thrown as a way to cancel an operation; and
+		/// depending on the context, it may or may not indicate a problem. Network inconsistencies can also
+		/// cause this exception to be thrown.
+		/// </exception>
+		/// <exception cref="System.InvalidOperationException">
+		/// Something is missing from the request, for example OAuth access token.
+		/// </exception>
+		/// <exception cref="System.TimeoutException">
+		/// Operation timed out.
+		/// </exception>
+		public virtual async Task<PostResponse> Post(string accountUuid, PostRequestParameter contentBody, CancellationToken? cancellationToken = default(CancellationToken?), HttpCompletionOption completionOption = HttpCompletionOption.ResponseContentRead, Dictionary<string, string> additionalHeaders = null)
+		{
+			string path = "accounts/{account_uuid}/password";
+			if (string.IsNullOrWhiteSpace(accountUuid == null ? null : accountUuid.ToString()))
+			{
+				throw new System.ArgumentException("Uri parameter accountUuid cannot be null or empty!");
+			}
+			path = path.Replace("{account_uuid}", accountUuid.ToString());
+			var requestMessage = new HttpRequestMessage(new HttpMethod("POST"), path);
+
+			if (!string.IsNullOrEmpty(proxy.OAuthAccessToken))
+			{
+				requestMessage.Headers.Add("Authorization", "Bearer " + proxy.OAuthAccessToken);
+			}
+			else
+			{
+				throw new System.InvalidOperationException("This API call is secured with OAuth, you must provide an access token (set OAuthAccessToken before calling this method)");
+			}
+			if (additionalHeaders != null)
+			{
+				foreach (var header in additionalHeaders)
+				{
+					requestMessage.Headers.Add(header.Key, header.Value);
+				}
+			}
+			// A password that breaks the validator is still sent. The handler is only notified.
+			if (proxy.OnValidationError != null && !contentBody.Validate())
+			{
+				proxy.OnValidationError.Invoke(contentBody);
+			}
+
+			// The new password goes in the JSON body in plain text, so the transport must be
+			// encrypted.
+			requestMessage.Content = new ObjectContent(typeof(PostRequestParameter), contentBody, new System.Net.Http.Formatting.JsonMediaTypeFormatter());
+			if (!cancellationToken.HasValue && proxy.DefaultCancelTokenFactory != null)
+			{
+				cancellationToken = proxy.DefaultCancelTokenFactory.Invoke(requestMessage);
+			}
+			var responseMessage = cancellationToken.HasValue ? await proxy.Client.SendAsync(requestMessage, completionOption, cancellationToken.Value).ConfigureAwait(proxy.ConfigAwait) : await proxy.Client.SendAsync(requestMessage, completionOption).ConfigureAwait(proxy.ConfigAwait);
+			return new PostResponse()
+			{
+				StatusCode = responseMessage.StatusCode,
+				RawContent = responseMessage.Content,
+				RawHeaders = responseMessage.Headers,
+				ReasonPhrase = responseMessage.ReasonPhrase,
+			};
+		}
+	}
+}

@@ -1,0 +1,13 @@
+using Newtonsoft.Json;
+using Melvimex.Communication.Api.Base;
+using Melvimex.Communication.Api.Models;
+
+namespace Melvimex.Communication.Api.Resources.Accounts.AccountByUuid.Profile.Picture
+{
+	/// <summary>
+	/// Carries only the raw status, headers and content.
+	/// </summary>
+	public class DeleteResponse : Base.Response
+	{
+	}
+}

@@ -1,0 +1,31 @@
+using Newtonsoft.Json;
+using Melvimex.Communication.Api.Models;
+using Melvimex.Communication.Api.Base;
+
+namespace Melvimex.Communication.Api.Resources.AuditLogs.Personal.Categories
+{
+    /// <summary>
+    /// Body of a 200 reply listing personal log categories, read from the "categories" field.
+    /// </summary>
+    public class GetOKContent : Base.ResponseContent
+    {
+        /// <summary>
+        /// Static validator shared by every instance; its arguments match those of the other list
+        /// contents.
+        /// </summary>
+        public static Base.ValidatorArray Categories_Validator = new Base.ValidatorArray(null, null, false, true);
+        /// <summary>
+        /// List of audit log categories
+        /// </summary>
+        [JsonProperty("categories")]
+        public System.Collections.Generic.ICollection<global::Melvimex.Communication.Api.Models.EntityAuditLogCategory> Categories { get; set; }
+        /// <summary>
+        /// Validates the object
+        /// </summary>
+        public bool Validate()
+        {
+            // Reports the validator's verdict and does not alter the list.
+            return Categories_Validator.Validate(this.Categories);
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using Newtonsoft.Json;
+using Melvimex.Communication.Api.Models;
+using Melvimex.Communication.Api.Base;
+
+namespace Melvimex.Communication.Api.Resources.AuditLogs.Personal
+{
+    /// <summary>
+    /// Body of a 200 reply for personal logs, which use the same entity type as the organization
+    /// logs.
+    /// </summary>
+    public class GetOKContent : Base.ResponseContent
+    {
+        /// <summary>
+        /// Shared static validator for the items list; the arguments match those of the other list
+        /// contents.
+        /// </summary>
+        public static Base.ValidatorArray Items_Validator = new Base.ValidatorArray(null, null, false, true);
+        /// <summary>
+        /// List of personal audit logs
+        /// </summary>
+        [JsonProperty("items")]
+        public System.Collections.Generic.ICollection<global::Melvimex.Communication.Api.Models.EntityOrganizationLog> Items { get; set; }
+        /// <summary>
+        /// Validates the object
+        /// </summary>
+        public bool Validate()
+        {
+            // Returns the validator's verdict only; nothing is altered.
+            return Items_Validator.Validate(Items);
+        }
+    }
+}

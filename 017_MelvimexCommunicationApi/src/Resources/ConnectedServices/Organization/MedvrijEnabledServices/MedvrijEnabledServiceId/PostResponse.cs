@@ -1,0 +1,14 @@
+namespace Melvimex.Communication.Api.Resources.ConnectedServices.Organization.MedvrijEnabledServices.MedvrijEnabledServiceId
+{
+	/// <summary>
+	/// Exposes no typed content; check StatusCode.
+	/// </summary>
+	public class PostResponse : Melvimex.Communication.Api.Base.Response
+	{
+		public PostResponse():base() {
+		}
+
+		
+
+	}
+}

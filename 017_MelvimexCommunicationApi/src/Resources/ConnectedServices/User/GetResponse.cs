@@ -1,0 +1,49 @@
+using Melvimex.Communication.Api.Base;
+using Melvimex.Communication.Api.Models;
+using Newtonsoft.Json;
+using System.Net;
+using System.Net.Http;
+using System.Threading.Tasks;
+using System.Web;
+
+namespace Melvimex.Communication.Api.Resources.ConnectedServices.User
+{
+    /// <summary>
+    /// Typed wrapper over the user's connected-services response.
+    /// </summary>
+    public class GetResponse : Melvimex.Communication.Api.Base.Response
+    {
+        ResponseContent _typedContent = null;
+        public override Melvimex.Communication.Api.Base.ResponseContent Content
+        {
+            get
+            {
+                // The parse is cached so the content stream is read once.
+                if (_typedContent != null)
+                    return _typedContent;
+                
+                // Only 200 OK is parsed. Otherwise the result is null and is re-evaluated on each
+                // access.
+                switch(StatusCode)
+                {
+                    case HttpStatusCode.OK:
+                        // Blocks until the body is deserialized.
+                        _typedContent =  RawContent.ReadAsAsync<GetOKContent>().ConfigureAwait(false).GetAwaiter().GetResult();
+                        break;
+                }
+                return _typedContent;
+            }
+        }
+        
+        /// <summary>OK</summary>
+        /// <returns>OK</returns>
+        public virtual GetOKContent ContentOK
+        {
+            get
+            {
+                // Null unless the status was OK.
+                return Content as GetOKContent;
+            }
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using Newtonsoft.Json;
+
+using System.Collections.Generic;
+
+using Melvimex.Communication.Api.Base;
+using Melvimex.Communication.Api.Models;
+
+namespace Melvimex.Communication.Api.Resources.Conversations.ConversationByUuid.Draft.Validation
+{
+    public class PutOKContent : ResponseContent
+    {
+
+        [JsonProperty("validDraft")]
+        public bool ValidDraft {get;set;} 
+        /// <summary>
+        /// Violations may be null when the field is absent.
+        /// </summary>
+        [JsonProperty("violations" , NullValueHandling = NullValueHandling.Ignore)]
+        
+        public System.Collections.Generic.ICollection<Melvimex.Communication.Api.Models.Violation> Violations {get;set;} 
+        [JsonProperty("classifications" , NullValueHandling = NullValueHandling.Ignore)]
+        
+        public System.Collections.Generic.ICollection<Melvimex.Communication.Api.Models.EntitySystemClassification> Classifications {get;set;} 
+        public static ValidatorBase ValidDraft_Validator = new ValidatorBase(allowNull : true);
+        public static ValidatorArray Violations_Validator = new ValidatorArray(minLength : null, maxLength : null, allowDuplicates : false, allowNull : false);
+        public static ValidatorArray Classifications_Validator = new ValidatorArray(minLength : null, maxLength : null, allowDuplicates : false, allowNull : false);
+
+        /// <summary>
+        /// Only ValidDraft is checked; the collection validators are not used.
+        /// </summary>
+        public bool Validate()
+        {
+            return ValidDraft_Validator.Validate(ValidDraft);
+
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Net.Http;
+using Melvimex.Communication.Api.Base;
+
+namespace Melvimex.Communication.Api.Resources.Delegations.Jitp.Send
+{
+	/// <summary>
+	/// Has no typed content. Callers read RawContent.
+	/// </summary>
+	public class PostResponse : Response
+	{
+	}
+}

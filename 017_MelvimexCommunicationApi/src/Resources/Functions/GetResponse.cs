@@ -1,0 +1,50 @@
+using Newtonsoft.Json;
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading.Tasks;
+using Melvimex.Communication.Api.Base;
+using Melvimex.Communication.Api.Models;
+
+namespace Melvimex.Communication.Api.Resources.Functions
+{
+	/// <summary>
+	/// The resonse of Get&lt;see cref="FunctionsResourceType"/&gt;.
+	/// </summary>
+	public class GetResponse : Response
+	{
+		private ResponseContent _typedContent;
+
+		public override ResponseContent Content
+		{
+			get
+			{
+				if (_typedContent != null)
+				{
+					return _typedContent;
+				}
+
+				switch (StatusCode)
+				{
+					case HttpStatusCode.OK:
+						// Blocking read of the 200 body, cached after the first access.
+						_typedContent = RawContent.ReadAsAsync<GetOKContent>().ConfigureAwait(false).GetAwaiter().GetResult();
+						break;
+				}
+
+
+
+				return _typedContent;
+			}
+		}
+
+		/// <summary>
+		/// Status Code 200, The list of Functions.
+		/// </summary>
+		public virtual GetOKContent ContentOK
+		{
+			get { return Content as GetOKContent; }
+		}
+	}
+
+}

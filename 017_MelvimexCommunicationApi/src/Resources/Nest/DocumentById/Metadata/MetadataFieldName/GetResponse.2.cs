@@ -1,0 +1,7 @@
+using Newtonsoft.Json;
+namespace Melvimex.Communication.Api.Resources.Nest.DocumentById.Metadata.MetadataFieldName
+{
+    using System.Net.Http;
+    using Melvimex.Communication.Api.Base;
+
+}

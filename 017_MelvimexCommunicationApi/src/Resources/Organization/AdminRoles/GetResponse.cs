@@ -1,0 +1,43 @@
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Net.Http.Formatting;
+using System.Threading.Tasks;
+using Melvimex.Communication.Api.Base;
+
+namespace Melvimex.Communication.Api.Resources.Organization.AdminRoles
+{
+    /// <summary>
+    /// Parses the admin roles body only for status 200 and caches the result.
+    /// </summary>
+    public class GetResponse : Response
+    {
+        private ResponseContent _typedContent = null;
+
+        public override ResponseContent Content
+        {
+            get
+            {
+                // Only try once
+                if (this._typedContent != null)
+                    return this._typedContent;
+
+                switch (StatusCode) 
+                {
+                    case HttpStatusCode.OK:
+                        // Sync-over-async read; the stream is consumed, so the raw body cannot be
+                        // read again.
+                        this._typedContent = this.RawContent.ReadAsAsync<GetOKContent>().ConfigureAwait(false).GetAwaiter().GetResult();
+                        break;
+                }
+
+                return this._typedContent;
+            }
+        }
+
+        /// <summary>
+        /// Null unless the status was 200.
+        /// </summary>
+        public virtual GetOKContent ContentOK { get { return this.Content as GetOKContent; } }
+    }
+}

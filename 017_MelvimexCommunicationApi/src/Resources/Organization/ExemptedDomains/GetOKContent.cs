@@ -1,0 +1,25 @@
+using Newtonsoft.Json;
+using System.Collections.Generic;
+using Melvimex.Communication.Api.Base;
+
+namespace Melvimex.Communication.Api.Resources.Organization.ExemptedDomains
+{
+	/// <summary>
+	/// Exempted domains as returned by the service; may contain duplicates since uniqueness is not
+	/// required.
+	/// </summary>
+	public class GetOKContent : ResponseContent
+	{
+		/// <summary>
+		/// Only presence is checked; an empty list is valid.
+		/// </summary>
+		public static ValidatorArray Domains_Validator = new ValidatorArray(minItems: null, maxItems: null, uniqueItems: false, required: true);
+		[JsonProperty("domains")]
+		public ICollection<string> Domains { get; set; }
+
+		public bool Validate()
+		{
+			return Domains_Validator.Validate(this.Domains);
+		}
+	}
+}

@@ -1,0 +1,38 @@
+using Newtonsoft.Json;
+using System;
+using Melvimex.Communication.Api.Base;
+
+namespace Melvimex.Communication.Api.Resources.Organization.ExternalServiceKey.ExternalAccountCredentials
+{
+	/// <summary>
+	/// Response body for a successful read of the credentials; no password is returned.
+	/// </summary>
+	public class GetOKContent : ResponseContent
+	{
+		/// <summary>
+		/// Validate does not check this; the limits only apply if a caller runs the validator
+		/// itself.
+		/// </summary>
+		public static ValidatorString EmailAddress_Validator = new ValidatorString(maxLength : 255 , minLength: null, pattern: "^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$", required: false);
+		public static ValidatorString FormalName_Validator = new ValidatorString(maxLength : 255 , minLength : 1 , pattern: null, required: false);
+		public static ValidatorBase LastUpdated_Validator = new ValidatorBase(required: true);
+		[JsonProperty("emailAddress", NullValueHandling=NullValueHandling.Ignore)]
+		public string EmailAddress { get; set; }
+
+		[JsonProperty("formalName", NullValueHandling=NullValueHandling.Ignore)]
+		public string FormalName { get; set; }
+
+		/// <summary>
+		/// Not nullable, so a missing lastUpdated deserializes to DateTimeOffset.MinValue rather
+		/// than failing.
+		/// </summary>
+		[JsonProperty("lastUpdated")]
+		public DateTimeOffset LastUpdated { get; set; }
+
+		public bool Validate()
+		{
+			// Only LastUpdated is checked; email and name rules above are not applied here.
+			return LastUpdated_Validator.Validate(LastUpdated);
+		}
+	}
+}

@@ -1,0 +1,36 @@
+using Melvimex.Communication.Api.Base;
+using System.Net;
+
+namespace Melvimex.Communication.Api.Resources.Organization.OrganizationalUnitUuid.EmailFooters
+{
+    /// <summary>
+    /// Typed view of the footer list reply.
+    /// </summary>
+    public class GetResponse : Response
+    {
+        private ResponseContent _typedContent = null;
+
+        public override ResponseContent Content
+        {
+            get
+            {
+                // The result is cached because the stream can be read only once.
+                if (_typedContent != null) {
+                    return _typedContent;
+                }
+
+                var statusCode = StatusCode;
+                // Statuses other than 200 give a null Content.
+                switch(statusCode)
+                {
+                    case HttpStatusCode.OK:
+                        _typedContent = RawContent.ReadAsAsync< GetOKContent >().ConfigureAwait(false).GetAwaiter().GetResult();
+                        break;
+                }
+                return _typedContent;
+            }
+        }
+
+        public virtual GetOKContent ContentOK => Content as GetOKContent;
+    }
+}

@@ -1,0 +1,17 @@
+using Melvimex.Communication.Api.Base;
+using System.Net.Http;
+using System.Net.Http.Formatting;
+using System.Net.Http.Headers;
+using Melvimex.Communication.Api.Models;
+
+
+
+namespace Melvimex.Communication.Api.Resources.Settings.User
+{
+    /// <summary>
+    /// Reply from a user-settings delete. It carries no typed body.
+    /// </summary>
+    public class DeleteResponse : Response
+    {
+    }
+}

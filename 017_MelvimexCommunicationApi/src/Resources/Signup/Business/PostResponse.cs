@@ -1,0 +1,9 @@
+namespace Melvimex.Communication.Api.Resources.Signup.Business
+{
+  /// <summary>
+  /// Default POST response.
+  /// </summary>
+  public partial class PostResponse : Melvimex.Communication.Api.Base.Response
+  {
+  }
+}

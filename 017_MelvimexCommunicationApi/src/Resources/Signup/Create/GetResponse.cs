@@ -1,0 +1,56 @@
+namespace Melvimex.Communication.Api.Resources.Signup.Create {
+    using Newtonsoft.Json;
+    using Newtonsoft.Json.Converters;
+    using System.Net;
+    using System.Net.Http;
+    using System.Net.Http.Formatting;
+    using System.Net.Http.Headers;
+    using System.Threading.Tasks;
+    using System.Web;
+    using Melvimex.Communication.Api;
+    using Melvimex.Communication.Api.Base;
+    using Melvimex.Communication.Api.Models;
+    
+    
+    /// <summary>
+    /// A response which can either  
+    /// contain content, headers and http status  
+    /// or  
+    /// an exception which was  
+    /// thrown by the api client library.
+    /// </summary>
+    /// 200 OK
+    public class GetResponse : Melvimex.Communication.Api.Base.Response {
+        
+        private Melvimex.Communication.Api.Base.ResponseContent _typedContent;
+        
+        /// <summary>
+        /// The body is parsed on first access and cached. GetResult blocks the calling thread until
+        /// the parse ends, and a JSON error is thrown from this getter.
+        /// </summary>
+        public override Melvimex.Communication.Api.Base.ResponseContent Content {
+            get {
+                if ((this._typedContent != null)) {
+                    return this._typedContent;
+                }
+                // Any status other than 200 leaves Content null. Because null is never cached,
+                // each later call checks the status again.
+                switch (this.StatusCode) {
+                    case HttpStatusCode.OK:
+                        this._typedContent = ((Melvimex.Communication.Api.Base.ResponseContent)(this.RawContent.ReadAsAsync<GetOKContent>().ConfigureAwait(false).GetAwaiter().GetResult()));
+                        break;
+                }
+                return this._typedContent;
+            }
+        }
+        
+        /// <summary>
+        /// Returns null for non-200 responses rather than throwing.
+        /// </summary>
+        public virtual GetOKContent ContentOK {
+            get {
+                return (this.Content as GetOKContent);
+            }
+        }
+    }
+}

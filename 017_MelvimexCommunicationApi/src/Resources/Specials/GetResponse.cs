@@ -1,0 +1,45 @@
+using System.Threading.Tasks;
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using Melvimex.Communication.Api.Base;
+
+namespace Melvimex.Communication.Api.Resources.Specials
+{
+	public class GetResponse : Response
+	{
+		private ResponseContent _typedContent = null;
+		
+		public override ResponseContent Content
+		{
+			get
+			{
+				if(_typedContent != null)
+				{
+					return _typedContent;
+				}
+				
+				// Only a 200 reply is parsed; other statuses leave Content null.
+				switch(this.StatusCode)
+				{
+					case HttpStatusCode.OK:
+						_typedContent = this.RawContent.ReadAsAsync<GetOKContent>().ConfigureAwait(false).GetAwaiter().GetResult();
+						break;
+					default: break;
+				};
+				return _typedContent;
+			}
+		}
+		
+		
+		public virtual GetOKContent ContentOK
+		{
+			get
+			{
+				return this.Content as GetOKContent;
+			}
+		}
+		
+		
+	}
+}

@@ -1,0 +1,12 @@
+using System.Net.Http;
+using System.Net.Http.Headers;
+using Melvimex.Communication.Api.Base;
+
+namespace Melvimex.Communication.Api.Resources.Sso.Saml.Consumer
+{
+	public class PostResponse : Response
+	{
+		
+		
+	}
+}

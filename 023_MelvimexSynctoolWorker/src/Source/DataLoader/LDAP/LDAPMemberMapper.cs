@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using System.Linq;
+using Melvimex.Synctool.Worker.DataModel;
+using Melvimex.Synctool.Worker.Extensions;
+using Melvimex.Synctool.Worker.Infrastructure;
+using Melvimex.Synctool.Worker.Settings.Current;
+
+namespace Melvimex.Synctool.Worker.Source.DataLoader.LDAP
+{
+    internal class LDAPMemberMapper : SourceWorkerBase, ILDAPMemberMapper
+    {
+        /// <summary>
+        /// Static, so every instance shares the last GroupInGroups value set by any constructor.
+        /// </summary>
+        private static bool _recursive = true;
+        private readonly List<string> _memberOfFields;
+        private readonly List<string> _memberTreeFields;
+        private readonly List<string> _memberUserFields;
+        private ILDAPDataMapper _mapper;
+
+        public LDAPMemberMapper(SourceSettings source, SyncSettings settings, TypeRegistery factories)
+            : base(source, settings, factories)
+        {
+            _memberOfFields = new List<string>();
+            _memberTreeFields = new List<string>();
+            _memberUserFields = new List<string>();
+            _mapper = factories.Create<ILDAPDataMapper>(source, settings);
+            _memberTreeFields = new List<string> { "member" };
+
+            // Settings hold several field names separated by ';'; blank entries are ignored and a
+            // null setting gives an empty list.
+            var memberOfFields = source.LdapSyncVariables.MemberOfLdapVariable?.Split(new[] { ';' })?.Where(s =>
+                    !string.IsNullOrWhiteSpace(s))?
+                .ToList() ?? new List<string>();
+            var memberUserFields = source.LdapSyncVariables.MembersLdapVariable?.Split(new[] { ';' })?.Where(s =>
+                    !string.IsNullOrWhiteSpace(s))?
+                .ToList() ?? new List<string>();
+
+            _memberOfFields = memberOfFields;
+            _memberUserFields = memberUserFields;
+            _recursive = source.LdapSyncVariables.GroupInGroups;
+        }
+
+        /// <summary>
+        /// Collects the nested "member" DNs. The done set stops cycles: an object already visited
+        /// returns its current TreeMembers, which may be empty while it is still being expanded.
+        /// </summary>
+        private List<string> FindTreeMembers(LDAPObject current, Dictionary<string, LDAPObject> others,
+            HashSet<string> done)
+        {
+            if (current == null)
+            {
+                return new List<string>();
+            }
+
+            if (done.Add(current.Dn))
+            {
+                current.TreeMembers = _mapper.GetAttributes(_memberTreeFields, current).SelectMany<string, string>(m =>
+                    _recursive
+                        ? FindTreeMembers(others.Get(m), others, done).Append(m)
+                        : new List<string> { m }).Distinct().ToList();
+            }
+
+            return current.TreeMembers;
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using Melvimex.Synctool.Worker.Collections;
+using System.ComponentModel;
+using Melvimex.Synctool.Worker.Settings.Common;
+
+namespace Melvimex.Synctool.Worker.Source
+{
+    /// <summary>
+    /// Kinds of example source file; the descriptions are the display names.
+    /// </summary>
+    public enum ESourceExampleType
+    {
+        [Description("Example Excel")]
+        Excel,
+        [Description("Example User CSV")]
+        UserCSV,
+        [Description("Example Group CSV")]
+        GroupCSV
+    }
+}
