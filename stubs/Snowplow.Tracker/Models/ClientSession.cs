@@ -9,14 +9,14 @@ namespace Snowplow.Tracker.Models
     /// <summary>
     /// Client-side session: a session lasts while events keep coming within the foreground timeout
     /// (seconds); after a longer pause a new session starts with the next index. The state is kept
-    /// in an XML file at the save path so sessions continue across runs.
+    /// in an XML file at the save path so sessions continue across runs. The add-in runs in the
+    /// foreground only, so the background timeout and the check interval play no part here: the
+    /// timeout is checked when an event is tracked.
     /// </summary>
     public class ClientSession
     {
         private readonly string _savePath;
         private readonly long _foregroundTimeout;
-        private readonly long _backgroundTimeout;
-        private readonly long _checkInterval;
         private readonly ILogger _logger;
         private readonly object _lock = new object();
 
@@ -31,8 +31,6 @@ namespace Snowplow.Tracker.Models
         {
             _savePath = savePath;
             _foregroundTimeout = foregroundTimeout;
-            _backgroundTimeout = backgroundTimeout;
-            _checkInterval = checkInterval;
             _logger = l;
             Load();
         }
