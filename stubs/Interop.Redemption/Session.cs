@@ -1,0 +1,243 @@
+// Stand-in for Redemption (Interop.Redemption): session, store, folders, address book and the select-names
+// dialog, written from the callers. All sessions share one in-memory store (RDOStore.Default) that a host
+// can fill: folders hold the messages saved into them, the address book holds the entries recipients
+// resolve against.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.InteropServices;
+
+namespace Redemption
+{
+	/// <summary>Creates Redemption objects.</summary>
+	public static class RedemptionLoader
+	{
+		public static RDOSession new_RDOSession() => new RDOSession(RDOStore.Default);
+	}
+
+	internal static class RDOIds
+	{
+		public static string New() => Guid.NewGuid().ToString("N").ToUpperInvariant();
+
+		/// <summary>Collections are indexed from 1, or by name.</summary>
+		public static T At<T>(IList<T> items, object index, Func<T, string> name)
+		{
+			if (index is string key)
+			{
+				return items.FirstOrDefault(i => string.Equals(name(i), key, StringComparison.OrdinalIgnoreCase));
+			}
+
+			var position = Convert.ToInt32(index);
+			if (position < 1 || position > items.Count)
+			{
+				throw new COMException("Array index out of bounds.");
+			}
+
+			return items[position - 1];
+		}
+	}
+
+	/// <summary>A message store in memory.</summary>
+	public class RDOStore
+	{
+		public static RDOStore Default { get; } = new RDOStore();
+
+		private readonly Dictionary<rdoDefaultFolders, RDOFolder> _defaultFolders = new Dictionary<rdoDefaultFolders, RDOFolder>();
+
+		public string EntryID { get; } = RDOIds.New();
+
+		/// <summary>Entries that recipients resolve against and GetAddressEntryFromID finds.</summary>
+		public List<RDOAddressEntry> AddressBook { get; } = new List<RDOAddressEntry>();
+
+		public RDOFolder GetDefaultFolder(rdoDefaultFolders folderType)
+		{
+			lock (_defaultFolders)
+			{
+				if (!_defaultFolders.TryGetValue(folderType, out var folder))
+				{
+					folder = new RDOFolder(this, folderType.ToString().Substring(8));
+					_defaultFolders[folderType] = folder;
+				}
+
+				return folder;
+			}
+		}
+
+		public IEnumerable<RDOFolder> Folders
+		{
+			get
+			{
+				lock (_defaultFolders)
+				{
+					return _defaultFolders.Values.ToList();
+				}
+			}
+		}
+	}
+
+	public class RDOSession : IRDOSession
+	{
+		private readonly RDOStore _store;
+
+		internal RDOSession(RDOStore store)
+		{
+			_store = store;
+		}
+
+		/// <summary>The MAPI session this session shares (Outlook's namespace MAPIOBJECT).</summary>
+		public object MAPIOBJECT { get; set; }
+
+		public RDOFolder GetDefaultFolder(rdoDefaultFolders folderType) => _store.GetDefaultFolder(folderType);
+
+		public RDOFolder GetFolderFromID(string entryIDFolder, object entryIDStore = null, object flags = null)
+		{
+			return _store.Folders.FirstOrDefault(f => f.EntryID == entryIDFolder)
+				?? throw new COMException("The folder was not found: " + entryIDFolder);
+		}
+
+		public RDOAddressEntry GetAddressEntryFromID(string entryID, object flags = null)
+		{
+			lock (_store.AddressBook)
+			{
+				return _store.AddressBook.FirstOrDefault(a => a.ID == entryID)
+					?? throw new COMException("The address entry was not found: " + entryID);
+			}
+		}
+
+		public RDOSelectNamesDialog GetSelectNamesDialog() => new RDOSelectNamesDialog(_store);
+
+		internal RDOStore Store => _store;
+	}
+
+	public class RDOFolder : IRDOFolder
+	{
+		internal RDOFolder(RDOStore store, string name)
+		{
+			Store = store;
+			Name = name;
+			Items = new RDOItems(this);
+		}
+
+		public string EntryID { get; } = RDOIds.New();
+		public string Name { get; }
+		public RDOStore Store { get; }
+		public RDOItems Items { get; }
+	}
+
+	/// <summary>The saved messages of a folder.</summary>
+	public class RDOItems : IRDOItems
+	{
+		private readonly RDOFolder _folder;
+		private readonly List<RDOMail> _saved = new List<RDOMail>();
+
+		internal RDOItems(RDOFolder folder)
+		{
+			_folder = folder;
+		}
+
+		public int Count
+		{
+			get { lock (_saved) return _saved.Count; }
+		}
+
+		public RDOMail this[object index]
+		{
+			get { lock (_saved) return RDOIds.At(_saved, index, m => m.Subject); }
+		}
+
+		/// <summary>A new message in this folder; it joins the folder's items when saved.</summary>
+		public RDOMail Add(object type = null) => new RDOMail(_folder, type as string ?? "IPM.Note");
+
+		internal void Saved(RDOMail mail)
+		{
+			lock (_saved)
+			{
+				if (!_saved.Contains(mail))
+				{
+					_saved.Add(mail);
+				}
+			}
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			lock (_saved) return _saved.ToList().GetEnumerator();
+		}
+	}
+
+	public class RDOAddressEntry
+	{
+		public RDOAddressEntry(string name, string address, string type = "SMTP")
+		{
+			Name = name;
+			Address = address;
+			Type = type;
+		}
+
+		public string ID { get; } = RDOIds.New();
+		public string Name { get; set; }
+		public string Address { get; set; }
+		/// <summary>"SMTP", or "EX" for a directory entry.</summary>
+		public string Type { get; set; }
+		public string SMTPAddress => Type == "SMTP" ? Address : SmtpAddressOfDirectoryEntry;
+		public string SmtpAddressOfDirectoryEntry { get; set; }
+		public string MobileTelephoneNumber { get; set; }
+		public string BusinessTelephoneNumber { get; set; }
+
+		/// <summary>The contact card behind this entry, if any.</summary>
+		public RDOContactItem Contact { get; set; }
+
+		public RDOContactItem GetContact() => Contact;
+	}
+
+	public class RDOContactItem
+	{
+		public string PrimaryTelephoneNumber { get; set; }
+		public string MobileTelephoneNumber { get; set; }
+		public string BusinessTelephoneNumber { get; set; }
+		public string Business2TelephoneNumber { get; set; }
+	}
+
+	/// <summary>The address-book picker. No window is shown: Display asks Picker (set by the host) which
+	/// entries the user chose; with no picker the user is taken to have cancelled.</summary>
+	public class RDOSelectNamesDialog
+	{
+		private readonly RDOStore _store;
+
+		internal RDOSelectNamesDialog(RDOStore store)
+		{
+			_store = store;
+			Recipients = new RDORecipients(store);
+		}
+
+		public static Func<RDOSelectNamesDialog, IEnumerable<RDOAddressEntry>> Picker { get; set; }
+
+		public int NumberOfRecipientSelectors { get; set; } = 3;
+		public bool AllowMultipleSelection { get; set; } = true;
+		public RDORecipients Recipients { get; }
+
+		/// <summary>The address book shown in the dialog.</summary>
+		public IReadOnlyList<RDOAddressEntry> Entries
+		{
+			get { lock (_store.AddressBook) return _store.AddressBook.ToList(); }
+		}
+
+		/// <summary>True when the user confirmed a selection.</summary>
+		public bool Display(object modal = null)
+		{
+			var chosen = Picker?.Invoke(this)?.ToList();
+			if (chosen == null || chosen.Count == 0)
+			{
+				return false;
+			}
+
+			foreach (var entry in AllowMultipleSelection ? chosen : chosen.Take(1))
+			{
+				Recipients.Add(entry);
+			}
+
+			return true;
+		}
+	}
+}
