@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
 using System.Linq;
 
 namespace AddinExpress.MSO
@@ -73,6 +74,39 @@ namespace AddinExpress.MSO
 		public static void ADXUnregister(Type t) { }
 
 		public virtual void UninstallControls() { }
+
+		#region Updates of a network-deployed MSI
+
+		/// <summary>The network folder the add-in's MSI package was installed from; null when it was not
+		/// network-deployed (set by the host).</summary>
+		public string MSINetworkLocation { get; set; }
+
+		/// <summary>The package LaunchMSIUpdates was last asked to install.</summary>
+		public string LaunchedMSIUpdate { get; private set; }
+
+		public bool IsMSINetworkDeployed() => !string.IsNullOrEmpty(MSINetworkLocation);
+
+		public bool IsMSIUpdatable() => IsMSINetworkDeployed() && Directory.Exists(MSINetworkLocation);
+
+		/// <summary>The path of an MSI package in the network location newer than the installed add-in,
+		/// or an empty string when there is none.</summary>
+		public string CheckForMSIUpdates()
+		{
+			var installed = File.GetLastWriteTimeUtc(GetType().Assembly.Location);
+			var newest = new DirectoryInfo(MSINetworkLocation).GetFiles("*.msi")
+				.Where(f => f.LastWriteTimeUtc > installed)
+				.OrderByDescending(f => f.LastWriteTimeUtc)
+				.FirstOrDefault();
+			return newest?.FullName ?? string.Empty;
+		}
+
+		/// <summary>Hands the package to the host to install after Outlook closes.</summary>
+		public void LaunchMSIUpdates(string appPath)
+		{
+			LaunchedMSIUpdate = appPath;
+		}
+
+		#endregion
 
 		/// <summary>Components of the module's container, of the given type.</summary>
 		public IEnumerable<T> GetComponents<T>() where T : class

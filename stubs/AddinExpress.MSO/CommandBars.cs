@@ -39,6 +39,9 @@ namespace AddinExpress.MSO
 
 		public Color ImageTransparentColor { get; set; }
 
+		/// <summary>Index of the button's image in the module's image list; -1 for none.</summary>
+		public int Image { get; set; } = -1;
+
 		public event ADXClick_EventHandler Click;
 
 		internal void RaiseClick() => Click?.Invoke(this);
