@@ -173,18 +173,31 @@ namespace AddinExpress.MSO
 			return args.Handled;
 		}
 
-		/// <summary>Clicks the ribbon control with this Id. Returns false when no such control is
-		/// enabled and visible.</summary>
-		public bool ClickRibbonControl(string id, bool pressed = false)
+		/// <summary>Clicks the ribbon control with this Id in the given window. Returns false when no such
+		/// control shows: it, or a tab, group or menu holding it, is hidden or disabled.</summary>
+		public bool ClickRibbonControl(string id, bool pressed = false, object context = null)
 		{
-			var control = GetComponents<ADXRibbonCustomControl>().FirstOrDefault(c => c.Id == id);
-			if (control == null || !control.Enabled || !control.Visible)
+			var controls = GetComponents<ADXRibbonCustomControl>().ToList();
+			var control = controls.FirstOrDefault(c => c.Id == id);
+			if (control == null || !IsShown(control, controls))
 			{
 				return false;
 			}
 
+			control.Context = context;
 			control.RaiseClick(pressed);
 			return true;
+		}
+
+		private static bool IsShown(ADXRibbonCustomControl control, List<ADXRibbonCustomControl> controls)
+		{
+			if (!control.Enabled || !control.Visible)
+			{
+				return false;
+			}
+
+			var holder = controls.OfType<ADXRibbonContainerControl>().FirstOrDefault(c => c.Controls.Contains(control));
+			return holder == null || IsShown(holder, controls);
 		}
 
 		/// <summary>Clicks the command-bar button with this caption or control tag.</summary>

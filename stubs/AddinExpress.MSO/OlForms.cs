@@ -130,14 +130,20 @@ namespace AddinExpress.OL
 
 		#region Host side
 
-		/// <summary>An inspector or explorer opened: each item for that kind of window gets its form,
-		/// which is told about the window, shown, and made current.</summary>
-		public IReadOnlyList<ADXOlForm> ShowForms(object window, bool isInspector)
+		/// <summary>An inspector (a read or a compose window) or an explorer opened: each item for that kind
+		/// of window gets its form, which is told about the window, shown, and made current.</summary>
+		public IReadOnlyList<ADXOlForm> ShowForms(object window, bool isInspector, bool composing = false)
 		{
 			_currentWindow = window;
+			var mode = composing ? ADXOlInspectorMode.Write : ADXOlInspectorMode.Read;
 			var shown = new List<ADXOlForm>();
 			foreach (var item in Items.Where(i => i.IsForInspector == isInspector).ToList())
 			{
+				if (isInspector && item.InspectorMode != ADXOlInspectorMode.Both && item.InspectorMode != mode)
+				{
+					continue;
+				}
+
 				var form = item.GetOrCreateForm(window, isInspector);
 				if (form == null)
 				{
