@@ -1,5 +1,6 @@
 namespace Melvimex.Extensions.Logging.Log4Net;
 
+using System.IO;
 using log4net.Layout;
 
 // NOSONAR  = Will not be shown in detailed analysis. More than 120 lines of code and over 7 methods.

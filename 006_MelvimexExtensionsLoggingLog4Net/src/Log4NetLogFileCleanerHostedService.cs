@@ -1,5 +1,6 @@
 namespace Melvimex.Extensions.Logging.Log4Net;
 
+using System.IO;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;

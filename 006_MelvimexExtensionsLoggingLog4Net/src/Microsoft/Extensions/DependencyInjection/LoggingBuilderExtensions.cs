@@ -13,7 +13,7 @@ public static class LoggingBuilderExtensions
     /// </summary>
     /// <param name="builder">The extension method argument.</param>
     /// <param name="configure">The optional action to configure <see cref="Log4NetLoggerProviderOptions" />.</param>
-    public static ILoggingBuilder AddLog4NetFileLogging(
+    public static ILoggingBuilder AddLog4Net(
         this ILoggingBuilder builder,
         Action<Log4NetLoggerProviderOptions>? configure)
     {
