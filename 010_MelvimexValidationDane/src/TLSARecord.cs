@@ -9,6 +9,7 @@ namespace DnsClient.Protocol
     /// certificate association data as Base64 text, so it compares directly with the Base64 text that
     /// <see cref="Melvimex.Validation.Dane.CertificateExtractor"/> computes from a certificate.
     /// Built from DnsClient's own <see cref="TlsaRecord"/> by <see cref="TLSARecordExtensions.TLSARecords"/>.
+    /// It stands in the namespace its callers import for it (DANE part and Melvimex.Security.TlsaRecordExtended).
     /// </summary>
     public class TLSARecord : ResourceRecordInfo
     {
