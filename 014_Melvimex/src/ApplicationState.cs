@@ -130,7 +130,7 @@ namespace Melvimex
         /// These get-only collections raise no change notification, and List and HashSet are not
         /// thread-safe, so callers must coordinate access.
         /// </summary>
-        public ICollection<(string entryId, bool isSynced)> OutboxFolderEntryIds { get; } = new List<(string entryId, bool isSynced)>();
+        public ICollection<(string EntryId, bool IsSentFromBackgroundSend)> OutboxFolderEntryIds { get; } = new List<(string EntryId, bool IsSentFromBackgroundSend)>();
 
         public ICollection<IAccountFragment> AccountFragments { get; } = new List<IAccountFragment>();
 

@@ -75,7 +75,7 @@ namespace Melvimex.Accounts
             {
                 // Refreshes the connection state lazily, only when it is still unknown and there
                 // is an id to query with.
-                if (account.ConnectionStatus == MelvimexConnectionStatus.Unknown && !string.IsNullOrWhiteSpace(account.AccountId))
+                if (account.ConnectionStatus == Internal.Models.ConnectionStatus.InvalidAccount && !string.IsNullOrWhiteSpace(account.AccountId))
                 {
                     account.UpdateConnectionState();
                 }

@@ -8,9 +8,6 @@ namespace Melvimex.Common.Throttler
     using Melvimex.Common.Time;
     using Melvimex.Common.Types;
 
-    using UI.Logging;
-    using Utils.EnumHelper;
-    using Utils.Logging;
     #endregion
 
 

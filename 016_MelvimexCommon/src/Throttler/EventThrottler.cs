@@ -10,9 +10,6 @@ namespace Melvimex.Common.Throttler
     using Melvimex.Common.Model;
     using Melvimex.Common.Time;
     using Melvimex.Common.Types;
-    using Melvimex.Common.UI.Logging;
-    using Melvimex.Common.Utils.EnumHelper;
-    using Melvimex.Common.Utils.Logging;
     #endregion
 
     /// <summary>

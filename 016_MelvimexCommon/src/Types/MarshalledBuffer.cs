@@ -5,7 +5,7 @@ namespace Melvimex.Common.Types
     using System.Diagnostics.CodeAnalysis;
     using Microsoft.Extensions.Logging;
     using Model;
-    using Utils;
+    using static Melvimex.ApplicationConstants;
     #endregion
 
     /// <summary>

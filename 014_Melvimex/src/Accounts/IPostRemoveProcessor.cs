@@ -1,0 +1,9 @@
+namespace Melvimex.Accounts
+{
+    /// <summary>
+    /// Work run on an account after it has been removed.
+    /// </summary>
+    public interface IPostRemoveProcessor : IAccountProcessor
+    {
+    }
+}
