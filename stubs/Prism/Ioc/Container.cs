@@ -1,6 +1,7 @@
 // Stand-in for Prism's Prism.Ioc (no registry serves it here), written from the Synctool app's callers: a small
 // container that registers types, singletons, instances and navigation views, and resolves them by building the
 // constructor with the most parameters from what it can resolve. ContainerLocator.Container is the app's container.
+// It needs WPF only to build views.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,7 +45,7 @@ namespace Prism.Ioc
         /// <summary>
         /// As RegisterForNavigation&lt;TView&gt;, and the view's DataContext becomes a TViewModel from the container.
         /// </summary>
-        IContainerRegistry RegisterForNavigation<TView, TViewModel>(string name = null) where TView : FrameworkElement;
+        IContainerRegistry RegisterForNavigation<TView, TViewModel>(string name = null) where TView : class;
     }
 
     public interface IContainerExtension : IContainerProvider, IContainerRegistry
@@ -104,16 +105,18 @@ namespace Prism.Ioc
         public IContainerRegistry RegisterForNavigation<TView>(string name = null) where TView : class
             => Add(typeof(object), name ?? typeof(TView).Name, new Registration { Create = c => c.Construct(typeof(TView)) });
 
-        public IContainerRegistry RegisterForNavigation<TView, TViewModel>(string name = null) where TView : FrameworkElement
+        public IContainerRegistry RegisterForNavigation<TView, TViewModel>(string name = null) where TView : class
             => Add(typeof(object), name ?? typeof(TView).Name, new Registration
             {
-                Create = c =>
-                {
-                    var view = (FrameworkElement)c.Construct(typeof(TView));
-                    view.DataContext = c.Resolve(typeof(TViewModel));
-                    return view;
-                }
+                Create = c => SetDataContext(c.Construct(typeof(TView)), c.Resolve(typeof(TViewModel)))
             });
+
+        // Kept apart so that the container runs without WPF (under Mono) until a view is built.
+        private static object SetDataContext(object view, object viewModel)
+        {
+            ((FrameworkElement)view).DataContext = viewModel;
+            return view;
+        }
 
         public bool IsRegistered(Type type)
         {

@@ -140,9 +140,10 @@ namespace Prism.Regions
         public IRegionNavigationService NavigationService { get; }
 
         /// <summary>
-        /// The control that shows the active page; may be null.
+        /// The ContentControl that shows the active page; may be null. Typed object so that regions and navigation
+        /// run without WPF (under Mono) when no control hosts them.
         /// </summary>
-        public ContentControl Host { get; set; }
+        public object Host { get; set; }
 
         public object ActiveView => _activeView;
 
@@ -154,7 +155,12 @@ namespace Prism.Regions
                 _views.Add(new KeyValuePair<string, object>(name, view));
             _activeView = view;
             if (Host != null)
-                Host.Content = view;
+                ShowIn(Host, view);
+        }
+
+        private static void ShowIn(object host, object view)
+        {
+            ((ContentControl)host).Content = view;
         }
 
         internal void Remove(object view)
@@ -235,13 +241,17 @@ namespace Prism.Regions
             });
         }
 
+        /// <summary>
+        /// The page and its DataContext (read by name, so that this runs without WPF).
+        /// </summary>
         private static IEnumerable<object> Participants(object view)
         {
             if (view == null)
                 yield break;
             yield return view;
-            if (view is FrameworkElement element && element.DataContext != null && !ReferenceEquals(element.DataContext, view))
-                yield return element.DataContext;
+            var dataContext = view.GetType().GetProperty("DataContext")?.GetValue(view);
+            if (dataContext != null && !ReferenceEquals(dataContext, view))
+                yield return dataContext;
         }
 
         private sealed class JournalEntry : IRegionNavigationJournalEntry
