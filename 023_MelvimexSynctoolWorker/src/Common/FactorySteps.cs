@@ -97,10 +97,10 @@ namespace Melvimex.Synctool.Worker.Common
 			return this;
 		}
 
-		public FactorySteps AddStep<T>(double weight, SourceSettings source, Action<T, ISyncProgress> step, bool runWithError = false)
+		public FactorySteps AddStep<T>(double weight, SourceSettings source, Action<T, ISyncProgress> step, bool runWithError = false, bool shared = true)
 		{
 			var instance = GetOrCreate<T>(source);
-			base.AddStep(weight, p => step(instance, p), runWithError);
+			base.AddStep(weight, p => step(instance, p), runWithError, shared);
 			return this;
 		}
 
@@ -108,6 +108,15 @@ namespace Melvimex.Synctool.Worker.Common
 		{
 			var instance = GetOrCreate<T>(source);
 			base.AddStep(weight, p => step(instance, p), runWithError);
+			return this;
+		}
+
+		/// <summary>
+		/// A step with no receiver, keeping the chain typed so factory steps can follow it.
+		/// </summary>
+		public new FactorySteps AddStep(double weight, Action<ISyncProgress> step, bool runWithError = false, bool shared = true)
+		{
+			base.AddStep(weight, step, runWithError, shared);
 			return this;
 		}
 

@@ -14,12 +14,15 @@ namespace Melvimex.Synctool.Worker.Common
 		private readonly List<Step> _steps = new List<Step>();
 		private bool _closed;
 
-		public ProgressSteps AddStep(double weight, Action<ISyncProgress> step, bool runWithError = false)
+		/// <summary>
+		/// A shared step runs on the shared thread pool; an unshared one on the calling thread.
+		/// </summary>
+		public ProgressSteps AddStep(double weight, Action<ISyncProgress> step, bool runWithError = false, bool shared = true)
 		{
 			_steps.Add(new Step
 			{
 				Weight = weight,
-				Work = p => Task.Run(() => step(p)),
+				Work = shared ? p => Task.Run(() => step(p)) : p => { step(p); return Task.CompletedTask; },
 				RunWithError = runWithError
 			});
 			return this;

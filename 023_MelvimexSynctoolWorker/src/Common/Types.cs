@@ -217,6 +217,6 @@ namespace Melvimex.Synctool.Worker.Common
 
 		ProgressResourceErrorLogData ReportResourceError(string error, bool fatal, bool isBlockingResource, EEventId eventId, string details = null);
 
-		ProgressLogData ReportStatus(string status, EEventId eventId, double? value = null);
+		ProgressLogData ReportStatus(string status, EEventId eventId = EEventId.Unknown, double? value = null);
 	}
 }

@@ -168,7 +168,7 @@ namespace Melvimex.Synctool.Worker.Extensions
         /// <summary>
         /// A null object yields an empty sequence.
         /// </summary>
-        public static IEnumerable<T> ToEnumerable<T>(T obj)
+        public static IEnumerable<T> ToEnumerable<T>(this T obj)
         {
             if (obj != null)
             {

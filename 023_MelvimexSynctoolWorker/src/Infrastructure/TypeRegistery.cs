@@ -24,7 +24,7 @@ namespace Melvimex.Synctool.Worker.Infrastructure
             return (_factoryMap.Get(typeof(C)) as ISourceFactory<C>).Create(source, settings);
         }
 
-        public C Create<C>(SyncSettings settings)
+        public C Create<C>(SyncSettings settings = null)
         {
             return (_factoryMap.Get(typeof(C)) as IFactory<C>).Create(settings);
         }

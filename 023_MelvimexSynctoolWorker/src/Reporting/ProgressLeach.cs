@@ -60,7 +60,7 @@ namespace Melvimex.Synctool.Worker.Reporting
                 fatal,
                 isBlockingResource,
                 eventId:eventId,
-                counter: counter)
+                orderId: counter)
             );
             return _progress.ReportResourceError(
                 error: error,

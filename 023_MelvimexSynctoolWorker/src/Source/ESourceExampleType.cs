@@ -1,6 +1,4 @@
-using Melvimex.Synctool.Worker.Collections;
 using System.ComponentModel;
-using Melvimex.Synctool.Worker.Settings.Common;
 
 namespace Melvimex.Synctool.Worker.Source
 {

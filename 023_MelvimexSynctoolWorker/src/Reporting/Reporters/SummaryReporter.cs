@@ -10,7 +10,6 @@ using Melvimex.Synctool.Worker.Settings.Current;
 using Melvimex.Synctool.Worker.Extensions;
 using Melvimex.Synctool.Worker.Target;
 using Melvimex.Synctool.Worker.Infrastructure;
-using Melvimex.Synctool.Worker.Infrastructure.Interfaces;
 
 namespace Melvimex.Synctool.Worker.Reporting.Reporters
 {
@@ -50,7 +49,7 @@ namespace Melvimex.Synctool.Worker.Reporting.Reporters
             }
             catch (Exception ex)
             {
-                progress.ReportError($"Unable to write to summary log file", exception: false, EEventId.SummaryReportFileError, ex.ToString());
+                progress.ReportError($"Unable to write to summary log file", fatal: false, EEventId.SummaryReportFileError, ex.ToString());
             }
 
             await Task.CompletedTask;

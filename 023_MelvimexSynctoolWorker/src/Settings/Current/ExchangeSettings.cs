@@ -36,7 +36,7 @@ namespace Melvimex.Synctool.Worker.Settings.Current
         /// This is derived, not stored. Every login method except OnPrem counts as Office 365.
         /// </summary>
         [XmlIgnore]
-        public bool IsExchangeO365 => ExchangeLoginMethod != EExchangeLoginMethod.OnPrem;
+        public bool IsExchangeO365 => ExchangeLoginMethod != EExchangeLoginMethod.OnPremiseUser;
 
         public EExchangeLoginMethod ExchangeLoginMethod { get; set; }
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using Melvimex.Synctool.Worker.Common;
 using Melvimex.Synctool.Worker.Utils;
-using Melvimex.Synctool.Worker.Versions;
 
 namespace Melvimex.Synctool.Worker.Settings.Current
 {

@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using Melvimex.Synctool.Worker.Utils;
 using Melvimex.Synctool.Worker.Common;
 using System.ComponentModel;
-using Melvimex.Synctool.Worker.Versions;
 
 namespace Melvimex.Synctool.Worker.Settings.Current
 {

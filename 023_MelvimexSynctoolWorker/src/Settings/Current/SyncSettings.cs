@@ -69,7 +69,7 @@ namespace Melvimex.Synctool.Worker.Settings.Current
         /// When serializeAllUpdateSettings is true, three UpdateSettings members that otherwise
         /// carry XmlIgnore are written as well.
         /// </summary>
-        public string SerializeToString(bool serializeAllUpdateSettings)
+        public string SerializeToString(bool serializeAllUpdateSettings = false)
         {
             // Both serializers are built lazily and cached in static fields; the lock keeps two
             // threads from building or sharing a half-made instance.

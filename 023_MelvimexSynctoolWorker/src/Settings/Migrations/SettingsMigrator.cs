@@ -115,7 +115,7 @@ namespace Melvimex.Synctool.Worker.Settings.Migrations
 						GroupInGroups = oldSettings.LdapSyncVariables.GroupInGroups,
 						IsActiveLdapVariable = oldSettings.LdapSyncVariables.IsActiveLdapVariable,
 						LdapServerType = oldSettings.LdapSyncVariables.LdapServerType == Version0.EMelvimexLdapServerType.Custom ?
-							EMelvimexLdapServerType.Custom : EMelvimexLdapServerType.Activedirectory,
+							EMelvimexLdapServerType.Custom : EMelvimexLdapServerType.MicrosoftAD,
 						MemberOfLdapVariable = oldSettings.LdapSyncVariables.StartFromGroups ?
 							"" : oldSettings.LdapSyncVariables.MemberOfLdapVariable,
 						MembersLdapVariable = oldSettings.LdapSyncVariables.StartFromGroups
@@ -135,8 +135,8 @@ namespace Melvimex.Synctool.Worker.Settings.Migrations
 					OrgUnitSelectionMode = oldSettings.LdapSyncSettings.EnableOrgUnitAssignment
 						? (oldSettings.LdapSyncSettings.OrgUnitSelectionMode == Version0.OrganizationalUnitSelectionMode.Custom
 							? EOrganizationalUnitSelectionMode.Custom
-							: EOrganizationalUnitSelectionMode.Domain)
-						: EOrganizationalUnitSelectionMode.Disabled,
+							: EOrganizationalUnitSelectionMode.DomainName)
+						: EOrganizationalUnitSelectionMode.None,
 				});
             }
             if (oldSettings.SettingsType == Version0.EMelvimexLocalSyncSettingsType.Exchange) {
@@ -149,8 +149,8 @@ namespace Melvimex.Synctool.Worker.Settings.Migrations
 						BoxTypesToSync = oldSettings.ExchangeSettings.BoxTypesToSync?.ToHashSet() ?? new HashSet<string>(),
 						ExchangeAdminUserName = oldSettings.ExchangeSettings.ExchangeAdminUserName,
 						ExchangeLoginMethod = oldSettings.ExchangeSettings.ExchangeisO365 ?
-							(oldSettings.ExchangeSettings.ExchangeisO365Certificate ? EExchangeLoginMethod.Office365AppId :
-								EExchangeLoginMethod.Office365) : EExchangeLoginMethod.Onpremises,
+							(oldSettings.ExchangeSettings.ExchangeisO365Certificate ? EExchangeLoginMethod.O365Certificate :
+								EExchangeLoginMethod.O365MfaUser) : EExchangeLoginMethod.OnPremiseUser,
 						ExchangeApplicationId = oldSettings.ExchangeSettings.ExchangeApplicationId,
 						ExchangeCertificateLocation = oldSettings.ExchangeSettings.ExchangeCertificateLocation,
 						ExchangeCertificatePassword = oldSettings.ExchangeSettings.ExchangeCertificatePassword,
@@ -166,8 +166,8 @@ namespace Melvimex.Synctool.Worker.Settings.Migrations
 					OrgUnitSelectionMode = oldSettings.ExchangeSettings.EnableOrgUnitAssignment
 						? (oldSettings.ExchangeSettings.OrgUnitSelectionMode == Version0.OrganizationalUnitSelectionMode.Custom
 							? EOrganizationalUnitSelectionMode.Custom
-							: EOrganizationalUnitSelectionMode.Domain)
-						: EOrganizationalUnitSelectionMode.Disabled,
+							: EOrganizationalUnitSelectionMode.DomainName)
+						: EOrganizationalUnitSelectionMode.None,
 				});
             }
 			return ret;

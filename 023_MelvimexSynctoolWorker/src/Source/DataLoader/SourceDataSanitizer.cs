@@ -6,7 +6,6 @@ using Melvimex.Synctool.Worker.Common;
 using Melvimex.Synctool.Worker.DataModel;
 using Melvimex.Synctool.Worker.Extensions;
 using Melvimex.Synctool.Worker.Infrastructure;
-using Melvimex.Synctool.Worker.PhoneNumberValidation;
 using Melvimex.Synctool.Worker.Settings.Current;
 
 namespace Melvimex.Synctool.Worker.Source.DataLoader

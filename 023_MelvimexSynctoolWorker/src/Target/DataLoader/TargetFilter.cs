@@ -4,7 +4,6 @@ using System.Linq;
 using Melvimex.Synctool.Worker.DataModel;
 using Melvimex.Synctool.Worker.Infrastructure;
 using Melvimex.Synctool.Worker.Settings.Current;
-using Melvimex.Synctool.Worker.SourceTargetElements;
 using Melvimex.Synctool.Worker.Utils;
 
 namespace Melvimex.Synctool.Worker.Target.DataLoader

@@ -1,9 +1,5 @@
 using Newtonsoft.Json;
-using Melvimex.Synctool.Worker.Collections;
 using Melvimex.Synctool.Worker.Common;
-using Melvimex.Synctool.Worker.DataModel.Common;
-using Melvimex.Synctool.Worker.Exceptions;
-using Melvimex.Synctool.Worker.Security;
 
 namespace Melvimex.Synctool.Worker.Settings.Migrations.Version0
 {

@@ -8,21 +8,8 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Melvimex.Synctool.Worker.Common;
-using Melvimex.Synctool.Worker.DataSource;
 using Melvimex.Synctool.Worker.Extensions;
 using Melvimex.Synctool.Worker.Infrastructure;
-using Melvimex.Synctool.Worker.Sink;
-using Melvimex.Synctool.Worker.Sink.Melvimex.Api;
-using Melvimex.Synctool.Worker.Sink.Melvimex.Api.MelvimexClient;
-using Melvimex.Synctool.Worker.Sink.Melvimex.Api.MelvimexClient.Model;
-using Melvimex.Synctool.Worker.Sink.Melvimex.Api.MelvimexClient.Model.OrganizationalUnits;
-using Melvimex.Synctool.Worker.Sink.Melvimex.CSV;
-using Melvimex.Synctool.Worker.Sink.Melvimex.Excel;
-using Melvimex.Synctool.Worker.Sink.Melvimex.Scim;
-using Melvimex.Synctool.Worker.Sink.Melvimex.Scim.ResourceHandler;
-using Melvimex.Synctool.Worker.Sink.Melvimex.Scim.Schemas;
-using Melvimex.Synctool.Worker.Source.DataLoader.Scim;
-using Melvimex.Synctool.Worker.TrackService.TrackEvent;
 
 namespace Melvimex.Synctool.Worker.Source.DataLoader.Excel
 {
@@ -41,7 +28,7 @@ namespace Melvimex.Synctool.Worker.Source.DataLoader.Excel
         {
             switch (fileType)
             {
-                case ESourceExampleType.UserExcel:
+                case ESourceExampleType.Excel:
                     {
                         var workbook = new NPOI.XSSF.UserModel.XSSFWorkbook();
 

@@ -45,6 +45,36 @@ namespace Melvimex.Synctool.Worker.Source.DataLoader.Exchange
         public string UserPrincipalName { get; set; }
 
         /// <summary>
+        /// Kept in Fields like every other property read from PowerShell.
+        /// </summary>
+        public string DistinguishedName => Fields.Get(nameof(DistinguishedName));
+
+        /// <summary>
+        /// Reads a mailbox or group from a PowerShell result: every property goes into Fields,
+        /// the primary SMTP address becomes EmailAddress and the other "smtp:" addresses the
+        /// aliases.
+        /// </summary>
+        public static ExchangeMailBox Create(System.Management.Automation.PSObject pso)
+        {
+            var fields = pso.Properties.Where(p => p.Value != null)
+                .GroupBy(p => p.Name).ToDictionary(g => g.Key, g => g.First().Value.ToString());
+            var recipientType = fields.Get("RecipientTypeDetails") ?? fields.Get("RecipientType");
+            var addresses = (pso.Properties["EmailAddresses"]?.Value as System.Collections.IEnumerable)?.Cast<object>()
+                .Select(a => a?.ToString()).WhereNotNull().ToList() ?? new List<string>();
+            return new ExchangeMailBox
+            {
+                Fields = fields,
+                Name = fields.Get("DisplayName") ?? fields.Get("Name"),
+                RecipientType = recipientType,
+                SamAccountName = fields.Get("SamAccountName"),
+                UserPrincipalName = fields.Get("UserPrincipalName"),
+                EmailAddress = new EmailAddress(fields.Get("PrimarySmtpAddress")),
+                Aliases = addresses.Where(a => a.StartsWith("smtp:")).Select(a => new EmailAddress(a.Substring(5))).ToList(),
+                IsShared = recipientType != null && DefaultSharedBoxTypes.Contains(recipientType)
+            };
+        }
+
+        /// <summary>
         /// To use when debugging a specific field.
         /// </summary>
         public string ToExtendedString()

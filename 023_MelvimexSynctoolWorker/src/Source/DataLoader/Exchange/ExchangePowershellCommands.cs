@@ -8,10 +8,6 @@ using System.Security;
 using Melvimex.Synctool.Worker.Common;
 using Melvimex.Synctool.Worker.Extensions;
 using Melvimex.Synctool.Worker.Infrastructure;
-using Melvimex.Synctool.Worker.Powershell;
-using Melvimex.Synctool.Worker.Powershell.Json;
-using Melvimex.Synctool.Worker.Source.DataLoader.Exchange.Powershell;
-using Ps = Melvimex.Synctool.Worker.Source.DataLoader.Exchange.Powershell.PSConstants;
 
 namespace Melvimex.Synctool.Worker.Source.DataLoader.Exchange
 {

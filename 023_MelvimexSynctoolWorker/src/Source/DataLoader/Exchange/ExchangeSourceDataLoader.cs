@@ -201,6 +201,25 @@ namespace Melvimex.Synctool.Worker.Source.DataLoader.Exchange
 			return result;
 		}
 
+		/// <summary>
+		/// The boxes that hold a permission on the box (for a group: its members), looked up by
+		/// name in the mapping and cached for the run.
+		/// </summary>
+		private List<ExchangeMailBox> GetMailboxPermissions(ExchangeMailBox mailBox, ISyncProgress progress)
+		{
+			if (_permissionCache.TryGetValue(mailBox, out var cached))
+			{
+				return cached;
+			}
+			var identity = mailBox.UserPrincipalName ?? mailBox.EmailAddress?.Original ?? mailBox.Name;
+			var names = mailBox.RecipientType != null && mailBox.RecipientType.Contains("Group")
+				? _commands.GetDistributionGroupMember(identity, progress)
+				: _commands.GetMailboxPermission(identity, progress);
+			var result = names.Items.WhereNotNull().Select(n => _userNameMapping.Get(n)).WhereNotNull().Distinct().ToList();
+			_permissionCache[mailBox] = result;
+			return result;
+		}
+
 		private List<ExchangeMailBox> GetSubMembers(ExchangeMailBox mailBox, ISyncProgress progress, HashSet<ExchangeMailBox> visited)
 		{
 			// Only universal distribution and security groups are expanded; any other box, shared

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Management.Automation;
 using Melvimex.Synctool.Worker.Common;
-using Melvimex.Synctool.Worker.Exceptions;
 using Melvimex.Synctool.Worker.Extensions;
 using Melvimex.Synctool.Worker.Infrastructure;
 using Melvimex.Synctool.Worker.Settings.Current;
@@ -210,7 +209,7 @@ namespace Melvimex.Synctool.Worker.Source.DataLoader.Exchange
             userNames.Add(pso.Properties["Name"]?.Value?.ToString());
             userNames.Add(pso.Properties["User"]?.Value?.ToString());
 
-            userNames.Add(pso.Properties["User"]?.Value?.ToString()?.Split('@')?.Reverse()?.Skip(1)?.FirstOrDefault());
+            userNames.Add(pso.Properties["User"]?.Value?.ToString()?.Split('@')?.AsEnumerable()?.Reverse()?.Skip(1)?.FirstOrDefault());
             userNames.Add(pso.Properties["distinguishedName"]?.Value?.ToString());
             userNames.Add(pso.Properties["DistinguishedName"]?.Value?.ToString());
 

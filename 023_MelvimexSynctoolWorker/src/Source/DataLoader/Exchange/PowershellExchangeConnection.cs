@@ -5,7 +5,6 @@ using System.Linq.Expressions;
 using System.Management.Automation;
 using System.Management.Automation.Runspaces;
 using Melvimex.Synctool.Worker.Common;
-using Melvimex.Synctool.Worker.Exceptions;
 using Melvimex.Synctool.Worker.Extensions;
 using Melvimex.Synctool.Worker.Infrastructure;
 using Melvimex.Synctool.Worker.Settings.Current;
@@ -25,7 +24,8 @@ namespace Melvimex.Synctool.Worker.Source.DataLoader.Exchange
         /// </summary>
         private bool _closed = true;
         private Runspace _runspace;
-        private PowerShellProcessInstance _instance;
+        // PowerShellStandard.Library has no PowerShellProcessInstance: the runspace starts its own process.
+        private IDisposable _instance;
         /// <summary>
         /// Called after the runspace is open and before the shared PowerShell instance exists, so
         /// sign-in commands must use their own instance on the given runspace.
@@ -76,8 +76,7 @@ namespace Melvimex.Synctool.Worker.Source.DataLoader.Exchange
             {
                 // The separate process keeps loaded modules and any crash out of the worker
                 // process; it must outlive the runspace, so it is disposed last.
-                _instance = new PowerShellProcessInstance();
-                _runspace = RunspaceFactory.CreateOutOfProcessRunspace(new TypeTable(new string[0]), _instance);
+                _runspace = RunspaceFactory.CreateOutOfProcessRunspace(new TypeTable(new string[0]));
             }
             else
             {
@@ -127,7 +126,7 @@ namespace Melvimex.Synctool.Worker.Source.DataLoader.Exchange
             }
             catch (Exception e)
             {
-                progress.ReportError($"Powershell exception: {e}", eventId: EEventId.ExchangeRunCommandException);
+                progress.ReportError($"Powershell exception: {e}", false, eventId: EEventId.ExchangeRunCommandException);
                 return new PSResult {Exception = e, IsSucces = false};
             }
         }

@@ -7,7 +7,6 @@ using System.Security;
 using Melvimex.Synctool.Worker.Settings.Current;
 using Melvimex.Synctool.Worker.Common;
 using Melvimex.Synctool.Worker.Infrastructure;
-using Melvimex.Synctool.Worker.Telemetry;
 using Microsoft.Identity.Client;
 
 namespace Melvimex.Synctool.Worker.Source.DataLoader.Exchange

@@ -54,7 +54,7 @@ namespace Melvimex.Synctool.Worker.Source.DataLoader.LDAP
             }
             catch (System.Exception ex)
             {
-                this._logger.LogError("Unable to connect to ldap", ex);
+                this._logger.LogError("Unable to connect to ldap", ex, ESyncLogLevel.Error);
                 return false;
             }
         }
@@ -171,7 +171,7 @@ namespace Melvimex.Synctool.Worker.Source.DataLoader.LDAP
             }
             catch (System.Exception e)
             {
-                this._logger.LogError("Failed to create LDAP mamanger", e);
+                this._logger.LogError("Failed to create LDAP mamanger", e, ESyncLogLevel.Error);
             }
 
             return ldapManager;

@@ -95,6 +95,10 @@ namespace Melvimex.Synctool.Worker.Source.DataLoader.LDAP
                 .FirstOrDefault(true);
             _mapGroupName = o =>
                 GetAttributes(new List<string> { source.LdapSyncVariables.GroupNameLdapVariable }, o).FirstOrDefault();
+            // Members were resolved to DNs or addresses by the member mapper.
+            _mapGroupMembers = o =>
+                o.UserMembers.Select(ToEmail).Where(e => e.IsValid).Distinct()
+                .Select(e => new MemberUser { PrimaryEmailAddress = e }).Cast<Resource>().ToList();
 
             _splitOnSemicolon = source.LdapSyncVariables.SplitAttributesOnSemicolon;
         }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Melvimex.Synctool.Worker.Common;
 using Melvimex.Synctool.Worker.DataModel;
 using Melvimex.Synctool.Worker.Extensions;
 using Melvimex.Synctool.Worker.Infrastructure;
@@ -39,6 +40,41 @@ namespace Melvimex.Synctool.Worker.Source.DataLoader.LDAP
             _memberOfFields = memberOfFields;
             _memberUserFields = memberUserFields;
             _recursive = source.LdapSyncVariables.GroupInGroups;
+        }
+
+        /// <summary>
+        /// Fills each object's user members: the values of its members fields, plus the objects
+        /// that name it in their member-of fields, plus (when recursive) those of nested groups.
+        /// </summary>
+        public List<LDAPObject> MapMembers(List<LDAPObject> objects, ISyncProgress progress)
+        {
+            var byDn = objects.Where(o => o.Dn != null).GroupBy(o => o.Dn).ToDictionary(g => g.Key, g => g.First());
+            foreach (var current in objects)
+            {
+                current.UserMembers = _mapper.GetAttributes(_memberUserFields, current);
+            }
+            foreach (var current in objects)
+            {
+                foreach (var groupDn in _mapper.GetAttributes(_memberOfFields, current))
+                {
+                    byDn.Get(groupDn)?.UserMembers.Add(current.Dn);
+                }
+            }
+            foreach (var current in objects)
+            {
+                FindTreeMembers(current, byDn, new HashSet<string>());
+            }
+            if (_recursive)
+            {
+                foreach (var current in objects)
+                {
+                    current.UserMembers = current.UserMembers
+                        .Concat(current.TreeMembers.SelectMany(m => byDn.Get(m)?.UserMembers ?? new List<string>()))
+                        .Distinct().ToList();
+                }
+            }
+            progress.Report(1);
+            return objects;
         }
 
         /// <summary>

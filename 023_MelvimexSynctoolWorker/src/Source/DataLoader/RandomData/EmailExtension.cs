@@ -1,7 +1,6 @@
 using System.Linq;
 using Melvimex.Synctool.Worker.Common;
 using Melvimex.Synctool.Worker.DataModel;
-using Melvimex.Synctool.Worker.Exceptions;
 
 namespace Melvimex.Synctool.Worker.Source.DataLoader.RandomData
 {

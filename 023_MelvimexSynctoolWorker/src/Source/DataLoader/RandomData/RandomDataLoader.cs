@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Melvimex.Synctool.Worker.Common;
 using Melvimex.Synctool.Worker.DataModel;
-using Melvimex.Synctool.Worker.Exceptions;
 using Melvimex.Synctool.Worker.Extensions;
 
 namespace Melvimex.Synctool.Worker.Source.DataLoader.RandomData

@@ -73,7 +73,7 @@ namespace Melvimex.Synctool.Worker.Target.DataLoader.SCIM
             }
             catch (Exception ex)
             {
-                progress.ReportError("Connection with target failed.", true, exception: ex.ToString(), eventId: EEventId.SCIMConnectionError);
+                progress.ReportError("Connection with target failed.", true, details: ex.ToString(), eventId: EEventId.SCIMConnectionError);
             }
 
             return false;
@@ -167,7 +167,7 @@ namespace Melvimex.Synctool.Worker.Target.DataLoader.SCIM
             }
             else if (!response.IsSuccessStatusCode)
             {
-                progress.ReportError("Unable to get Groups from Melvimex API", true, eventId: EEventId.SCIMLoadGroupsResponseError, exception: response.ReasonPhrase);
+                progress.ReportError("Unable to get Groups from Melvimex API", true, eventId: EEventId.SCIMLoadGroupsResponseError, details: response.ReasonPhrase);
             }
             else
             {
@@ -204,7 +204,7 @@ namespace Melvimex.Synctool.Worker.Target.DataLoader.SCIM
                 var allResources = dictObject["Resources"] as ArrayList;
                 var totalResults = dictObject["totalResults"];
 
-                var counter = new CountProgress(progress, allResources.Count, 0.5, maxProgress: 1);
+                var counter = new CountProgress(progress, allResources.Count, 0.5, end: 1);
 
                 _logger.Log($"Finished deserializing json data from SCIM stream - {allResources.Count} items", ESyncLogLevel.Trace);
                 for (int i = 0; i < allResources.Count; i++)
@@ -257,7 +257,7 @@ namespace Melvimex.Synctool.Worker.Target.DataLoader.SCIM
             }
             else if (!response.IsSuccessStatusCode)
             {
-                progress.ReportError("Unable to get Users from Melvimex API", true, eventId: EEventId.SCIMLoadUsersResponseError, exception: response.ReasonPhrase);
+                progress.ReportError("Unable to get Users from Melvimex API", true, eventId: EEventId.SCIMLoadUsersResponseError, details: response.ReasonPhrase);
             }
             else
             {
@@ -288,7 +288,7 @@ namespace Melvimex.Synctool.Worker.Target.DataLoader.SCIM
                 var allResources = dictObject["Resources"] as ArrayList;
                 var totalResults = dictObject["totalResults"];
 
-                var counter = new CountProgress(progress, allResources.Count, 0.5, maxProgress: 1);
+                var counter = new CountProgress(progress, allResources.Count, 0.5, end: 1);
 
                 _logger.Log($"Finished deserializing json data from SCIM stream - {allResources.Count} items", ESyncLogLevel.Trace);
                 for (int i = 0; i < allResources.Count; i++)
@@ -306,7 +306,7 @@ namespace Melvimex.Synctool.Worker.Target.DataLoader.SCIM
                             InternalId = userItem.Identifier,
                             PrimaryEmailAddress = new EmailAddress(userItem.UserName),
                             Name = userItem?.Name?.Formatted,
-                            PhoneNumber = userItem.PhoneNumbers.Select(r => Common.PhoneNumber.From(r.Value)).WhereNotNull().FirstOrDefault(),
+                            PhoneNumber = userItem.PhoneNumbers.Select(r => Common.PhoneNumber.From(r.Value, "")).WhereNotNull().FirstOrDefault(),
                             IsActive = userItem.Active,
                             Delegates = GetUserAdditionalAttributes(resources, userItem, "delegates").Select(d => new EmailAddress(d)).ToList(),
                             Aliases = GetUserAdditionalAttributes(resources, userItem, "aliases").Select(d => new EmailAddress(d)).ToList(),

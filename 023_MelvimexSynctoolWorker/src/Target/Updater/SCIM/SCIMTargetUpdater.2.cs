@@ -6,11 +6,9 @@ using System.Net.Http;
 using Microsoft.SystemForCrossDomainIdentityManagement;
 using Melvimex.Synctool.Worker.Common;
 using Melvimex.Synctool.Worker.DataModel;
-using Melvimex.Synctool.Worker.Exceptions;
 using Melvimex.Synctool.Worker.Extensions;
 using Melvimex.Synctool.Worker.Infrastructure;
 using Melvimex.Synctool.Worker.Target.SCIM;
-using Melvimex.Synctool.Worker.Target.Updater.SCIM.Model;
 using Melvimex.Synctool.Worker.Utils;
 using static Melvimex.Synctool.Worker.Target.Updater.SCIM.SCIMTargetUpdater;
 using Resource = Melvimex.Synctool.Worker.DataModel.Resource;
@@ -312,7 +310,7 @@ class SCIMTargetUpdater : SCIMClientWorkerBase, ITargetUpdater
 	/// </summary>
 	private UpdateResult<T> ProcessHTTPException<T>(T resourceProcessed, Exception ex, ISyncProgress progress, ResourceChange<T> changes = null, string methodDescription = "") where T : Resource
 	{
-		progress.ReportError($"Error processing {resourceProcessed.Name} ({resourceProcessed.PrimaryEmailAddress}) with Exception", false, EEventId.SCIMUpdateHttpError, extraInfo: ex.ToString());
+		progress.ReportError($"Error processing {resourceProcessed.Name} ({resourceProcessed.PrimaryEmailAddress}) with Exception", false, EEventId.SCIMUpdateHttpError, details: ex.ToString());
 		return new UpdateResult<T>() { Success = false, Source = resourceProcessed, ResponseDetails = ex.ToString(), Change = changes, MethodDescription = methodDescription };
 	}
 
@@ -345,7 +343,7 @@ class SCIMTargetUpdater : SCIMClientWorkerBase, ITargetUpdater
 			case System.Net.HttpStatusCode.BadRequest:
 				{
 					var response = await result.Content.ReadAsStringAsync();
-					progress.ReportError($"Error processing {resourceProcessed.Name} ({resourceProcessed.PrimaryEmailAddress}) with status code BadRequest", false, EEventId.SCIMUpdateBadRequestError, extraInfo: response);
+					progress.ReportError($"Error processing {resourceProcessed.Name} ({resourceProcessed.PrimaryEmailAddress}) with status code BadRequest", false, EEventId.SCIMUpdateBadRequestError, details: response);
 					return new UpdateResult<T>() { ResponseCode = result.StatusCode, ResponseDetails = response, Source = resourceProcessed, Success = false, Change = changes, MethodDescription = methodDescription };
 				}
 			// Every 204 is reported as a deletion and counted as a success, whichever method sent

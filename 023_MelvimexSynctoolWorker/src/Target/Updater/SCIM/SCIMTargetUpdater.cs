@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Melvimex.Synctool.Worker.Common;
 using Microsoft.SystemForCrossDomainIdentityManagement;
+using PhoneNumber = Microsoft.SystemForCrossDomainIdentityManagement.PhoneNumber;
 
 namespace Melvimex.Synctool.Worker.Target.Updater.SCIM
 {
