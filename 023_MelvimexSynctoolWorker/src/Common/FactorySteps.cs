@@ -112,15 +112,6 @@ namespace Melvimex.Synctool.Worker.Common
 		}
 
 		/// <summary>
-		/// A step with no receiver, keeping the chain typed so factory steps can follow it.
-		/// </summary>
-		public new FactorySteps AddStep(double weight, Action<ISyncProgress> step, bool runWithError = false, bool shared = true)
-		{
-			base.AddStep(weight, step, runWithError, shared);
-			return this;
-		}
-
-		/// <summary>
 		/// Called once at the end of Go. Cached instances implementing IDisposable are disposed,
 		/// then forgotten, so a later Go returns false without reusing them.
 		/// </summary>

@@ -45,6 +45,7 @@ namespace Melvimex.Synctool.Worker.Source.DataLoader.LDAP
                         Groups = _source.LdapSyncVariables.GetGroups ? groups.Cast<Group>().ToList() : new List<Group>(),
                     };
                 })
+                .As<FactorySteps>()
                 .AddStep<ISourceOrgUnitGenerator>(1, _source, (f, p) => f.AddOrganizationalUnit(resources, p))
                 ;
 

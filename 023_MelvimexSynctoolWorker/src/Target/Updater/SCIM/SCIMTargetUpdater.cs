@@ -50,7 +50,7 @@ namespace Melvimex.Synctool.Worker.Target.Updater.SCIM
 
         public string SsoAccountKey { get; set; }
 
-        public Core2EnterpriseUser User { get; set; }
+        public Core2EnterpriseUser User { get; set; } = new Core2EnterpriseUser();
 
         public string UserName
         {

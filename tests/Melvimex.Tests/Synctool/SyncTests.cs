@@ -1,0 +1,224 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Melvimex.Synctool.Worker;
+using Melvimex.Synctool.Worker.Common;
+using Melvimex.Synctool.Worker.Comparer;
+using Melvimex.Synctool.Worker.Loggers;
+using Melvimex.Synctool.Worker.Settings.Current;
+using NPOI.XSSF.UserModel;
+using Xunit;
+
+namespace Melvimex.Tests.Synctool
+{
+	/// <summary>
+	/// Syncs from files and random data to the SCIM endpoints of a local stand-in, through the
+	/// worker's own process (load sources, load target, compare, update, report).
+	/// </summary>
+	public class SyncTests : IDisposable
+	{
+		private static readonly string[] UserHeader = { "E-mail", "Full name", "MelvimexAccountKey", "Mobile phone", "Is active" };
+		private static readonly string[] GroupHeader = { "GroupName", "GroupEmailAddress", "GroupMembers" };
+
+		private readonly string _dir = Path.Combine(Path.GetTempPath(), "synctool-" + Guid.NewGuid().ToString("N"));
+		private readonly ScimStandIn _server = new ScimStandIn();
+		private readonly DebugLogger _logger = new DebugLogger(ESyncLogLevel.Error);
+		private readonly SyncWorker _worker = new SyncWorker();
+
+		public SyncTests()
+		{
+			Directory.CreateDirectory(_dir);
+			_worker.Initialize(_logger, null, new ApplicationSettings { IgnoreVersionChecker = true });
+		}
+
+		public void Dispose()
+		{
+			_server.Dispose();
+			Directory.Delete(_dir, true);
+		}
+
+		[Fact]
+		public async Task ExcelSyncCreatesUpdatesDisablesAndRemoves()
+		{
+			var alice = _server.AddUser("alice@example.com", "Alice Old");
+			_server.AddUser("bob@example.com", "Bob");
+			_server.AddUser("dave@example.com", "Dave", active: false);
+			var path = WriteWorkbook("people.xlsx",
+				new[] { new[] { "alice@example.com", "Alice New", "k1", "", "yes" }, new[] { "carol@example.com", "Carol", "k2", "", "yes" } },
+				new[] { new[] { "Team", "team@example.com", "alice@example.com,carol@example.com" } });
+			var settings = NewProfile(ExcelSource(path));
+			((SafetyOverrides)settings.SafetyOverrides).Features.Add(ESafetyFeatures.DeleteUsers);
+
+			var progress = await Sync(settings);
+
+			Assert.False(progress.HasFatalError, Errors(progress));
+			Assert.Equal("Alice New", (string)_server.Users[alice]["name"]["formatted"]);
+			Assert.True((bool)_server.User("carol@example.com")["active"]);
+			Assert.False((bool)_server.User("bob@example.com")["active"]);
+			Assert.Null(_server.User("dave@example.com"));
+			var team = _server.Group("team@example.com");
+			Assert.Equal("Team", (string)team["displayName"]);
+			Assert.Contains(alice, team["members"].Select(m => (string)m["value"]));
+		}
+
+		[Fact]
+		public async Task DeletingWithoutTheSafetyOverrideIsRefused()
+		{
+			_server.AddUser("dave@example.com", "Dave", active: false);
+			var path = WriteWorkbook("people.xlsx", new[] { new[] { "carol@example.com", "Carol", "k2", "", "yes" } }, new string[0][]);
+
+			var progress = await Sync(NewProfile(ExcelSource(path)));
+
+			Assert.True(progress.HasFatalError);
+			Assert.Empty(_server.Writes);
+			Assert.NotNull(_server.User("dave@example.com"));
+		}
+
+		[Fact]
+		public async Task CsvSourceIsMergedWithExcelSource()
+		{
+			var excel = WriteWorkbook("first.xlsx", new[] { new[] { "alice@example.com", "Alice Excel", "k1", "", "yes" } }, new string[0][]);
+			var csv = WriteCsv("second.csv", "alice@example.com;Alice Csv;k1;;yes", "erin@example.com;Erin;k3;;yes");
+			var settings = NewProfile(ExcelSource(excel), ExcelSource(csv, ESourceMergeStrategy.KeepOld));
+
+			var progress = await Sync(settings);
+
+			Assert.False(progress.HasFatalError, Errors(progress));
+			Assert.Equal("Alice Excel", (string)_server.User("alice@example.com")["name"]["formatted"]);
+			Assert.Equal("Erin", (string)_server.User("erin@example.com")["name"]["formatted"]);
+		}
+
+		[Fact]
+		public async Task ConflictingSourcesStopTheSync()
+		{
+			var excel = WriteWorkbook("first.xlsx", new[] { new[] { "alice@example.com", "Alice Excel", "k1", "", "yes" } }, new string[0][]);
+			var csv = WriteCsv("second.csv", "alice@example.com;Alice Csv;k1;;yes");
+			var settings = NewProfile(ExcelSource(excel), ExcelSource(csv, ESourceMergeStrategy.Conflict));
+
+			var progress = await Sync(settings);
+
+			Assert.True(progress.HasFatalError);
+			Assert.Empty(_server.Writes);
+		}
+
+		[Fact]
+		public async Task RandomDataIsSyncedInTheGivenDomain()
+		{
+			var source = SourceSettings.Create(EMelvimexLocalSyncSettingsType.Random);
+			source.RandomSourceSettings.Domains = "random.example";
+			source.RandomSourceSettings.UserCount = 4;
+			source.RandomSourceSettings.RandomSeed = 7;
+			var settings = NewProfile(source);
+
+			var progress = await Sync(settings);
+
+			Assert.False(progress.HasFatalError, Errors(progress));
+			Assert.Equal(4, _server.Users.Count);
+			Assert.All(_server.Users.Values, u => Assert.EndsWith("@random.example", (string)u["userName"]));
+		}
+
+		[Fact]
+		public async Task TrialRunChangesNothing()
+		{
+			_server.AddUser("bob@example.com", "Bob");
+			var path = WriteWorkbook("people.xlsx", new[] { new[] { "carol@example.com", "Carol", "k2", "", "yes" } }, new string[0][]);
+			var process = _worker.CreateProcess(NewProfile(ExcelSource(path)));
+			var progress = new SyncProgress(_logger, null);
+
+			await process.LoadSources(progress);
+			await process.LoadTarget(progress);
+			await process.Compare(progress);
+			await process.UpdateTrialRun(progress);
+
+			Assert.False(progress.HasFatalError, Errors(progress));
+			Assert.Equal("carol@example.com", process.Changes.MissingUsersInTarget.Single().PrimaryEmailAddress.Canonical);
+			Assert.Equal("bob@example.com", process.Changes.MissingUsersInSource.Single().PrimaryEmailAddress.Canonical);
+			Assert.Empty(_server.Writes);
+			Assert.True((bool)_server.User("bob@example.com")["active"]);
+		}
+
+		[Fact]
+		public async Task DomainFilterLeavesFilteredAccountsAlone()
+		{
+			_server.AddUser("bob@blocked.example", "Bob");
+			var path = WriteWorkbook("people.xlsx",
+				new[] { new[] { "carol@example.com", "Carol", "k2", "", "yes" }, new[] { "frank@blocked.example", "Frank", "k4", "", "yes" } },
+				new string[0][]);
+			var settings = NewProfile(ExcelSource(path));
+			settings.ApplyEmailFilter = true;
+			settings.EmailFilterText = "blocked.example";
+
+			await Sync(settings);
+
+			Assert.NotNull(_server.User("carol@example.com"));
+			Assert.Null(_server.User("frank@blocked.example"));
+			Assert.True((bool)_server.User("bob@blocked.example")["active"]);
+		}
+
+		private static string Errors(SyncProgress progress) => string.Join("\n", progress.ErrorLog.Select(e => e.Message + " " + e.Details));
+
+		private async Task<SyncProgress> Sync(SyncSettings settings)
+		{
+			var progress = new SyncProgress(_logger, null);
+			await _worker.CreateProcess(settings).RunAll(progress);
+			return progress;
+		}
+
+		private SyncSettings NewProfile(params SourceSettings[] sources)
+		{
+			var settings = _worker.CreateNewSettings(Path.Combine(_dir, "profile.xml"));
+			settings.ApiSettings.ApiURI = _server.ApiUri;
+			settings.ApiSettings.ApiKey = ScimStandIn.ApiKey;
+			var update = settings.UpdateSettings;
+			update.AddUsers = update.UpdateUsers = update.DisableUsers = update.DeleteDisabledUsers = true;
+			update.AddGroups = update.UpdateGroups = update.DisableGroups = true;
+			settings.Sources.AddRange(sources);
+			return settings;
+		}
+
+		private static SourceSettings ExcelSource(string path, ESourceMergeStrategy strategy = ESourceMergeStrategy.Conflict)
+		{
+			var source = SourceSettings.Create(EMelvimexLocalSyncSettingsType.Excel);
+			source.ExcelSyncSettings.ExcelFilePath = path;
+			source.SourceMergeStrategy = strategy;
+			return source;
+		}
+
+		private string WriteWorkbook(string name, string[][] users, string[][] groups)
+		{
+			var workbook = new XSSFWorkbook();
+			AddSheet(workbook, "Users", UserHeader, users);
+			if (groups.Any())
+			{
+				AddSheet(workbook, "Groups", GroupHeader, groups);
+			}
+			var path = Path.Combine(_dir, name);
+			using (var file = File.Create(path))
+			{
+				workbook.Write(file, false);
+			}
+			return path;
+		}
+
+		private static void AddSheet(XSSFWorkbook workbook, string name, string[] header, string[][] rows)
+		{
+			var sheet = workbook.CreateSheet(name);
+			foreach (var (cells, index) in new[] { header }.Concat(rows).Select((r, i) => (r, i)))
+			{
+				var row = sheet.CreateRow(index);
+				for (var i = 0; i < cells.Length; i++)
+				{
+					row.CreateCell(i).SetCellValue(cells[i]);
+				}
+			}
+		}
+
+		private string WriteCsv(string name, params string[] rows)
+		{
+			var path = Path.Combine(_dir, name);
+			File.WriteAllLines(path, new[] { string.Join(";", UserHeader) }.Concat(rows));
+			return path;
+		}
+	}
+}
