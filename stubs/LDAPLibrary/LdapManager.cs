@@ -1,27 +1,26 @@
 // Stand-in for LDAPLibrary (an LDAP client library): written from the Synctool worker's calls only.
-// It connects and searches over System.DirectoryServices.Protocols.
+// It connects, binds and searches with the LDAP client that Mono ships (Novell.Directory.Ldap).
 using System;
 using System.Collections.Generic;
 using System.DirectoryServices.Protocols;
 using System.Linq;
-using System.Net;
-using System.Security.Cryptography.X509Certificates;
 using LDAPLibrary.Enums;
 using LDAPLibrary.Interfarces;
+using Novell.Directory.Ldap;
+using LdapConnection = Novell.Directory.Ldap.LdapConnection;
 
 namespace LDAPLibrary
 {
     public class LdapManager : ILdapManager
     {
+        private const int DefaultPort = 389;
+
         private readonly ILdapUser _adminUser;
         private readonly LDAPAdminMode _adminMode;
         private readonly string _server;
         private readonly string _searchBaseDn;
-        private readonly AuthType _authType;
         private readonly bool _secureSocketLayer;
         private readonly bool _transportSocketLayer;
-        private readonly bool _clientCertificate;
-        private readonly string _clientCertificatePath;
         private readonly ILogger _logger;
         private readonly string _userObjectClass;
         private readonly string _matchFieldUsername;
@@ -29,6 +28,10 @@ namespace LDAPLibrary
         private readonly int _pageSize;
         private LdapConnection _connection;
 
+        /// <summary>
+        /// The authentication type and the client certificate are taken for the caller's sake: the
+        /// bind is a simple bind (over SSL or StartTLS when asked).
+        /// </summary>
         public LdapManager(ILdapUser adminUser, LDAPAdminMode adminMode, string server, string searchBaseDn, AuthType authType,
             bool secureSocketLayerFlag, bool transportSocketLayerFlag, bool clientCertificateFlag, string clientCertificatePath,
             ILogger logger, string userObjectClass, string matchFieldUsername, TimeSpan connectTimeout, int pageSize)
@@ -37,47 +40,35 @@ namespace LDAPLibrary
             _adminMode = adminMode;
             _server = server;
             _searchBaseDn = searchBaseDn;
-            _authType = authType;
             _secureSocketLayer = secureSocketLayerFlag;
             _transportSocketLayer = transportSocketLayerFlag;
-            _clientCertificate = clientCertificateFlag;
-            _clientCertificatePath = clientCertificatePath;
             _logger = logger;
             _userObjectClass = string.IsNullOrEmpty(userObjectClass) ? "*" : userObjectClass;
             _matchFieldUsername = string.IsNullOrEmpty(matchFieldUsername) ? "cn" : matchFieldUsername;
             _timeout = connectTimeout;
-            _pageSize = pageSize > 0 ? pageSize : 1000;
+            _pageSize = pageSize;
         }
 
+        /// <summary>"host:port" (or just "host") and the admin bind; false, with the reason logged, when either fails.</summary>
         public bool Connect()
         {
             try
             {
-                _connection = new LdapConnection(new LdapDirectoryIdentifier(_server), null, _authType) { Timeout = _timeout };
-                _connection.SessionOptions.ProtocolVersion = 3;
-                _connection.SessionOptions.SecureSocketLayer = _secureSocketLayer;
-                if (_clientCertificate && !string.IsNullOrEmpty(_clientCertificatePath))
-                {
-                    _connection.ClientCertificates.Add(new X509Certificate(_clientCertificatePath));
-                }
+                var separator = _server.LastIndexOf(':');
+                var host = separator > 0 ? _server.Substring(0, separator) : _server;
+                var port = separator > 0 && int.TryParse(_server.Substring(separator + 1), out var p) ? p : DefaultPort;
+
+                _connection = new LdapConnection { SecureSocketLayer = _secureSocketLayer };
+                _connection.Connect(host, port);
                 if (_transportSocketLayer)
                 {
-                    _connection.SessionOptions.StartTransportLayerSecurity(null);
+                    _connection.startTLS();
                 }
-
-                var password = (_adminUser as LdapUser)?.GetPassword();
-                switch (_adminMode)
+                if (_adminMode != LDAPAdminMode.Anonymous)
                 {
-                    case LDAPAdminMode.Anonymous:
-                        _connection.AuthType = AuthType.Anonymous;
-                        _connection.Bind();
-                        break;
-                    case LDAPAdminMode.NTLM:
-                        _connection.Bind(new NetworkCredential(_adminUser.GetUserSn(), password));
-                        break;
-                    default:
-                        _connection.Bind(new NetworkCredential(_adminUser.GetUserDn(), password));
-                        break;
+                    var password = (_adminUser as LdapUser)?.GetPassword() ?? "";
+                    var name = _adminMode == LDAPAdminMode.NTLM ? _adminUser.GetUserSn() : _adminUser.GetUserDn();
+                    _connection.Bind(LdapConnection.Ldap_V3, name, password);
                 }
                 _logger.Write(_logger.BuildLogMessage("Connected to " + _server, LdapState.LdapConnectionSuccess));
                 return true;
@@ -85,8 +76,7 @@ namespace LDAPLibrary
             catch (Exception ex)
             {
                 _logger.Write(_logger.BuildLogMessage(ex.Message, LdapState.LdapConnectionError));
-                _connection?.Dispose();
-                _connection = null;
+                Dispose();
                 return false;
             }
         }
@@ -94,7 +84,7 @@ namespace LDAPLibrary
         public bool SearchUsers(List<string> otherReturnedAttributes, IProgress<double> progress, out IList<ILdapUser> users)
             => SearchCustom(otherReturnedAttributes, $"(&(objectClass={_userObjectClass})({_matchFieldUsername}=*))", progress, out users);
 
-        /// <summary>Pages through every entry under the search base that matches the filter.</summary>
+        /// <summary>Every entry under the search base that matches the filter, with the asked attributes.</summary>
         public bool SearchCustom(List<string> otherReturnedAttributes, string searchFilter, IProgress<double> progress, out IList<ILdapUser> users)
         {
             users = new List<ILdapUser>();
@@ -105,23 +95,14 @@ namespace LDAPLibrary
             }
             try
             {
-                var request = new SearchRequest(_searchBaseDn, searchFilter, SearchScope.Subtree, otherReturnedAttributes?.ToArray());
-                var paging = new PageResultRequestControl(_pageSize);
-                request.Controls.Add(paging);
-                while (true)
+                var constraints = _connection.SearchConstraints;
+                constraints.MaxResults = 0;
+                constraints.BatchSize = _pageSize > 0 ? _pageSize : 1;
+                constraints.TimeLimit = (int)Math.Min(int.MaxValue, _timeout.TotalMilliseconds);
+                var results = _connection.Search(_searchBaseDn, LdapConnection.SCOPE_SUB, searchFilter, otherReturnedAttributes?.ToArray(), false, constraints);
+                while (results.hasMore())
                 {
-                    var response = (SearchResponse)_connection.SendRequest(request);
-                    foreach (SearchResultEntry entry in response.Entries)
-                    {
-                        users.Add(ToUser(entry));
-                    }
-                    progress?.Report(0.5);
-                    var pageResponse = response.Controls.OfType<PageResultResponseControl>().FirstOrDefault();
-                    if (pageResponse == null || pageResponse.Cookie == null || pageResponse.Cookie.Length == 0)
-                    {
-                        break;
-                    }
-                    paging.Cookie = pageResponse.Cookie;
+                    users.Add(ToUser(results.next()));
                 }
                 progress?.Report(1);
                 _logger.Write(_logger.BuildLogMessage($"Found {users.Count} entries", LdapState.LdapSearchUserSuccess));
@@ -134,20 +115,23 @@ namespace LDAPLibrary
             }
         }
 
-        private static ILdapUser ToUser(SearchResultEntry entry)
+        private static ILdapUser ToUser(LdapEntry entry)
         {
             var attributes = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
-            foreach (DirectoryAttribute attribute in entry.Attributes.Values)
+            foreach (LdapAttribute attribute in entry.getAttributeSet())
             {
-                attributes[attribute.Name] = attribute.GetValues(typeof(string)).Cast<string>().ToList();
+                attributes[attribute.Name] = attribute.StringValueArray.ToList();
             }
             string First(string name) => attributes.TryGetValue(name, out var values) ? values.FirstOrDefault() : null;
-            return new LdapUser(entry.DistinguishedName, First("cn"), First("sn"), attributes);
+            return new LdapUser(entry.DN, First("cn"), First("sn"), attributes);
         }
 
         public void Dispose()
         {
-            _connection?.Dispose();
+            if (_connection?.Connected == true)
+            {
+                _connection.Disconnect();
+            }
             _connection = null;
         }
     }
