@@ -202,8 +202,8 @@ namespace Melvimex.Synctool.Worker.Source.DataLoader.Exchange
 		}
 
 		/// <summary>
-		/// The boxes that hold a permission on the box (for a group: its members), looked up by
-		/// name in the mapping and cached for the run.
+		/// The boxes that hold a permission on the box or are its members, from every command the
+		/// settings enable, looked up by name in the mapping and cached for the run.
 		/// </summary>
 		private List<ExchangeMailBox> GetMailboxPermissions(ExchangeMailBox mailBox, ISyncProgress progress)
 		{
@@ -211,11 +211,14 @@ namespace Melvimex.Synctool.Worker.Source.DataLoader.Exchange
 			{
 				return cached;
 			}
-			var identity = mailBox.UserPrincipalName ?? mailBox.EmailAddress?.Original ?? mailBox.Name;
-			var names = mailBox.RecipientType != null && mailBox.RecipientType.Contains("Group")
-				? _commands.GetDistributionGroupMember(identity, progress)
-				: _commands.GetMailboxPermission(identity, progress);
-			var result = names.Items.WhereNotNull().Select(n => _userNameMapping.Get(n)).WhereNotNull().Distinct().ToList();
+			var settings = _source.ExchangeSettings;
+			var identity = mailBox.DistinguishedName ?? mailBox.EmailAddress?.Original ?? mailBox.Name;
+			var names = _commands.GetMailboxPermission(identity, progress).Items
+				.Concat(settings.GetADPermissionSendAs ? _commands.GetADPermissionSendAs(identity, progress).Items : new List<string>())
+				.Concat(settings.GetDistributionGroupMember ? _commands.GetDistributionGroupMember(identity, progress).Items : new List<string>())
+				.Concat(settings.GetADGroupMember ? _commands.GetADGroupMember(identity, progress).Items : new List<string>())
+				.Concat(settings.GetRecipient ? _commands.GetRecipient(identity, progress).Items : new List<string>());
+			var result = names.WhereNotNull().Select(n => _userNameMapping.Get(n)).WhereNotNull().Distinct().ToList();
 			_permissionCache[mailBox] = result;
 			return result;
 		}
