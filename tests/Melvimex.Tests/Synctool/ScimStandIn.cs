@@ -38,6 +38,9 @@ namespace Melvimex.Tests.Synctool
 		public Dictionary<string, JObject> Groups { get; } = new Dictionary<string, JObject>();
 		public List<string> Requests { get; } = new List<string>();
 
+		/// <summary>This many writes are answered 429 (Retry-After: 1) before any is done.</summary>
+		public int RateLimitedWrites { get; set; }
+
 		public IEnumerable<string> Writes => Requests.Where(r => !r.StartsWith("GET"));
 
 		public JObject User(string userName) => Users.Values.SingleOrDefault(u => (string)u["userName"] == userName);
@@ -100,6 +103,13 @@ namespace Melvimex.Tests.Synctool
 			if (request.Headers["Authorization"] != "Bearer " + ApiKey)
 			{
 				Respond(context, 401, new JObject());
+				return;
+			}
+			if (request.HttpMethod != "GET" && RateLimitedWrites > 0)
+			{
+				RateLimitedWrites--;
+				context.Response.AddHeader("Retry-After", "1");
+				Respond(context, 429, new JObject());
 				return;
 			}
 			switch (request.HttpMethod)

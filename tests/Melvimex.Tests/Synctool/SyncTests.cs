@@ -139,6 +139,34 @@ namespace Melvimex.Tests.Synctool
 		}
 
 		[Fact]
+		public async Task WrongApiKeyStopsTheSync()
+		{
+			_server.AddUser("bob@example.com", "Bob");
+			var path = WriteWorkbook("people.xlsx", new[] { new[] { "carol@example.com", "Carol", "k2", "", "yes" } }, new string[0][]);
+			var settings = NewProfile(ExcelSource(path));
+			settings.ApiSettings.ApiKey = "wrong-key";
+
+			var progress = await Sync(settings);
+
+			Assert.True(progress.HasFatalError);
+			Assert.Contains(progress.ErrorLog, e => e.EventId == EEventId.SCIMLoadUsersAuthorizationError);
+			Assert.Empty(_server.Writes);
+		}
+
+		[Fact]
+		public async Task RateLimitedWritesAreSentAgain()
+		{
+			_server.RateLimitedWrites = 2;
+			var path = WriteWorkbook("people.xlsx", new[] { new[] { "carol@example.com", "Carol", "k2", "", "yes" } }, new string[0][]);
+
+			var progress = await Sync(NewProfile(ExcelSource(path)));
+
+			Assert.False(progress.HasFatalError, Errors(progress));
+			Assert.Equal(3, _server.Writes.Count(r => r == "POST Users"));
+			Assert.NotNull(_server.User("carol@example.com"));
+		}
+
+		[Fact]
 		public async Task DomainFilterLeavesFilteredAccountsAlone()
 		{
 			_server.AddUser("bob@blocked.example", "Bob");
