@@ -1,12 +1,14 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading.Tasks;
 using Melvimex.Synctool.Worker;
 using Melvimex.Synctool.Worker.Common;
 using Melvimex.Synctool.Worker.Comparer;
 using Melvimex.Synctool.Worker.Loggers;
 using Melvimex.Synctool.Worker.Settings.Current;
+using Melvimex.Synctool.Worker.Source;
 using NPOI.XSSF.UserModel;
 using Xunit;
 
@@ -79,8 +81,11 @@ namespace Melvimex.Tests.Synctool
 		public async Task CsvSourceIsMergedWithExcelSource()
 		{
 			var excel = WriteWorkbook("first.xlsx", new[] { new[] { "alice@example.com", "Alice Excel", "k1", "", "yes" } }, new string[0][]);
-			var csv = WriteCsv("second.csv", "alice@example.com;Alice Csv;k1;;yes", "erin@example.com;Erin;k3;;yes");
-			var settings = NewProfile(ExcelSource(excel), ExcelSource(csv, ESourceMergeStrategy.KeepOld));
+			var csvSource = ExcelSource(Path.Combine(_dir, "second.csv"), ESourceMergeStrategy.KeepOld);
+			var settings = NewProfile(ExcelSource(excel), csvSource);
+			// The CSV starts from the example file the worker gives for users.
+			var header = _worker.CreateProcess(settings).CreateExampleSourceFile(csvSource, new SyncProgress(_logger, null), ESourceExampleType.UserCSV);
+			File.WriteAllLines(csvSource.ExcelSyncSettings.ExcelFilePath, new[] { Encoding.UTF8.GetString(header), "alice@example.com;Alice Csv;k1;;yes;;;;", "erin@example.com;Erin;k3;;yes;;;;" });
 
 			var progress = await Sync(settings);
 
