@@ -7,8 +7,8 @@ using PhoneNumber = Microsoft.SystemForCrossDomainIdentityManagement.PhoneNumber
 namespace Melvimex.Synctool.Worker.Target.Updater.SCIM
 {
     /// <summary>
-    /// Wraps a core enterprise user and adds the Melvimex extension fields; User must be set before
-    /// any wrapped property is read or written, or they throw.
+    /// Wraps a core enterprise user and adds the Melvimex extension fields; User starts as an
+    /// empty user, which the wrapped properties fill.
     /// </summary>
     public class ScimMelvimexUser : IJsonSerializable
     {
