@@ -97,10 +97,10 @@ namespace Melvimex.Synctool.Worker.Common
 			return this;
 		}
 
-		public FactorySteps AddStep<T>(double weight, SourceSettings source, Action<T, ISyncProgress> step, bool runWithError = false)
+		public FactorySteps AddStep<T>(double weight, SourceSettings source, Action<T, ISyncProgress> step, bool runWithError = false, bool shared = true)
 		{
 			var instance = GetOrCreate<T>(source);
-			base.AddStep(weight, p => step(instance, p), runWithError);
+			base.AddStep(weight, p => step(instance, p), runWithError, shared);
 			return this;
 		}
 

@@ -201,6 +201,28 @@ namespace Melvimex.Synctool.Worker.Source.DataLoader.Exchange
 			return result;
 		}
 
+		/// <summary>
+		/// The boxes that hold a permission on the box or are its members, from every command the
+		/// settings enable, looked up by name in the mapping and cached for the run.
+		/// </summary>
+		private List<ExchangeMailBox> GetMailboxPermissions(ExchangeMailBox mailBox, ISyncProgress progress)
+		{
+			if (_permissionCache.TryGetValue(mailBox, out var cached))
+			{
+				return cached;
+			}
+			var settings = _source.ExchangeSettings;
+			var identity = mailBox.DistinguishedName ?? mailBox.EmailAddress?.Original ?? mailBox.Name;
+			var names = _commands.GetMailboxPermission(identity, progress).Items
+				.Concat(settings.GetADPermissionSendAs ? _commands.GetADPermissionSendAs(identity, progress).Items : new List<string>())
+				.Concat(settings.GetDistributionGroupMember ? _commands.GetDistributionGroupMember(identity, progress).Items : new List<string>())
+				.Concat(settings.GetADGroupMember ? _commands.GetADGroupMember(identity, progress).Items : new List<string>())
+				.Concat(settings.GetRecipient ? _commands.GetRecipient(identity, progress).Items : new List<string>());
+			var result = names.WhereNotNull().Select(n => _userNameMapping.Get(n)).WhereNotNull().Distinct().ToList();
+			_permissionCache[mailBox] = result;
+			return result;
+		}
+
 		private List<ExchangeMailBox> GetSubMembers(ExchangeMailBox mailBox, ISyncProgress progress, HashSet<ExchangeMailBox> visited)
 		{
 			// Only universal distribution and security groups are expanded; any other box, shared

@@ -2,12 +2,13 @@ using System.Collections.Generic;
 using System.Linq;
 using Melvimex.Synctool.Worker.Common;
 using Microsoft.SystemForCrossDomainIdentityManagement;
+using PhoneNumber = Microsoft.SystemForCrossDomainIdentityManagement.PhoneNumber;
 
 namespace Melvimex.Synctool.Worker.Target.Updater.SCIM
 {
     /// <summary>
-    /// Wraps a core enterprise user and adds the Melvimex extension fields; User must be set before
-    /// any wrapped property is read or written, or they throw.
+    /// Wraps a core enterprise user and adds the Melvimex extension fields; User starts as an
+    /// empty user, which the wrapped properties fill.
     /// </summary>
     public class ScimMelvimexUser : IJsonSerializable
     {
@@ -49,7 +50,7 @@ namespace Melvimex.Synctool.Worker.Target.Updater.SCIM
 
         public string SsoAccountKey { get; set; }
 
-        public Core2EnterpriseUser User { get; set; }
+        public Core2EnterpriseUser User { get; set; } = new Core2EnterpriseUser();
 
         public string UserName
         {
