@@ -1,0 +1,741 @@
+// Stand-in for the product's backend: the REST API under /api/ that the add-in's API client (017) calls:
+// sign-in, sessions, profile, settings, contacts, drafts, conversations, files, shares, geo, version, log,
+// organization policy, connected services, search and the websocket ticket. All answers come from what
+// earlier requests stored here.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.WebSockets;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+using PhoneNumbers;
+
+namespace BackendStandIn
+{
+	/// <summary>A conversation: its participants, messages, and the share each participant reads it through.</summary>
+	public class Conversation
+	{
+		public string Id = Guid.NewGuid().ToString();
+		public string Subject;
+		public DateTime Created = DateTime.UtcNow;
+		public List<Account> Participants = new List<Account>();
+		public List<JObject> Messages = new List<JObject>();
+		public Dictionary<string, string> Shares = new Dictionary<string, string>();
+		public Dictionary<string, DateTime> ReadMarkers = new Dictionary<string, DateTime>();
+		public HashSet<string> Labels = new HashSet<string>();
+		public Dictionary<long, HashSet<string>> OpenedBy = new Dictionary<long, HashSet<string>>();
+	}
+
+	/// <summary>An uploaded file: what POST files_out announced and the bytes sent since.</summary>
+	public class StoredFile
+	{
+		public string Id = Guid.NewGuid().ToString();
+		public string Owner;
+		public string Name;
+		public long Size;
+		public string FileType;
+		public bool Inline;
+		public byte[] Content;
+		public SortedDictionary<int, byte[]> Parts = new SortedDictionary<int, byte[]>();
+	}
+
+	public partial class StandInServer
+	{
+		public const int PartSize = 5 * 1024 * 1024;
+		public readonly Dictionary<string, JObject> Drafts = new Dictionary<string, JObject>();
+		public readonly List<Conversation> Conversations = new List<Conversation>();
+		public readonly Dictionary<string, StoredFile> Files = new Dictionary<string, StoredFile>();
+		public readonly List<JObject> LogEntries = new List<JObject>();
+		private readonly Dictionary<string, (Account Account, DateTime Expiry)> _tickets = new Dictionary<string, (Account, DateTime)>();
+		private readonly List<(Account Account, WebSocket Socket)> _sockets = new List<(Account, WebSocket)>();
+		private JObject _expirationPolicy = new JObject { ["automaticScheduledExpiration"] = false, ["defaults"] = new JObject() };
+		private long _nextMessageId = 1;
+
+		private void MapApi()
+		{
+			// Sign-in
+			Map("POST", "api/authentication/login", Login, open: true);
+			Map("DELETE", "api/authentication/login", r => { Sessions.Remove(r.Session); return Resp.Empty(); });
+			Map("POST", "api/authentication/revoke", r =>
+			{
+				var token = r.Form["token"] ?? r.Json.Value<string>("token");
+				Sessions.RemoveAll(s => s.RefreshToken == token || s.AccessToken == token);
+				return Resp.Empty(200);
+			}, open: true);
+			Map("GET", "api/authentication/authorize", r => Resp.Json(new JObject { ["code"] = NewCode(r), ["state"] = r.Query["state"] }));
+			Map("POST", "api/authentication/authorize", r => Resp.Json(new JObject { ["code"] = NewCode(r), ["state"] = r.Json.Value<string>("state") }));
+			Map("POST", "api/authentication/password/change", ChangePassword);
+			Map("POST", "api/authentication/password/test", r =>
+			{
+				var password = r.Json.Value<string>("password") ?? "";
+				var score = Math.Min(4, password.Length / 4 + (password.Any(char.IsDigit) ? 1 : 0) - (password.All(char.IsLetter) ? 1 : 0));
+				return Resp.Json(new JObject { ["score"] = Math.Max(0, score), ["acceptable"] = score >= 2 });
+			}, open: true);
+			Map("GET", "api/authentication/multifactor", r => Resp.Json(new JArray()));
+			Map("GET", "api/authentication/login/support", r => Resp.Json(new JObject { ["password"] = true, ["sso"] = false }), open: true);
+
+			// Sessions
+			Map("GET", "api/sessions/current", r => Resp.Json(SessionJson(r.Session, r.Session)));
+			Map("GET", "api/sessions", r => Resp.Json(new JObject { ["items"] = new JArray(Sessions.Where(s => s.Account == r.User).Select(s => SessionJson(s, r.Session))) }));
+			Map("DELETE", "api/sessions/{session_uuid}", r =>
+				Sessions.RemoveAll(s => s.Account == r.User && s.Id == r.Arg("session_uuid")) > 0 ? Resp.Empty() : Resp.Error(404, "no such session"));
+
+			// Profile and settings
+			Map("GET", "api/profile", r => Resp.Json(r.User.Profile));
+			Map("POST", "api/profile", r => { Merge(r.User.Profile, r.Json, "fullName", "language", "nickName", "timezone", "absenceMessage", "holidayMessage", "phoneNumber"); return Resp.Json(r.User.Profile); });
+			Map("GET", "api/profile/progress", r => Resp.Json(new JObject
+			{
+				["hasName"] = !string.IsNullOrEmpty(r.User.Profile.Value<string>("fullName")),
+				["hasPhoneNumber"] = !string.IsNullOrEmpty(r.User.Profile.Value<string>("phoneNumber")),
+				["hasSentMessage"] = Conversations.Any(c => c.Messages.Any(m => m.Value<string>("sender") == r.User.Uuid)),
+			}));
+			Map("GET", "api/profile/{account_uuid}/aliases", r => Resp.Json(new JArray(Accounts.FirstOrDefault(a => a.Uuid == r.Arg("account_uuid"))?.Aliases.Select(a => new JObject { ["email"] = a }) ?? Enumerable.Empty<JObject>())));
+			Map("GET", "api/settings/user", r => Resp.Json(new JObject { ["settings"] = r.User.Settings }));
+			Map("PUT", "api/settings/user", r => { r.User.Settings.Merge(r.Json["settings"] as JObject ?? new JObject()); return Resp.Json(new JObject { ["settings"] = r.User.Settings }); });
+			Map("DELETE", "api/settings/user", r => { r.User.Settings = new JObject(); return Resp.Empty(); });
+
+			// Contacts
+			Map("GET", "api/contacts/personal", r => Resp.Json(Page(r.User.Contacts, r)));
+			Map("POST", "api/contacts/personal", r =>
+			{
+				var contact = r.Json;
+				contact["uuid"] = Guid.NewGuid().ToString();
+				r.User.Contacts.Add(contact);
+				return Resp.Json(contact, 201);
+			});
+			Map("GET", "api/contacts/personal/{contact_uuid}", r => PersonalContact(r, c => Resp.Json(c)));
+			Map("PUT", "api/contacts/personal/{contact_uuid}", r => PersonalContact(r, c => { c.Merge(r.Json); c["uuid"] = r.Arg("contact_uuid"); return Resp.Json(c); }));
+			Map("DELETE", "api/contacts/personal/{contact_uuid}", r => PersonalContact(r, c => { r.User.Contacts.Remove(c); return Resp.Empty(); }));
+			Map("GET", "api/contacts/organization", r => Resp.Json(Page(Accounts.Where(a => a.Password != null && OrgId(a.Email) == OrgId(r.User.Email)).Select(ContactJson).ToList(), r)));
+			Map("GET", "api/contacts/search", r => Resp.Json(Page(SearchContacts(r), r)));
+			Map("GET", "api/contacts/autocomplete", r => Resp.Json(new JObject { ["items"] = new JArray(SearchContacts(r)) }));
+			Map("GET", "api/contacts", r => Resp.Json(Page(SearchContacts(r), r)));
+			Map("GET", "api/contacts/{email_address}", r =>
+			{
+				var email = r.Arg("email_address").ToLowerInvariant();
+				var personal = r.User.Contacts.FirstOrDefault(c => string.Equals(c.Value<string>("email"), email, StringComparison.OrdinalIgnoreCase));
+				var account = Accounts.FirstOrDefault(a => a.Email == email);
+				if (personal == null && account == null) return Resp.Error(404, "unknown contact");
+				var json = account != null ? ContactJson(account) : new JObject { ["email"] = email };
+				if (personal != null) json.Merge(personal);
+				return Resp.Json(json);
+			});
+
+			// Drafts and sending
+			Map("GET", "api/drafts/{draft_uuid}", r => Drafts.TryGetValue(r.Arg("draft_uuid"), out var d) && d.Value<string>("owner") == r.User.Uuid ? Resp.Json(DraftJson(d)) : Resp.Error(404, "no such draft"));
+			Map("PUT", "api/drafts/{draft_uuid}", r =>
+			{
+				var draft = r.Json;
+				draft["id"] = r.Arg("draft_uuid");
+				draft["owner"] = r.User.Uuid;
+				draft["created"] = Drafts.TryGetValue(r.Arg("draft_uuid"), out var old) ? old["created"] : Iso(DateTime.UtcNow);
+				draft["modified"] = Iso(DateTime.UtcNow);
+				Drafts[r.Arg("draft_uuid")] = draft;
+				return Resp.Json(DraftJson(draft));
+			});
+			Map("DELETE", "api/drafts/{draft_uuid}", r => Drafts.Remove(r.Arg("draft_uuid")) ? Resp.Empty() : Resp.Error(404, "no such draft"));
+			Map("PUT", "api/drafts/validation", r => Resp.Json(Validation(r.Json["draft"] as JObject ?? r.Json)));
+			Map("POST", "api/drafts/metadata", r => DraftMetadata(r, null));
+			Map("POST", "api/drafts/finalize", r => SendNew(r));
+			Map("POST", "api/drafts/sent", r => SendNew(r));
+			Map("PUT", "api/conversations/{conversation_uuid}/draft/validation", r => InConversation(r, c => Resp.Json(Validation(r.Json["draft"] as JObject ?? r.Json))));
+			Map("POST", "api/conversations/{conversation_uuid}/draft/metadata", r => InConversation(r, c => DraftMetadata(r, c)));
+			Map("POST", "api/conversations/{conversation_uuid}/draft/finalize", r => InConversation(r, c =>
+			{
+				var check = Validation(r.Json["draft"] as JObject);
+				if (!check.Value<bool>("validDraft")) return Resp.Json(check, 409);
+				var message = AddMessage(c, r.User, (JObject)r.Json["draft"]);
+				return Resp.Json(new JObject { ["messageId"] = message["id"], ["message"] = MessageJson(c, message) });
+			}));
+
+			// Conversations
+			Map("GET", "api/conversations", r => Resp.Json(Page(Conversations.Where(c => c.Participants.Contains(r.User)).OrderByDescending(c => c.Messages.Last().Value<DateTime>("created")).Select(c => ConversationJson(c, r.User)).ToList(), r)));
+			Map("GET", "api/conversations/search", r => Resp.Json(Page(SearchConversations(r).Select(c => ConversationJson(c, r.User)).ToList(), r)));
+			Map("GET", "api/search", r => Resp.Json(new JObject
+			{
+				["conversations"] = new JArray(SearchConversations(r).Select(c => ConversationJson(c, r.User))),
+				["contacts"] = new JArray(SearchContacts(r)),
+			}));
+			Map("GET", "api/conversations/{conversation_uuid}", r => InConversation(r, c => Resp.Json(ConversationJson(c, r.User))));
+			Map("PATCH", "api/conversations/{conversation_uuid}", r => InConversation(r, c =>
+			{
+				var body = r.Json;
+				if (body["readMarker"] != null) c.ReadMarkers[r.User.Uuid] = body.Value<DateTime>("readMarker").ToUniversalTime();
+				if (body["labels"] is JArray labels) c.Labels = new HashSet<string>(labels.Values<string>());
+				return Resp.Json(ConversationJson(c, r.User));
+			}));
+			Map("DELETE", "api/conversations/{conversation_uuid}", r => InConversation(r, c => { c.Participants.Remove(r.User); return Resp.Empty(); }));
+			Map("GET", "api/conversations/{conversation_uuid}/messages", r => InConversation(r, c =>
+			{
+				foreach (var m in c.Messages) OpenedSet(c, m).Add(r.User.Uuid);
+				c.ReadMarkers[r.User.Uuid] = DateTime.UtcNow;
+				return Resp.Json(new JObject
+				{
+					["items"] = new JArray(c.Messages.Where(m => !m.Value<bool>("deleted")).Select(m => MessageJson(c, m))),
+					["events"] = new JArray(),
+					["pagination"] = new JObject { ["total"] = c.Messages.Count, ["page"] = 1, ["pages"] = 1 },
+				});
+			}));
+			Map("DELETE", "api/conversations/{conversation_uuid}/messages/{message_id}", r => InMessage(r, (c, m) =>
+			{
+				if (m.Value<string>("sender") != r.User.Uuid) return Resp.Error(403, "only the sender can revoke a message");
+				m["revoked"] = true;
+				return Resp.Empty();
+			}));
+			Map("POST", "api/conversations/{conversation_uuid}/messages/{message_id}/unrevoke", r => InMessage(r, (c, m) => { m["revoked"] = false; return Resp.Json(MessageJson(c, m)); }));
+			Map("POST", "api/conversations/{conversation_uuid}/messages/{message_id}/deliver/service", r => InMessage(r, (c, m) => Resp.Empty()));
+			Map("POST", "api/conversations/{conversation_uuid}/messages/{message_id}/deliver/self", r => InMessage(r, (c, m) => Resp.Empty()));
+			Map("GET", "api/conversations/{conversation_uuid}/messages/{message_id}/opened_by", r => InMessage(r, (c, m) =>
+			{
+				var recipients = ((JArray)m["recipientUuids"]).Values<string>().Select(u => Accounts.First(a => a.Uuid == u)).ToList();
+				var opened = OpenedSet(c, m);
+				return Resp.Json(new JObject
+				{
+					["openedBy"] = new JArray(recipients.Where(a => opened.Contains(a.Uuid)).Select(a => a.Email)),
+					["notYetOpenedBy"] = new JArray(recipients.Where(a => !opened.Contains(a.Uuid)).Select(a => a.Email)),
+					["quotedBy"] = new JArray(),
+					["bccRecipients"] = new JArray(),
+					["hardBouncedBy"] = new JArray(),
+					["softBouncedBy"] = new JArray(),
+				});
+			}));
+			Map("PUT", "api/conversations/{conversation_uuid}/messages/{message_id}/scheduled_expiration", r => InMessage(r, (c, m) => { m["scheduledExpiration"] = r.Json; return Resp.Json(r.Json); }));
+			Map("DELETE", "api/conversations/{conversation_uuid}/messages/{message_id}/scheduled_expiration", r => InMessage(r, (c, m) => { m["scheduledExpiration"] = null; return Resp.Empty(); }));
+			Map("GET", "api/conversations/{conversation_uuid}/messages/{message_id}/logs/download", r => InMessage(r, (c, m) => Resp.Json(new JObject { ["token"] = NewDownloadToken(r.User), ["tokenExpirySeconds"] = 300 })));
+			Map("GET", "api/conversations/{conversation_uuid}/messages/{message_id}/logs/download/content", r => InMessage(r, (c, m) =>
+			{
+				var opened = OpenedSet(c, m);
+				var log = new StringBuilder($"Message {m["id"]} in \"{c.Subject}\", sent {m["created"]}\n");
+				foreach (var uuid in ((JArray)m["recipientUuids"]).Values<string>())
+					log.AppendLine($"{Accounts.First(a => a.Uuid == uuid).Email}: {(opened.Contains(uuid) ? "opened" : "not yet opened")}");
+				return Resp.Bytes(Encoding.UTF8.GetBytes(log.ToString()), "text/plain");
+			}));
+
+			// Files out (uploads)
+			Map("POST", "api/files_out", r =>
+			{
+				var body = r.Json;
+				var file = new StoredFile { Owner = r.User.Uuid, Name = body.Value<string>("name"), Size = body.Value<long?>("size") ?? 0, FileType = body.Value<string>("fileType"), Inline = body.Value<bool?>("inline") ?? false };
+				Files[file.Id] = file;
+				return Resp.Json(FileJson(file), 201);
+			});
+			Map("GET", "api/files_out/{file_uuid}", r => OwnFile(r, f => Resp.Json(FileJson(f))));
+			Map("DELETE", "api/files_out/{file_uuid}", r => OwnFile(r, f => { Files.Remove(f.Id); return Resp.Empty(); }));
+			Map("POST", "api/files_out/{file_uuid}/content", r => OwnFile(r, f => { f.Content = r.Body; f.Size = r.Body.Length; return Resp.Json(FileJson(f)); }));
+			Map("PUT", "api/files_out/{file_uuid}/multipart", r => OwnFile(r, f =>
+			{
+				f.Parts.Clear();
+				return Resp.Json(new JObject { ["parts"] = Math.Max(1, (int)((f.Size + PartSize - 1) / PartSize)), ["partSize"] = PartSize });
+			}));
+			Map("PUT", "api/files_out/{file_uuid}/multipart/{part_id}", r => OwnFile(r, f => { f.Parts[int.Parse(r.Arg("part_id"))] = r.Body; return Resp.Empty(); }));
+			Map("POST", "api/files_out/{file_uuid}/multipart", r => OwnFile(r, f =>
+			{
+				var content = f.Parts.Values.SelectMany(p => p).ToArray();
+				if (content.Length != f.Size) return Resp.Error(400, $"parts hold {content.Length} bytes, file announced {f.Size}");
+				f.Content = content;
+				f.Parts.Clear();
+				return Resp.Json(FileJson(f));
+			}));
+
+			// Shares in (reading and downloading what was sent)
+			Map("GET", "api/shares_in/{in_share_uuid}", r => InShare(r, (c, a) => Resp.Json(ShareJson(c, a))));
+			Map("DELETE", "api/shares_in/{in_share_uuid}", r => InShare(r, (c, a) => { c.Participants.Remove(a); return Resp.Empty(); }));
+			Map("GET", "api/shares_in/{in_share_uuid}/grant", r => InShare(r, (c, a) => Resp.Json(new JObject { ["token"] = NewDownloadToken(a), ["tokenExpirySeconds"] = 300 })));
+			Map("POST", "api/shares_in/{in_share_uuid}/download", r => InShare(r, (c, a) => Resp.Json(new JObject { ["token"] = NewDownloadToken(a), ["tokenExpirySeconds"] = 300 })));
+			Map("GET", "api/shares_in/{in_share_uuid}/access_rights/{access_right_uuid}", r => InShare(r, (c, a) => Resp.Json(AccessRightJson(c, a))));
+			Map("POST", "api/shares_in/{in_share_uuid}/access_rights/{access_right_uuid}", r => InShare(r, (c, a) => Resp.Json(AccessRightJson(c, a))));
+			Map("PUT", "api/shares_in/{in_share_uuid}/access_rights/{access_right_uuid}", r => InShare(r, (c, a) => Resp.Json(AccessRightJson(c, a))));
+			Map("GET", "api/shares_in/{in_share_uuid}/files/{file_uuid}/download/content", r => InShare(r, (c, a) => SharedFile(c, r.Arg("file_uuid"), f => Resp.Bytes(f.Content ?? new byte[0], f.FileType ?? "application/octet-stream"))));
+			Map("GET", "api/shares_in/{in_share_uuid}/files/{file_uuid}/opened_by", r => InShare(r, (c, a) => SharedFile(c, r.Arg("file_uuid"), f => Resp.Json(new JObject
+			{
+				["openedBy"] = new JArray(c.Participants.Where(p => c.Messages.Any(m => OpenedSet(c, m).Contains(p.Uuid))).Select(p => p.Email)),
+			}))));
+			Map("GET", "api/files/{file_uuid}/download/content", r =>
+			{
+				var conversation = Conversations.FirstOrDefault(c => c.Participants.Contains(r.User) && c.Messages.Any(m => ((JArray)m["fileIds"]).Values<string>().Contains(r.Arg("file_uuid"))));
+				return conversation == null ? Resp.Error(404, "no such file") : SharedFile(conversation, r.Arg("file_uuid"), f => Resp.Bytes(f.Content ?? new byte[0], f.FileType ?? "application/octet-stream"));
+			});
+			Map("GET", "api/handle_public_link/{public_link_uuid}", r =>
+			{
+				var conversation = Conversations.FirstOrDefault(c => c.Shares.ContainsValue(r.Arg("public_link_uuid")));
+				if (conversation == null) return Resp.Error(404, "unknown link");
+				var account = Accounts.First(a => conversation.Shares.TryGetValue(a.Uuid, out var s) && s == r.Arg("public_link_uuid"));
+				return Resp.Json(new JObject { ["conversationId"] = conversation.Id, ["shareId"] = r.Arg("public_link_uuid"), ["email"] = account.Email, ["registered"] = account.Password != null });
+			}, open: true);
+
+			// Geo
+			Map("PUT", "api/geo/phonenumbers/validate", ValidatePhoneNumber, open: true);
+			Map("GET", "api/geo/phonenumbers", ValidatePhoneNumber, open: true);
+			Map("GET", "api/geo/countries/current_by_ip", r => Resp.Json(new JObject { ["region"] = CountryOf(r) }), open: true);
+			Map("GET", "api/geo/countries", r => Resp.Json(new JArray(PhoneNumberUtil.GetInstance().GetSupportedRegions().OrderBy(x => x).Select(region => new JObject
+			{
+				["region"] = region,
+				["callingCode"] = PhoneNumberUtil.GetInstance().GetCountryCodeForRegion(region),
+			}))), open: true);
+
+			// Version, log, organization, connected services, websocket ticket
+			Map("GET", "api/version", r => Resp.Json(new JObject
+			{
+				["backendVersion"] = typeof(StandInServer).Assembly.GetName().Version.ToString(3),
+				["backendSha"] = "stand-in",
+				["apiVersion"] = "1",
+			}), open: true);
+			Map("POST", "api/log", r => { var entry = r.Json; entry["received"] = Iso(DateTime.UtcNow); LogEntries.Add(entry); return Resp.Empty(); }, open: true);
+			Map("GET", "api/organization/message_expiration_policy", r => Resp.Json(_expirationPolicy));
+			Map("PUT", "api/organization/message_expiration_policy", r => { _expirationPolicy = r.Json; return Resp.Json(_expirationPolicy); });
+			Map("GET", "api/connected_services/organization", r => Resp.Json(new JArray(ConnectedServices(r.User))));
+			Map("GET", "api/connected_services/user", r => Resp.Json(new JArray(ConnectedServices(r.User))));
+			Map("POST", "api/ws", r =>
+			{
+				var ticket = Guid.NewGuid().ToString("N");
+				_tickets[ticket] = (r.User, DateTime.UtcNow.AddSeconds(60));
+				return Resp.Json(new JObject { ["token"] = ticket, ["tokenExpirySeconds"] = 60 });
+			});
+		}
+
+		private Resp Login(Req r)
+		{
+			var form = r.Form;
+			Session session;
+			switch (form["grant_type"])
+			{
+				case "password":
+					var account = Accounts.FirstOrDefault(a => a.Password != null && a.Email == (form["username"] ?? "").Trim().ToLowerInvariant());
+					if (account == null || account.Password != form["password"])
+						return Resp.Json(new JObject { ["error"] = "invalid_grant", ["error_description"] = "wrong username or password" }, 400);
+					session = new Session { Account = account, UserAgent = r.Headers?["User-Agent"], RemoteAddress = r.RemoteAddress };
+					Sessions.Add(session);
+					break;
+				case "refresh_token":
+					session = Sessions.FirstOrDefault(s => s.RefreshToken == form["refresh_token"]);
+					if (session == null)
+						return Resp.Json(new JObject { ["error"] = "invalid_grant", ["error_description"] = "unknown refresh token" }, 400);
+					session.AccessToken = Guid.NewGuid().ToString("N");
+					break;
+				case "authorization_code":
+					var code = _codes.FirstOrDefault(c => c.Key == form["code"]);
+					if (code.Value == null)
+						return Resp.Json(new JObject { ["error"] = "invalid_grant", ["error_description"] = "unknown code" }, 400);
+					_codes.Remove(code.Key);
+					session = new Session { Account = code.Value, UserAgent = r.Headers?["User-Agent"], RemoteAddress = r.RemoteAddress };
+					Sessions.Add(session);
+					break;
+				default:
+					return Resp.Json(new JObject { ["error"] = "unsupported_grant_type" }, 400);
+			}
+			session.AccessExpiry = DateTime.UtcNow.AddSeconds(AccessSeconds);
+			return Resp.Json(new JObject
+			{
+				["access_token"] = session.AccessToken,
+				["refresh_token"] = session.RefreshToken,
+				["token_type"] = "bearer",
+				["expires_in"] = AccessSeconds,
+				["accountId"] = session.Account.Uuid,
+				["sessionId"] = session.Id,
+				["username"] = session.Account.Email,
+				["scope"] = form["scope"] ?? "user",
+				["mfa_required"] = false,
+			});
+		}
+
+		private readonly Dictionary<string, Account> _codes = new Dictionary<string, Account>();
+		private readonly Dictionary<string, Account> _downloadTokens = new Dictionary<string, Account>();
+
+		private string NewCode(Req r)
+		{
+			var code = Guid.NewGuid().ToString("N");
+			_codes[code] = r.User;
+			return code;
+		}
+
+		private string NewDownloadToken(Account account)
+		{
+			var token = Guid.NewGuid().ToString("N");
+			_downloadTokens[token] = account;
+			return token;
+		}
+
+		private Resp ChangePassword(Req r)
+		{
+			var body = r.Json;
+			if (body.Value<string>("oldPassword") != r.User.Password)
+				return Resp.Error(400, "old password is wrong");
+			var next = body.Value<string>("newPassword");
+			if (string.IsNullOrEmpty(next) || next.Length < 8)
+				return Resp.Error(400, "new password must have at least 8 characters");
+			r.User.Password = next;
+			// Other sign-ins of this account end; the one that changed the password stays.
+			Sessions.RemoveAll(s => s.Account == r.User && s != r.Session);
+			return Resp.Empty();
+		}
+
+		private static JObject SessionJson(Session s, Session current) => new JObject
+		{
+			["id"] = s.Id,
+			["created"] = Iso(s.Created),
+			["accessExpiry"] = Iso(s.AccessExpiry),
+			["refreshExpiry"] = Iso(s.Created.AddDays(30)),
+			["isCurrent"] = s == current,
+			["mfaRequired"] = false,
+			["remoteAddress"] = s.RemoteAddress,
+			["userAgent"] = s.UserAgent,
+		};
+
+		private static void Merge(JObject target, JObject source, params string[] fields)
+		{
+			foreach (var field in fields)
+				if (source.TryGetValue(field, out var value))
+					target[field] = value;
+		}
+
+		private static JObject Page(IList<JObject> items, Req r)
+		{
+			var perPage = int.TryParse(r.Query["per_page"], out var pp) && pp > 0 ? pp : 50;
+			var page = int.TryParse(r.Query["page"], out var p) && p > 0 ? p : 1;
+			return new JObject
+			{
+				["items"] = new JArray(items.Skip((page - 1) * perPage).Take(perPage)),
+				["pagination"] = new JObject { ["page"] = page, ["perPage"] = perPage, ["total"] = items.Count, ["pages"] = Math.Max(1, (items.Count + perPage - 1) / perPage) },
+			};
+		}
+
+		private JObject ContactJson(Account a) => new JObject
+		{
+			["uuid"] = a.Uuid,
+			["email"] = a.Email,
+			["fullName"] = a.Profile["fullName"],
+			["phoneNumber"] = a.Profile["phoneNumber"],
+			["registered"] = a.Password != null,
+			["organizationName"] = a.Profile["organizationName"],
+		};
+
+		private Resp PersonalContact(Req r, Func<JObject, Resp> action)
+		{
+			var contact = r.User.Contacts.FirstOrDefault(c => c.Value<string>("uuid") == r.Arg("contact_uuid"));
+			return contact == null ? Resp.Error(404, "no such contact") : action(contact);
+		}
+
+		private List<JObject> SearchContacts(Req r)
+		{
+			var term = (r.Query["query"] ?? r.Query["q"] ?? r.Query["search"] ?? "").Trim().ToLowerInvariant();
+			bool Hit(JToken c) => c.Value<string>("email")?.ToLowerInvariant().Contains(term) == true || c.Value<string>("fullName")?.ToLowerInvariant().Contains(term) == true;
+			var known = Conversations.Where(c => c.Participants.Contains(r.User)).SelectMany(c => c.Participants).Where(a => a != r.User).Distinct().Select(ContactJson);
+			return r.User.Contacts.Concat(known).Where(Hit).GroupBy(c => c.Value<string>("email")).Select(g => g.First()).ToList();
+		}
+
+		private IEnumerable<Conversation> SearchConversations(Req r)
+		{
+			var term = (r.Query["query"] ?? r.Query["q"] ?? r.Query["search"] ?? "").Trim();
+			return Conversations.Where(c => c.Participants.Contains(r.User) &&
+				(c.Subject?.IndexOf(term, StringComparison.OrdinalIgnoreCase) >= 0 || c.Messages.Any(m => m.Value<string>("body")?.IndexOf(term, StringComparison.OrdinalIgnoreCase) >= 0)));
+		}
+
+		private static JObject DraftJson(JObject draft)
+		{
+			var json = (JObject)draft.DeepClone();
+			json.Remove("owner");
+			return json;
+		}
+
+		/// <summary>The rules a draft must meet before it can be sent: recipients with an address, and files that were uploaded.</summary>
+		private JObject Validation(JObject draft)
+		{
+			var violations = new JArray();
+			var recipients = draft?["recipients"] as JArray ?? new JArray();
+			if (recipients.Count == 0)
+				violations.Add(new JObject { ["type"] = "NO_RECIPIENTS", ["level"] = "error" });
+			foreach (var recipient in recipients)
+			{
+				var email = recipient.Value<string>("email");
+				if (string.IsNullOrWhiteSpace(email) || !System.Text.RegularExpressions.Regex.IsMatch(email, @"^[^@\s]+@[^@\s]+\.[^@\s]+$"))
+					violations.Add(new JObject { ["type"] = "INVALID_EMAIL", ["level"] = "error", ["value"] = email });
+			}
+			foreach (var id in (draft?["files"] as JArray ?? new JArray()).Values<string>())
+				if (!Files.TryGetValue(id, out var file) || file.Content == null)
+					violations.Add(new JObject { ["type"] = "FILE_NOT_UPLOADED", ["level"] = "error", ["value"] = id });
+			return new JObject { ["validDraft"] = violations.Count == 0, ["violations"] = violations, ["classifications"] = new JArray() };
+		}
+
+		private Resp DraftMetadata(Req r, Conversation conversation)
+		{
+			var draft = r.Json["draft"] as JObject ?? new JObject();
+			var check = Validation(draft);
+			if (!check.Value<bool>("validDraft")) return Resp.Json(check, 409);
+			var recipients = (draft["recipients"] as JArray ?? new JArray()).Select(x => x.Value<string>("email").ToLowerInvariant()).ToList();
+			var files = (draft["files"] as JArray ?? new JArray()).Values<string>().Select(id => Files[id]).ToList();
+			return Resp.Json(new JObject
+			{
+				["conversationId"] = conversation?.Id,
+				["metadata"] = new JObject
+				{
+					["recipientCount"] = recipients.Count,
+					["newRecipients"] = new JArray(recipients.Where(e => conversation == null || conversation.Participants.All(p => p.Email != e))),
+					["guestRecipients"] = new JArray(recipients.Where(e => Accounts.FirstOrDefault(a => a.Email == e)?.Password == null)),
+					["fileCount"] = files.Count,
+					["totalFileSize"] = files.Sum(f => f.Size),
+				},
+			});
+		}
+
+		/// <summary>Sends a draft as the first message of a new conversation.</summary>
+		private Resp SendNew(Req r)
+		{
+			var draft = r.Json["draft"] as JObject;
+			var check = Validation(draft);
+			if (!check.Value<bool>("validDraft")) return Resp.Json(check, 409);
+			var conversation = new Conversation { Subject = draft.Value<string>("subject") };
+			conversation.Participants.Add(r.User);
+			Conversations.Add(conversation);
+			AddMessage(conversation, r.User, draft);
+			var draftId = draft.Value<string>("id");
+			if (draftId != null) Drafts.Remove(draftId);
+			return Resp.Json(new JObject { ["conversation"] = ConversationJson(conversation, r.User) });
+		}
+
+		/// <summary>Adds a draft as a message: its recipients join the conversation, each gets a share, and open websockets hear of it.</summary>
+		private JObject AddMessage(Conversation conversation, Account sender, JObject draft)
+		{
+			var recipients = new List<Account>();
+			foreach (var recipient in draft["recipients"] as JArray ?? new JArray())
+			{
+				var account = AccountFor(recipient.Value<string>("email"));
+				if (account.Profile.Value<string>("fullName") == account.Email.Split('@')[0] && !string.IsNullOrEmpty(recipient.Value<string>("fullName")))
+					account.Profile["fullName"] = recipient.Value<string>("fullName");
+				if (!recipients.Contains(account) && account != sender) recipients.Add(account);
+				if (!conversation.Participants.Contains(account)) conversation.Participants.Add(account);
+			}
+			foreach (var participant in conversation.Participants)
+				if (!conversation.Shares.ContainsKey(participant.Uuid))
+					conversation.Shares[participant.Uuid] = Guid.NewGuid().ToString();
+			var message = new JObject
+			{
+				["id"] = _nextMessageId++,
+				["body"] = draft.Value<string>("body"),
+				["contentType"] = draft.Value<string>("contentType") ?? "text/html",
+				["created"] = Iso(DateTime.UtcNow),
+				["sender"] = sender.Uuid,
+				["recipientUuids"] = new JArray(recipients.Select(a => a.Uuid)),
+				["bccUuids"] = new JArray((draft["recipients"] as JArray ?? new JArray()).Where(x => string.Equals(x.Value<string>("recipientType"), "bcc", StringComparison.OrdinalIgnoreCase)).Select(x => AccountFor(x.Value<string>("email")).Uuid)),
+				["fileIds"] = new JArray((draft["files"] as JArray ?? new JArray()).Values<string>()),
+				["revoked"] = false,
+				["deleted"] = false,
+				["scheduledExpiration"] = draft["scheduledExpiration"],
+			};
+			conversation.Messages.Add(message);
+			OpenedSet(conversation, message).Add(sender.Uuid);
+			Notify(conversation, message);
+			return message;
+		}
+
+		private HashSet<string> OpenedSet(Conversation c, JObject m)
+		{
+			var id = m.Value<long>("id");
+			if (!c.OpenedBy.TryGetValue(id, out var set)) c.OpenedBy[id] = set = new HashSet<string>();
+			return set;
+		}
+
+		private JObject ParticipantJson(Conversation c, Account a) => new JObject
+		{
+			["uuid"] = a.Uuid,
+			["email"] = a.Email,
+			["fullName"] = a.Profile["fullName"],
+			["picture"] = a.Profile["picture"],
+			["active"] = c.Participants.Contains(a),
+			["removable"] = false,
+			["accessRight"] = a.Password != null ? "registered" : "guest",
+		};
+
+		private JObject MessageJson(Conversation c, JObject m)
+		{
+			var sender = Accounts.First(a => a.Uuid == m.Value<string>("sender"));
+			var recipients = ((JArray)m["recipientUuids"]).Values<string>().Select(u => Accounts.First(a => a.Uuid == u)).ToList();
+			var revoked = m.Value<bool>("revoked");
+			return new JObject
+			{
+				["id"] = m["id"],
+				["body"] = revoked ? null : m["body"],
+				["contentType"] = m["contentType"],
+				["created"] = m["created"],
+				["sender"] = sender.Uuid,
+				["participant"] = ParticipantJson(c, sender),
+				["recipients"] = new JArray(recipients.Select(a => ParticipantJson(c, a))),
+				["bcc"] = ((JArray)m["bccUuids"]).Count > 0,
+				["files"] = revoked ? new JArray() : new JArray(((JArray)m["fileIds"]).Values<string>().Where(Files.ContainsKey).Select(id => FileJson(Files[id]))),
+				["openedBy"] = OpenedSet(c, m).Count(u => u != sender.Uuid),
+				["softBouncedBy"] = 0,
+				["hardBouncedBy"] = 0,
+				["revoked"] = revoked,
+				["deleted"] = m["deleted"],
+				["scheduledExpiration"] = m["scheduledExpiration"],
+			};
+		}
+
+		private JObject ConversationJson(Conversation c, Account viewer)
+		{
+			var read = c.ReadMarkers.TryGetValue(viewer.Uuid, out var marker) ? marker : DateTime.MinValue;
+			var visible = c.Messages.Where(m => !m.Value<bool>("deleted")).ToList();
+			return new JObject
+			{
+				["id"] = c.Id,
+				["subject"] = c.Subject,
+				["created"] = Iso(c.Created),
+				["lastMessage"] = visible.LastOrDefault()?["created"] ?? Iso(c.Created),
+				["readMarker"] = read == DateTime.MinValue ? Iso(c.Created) : Iso(read),
+				["labels"] = new JArray(c.Labels),
+				["share"] = c.Shares.TryGetValue(viewer.Uuid, out var share) ? share : null,
+				["specialId"] = null,
+				["participants"] = new JArray(c.Participants.Select(a => ParticipantJson(c, a))),
+				["counters"] = new JObject
+				{
+					["messages"] = visible.Count,
+					["files"] = visible.Sum(m => ((JArray)m["fileIds"]).Count),
+					["unread"] = visible.Count(m => m.Value<DateTime>("created").ToUniversalTime() > read && m.Value<string>("sender") != viewer.Uuid),
+				},
+			};
+		}
+
+		private Resp InConversation(Req r, Func<Conversation, Resp> action)
+		{
+			var conversation = Conversations.FirstOrDefault(c => c.Id == r.Arg("conversation_uuid"));
+			if (conversation == null) return Resp.Error(404, "no such conversation");
+			if (!conversation.Participants.Contains(r.User)) return Resp.Error(403, "not a participant");
+			return action(conversation);
+		}
+
+		private Resp InMessage(Req r, Func<Conversation, JObject, Resp> action) => InConversation(r, c =>
+		{
+			var message = c.Messages.FirstOrDefault(m => m.Value<string>("id") == r.Arg("message_id"));
+			return message == null ? Resp.Error(404, "no such message") : action(c, message);
+		});
+
+		private JObject FileJson(StoredFile f) => new JObject
+		{
+			["id"] = f.Id,
+			["name"] = f.Name,
+			["size"] = f.Size,
+			["fileType"] = f.FileType,
+			["inline"] = f.Inline,
+			["empty"] = f.Size == 0,
+			["downloadable"] = f.Content != null,
+			["transformed"] = false,
+			["downloadUrl"] = f.Content != null ? $"{BaseUrl}api/files/{f.Id}/download/content" : null,
+		};
+
+		private Resp OwnFile(Req r, Func<StoredFile, Resp> action) =>
+			Files.TryGetValue(r.Arg("file_uuid"), out var file) && file.Owner == r.User.Uuid ? action(file) : Resp.Error(404, "no such file");
+
+		private Resp InShare(Req r, Func<Conversation, Account, Resp> action)
+		{
+			var id = r.Arg("in_share_uuid");
+			var conversation = Conversations.FirstOrDefault(c => c.Shares.TryGetValue(r.User.Uuid, out var s) && s == id);
+			if (conversation == null) return Resp.Error(404, "no such share");
+			if (conversation.Messages.All(m => m.Value<bool>("revoked")))
+				return Resp.Json(new JObject { ["reason"] = "REVOKED" }, 403);
+			return action(conversation, r.User);
+		}
+
+		private JObject ShareJson(Conversation c, Account a) => new JObject
+		{
+			["id"] = c.Shares[a.Uuid],
+			["conversationId"] = c.Id,
+			["conversationCreatorAccountUuid"] = c.Messages.First().Value<string>("sender"),
+			["opened"] = c.Messages.Any(m => OpenedSet(c, m).Contains(a.Uuid)),
+			["revoked"] = c.Messages.All(m => m.Value<bool>("revoked")),
+			["allowDevicesToRemember"] = false,
+			["accessRights"] = new JArray(AccessRightJson(c, a)),
+		};
+
+		private JObject AccessRightJson(Conversation c, Account a) => new JObject
+		{
+			["id"] = c.Shares[a.Uuid],
+			["type"] = a.Password != null ? "registered" : "email",
+			["email"] = a.Email,
+			["granted"] = true,
+		};
+
+		private Resp SharedFile(Conversation c, string fileId, Func<StoredFile, Resp> action)
+		{
+			var inConversation = c.Messages.Any(m => !m.Value<bool>("revoked") && ((JArray)m["fileIds"]).Values<string>().Contains(fileId));
+			return inConversation && Files.TryGetValue(fileId, out var file) ? action(file) : Resp.Error(404, "no such file in this share");
+		}
+
+		private Resp ValidatePhoneNumber(Req r)
+		{
+			var body = r.Method == "GET" ? new JObject { ["phoneNumber"] = r.Query["phone_number"] ?? r.Query["phoneNumber"], ["defaultRegion"] = r.Query["default_region"] ?? r.Query["defaultRegion"] } : r.Json;
+			var util = PhoneNumberUtil.GetInstance();
+			try
+			{
+				var number = util.Parse(body.Value<string>("phoneNumber") ?? "", body.Value<string>("defaultRegion") ?? CountryOf(r));
+				if (!util.IsValidNumber(number)) return Resp.Error(400, "invalid phone number");
+				var type = util.GetNumberType(number);
+				return Resp.Json(new JObject
+				{
+					["countryCode"] = number.CountryCode,
+					["nationalNumber"] = number.NationalNumber,
+					["formattedNumber"] = util.Format(number, PhoneNumberFormat.E164),
+					["region"] = util.GetRegionCodeForNumber(number),
+					["numberType"] = type.ToString(),
+					["canReceiveSms"] = type == PhoneNumberType.MOBILE || type == PhoneNumberType.FIXED_LINE_OR_MOBILE,
+					["canReceiveVoice"] = type != PhoneNumberType.PAGER && type != PhoneNumberType.UNKNOWN,
+				});
+			}
+			catch (NumberParseException ex)
+			{
+				return Resp.Error(400, ex.Message);
+			}
+		}
+
+		/// <summary>Loopback has no country: the stand-in answers with the one it was started with (--country), or the Accept-Language region.</summary>
+		private string CountryOf(Req r)
+		{
+			var language = r.Headers?["Accept-Language"] ?? "";
+			var dash = language.IndexOf('-');
+			return dash > 0 && language.Length >= dash + 3 ? language.Substring(dash + 1, 2).ToUpperInvariant() : _options.Country;
+		}
+
+		private IEnumerable<JObject> ConnectedServices(Account account) =>
+			(account.Settings["connectedServices"] as JArray ?? new JArray()).OfType<JObject>();
+
+		private void ServeWebSocket(System.Net.HttpListenerContext context)
+		{
+			var ticket = context.Request.QueryString["token"] ?? context.Request.Url.AbsolutePath.TrimEnd('/').Split('/').Last();
+			Account account;
+			lock (_lock)
+			{
+				if (!_tickets.TryGetValue(ticket, out var entry) || entry.Expiry < DateTime.UtcNow)
+				{
+					context.Response.StatusCode = 401;
+					context.Response.Close();
+					return;
+				}
+				_tickets.Remove(ticket);
+				account = entry.Account;
+			}
+			var socket = context.AcceptWebSocketAsync(null).Result.WebSocket;
+			lock (_lock) _sockets.Add((account, socket));
+			var buffer = new byte[4096];
+			try
+			{
+				while (socket.State == WebSocketState.Open)
+				{
+					var received = socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None).Result;
+					if (received.MessageType == WebSocketMessageType.Close) break;
+				}
+			}
+			catch (Exception) { }
+			lock (_lock) _sockets.RemoveAll(s => s.Socket == socket);
+		}
+
+		/// <summary>Tells each participant's open websocket that the conversation has a new message.</summary>
+		private void Notify(Conversation conversation, JObject message)
+		{
+			foreach (var (account, socket) in _sockets.Where(s => conversation.Participants.Contains(s.Account)).ToList())
+			{
+				var text = new JObject { ["type"] = "conversation.message.new", ["conversationId"] = conversation.Id, ["messageId"] = message["id"] }.ToString(Newtonsoft.Json.Formatting.None);
+				try { socket.SendAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes(text)), WebSocketMessageType.Text, true, CancellationToken.None); }
+				catch (Exception) { }
+			}
+		}
+	}
+}
