@@ -5,9 +5,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.WebSockets;
+using System.IO;
 using System.Text;
-using System.Threading;
 using Newtonsoft.Json.Linq;
 using PhoneNumbers;
 
@@ -48,7 +47,7 @@ namespace BackendStandIn
 		public readonly Dictionary<string, StoredFile> Files = new Dictionary<string, StoredFile>();
 		public readonly List<JObject> LogEntries = new List<JObject>();
 		private readonly Dictionary<string, (Account Account, DateTime Expiry)> _tickets = new Dictionary<string, (Account, DateTime)>();
-		private readonly List<(Account Account, WebSocket Socket)> _sockets = new List<(Account, WebSocket)>();
+		private readonly List<(HashSet<Account> Accounts, Stream Stream)> _sockets = new List<(HashSet<Account>, Stream)>();
 		private JObject _expirationPolicy = new JObject { ["automaticScheduledExpiration"] = false, ["defaults"] = new JObject() };
 		private long _nextMessageId = 1;
 
@@ -697,45 +696,96 @@ namespace BackendStandIn
 		private IEnumerable<JObject> ConnectedServices(Account account) =>
 			(account.Settings["connectedServices"] as JArray ?? new JArray()).OfType<JObject>();
 
-		private void ServeWebSocket(System.Net.HttpListenerContext context)
+		/// <summary>
+		/// The websocket at ws://localhost:PORT/api/ws/TICKET (the ticket from POST ws). The client subscribes more
+		/// accounts with {"type":"Subscribe","accountToken":ACCESS_TOKEN}, pings with {"type":"Ping"}, and is told
+		/// {"type":"TriggerPoll","data":{"conversationUuid":...}} when a conversation of its accounts gets a message.
+		/// </summary>
+		private void ServeWebSocket(Stream stream, string path, System.Collections.Specialized.NameValueCollection headers)
 		{
-			var ticket = context.Request.QueryString["token"] ?? context.Request.Url.AbsolutePath.TrimEnd('/').Split('/').Last();
-			Account account;
+			var ticket = path.TrimEnd('/').Split('/').Last();
+			var subscribed = new HashSet<Account>();
 			lock (_lock)
 			{
-				if (!_tickets.TryGetValue(ticket, out var entry) || entry.Expiry < DateTime.UtcNow)
+				if (!path.TrimStart('/').StartsWith("api/ws/") || !_tickets.TryGetValue(ticket, out var entry) || entry.Expiry < DateTime.UtcNow)
 				{
-					context.Response.StatusCode = 401;
-					context.Response.Close();
+					Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 401 Unauthorized\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"));
 					return;
 				}
 				_tickets.Remove(ticket);
-				account = entry.Account;
+				subscribed.Add(entry.Account);
 			}
-			var socket = context.AcceptWebSocketAsync(null).Result.WebSocket;
-			lock (_lock) _sockets.Add((account, socket));
-			var buffer = new byte[4096];
+			string accept;
+			using (var sha1 = System.Security.Cryptography.SHA1.Create())
+				accept = Convert.ToBase64String(sha1.ComputeHash(Encoding.ASCII.GetBytes(headers["Sec-WebSocket-Key"] + "258EAFA5-E914-47DA-95CA-C5AB0DC85B11")));
+			Write(stream, Encoding.ASCII.GetBytes($"HTTP/1.1 101 Switching Protocols\r\nUpgrade: websocket\r\nConnection: Upgrade\r\nSec-WebSocket-Accept: {accept}\r\n\r\n"));
+			lock (_lock) _sockets.Add((subscribed, stream));
 			try
 			{
-				while (socket.State == WebSocketState.Open)
+				while (_running)
 				{
-					var received = socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None).Result;
-					if (received.MessageType == WebSocketMessageType.Close) break;
+					var (opcode, payload) = ReadFrame(stream);
+					if (opcode == 8) { SendFrame(stream, 8, payload); break; }
+					if (opcode == 9) { SendFrame(stream, 10, payload); continue; }
+					if (opcode != 1) continue;
+					JObject message;
+					try { message = JObject.Parse(Encoding.UTF8.GetString(payload)); }
+					catch (Newtonsoft.Json.JsonException) { continue; }
+					lock (_lock)
+					{
+						switch (message.Value<string>("type"))
+						{
+							case "Subscribe":
+								var session = Sessions.FirstOrDefault(s => s.AccessToken == message.Value<string>("accountToken") && s.AccessExpiry > DateTime.UtcNow);
+								if (session != null) subscribed.Add(session.Account);
+								Send(stream, new JObject { ["type"] = session != null ? "Subscribed" : "SubscribeFailed" });
+								break;
+							case "Ping":
+								Send(stream, new JObject { ["type"] = "Pong" });
+								break;
+						}
+					}
 				}
 			}
 			catch (Exception) { }
-			lock (_lock) _sockets.RemoveAll(s => s.Socket == socket);
+			lock (_lock) _sockets.RemoveAll(s => s.Stream == stream);
 		}
 
-		/// <summary>Tells each participant's open websocket that the conversation has a new message.</summary>
+		/// <summary>One client frame (RFC 6455): client frames are masked; fragments are not used by the clients.</summary>
+		private static (int Opcode, byte[] Payload) ReadFrame(Stream stream)
+		{
+			var head = ReadExactly(stream, 2);
+			long length = head[1] & 0x7F;
+			if (length == 126) { var l = ReadExactly(stream, 2); length = (l[0] << 8) | l[1]; }
+			else if (length == 127) { var l = ReadExactly(stream, 8); length = 0; foreach (var x in l) length = (length << 8) | x; }
+			var mask = (head[1] & 0x80) != 0 ? ReadExactly(stream, 4) : null;
+			var payload = ReadExactly(stream, length);
+			if (mask != null)
+				for (int i = 0; i < payload.Length; i++) payload[i] ^= mask[i % 4];
+			return (head[0] & 0x0F, payload);
+		}
+
+		private static void SendFrame(Stream stream, int opcode, byte[] payload)
+		{
+			var frame = new List<byte> { (byte)(0x80 | opcode) };
+			if (payload.Length < 126) frame.Add((byte)payload.Length);
+			else if (payload.Length <= ushort.MaxValue) frame.AddRange(new byte[] { 126, (byte)(payload.Length >> 8), (byte)payload.Length });
+			else { frame.Add(127); for (int shift = 56; shift >= 0; shift -= 8) frame.Add((byte)((long)payload.Length >> shift)); }
+			frame.AddRange(payload);
+			Write(stream, frame.ToArray());
+		}
+
+		/// <summary>Tells each websocket subscribed to a participant that the conversation has a new message.</summary>
 		private void Notify(Conversation conversation, JObject message)
 		{
-			foreach (var (account, socket) in _sockets.Where(s => conversation.Participants.Contains(s.Account)).ToList())
-			{
-				var text = new JObject { ["type"] = "conversation.message.new", ["conversationId"] = conversation.Id, ["messageId"] = message["id"] }.ToString(Newtonsoft.Json.Formatting.None);
-				try { socket.SendAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes(text)), WebSocketMessageType.Text, true, CancellationToken.None); }
-				catch (Exception) { }
-			}
+			foreach (var (accounts, stream) in _sockets.Where(s => s.Accounts.Overlaps(conversation.Participants)).ToList())
+				Send(stream, new JObject { ["type"] = "TriggerPoll", ["data"] = new JObject { ["conversationUuid"] = conversation.Id, ["messageId"] = message["id"] } });
+		}
+
+		private static void Send(Stream stream, JObject message)
+		{
+			try { SendFrame(stream, 1, Encoding.UTF8.GetBytes(message.ToString(Newtonsoft.Json.Formatting.None))); }
+			catch (Exception) { }
 		}
 	}
 }

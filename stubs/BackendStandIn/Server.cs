@@ -6,6 +6,7 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
@@ -77,7 +78,8 @@ namespace BackendStandIn
 
 	public partial class StandInServer : IDisposable
 	{
-		private readonly HttpListener _listener = new HttpListener();
+		private readonly List<TcpListener> _listeners = new List<TcpListener>();
+		private readonly List<TcpClient> _clients = new List<TcpClient>();
 		private readonly List<(string Method, Regex Pattern, bool Open, Func<Req, Resp> Handler)> _routes = new List<(string, Regex, bool, Func<Req, Resp>)>();
 		private readonly object _lock = new object();
 		private readonly StandInOptions _options;
@@ -100,31 +102,152 @@ namespace BackendStandIn
 
 		public string BaseUrl => $"http://localhost:{_options.Port}/";
 
+		/// <summary>Listens on the loopback addresses only (IPv4 and, where there is one, IPv6).</summary>
 		public void Start()
 		{
-			_listener.Prefixes.Add(BaseUrl);
+			var ports = new List<int> { _options.Port };
 			if (_options.CollectorPort.HasValue && _options.CollectorPort != _options.Port)
-				_listener.Prefixes.Add($"http://localhost:{_options.CollectorPort}/");
-			_listener.Start();
+				ports.Add(_options.CollectorPort.Value);
+			foreach (var port in ports)
+			{
+				var v4 = new TcpListener(IPAddress.Loopback, port);
+				v4.Start();
+				_listeners.Add(v4);
+				if (Socket.OSSupportsIPv6)
+				{
+					try
+					{
+						var v6 = new TcpListener(IPAddress.IPv6Loopback, port);
+						v6.Start();
+						_listeners.Add(v6);
+					}
+					catch (SocketException) { }
+				}
+			}
 			_running = true;
-			Task.Run(Loop);
+			foreach (var listener in _listeners)
+				Task.Run(() => Loop(listener));
 		}
 
 		public void Dispose()
 		{
 			_running = false;
-			try { _listener.Close(); } catch (ObjectDisposedException) { }
+			foreach (var listener in _listeners)
+				listener.Stop();
+			lock (_clients)
+				foreach (var client in _clients)
+					client.Close();
 		}
 
-		private async Task Loop()
+		private async Task Loop(TcpListener listener)
 		{
 			while (_running)
 			{
-				HttpListenerContext context;
-				try { context = await _listener.GetContextAsync(); }
+				TcpClient client;
+				try { client = await listener.AcceptTcpClientAsync(); }
 				catch (Exception) { if (_running) continue; return; }
-				_ = Task.Run(() => Serve(context));
+				lock (_clients) _clients.Add(client);
+				_ = Task.Run(() =>
+				{
+					try { Connection(client); }
+					catch (Exception) { }
+					finally
+					{
+						lock (_clients) _clients.Remove(client);
+						client.Close();
+					}
+				});
 			}
+		}
+
+		/// <summary>Serves the HTTP/1.1 requests of one connection (keep-alive), or hands it to the websocket.</summary>
+		private void Connection(TcpClient client)
+		{
+			var stream = client.GetStream();
+			var remote = ((IPEndPoint)client.Client.RemoteEndPoint).Address.ToString();
+			while (_running)
+			{
+				var requestLine = ReadLine(stream);
+				if (string.IsNullOrEmpty(requestLine)) return;
+				var parts = requestLine.Split(' ');
+				var headers = new NameValueCollection(StringComparer.OrdinalIgnoreCase);
+				for (var line = ReadLine(stream); !string.IsNullOrEmpty(line); line = ReadLine(stream))
+				{
+					var colon = line.IndexOf(':');
+					if (colon > 0) headers.Add(line.Substring(0, colon).Trim(), line.Substring(colon + 1).Trim());
+				}
+				var target = parts.Length > 1 ? parts[1] : "/";
+				var question = target.IndexOf('?');
+				if ((headers["Upgrade"] ?? "").Equals("websocket", StringComparison.OrdinalIgnoreCase))
+				{
+					ServeWebSocket(stream, Uri.UnescapeDataString(question < 0 ? target : target.Substring(0, question)), headers);
+					return;
+				}
+				if ((headers["Expect"] ?? "").Equals("100-continue", StringComparison.OrdinalIgnoreCase))
+					Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"));
+				var req = new Req
+				{
+					Method = parts[0].ToUpperInvariant(),
+					Path = Uri.UnescapeDataString(question < 0 ? target : target.Substring(0, question)).TrimStart('/'),
+					Query = HttpUtility.ParseQueryString(question < 0 ? "" : target.Substring(question + 1)),
+					Headers = headers,
+					ContentType = headers["Content-Type"],
+					RemoteAddress = remote,
+					Body = ReadBody(stream, headers),
+				};
+				Resp resp;
+				try { resp = Route(req); }
+				catch (Exception ex) { resp = Resp.Error(500, ex.Message); }
+				var head = new StringBuilder($"HTTP/1.1 {resp.Status} {HttpWorkerRequest.GetStatusDescription(resp.Status)}\r\n");
+				if (resp.Body != null) head.Append($"Content-Type: {resp.ContentType}\r\n");
+				foreach (var header in resp.Headers) head.Append($"{header.Key}: {header.Value}\r\n");
+				var close = (headers["Connection"] ?? "").Equals("close", StringComparison.OrdinalIgnoreCase);
+				head.Append($"Content-Length: {resp.Body?.Length ?? 0}\r\nConnection: {(close ? "close" : "keep-alive")}\r\n\r\n");
+				Write(stream, Encoding.ASCII.GetBytes(head.ToString()));
+				if (resp.Body != null) Write(stream, resp.Body);
+				if (close) return;
+			}
+		}
+
+		private static string ReadLine(Stream stream)
+		{
+			var bytes = new List<byte>();
+			for (int b = stream.ReadByte(); b >= 0; b = stream.ReadByte())
+			{
+				if (b == '\n') return Encoding.UTF8.GetString(bytes.ToArray()).TrimEnd('\r');
+				bytes.Add((byte)b);
+			}
+			return bytes.Count > 0 ? Encoding.UTF8.GetString(bytes.ToArray()) : null;
+		}
+
+		private static byte[] ReadExactly(Stream stream, long count)
+		{
+			var buffer = new byte[count];
+			for (int read = 0, n; read < count; read += n)
+				if ((n = stream.Read(buffer, read, (int)count - read)) <= 0) throw new EndOfStreamException();
+			return buffer;
+		}
+
+		private static byte[] ReadBody(Stream stream, NameValueCollection headers)
+		{
+			if ((headers["Transfer-Encoding"] ?? "").IndexOf("chunked", StringComparison.OrdinalIgnoreCase) >= 0)
+			{
+				var body = new MemoryStream();
+				for (var size = Convert.ToInt32(ReadLine(stream).Split(';')[0].Trim(), 16); size > 0; size = Convert.ToInt32(ReadLine(stream).Split(';')[0].Trim(), 16))
+				{
+					var chunk = ReadExactly(stream, size);
+					body.Write(chunk, 0, chunk.Length);
+					ReadLine(stream);
+				}
+				while (!string.IsNullOrEmpty(ReadLine(stream))) { }
+				return body.ToArray();
+			}
+			return long.TryParse(headers["Content-Length"], out var length) && length > 0 ? ReadExactly(stream, length) : new byte[0];
+		}
+
+		private static void Write(Stream stream, byte[] bytes)
+		{
+			lock (stream) stream.Write(bytes, 0, bytes.Length);
 		}
 
 		/// <summary>Adds a route; the pattern names path segments in braces, e.g. "api/drafts/{draft_uuid}".</summary>
@@ -132,54 +255,6 @@ namespace BackendStandIn
 		{
 			var regex = "^" + Regex.Replace(Regex.Escape(pattern).Replace(@"\{", "{"), @"\{(\w+)}", "(?<$1>[^/]+)") + "/?$";
 			_routes.Add((method, new Regex(regex, RegexOptions.IgnoreCase), open, handler));
-		}
-
-		private void Serve(HttpListenerContext context)
-		{
-			var request = context.Request;
-			Resp resp;
-			try
-			{
-				if (request.IsWebSocketRequest)
-				{
-					ServeWebSocket(context);
-					return;
-				}
-				var req = new Req
-				{
-					Method = request.HttpMethod.ToUpperInvariant(),
-					Path = request.Url.AbsolutePath.TrimStart('/'),
-					Query = request.QueryString,
-					Headers = request.Headers,
-					ContentType = request.ContentType,
-					RemoteAddress = request.RemoteEndPoint?.Address.ToString(),
-				};
-				using (var ms = new MemoryStream())
-				{
-					request.InputStream.CopyTo(ms);
-					req.Body = ms.ToArray();
-				}
-				resp = Route(req);
-			}
-			catch (Exception ex)
-			{
-				resp = Resp.Error(500, ex.Message);
-			}
-			try
-			{
-				var response = context.Response;
-				response.StatusCode = resp.Status;
-				foreach (var header in resp.Headers)
-					response.Headers[header.Key] = header.Value;
-				if (resp.Body != null)
-				{
-					response.ContentType = resp.ContentType;
-					response.ContentLength64 = resp.Body.Length;
-					response.OutputStream.Write(resp.Body, 0, resp.Body.Length);
-				}
-				response.Close();
-			}
-			catch (Exception) { }
 		}
 
 		/// <summary>Finds the handler; all routes but the open ones need a valid access token (SCIM its API key).</summary>
