@@ -71,7 +71,19 @@ namespace BackendStandIn
 				var score = Math.Min(4, password.Length / 4 + (password.Any(char.IsDigit) ? 1 : 0) - (password.All(char.IsLetter) ? 1 : 0));
 				return Resp.Json(new JObject { ["score"] = Math.Max(0, score), ["acceptable"] = score >= 2 });
 			}, open: true);
-			Map("GET", "api/authentication/multifactor", r => Resp.Json(new JArray()));
+			Map("GET", "api/authentication/multifactor", r => Resp.Json(new JObject { ["factors"] = new JArray() }));
+			Map("POST", "api/authentication/multifactor/{factor_uuid}", r => Resp.Error(404, "no such factor: this stand-in's accounts have no second factor"));
+			Map("GET", "api/authentication/trusted-clients", r => Resp.Json(new JObject { ["items"] = new JArray(_trustedClients.Where(t => t.Value == r.User).Select(t => new JObject { ["token"] = t.Key })) }));
+			Map("POST", "api/authentication/trusted-clients", r =>
+			{
+				var token = Guid.NewGuid().ToString("N");
+				_trustedClients[token] = r.User;
+				return Resp.Json(new JObject { ["token"] = token });
+			});
+			Map("PUT", "api/authentication/trusted-clients", r =>
+				_trustedClients.TryGetValue(r.Json.Value<string>("token") ?? "", out var owner) && owner == r.User
+					? Resp.Json(new JObject { ["token"] = r.Json.Value<string>("token"), ["scope"] = "trusted_client" })
+					: Resp.Error(404, "unknown trusted client"));
 			Map("GET", "api/authentication/login/support", r => Resp.Json(new JObject { ["password"] = true, ["sso"] = false }), open: true);
 
 			// Sessions
@@ -85,9 +97,16 @@ namespace BackendStandIn
 			Map("POST", "api/profile", r => { Merge(r.User.Profile, r.Json, "fullName", "language", "nickName", "timezone", "absenceMessage", "holidayMessage", "phoneNumber"); return Resp.Json(r.User.Profile); });
 			Map("GET", "api/profile/progress", r => Resp.Json(new JObject
 			{
-				["hasName"] = !string.IsNullOrEmpty(r.User.Profile.Value<string>("fullName")),
+				["canChangePassword"] = r.User.Password != null,
+				["canSendFromWebapp"] = r.User.Password != null,
 				["hasPhoneNumber"] = !string.IsNullOrEmpty(r.User.Profile.Value<string>("phoneNumber")),
-				["hasSentMessage"] = Conversations.Any(c => c.Messages.Any(m => m.Value<string>("sender") == r.User.Uuid)),
+				["hasConnectedServices"] = ConnectedServices(r.User).Any(),
+				["hasSecondAuthenticationFactor"] = false,
+				["hasJitp"] = false,
+				["hasProofOfDelivery"] = true,
+				["hasRechtspraakbarCheck"] = false,
+				["isSignEnabled"] = true,
+				["mustVerifyPassword"] = false,
 			}));
 			Map("GET", "api/profile/{account_uuid}/aliases", r => Resp.Json(new JArray(Accounts.FirstOrDefault(a => a.Uuid == r.Arg("account_uuid"))?.Aliases.Select(a => new JObject { ["email"] = a }) ?? Enumerable.Empty<JObject>())));
 			Map("GET", "api/settings/user", r => Resp.Json(new JObject { ["settings"] = r.User.Settings }));
@@ -116,8 +135,10 @@ namespace BackendStandIn
 				var personal = r.User.Contacts.FirstOrDefault(c => string.Equals(c.Value<string>("email"), email, StringComparison.OrdinalIgnoreCase));
 				var account = Accounts.FirstOrDefault(a => a.Email == email);
 				if (personal == null && account == null) return Resp.Error(404, "unknown contact");
-				var json = account != null ? ContactJson(account) : new JObject { ["email"] = email };
-				if (personal != null) json.Merge(personal);
+				var json = account != null ? ContactJson(account) : new JObject { ["email"] = email, ["verifications"] = new JArray("email") };
+				if (personal != null) json["personal"] = personal;
+				if (account?.Password != null && OrgId(account.Email) == OrgId(r.User.Email))
+					json["organization"] = new JObject { ["id"] = OrgId(account.Email), ["name"] = account.Profile["organizationName"] };
 				return Resp.Json(json);
 			});
 
@@ -243,8 +264,8 @@ namespace BackendStandIn
 			Map("GET", "api/shares_in/{in_share_uuid}/grant", r => InShare(r, (c, a) => Resp.Json(new JObject { ["token"] = NewDownloadToken(a), ["tokenExpirySeconds"] = 300 })));
 			Map("POST", "api/shares_in/{in_share_uuid}/download", r => InShare(r, (c, a) => Resp.Json(new JObject { ["token"] = NewDownloadToken(a), ["tokenExpirySeconds"] = 300 })));
 			Map("GET", "api/shares_in/{in_share_uuid}/access_rights/{access_right_uuid}", r => InShare(r, (c, a) => Resp.Json(AccessRightJson(c, a))));
-			Map("POST", "api/shares_in/{in_share_uuid}/access_rights/{access_right_uuid}", r => InShare(r, (c, a) => Resp.Json(AccessRightJson(c, a))));
-			Map("PUT", "api/shares_in/{in_share_uuid}/access_rights/{access_right_uuid}", r => InShare(r, (c, a) => Resp.Json(AccessRightJson(c, a))));
+			Map("POST", "api/shares_in/{in_share_uuid}/access_rights/{access_right_uuid}", r => InShare(r, (c, a) => AccessGranted(c, a, r)));
+			Map("PUT", "api/shares_in/{in_share_uuid}/access_rights/{access_right_uuid}", r => InShare(r, (c, a) => AccessGranted(c, a, r)));
 			Map("GET", "api/shares_in/{in_share_uuid}/files/{file_uuid}/download/content", r => InShare(r, (c, a) => SharedFile(c, r.Arg("file_uuid"), f => Resp.Bytes(f.Content ?? new byte[0], f.FileType ?? "application/octet-stream"))));
 			Map("GET", "api/shares_in/{in_share_uuid}/files/{file_uuid}/opened_by", r => InShare(r, (c, a) => SharedFile(c, r.Arg("file_uuid"), f => Resp.Json(new JObject
 			{
@@ -283,7 +304,7 @@ namespace BackendStandIn
 			Map("POST", "api/log", r => { var entry = r.Json; entry["received"] = Iso(DateTime.UtcNow); LogEntries.Add(entry); return Resp.Empty(); }, open: true);
 			Map("GET", "api/organization/message_expiration_policy", r => Resp.Json(_expirationPolicy));
 			Map("PUT", "api/organization/message_expiration_policy", r => { _expirationPolicy = r.Json; return Resp.Json(_expirationPolicy); });
-			Map("GET", "api/connected_services/organization", r => Resp.Json(new JArray(ConnectedServices(r.User))));
+			Map("GET", "api/connected_services/organization", r => Resp.Json(new JObject { ["items"] = new JArray(ConnectedServices(r.User)) }));
 			Map("GET", "api/connected_services/user", r => Resp.Json(new JArray(ConnectedServices(r.User))));
 			Map("POST", "api/ws", r =>
 			{
@@ -339,6 +360,7 @@ namespace BackendStandIn
 		}
 
 		private readonly Dictionary<string, Account> _codes = new Dictionary<string, Account>();
+		private readonly Dictionary<string, Account> _trustedClients = new Dictionary<string, Account>();
 		private readonly Dictionary<string, Account> _downloadTokens = new Dictionary<string, Account>();
 
 		private string NewCode(Req r)
@@ -390,24 +412,35 @@ namespace BackendStandIn
 
 		private static JObject Page(IList<JObject> items, Req r)
 		{
-			var perPage = int.TryParse(r.Query["per_page"], out var pp) && pp > 0 ? pp : 50;
+			var perPage = int.TryParse(r.Query["limit"] ?? r.Query["per_page"], out var pp) && pp > 0 ? pp : 50;
 			var page = int.TryParse(r.Query["page"], out var p) && p > 0 ? p : 1;
+			var offset = int.TryParse(r.Query["offset"], out var o) && o >= 0 ? o : (page - 1) * perPage;
 			return new JObject
 			{
-				["items"] = new JArray(items.Skip((page - 1) * perPage).Take(perPage)),
-				["pagination"] = new JObject { ["page"] = page, ["perPage"] = perPage, ["total"] = items.Count, ["pages"] = Math.Max(1, (items.Count + perPage - 1) / perPage) },
+				["items"] = new JArray(items.Skip(offset).Take(perPage)),
+				["pagination"] = new JObject { ["offset"] = offset, ["limit"] = perPage, ["page"] = offset / perPage + 1, ["total"] = items.Count, ["pages"] = Math.Max(1, (items.Count + perPage - 1) / perPage) },
 			};
 		}
 
-		private JObject ContactJson(Account a) => new JObject
+		private JObject ContactJson(Account a)
 		{
-			["uuid"] = a.Uuid,
-			["email"] = a.Email,
-			["fullName"] = a.Profile["fullName"],
-			["phoneNumber"] = a.Profile["phoneNumber"],
-			["registered"] = a.Password != null,
-			["organizationName"] = a.Profile["organizationName"],
-		};
+			var phone = a.Profile.Value<string>("phoneNumber");
+			return new JObject
+			{
+				["uuid"] = a.Uuid,
+				["email"] = a.Email,
+				["fullName"] = a.Profile["fullName"],
+				["profile"] = new JObject
+				{
+					["fullName"] = a.Profile["fullName"],
+					["picture"] = a.Profile["picture"],
+					["maskedPhonenumber"] = string.IsNullOrEmpty(phone) || phone.Length < 4 ? null : new string('*', phone.Length - 3) + phone.Substring(phone.Length - 3),
+					["organizationName"] = a.Profile["organizationName"],
+					["organizationLogo"] = null,
+				},
+				["verifications"] = new JArray(string.IsNullOrEmpty(phone) ? new[] { "email" } : new[] { "email", "sms" }),
+			};
+		}
 
 		private Resp PersonalContact(Req r, Func<JObject, Resp> action)
 		{
@@ -648,10 +681,17 @@ namespace BackendStandIn
 		private JObject AccessRightJson(Conversation c, Account a) => new JObject
 		{
 			["id"] = c.Shares[a.Uuid],
-			["type"] = a.Password != null ? "registered" : "email",
-			["email"] = a.Email,
-			["granted"] = true,
+			["accessType"] = a.Password != null ? "melvimex" : "email",
+			["challengeInformation"] = null,
 		};
+
+		/// <summary>The share's reader is signed in as its account, so the access right is met; the answer grants a download.</summary>
+		private Resp AccessGranted(Conversation c, Account a, Req r)
+		{
+			if (r.Arg("access_right_uuid") != c.Shares[a.Uuid]) return Resp.Error(404, "no such access right");
+			foreach (var m in c.Messages) OpenedSet(c, m).Add(a.Uuid);
+			return Resp.Json(new JObject { ["accessRights"] = new JArray(c.Shares[a.Uuid]), ["token"] = NewDownloadToken(a) });
+		}
 
 		private Resp SharedFile(Conversation c, string fileId, Func<StoredFile, Resp> action)
 		{

@@ -40,7 +40,8 @@ namespace BackendStandIn
 					body.Remove("id");
 					body.Remove("meta");
 					var next = (JObject)res.DeepClone();
-					foreach (var property in body.Properties())
+					// Attributes the body leaves null keep their value: the Synctool disables a user with a PUT of {"active": false}.
+					foreach (var property in body.Properties().Where(x => x.Value.Type != JTokenType.Null))
 						next[property.Name] = property.Value;
 					var error = CheckScim(kind, next, res.Value<string>("id"));
 					if (error != null) return error;
@@ -241,6 +242,7 @@ namespace BackendStandIn
 				var attribute = m.Groups[1].Value;
 				var op = m.Groups[2].Value.ToLowerInvariant();
 				var raw = m.Groups[3].Value;
+				if (op != "pr" && raw.Length == 0) throw new FormatException($"{op} needs a value: {rest}");
 				var wanted = raw.StartsWith("\"") ? Regex.Unescape(raw.Substring(1, raw.Length - 2)) : raw;
 				Func<JObject, bool> test = x =>
 				{
