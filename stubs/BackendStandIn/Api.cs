@@ -46,6 +46,7 @@ namespace BackendStandIn
 		public readonly List<Conversation> Conversations = new List<Conversation>();
 		public readonly Dictionary<string, StoredFile> Files = new Dictionary<string, StoredFile>();
 		public readonly List<JObject> LogEntries = new List<JObject>();
+		public readonly List<JObject> SentWithoutBackend = new List<JObject>();
 		private readonly Dictionary<string, (Account Account, DateTime Expiry)> _tickets = new Dictionary<string, (Account, DateTime)>();
 		private readonly List<(HashSet<Account> Accounts, Stream Stream)> _sockets = new List<(HashSet<Account>, Stream)>();
 		private JObject _expirationPolicy = new JObject { ["automaticScheduledExpiration"] = false, ["defaults"] = new JObject() };
@@ -158,7 +159,15 @@ namespace BackendStandIn
 			Map("PUT", "api/drafts/validation", r => Resp.Json(Validation(r.Json["draft"] as JObject ?? r.Json)));
 			Map("POST", "api/drafts/metadata", r => DraftMetadata(r, null));
 			Map("POST", "api/drafts/finalize", r => SendNew(r));
-			Map("POST", "api/drafts/sent", r => SendNew(r));
+			// A report that a draft went out as plain e-mail, without this backend: recorded, no conversation made.
+			Map("POST", "api/drafts/sent", r =>
+			{
+				var draft = r.Json["draft"] as JObject ?? new JObject();
+				draft["owner"] = r.User.Uuid;
+				draft["sent"] = Iso(DateTime.UtcNow);
+				SentWithoutBackend.Add(draft);
+				return Resp.Empty();
+			});
 			Map("PUT", "api/conversations/{conversation_uuid}/draft/validation", r => InConversation(r, c => Resp.Json(Validation(r.Json["draft"] as JObject ?? r.Json))));
 			Map("POST", "api/conversations/{conversation_uuid}/draft/metadata", r => InConversation(r, c => DraftMetadata(r, c)));
 			Map("POST", "api/conversations/{conversation_uuid}/draft/finalize", r => InConversation(r, c =>
@@ -170,7 +179,12 @@ namespace BackendStandIn
 			}));
 
 			// Conversations
-			Map("GET", "api/conversations", r => Resp.Json(Page(Conversations.Where(c => c.Participants.Contains(r.User)).OrderByDescending(c => c.Messages.Last().Value<DateTime>("created")).Select(c => ConversationJson(c, r.User)).ToList(), r)));
+			Map("GET", "api/conversations", r =>
+			{
+				var mine = Conversations.Where(c => c.Participants.Contains(r.User)).OrderByDescending(c => c.Messages.Last().Value<DateTime>("created")).ToList();
+				if (string.Equals(r.Query["order"], "asc", StringComparison.OrdinalIgnoreCase)) mine.Reverse();
+				return Resp.Json(Page(mine.Select(c => ConversationJson(c, r.User)).ToList(), r));
+			});
 			Map("GET", "api/conversations/search", r => Resp.Json(Page(SearchConversations(r).Select(c => ConversationJson(c, r.User)).ToList(), r)));
 			Map("GET", "api/search", r => Resp.Json(new JObject
 			{
@@ -183,6 +197,12 @@ namespace BackendStandIn
 				var body = r.Json;
 				if (body["readMarker"] != null) c.ReadMarkers[r.User.Uuid] = body.Value<DateTime>("readMarker").ToUniversalTime();
 				if (body["labels"] is JArray labels) c.Labels = new HashSet<string>(labels.Values<string>());
+				foreach (var flag in new[] { "archive", "trash" })
+					if (body[flag] != null)
+					{
+						if (body.Value<bool>(flag)) c.Labels.Add(flag);
+						else c.Labels.Remove(flag);
+					}
 				return Resp.Json(ConversationJson(c, r.User));
 			}));
 			Map("DELETE", "api/conversations/{conversation_uuid}", r => InConversation(r, c => { c.Participants.Remove(r.User); return Resp.Empty(); }));
@@ -286,13 +306,12 @@ namespace BackendStandIn
 
 			// Geo
 			Map("PUT", "api/geo/phonenumbers/validate", ValidatePhoneNumber, open: true);
-			Map("GET", "api/geo/phonenumbers", ValidatePhoneNumber, open: true);
+			// Region -> calling code, and region -> country name, for the regions the phone number library knows.
+			Map("GET", "api/geo/phonenumbers", r => Resp.Json(new JObject(PhoneNumberUtil.GetInstance().GetSupportedRegions().OrderBy(x => x)
+				.Select(region => new JProperty(region, PhoneNumberUtil.GetInstance().GetCountryCodeForRegion(region))))), open: true);
+			Map("GET", "api/geo/countries", r => Resp.Json(new JObject(PhoneNumberUtil.GetInstance().GetSupportedRegions().OrderBy(x => x)
+				.Select(region => new JProperty(region, CountryName(region))))), open: true);
 			Map("GET", "api/geo/countries/current_by_ip", r => Resp.Json(new JObject { ["region"] = CountryOf(r) }), open: true);
-			Map("GET", "api/geo/countries", r => Resp.Json(new JArray(PhoneNumberUtil.GetInstance().GetSupportedRegions().OrderBy(x => x).Select(region => new JObject
-			{
-				["region"] = region,
-				["callingCode"] = PhoneNumberUtil.GetInstance().GetCountryCodeForRegion(region),
-			}))), open: true);
 
 			// Version, log, organization, connected services, websocket ticket
 			Map("GET", "api/version", r => Resp.Json(new JObject
@@ -701,7 +720,7 @@ namespace BackendStandIn
 
 		private Resp ValidatePhoneNumber(Req r)
 		{
-			var body = r.Method == "GET" ? new JObject { ["phoneNumber"] = r.Query["phone_number"] ?? r.Query["phoneNumber"], ["defaultRegion"] = r.Query["default_region"] ?? r.Query["defaultRegion"] } : r.Json;
+			var body = r.Json;
 			var util = PhoneNumberUtil.GetInstance();
 			try
 			{
@@ -723,6 +742,12 @@ namespace BackendStandIn
 			{
 				return Resp.Error(400, ex.Message);
 			}
+		}
+
+		private static string CountryName(string region)
+		{
+			try { return new System.Globalization.RegionInfo(region).EnglishName; }
+			catch (ArgumentException) { return region; }
 		}
 
 		/// <summary>Loopback has no country: the stand-in answers with the one it was started with (--country), or the Accept-Language region.</summary>
