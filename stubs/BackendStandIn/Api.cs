@@ -373,7 +373,7 @@ namespace BackendStandIn
 				["accountId"] = session.Account.Uuid,
 				["sessionId"] = session.Id,
 				["username"] = session.Account.Email,
-				["scope"] = form["scope"] ?? "user",
+				["scope"] = string.IsNullOrEmpty(form["scope"]) ? "user" : form["scope"],
 				["mfa_required"] = false,
 			});
 		}
