@@ -12,7 +12,7 @@ namespace Melvimex.Synctool.Worker.Proxy
         /// A null settings object or UseProxy false gives a client with no proxy configured here.
         /// The caller owns disposal of the returned client.
         /// </summary>
-        public static HttpClient GetProxyableHttpClient(ProxySettings settings)
+        public static HttpClient GetProxyableHttpClient(this ProxySettings settings)
         {
             if (settings?.UseProxy == true)
             {
