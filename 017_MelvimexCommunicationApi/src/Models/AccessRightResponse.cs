@@ -32,27 +32,24 @@ namespace Melvimex.Communication.Api.Models
         {
             return Id_Validator.Validate(Id) && AccessType_Validator.Validate(AccessType);
         }
-        public static Melvimex.Communication.Api.Base.ValidatorString Id_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorString Id_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        true
         );
         /// <summary>
         /// AccessType is a non-nullable enum and always holds a value, so this check can only
         /// confirm it is present.
         /// </summary>
-        public static Melvimex.Communication.Api.Base.ValidatorBase AccessType_Validator = new Melvimex.Communication.Api.Base.ValidatorBase
-        (
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorBase AccessType_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(
+        true
         );
-        public static Melvimex.Communication.Api.Base.ValidatorString ChallengeInformation_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorString ChallengeInformation_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        false
         );
     }
 }

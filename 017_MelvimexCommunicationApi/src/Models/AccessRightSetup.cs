@@ -33,37 +33,33 @@ namespace Melvimex.Communication.Api.Models
         {
             return true;
         }
-        public static Melvimex.Communication.Api.Base.ValidatorBase AccessType_Validator = new Melvimex.Communication.Api.Base.ValidatorBase
-        (
-            isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorBase AccessType_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(
+        false
         );
-        public static Melvimex.Communication.Api.Base.ValidatorString Id_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorString Id_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        false
         );
         /// <summary>
         /// A phone number may be at most 255 characters.
         /// </summary>
-        public static Melvimex.Communication.Api.Base.ValidatorString Phonenumber_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: 255,
-            pattern: null,
-            isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorString Phonenumber_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        255,
+        default(int?),
+        null,
+        false
         );
         /// <summary>
         /// A password must be 1 to 72 characters; an empty string fails while null passes, since
         /// the field is optional.
         /// </summary>
-        public static Melvimex.Communication.Api.Base.ValidatorString Password_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: 1,
-            maxLength: 72,
-            pattern: null,
-            isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorString Password_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        72,
+        1,
+        null,
+        false
         );
     }
 }

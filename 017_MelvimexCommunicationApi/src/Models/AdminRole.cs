@@ -25,26 +25,23 @@ namespace Melvimex.Communication.Api.Models
         {
             return Uuid_Validator.Validate(Uuid) && DisplayName_Validator.Validate(DisplayName) && IsOrganizationSpecific_Validator.Validate(IsOrganizationSpecific);
         }
-        public static Melvimex.Communication.Api.Base.ValidatorString Uuid_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorString Uuid_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        true
         );
-        public static Melvimex.Communication.Api.Base.ValidatorString DisplayName_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: 1,
-            maxLength: 255,
-            pattern: null,
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorString DisplayName_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        255,
+        1,
+        null,
+        true
         );
         /// <summary>
         /// A bool always has a value, so this check always passes once the object exists.
         /// </summary>
-        public static Melvimex.Communication.Api.Base.ValidatorBase IsOrganizationSpecific_Validator = new Melvimex.Communication.Api.Base.ValidatorBase
-        (
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorBase IsOrganizationSpecific_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(
+        true
         );
     }
 }

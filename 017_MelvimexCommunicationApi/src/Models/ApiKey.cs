@@ -45,51 +45,44 @@ namespace Melvimex.Communication.Api.Models
             // or uniqueItems depends on that class.
             return Enabled_Validator.Validate(Enabled) && Id_Validator.Validate(Id) && IssuedBy_Validator.Validate(IssuedBy) && IssuedDate_Validator.Validate(IssuedDate) && Name_Validator.Validate(Name) && ((Melvimex.Communication.Api.Base.ValidatorBase)Permissions_Validator).Validate(Permissions);
         }
-        public static Melvimex.Communication.Api.Base.ValidatorBase Enabled_Validator = new Melvimex.Communication.Api.Base.ValidatorBase
-        (
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorBase Enabled_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(
+        true
         );
-        public static Melvimex.Communication.Api.Base.ValidatorString Id_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorString Id_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        true
         );
-        public static Melvimex.Communication.Api.Base.ValidatorBase IssuedBy_Validator = new Melvimex.Communication.Api.Base.ValidatorBase
-        (
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorBase IssuedBy_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(
+        true
         );
-        public static Melvimex.Communication.Api.Base.ValidatorString IssuedDate_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorString IssuedDate_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        true
         );
-        public static Melvimex.Communication.Api.Base.ValidatorString LastUsedDate_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorString LastUsedDate_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        false
         );
-        public static Melvimex.Communication.Api.Base.ValidatorString Name_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorString Name_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        true
         );
         /// <summary>
         /// Permissions are required and marked as unique; an empty list sets no minimum count.
         /// </summary>
-        public static Melvimex.Communication.Api.Base.ValidatorArray Permissions_Validator = new Melvimex.Communication.Api.Base.ValidatorArray
-        (
-            minItems: default(int?),
-            maxItems: default(int?),
-            isRequired: true,
-            uniqueItems: true
+        public static Melvimex.Communication.Api.Base.ValidatorArray Permissions_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(
+        default(int?),
+        default(int?),
+        true,
+        true
         );
     }
 }

@@ -29,23 +29,20 @@ namespace Melvimex.Communication.Api.Models
         {
             return Id_Validator.Validate(Id) && FactorType_Validator.Validate(FactorType);
         }
-        public static Melvimex.Communication.Api.Base.ValidatorString Id_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorString Id_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        true
         );
-        public static Melvimex.Communication.Api.Base.ValidatorString ChallengeInformation_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorString ChallengeInformation_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        false
         );
-        public static Melvimex.Communication.Api.Base.ValidatorBase FactorType_Validator = new Melvimex.Communication.Api.Base.ValidatorBase
-        (
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorBase FactorType_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(
+        true
         );
     }
 }

@@ -18,16 +18,14 @@ namespace Melvimex.Communication.Api.Models
             // Error is checked only for presence, not for its own fields.
             return Id_Validator.Validate(Id) && Error_Validator.Validate(Error);
         }
-        public static Melvimex.Communication.Api.Base.ValidatorString Id_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorString Id_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        true
         );
-        public static Melvimex.Communication.Api.Base.ValidatorBase Error_Validator = new Melvimex.Communication.Api.Base.ValidatorBase
-        (
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorBase Error_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(
+        true
         );
     }
 }

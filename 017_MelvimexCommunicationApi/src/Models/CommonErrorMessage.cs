@@ -34,38 +34,34 @@ namespace Melvimex.Communication.Api.Models
         /// No bounds are set; in this overload exclusiveMaximum takes a double? and
         /// exclusiveMultipleOf takes a bool.
         /// </summary>
-        public static Melvimex.Communication.Api.Base.ValidatorNumber Code_Validator = new Melvimex.Communication.Api.Base.ValidatorNumber
-        (
-            minimum: default(double?),
-            maximum: default(double?),
-            exclusiveMinimum: false,
-            exclusiveMaximum: default(double?),
-            exclusiveMultipleOf: false,
-				isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorNumber Code_Validator = new Melvimex.Communication.Api.Base.ValidatorNumber(
+        null,
+        default(double?),
+        false,
+        default(double?),
+        false,
+        false
         );
-        public static Melvimex.Communication.Api.Base.ValidatorString Details_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorString Details_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        false
         );
         /// <summary>
         /// Duplicate error strings are allowed.
         /// </summary>
-        public static Melvimex.Communication.Api.Base.ValidatorArray Errors_Validator = new Melvimex.Communication.Api.Base.ValidatorArray
-        (
-            minItems: default(int?),
-            maxItems: default(int?),
-            isRequired: false,
-            uniqueItems: false
+        public static Melvimex.Communication.Api.Base.ValidatorArray Errors_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(
+        default(int?),
+        default(int?),
+        false,
+        false
         );
-        public static Melvimex.Communication.Api.Base.ValidatorString Message_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorString Message_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        false
         );
     }
 }

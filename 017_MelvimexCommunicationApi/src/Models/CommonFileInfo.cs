@@ -18,16 +18,14 @@ namespace Melvimex.Communication.Api.Models
             // Only SmtpOverridden is checked, and as a bool it always passes.
             return SmtpOverridden_Validator.Validate(SmtpOverridden);
         }
-        public static Melvimex.Communication.Api.Base.ValidatorString FileId_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorString FileId_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        false
         );
-        public static Melvimex.Communication.Api.Base.ValidatorBase SmtpOverridden_Validator = new Melvimex.Communication.Api.Base.ValidatorBase
-        (
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorBase SmtpOverridden_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(
+        true
         );
     }
 }

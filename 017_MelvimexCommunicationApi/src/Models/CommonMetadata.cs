@@ -70,30 +70,27 @@ namespace Melvimex.Communication.Api.Models
         {
             return ContentType_Validator.Validate(this.ContentType) && Name_Validator.Validate(Name) && Content_Validator.Validate(Content);
         }
-        public static Melvimex.Communication.Api.Base.ValidatorString ContentType_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: 255,
-            pattern: null,
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorString ContentType_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        255,
+        default(int?),
+        null,
+        true
         );
-        public static Melvimex.Communication.Api.Base.ValidatorString Name_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: 255,
-            pattern: null,
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorString Name_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        255,
+        default(int?),
+        null,
+        true
         );
         /// <summary>
         /// An empty string is allowed, and the limit is 42,000,000 characters. ContentType and Name
         /// are limited to 255.
         /// </summary>
-        public static Melvimex.Communication.Api.Base.ValidatorString Content_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: 0,
-            maxLength: 42000000,
-            pattern: null,
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorString Content_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        42000000,
+        0,
+        null,
+        true
         );
     }
 }

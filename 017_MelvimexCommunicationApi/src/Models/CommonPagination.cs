@@ -30,32 +30,29 @@ namespace Melvimex.Communication.Api.Models
         /// No bounds are set on these three validators, so for example a negative offset would
         /// still pass them.
         /// </summary>
-        public static Melvimex.Communication.Api.Base.ValidatorNumber Total_Validator = new Melvimex.Communication.Api.Base.ValidatorNumber
-        (
-            minimum: default(double?),
-            maximum: default(double?),
-            exclusiveMinimum: false,
-            exclusiveMaximum: default(double?),
-            exclusiveMultipleOf: false,
-				isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorNumber Total_Validator = new Melvimex.Communication.Api.Base.ValidatorNumber(
+        null,
+        default(double?),
+        false,
+        default(double?),
+        false,
+        false
         );
-        public static Melvimex.Communication.Api.Base.ValidatorNumber Offset_Validator = new Melvimex.Communication.Api.Base.ValidatorNumber
-        (
-            minimum: default(double?),
-            maximum: default(double?),
-            exclusiveMinimum: false,
-            exclusiveMaximum: default(double?),
-            exclusiveMultipleOf: false,
-				isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorNumber Offset_Validator = new Melvimex.Communication.Api.Base.ValidatorNumber(
+        null,
+        default(double?),
+        false,
+        default(double?),
+        false,
+        false
         );
-        public static Melvimex.Communication.Api.Base.ValidatorNumber Limit_Validator = new Melvimex.Communication.Api.Base.ValidatorNumber
-        (
-            minimum: default(double?),
-            maximum: default(double?),
-            exclusiveMinimum: false,
-            exclusiveMaximum: default(double?),
-            exclusiveMultipleOf: false,
-				isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorNumber Limit_Validator = new Melvimex.Communication.Api.Base.ValidatorNumber(
+        null,
+        default(double?),
+        false,
+        default(double?),
+        false,
+        false
         );
     }
 }

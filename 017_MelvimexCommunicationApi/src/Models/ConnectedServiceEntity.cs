@@ -30,33 +30,29 @@ namespace Melvimex.Communication.Api.Models
             // The four checks run left to right and stop at the first one that fails.
             return Id_Validator.Validate(Id) && Type_Validator.Validate(Type) && DisplayName_Validator.Validate(DisplayName) && Enabled_Validator.Validate(Enabled);
         }
-        public static Melvimex.Communication.Api.Base.ValidatorString Id_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorString Id_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        true
         );
-        public static Melvimex.Communication.Api.Base.ValidatorString Type_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorString Type_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        true
         );
-        public static Melvimex.Communication.Api.Base.ValidatorString DisplayName_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorString DisplayName_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        true
         );
         /// <summary>
         /// A bool always has a value, so this check only confirms the object exists.
         /// </summary>
-        public static Melvimex.Communication.Api.Base.ValidatorBase Enabled_Validator = new Melvimex.Communication.Api.Base.ValidatorBase
-        (
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorBase Enabled_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(
+        true
         );
     }
 }

@@ -37,53 +37,47 @@ namespace Melvimex.Communication.Api.Models
         /// When present it must be 1 to 72 characters, the same limit as the password in
         /// AccessRightSetup.
         /// </summary>
-        public static Melvimex.Communication.Api.Base.ValidatorString AccessRightPassword_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: 1,
-            maxLength: 72,
-            pattern: null,
-            isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorString AccessRightPassword_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        72,
+        1,
+        null,
+        false
         );
-        public static Melvimex.Communication.Api.Base.ValidatorString FullName_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: 1,
-            maxLength: 255,
-            pattern: null,
-            isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorString FullName_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        255,
+        1,
+        null,
+        false
         );
-        public static Melvimex.Communication.Api.Base.ValidatorString Id_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorString Id_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        true
         );
-        public static Melvimex.Communication.Api.Base.ValidatorString Identifier_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorString Identifier_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        false
         );
         /// <summary>
         /// Two or three lowercase letters, such as "en" or "deu"; "EN" and "en-US" fail.
         /// </summary>
-        public static Melvimex.Communication.Api.Base.ValidatorString Language_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: @"^[a-z]{2,3}$",
-            isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorString Language_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        @"^[a-z]{2,3}$",
+        false
         );
         /// <summary>
         /// Up to 255 characters, the same limit as AccessRightSetup.Phonenumber.
         /// </summary>
-        public static Melvimex.Communication.Api.Base.ValidatorString Phonenumber_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: 255,
-            pattern: null,
-            isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorString Phonenumber_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        255,
+        default(int?),
+        null,
+        false
         );
     }
 }

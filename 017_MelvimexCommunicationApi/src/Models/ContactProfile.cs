@@ -33,40 +33,35 @@ namespace Melvimex.Communication.Api.Models
         {
             return true;
         }
-        public static Melvimex.Communication.Api.Base.ValidatorString FullName_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: 1,
-            maxLength: 255,
-            pattern: null,
-            isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorString FullName_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        255,
+        1,
+        null,
+        false
         );
-        public static Melvimex.Communication.Api.Base.ValidatorString Picture_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorString Picture_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        false
         );
-        public static Melvimex.Communication.Api.Base.ValidatorString MaskedPhonenumber_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorString MaskedPhonenumber_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        false
         );
-        public static Melvimex.Communication.Api.Base.ValidatorString OrganizationName_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorString OrganizationName_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        false
         );
-        public static Melvimex.Communication.Api.Base.ValidatorString OrganizationLogo_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorString OrganizationLogo_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        false
         );
     }
 }

@@ -41,38 +41,32 @@ namespace Melvimex.Communication.Api.Models
         /// The same rule as AutoCompleteResultsResponse.Email: at most 255 characters in the form
         /// local@domain.
         /// </summary>
-        public static Melvimex.Communication.Api.Base.ValidatorString Email_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: 255,
-            pattern: @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$",
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorString Email_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        255,
+        default(int?),
+        @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$",
+        true
         );
-        public static Melvimex.Communication.Api.Base.ValidatorString Uuid_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorString Uuid_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        false
         );
-        public static Melvimex.Communication.Api.Base.ValidatorBase Profile_Validator = new Melvimex.Communication.Api.Base.ValidatorBase
-        (
-            isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorBase Profile_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(
+        false
         );
-        public static Melvimex.Communication.Api.Base.ValidatorBase Personal_Validator = new Melvimex.Communication.Api.Base.ValidatorBase
-        (
-            isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorBase Personal_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(
+        false
         );
-        public static Melvimex.Communication.Api.Base.ValidatorBase Organization_Validator = new Melvimex.Communication.Api.Base.ValidatorBase
-        (
-            isRequired: false
+        public static Melvimex.Communication.Api.Base.ValidatorBase Organization_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(
+        false
         );
-        public static Melvimex.Communication.Api.Base.ValidatorArray Verifications_Validator = new Melvimex.Communication.Api.Base.ValidatorArray
-        (
-            minItems: default(int?),
-            maxItems: default(int?),
-            isRequired: false,
-            uniqueItems: false
+        public static Melvimex.Communication.Api.Base.ValidatorArray Verifications_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(
+        default(int?),
+        default(int?),
+        false,
+        false
         );
     }
 }

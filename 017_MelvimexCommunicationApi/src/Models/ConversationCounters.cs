@@ -18,9 +18,9 @@ namespace Melvimex.Communication.Api.Models
 		/// All three counters use unbounded number rules, so a negative count still passes; only
 		/// presence is checked.
 		/// </summary>
-		public static ValidatorNumber Files_Validator = new ValidatorNumber(minimum:null, maximum:null, exclusiveMinimum:false, exclusiveMaximum:false, multipleOf:null, required:true);
-		public static ValidatorNumber Messages_Validator = new ValidatorNumber(minimum:null, maximum:null, exclusiveMinimum:false, exclusiveMaximum:false, multipleOf:null, required:true);
-		public static ValidatorNumber Unread_Validator = new ValidatorNumber(minimum:null, maximum:null, exclusiveMinimum:false, exclusiveMaximum:false, multipleOf:null, required:true);
+		public static ValidatorNumber Files_Validator = new ValidatorNumber(null, null, false, null, false, true);
+		public static ValidatorNumber Messages_Validator = new ValidatorNumber(null, null, false, null, false, true);
+		public static ValidatorNumber Unread_Validator = new ValidatorNumber(null, null, false, null, false, true);
 
 
 		public bool Validate()

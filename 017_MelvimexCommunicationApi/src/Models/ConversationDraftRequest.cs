@@ -79,28 +79,28 @@ namespace Melvimex.Communication.Api.Models
 			}
 		}
 
-		public static ValidatorString Body_Validator = new ValidatorString(minimum:null, maximum:null, pattern:null, required:true);
+		public static ValidatorString Body_Validator = new ValidatorString(null, null, null, true);
 		/// <summary>
 		/// The alternation is not grouped as a whole, so text/plain or text/html must start the
 		/// string and the application type must end it; for example "text/plainX" matches.
 		/// </summary>
-		public static ValidatorString ContentType_Validator = new ValidatorString(minimum:null, maximum:null, pattern:"^(text/(plain|html))|(application/melvimex-special\\+json)$", required:false);
+		public static ValidatorString ContentType_Validator = new ValidatorString(null, null, "^(text/(plain|html))|(application/melvimex-special\\+json)$", false);
 		public static ValidatorBase CreatorType_Validator = new ValidatorBase(true);
 		public static ValidatorBase DraftType_Validator = new ValidatorBase(false);
 		/// <summary>
 		/// An empty list is allowed (minimum 0), but duplicate file entries fail when uniqueItems
 		/// is applied.
 		/// </summary>
-		public static ValidatorArray Files_Validator = new ValidatorArray(maximum:null, minimum:0, uniqueItems:true, required:true);
-		public static ValidatorArray DocumentIds_Validator = new ValidatorArray(maximum:null, minimum:0, uniqueItems:true, required:false);
+		public static ValidatorArray Files_Validator = new ValidatorArray(null, 0, true, true);
+		public static ValidatorArray DocumentIds_Validator = new ValidatorArray(null, 0, true, false);
 		public static ValidatorBase EmailProperties_Validator = new ValidatorBase(false);
-		public static ValidatorString MessageDefinitionId_Validator = new ValidatorString(minimum:null, maximum:null, pattern:null, required:false);
+		public static ValidatorString MessageDefinitionId_Validator = new ValidatorString(null, null, null, false);
 		public static ValidatorBase UserClassifications_Validator = new ValidatorBase(false);
 		public static ValidatorBase ScheduledExpiration_Validator = new ValidatorBase(false);
 		/// <summary>
 		/// Up to 255 characters; the empty string passes because the minimum is 0.
 		/// </summary>
-		public static ValidatorString Subject_Validator = new ValidatorString(minimum:0, maximum:255, pattern:null, required:false);
+		public static ValidatorString Subject_Validator = new ValidatorString(255, 0, null, false);
 
 
 		/// <summary>

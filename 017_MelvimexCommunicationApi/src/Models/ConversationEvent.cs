@@ -59,12 +59,12 @@ namespace Melvimex.Communication.Api.Models
 		/// Originator must look like an email address of at most 255 characters; letters from any
 		/// script are accepted on both sides of the @.
 		/// </summary>
-		public static ValidatorString Originator_Validator = new ValidatorString(minimum:null, maximum:255, pattern:"^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$", required:true);
+		public static ValidatorString Originator_Validator = new ValidatorString(255, null, "^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$", true);
 		/// <summary>
 		/// Subject uses the same address pattern as Originator, so it must hold an address, not
 		/// free text.
 		/// </summary>
-		public static ValidatorString Subject_Validator = new ValidatorString(minimum:null, maximum:255, pattern:"^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$", required:true);
+		public static ValidatorString Subject_Validator = new ValidatorString(255, null, "^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$", true);
 
 
 		public bool Validate()

@@ -84,25 +84,25 @@ namespace Melvimex.Communication.Api.Models
 
 		public static ValidatorBase BatchDownload_Validator = new ValidatorBase(false);
 		public static ValidatorBase Bcc_Validator = new ValidatorBase(true);
-		public static ValidatorString Body_Validator = new ValidatorString(minimum:null, maximum:null, pattern:null, required:false);
+		public static ValidatorString Body_Validator = new ValidatorString(null, null, null, false);
 		/// <summary>
 		/// Same loosely grouped media-type pattern as the draft request, but here the field is
 		/// required, so a null ContentType fails Validate.
 		/// </summary>
-		public static ValidatorString ContentType_Validator = new ValidatorString(minimum:null, maximum:null, pattern:"^(text/(plain|html))|(application/melvimex-special\\+json)$", required:true);
+		public static ValidatorString ContentType_Validator = new ValidatorString(null, null, "^(text/(plain|html))|(application/melvimex-special\\+json)$", true);
 		public static ValidatorBase Created_Validator = new ValidatorBase(true);
 		/// <summary>
 		/// Unlike draft files, duplicates are allowed and there is no minimum count; only a null
 		/// list fails.
 		/// </summary>
-		public static ValidatorArray Files_Validator = new ValidatorArray(maximum:null, minimum:null, uniqueItems:false, required:true);
-		public static ValidatorNumber Id_Validator = new ValidatorNumber(minimum:null, maximum:null, exclusiveMinimum:false, exclusiveMaximum:false, multipleOf:null, required:true);
+		public static ValidatorArray Files_Validator = new ValidatorArray(null, null, false, true);
+		public static ValidatorNumber Id_Validator = new ValidatorNumber(null, null, false, null, false, true);
 		public static ValidatorBase MessageDefinition_Validator = new ValidatorBase(false);
-		public static ValidatorNumber OpenedBy_Validator = new ValidatorNumber(minimum:null, maximum:null, exclusiveMinimum:false, exclusiveMaximum:false, multipleOf:null, required:true);
+		public static ValidatorNumber OpenedBy_Validator = new ValidatorNumber(null, null, false, null, false, true);
 		public static ValidatorBase Participant_Validator = new ValidatorBase(false);
 		public static ValidatorBase Quoted_Validator = new ValidatorBase(false);
-		public static ValidatorNumber SoftBouncedBy_Validator = new ValidatorNumber(minimum:null, maximum:null, exclusiveMinimum:false, exclusiveMaximum:false, multipleOf:null, required:true);
-		public static ValidatorNumber HardBouncedBy_Validator = new ValidatorNumber(minimum:null, maximum:null, exclusiveMinimum:false, exclusiveMaximum:false, multipleOf:null, required:true);
+		public static ValidatorNumber SoftBouncedBy_Validator = new ValidatorNumber(null, null, false, null, false, true);
+		public static ValidatorNumber HardBouncedBy_Validator = new ValidatorNumber(null, null, false, null, false, true);
 		public static ValidatorBase Quote_Validator = new ValidatorBase(false);
 		public static ValidatorBase Revoked_Validator = new ValidatorBase(true);
 		public static ValidatorBase Deleted_Validator = new ValidatorBase(true);
@@ -110,7 +110,7 @@ namespace Melvimex.Communication.Api.Models
 		/// Sender must match the email pattern and be at most 255 characters; a display name alone
 		/// fails.
 		/// </summary>
-		public static ValidatorString Sender_Validator = new ValidatorString(minimum:null, maximum:255, pattern:"^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$", required:true);
+		public static ValidatorString Sender_Validator = new ValidatorString(255, null, "^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$", true);
 		public static ValidatorBase SentByDelegate_Validator = new ValidatorBase(false);
 		public static ValidatorBase ScheduledExpiration_Validator = new ValidatorBase(false);
 

@@ -36,15 +36,15 @@ namespace Melvimex.Communication.Api.Models
 		/// Email is required and limited to 255 characters of address form; a null or free-text
 		/// value fails Validate.
 		/// </summary>
-		public static ValidatorString Email_Validator = new ValidatorString(minimum:null, maximum:255, pattern:"^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$", required:true);
+		public static ValidatorString Email_Validator = new ValidatorString(255, null, "^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$", true);
 		/// <summary>
 		/// When given, FullName must hold 1 to 255 characters, so an empty name fails; this rule is
 		/// not run by Validate.
 		/// </summary>
-		public static ValidatorString FullName_Validator = new ValidatorString(minimum:1, maximum:255, pattern:null, required:false);
-		public static ValidatorString Picture_Validator = new ValidatorString(minimum:null, maximum:null, pattern:null, required:false);
+		public static ValidatorString FullName_Validator = new ValidatorString(255, 1, null, false);
+		public static ValidatorString Picture_Validator = new ValidatorString(null, null, null, false);
 		public static ValidatorBase Removable_Validator = new ValidatorBase(true);
-		public static ValidatorString Uuid_Validator = new ValidatorString(minimum:null, maximum:null, pattern:null, required:true);
+		public static ValidatorString Uuid_Validator = new ValidatorString(null, null, null, true);
 
 
 		public bool Validate()

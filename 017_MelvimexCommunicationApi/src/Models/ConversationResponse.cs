@@ -48,21 +48,21 @@ namespace Melvimex.Communication.Api.Models
 
 		public static ValidatorBase Counters_Validator = new ValidatorBase(true);
 		public static ValidatorBase Created_Validator = new ValidatorBase(true);
-		public static ValidatorString Id_Validator = new ValidatorString(minimum:null, maximum:null, pattern:null, required:true);
+		public static ValidatorString Id_Validator = new ValidatorString(null, null, null, true);
 		/// <summary>
 		/// Labels and Participants may be empty lists and may contain duplicates; only null fails.
 		/// </summary>
-		public static ValidatorArray Labels_Validator = new ValidatorArray(maximum:null, minimum:null, uniqueItems:false, required:true);
+		public static ValidatorArray Labels_Validator = new ValidatorArray(null, null, false, true);
 		public static ValidatorBase LastMessage_Validator = new ValidatorBase(true);
-		public static ValidatorArray Participants_Validator = new ValidatorArray(maximum:null, minimum:null, uniqueItems:false, required:true);
+		public static ValidatorArray Participants_Validator = new ValidatorArray(null, null, false, true);
 		public static ValidatorBase ReadMarker_Validator = new ValidatorBase(true);
-		public static ValidatorString Share_Validator = new ValidatorString(minimum:null, maximum:null, pattern:null, required:true);
-		public static ValidatorString SpecialId_Validator = new ValidatorString(minimum:null, maximum:null, pattern:null, required:false);
+		public static ValidatorString Share_Validator = new ValidatorString(null, null, null, true);
+		public static ValidatorString SpecialId_Validator = new ValidatorString(null, null, null, false);
 		/// <summary>
 		/// Subject allows 0 to 255 characters, but Validate never applies this rule or the
 		/// SpecialId one.
 		/// </summary>
-		public static ValidatorString Subject_Validator = new ValidatorString(minimum:0, maximum:255, pattern:null, required:false);
+		public static ValidatorString Subject_Validator = new ValidatorString(255, 0, null, false);
 
 
 		public bool Validate()

@@ -129,120 +129,130 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// Metadata for property `body`
         /// </summary>
-        public static Base.ValidatorString Body_Validator = new Base.ValidatorString
-        {
-            Required = true,
-        };
+        public static Base.ValidatorString Body_Validator = new Base.ValidatorString(
+        null,
+        null,
+        null,
+        true
+        );
 
         /// <summary>
         /// Metadata for property `contentType`
         /// </summary>
-        public static Base.ValidatorString ContentType_Validator = new Base.ValidatorString
-        {
-            Pattern = @"^(text/(plain|html))|(application/melvimex-special\+json)$",
-            Required = true,
-        };
+        public static Base.ValidatorString ContentType_Validator = new Base.ValidatorString(
+        null,
+        null,
+        @"^(text/(plain|html))|(application/melvimex-special\+json)$",
+        true
+        );
 
         /// <summary>
         /// Metadata for property `created`
         /// </summary>
-        public static Base.ValidatorBase Created_Validator = new Base.ValidatorBase
-        {
-            Required = true,
-        };
+        public static Base.ValidatorBase Created_Validator = new Base.ValidatorBase(
+        true
+        );
 
         /// <summary>
         /// Metadata for property `creatorType`
         /// </summary>
-        public static Base.ValidatorBase CreatorType_Validator = new Base.ValidatorBase
-        {
-            Required = true,
-        };
+        public static Base.ValidatorBase CreatorType_Validator = new Base.ValidatorBase(
+        true
+        );
 
         /// <summary>
         /// Metadata for property `draftType`
         /// </summary>
-        public static Base.ValidatorBase DraftType_Validator = new Base.ValidatorBase
-        {
-            Required = true,
-        };
+        public static Base.ValidatorBase DraftType_Validator = new Base.ValidatorBase(
+        true
+        );
 
         /// <summary>
         /// Metadata for property `files`
         /// </summary>
-        public static Base.ValidatorArray Files_Validator = new Base.ValidatorArray
-        {
-            Required = true,
-        };
+        public static Base.ValidatorArray Files_Validator = new Base.ValidatorArray(
+        null,
+        null,
+        false,
+        true
+        );
 
         /// <summary>
         /// Metadata for property `documentIds`
         /// </summary>
-        public static Base.ValidatorArray DocumentIds_Validator = new Base.ValidatorArray
-        {
-            MinItems = 0,
-        };
+        public static Base.ValidatorArray DocumentIds_Validator = new Base.ValidatorArray(
+        null,
+        0,
+        false,
+        false
+        );
 
         /// <summary>
         /// Metadata for property `id`
         /// </summary>
-        public static Base.ValidatorString Id_Validator = new Base.ValidatorString
-        {
-            Required = true,
-        };
+        public static Base.ValidatorString Id_Validator = new Base.ValidatorString(
+        null,
+        null,
+        null,
+        true
+        );
 
         /// <summary>
         /// Metadata for property `messageDefinitionId`
         /// </summary>
-        public static Base.ValidatorString MessageDefinitionId_Validator = new Base.ValidatorString
-        {
-        };
+        public static Base.ValidatorString MessageDefinitionId_Validator = new Base.ValidatorString(
+        null,
+        null,
+        null,
+        false
+        );
 
         /// <summary>
         /// Metadata for property `modified`
         /// </summary>
-        public static Base.ValidatorBase Modified_Validator = new Base.ValidatorBase
-        {
-            Required = true,
-        };
+        public static Base.ValidatorBase Modified_Validator = new Base.ValidatorBase(
+        true
+        );
 
         /// <summary>
         /// Metadata for property `quote`
         /// </summary>
-        public static Base.ValidatorBase Quote_Validator = new Base.ValidatorBase
-        {
-        };
+        public static Base.ValidatorBase Quote_Validator = new Base.ValidatorBase(
+        false
+        );
 
         /// <summary>
         /// Metadata for property `recipients`
         /// </summary>
-        public static Base.ValidatorArray Recipients_Validator = new Base.ValidatorArray
-        {
-            Required = true,
-        };
+        public static Base.ValidatorArray Recipients_Validator = new Base.ValidatorArray(
+        null,
+        null,
+        false,
+        true
+        );
 
         /// <summary>
         /// Metadata for property `readOnlyToRecipient`
         /// </summary>
-        public static Base.ValidatorBase ReadOnlyToRecipient_Validator = new Base.ValidatorBase
-        {
-            Required = true,
-        };
+        public static Base.ValidatorBase ReadOnlyToRecipient_Validator = new Base.ValidatorBase(
+        true
+        );
 
         /// <summary>
         /// Metadata for property `subject`
         /// </summary>
-        public static Base.ValidatorString Subject_Validator = new Base.ValidatorString
-        {
-            MaxLength = 255,
-            MinLength = 0,
-        };
+        public static Base.ValidatorString Subject_Validator = new Base.ValidatorString(
+        255,
+        0,
+        null,
+        false
+        );
         
         /// <summary>
         /// Metadata for property `scheduledExpiration`
         /// </summary>
-        public static Base.ValidatorBase ScheduledExpiration_Validator = new Base.ValidatorBase
-        {
-        };
+        public static Base.ValidatorBase ScheduledExpiration_Validator = new Base.ValidatorBase(
+        false
+        );
     }
 }

@@ -30,8 +30,11 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// Metadata for property `emailSensitivityLabel`
         /// </summary>
-        public static Base.ValidatorString EmailSensitivityLabel_Validator = new Base.ValidatorString
-        {
-        };
+        public static Base.ValidatorString EmailSensitivityLabel_Validator = new Base.ValidatorString(
+        null,
+        null,
+        null,
+        false
+        );
     }
 }

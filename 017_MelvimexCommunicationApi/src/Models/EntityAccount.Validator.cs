@@ -23,57 +23,68 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// Metadata for property `active`
         /// </summary>
-        public static Base.ValidatorBase Active_Validator = new Base.ValidatorBase
-        {
-            Required = true,
-        };
+        public static Base.ValidatorBase Active_Validator = new Base.ValidatorBase(
+        true
+        );
 
         /// <summary>
         /// Metadata for property `email`
         /// </summary>
-        public static Base.ValidatorString Email_Validator = new Base.ValidatorString
-        {
-            MaxLength = 255,
-            Pattern = @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$",
-            Required = true,
-        };
+        public static Base.ValidatorString Email_Validator = new Base.ValidatorString(
+        255,
+        null,
+        @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$",
+        true
+        );
 
         /// <summary>
         /// Metadata for property `fullName`
         /// </summary>
-        public static Base.ValidatorString FullName_Validator = new Base.ValidatorString
-        {
-            MaxLength = 255,
-        };
+        public static Base.ValidatorString FullName_Validator = new Base.ValidatorString(
+        255,
+        null,
+        null,
+        false
+        );
 
         /// <summary>
         /// Metadata for property `functions`
         /// </summary>
-        public static Base.ValidatorArray Functions_Validator = new Base.ValidatorArray
-        {
-        };
+        public static Base.ValidatorArray Functions_Validator = new Base.ValidatorArray(
+        null,
+        null,
+        false,
+        false
+        );
 
         /// <summary>
         /// Metadata for property `id`
         /// </summary>
-        public static Base.ValidatorString Id_Validator = new Base.ValidatorString
-        {
-            Required = true,
-        };
+        public static Base.ValidatorString Id_Validator = new Base.ValidatorString(
+        null,
+        null,
+        null,
+        true
+        );
 
         /// <summary>
         /// Metadata for property `organizationalUnitName`
         /// </summary>
-        public static Base.ValidatorString OrganizationalUnitName_Validator = new Base.ValidatorString
-        {
-            MaxLength = 255,
-        };
+        public static Base.ValidatorString OrganizationalUnitName_Validator = new Base.ValidatorString(
+        255,
+        null,
+        null,
+        false
+        );
 
         /// <summary>
         /// Metadata for property `adminRoles`
         /// </summary>
-        public static Base.ValidatorArray AdminRoles_Validator = new Base.ValidatorArray
-        {
-        };
+        public static Base.ValidatorArray AdminRoles_Validator = new Base.ValidatorArray(
+        null,
+        null,
+        false,
+        false
+        );
     }
 }

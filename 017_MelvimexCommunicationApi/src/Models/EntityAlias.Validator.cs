@@ -20,11 +20,11 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// Metadata for property `emailAddress`
         /// </summary>
-        public static Base.ValidatorString EmailAddress_Validator = new Base.ValidatorString
-        {
-            MaxLength = 255,
-            Pattern = @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$",
-            Required = true,
-        };
+        public static Base.ValidatorString EmailAddress_Validator = new Base.ValidatorString(
+        255,
+        null,
+        @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$",
+        true
+        );
     }
 }

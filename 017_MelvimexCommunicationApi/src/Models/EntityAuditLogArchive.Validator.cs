@@ -19,8 +19,11 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// Metadata for property `name`
         /// </summary>
-        public static Base.ValidatorString Name_Validator = new Base.ValidatorString
-        {
-        };
+        public static Base.ValidatorString Name_Validator = new Base.ValidatorString(
+        null,
+        null,
+        null,
+        false
+        );
     }
 }

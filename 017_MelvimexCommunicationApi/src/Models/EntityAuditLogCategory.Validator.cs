@@ -19,15 +19,21 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// Metadata for property `category`
         /// </summary>
-        public static Base.ValidatorString Category_Validator = new Base.ValidatorString
-        {
-        };
+        public static Base.ValidatorString Category_Validator = new Base.ValidatorString(
+        null,
+        null,
+        null,
+        false
+        );
 
         /// <summary>
         /// Metadata for property `categoryLabel`
         /// </summary>
-        public static Base.ValidatorString CategoryLabel_Validator = new Base.ValidatorString
-        {
-        };
+        public static Base.ValidatorString CategoryLabel_Validator = new Base.ValidatorString(
+        null,
+        null,
+        null,
+        false
+        );
     }
 }

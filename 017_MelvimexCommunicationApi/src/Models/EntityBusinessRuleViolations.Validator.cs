@@ -22,25 +22,35 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// Metadata for property `violation`
         /// </summary>
-        public static Base.ValidatorString Violation_Validator = new Base.ValidatorString
-        {
-            Required = true,
-        };
+        public static Base.ValidatorString Violation_Validator = new Base.ValidatorString(
+        null,
+        null,
+        null,
+        true
+        );
 
         /// <summary>
         /// Metadata for property `totalNumberOfMessagesSent`
         /// </summary>
-        public static Base.ValidatorNumber TotalNumberOfMessagesSent_Validator = new Base.ValidatorNumber
-        {
-            Required = true,
-        };
+        public static Base.ValidatorNumber TotalNumberOfMessagesSent_Validator = new Base.ValidatorNumber(
+        null,
+        null,
+        false,
+        null,
+        false,
+        true
+        );
 
         /// <summary>
         /// Metadata for property `securedMessagesPercentage`
         /// </summary>
-        public static Base.ValidatorNumber SecuredMessagesPercentage_Validator = new Base.ValidatorNumber
-        {
-            Required = true,
-        };
+        public static Base.ValidatorNumber SecuredMessagesPercentage_Validator = new Base.ValidatorNumber(
+        null,
+        null,
+        false,
+        null,
+        false,
+        true
+        );
     }
 }

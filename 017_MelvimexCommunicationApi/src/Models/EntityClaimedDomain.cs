@@ -46,19 +46,19 @@ namespace Melvimex.Communication.Api.Models {
 		}
 
 		public static Base.ValidatorNumber Accounts_Validator = new Base.ValidatorNumber(
-			_minimum: null,
-			_maximum: null,
-			_exclusiveMinimum: false,
-			_exclusiveMaximum: null,
-			_exclusiveMaximumSpecified: false,
-			_nullable: true
+			null,
+			null,
+			false,
+			null,
+			false,
+			false
 		);
 
 		public static Base.ValidatorString ClaimedBy_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: null,
-			_nullable: false
+			null,
+			null,
+			null,
+			true
 		);
 
 		/// <summary>
@@ -66,40 +66,40 @@ namespace Melvimex.Communication.Api.Models {
 		/// example "mail.example.org" passes, while "Example.org" fails on the uppercase letter.
 		/// </summary>
 		public static Base.ValidatorString Domain_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: "^((xn--)?[a-z0-9][a-z0-9-_]{0,61}[a-z0-9]{0,1})(\\.(xn--)?[a-z0-9][a-z0-9-_]{0,61}[a-z0-9]{0,1})*(\\.(xn--)?([a-z0-9\\-]{1,61}|[a-z0-9-]{1,30}\\.[a-z]{2,}))$",
-			_nullable: true
+			null,
+			null,
+			"^((xn--)?[a-z0-9][a-z0-9-_]{0,61}[a-z0-9]{0,1})(\\.(xn--)?[a-z0-9][a-z0-9-_]{0,61}[a-z0-9]{0,1})*(\\.(xn--)?([a-z0-9\\-]{1,61}|[a-z0-9-]{1,30}\\.[a-z]{2,}))$",
+			false
 		);
 
 		public static Base.ValidatorNumber ExternalBusinessAccounts_Validator = new Base.ValidatorNumber(
-			_minimum: null,
-			_maximum: null,
-			_exclusiveMinimum: false,
-			_exclusiveMaximum: null,
-			_exclusiveMaximumSpecified: false,
-			_nullable: false
+			null,
+			null,
+			false,
+			null,
+			false,
+			true
 		);
 
 		public static Base.ValidatorNumber ExternalPersonalAccounts_Validator = new Base.ValidatorNumber(
-			_minimum: null,
-			_maximum: null,
-			_exclusiveMinimum: false,
-			_exclusiveMaximum: null,
-			_exclusiveMaximumSpecified: false,
-			_nullable: false
+			null,
+			null,
+			false,
+			null,
+			false,
+			true
 		);
 
 		public static Base.ValidatorNumber ExternalPersonalAccountsNotInvited_Validator = new Base.ValidatorNumber(
-			_minimum: null,
-			_maximum: null,
-			_exclusiveMinimum: false,
-			_exclusiveMaximum: null,
-			_exclusiveMaximumSpecified: false,
-			_nullable: false
+			null,
+			null,
+			false,
+			null,
+			false,
+			true
 		);
 
-		public static Base.ValidatorBase Status_Validator = new Base.ValidatorBase(_required: true);
+		public static Base.ValidatorBase Status_Validator = new Base.ValidatorBase(true);
 
 	}
 }

@@ -39,40 +39,40 @@ namespace Melvimex.Communication.Api.Models {
 		}
 
 		public static Base.ValidatorString Category_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: null,
-			_nullable: true
+			null,
+			null,
+			null,
+			false
 		);
 
 		public static Base.ValidatorString CategoryLabel_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: null,
-			_nullable: true
+			null,
+			null,
+			null,
+			false
 		);
 
-		public static Base.ValidatorBase Date_Validator = new Base.ValidatorBase(_required: true);
+		public static Base.ValidatorBase Date_Validator = new Base.ValidatorBase(true);
 
 		public static Base.ValidatorString Delegate_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: null,
-			_nullable: false
+			null,
+			null,
+			null,
+			true
 		);
 
 		public static Base.ValidatorString Description_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: null,
-			_nullable: true
+			null,
+			null,
+			null,
+			false
 		);
 
 		public static Base.ValidatorString RemoteAddress_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: null,
-			_nullable: false
+			null,
+			null,
+			null,
+			true
 		);
 
 	}

@@ -56,49 +56,49 @@ namespace Melvimex.Communication.Api.Models {
 		/// Description is capped at 255 characters; IntroductionText allows up to 4096.
 		/// </summary>
 		public static Base.ValidatorString Description_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: 255,
-			_pattern: null,
-			_nullable: true
+			255,
+			null,
+			null,
+			false
 		);
 
 		public static Base.ValidatorString Email_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: 255,
-			_pattern: "^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$",
-			_nullable: false
+			255,
+			null,
+			"^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$",
+			true
 		);
 
-		public static Base.ValidatorBase IsValidEmail_Validator = new Base.ValidatorBase(_required: false);
+		public static Base.ValidatorBase IsValidEmail_Validator = new Base.ValidatorBase(false);
 
 		public static Base.ValidatorString Id_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: null,
-			_nullable: false
+			null,
+			null,
+			null,
+			true
 		);
 
 		public static Base.ValidatorString IntroductionText_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: 4096,
-			_pattern: null,
-			_nullable: true
+			4096,
+			null,
+			null,
+			false
 		);
 
 		public static Base.ValidatorString Subject_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: 255,
-			_pattern: null,
-			_nullable: false
+			255,
+			null,
+			null,
+			true
 		);
 
-		public static Base.ValidatorBase IsPersonal_Validator = new Base.ValidatorBase(_required: true);
+		public static Base.ValidatorBase IsPersonal_Validator = new Base.ValidatorBase(true);
 
-		public static Base.ValidatorBase IsDatetimeAdded_Validator = new Base.ValidatorBase(_required: false);
+		public static Base.ValidatorBase IsDatetimeAdded_Validator = new Base.ValidatorBase(false);
 
-		public static Base.ValidatorBase IsSubjectEditable_Validator = new Base.ValidatorBase(_required: false);
+		public static Base.ValidatorBase IsSubjectEditable_Validator = new Base.ValidatorBase(false);
 
-		public static Base.ValidatorBase CanOverwriteRecipient_Validator = new Base.ValidatorBase(_required: false);
+		public static Base.ValidatorBase CanOverwriteRecipient_Validator = new Base.ValidatorBase(false);
 
 	}
 }

@@ -23,11 +23,11 @@ namespace Melvimex.Communication.Api.Models {
 			;
 		}
 
-		public static Base.ValidatorBase DnssecDomain_Validator = new Base.ValidatorBase(_required: true);
+		public static Base.ValidatorBase DnssecDomain_Validator = new Base.ValidatorBase(true);
 
-		public static Base.ValidatorBase DnssecMailServer_Validator = new Base.ValidatorBase(_required: true);
+		public static Base.ValidatorBase DnssecMailServer_Validator = new Base.ValidatorBase(true);
 
-		public static Base.ValidatorBase Tlsa_Validator = new Base.ValidatorBase(_required: true);
+		public static Base.ValidatorBase Tlsa_Validator = new Base.ValidatorBase(true);
 
 	}
 }

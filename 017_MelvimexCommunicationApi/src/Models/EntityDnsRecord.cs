@@ -23,20 +23,20 @@ namespace Melvimex.Communication.Api.Models {
 			;
 		}
 
-		public static Base.ValidatorBase Check_Validator = new Base.ValidatorBase(_required: true);
+		public static Base.ValidatorBase Check_Validator = new Base.ValidatorBase(true);
 
 		public static Base.ValidatorString Name_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: null,
-			_nullable: true
+			null,
+			null,
+			null,
+			false
 		);
 
 		public static Base.ValidatorString Value_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: null,
-			_nullable: true
+			null,
+			null,
+			null,
+			false
 		);
 
 	}

@@ -23,19 +23,19 @@ namespace Melvimex.Communication.Api.Models {
 			;
 		}
 
-		public static Base.ValidatorBase Configuration_Validator = new Base.ValidatorBase(_required: true);
+		public static Base.ValidatorBase Configuration_Validator = new Base.ValidatorBase(true);
 
 		/// <summary>
 		/// Same domain pattern as on the claimed domain; keep the two patterns in step.
 		/// </summary>
 		public static Base.ValidatorString Domain_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: "^((xn--)?[a-z0-9][a-z0-9-_]{0,61}[a-z0-9]{0,1})(\\.(xn--)?[a-z0-9][a-z0-9-_]{0,61}[a-z0-9]{0,1})*(\\.(xn--)?([a-z0-9\\-]{1,61}|[a-z0-9-]{1,30}\\.[a-z]{2,}))$",
-			_nullable: true
+			null,
+			null,
+			"^((xn--)?[a-z0-9][a-z0-9-_]{0,61}[a-z0-9]{0,1})(\\.(xn--)?[a-z0-9][a-z0-9-_]{0,61}[a-z0-9]{0,1})*(\\.(xn--)?([a-z0-9\\-]{1,61}|[a-z0-9-]{1,30}\\.[a-z]{2,}))$",
+			false
 		);
 
-		public static Base.ValidatorBase IsInboundDirectDeliveryActive_Validator = new Base.ValidatorBase(_required: true);
+		public static Base.ValidatorBase IsInboundDirectDeliveryActive_Validator = new Base.ValidatorBase(true);
 
 	}
 }

@@ -32,15 +32,15 @@ namespace Melvimex.Communication.Api.Models {
 			;
 		}
 
-		public static Base.ValidatorBase Cname_Validator = new Base.ValidatorBase(_required: true);
+		public static Base.ValidatorBase Cname_Validator = new Base.ValidatorBase(true);
 
-		public static Base.ValidatorBase Dane_Validator = new Base.ValidatorBase(_required: true);
+		public static Base.ValidatorBase Dane_Validator = new Base.ValidatorBase(true);
 
-		public static Base.ValidatorBase Dkim_Validator = new Base.ValidatorBase(_required: true);
+		public static Base.ValidatorBase Dkim_Validator = new Base.ValidatorBase(true);
 
-		public static Base.ValidatorBase Spf_Validator = new Base.ValidatorBase(_required: true);
+		public static Base.ValidatorBase Spf_Validator = new Base.ValidatorBase(true);
 
-		public static Base.ValidatorBase Trusted_Validator = new Base.ValidatorBase(_required: true);
+		public static Base.ValidatorBase Trusted_Validator = new Base.ValidatorBase(true);
 
 	}
 }

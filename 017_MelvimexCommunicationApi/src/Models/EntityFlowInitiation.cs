@@ -31,22 +31,22 @@ namespace Melvimex.Communication.Api.Models {
 			;
 		}
 
-		public static Base.ValidatorBase MessageDefinition_Validator = new Base.ValidatorBase(_required: true);
+		public static Base.ValidatorBase MessageDefinition_Validator = new Base.ValidatorBase(true);
 
-		public static Base.ValidatorBase AllowAnyRecipient_Validator = new Base.ValidatorBase(_required: true);
+		public static Base.ValidatorBase AllowAnyRecipient_Validator = new Base.ValidatorBase(true);
 
 		public static Base.ValidatorArray AllowedRecipients_Validator = new Base.ValidatorArray(
-			_minLength: null,
-			_maxLength: null,
-			_uniqueItems: false,
-			_nullable: true
+			null,
+			null,
+			false,
+			false
 		);
 
 		public static Base.ValidatorArray FixedRecipients_Validator = new Base.ValidatorArray(
-			_minLength: null,
-			_maxLength: null,
-			_uniqueItems: false,
-			_nullable: true
+			null,
+			null,
+			false,
+			false
 		);
 
 	}

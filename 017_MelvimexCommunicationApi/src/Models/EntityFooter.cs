@@ -18,10 +18,10 @@ namespace Melvimex.Communication.Api.Models {
 		}
 
 		public static Base.ValidatorString Content_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: null,
-			_nullable: true
+			null,
+			null,
+			null,
+			false
 		);
 
 		/// <summary>
@@ -29,10 +29,10 @@ namespace Melvimex.Communication.Api.Models {
 		/// forms such as "en-GB" fail.
 		/// </summary>
 		public static Base.ValidatorString Language_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: "^[a-z]{2,3}$",
-			_nullable: true
+			null,
+			null,
+			"^[a-z]{2,3}$",
+			false
 		);
 
 	}

@@ -38,38 +38,38 @@ namespace Melvimex.Communication.Api.Models {
 		}
 
 		public static Base.ValidatorString Enables_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: null,
-			_nullable: false
+			null,
+			null,
+			null,
+			true
 		);
 
-		public static Base.ValidatorBase Label_Validator = new Base.ValidatorBase(_required: false);
+		public static Base.ValidatorBase Label_Validator = new Base.ValidatorBase(false);
 
 		public static Base.ValidatorString Subject_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: null,
-			_nullable: false
+			null,
+			null,
+			null,
+			true
 		);
 
 		public static Base.ValidatorString Svg_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: null,
-			_nullable: false
+			null,
+			null,
+			null,
+			true
 		);
 
 		public static Base.ValidatorString Value_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: null,
-			_nullable: true
+			null,
+			null,
+			null,
+			false
 		);
 
-		public static Base.ValidatorBase Unselectable_Validator = new Base.ValidatorBase(_required: false);
+		public static Base.ValidatorBase Unselectable_Validator = new Base.ValidatorBase(false);
 
-		public static Base.ValidatorBase Default_Validator = new Base.ValidatorBase(_required: false);
+		public static Base.ValidatorBase Default_Validator = new Base.ValidatorBase(false);
 
 	}
 }

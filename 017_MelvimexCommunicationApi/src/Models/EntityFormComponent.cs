@@ -103,115 +103,115 @@ namespace Melvimex.Communication.Api.Models {
 		/// from Validate.
 		/// </summary>
 		public static Base.ValidatorArray Autocomplete_Validator = new Base.ValidatorArray(
-			_minLength: null,
-			_maxLength: null,
-			_uniqueItems: false,
-			_nullable: false
+			null,
+			null,
+			false,
+			true
 		);
 
 		public static Base.ValidatorString AutocompleteSetting_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: null,
-			_nullable: false
+			null,
+			null,
+			null,
+			true
 		);
 
 		public static Base.ValidatorArray Choices_Validator = new Base.ValidatorArray(
-			_minLength: null,
-			_maxLength: null,
-			_uniqueItems: false,
-			_nullable: false
+			null,
+			null,
+			false,
+			true
 		);
 
-		public static Base.ValidatorBase ComponentType_Validator = new Base.ValidatorBase(_required: true);
+		public static Base.ValidatorBase ComponentType_Validator = new Base.ValidatorBase(true);
 
-		public static Base.ValidatorBase DataType_Validator = new Base.ValidatorBase(_required: true);
+		public static Base.ValidatorBase DataType_Validator = new Base.ValidatorBase(true);
 
 		public static Base.ValidatorString DefaultValue_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: null,
-			_nullable: false
+			null,
+			null,
+			null,
+			true
 		);
 
 		public static Base.ValidatorString DefaultValueKey_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: null,
-			_nullable: false
+			null,
+			null,
+			null,
+			true
 		);
 
 		public static Base.ValidatorString ImgUrl_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: null,
-			_nullable: false
+			null,
+			null,
+			null,
+			true
 		);
 
 		public static Base.ValidatorString Key_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: null,
-			_nullable: false
+			null,
+			null,
+			null,
+			true
 		);
 
 		public static Base.ValidatorArray LinkedComponents_Validator = new Base.ValidatorArray(
-			_minLength: null,
-			_maxLength: null,
-			_uniqueItems: false,
-			_nullable: false
+			null,
+			null,
+			false,
+			true
 		);
 
-		public static Base.ValidatorBase Label_Validator = new Base.ValidatorBase(_required: false);
+		public static Base.ValidatorBase Label_Validator = new Base.ValidatorBase(false);
 
 		public static Base.ValidatorNumber MaxItems_Validator = new Base.ValidatorNumber(
-			_minimum: null,
-			_maximum: null,
-			_exclusiveMinimum: false,
-			_exclusiveMaximum: null,
-			_exclusiveMaximumSpecified: false,
-			_nullable: false
+			null,
+			null,
+			false,
+			null,
+			false,
+			true
 		);
 
 		public static Base.ValidatorNumber MinItems_Validator = new Base.ValidatorNumber(
-			_minimum: null,
-			_maximum: null,
-			_exclusiveMinimum: false,
-			_exclusiveMaximum: null,
-			_exclusiveMaximumSpecified: false,
-			_nullable: false
+			null,
+			null,
+			false,
+			null,
+			false,
+			true
 		);
 
-		public static Base.ValidatorBase Text_Validator = new Base.ValidatorBase(_required: false);
+		public static Base.ValidatorBase Text_Validator = new Base.ValidatorBase(false);
 
-		public static Base.ValidatorBase RenderType_Validator = new Base.ValidatorBase(_required: false);
+		public static Base.ValidatorBase RenderType_Validator = new Base.ValidatorBase(false);
 
-		public static Base.ValidatorBase Required_Validator = new Base.ValidatorBase(_required: true);
+		public static Base.ValidatorBase Required_Validator = new Base.ValidatorBase(true);
 
-		public static Base.ValidatorBase UniqueItems_Validator = new Base.ValidatorBase(_required: false);
+		public static Base.ValidatorBase UniqueItems_Validator = new Base.ValidatorBase(false);
 
 		public static Base.ValidatorString Pattern_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: null,
-			_nullable: false
+			null,
+			null,
+			null,
+			true
 		);
 
 		public static Base.ValidatorArray PatternReferences_Validator = new Base.ValidatorArray(
-			_minLength: null,
-			_maxLength: null,
-			_uniqueItems: false,
-			_nullable: false
+			null,
+			null,
+			false,
+			true
 		);
 
 		public static Base.ValidatorString PatternReplacementFileName_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: null,
-			_nullable: false
+			null,
+			null,
+			null,
+			true
 		);
 
-		public static Base.ValidatorBase SmtpFromBody_Validator = new Base.ValidatorBase(_required: false);
+		public static Base.ValidatorBase SmtpFromBody_Validator = new Base.ValidatorBase(false);
 
 	}
 }

@@ -21,23 +21,23 @@ namespace Melvimex.Communication.Api.Models {
 			;
 		}
 
-		public static Base.ValidatorBase Title_Validator = new Base.ValidatorBase(_required: false);
+		public static Base.ValidatorBase Title_Validator = new Base.ValidatorBase(false);
 
 		/// <summary>
 		/// No minimum length is set, so an empty sections list still passes.
 		/// </summary>
 		public static Base.ValidatorArray Sections_Validator = new Base.ValidatorArray(
-			_minLength: null,
-			_maxLength: null,
-			_uniqueItems: false,
-			_nullable: true
+			null,
+			null,
+			false,
+			false
 		);
 
 		public static Base.ValidatorString SubjectTemplate_Validator = new Base.ValidatorString(
-			_minLength: null,
-			_maxLength: null,
-			_pattern: null,
-			_nullable: false
+			null,
+			null,
+			null,
+			true
 		);
 
 	}

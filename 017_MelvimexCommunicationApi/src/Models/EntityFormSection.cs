@@ -15,9 +15,9 @@ namespace Melvimex.Communication.Api.Models
         [JsonProperty("title")]
         public EntityTranslatedString Title {get; set;}
 
-        public static ValidatorArray Components_Validator = new ValidatorArray(required: true, unique: false);
+        public static ValidatorArray Components_Validator = new ValidatorArray(null, null, false, true);
 
-        public static ValidatorBase Title_Validator = new ValidatorBase(required: true);
+        public static ValidatorBase Title_Validator = new ValidatorBase(true);
 
         /// <summary>
         /// Both fields are required. An empty Components collection is left to ValidatorArray,

@@ -32,15 +32,15 @@ namespace Melvimex.Communication.Api.Models
         [JsonProperty("recoverySent", NullValueHandling = NullValueHandling.Ignore)]
         public DateTimeOffset? RecoverySent {get; set;}
 
-        public static ValidatorBase ActiveSince_Validator = new ValidatorBase(required: true);
+        public static ValidatorBase ActiveSince_Validator = new ValidatorBase(true);
 
-        public static ValidatorBase ActiveUntil_Validator = new ValidatorBase(required: true);
+        public static ValidatorBase ActiveUntil_Validator = new ValidatorBase(true);
 
-        public static ValidatorNumber MessageCount_Validator = new ValidatorNumber(required: true);
+        public static ValidatorNumber MessageCount_Validator = new ValidatorNumber(null, null, false, null, false, true);
 
-        public static ValidatorBase Recovered_Validator = new ValidatorBase(required: false);
+        public static ValidatorBase Recovered_Validator = new ValidatorBase(false);
 
-        public static ValidatorBase RecoverySent_Validator = new ValidatorBase(required: false);
+        public static ValidatorBase RecoverySent_Validator = new ValidatorBase(false);
 
         /// <summary>
         /// Only the three required values are checked. Recovered and RecoverySent have validators

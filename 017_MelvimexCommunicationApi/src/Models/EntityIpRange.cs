@@ -15,9 +15,9 @@ namespace Melvimex.Communication.Api.Models
         [JsonProperty("ipRange")]
         public string IpRange {get; set;}
 
-        public static ValidatorString Description_Validator = new ValidatorString(required: true);
+        public static ValidatorString Description_Validator = new ValidatorString(null, null, null, true);
 
-        public static ValidatorString IpRange_Validator = new ValidatorString(required: true);
+        public static ValidatorString IpRange_Validator = new ValidatorString(null, null, null, true);
 
         /// <summary>
         /// Both strings are required, with no length or pattern limits.

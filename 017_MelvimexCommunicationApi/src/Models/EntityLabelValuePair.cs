@@ -14,9 +14,9 @@ namespace Melvimex.Communication.Api.Models
         [JsonProperty("value")]
         public double Value {get; set;}
 
-        public static ValidatorString Label_Validator = new ValidatorString(required: true);
+        public static ValidatorString Label_Validator = new ValidatorString(null, null, null, true);
 
-        public static ValidatorNumber Value_Validator = new ValidatorNumber(required: true);
+        public static ValidatorNumber Value_Validator = new ValidatorNumber(null, null, false, null, false, true);
 
         /// <summary>
         /// Value is a double, so a zero value is still present. Only Label can be missing in

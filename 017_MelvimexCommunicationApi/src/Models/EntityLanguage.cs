@@ -18,9 +18,9 @@ namespace Melvimex.Communication.Api.Models
         /// Exactly two lowercase letters, for example "de" or "en". Upper case ("DE") and regional
         /// forms ("en-US") are rejected.
         /// </summary>
-        public static ValidatorString Code_Validator = new ValidatorString(required: true, pattern: "^[a-z]{2}$");
+        public static ValidatorString Code_Validator = new ValidatorString(null, null, "^[a-z]{2}$", true);
 
-        public static ValidatorString Label_Validator = new ValidatorString(required: true);
+        public static ValidatorString Label_Validator = new ValidatorString(null, null, null, true);
 
         public bool Validate()
         {

@@ -14,9 +14,9 @@ namespace Melvimex.Communication.Api.Models
         [JsonProperty("data")]
         public EntityMessageData Data {get; set;}
 
-        public static ValidatorString MessageDefinition_Validator = new ValidatorString(required: true);
+        public static ValidatorString MessageDefinition_Validator = new ValidatorString(null, null, null, true);
 
-        public static ValidatorBase Data_Validator = new ValidatorBase(required: true);
+        public static ValidatorBase Data_Validator = new ValidatorBase(true);
 
         /// <summary>
         /// Data is only checked for presence. Its members are not validated here.

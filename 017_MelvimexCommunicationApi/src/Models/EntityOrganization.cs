@@ -66,40 +66,40 @@ namespace Melvimex.Communication.Api.Models
         /// At least one branding, with no duplicates. The null argument leaves the maximum count
         /// unset.
         /// </summary>
-        public static ValidatorArray Brandings_Validator = new ValidatorArray(null, 1, unique: true, required: true);
+        public static ValidatorArray Brandings_Validator = new ValidatorArray(null, 1, true, true);
 
-        public static ValidatorBase CanInviteAccounts_Validator = new ValidatorBase(required: true);
+        public static ValidatorBase CanInviteAccounts_Validator = new ValidatorBase(true);
 
-        public static ValidatorString CurrentBranding_Validator = new ValidatorString(required: true);
+        public static ValidatorString CurrentBranding_Validator = new ValidatorString(null, null, null, true);
 
-        public static ValidatorString Id_Validator = new ValidatorString(required: false);
+        public static ValidatorString Id_Validator = new ValidatorString(null, null, null, false);
 
-        public static ValidatorBase IsInboundDirectDeliveryEnabled_Validator = new ValidatorBase(required: true);
+        public static ValidatorBase IsInboundDirectDeliveryEnabled_Validator = new ValidatorBase(true);
 
-        public static ValidatorBase IsViaSubmissionEnabled_Validator = new ValidatorBase(required: false);
+        public static ValidatorBase IsViaSubmissionEnabled_Validator = new ValidatorBase(false);
 
-        public static ValidatorString Logo_Validator = new ValidatorString(required: false);
+        public static ValidatorString Logo_Validator = new ValidatorString(null, null, null, false);
 
         /// <summary>
         /// The name must be 1 to 255 characters, so an empty string fails.
         /// </summary>
-        public static ValidatorString Name_Validator = new ValidatorString(maxLength: 255, minLength: 1, required: true);
+        public static ValidatorString Name_Validator = new ValidatorString(255, 1, null, true);
 
-        public static ValidatorBase NtaCompliantSending_Validator = new ValidatorBase(required: false);
+        public static ValidatorBase NtaCompliantSending_Validator = new ValidatorBase(false);
 
         /// <summary>
         /// When units are given they must be unique. How uniqueness is compared is up to
         /// ValidatorArray.
         /// </summary>
-        public static ValidatorArray OrganizationalUnits_Validator = new ValidatorArray(required: false, unique: true);
+        public static ValidatorArray OrganizationalUnits_Validator = new ValidatorArray(null, null, true, false);
 
-        public static ValidatorBase PrimaryBusinessContact_Validator = new ValidatorBase(required: false);
+        public static ValidatorBase PrimaryBusinessContact_Validator = new ValidatorBase(false);
 
-        public static ValidatorBase ShowRealSenderDefault_Validator = new ValidatorBase(required: true);
+        public static ValidatorBase ShowRealSenderDefault_Validator = new ValidatorBase(true);
 
-        public static ValidatorBase HideNewAccountPassword_Validator = new ValidatorBase(required: false);
+        public static ValidatorBase HideNewAccountPassword_Validator = new ValidatorBase(false);
 
-        public static ValidatorBase UseRbacAdminRoles_Validator = new ValidatorBase(required: false);
+        public static ValidatorBase UseRbacAdminRoles_Validator = new ValidatorBase(false);
 
         /// <summary>
         /// Only the required members are checked. The optional validators above are defined but do

@@ -33,17 +33,17 @@ namespace Melvimex.Communication.Api.Models
         [JsonProperty("remoteAddress")]
         public string RemoteAddress {get; set;}
 
-        public static ValidatorString Category_Validator = new ValidatorString(required: true);
+        public static ValidatorString Category_Validator = new ValidatorString(null, null, null, true);
 
-        public static ValidatorString CategoryLabel_Validator = new ValidatorString(required: true);
+        public static ValidatorString CategoryLabel_Validator = new ValidatorString(null, null, null, true);
 
-        public static ValidatorString Description_Validator = new ValidatorString(required: true);
+        public static ValidatorString Description_Validator = new ValidatorString(null, null, null, true);
 
-        public static ValidatorString Actor_Validator = new ValidatorString(maxLength: 255, required: true, pattern: "^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$");
+        public static ValidatorString Actor_Validator = new ValidatorString(255, null, "^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$", true);
 
-        public static ValidatorBase Date_Validator = new ValidatorBase(required: true);
+        public static ValidatorBase Date_Validator = new ValidatorBase(true);
 
-        public static ValidatorString RemoteAddress_Validator = new ValidatorString(required: true);
+        public static ValidatorString RemoteAddress_Validator = new ValidatorString(null, null, null, true);
 
         /// <summary>
         /// Every field is required, so a log entry with a missing remote address is invalid as a

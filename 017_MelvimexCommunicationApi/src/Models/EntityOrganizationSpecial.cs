@@ -24,22 +24,22 @@ namespace Melvimex.Communication.Api.Models
         [JsonProperty("roles")]
         public ICollection<EntitySpecialRole> Roles {get; set;}
 
-        public static ValidatorString Id_Validator = new ValidatorString(required: true);
+        public static ValidatorString Id_Validator = new ValidatorString(null, null, null, true);
 
-        public static ValidatorString Name_Validator = new ValidatorString(maxLength: 255, minLength: 1, required: true);
+        public static ValidatorString Name_Validator = new ValidatorString(255, 1, null, true);
 
         /// <summary>
         /// When a description is present it must be 1 to 2550 characters. Because the field is
         /// optional, null is allowed.
         /// </summary>
-        public static ValidatorString Description_Validator = new ValidatorString(maxLength: 2550, minLength: 1, required: false);
+        public static ValidatorString Description_Validator = new ValidatorString(2550, 1, null, false);
 
-        public static ValidatorString AdditionalInfo_Validator = new ValidatorString(maxLength: 2550, minLength: 1, required: false);
+        public static ValidatorString AdditionalInfo_Validator = new ValidatorString(2550, 1, null, false);
 
         /// <summary>
         /// Role entries may repeat. This list is not made unique.
         /// </summary>
-        public static ValidatorArray Roles_Validator = new ValidatorArray(required: true, unique: false);
+        public static ValidatorArray Roles_Validator = new ValidatorArray(null, null, false, true);
 
         /// <summary>
         /// Description and AdditionalInfo are not consulted, so their length limits do not affect

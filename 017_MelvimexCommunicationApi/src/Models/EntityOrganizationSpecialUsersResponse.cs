@@ -28,22 +28,22 @@ namespace Melvimex.Communication.Api.Models
         [JsonConverter(typeof(TolerantStringEnumConverter))]
         public ESpecialUserStatusType Status {get; set;}
 
-        public static ValidatorString Id_Validator = new ValidatorString(required: true);
+        public static ValidatorString Id_Validator = new ValidatorString(null, null, null, true);
 
         /// <summary>
         /// Same e-mail rule as in the organization log: Unicode local atoms, "@", and a domain with
         /// at least one dot, up to 255 characters.
         /// </summary>
-        public static ValidatorString Email_Validator = new ValidatorString(maxLength: 255, required: true, pattern: "^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$");
+        public static ValidatorString Email_Validator = new ValidatorString(255, null, "^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$", true);
 
         /// <summary>
         /// The display name must be 1 to 255 characters.
         /// </summary>
-        public static ValidatorString Name_Validator = new ValidatorString(maxLength: 255, minLength: 1, required: true);
+        public static ValidatorString Name_Validator = new ValidatorString(255, 1, null, true);
 
-        public static ValidatorBase Role_Validator = new ValidatorBase(required: true);
+        public static ValidatorBase Role_Validator = new ValidatorBase(true);
 
-        public static ValidatorBase Status_Validator = new ValidatorBase(required: true);
+        public static ValidatorBase Status_Validator = new ValidatorBase(true);
 
         /// <summary>
         /// All five fields are required. Role is checked only for presence, not through its own

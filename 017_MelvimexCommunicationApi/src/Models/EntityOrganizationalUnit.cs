@@ -45,24 +45,24 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// Zero accounts is allowed; any negative count fails.
         /// </summary>
-        public static ValidatorNumber Accounts_Validator = new ValidatorNumber(@min: 0, required: true);
+        public static ValidatorNumber Accounts_Validator = new ValidatorNumber(null, null, false, 0, false, true);
 
-        public static ValidatorString Id_Validator = new ValidatorString(required: true);
+        public static ValidatorString Id_Validator = new ValidatorString(null, null, null, true);
 
-        public static ValidatorBase IsDefault_Validator = new ValidatorBase(required: true);
+        public static ValidatorBase IsDefault_Validator = new ValidatorBase(true);
 
-        public static ValidatorString Logo_Validator = new ValidatorString(required: false);
+        public static ValidatorString Logo_Validator = new ValidatorString(null, null, null, false);
 
         /// <summary>
         /// Unlike the organization name, no length limits apply to the unit name.
         /// </summary>
-        public static ValidatorString Name_Validator = new ValidatorString(required: true);
+        public static ValidatorString Name_Validator = new ValidatorString(null, null, null, true);
 
-        public static ValidatorBase PrimaryBusinessContact_Validator = new ValidatorBase(required: false);
+        public static ValidatorBase PrimaryBusinessContact_Validator = new ValidatorBase(false);
 
-        public static ValidatorString CurrentBranding_Validator = new ValidatorString(required: true);
+        public static ValidatorString CurrentBranding_Validator = new ValidatorString(null, null, null, true);
 
-        public static ValidatorString ScimIdentifier_Validator = new ValidatorString(required: false);
+        public static ValidatorString ScimIdentifier_Validator = new ValidatorString(null, null, null, false);
 
         /// <summary>
         /// The optional Logo, PrimaryBusinessContact and ScimIdentifier are never checked, even

@@ -32,15 +32,15 @@ namespace Melvimex.Communication.Api.Models
         [JsonConverter(typeof(TolerantStringEnumConverter))]
         public EVerificationMethodType? VerificationMethod {get; set;}
 
-        public static ValidatorBase AccessRightType_Validator = new ValidatorBase(required: true);
+        public static ValidatorBase AccessRightType_Validator = new ValidatorBase(true);
 
-        public static ValidatorBase CanChangeAccessRight_Validator = new ValidatorBase(required: true);
+        public static ValidatorBase CanChangeAccessRight_Validator = new ValidatorBase(true);
 
-        public static ValidatorString ChallengeInformation_Validator = new ValidatorString(required: false);
+        public static ValidatorString ChallengeInformation_Validator = new ValidatorString(null, null, null, false);
 
-        public static ValidatorBase VerificationProblem_Validator = new ValidatorBase(required: true);
+        public static ValidatorBase VerificationProblem_Validator = new ValidatorBase(true);
 
-        public static ValidatorBase VerificationMethod_Validator = new ValidatorBase(required: false);
+        public static ValidatorBase VerificationMethod_Validator = new ValidatorBase(false);
 
         /// <summary>
         /// Only the three required fields are checked. ChallengeInformation and VerificationMethod

@@ -59,11 +59,11 @@ namespace Melvimex.Communication.Api.Models
             }
         }
 
-        public static ValidatorNumber StartingUnit_Validator = new ValidatorNumber(required: false);
+        public static ValidatorNumber StartingUnit_Validator = new ValidatorNumber(null, null, false, null, false, false);
 
-        public static ValidatorNumber EndingUnit_Validator = new ValidatorNumber(required: false);
+        public static ValidatorNumber EndingUnit_Validator = new ValidatorNumber(null, null, false, null, false, false);
 
-        public static ValidatorNumber Price_Validator = new ValidatorNumber(required: true);
+        public static ValidatorNumber Price_Validator = new ValidatorNumber(null, null, false, null, false, true);
 
         /// <summary>
         /// Only Price is required, and no minimum is set, so zero or negative prices pass here.

@@ -17,18 +17,18 @@ namespace Melvimex.Communication.Api.Models
         [JsonProperty("language")]
         public string Language {get; set;}
 
-        public static ValidatorString Body_Validator = new ValidatorString(required: true);
+        public static ValidatorString Body_Validator = new ValidatorString(null, null, null, true);
 
         /// <summary>
         /// The subject is limited to 255 characters, while the body has no limit.
         /// </summary>
-        public static ValidatorString Subject_Validator = new ValidatorString(maxLength: 255, required: true);
+        public static ValidatorString Subject_Validator = new ValidatorString(255, null, null, true);
 
         /// <summary>
         /// Two or three lowercase letters, for example "de" or "deu". This is wider than the
         /// two-letter code rule for languages.
         /// </summary>
-        public static ValidatorString Language_Validator = new ValidatorString(required: true, pattern: "^[a-z]{2,3}$");
+        public static ValidatorString Language_Validator = new ValidatorString(null, null, "^[a-z]{2,3}$", true);
 
         public bool Validate()
         {

@@ -46,8 +46,8 @@ namespace Melvimex.Communication.Api.Models
             }
         }
 
-        public static ValidatorString Id_Validator = new ValidatorString(required: true);
-        public static ValidatorBase Active_Validator = new ValidatorBase(required: true);
+        public static ValidatorString Id_Validator = new ValidatorString(null, null, null, true);
+        public static ValidatorBase Active_Validator = new ValidatorBase(true);
 
         public bool Validate()
         {

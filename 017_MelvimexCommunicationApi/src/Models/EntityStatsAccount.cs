@@ -25,14 +25,14 @@ namespace Melvimex.Communication.Api.Models
         /// Allows at most 255 characters with a dotted local part and a domain that has at least
         /// one dot, so a dotless domain is rejected.
         /// </summary>
-        public static ValidatorString Email_Validator = new ValidatorString(maxLength: 255, regex: @"^([!#-'*+\/-9=?A-Z^-~-]+(\.[!#-'*+\/-9=?A-Z^-~-]+)*)@[a-zA-Z0-9-]+\.[a-zA-Z0-9-.]+$", required: true);
-        public static ValidatorString FullName_Validator = new ValidatorString(required: true);
+        public static ValidatorString Email_Validator = new ValidatorString(255, null, @"^([!#-'*+\/-9=?A-Z^-~-]+(\.[!#-'*+\/-9=?A-Z^-~-]+)*)@[a-zA-Z0-9-]+\.[a-zA-Z0-9-.]+$", true);
+        public static ValidatorString FullName_Validator = new ValidatorString(null, null, null, true);
         /// <summary>
         /// Both counts are longs and required; the trend is not limited to non-negative values
         /// here.
         /// </summary>
-        public static ValidatorNumber MessagesSent_Validator = new ValidatorNumber(required: true);
-        public static ValidatorNumber MessagesSentTrend_Validator = new ValidatorNumber(required: true);
+        public static ValidatorNumber MessagesSent_Validator = new ValidatorNumber(null, null, false, null, false, true);
+        public static ValidatorNumber MessagesSentTrend_Validator = new ValidatorNumber(null, null, false, null, false, true);
 
         public bool Validate()
         {

@@ -53,8 +53,8 @@ namespace Melvimex.Communication.Api.Models
             }
         }
 
-        public static ValidatorBase LegalDocumentType_Validator = new ValidatorBase(required: true);
-        public static ValidatorString Uri_Validator = new ValidatorString(required: true);
+        public static ValidatorBase LegalDocumentType_Validator = new ValidatorBase(true);
+        public static ValidatorString Uri_Validator = new ValidatorString(null, null, null, true);
 
         public bool Validate()
         {

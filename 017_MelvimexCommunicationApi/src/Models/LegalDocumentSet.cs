@@ -36,19 +36,19 @@ namespace Melvimex.Communication.Api.Models
         [JsonProperty("language")]
         public string Language { get; set; }
 
-        public static ValidatorBase AcceptedAt_Validator = new ValidatorBase(required: false);
-        public static ValidatorBase AccountType_Validator = new ValidatorBase(required: true);
+        public static ValidatorBase AcceptedAt_Validator = new ValidatorBase(false);
+        public static ValidatorBase AccountType_Validator = new ValidatorBase(true);
         /// <summary>
         /// A set must hold at least one document.
         /// </summary>
-        public static ValidatorArray Documents_Validator = new ValidatorArray(minItems: 1, required: true);
-        public static ValidatorBase Effective_Validator = new ValidatorBase(required: true);
-        public static ValidatorString Id_Validator = new ValidatorString(required: true);
-        public static ValidatorBase Invitee_Validator = new ValidatorBase(required: false);
+        public static ValidatorArray Documents_Validator = new ValidatorArray(null, 1, false, true);
+        public static ValidatorBase Effective_Validator = new ValidatorBase(true);
+        public static ValidatorString Id_Validator = new ValidatorString(null, null, null, true);
+        public static ValidatorBase Invitee_Validator = new ValidatorBase(false);
         /// <summary>
         /// Takes only two or three lowercase letters, so a region suffix or uppercase code fails.
         /// </summary>
-        public static ValidatorString Language_Validator = new ValidatorString(required: true, regex: @"^[a-z]{2,3}$");
+        public static ValidatorString Language_Validator = new ValidatorString(null, null, @"^[a-z]{2,3}$", true);
 
         /// <summary>
         /// The optional acceptedAt and invitee fields are left out of validation, and the first

@@ -17,9 +17,8 @@ namespace Melvimex.Communication.Api.Models
         /// A bool always holds a value, so this required check can only fail if the validator
         /// treats false as missing.
         /// </summary>
-        public static ValidatorBase HasAccess_Validator = new ValidatorBase
-        (
-            required: true
+        public static ValidatorBase HasAccess_Validator = new ValidatorBase(
+        true
         );
         
         // Id
@@ -29,21 +28,19 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// Id is required but has no length or pattern limits, so any non-null string passes.
         /// </summary>
-        public static ValidatorString Id_Validator = new ValidatorString
-        (
-            minLength: null, 
-            maxLength: null, 
-            pattern: null,
-            required: true
+        public static ValidatorString Id_Validator = new ValidatorString(
+        null,
+        null,
+        null,
+        true
         );
         
         // QuotedParticipant
         /// <summary>Gets or sets QuoteConversationResponse.QuotedParticipant</summary>
         [ JsonProperty("quotedParticipant") ]
         public Participant QuotedParticipant { get; set; }
-        public static ValidatorBase QuotedParticipant_Validator = new ValidatorBase
-        (
-            required: true
+        public static ValidatorBase QuotedParticipant_Validator = new ValidatorBase(
+        true
         );
         
         // QuoteRecipients
@@ -54,12 +51,11 @@ namespace Melvimex.Communication.Api.Models
         /// The list may be empty and may hold the same participant twice; only its presence is
         /// required.
         /// </summary>
-        public static ValidatorArray QuoteRecipients_Validator = new ValidatorArray
-        (
-            minItems: null,
-            maxItems: null,
-            uniqueItems: false,
-            required: true
+        public static ValidatorArray QuoteRecipients_Validator = new ValidatorArray(
+        null,
+        null,
+        false,
+        true
         );
         
         // Share
@@ -69,12 +65,11 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// Share is left out of the JSON when null and is not part of Validate below.
         /// </summary>
-        public static ValidatorString Share_Validator = new ValidatorString
-        (
-            minLength: null, 
-            maxLength: null, 
-            pattern: null,
-            required: false
+        public static ValidatorString Share_Validator = new ValidatorString(
+        null,
+        null,
+        null,
+        false
         );
         
         // Subject
@@ -84,12 +79,11 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// A minimum length of 0 lets an empty subject pass, while null still fails as required.
         /// </summary>
-        public static ValidatorString Subject_Validator = new ValidatorString
-        (
-            minLength: 0,
-            maxLength: 255,
-            pattern: null,
-            required: true
+        public static ValidatorString Subject_Validator = new ValidatorString(
+        255,
+        0,
+        null,
+        true
         );
 
 

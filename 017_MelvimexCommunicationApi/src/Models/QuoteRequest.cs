@@ -17,12 +17,11 @@ namespace Melvimex.Communication.Api.Models
         /// ConversationId is the only field Validate checks. A request can carry a MessageId, a
         /// MessageIds list, both or neither.
         /// </summary>
-        public static ValidatorString ConversationId_Validator = new ValidatorString
-        (
-            minLength: null, 
-            maxLength: null, 
-            pattern: null,
-            required: true
+        public static ValidatorString ConversationId_Validator = new ValidatorString(
+        null,
+        null,
+        null,
+        true
         );
         
         // DownloadGrant
@@ -33,26 +32,24 @@ namespace Melvimex.Communication.Api.Models
         /// Two forms are accepted: three dot-separated segments starting with "eyJ", or "Z"
         /// followed by three dot-separated digit groups and a final segment that may also hold "/".
         /// </summary>
-        public static ValidatorString DownloadGrant_Validator = new ValidatorString
-        (
-            minLength: null, 
-            maxLength: null, 
-            pattern: "^eyJ[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+$|^Z\\d+\\.\\d+\\.\\d+\\.[A-Za-z0-9-_+/]+$",
-            required: false
+        public static ValidatorString DownloadGrant_Validator = new ValidatorString(
+        null,
+        null,
+        "^eyJ[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+$|^Z\\d+\\.\\d+\\.\\d+\\.[A-Za-z0-9-_+/]+$",
+        false
         );
         
         // MessageId
         /// <summary>Gets or sets QuoteRequest.MessageId</summary>
         [ JsonProperty("messageId", NullValueHandling = NullValueHandling.Ignore ) ]
         public long? MessageId { get; set; }
-        public static ValidatorNumber MessageId_Validator = new ValidatorNumber
-        (
-            minimum: null,
-            maximum: null,
-            exclusiveMinimum: false,
-            multipleOf: null,
-            integer: false,
-            required: false
+        public static ValidatorNumber MessageId_Validator = new ValidatorNumber(
+        null,
+        null,
+        false,
+        null,
+        false,
+        false
         );
         
         // MessageIds
@@ -62,12 +59,11 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// Duplicate ids in the list pass; the list is left out of the JSON when null.
         /// </summary>
-        public static ValidatorArray MessageIds_Validator = new ValidatorArray
-        (
-            minItems: null,
-            maxItems: null,
-            uniqueItems: false,
-            required: false
+        public static ValidatorArray MessageIds_Validator = new ValidatorArray(
+        null,
+        null,
+        false,
+        false
         );
 
 

@@ -17,18 +17,16 @@ namespace Melvimex.Communication.Api.Models
         /// The nested objects are only checked for presence here; their own Validate methods are
         /// not called.
         /// </summary>
-        public static ValidatorBase Conversation_Validator = new ValidatorBase
-        (
-            required: true
+        public static ValidatorBase Conversation_Validator = new ValidatorBase(
+        true
         );
         
         // Message
         /// <summary>Gets or sets QuoteResponse.Message</summary>
         [ JsonProperty("message") ]
         public QuotedConversationMessage Message { get; set; }
-        public static ValidatorBase Message_Validator = new ValidatorBase
-        (
-            required: true
+        public static ValidatorBase Message_Validator = new ValidatorBase(
+        true
         );
         
         // Messages
@@ -38,12 +36,11 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// Messages may be empty but not null, and it sits beside the single required Message.
         /// </summary>
-        public static ValidatorArray Messages_Validator = new ValidatorArray
-        (
-            minItems: null,
-            maxItems: null,
-            uniqueItems: false,
-            required: true
+        public static ValidatorArray Messages_Validator = new ValidatorArray(
+        null,
+        null,
+        false,
+        true
         );
 
 

@@ -15,30 +15,27 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>Gets or sets QuotedConversationMessage.BatchDownload</summary>
         [ JsonProperty("batchDownload", NullValueHandling = NullValueHandling.Ignore ) ]
         public bool? BatchDownload { get; set; }
-        public static ValidatorBase BatchDownload_Validator = new ValidatorBase
-        (
-            required: false
+        public static ValidatorBase BatchDownload_Validator = new ValidatorBase(
+        false
         );
         
         // Bcc
         /// <summary>Gets or sets QuotedConversationMessage.Bcc</summary>
         [ JsonProperty("bcc") ]
         public bool Bcc { get; set; }
-        public static ValidatorBase Bcc_Validator = new ValidatorBase
-        (
-            required: true
+        public static ValidatorBase Bcc_Validator = new ValidatorBase(
+        true
         );
         
         // Body
         /// <summary>Gets or sets QuotedConversationMessage.Body</summary>
         [ JsonProperty("body", NullValueHandling = NullValueHandling.Ignore ) ]
         public string Body { get; set; }
-        public static ValidatorString Body_Validator = new ValidatorString
-        (
-            minLength: null, 
-            maxLength: null, 
-            pattern: null,
-            required: false
+        public static ValidatorString Body_Validator = new ValidatorString(
+        null,
+        null,
+        null,
+        false
         );
         
         // ContentType
@@ -50,12 +47,11 @@ namespace Melvimex.Communication.Api.Models
         /// text and the second only to the end. For example, "text/plain" and
         /// "application/melvimex-special+json" both match.
         /// </summary>
-        public static ValidatorString ContentType_Validator = new ValidatorString
-        (
-            minLength: null, 
-            maxLength: null, 
-            pattern: "^(text/(plain|html))|(application/melvimex-special\\+json)$",
-            required: true
+        public static ValidatorString ContentType_Validator = new ValidatorString(
+        null,
+        null,
+        "^(text/(plain|html))|(application/melvimex-special\\+json)$",
+        true
         );
         
         // Created
@@ -66,9 +62,8 @@ namespace Melvimex.Communication.Api.Models
         /// DateTimeOffset is a value type, so an absent "created" comes through as its default
         /// value rather than null.
         /// </summary>
-        public static ValidatorBase Created_Validator = new ValidatorBase
-        (
-            required: true
+        public static ValidatorBase Created_Validator = new ValidatorBase(
+        true
         );
         
         // Files
@@ -78,12 +73,11 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// Required, so a message with no attachments must still send an empty array, not null.
         /// </summary>
-        public static ValidatorArray Files_Validator = new ValidatorArray
-        (
-            minItems: null,
-            maxItems: null,
-            uniqueItems: false,
-            required: true
+        public static ValidatorArray Files_Validator = new ValidatorArray(
+        null,
+        null,
+        false,
+        true
         );
         
         // Id
@@ -93,62 +87,56 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// The number check sets no bounds, so zero and negative ids pass.
         /// </summary>
-        public static ValidatorNumber Id_Validator = new ValidatorNumber
-        (
-            minimum: null,
-            maximum: null,
-            exclusiveMinimum: false,
-            multipleOf: null,
-            integer: false,
-            required: true
+        public static ValidatorNumber Id_Validator = new ValidatorNumber(
+        null,
+        null,
+        false,
+        null,
+        false,
+        true
         );
         
         // MessageDefinition
         /// <summary>Gets or sets QuotedConversationMessage.MessageDefinition</summary>
         [ JsonProperty("messageDefinition", NullValueHandling = NullValueHandling.Ignore ) ]
         public MessageDefinition MessageDefinition { get; set; }
-        public static ValidatorBase MessageDefinition_Validator = new ValidatorBase
-        (
-            required: false
+        public static ValidatorBase MessageDefinition_Validator = new ValidatorBase(
+        false
         );
         
         // Participant
         /// <summary>Gets or sets QuotedConversationMessage.Participant</summary>
         [ JsonProperty("participant") ]
         public Participant Participant { get; set; }
-        public static ValidatorBase Participant_Validator = new ValidatorBase
-        (
-            required: true
+        public static ValidatorBase Participant_Validator = new ValidatorBase(
+        true
         );
         
         // Revoked
         /// <summary>Gets or sets QuotedConversationMessage.Revoked</summary>
         [ JsonProperty("revoked") ]
         public bool Revoked { get; set; }
-        public static ValidatorBase Revoked_Validator = new ValidatorBase
-        (
-            required: true
+        public static ValidatorBase Revoked_Validator = new ValidatorBase(
+        true
         );
         
         // Sender
         /// <summary>Gets or sets QuotedConversationMessage.Sender</summary>
         [ JsonProperty("sender") ]
         public string Sender { get; set; }
-        public static ValidatorString Sender_Validator = new ValidatorString
-        (
-            minLength: null, 
-            maxLength: 255, 
-            pattern: "^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$",
-            required: true
+        public static ValidatorString Sender_Validator = new ValidatorString(
+        255,
+        null,
+        "^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$",
+        true
         );
         
         // SentByDelegate
         /// <summary>Gets or sets QuotedConversationMessage.SentByDelegate</summary>
         [ JsonProperty("sentByDelegate", NullValueHandling = NullValueHandling.Ignore ) ]
         public Participant SentByDelegate { get; set; }
-        public static ValidatorBase SentByDelegate_Validator = new ValidatorBase
-        (
-            required: false
+        public static ValidatorBase SentByDelegate_Validator = new ValidatorBase(
+        false
         );
 
 

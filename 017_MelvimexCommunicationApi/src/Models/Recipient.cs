@@ -17,12 +17,11 @@ namespace Melvimex.Communication.Api.Models
         /// At most one access right setup per recipient. Null is allowed, and it is then left out
         /// of the JSON.
         /// </summary>
-        public static ValidatorArray AccessRightSetup_Validator = new ValidatorArray
-        (
-            minItems: null,
-            maxItems: 1,
-            uniqueItems: false,
-            required: false
+        public static ValidatorArray AccessRightSetup_Validator = new ValidatorArray(
+        1,
+        null,
+        false,
+        false
         );
         
         // Email
@@ -33,12 +32,11 @@ namespace Melvimex.Communication.Api.Models
         /// Same address rule as the message sender: a dotted domain and at most 255 characters in
         /// total.
         /// </summary>
-        public static ValidatorString Email_Validator = new ValidatorString
-        (
-            minLength: null, 
-            maxLength: 255, 
-            pattern: "^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$",
-            required: true
+        public static ValidatorString Email_Validator = new ValidatorString(
+        255,
+        null,
+        "^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$",
+        true
         );
         
         // FullName
@@ -49,12 +47,11 @@ namespace Melvimex.Communication.Api.Models
         /// When a full name is given it must be between 1 and 255 characters long, so an empty
         /// string fails its check. Null is allowed.
         /// </summary>
-        public static ValidatorString FullName_Validator = new ValidatorString
-        (
-            minLength: 1, 
-            maxLength: 255, 
-            pattern: null,
-            required: false
+        public static ValidatorString FullName_Validator = new ValidatorString(
+        255,
+        1,
+        null,
+        false
         );
         
         // Language
@@ -65,24 +62,22 @@ namespace Melvimex.Communication.Api.Models
         /// The language must be two or three lowercase letters only, for example "en" or "deu".
         /// Region suffixes such as "en-US" do not match.
         /// </summary>
-        public static ValidatorString Language_Validator = new ValidatorString
-        (
-            minLength: null, 
-            maxLength: null, 
-            pattern: "^[a-z]{2,3}$",
-            required: false
+        public static ValidatorString Language_Validator = new ValidatorString(
+        null,
+        null,
+        "^[a-z]{2,3}$",
+        false
         );
         
         // Phonenumber
         /// <summary>Gets or sets Recipient.Phonenumber</summary>
         [ JsonProperty("phonenumber", NullValueHandling = NullValueHandling.Ignore ) ]
         public string Phonenumber { get; set; }
-        public static ValidatorString Phonenumber_Validator = new ValidatorString
-        (
-            minLength: null, 
-            maxLength: 255, 
-            pattern: null,
-            required: false
+        public static ValidatorString Phonenumber_Validator = new ValidatorString(
+        255,
+        null,
+        null,
+        false
         );
         
         // RecipientType
@@ -94,9 +89,8 @@ namespace Melvimex.Communication.Api.Models
         /// The tolerant converter reads the enum from its string form; the property is nullable so
         /// it can be left out.
         /// </summary>
-        public static ValidatorBase RecipientType_Validator = new ValidatorBase
-        (
-            required: false
+        public static ValidatorBase RecipientType_Validator = new ValidatorBase(
+        false
         );
 
 

@@ -18,12 +18,11 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// Required, so no recoveries is expressed as an empty array.
         /// </summary>
-        public static ValidatorArray Recoveries_Validator = new ValidatorArray
-        (
-            minItems: null,
-            maxItems: null,
-            uniqueItems: false,
-            required: true
+        public static ValidatorArray Recoveries_Validator = new ValidatorArray(
+        null,
+        null,
+        false,
+        true
         );
 
         // Allows undocumented properties

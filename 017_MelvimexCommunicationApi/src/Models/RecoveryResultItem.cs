@@ -18,12 +18,11 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// Required, with no format rule, so any non-null key id passes.
         /// </summary>
-        public static ValidatorString AccountKeyId_Validator = new ValidatorString
-        (
-            minLength: null, 
-            maxLength: null, 
-            pattern: null,
-            required: true
+        public static ValidatorString AccountKeyId_Validator = new ValidatorString(
+        null,
+        null,
+        null,
+        true
         );
         
         // Recovered
@@ -34,14 +33,13 @@ namespace Melvimex.Communication.Api.Models
         /// No bounds are set, so a negative count passes. A long always holds a value, so the
         /// required check cannot see an absent field, which reads as 0.
         /// </summary>
-        public static ValidatorNumber Recovered_Validator = new ValidatorNumber
-        (
-            minimum: null,
-            maximum: null,
-            exclusiveMinimum: false,
-            multipleOf: null,
-            integer: false,
-            required: true
+        public static ValidatorNumber Recovered_Validator = new ValidatorNumber(
+        null,
+        null,
+        false,
+        null,
+        false,
+        true
         );
 
         // Allows undocumented properties

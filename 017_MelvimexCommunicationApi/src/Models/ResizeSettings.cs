@@ -18,14 +18,13 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// Height is a double and always serialized, so an absent value reads as 0, not as missing.
         /// </summary>
-        public static ValidatorNumber Height_Validator = new ValidatorNumber
-        (
-            minimum: null,
-            maximum: null,
-            exclusiveMinimum: false,
-            multipleOf: -1,
-            integer: false,
-            required: true
+        public static ValidatorNumber Height_Validator = new ValidatorNumber(
+        -1,
+        null,
+        false,
+        null,
+        false,
+        true
         );
         
         // Width
@@ -35,14 +34,13 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// Width has the same settings as Height, and the two are checked together in Validate.
         /// </summary>
-        public static ValidatorNumber Width_Validator = new ValidatorNumber
-        (
-            minimum: null,
-            maximum: null,
-            exclusiveMinimum: false,
-            multipleOf: -1,
-            integer: false,
-            required: true
+        public static ValidatorNumber Width_Validator = new ValidatorNumber(
+        -1,
+        null,
+        false,
+        null,
+        false,
+        true
         );
 
         // Allows undocumented properties

@@ -16,12 +16,11 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// Required; no UUID format is enforced, only presence.
         /// </summary>
-        public static ValidatorString Uuid_Validator = new ValidatorString
-        (
-            minLength: null, 
-            maxLength: null, 
-            pattern: null,
-            required: true
+        public static ValidatorString Uuid_Validator = new ValidatorString(
+        null,
+        null,
+        null,
+        true
         );
         
         // StartDatetime
@@ -32,12 +31,11 @@ namespace Melvimex.Communication.Api.Models
         /// A local date and time with no offset or fractional seconds, for example
         /// "2024-05-01T09:00:00". A value ending in "Z" or "+01:00" fails.
         /// </summary>
-        public static ValidatorString StartDatetime_Validator = new ValidatorString
-        (
-            minLength: null, 
-            maxLength: null, 
-            pattern: "^\\d{4}-\\d{2}-\\d{2}T\\d{2}:\\d{2}:\\d{2}$",
-            required: true
+        public static ValidatorString StartDatetime_Validator = new ValidatorString(
+        null,
+        null,
+        "^\\d{4}-\\d{2}-\\d{2}T\\d{2}:\\d{2}:\\d{2}$",
+        true
         );
         
         // EndDatetime
@@ -47,12 +45,11 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// Same format as the start. Nothing here checks that the end comes after the start.
         /// </summary>
-        public static ValidatorString EndDatetime_Validator = new ValidatorString
-        (
-            minLength: null, 
-            maxLength: null, 
-            pattern: "^\\d{4}-\\d{2}-\\d{2}T\\d{2}:\\d{2}:\\d{2}$",
-            required: true
+        public static ValidatorString EndDatetime_Validator = new ValidatorString(
+        null,
+        null,
+        "^\\d{4}-\\d{2}-\\d{2}T\\d{2}:\\d{2}:\\d{2}$",
+        true
         );
         
         // DaysOfWeek
@@ -63,12 +60,11 @@ namespace Melvimex.Communication.Api.Models
         /// Up to 7 distinct entries. The values themselves are not range-checked here, only the
         /// count and uniqueness.
         /// </summary>
-        public static ValidatorArray DaysOfWeek_Validator = new ValidatorArray
-        (
-            minItems: 0,
-            maxItems: 7,
-            uniqueItems: true,
-            required: false
+        public static ValidatorArray DaysOfWeek_Validator = new ValidatorArray(
+        7,
+        0,
+        true,
+        false
         );
         
         // DaysOfMonth
@@ -79,12 +75,11 @@ namespace Melvimex.Communication.Api.Models
         /// Up to 31 distinct entries. A day number such as 0 or 40 is not rejected by this
         /// validator.
         /// </summary>
-        public static ValidatorArray DaysOfMonth_Validator = new ValidatorArray
-        (
-            minItems: 0,
-            maxItems: 31,
-            uniqueItems: true,
-            required: false
+        public static ValidatorArray DaysOfMonth_Validator = new ValidatorArray(
+        31,
+        0,
+        true,
+        false
         );
         
         // MonthsOfYear
@@ -94,12 +89,11 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// Up to 12 distinct entries, with no range check on the values.
         /// </summary>
-        public static ValidatorArray MonthsOfYear_Validator = new ValidatorArray
-        (
-            minItems: 0,
-            maxItems: 12,
-            uniqueItems: true,
-            required: false
+        public static ValidatorArray MonthsOfYear_Validator = new ValidatorArray(
+        12,
+        0,
+        true,
+        false
         );
         
         // AbsenceType
@@ -110,9 +104,8 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// A non-nullable enum, so a missing value reads as the enum's default member.
         /// </summary>
-        public static ValidatorBase AbsenceType_Validator = new ValidatorBase
-        (
-            required: true
+        public static ValidatorBase AbsenceType_Validator = new ValidatorBase(
+        true
         );
 
 

@@ -17,9 +17,8 @@ namespace Melvimex.Communication.Api.Models
         /// Nullable and left out of the JSON when unset, unlike the request type where Action is
         /// required.
         /// </summary>
-        public static ValidatorBase Action_Validator = new ValidatorBase
-        (
-            required: false
+        public static ValidatorBase Action_Validator = new ValidatorBase(
+        false
         );
         
         // Duration
@@ -31,12 +30,11 @@ namespace Melvimex.Communication.Api.Models
         /// "," or "." for a fraction. "P" alone and a bare "T" with no number after it do not
         /// match.
         /// </summary>
-        public static ValidatorString Duration_Validator = new ValidatorString
-        (
-            minLength: null, 
-            maxLength: null, 
-            pattern: "^P(?!$)(-?(\\d+[,.])?\\d+Y)?(-?(\\d+[,.])?\\d+M)?(-?(\\d+[,.])?\\d+W)?(-?(\\d+[,.])?\\d+D)?(T(?=\\d)(-?(\\d+[,.])?\\d+H)?(-?(\\d+[,.])?\\d+M)?(-?(\\d+[,.])?\\d+S)?)?$",
-            required: false
+        public static ValidatorString Duration_Validator = new ValidatorString(
+        null,
+        null,
+        "^P(?!$)(-?(\\d+[,.])?\\d+Y)?(-?(\\d+[,.])?\\d+M)?(-?(\\d+[,.])?\\d+W)?(-?(\\d+[,.])?\\d+D)?(T(?=\\d)(-?(\\d+[,.])?\\d+H)?(-?(\\d+[,.])?\\d+M)?(-?(\\d+[,.])?\\d+S)?)?$",
+        false
         );
 
 

@@ -17,9 +17,8 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// Every field is optional so that a draft can hold only part of an expiry.
         /// </summary>
-        public static ValidatorBase Action_Validator = new ValidatorBase
-        (
-            required: false
+        public static ValidatorBase Action_Validator = new ValidatorBase(
+        false
         );
         
         // ExpiresAt
@@ -29,9 +28,8 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// Absent and null both become null here and are left out on write.
         /// </summary>
-        public static ValidatorBase ExpiresAt_Validator = new ValidatorBase
-        (
-            required: false
+        public static ValidatorBase ExpiresAt_Validator = new ValidatorBase(
+        false
         );
         
         // ExpiresIn
@@ -41,12 +39,11 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// Uses the same duration grammar as the default options, for example "P1W".
         /// </summary>
-        public static ValidatorString ExpiresIn_Validator = new ValidatorString
-        (
-            minLength: null, 
-            maxLength: null, 
-            pattern: "^P(?!$)(-?(\\d+[,.])?\\d+Y)?(-?(\\d+[,.])?\\d+M)?(-?(\\d+[,.])?\\d+W)?(-?(\\d+[,.])?\\d+D)?(T(?=\\d)(-?(\\d+[,.])?\\d+H)?(-?(\\d+[,.])?\\d+M)?(-?(\\d+[,.])?\\d+S)?)?$",
-            required: false
+        public static ValidatorString ExpiresIn_Validator = new ValidatorString(
+        null,
+        null,
+        "^P(?!$)(-?(\\d+[,.])?\\d+Y)?(-?(\\d+[,.])?\\d+M)?(-?(\\d+[,.])?\\d+W)?(-?(\\d+[,.])?\\d+D)?(T(?=\\d)(-?(\\d+[,.])?\\d+H)?(-?(\\d+[,.])?\\d+M)?(-?(\\d+[,.])?\\d+S)?)?$",
+        false
         );
 
 

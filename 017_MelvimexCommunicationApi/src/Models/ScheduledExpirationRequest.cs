@@ -17,9 +17,8 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// A non-nullable enum that is always written, so an unset Action sends the default member.
         /// </summary>
-        public static ValidatorBase Action_Validator = new ValidatorBase
-        (
-            required: true
+        public static ValidatorBase Action_Validator = new ValidatorBase(
+        true
         );
         
         // ExpiresAt
@@ -30,9 +29,8 @@ namespace Melvimex.Communication.Api.Models
         /// The summary says ExpiresAt takes precedence over ExpiresIn when both are sent. Neither
         /// field is checked by Validate.
         /// </summary>
-        public static ValidatorBase ExpiresAt_Validator = new ValidatorBase
-        (
-            required: false
+        public static ValidatorBase ExpiresAt_Validator = new ValidatorBase(
+        false
         );
         
         // ExpiresIn
@@ -42,12 +40,11 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// A duration such as "P30D" or "PT1H30M"; it is only used when ExpiresAt is absent.
         /// </summary>
-        public static ValidatorString ExpiresIn_Validator = new ValidatorString
-        (
-            minLength: null, 
-            maxLength: null, 
-            pattern: "^P(?!$)(-?(\\d+[,.])?\\d+Y)?(-?(\\d+[,.])?\\d+M)?(-?(\\d+[,.])?\\d+W)?(-?(\\d+[,.])?\\d+D)?(T(?=\\d)(-?(\\d+[,.])?\\d+H)?(-?(\\d+[,.])?\\d+M)?(-?(\\d+[,.])?\\d+S)?)?$",
-            required: false
+        public static ValidatorString ExpiresIn_Validator = new ValidatorString(
+        null,
+        null,
+        "^P(?!$)(-?(\\d+[,.])?\\d+Y)?(-?(\\d+[,.])?\\d+M)?(-?(\\d+[,.])?\\d+W)?(-?(\\d+[,.])?\\d+D)?(T(?=\\d)(-?(\\d+[,.])?\\d+H)?(-?(\\d+[,.])?\\d+M)?(-?(\\d+[,.])?\\d+S)?)?$",
+        false
         );
 
 

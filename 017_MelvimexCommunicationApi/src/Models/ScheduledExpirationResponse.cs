@@ -17,9 +17,8 @@ namespace Melvimex.Communication.Api.Models
         /// <summary>
         /// Both fields are non-nullable, so a response always carries an action and a time.
         /// </summary>
-        public static ValidatorBase Action_Validator = new ValidatorBase
-        (
-            required: true
+        public static ValidatorBase Action_Validator = new ValidatorBase(
+        true
         );
         
         // ExpiresAt
@@ -30,9 +29,8 @@ namespace Melvimex.Communication.Api.Models
         /// A missing "expiresAt" reads as DateTimeOffset's default value; the required check does
         /// not catch this.
         /// </summary>
-        public static ValidatorBase ExpiresAt_Validator = new ValidatorBase
-        (
-            required: true
+        public static ValidatorBase ExpiresAt_Validator = new ValidatorBase(
+        true
         );
 
 

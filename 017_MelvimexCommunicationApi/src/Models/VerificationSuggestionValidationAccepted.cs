@@ -49,15 +49,15 @@ namespace Melvimex.Communication.Api.Models
         /// The access code validators allow null, since required is false, but reject an empty
         /// string because the minimum length is one.
         /// </summary>
-        public static ValidatorString AccessCode_Validator    = new ValidatorString(maxLength: 255, minLength: 1, pattern: default, required: false);
-        public static ValidatorString AccessCodeHint_Validator   = new ValidatorString(maxLength: 255, minLength: 1, pattern: default, required: false);
-        public static ValidatorString EmailAddress_Validator = new ValidatorString(maxLength: 255, minLength: default, pattern: @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$", required: true);
-        public static ValidatorString PhoneNumber_Validator   = new ValidatorString(maxLength: 255, minLength: default, pattern: default, required: false);
-        public static ValidatorString FullName_Validator    = new ValidatorString(maxLength: 255, minLength: 1, pattern: default, required: false);
+        public static ValidatorString AccessCode_Validator    = new ValidatorString(255, 1, default, false);
+        public static ValidatorString AccessCodeHint_Validator   = new ValidatorString(255, 1, default, false);
+        public static ValidatorString EmailAddress_Validator = new ValidatorString(255, default, @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$", true);
+        public static ValidatorString PhoneNumber_Validator   = new ValidatorString(255, default, default, false);
+        public static ValidatorString FullName_Validator    = new ValidatorString(255, 1, default, false);
         /// <summary>
         /// With no bounds set, this accepts any line number, including zero and negative ones.
         /// </summary>
-        public static ValidatorNumber LineNumber_Validator    = new ValidatorNumber(multipleOf: default, maximum: default, exclusiveMaximum: false, minimum: default, exclusiveMinimum: false, required: true);
+        public static ValidatorNumber LineNumber_Validator    = new ValidatorNumber(default, default, false, default, false, true);
         /// <summary>
         /// Only the email address and line number are checked here. The optional validators above
         /// are declared but never run by this method.

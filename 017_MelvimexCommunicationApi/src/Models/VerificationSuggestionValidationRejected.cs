@@ -56,18 +56,18 @@ namespace Melvimex.Communication.Api.Models
         /// Here the access code, full name and phone number are required, unlike in the accepted
         /// model, because a rejected row always carries every field.
         /// </summary>
-        public static ValidatorString AccessCode_Validator  = new ValidatorString(maxLength: 255, minLength: 1, pattern: default, required: true);
-        public static ValidatorString AccessCodeHint_Validator  = new ValidatorString(maxLength: 255, minLength: 1, pattern: default, required: false);
-        public static ValidatorString EmailAddress_Validator = new ValidatorString(maxLength: 255, minLength: default, pattern: @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$", required: true);
+        public static ValidatorString AccessCode_Validator  = new ValidatorString(255, 1, default, true);
+        public static ValidatorString AccessCodeHint_Validator  = new ValidatorString(255, 1, default, false);
+        public static ValidatorString EmailAddress_Validator = new ValidatorString(255, default, @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$", true);
         /// <summary>
         /// A bool is boxed as a non-null object, so this required check always passes for the Valid
         /// flags.
         /// </summary>
-        public static ValidatorBase EmailAddressValid_Validator  = new ValidatorBase(required: true);
-        public static ValidatorString FullName_Validator  = new ValidatorString(maxLength: 255, minLength: 1, pattern: default, required: true);
-        public static ValidatorNumber LineNumber_Validator  = new ValidatorNumber(multipleOf: default, maximum: default, exclusiveMaximum: false, minimum: default, exclusiveMinimum: false, required: true);
-        public static ValidatorString PhoneNumber_Validator = new ValidatorString(maxLength: 255, minLength: default, pattern: default, required: true);
-        public static ValidatorBase PhoneNumberValid_Validator = new ValidatorBase(required: true);
+        public static ValidatorBase EmailAddressValid_Validator  = new ValidatorBase(true);
+        public static ValidatorString FullName_Validator  = new ValidatorString(255, 1, default, true);
+        public static ValidatorNumber LineNumber_Validator  = new ValidatorNumber(default, default, false, default, false, true);
+        public static ValidatorString PhoneNumber_Validator = new ValidatorString(255, default, default, true);
+        public static ValidatorBase PhoneNumberValid_Validator = new ValidatorBase(true);
         /// <summary>
         /// The &amp;&amp; chain stops at the first failing field, so later validators do not run
         /// once one check fails.

@@ -65,18 +65,18 @@ namespace Melvimex.Communication.Api.Models
         /// Id, ViolationLevel, ShowStopper, ViolationType and ViolationCategory are value types, so
         /// their required checks cannot fail. Only the two strings can make Validate return false.
         /// </summary>
-        public static ValidatorNumber Id_Validator  = new ValidatorNumber(multipleOf: default, maximum: default, exclusiveMaximum: false, minimum: default, exclusiveMinimum: false, required: true);
-        public static ValidatorString BusinessRuleId_Validator  = new ValidatorString(maxLength: default, minLength: default, pattern: default, required: true);
-        public static ValidatorBase ViolationLevel_Validator = new ValidatorBase(required: true);
+        public static ValidatorNumber Id_Validator  = new ValidatorNumber(default, default, false, default, false, true);
+        public static ValidatorString BusinessRuleId_Validator  = new ValidatorString(default, default, default, true);
+        public static ValidatorBase ViolationLevel_Validator = new ValidatorBase(true);
         /// <summary>
         /// Files and Recipients are not checked in Validate, so null or empty lists are accepted.
         /// </summary>
-        public static ValidatorArray Files_Validator = new ValidatorArray(maxItems: default, minItems: default, uniqueItems: false, required: false);
-        public static ValidatorArray Recipients_Validator = new ValidatorArray(maxItems: default, minItems: default, uniqueItems: false, required: false);
-        public static ValidatorBase ShowStopper_Validator = new ValidatorBase(required: true);
-        public static ValidatorBase ViolationType_Validator = new ValidatorBase(required: true);
-        public static ValidatorString Description_Validator = new ValidatorString(maxLength: default, minLength: default, pattern: default, required: true);
-        public static ValidatorBase ViolationCategory_Validator = new ValidatorBase(required: true);
+        public static ValidatorArray Files_Validator = new ValidatorArray(default, default, false, false);
+        public static ValidatorArray Recipients_Validator = new ValidatorArray(default, default, false, false);
+        public static ValidatorBase ShowStopper_Validator = new ValidatorBase(true);
+        public static ValidatorBase ViolationType_Validator = new ValidatorBase(true);
+        public static ValidatorString Description_Validator = new ValidatorString(default, default, default, true);
+        public static ValidatorBase ViolationCategory_Validator = new ValidatorBase(true);
         /// <summary>
         /// An unknown enum value comes back as the enum's first member and still passes validation,
         /// so Validate cannot tell it apart from a real first value.

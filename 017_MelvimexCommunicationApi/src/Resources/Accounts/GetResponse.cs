@@ -26,7 +26,7 @@ namespace Melvimex.Communication.Api.Resources.Accounts
                 Items_Validator.Validate(this.Items);
         }
     
-        public static Melvimex.Communication.Api.Base.ValidatorArray Items_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(minItems: null, maxItems: null, nullItems: false, isRequired: true);
+        public static Melvimex.Communication.Api.Base.ValidatorArray Items_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(null, null, false, true);
     }
 
     /// <summary>

@@ -50,14 +50,14 @@ namespace Melvimex.Communication.Api.Resources.Accounts
         /// <summary>
         /// Required on a bool can never fail, since a missing value deserializes to false.
         /// </summary>
-        public static Melvimex.Communication.Api.Base.ValidatorBase Active_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(isRequired: true);
-        public static Melvimex.Communication.Api.Base.ValidatorString Email_Validator = new Melvimex.Communication.Api.Base.ValidatorString(maxLength: 255, minLength: null, pattern: @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$", isRequired: true);
-        public static Melvimex.Communication.Api.Base.ValidatorString FullName_Validator = new Melvimex.Communication.Api.Base.ValidatorString(maxLength: 255, minLength: null, pattern: null, isRequired: false);
+        public static Melvimex.Communication.Api.Base.ValidatorBase Active_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(true);
+        public static Melvimex.Communication.Api.Base.ValidatorString Email_Validator = new Melvimex.Communication.Api.Base.ValidatorString(255, null, @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$", true);
+        public static Melvimex.Communication.Api.Base.ValidatorString FullName_Validator = new Melvimex.Communication.Api.Base.ValidatorString(255, null, null, false);
 
-        public static Melvimex.Communication.Api.Base.ValidatorArray Functions_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(minItems: null, maxItems: null, nullItems: false, isRequired: false);
-        public static Melvimex.Communication.Api.Base.ValidatorString Id_Validator = new Melvimex.Communication.Api.Base.ValidatorString(maxLength: null, minLength: null, pattern: null, isRequired: true);
-        public static Melvimex.Communication.Api.Base.ValidatorString OrganizationalUnitName_Validator = new Melvimex.Communication.Api.Base.ValidatorString(maxLength: 255, minLength: null, pattern: null, isRequired: false);
-        public static Melvimex.Communication.Api.Base.ValidatorArray AdminRoles_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(minItems: null, maxItems: null, nullItems: false, isRequired: false);
+        public static Melvimex.Communication.Api.Base.ValidatorArray Functions_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(null, null, false, false);
+        public static Melvimex.Communication.Api.Base.ValidatorString Id_Validator = new Melvimex.Communication.Api.Base.ValidatorString(null, null, null, true);
+        public static Melvimex.Communication.Api.Base.ValidatorString OrganizationalUnitName_Validator = new Melvimex.Communication.Api.Base.ValidatorString(255, null, null, false);
+        public static Melvimex.Communication.Api.Base.ValidatorArray AdminRoles_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(null, null, false, false);
     }
 
     /// <summary>
@@ -96,15 +96,15 @@ namespace Melvimex.Communication.Api.Resources.Accounts
                 FullName_Validator.Validate(this.FullName);
         }
     
-        public static Melvimex.Communication.Api.Base.ValidatorString Email_Validator = new Melvimex.Communication.Api.Base.ValidatorString(maxLength: 255, minLength: null, pattern: @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$", isRequired: true);
+        public static Melvimex.Communication.Api.Base.ValidatorString Email_Validator = new Melvimex.Communication.Api.Base.ValidatorString(255, null, @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$", true);
         /// <summary>
         /// Required here, yet optional and length-limited only in the reply type.
         /// </summary>
-        public static Melvimex.Communication.Api.Base.ValidatorString FullName_Validator = new Melvimex.Communication.Api.Base.ValidatorString(maxLength: 255, minLength: null, pattern: null, isRequired: true);
+        public static Melvimex.Communication.Api.Base.ValidatorString FullName_Validator = new Melvimex.Communication.Api.Base.ValidatorString(255, null, null, true);
         /// <summary>
         /// 1 to 72 characters when present; null is allowed because the field is optional.
         /// </summary>
-        public static Melvimex.Communication.Api.Base.ValidatorString Password_Validator = new Melvimex.Communication.Api.Base.ValidatorString(maxLength: 72, minLength: 1, pattern: null, isRequired: false);
+        public static Melvimex.Communication.Api.Base.ValidatorString Password_Validator = new Melvimex.Communication.Api.Base.ValidatorString(72, 1, null, false);
     }
 
     /// <summary>

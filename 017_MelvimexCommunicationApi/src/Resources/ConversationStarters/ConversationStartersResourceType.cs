@@ -10,9 +10,9 @@ namespace Melvimex.Communication.Api.Resources.ConversationStarters
 {
     public partial class ConversationStartersResourceType
     {
-        private readonly Melvimex.Communication.ApiClient proxy;
+        private readonly Melvimex.Communication.Api.ApiClient proxy;
 
-        internal ConversationStartersResourceType(Melvimex.Communication.ApiClient proxy)
+        internal ConversationStartersResourceType(Melvimex.Communication.Api.ApiClient proxy)
         {
             this.proxy = proxy;
             // The child resource is created once here and shares this client, so it uses the same

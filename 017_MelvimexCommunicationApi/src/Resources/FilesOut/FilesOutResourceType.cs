@@ -38,16 +38,16 @@ namespace Melvimex.Communication.Api.Resources.FilesOut
         /// Requires a type/subtype shape such as "text/plain": a slash with non-blank text on both
         /// sides, 3 to 255 characters, and not null.
         /// </summary>
-        public static ValidatorString FileType_Validator = new ValidatorString(maxLength: 255, minLength: 3, pattern: @"\S+\/\S+", isNotNull: true);
+        public static ValidatorString FileType_Validator = new ValidatorString(255, 3, @"\S+\/\S+", true);
         /// <summary>
         /// Never consulted by Validate, because null is allowed and there are no other limits.
         /// </summary>
-        public static ValidatorBase Inline_Validator = new ValidatorBase(isNotNull: false);
-        public static ValidatorString Name_Validator = new ValidatorString(maxLength: 255, minLength: 1, isNotNull: true);
+        public static ValidatorBase Inline_Validator = new ValidatorBase(false);
+        public static ValidatorString Name_Validator = new ValidatorString(255, 1, null, true);
         /// <summary>
         /// The lower bound of 1 rejects a declared size of zero.
         /// </summary>
-        public static ValidatorNumber Size_Validator = new ValidatorNumber(maximum: 5497558138880, minimum: 1, isNotNull: true);
+        public static ValidatorNumber Size_Validator = new ValidatorNumber(null, 5497558138880, false, 1, false, true);
         /// <summary>
         /// Returns false at the first failing field, since &amp;&amp; short-circuits. The result
         /// only reaches a caller through OnValidationError; nothing here stops the request.
@@ -88,15 +88,15 @@ namespace Melvimex.Communication.Api.Resources.FilesOut
         /// <summary>
         /// Validators for nullable fields are kept for reference but are not called by Validate.
         /// </summary>
-        public static ValidatorBase Downloadable_Validator = new ValidatorBase(isNotNull: true);
-        public static ValidatorString DownloadUrl_Validator = new ValidatorString(isNotNull: false);
-        public static ValidatorBase Empty_Validator = new ValidatorBase(isNotNull: true);
-        public static ValidatorString FileType_Validator = new ValidatorString(maxLength: 255, isNotNull: true);
-        public static ValidatorString Id_Validator = new ValidatorString(isNotNull: true);
-        public static ValidatorBase Inline_Validator = new ValidatorBase(isNotNull: false);
-        public static ValidatorString Name_Validator = new ValidatorString(maxLength: 255, isNotNull: true);
-        public static ValidatorNumber Size_Validator = new ValidatorNumber(maximum: 5368709120, isNotNull: true);
-        public static ValidatorBase Transformed_Validator = new ValidatorBase(isNotNull: false);
+        public static ValidatorBase Downloadable_Validator = new ValidatorBase(true);
+        public static ValidatorString DownloadUrl_Validator = new ValidatorString(null, null, null, false);
+        public static ValidatorBase Empty_Validator = new ValidatorBase(true);
+        public static ValidatorString FileType_Validator = new ValidatorString(255, null, null, true);
+        public static ValidatorString Id_Validator = new ValidatorString(null, null, null, true);
+        public static ValidatorBase Inline_Validator = new ValidatorBase(false);
+        public static ValidatorString Name_Validator = new ValidatorString(255, null, null, true);
+        public static ValidatorNumber Size_Validator = new ValidatorNumber(null, 5368709120, false, null, false, true);
+        public static ValidatorBase Transformed_Validator = new ValidatorBase(false);
         /// <summary>
         /// Checks only the non-nullable fields. A missing JSON property deserializes to its
         /// default, so false, 0 or null can still pass or fail here depending on the validator.

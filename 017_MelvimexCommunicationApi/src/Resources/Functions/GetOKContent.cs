@@ -12,7 +12,7 @@ namespace Melvimex.Communication.Api.Resources.Functions
 	public class GetOKContent : ResponseContent
 	{
 		/// Validators
-		public static ValidatorArray Items_Validator = new ValidatorArray(null, null, nullable:false, required:true);
+		public static ValidatorArray Items_Validator = new ValidatorArray(null, null, false, true);
 
 		/// Constructor
 		public GetOKContent() { }

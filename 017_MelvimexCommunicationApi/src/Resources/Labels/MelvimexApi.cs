@@ -17,7 +17,7 @@ namespace Melvimex.Communication.Api.Resources.Labels
 		/// <summary>
 		///	The list of user-defined labels and system-defined labels of the customer‘s label management system (LMS).
 		/// </summary>
-		public static ValidatorArray Items_Validator = new ValidatorArray(null, null, false, mandatory: true);
+		public static ValidatorArray Items_Validator = new ValidatorArray(null, null, false, true);
 
 		/// <summary>
 		///	The list of user-defined labels and system-defined labels of the customer‘s label management system (LMS).
@@ -225,17 +225,17 @@ namespace Melvimex.Communication.Api.Resources.Labels
 		/// <summary>
 		///	The global unique identifier (UUID) of the label.
 		/// </summary>
-		public static ValidatorString Id_Validator = new ValidatorString(null, null, null, mandatory: true);
+		public static ValidatorString Id_Validator = new ValidatorString(null, null, null, true);
 
 		/// <summary>
 		///	A human-readable name for the label.
 		/// </summary>
-		public static ValidatorString Name_Validator = new ValidatorString(null, null, @"^[^\-,\s]([^,(\n)]{0,30}[^,\s])?$", mandatory: true);
+		public static ValidatorString Name_Validator = new ValidatorString(null, null, @"^[^\-,\s]([^,(\n)]{0,30}[^,\s])?$", true);
 
 		/// <summary>
 		///	The color associated with the label. Color for system labels cannot be changed.
 		/// </summary>
-		public static ValidatorString LabelColor_Validator = new ValidatorString(null, null, @"^#[0-9a-f]{6}$", mandatory: true);
+		public static ValidatorString LabelColor_Validator = new ValidatorString(null, null, @"^#[0-9a-f]{6}$", true);
 
 		/// <summary>
 		///	The number of messages in the mailbox carrying this label.
@@ -245,7 +245,7 @@ namespace Melvimex.Communication.Api.Resources.Labels
 		/// <summary>
 		///	Indicates if label is user-defined or not.
 		/// </summary>
-		public static ValidatorBase IsSystemLabel_Validator = new ValidatorBase(mandatory: true);
+		public static ValidatorBase IsSystemLabel_Validator = new ValidatorBase(true);
 
 		/// <summary>
 		///	The global unique identifier (UUID) of the label.
@@ -294,12 +294,12 @@ namespace Melvimex.Communication.Api.Resources.Labels
 		/// <summary>
 		///	A human-readable name for the label.
 		/// </summary>
-		public static ValidatorString Name_Validator = new ValidatorString(null, null, @"^[^\-,\s]([^,(\n)]{0,30}[^,\s])?$", mandatory: true);
+		public static ValidatorString Name_Validator = new ValidatorString(null, null, @"^[^\-,\s]([^,(\n)]{0,30}[^,\s])?$", true);
 
 		/// <summary>
 		///	The color associated with the label. Color for system labels cannot be changed.
 		/// </summary>
-		public static ValidatorString Color_Validator = new ValidatorString(null, null, @"^#[0-9a-f]{6}$", mandatory: true);
+		public static ValidatorString Color_Validator = new ValidatorString(null, null, @"^#[0-9a-f]{6}$", true);
 
 		/// <summary>
 		///	A human-readable name for the label.
@@ -367,17 +367,17 @@ namespace Melvimex.Communication.Api.Resources.Labels.LabelByUuid
 		/// <summary>
 		///	The global unique identifier (UUID) of the label.
 		/// </summary>
-		public static ValidatorString Id_Validator = new ValidatorString(null, null, null, mandatory: true);
+		public static ValidatorString Id_Validator = new ValidatorString(null, null, null, true);
 
 		/// <summary>
 		///	A human-readable name for the label.
 		/// </summary>
-		public static ValidatorString Name_Validator = new ValidatorString(null, null, @"^[^\-,\s]([^,(\n)]{0,30}[^,\s])?$", mandatory: true);
+		public static ValidatorString Name_Validator = new ValidatorString(null, null, @"^[^\-,\s]([^,(\n)]{0,30}[^,\s])?$", true);
 
 		/// <summary>
 		///	The color associated with the label. Color for system labels cannot be changed.
 		/// </summary>
-		public static ValidatorString LabelColor_Validator = new ValidatorString(null, null, @"^#[0-9a-f]{6}$", mandatory: true);
+		public static ValidatorString LabelColor_Validator = new ValidatorString(null, null, @"^#[0-9a-f]{6}$", true);
 
 		/// <summary>
 		///	The number of messages in the mailbox carrying this label.
@@ -387,7 +387,7 @@ namespace Melvimex.Communication.Api.Resources.Labels.LabelByUuid
 		/// <summary>
 		///	Indicates if label is user-defined or not.
 		/// </summary>
-		public static ValidatorBase IsSystemLabel_Validator = new ValidatorBase(mandatory: true);
+		public static ValidatorBase IsSystemLabel_Validator = new ValidatorBase(true);
 
 		/// <summary>
 		///	The global unique identifier (UUID) of the label.
@@ -663,17 +663,17 @@ namespace Melvimex.Communication.Api.Resources.Labels.LabelByUuid
 		/// <summary>
 		///	The global unique identifier (UUID) of the label.
 		/// </summary>
-		public static ValidatorString Id_Validator = new ValidatorString(null, null, null, mandatory: true);
+		public static ValidatorString Id_Validator = new ValidatorString(null, null, null, true);
 
 		/// <summary>
 		///	A human-readable name for the label.
 		/// </summary>
-		public static ValidatorString Name_Validator = new ValidatorString(null, null, @"^[^\-,\s]([^,(\n)]{0,30}[^,\s])?$", mandatory: true);
+		public static ValidatorString Name_Validator = new ValidatorString(null, null, @"^[^\-,\s]([^,(\n)]{0,30}[^,\s])?$", true);
 
 		/// <summary>
 		///	The color associated with the label. Color for system labels cannot be changed.
 		/// </summary>
-		public static ValidatorString LabelColor_Validator = new ValidatorString(null, null, @"^#[0-9a-f]{6}$", mandatory: true);
+		public static ValidatorString LabelColor_Validator = new ValidatorString(null, null, @"^#[0-9a-f]{6}$", true);
 
 		/// <summary>
 		///	The number of messages in the mailbox carrying this label.
@@ -683,7 +683,7 @@ namespace Melvimex.Communication.Api.Resources.Labels.LabelByUuid
 		/// <summary>
 		///	Indicates if label is user-defined or not.
 		/// </summary>
-		public static ValidatorBase IsSystemLabel_Validator = new ValidatorBase(mandatory: true);
+		public static ValidatorBase IsSystemLabel_Validator = new ValidatorBase(true);
 
 		/// <summary>
 		///	The global unique identifier (UUID) of the label.
@@ -731,12 +731,12 @@ namespace Melvimex.Communication.Api.Resources.Labels.LabelByUuid
 		/// <summary>
 		///	A human-readable name for the label.
 		/// </summary>
-		public static ValidatorString Name_Validator = new ValidatorString(null, null, @"^[^\-,\s]([^,(\n)]{0,30}[^,\s])?$", mandatory: true);
+		public static ValidatorString Name_Validator = new ValidatorString(null, null, @"^[^\-,\s]([^,(\n)]{0,30}[^,\s])?$", true);
 
 		/// <summary>
 		///	The color associated with the label. Color for system labels cannot be changed.
 		/// </summary>
-		public static ValidatorString Color_Validator = new ValidatorString(null, null, @"^#[0-9a-f]{6}$", mandatory: true);
+		public static ValidatorString Color_Validator = new ValidatorString(null, null, @"^#[0-9a-f]{6}$", true);
 
 		/// <summary>
 		///	A human-readable name for the label.
@@ -899,13 +899,13 @@ namespace Melvimex.Communication.Api.Resources.Log
 		/// <summary>
 		/// Channel and message are each limited to 255 as passed to the validator.
 		/// </summary>
-		public static ValidatorString Channel_Validator = new ValidatorString(255, null, null, mandatory: true);
+		public static ValidatorString Channel_Validator = new ValidatorString(255, null, null, true);
 
-		public static ValidatorBase Level_Validator = new ValidatorBase(mandatory: true);
+		public static ValidatorBase Level_Validator = new ValidatorBase(true);
 
-		public static ValidatorString Message_Validator = new ValidatorString(255, null, null, mandatory: true);
+		public static ValidatorString Message_Validator = new ValidatorString(255, null, null, true);
 
-		public static ValidatorBase Context_Validator = new ValidatorBase(mandatory: true);
+		public static ValidatorBase Context_Validator = new ValidatorBase(true);
 
 		[global::Newtonsoft.Json.JsonProperty("channel")]
 		public string @Channel { get; set; }

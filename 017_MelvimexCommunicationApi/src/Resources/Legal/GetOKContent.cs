@@ -33,8 +33,8 @@ namespace Melvimex.Communication.Api.Resources.Legal
 		/// <summary>
 		/// The list must be present, but it may be empty and may contain duplicates.
 		/// </summary>
-		public static ValidatorArray Items_Validator = new ValidatorArray(maxItems: null, minItems: null, unique: false, isRequired: true);
-		    public static ValidatorBase Pagination_Validator = new ValidatorBase(isRequired: true);
+		public static ValidatorArray Items_Validator = new ValidatorArray(null, null, false, true);
+		    public static ValidatorBase Pagination_Validator = new ValidatorBase(true);
 		    #endregion
     }
 } // end namespace

@@ -38,8 +38,8 @@ namespace Melvimex.Communication.Api.Resources.Legal {
       string _url_queryparam = string.Empty;
       // The "&" is added only when a parameter already precedes it. For example, offset 20 with
       // limit 10 gives "legal?offset=20&limit=10", and limit 10 alone gives "legal?limit=10".
-      _url_queryparam += string.IsNullOrWhiteSpace(offset?.GetAsString()) ? "" : (_url_queryparam.Any() ? "&" : "") + "offset=" + HttpUtility.UrlEncode(offset?.GetAsString());
-      _url_queryparam += string.IsNullOrWhiteSpace(limit?.GetAsString()) ? "" : (_url_queryparam.Any() ? "&" : "") + "limit=" + HttpUtility.UrlEncode(limit?.GetAsString());
+      _url_queryparam += string.IsNullOrWhiteSpace(ApiClient.GetAsString(offset)) ? "" : (_url_queryparam.Any() ? "&" : "") + "offset=" + HttpUtility.UrlEncode(ApiClient.GetAsString(offset));
+      _url_queryparam += string.IsNullOrWhiteSpace(ApiClient.GetAsString(limit)) ? "" : (_url_queryparam.Any() ? "&" : "") + "limit=" + HttpUtility.UrlEncode(ApiClient.GetAsString(limit));
 	  // With both values null, no "?" is appended and the URL stays "legal".
 	  _url += _url_queryparam.Any() ? "?" + _url_queryparam : "";
 

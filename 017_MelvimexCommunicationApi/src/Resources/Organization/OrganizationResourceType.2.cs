@@ -72,15 +72,15 @@ namespace Melvimex.Communication.Api.Resources.Organization
         /// The name must be 1 to 255 characters and non-null, for example "Sales" (5) passes and ""
         /// (0) fails.
         /// </summary>
-        public static ValidatorString Name_Validator = new ValidatorString(Maximum: 255, Minimum: 1, Nullable: false);
+        public static ValidatorString Name_Validator = new ValidatorString(255, 1, null, true);
 
-        public static ValidatorString CurrentBranding_Validator = new ValidatorString(Nullable: false);
+        public static ValidatorString CurrentBranding_Validator = new ValidatorString(null, null, null, true);
 
-        public static ValidatorBase PrimaryBusinessContact_Validator = new ValidatorBase(Nullable: false);
+        public static ValidatorBase PrimaryBusinessContact_Validator = new ValidatorBase(true);
 
-        public static ValidatorBase ShowRealSenderDefault_Validator = new ValidatorBase(Nullable: false);
+        public static ValidatorBase ShowRealSenderDefault_Validator = new ValidatorBase(true);
 
-        public static ValidatorBase NtaCompliantSending_Validator = new ValidatorBase(Nullable: false);
+        public static ValidatorBase NtaCompliantSending_Validator = new ValidatorBase(true);
 
         #endregion
 
@@ -128,31 +128,31 @@ namespace Melvimex.Communication.Api.Resources.Organization
         /// </summary>
         public static ValidatorArray Brandings_Validator = new ValidatorArray(null, 1, true, true);
 
-        public static ValidatorBase CanInviteAccounts_Validator = new ValidatorBase(Nullable: true);
+        public static ValidatorBase CanInviteAccounts_Validator = new ValidatorBase(false);
 
-        public static ValidatorString CurrentBranding_Validator = new ValidatorString(Nullable: true);
+        public static ValidatorString CurrentBranding_Validator = new ValidatorString(null, null, null, false);
 
-        public static ValidatorString Id_Validator = new ValidatorString(Nullable: false);
+        public static ValidatorString Id_Validator = new ValidatorString(null, null, null, true);
 
-        public static ValidatorBase IsInboundDirectDeliveryEnabled_Validator = new ValidatorBase(Nullable: true);
+        public static ValidatorBase IsInboundDirectDeliveryEnabled_Validator = new ValidatorBase(false);
 
-        public static ValidatorBase IsViaSubmissionEnabled_Validator = new ValidatorBase(Nullable: false);
+        public static ValidatorBase IsViaSubmissionEnabled_Validator = new ValidatorBase(true);
 
-        public static ValidatorString Logo_Validator = new ValidatorString(Nullable: false);
+        public static ValidatorString Logo_Validator = new ValidatorString(null, null, null, true);
 
-        public static ValidatorString Name_Validator = new ValidatorString(Maximum: 255, Minimum: 1, Nullable: true);
+        public static ValidatorString Name_Validator = new ValidatorString(255, 1, null, false);
 
-        public static ValidatorBase NtaCompliantSending_Validator = new ValidatorBase(Nullable: false);
+        public static ValidatorBase NtaCompliantSending_Validator = new ValidatorBase(true);
 
         public static ValidatorArray OrganizationalUnits_Validator = new ValidatorArray(null, null, true, false);
 
-        public static ValidatorBase PrimaryBusinessContact_Validator = new ValidatorBase(Nullable: false);
+        public static ValidatorBase PrimaryBusinessContact_Validator = new ValidatorBase(true);
 
-        public static ValidatorBase ShowRealSenderDefault_Validator = new ValidatorBase(Nullable: true);
+        public static ValidatorBase ShowRealSenderDefault_Validator = new ValidatorBase(false);
 
-        public static ValidatorBase HideNewAccountPassword_Validator = new ValidatorBase(Nullable: false);
+        public static ValidatorBase HideNewAccountPassword_Validator = new ValidatorBase(true);
 
-        public static ValidatorBase UseRbacAdminRoles_Validator = new ValidatorBase(Nullable: false);
+        public static ValidatorBase UseRbacAdminRoles_Validator = new ValidatorBase(true);
         #endregion
 
         #region Properties and setters

@@ -25,7 +25,7 @@ namespace Melvimex.Communication.Api.Resources.Sessions
             return true;
         }
 
-        public static ValidatorArray Items_Validator = new ValidatorArray(null, null, isNotNullable: false, isRequired: true);
+        public static ValidatorArray Items_Validator = new ValidatorArray(null, null, false, true);
 
     }
 }

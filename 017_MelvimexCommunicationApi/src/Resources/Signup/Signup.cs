@@ -34,23 +34,26 @@ namespace Melvimex.Communication.Api.Resources.Signup
         }
 
         public static Melvimex.Communication.Api.Base.ValidatorString Email_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
-            maxLength: 255,
-            minLength: null,
-            regexPattern: @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$",
-            required: true);
+            255,
+            null,
+            @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$",
+            true
+            );
         /// <summary>
         /// Both captcha validators are optional and have no limits. Validate checks only Email.
         /// </summary>
         public static Melvimex.Communication.Api.Base.ValidatorString CaptchaSolution_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
-            maxLength: null,
-            minLength: null,
-            regexPattern: null,
-            required: false);
+            null,
+            null,
+            null,
+            false
+            );
         public static Melvimex.Communication.Api.Base.ValidatorString CaptchaSitekey_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
-            maxLength: null,
-            minLength: null,
-            regexPattern: null,
-            required: false);
+            null,
+            null,
+            null,
+            false
+            );
 
 #pragma warning restore 1591
     }

@@ -13,10 +13,12 @@ namespace Melvimex.Communication.Api.Resources.Specials
         /// <summary>
         /// The list is required, but it may be empty and it may contain duplicates.
         /// </summary>
-        public static ValidatorArray Specials_Validator = new ValidatorArray(maxItems: null,
-	                                                                                minItems: null,
-	                                                                                uniqueItems: false,
-	                                                                                isRequired: true);
+        public static ValidatorArray Specials_Validator = new ValidatorArray(
+	                                                                                null,
+	                                                                                null,
+	                                                                                false,
+	                                                                                true
+	                                                                                );
         
         public bool Validate()
         {

@@ -27,7 +27,7 @@ namespace Melvimex.Communication.Api.Resources.Sso
             /// ForceRedirect is a plain bool, so a missing field reads as false; the nullable
             /// validator cannot tell that apart from a real false.
             /// </summary>
-            public static ValidatorBase ForceRedirect_Validator = new ValidatorBase(nullable: true);
+            public static ValidatorBase ForceRedirect_Validator = new ValidatorBase(false);
             
             [JsonPropertyAttribute("forceRedirect")]
             public bool ForceRedirect { get; set; }

@@ -31,7 +31,7 @@ namespace Melvimex.Communication.Api.Resources.Subscription
         /// <summary>
         /// Duplicate features are allowed and entries may be null.
         /// </summary>
-        public static ValidatorArray Features_Validator = new ValidatorArray(minItems: null, maxItems: null, uniqueItems: false, nullableContents: true);
+        public static ValidatorArray Features_Validator = new ValidatorArray(null, null, false, false);
         
         [JsonPropertyAttribute("features")]
         public System.Collections.Generic.ICollection<ESubscriptionFeature> Features { get; set; }
@@ -39,7 +39,7 @@ namespace Melvimex.Communication.Api.Resources.Subscription
         /// <summary>
         /// Validator for Plan; not used by Validate either.
         /// </summary>
-        public static ValidatorBase Plan_Validator = new ValidatorBase(nullable: false);
+        public static ValidatorBase Plan_Validator = new ValidatorBase(true);
         
         [JsonPropertyAttribute("plan", NullValueHandling = NullValueHandling.Ignore)]
         [JsonConverterAttribute(typeof(TolerantStringEnumConverter))]

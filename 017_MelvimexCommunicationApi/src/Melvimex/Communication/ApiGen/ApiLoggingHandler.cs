@@ -112,7 +112,7 @@ namespace Melvimex.Communication.ApiGen
 					}
 					else
 					{
-						MelvimexCore.Get<ILogger>()?.LogMessage($"Not reporting on APIcalls as only {totalMinuteApiCalls} last {_timerDurationinSecs} seconds", ELogLevel.Information);
+						MelvimexCore.Get<ILogger>()?.LogMessage($"Not reporting on APIcalls as only {totalMinuteApiCalls} last {_timerDurationinSecs} seconds", ELogLevel.Info);
 					}
 				}
 				catch (Exception ex)

@@ -18,28 +18,28 @@ namespace Melvimex.Communication.Api.Resources.Accounts.Invites
         /// Same address pattern and 255 cap as the response's Email. It is the only rule Validate
         /// applies.
         /// </summary>
-        public static Melvimex.Communication.Api.Base.ValidatorString Email_Validator = new Melvimex.Communication.Api.Base.ValidatorString(maxLength:255,minLength:null,regex:@"^([\p{L}0-9!#$%&\'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&\'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$",required:true);
+        public static Melvimex.Communication.Api.Base.ValidatorString Email_Validator = new Melvimex.Communication.Api.Base.ValidatorString(255, null, @"^([\p{L}0-9!#$%&\'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&\'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$", true);
 
         /// <summary>
         /// The full_name property
         /// </summary>
         [JsonProperty("fullName", NullValueHandling = NullValueHandling.Ignore)]
         public string FullName { get; set; }
-        public static Melvimex.Communication.Api.Base.ValidatorString FullName_Validator = new Melvimex.Communication.Api.Base.ValidatorString(maxLength:255,minLength:null,regex:null,required:false);
+        public static Melvimex.Communication.Api.Base.ValidatorString FullName_Validator = new Melvimex.Communication.Api.Base.ValidatorString(255, null, null, false);
 
         /// <summary>
         /// The invite_message property
         /// </summary>
         [JsonProperty("inviteMessage", NullValueHandling = NullValueHandling.Ignore)]
         public string InviteMessage { get; set; }
-        public static Melvimex.Communication.Api.Base.ValidatorString InviteMessage_Validator = new Melvimex.Communication.Api.Base.ValidatorString(maxLength:4096,minLength:null,regex:null,required:false);
+        public static Melvimex.Communication.Api.Base.ValidatorString InviteMessage_Validator = new Melvimex.Communication.Api.Base.ValidatorString(4096, null, null, false);
 
         /// <summary>
         /// The send_notification property
         /// </summary>
         [JsonProperty("sendNotification", NullValueHandling = NullValueHandling.Ignore)]
         public bool? SendNotification { get; set; }
-        public static Melvimex.Communication.Api.Base.ValidatorBase SendNotification_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(required:false);
+        public static Melvimex.Communication.Api.Base.ValidatorBase SendNotification_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(false);
     
           
         /// <summary>

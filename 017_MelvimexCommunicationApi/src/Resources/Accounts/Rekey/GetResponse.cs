@@ -26,7 +26,7 @@ namespace Melvimex.Communication.Api.Resources.Accounts.Rekey
                 RekeyableAccounts_Validator.Validate(this.RekeyableAccounts);
         }
     
-        public static Melvimex.Communication.Api.Base.ValidatorArray RekeyableAccounts_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(minItems: null, maxItems: null, nullItems: false, isRequired: true);
+        public static Melvimex.Communication.Api.Base.ValidatorArray RekeyableAccounts_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(null, null, false, true);
     }
 
     /// <summary>

@@ -28,7 +28,7 @@ namespace Melvimex.Communication.Api.Resources.AuditLogs.Archives
                 Archives_Validator.Validate(this.Archives);
         }
     
-        public static Melvimex.Communication.Api.Base.ValidatorArray Archives_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(minItems: null, maxItems: null, nullItems: false, isRequired: true);
+        public static Melvimex.Communication.Api.Base.ValidatorArray Archives_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(null, null, false, true);
     }
 
     /// <summary>

@@ -29,7 +29,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor
         /// <summary>
         /// Factors is required but may be an empty collection; the validator sets no minimum count.
         /// </summary>
-        public static ValidatorArray Factors_Validator = new ValidatorArray(minContainsCount: null, maxContainsCount: null, uniqueItems: false, required: true);
+        public static ValidatorArray Factors_Validator = new ValidatorArray(null, null, false, true);
     
         /// <summary>
         /// Validate the content against the validator JSON schema, returns true when content is validated

@@ -45,8 +45,8 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Revoke
         /// The converter tolerates unknown error strings, so an unrecognised code does not stop
         /// deserialization.
         /// </summary>
-        public static Base.ValidatorBase Error_Validator = new Base.ValidatorBase(_required: true);
-        public static Base.ValidatorString ErrorDescription_Validator = new Base.ValidatorString(maxLength: default, _minLength: default, _pattern: default, _required: false);
-        public static Base.ValidatorString ErrorUri_Validator = new Base.ValidatorString(maxLength: default, _minLength: default, _pattern: default, _required: false);
+        public static Base.ValidatorBase Error_Validator = new Base.ValidatorBase(true);
+        public static Base.ValidatorString ErrorDescription_Validator = new Base.ValidatorString(default, default, default, false);
+        public static Base.ValidatorString ErrorUri_Validator = new Base.ValidatorString(default, default, default, false);
     }
 }

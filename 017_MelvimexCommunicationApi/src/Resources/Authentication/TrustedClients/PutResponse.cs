@@ -1,4 +1,5 @@
 using System.Net;
+using System.Net.Http;
 using System.Threading.Tasks;
 
 namespace Melvimex.Communication.Api.Resources.Authentication.TrustedClients

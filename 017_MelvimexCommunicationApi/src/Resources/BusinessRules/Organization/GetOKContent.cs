@@ -10,10 +10,10 @@ namespace Melvimex.Communication.Api.Resources.BusinessRules.Organization
         /// A missing list is accepted; null entries inside it are not.
         /// </summary>
         public static Melvimex.Communication.Api.Base.ValidatorArray Items_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(
-            minLength: null,
-            maxLength: null,
-            isRequired: false,
-            arrayElementsAreRequired: true
+            null,
+            null,
+            false,
+            false
         );
         [Newtonsoft.Json.JsonProperty("items")]
         public System.Collections.Generic.ICollection<Melvimex.Communication.Api.Models.EntityRule> Items { get; set; }

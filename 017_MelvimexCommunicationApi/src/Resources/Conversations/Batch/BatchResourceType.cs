@@ -11,9 +11,9 @@ namespace Melvimex.Communication.Api.Resources.Conversations.Batch
 {
     public partial class BatchResourceType
     {
-        private readonly Melvimex.Communication.ApiClient proxy;
+        private readonly Melvimex.Communication.Api.ApiClient proxy;
 
-        internal BatchResourceType(Melvimex.Communication.ApiClient proxy)
+        internal BatchResourceType(Melvimex.Communication.Api.ApiClient proxy)
         {
             this.proxy = proxy;
         }

@@ -5,7 +5,7 @@ namespace Melvimex.Communication.Api.Resources.Conversations.Batch
         [Newtonsoft.Json.JsonProperty("ids")]
         public System.Collections.Generic.ICollection<string> Ids { get; set; }
 
-        public static Melvimex.Communication.Api.Base.ValidatorArray Ids_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(itemsValidator: true);
+        public static Melvimex.Communication.Api.Base.ValidatorArray Ids_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(null, null, false, false);
 
         /// <summary>
         /// Only the Ids collection is checked; no count limit is configured here.

@@ -11,9 +11,9 @@ namespace Melvimex.Communication.Api.Resources.Conversations.BatchByNestId
 {
     public partial class BatchByNestIdResourceType
     {
-        private readonly Melvimex.Communication.ApiClient proxy;
+        private readonly Melvimex.Communication.Api.ApiClient proxy;
 
-        internal BatchByNestIdResourceType(Melvimex.Communication.ApiClient proxy)
+        internal BatchByNestIdResourceType(Melvimex.Communication.Api.ApiClient proxy)
         {
             this.proxy = proxy;
         }

@@ -14,8 +14,8 @@ namespace Melvimex.Communication.Api.Resources.Conversations.BatchByNestId
         public System.Collections.Generic.ICollection<Melvimex.Communication.Api.Models.CommonBatchError> Errors { get; set; }
 
 
-        public static Melvimex.Communication.Api.Base.ValidatorArray Items_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(itemsValidator: true);
-        public static Melvimex.Communication.Api.Base.ValidatorArray Errors_Validator = new Melvimex.Communication.Api.Base.ValidatorArray();
+        public static Melvimex.Communication.Api.Base.ValidatorArray Items_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(null, null, false, false);
+        public static Melvimex.Communication.Api.Base.ValidatorArray Errors_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(null, null, false, false);
 
         public bool Validate()
         {

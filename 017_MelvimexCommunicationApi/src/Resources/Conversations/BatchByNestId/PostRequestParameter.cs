@@ -5,7 +5,7 @@ namespace Melvimex.Communication.Api.Resources.Conversations.BatchByNestId
         [Newtonsoft.Json.JsonProperty("nestIds")]
         public System.Collections.Generic.ICollection<string> NestIds { get; set; }
 
-        public static Melvimex.Communication.Api.Base.ValidatorArray NestIds_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(itemsValidator: true);
+        public static Melvimex.Communication.Api.Base.ValidatorArray NestIds_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(null, null, false, false);
 
         /// <summary>
         /// Checks only NestIds.

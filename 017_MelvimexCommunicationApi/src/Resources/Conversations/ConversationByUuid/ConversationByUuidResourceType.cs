@@ -41,6 +41,12 @@ namespace Melvimex.Communication.Api.Resources.Conversations.ConversationByUuid
             this.Participants = new Participants.ParticipantsResourceType(proxy);
             this.Messages = new Messages.MessagesResourceType(proxy);
         }
+
+        public Draft.DraftResourceType Draft { get; private set; }
+
+        public Participants.ParticipantsResourceType Participants { get; private set; }
+
+        public Messages.MessagesResourceType Messages { get; private set; }
         
         /// <summary>
         /// Gets the URL bound to this resource type.

@@ -40,7 +40,7 @@ namespace Melvimex.Communication.Api.Resources.Conversations.ConversationByUuid
         /// Validators mirror the properties; the ones built with true are the ones Validate checks
         /// as required, while the optional string ones carry no rule here.
         /// </summary>
-        public static ValidatorString ConversationStarterUuid_Validator = new ValidatorString();
+        public static ValidatorString ConversationStarterUuid_Validator = new ValidatorString(null, null, null, false);
         public static ValidatorBase Counters_Validator = new ValidatorBase(true);
         public static ValidatorBase Created_Validator = new ValidatorBase(true);
         public static ValidatorString Id_Validator = new ValidatorString(default, default, default, true);
@@ -49,7 +49,7 @@ namespace Melvimex.Communication.Api.Resources.Conversations.ConversationByUuid
         public static ValidatorArray Participants_Validator = new ValidatorArray(default, default, false, true);
         public static ValidatorBase ReadMarker_Validator = new ValidatorBase(true);
         public static ValidatorString Share_Validator = new ValidatorString(default, default, default, true);
-        public static ValidatorString SpecialId_Validator = new ValidatorString();
+        public static ValidatorString SpecialId_Validator = new ValidatorString(null, null, null, false);
         public static ValidatorString Subject_Validator = new ValidatorString(255, 0, default, false);
         
         /// <summary>

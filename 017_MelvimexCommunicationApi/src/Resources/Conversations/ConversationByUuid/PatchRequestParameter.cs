@@ -21,10 +21,10 @@ namespace Melvimex.Communication.Api.Resources.Conversations.ConversationByUuid
         public DateTimeOffset? ReadMarker { get; set; }
         [JsonProperty("trash", NullValueHandling = NullValueHandling.Ignore)]
         public bool? Trash { get; set; }
-        public static ValidatorBase Archive_Validator = new ValidatorBase();
+        public static ValidatorBase Archive_Validator = new ValidatorBase(false);
         public static ValidatorArray Labels_Validator = new ValidatorArray(default, default, false, false);
-        public static ValidatorBase ReadMarker_Validator = new ValidatorBase();
-        public static ValidatorBase Trash_Validator = new ValidatorBase();
+        public static ValidatorBase ReadMarker_Validator = new ValidatorBase(false);
+        public static ValidatorBase Trash_Validator = new ValidatorBase(false);
         
         /// <summary>
         /// Always returns true, so OnValidationError never fires for this body.

@@ -15,16 +15,16 @@ namespace Melvimex.Communication.Api.Resources.Drafts.DraftByUuid {
     public class PutRequestParameter {
         [JsonProperty("id", NullValueHandling = NullValueHandling.Ignore)]
         public string Id { get; set; }
-        public static ValidatorString Id_Validator = new ValidatorString(maxLength: null, minLength: null, regex: null, required: false);
+        public static ValidatorString Id_Validator = new ValidatorString(null, null, null, false);
         [JsonProperty("body")]
         public string Body { get; set; }
-        public static ValidatorString Body_Validator = new ValidatorString(maxLength: null, minLength: null, regex: null, required: true);
+        public static ValidatorString Body_Validator = new ValidatorString(null, null, null, true);
         [JsonProperty("contentType", NullValueHandling = NullValueHandling.Ignore)]
         public string ContentType { get; set; }
         /// <summary>
         /// Optional here, so it is omitted when null and the server's choice applies.
         /// </summary>
-        public static ValidatorString ContentType_Validator = new ValidatorString(maxLength: null, minLength: null, regex: @"^(text/(plain|html))|(application/melvimex-special\+json)$", required: false);
+        public static ValidatorString ContentType_Validator = new ValidatorString(null, null, @"^(text/(plain|html))|(application/melvimex-special\+json)$", false);
         /// <summary>
         /// CreatorType is a non-null enum with no null-handling, so it is always sent; when unset
         /// it goes out as the enum's default member.
@@ -32,46 +32,46 @@ namespace Melvimex.Communication.Api.Resources.Drafts.DraftByUuid {
         [JsonProperty("creatorType")]
         [JsonConverter(typeof(TolerantStringEnumConverter))]
         public EDraftCreatorType CreatorType { get; set; }
-        public static ValidatorBase CreatorType_Validator = new ValidatorBase(required: true);
+        public static ValidatorBase CreatorType_Validator = new ValidatorBase(true);
         [JsonProperty("draftType", NullValueHandling = NullValueHandling.Ignore)]
         [JsonConverter(typeof(TolerantStringEnumConverter))]
         public EDraftType? DraftType { get; set; }
-        public static ValidatorBase DraftType_Validator = new ValidatorBase(required: false);
+        public static ValidatorBase DraftType_Validator = new ValidatorBase(false);
         /// <summary>
         /// Always written, as JSON null when unset. The validator asks for at most 50 unique ids;
         /// empty is allowed.
         /// </summary>
         [JsonProperty("files")]
         public ICollection<string> Files { get; set; }
-        public static ValidatorArray Files_Validator = new ValidatorArray(maxItems: 50, minItems: 0, unique: true, required: true);
+        public static ValidatorArray Files_Validator = new ValidatorArray(50, 0, true, true);
         [JsonProperty("documentIds", NullValueHandling = NullValueHandling.Ignore)]
         public ICollection<string> DocumentIds { get; set; }
-        public static ValidatorArray DocumentIds_Validator = new ValidatorArray(maxItems: null, minItems: 0, unique: true, required: false);
+        public static ValidatorArray DocumentIds_Validator = new ValidatorArray(null, 0, true, false);
         [JsonProperty("emailProperties", NullValueHandling = NullValueHandling.Ignore)]
         public EmailProperties EmailProperties { get; set; }
-        public static ValidatorBase EmailProperties_Validator = new ValidatorBase(required: false);
+        public static ValidatorBase EmailProperties_Validator = new ValidatorBase(false);
         [JsonProperty("messageDefinitionId", NullValueHandling = NullValueHandling.Ignore)]
         public string MessageDefinitionId { get; set; }
-        public static ValidatorString MessageDefinitionId_Validator = new ValidatorString(maxLength: null, minLength: null, regex: null, required: false);
+        public static ValidatorString MessageDefinitionId_Validator = new ValidatorString(null, null, null, false);
         [JsonProperty("quote", NullValueHandling = NullValueHandling.Ignore)]
         public QuoteRequest Quote { get; set; }
-        public static ValidatorBase Quote_Validator = new ValidatorBase(required: false);
+        public static ValidatorBase Quote_Validator = new ValidatorBase(false);
         [JsonProperty("recipients")]
         public ICollection<Recipient> Recipients { get; set; }
         /// <summary>
         /// Recipients must be unique; whether that holds depends on how Recipient compares for
         /// equality.
         /// </summary>
-        public static ValidatorArray Recipients_Validator = new ValidatorArray(maxItems: null, minItems: 0, unique: true, required: true);
+        public static ValidatorArray Recipients_Validator = new ValidatorArray(null, 0, true, true);
         [JsonProperty("subject", NullValueHandling = NullValueHandling.Ignore)]
         public string Subject { get; set; }
-        public static ValidatorString Subject_Validator = new ValidatorString(maxLength: 255, minLength: 0, regex: null, required: false);
+        public static ValidatorString Subject_Validator = new ValidatorString(255, 0, null, false);
         [JsonProperty("userClassifications", NullValueHandling = NullValueHandling.Ignore)]
         public EntityUserClassifications UserClassifications { get; set; }
-        public static ValidatorBase UserClassifications_Validator = new ValidatorBase(required: false);
+        public static ValidatorBase UserClassifications_Validator = new ValidatorBase(false);
         [JsonProperty("scheduledExpiration", NullValueHandling = NullValueHandling.Ignore)]
         public ScheduledExpirationDraft ScheduledExpiration { get; set; }
-        public static ValidatorBase ScheduledExpiration_Validator = new ValidatorBase(required: false);
+        public static ValidatorBase ScheduledExpiration_Validator = new ValidatorBase(false);
         /// <summary>
         /// The public, copyable view of extra members; kept out of JSON so they are not written
         /// twice.

@@ -84,19 +84,19 @@ namespace Melvimex.Communication.Api.Resources.Drafts.Finalize
     /// <summary>
     /// A missing "validDraft" deserializes to false because the property is a non-nullable bool.
     /// </summary>
-    public static Melvimex.Communication.Api.Base.ValidatorBase ValidDraft_Validator=new Melvimex.Communication.Api.Base.ValidatorBase(isRequired: true);
+    public static Melvimex.Communication.Api.Base.ValidatorBase ValidDraft_Validator=new Melvimex.Communication.Api.Base.ValidatorBase(true);
     ///<summary>
     ///Violations found in the draft.
     ///</summary>
     [Newtonsoft.Json.JsonPropertyAttribute("violations",NullValueHandling=Newtonsoft.Json.NullValueHandling.Ignore)]
     public System.Collections.Generic.ICollection<Melvimex.Communication.Api.Models.Violation> Violations{ get; set;} 
-    public static Melvimex.Communication.Api.Base.ValidatorArray Violations_Validator=new Melvimex.Communication.Api.Base.ValidatorArray(minLength: default(int?), maxLength: default(int?), isRequired: false, allowEmptyCollection: false);
+    public static Melvimex.Communication.Api.Base.ValidatorArray Violations_Validator=new Melvimex.Communication.Api.Base.ValidatorArray(default(int?), default(int?), false, false);
     ///<summary>
     ///Validate a classification resource.
     ///</summary>
     [Newtonsoft.Json.JsonPropertyAttribute("classifications",NullValueHandling=Newtonsoft.Json.NullValueHandling.Ignore)]
     public System.Collections.Generic.ICollection<Melvimex.Communication.Api.Models.EntitySystemClassification> Classifications{ get; set;} 
-    public static Melvimex.Communication.Api.Base.ValidatorArray Classifications_Validator=new Melvimex.Communication.Api.Base.ValidatorArray(minLength: default(int?), maxLength: default(int?), isRequired: false, allowEmptyCollection: false);
+    public static Melvimex.Communication.Api.Base.ValidatorArray Classifications_Validator=new Melvimex.Communication.Api.Base.ValidatorArray(default(int?), default(int?), false, false);
     ///<summary>
     ///Validates the object along validation rules specified in the specification.
     ///</summary>
@@ -119,7 +119,7 @@ namespace Melvimex.Communication.Api.Resources.Drafts.Finalize
     /// <summary>
     /// The key is "conversation", not "conversationId" as in the metadata response.
     /// </summary>
-    public static Melvimex.Communication.Api.Base.ValidatorString Conversation_Validator=new Melvimex.Communication.Api.Base.ValidatorString(minLength: default(int?), maxLength: default(int?), pattern: null, isRequired: true);
+    public static Melvimex.Communication.Api.Base.ValidatorString Conversation_Validator=new Melvimex.Communication.Api.Base.ValidatorString(default(int?), default(int?), null, true);
     ///<summary>
     ///Validates the object along validation rules specified in the specification.
     ///</summary>
@@ -136,7 +136,7 @@ namespace Melvimex.Communication.Api.Resources.Drafts.Finalize
   {
     [Newtonsoft.Json.JsonPropertyAttribute("draft")]
     public Melvimex.Communication.Api.Models.DraftRequest Draft{ get; set;} 
-    public static Melvimex.Communication.Api.Base.ValidatorBase Draft_Validator=new Melvimex.Communication.Api.Base.ValidatorBase(isRequired: true);
+    public static Melvimex.Communication.Api.Base.ValidatorBase Draft_Validator=new Melvimex.Communication.Api.Base.ValidatorBase(true);
     /// <summary>
     /// Null suppressions are omitted from the JSON, not sent as null.
     /// </summary>
@@ -145,7 +145,7 @@ namespace Melvimex.Communication.Api.Resources.Drafts.Finalize
     /// <summary>
     /// Validate does not call this validator.
     /// </summary>
-    public static Melvimex.Communication.Api.Base.ValidatorArray NotificationSuppressions_Validator=new Melvimex.Communication.Api.Base.ValidatorArray(minLength: default(int?), maxLength: 0, isRequired: true, allowEmptyCollection: false);
+    public static Melvimex.Communication.Api.Base.ValidatorArray NotificationSuppressions_Validator=new Melvimex.Communication.Api.Base.ValidatorArray(0, default(int?), false, true);
     [Newtonsoft.Json.JsonIgnore]
     public System.Collections.Generic.Dictionary<string,object> AdditionalProperties{ get; set;} 
     /// <summary>

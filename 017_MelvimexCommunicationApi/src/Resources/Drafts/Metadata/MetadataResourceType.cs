@@ -86,19 +86,19 @@ namespace Melvimex.Communication.Api.Resources.Drafts.Metadata
     /// <summary>
     /// A missing "validDraft" becomes false because the property is a non-nullable bool.
     /// </summary>
-    public static Melvimex.Communication.Api.Base.ValidatorBase ValidDraft_Validator=new Melvimex.Communication.Api.Base.ValidatorBase(isRequired: true);
+    public static Melvimex.Communication.Api.Base.ValidatorBase ValidDraft_Validator=new Melvimex.Communication.Api.Base.ValidatorBase(true);
     ///<summary>
     ///Violations found in the draft.
     ///</summary>
     [Newtonsoft.Json.JsonPropertyAttribute("violations",NullValueHandling=Newtonsoft.Json.NullValueHandling.Ignore)]
     public System.Collections.Generic.ICollection<Melvimex.Communication.Api.Models.Violation> Violations{ get; set;} 
-    public static Melvimex.Communication.Api.Base.ValidatorArray Violations_Validator=new Melvimex.Communication.Api.Base.ValidatorArray(minLength: default(int?), maxLength: default(int?), isRequired: false, allowEmptyCollection: false);
+    public static Melvimex.Communication.Api.Base.ValidatorArray Violations_Validator=new Melvimex.Communication.Api.Base.ValidatorArray(default(int?), default(int?), false, false);
     ///<summary>
     ///Validate a classification resource.
     ///</summary>
     [Newtonsoft.Json.JsonPropertyAttribute("classifications",NullValueHandling=Newtonsoft.Json.NullValueHandling.Ignore)]
     public System.Collections.Generic.ICollection<Melvimex.Communication.Api.Models.EntitySystemClassification> Classifications{ get; set;} 
-    public static Melvimex.Communication.Api.Base.ValidatorArray Classifications_Validator=new Melvimex.Communication.Api.Base.ValidatorArray(minLength: default(int?), maxLength: default(int?), isRequired: false, allowEmptyCollection: false);
+    public static Melvimex.Communication.Api.Base.ValidatorArray Classifications_Validator=new Melvimex.Communication.Api.Base.ValidatorArray(default(int?), default(int?), false, false);
     ///<summary>
     ///Validates the object along validation rules specified in the specification.
     ///</summary>
@@ -121,13 +121,13 @@ namespace Melvimex.Communication.Api.Resources.Drafts.Metadata
     /// <summary>
     /// Metadata and ConversationId are both required, and Validate checks both.
     /// </summary>
-    public static Melvimex.Communication.Api.Base.ValidatorBase Metadata_Validator=new Melvimex.Communication.Api.Base.ValidatorBase(isRequired: true);
+    public static Melvimex.Communication.Api.Base.ValidatorBase Metadata_Validator=new Melvimex.Communication.Api.Base.ValidatorBase(true);
     ///<summary>
     ///Conversation identifier.
     ///</summary>
     [Newtonsoft.Json.JsonPropertyAttribute("conversationId")]
     public string ConversationId{ get; set;} 
-    public static Melvimex.Communication.Api.Base.ValidatorString ConversationId_Validator=new Melvimex.Communication.Api.Base.ValidatorString(minLength: default(int?), maxLength: default(int?), pattern: null, isRequired: true);
+    public static Melvimex.Communication.Api.Base.ValidatorString ConversationId_Validator=new Melvimex.Communication.Api.Base.ValidatorString(default(int?), default(int?), null, true);
     ///<summary>
     ///Validates the object along validation rules specified in the specification.
     ///</summary>
@@ -144,7 +144,7 @@ namespace Melvimex.Communication.Api.Resources.Drafts.Metadata
   {
     [Newtonsoft.Json.JsonPropertyAttribute("draft")]
     public Melvimex.Communication.Api.Models.DraftRequest Draft{ get; set;} 
-    public static Melvimex.Communication.Api.Base.ValidatorBase Draft_Validator=new Melvimex.Communication.Api.Base.ValidatorBase(isRequired: true);
+    public static Melvimex.Communication.Api.Base.ValidatorBase Draft_Validator=new Melvimex.Communication.Api.Base.ValidatorBase(true);
     /// <summary>
     /// Null FilesInfo is omitted from the JSON, not sent as null.
     /// </summary>
@@ -153,7 +153,7 @@ namespace Melvimex.Communication.Api.Resources.Drafts.Metadata
     /// <summary>
     /// Validate does not call this validator, so FilesInfo is never checked before sending.
     /// </summary>
-    public static Melvimex.Communication.Api.Base.ValidatorArray FilesInfo_Validator=new Melvimex.Communication.Api.Base.ValidatorArray(minLength: 50, maxLength: 0, isRequired: true, allowEmptyCollection: false);
+    public static Melvimex.Communication.Api.Base.ValidatorArray FilesInfo_Validator=new Melvimex.Communication.Api.Base.ValidatorArray(0, 50, false, true);
     /// <summary>
     /// Extra top-level JSON keys go through this public copy. Newtonsoft.Json reads and writes only
     /// the private extension-data dictionary.

@@ -10,14 +10,14 @@ namespace Melvimex.Communication.Api.Resources.Drafts.Sent
   {
     [Newtonsoft.Json.JsonPropertyAttribute("draft")]
     public Melvimex.Communication.Api.Models.DraftRequest Draft{ get; set;} 
-    public static Melvimex.Communication.Api.Base.ValidatorBase Draft_Validator=new Melvimex.Communication.Api.Base.ValidatorBase(isRequired: true);
+    public static Melvimex.Communication.Api.Base.ValidatorBase Draft_Validator=new Melvimex.Communication.Api.Base.ValidatorBase(true);
     [Newtonsoft.Json.JsonPropertyAttribute("notificationSuppressions",NullValueHandling=Newtonsoft.Json.NullValueHandling.Ignore)]
     public System.Collections.Generic.ICollection<string> NotificationSuppressions{ get; set;} 
     /// <summary>
     /// Validate does not call this validator, so NotificationSuppressions is never checked on this
     /// request.
     /// </summary>
-    public static Melvimex.Communication.Api.Base.ValidatorArray NotificationSuppressions_Validator=new Melvimex.Communication.Api.Base.ValidatorArray(minLength: default(int?), maxLength: 0, isRequired: true, allowEmptyCollection: false);
+    public static Melvimex.Communication.Api.Base.ValidatorArray NotificationSuppressions_Validator=new Melvimex.Communication.Api.Base.ValidatorArray(0, default(int?), false, true);
     /// <summary>
     /// Callers use this copy for extra top-level JSON keys. The private extension-data dictionary
     /// is what Newtonsoft.Json actually reads and writes.

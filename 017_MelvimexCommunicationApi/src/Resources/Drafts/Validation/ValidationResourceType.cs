@@ -18,7 +18,7 @@ namespace Melvimex.Communication.Api.Resources.Drafts.Validation
     /// ValidDraft is a non-nullable bool, so a body without "validDraft" deserializes to false and
     /// this required check still receives a value.
     /// </summary>
-    public static Melvimex.Communication.Api.Base.ValidatorBase ValidDraft_Validator=new Melvimex.Communication.Api.Base.ValidatorBase(isRequired: true);
+    public static Melvimex.Communication.Api.Base.ValidatorBase ValidDraft_Validator=new Melvimex.Communication.Api.Base.ValidatorBase(true);
     ///<summary>
     ///The collection of message violations.
     ///</summary>
@@ -28,13 +28,13 @@ namespace Melvimex.Communication.Api.Resources.Drafts.Validation
     /// Validate does not call this validator. A missing "violations" key leaves the property null,
     /// because null values are ignored.
     /// </summary>
-    public static Melvimex.Communication.Api.Base.ValidatorArray Violations_Validator=new Melvimex.Communication.Api.Base.ValidatorArray(minLength: default(int?), maxLength: default(int?), isRequired: false, allowEmptyCollection: false);
+    public static Melvimex.Communication.Api.Base.ValidatorArray Violations_Validator=new Melvimex.Communication.Api.Base.ValidatorArray(default(int?), default(int?), false, false);
     ///<summary>
     ///The collection of resource classification validation.
     ///</summary>
     [Newtonsoft.Json.JsonPropertyAttribute("classifications",NullValueHandling=Newtonsoft.Json.NullValueHandling.Ignore)]
     public System.Collections.Generic.ICollection<Melvimex.Communication.Api.Models.EntitySystemClassification> Classifications{ get; set;} 
-    public static Melvimex.Communication.Api.Base.ValidatorArray Classifications_Validator=new Melvimex.Communication.Api.Base.ValidatorArray(minLength: default(int?), maxLength: default(int?), isRequired: false, allowEmptyCollection: false);
+    public static Melvimex.Communication.Api.Base.ValidatorArray Classifications_Validator=new Melvimex.Communication.Api.Base.ValidatorArray(default(int?), default(int?), false, false);
     ///<summary>
     ///Validates the object along validation rules specified in the specification.
     ///</summary>
@@ -59,19 +59,19 @@ namespace Melvimex.Communication.Api.Resources.Drafts.Validation
     /// ValidDraft is a non-nullable bool, so a body without "validDraft" deserializes to false and
     /// this required check still receives a value.
     /// </summary>
-    public static Melvimex.Communication.Api.Base.ValidatorBase ValidDraft_Validator=new Melvimex.Communication.Api.Base.ValidatorBase(isRequired: true);
+    public static Melvimex.Communication.Api.Base.ValidatorBase ValidDraft_Validator=new Melvimex.Communication.Api.Base.ValidatorBase(true);
     ///<summary>
     ///The collection of message violations.
     ///</summary>
     [Newtonsoft.Json.JsonPropertyAttribute("violations",NullValueHandling=Newtonsoft.Json.NullValueHandling.Ignore)]
     public System.Collections.Generic.ICollection<Melvimex.Communication.Api.Models.Violation> Violations{ get; set;} 
-    public static Melvimex.Communication.Api.Base.ValidatorArray Violations_Validator=new Melvimex.Communication.Api.Base.ValidatorArray(minLength: default(int?), maxLength: default(int?), isRequired: false, allowEmptyCollection: false);
+    public static Melvimex.Communication.Api.Base.ValidatorArray Violations_Validator=new Melvimex.Communication.Api.Base.ValidatorArray(default(int?), default(int?), false, false);
     ///<summary>
     ///The collection of resource classification validation.
     ///</summary>
     [Newtonsoft.Json.JsonPropertyAttribute("classifications",NullValueHandling=Newtonsoft.Json.NullValueHandling.Ignore)]
     public System.Collections.Generic.ICollection<Melvimex.Communication.Api.Models.EntitySystemClassification> Classifications{ get; set;} 
-    public static Melvimex.Communication.Api.Base.ValidatorArray Classifications_Validator=new Melvimex.Communication.Api.Base.ValidatorArray(minLength: default(int?), maxLength: default(int?), isRequired: false, allowEmptyCollection: false);
+    public static Melvimex.Communication.Api.Base.ValidatorArray Classifications_Validator=new Melvimex.Communication.Api.Base.ValidatorArray(default(int?), default(int?), false, false);
     ///<summary>
     ///Validates the object along validation rules specified in the specification.
     ///</summary>
@@ -89,14 +89,14 @@ namespace Melvimex.Communication.Api.Resources.Drafts.Validation
   {
     [Newtonsoft.Json.JsonPropertyAttribute("draft")]
     public Melvimex.Communication.Api.Models.DraftRequest Draft{ get; set;} 
-    public static Melvimex.Communication.Api.Base.ValidatorBase Draft_Validator=new Melvimex.Communication.Api.Base.ValidatorBase(isRequired: true);
+    public static Melvimex.Communication.Api.Base.ValidatorBase Draft_Validator=new Melvimex.Communication.Api.Base.ValidatorBase(true);
     /// <summary>
     /// With NullValueHandling.Ignore, a null collection is left out of the JSON rather than written
     /// as null.
     /// </summary>
     [Newtonsoft.Json.JsonPropertyAttribute("notificationSuppressions",NullValueHandling=Newtonsoft.Json.NullValueHandling.Ignore)]
     public System.Collections.Generic.ICollection<string> NotificationSuppressions{ get; set;} 
-    public static Melvimex.Communication.Api.Base.ValidatorArray NotificationSuppressions_Validator=new Melvimex.Communication.Api.Base.ValidatorArray(minLength: default(int?), maxLength: 0, isRequired: true, allowEmptyCollection: false);
+    public static Melvimex.Communication.Api.Base.ValidatorArray NotificationSuppressions_Validator=new Melvimex.Communication.Api.Base.ValidatorArray(0, default(int?), false, true);
     /// <summary>
     /// Callers use this copy for extra top-level JSON keys. The private extension-data dictionary
     /// is what Newtonsoft.Json actually reads and writes.

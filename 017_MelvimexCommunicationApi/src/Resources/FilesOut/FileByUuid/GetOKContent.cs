@@ -40,18 +40,18 @@ namespace Melvimex.Communication.Api.Resources.FilesOut.FileByUuid
         /// The validators for nullable fields (DownloadUrl, Inline, Transformed) are defined but
         /// not called by Validate.
         /// </summary>
-        public static ValidatorBase Downloadable_Validator = new ValidatorBase(isNotNull: true);
-        public static ValidatorString DownloadUrl_Validator = new ValidatorString(isNotNull: false);
-        public static ValidatorBase Empty_Validator = new ValidatorBase(isNotNull: true);
-        public static ValidatorString FileType_Validator = new ValidatorString(maxLength: 255, isNotNull: true);
-        public static ValidatorString Id_Validator = new ValidatorString(isNotNull: true);
-        public static ValidatorBase Inline_Validator = new ValidatorBase(isNotNull: false);
-        public static ValidatorString Name_Validator = new ValidatorString(maxLength: 255, isNotNull: true);
+        public static ValidatorBase Downloadable_Validator = new ValidatorBase(true);
+        public static ValidatorString DownloadUrl_Validator = new ValidatorString(null, null, null, false);
+        public static ValidatorBase Empty_Validator = new ValidatorBase(true);
+        public static ValidatorString FileType_Validator = new ValidatorString(255, null, null, true);
+        public static ValidatorString Id_Validator = new ValidatorString(null, null, null, true);
+        public static ValidatorBase Inline_Validator = new ValidatorBase(false);
+        public static ValidatorString Name_Validator = new ValidatorString(255, null, null, true);
         /// <summary>
         /// There is no minimum, so a size of zero passes; Empty is a separate field.
         /// </summary>
-        public static ValidatorNumber Size_Validator = new ValidatorNumber(maximum: 5368709120, isNotNull: true);
-        public static ValidatorBase Transformed_Validator = new ValidatorBase(isNotNull: false);
+        public static ValidatorNumber Size_Validator = new ValidatorNumber(null, 5368709120, false, null, false, true);
+        public static ValidatorBase Transformed_Validator = new ValidatorBase(false);
         /// <summary>
         /// Returns false at the first failing non-nullable field. Fields that are missing in the
         /// JSON hold their defaults when they are checked.

@@ -21,7 +21,7 @@ namespace Melvimex.Communication.Api.Resources.Functions.FunctionByUuid
 		/// <summary>
 		/// Permissions must be present but may be null.
 		/// </summary>
-		public static ValidatorArray Permissions_Validator = new ValidatorArray(null, null, nullable:true, required:true);
+		public static ValidatorArray Permissions_Validator = new ValidatorArray(null, null, false, true);
 
 		/// Constructor
 		public GetOKContent() { }

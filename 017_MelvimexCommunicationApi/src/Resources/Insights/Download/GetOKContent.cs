@@ -28,7 +28,7 @@ namespace Melvimex.Communication.Api.Resources.Insights.Download
 		/// Accepts either a three-part dot-separated token starting with "eyJ" or a "Z"-prefixed
 		/// form with three numeric segments; null passes.
 		/// </summary>
-		public static Base.ValidatorString Token_Validator = new Base.ValidatorString(_MinLength: null, _MaxLength: null, _Pattern: "^eyJ[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+$|^Z\\d+\\.\\d+\\.\\d+\\.[A-Za-z0-9-_+/]+$", _Nullable: true);
-		public static Base.ValidatorBase ExpirationTime_Validator = new Base.ValidatorBase(_Nullable: true);
+		public static Base.ValidatorString Token_Validator = new Base.ValidatorString(null, null, "^eyJ[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+$|^Z\\d+\\.\\d+\\.\\d+\\.[A-Za-z0-9-_+/]+$", false);
+		public static Base.ValidatorBase ExpirationTime_Validator = new Base.ValidatorBase(false);
 	}
 }

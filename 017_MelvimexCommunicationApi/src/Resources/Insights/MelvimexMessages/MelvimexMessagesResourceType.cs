@@ -17,7 +17,7 @@ namespace Melvimex.Communication.Api.Resources.Insights.MelvimexMessages
 		/// <summary>
 		/// Allows any length and a null list, so an absent data field still validates.
 		/// </summary>
-		public static Base.ValidatorArray Data_Validator = new Base.ValidatorArray(null, null, false, allowNull: true);
+		public static Base.ValidatorArray Data_Validator = new Base.ValidatorArray(null, null, false, false);
 		public bool Validate()
 		{
 			return Data_Validator.Validate(Data);

@@ -24,7 +24,7 @@ namespace Melvimex.Communication.Api.Resources.Keys.AdoptShareKey
 		/// Accepts either three dot-separated base64url-style segments starting with eyJ, or Z
 		/// followed by three dotted numbers and a final segment; null also passes.
 		/// </summary>
-		public static Base.ValidatorString ShareToken_Validator = new Base.ValidatorString(null, null, "^eyJ[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+$|^Z\\d+\\.\\d+\\.\\d+\\.[A-Za-z0-9-_+/]+$", allowNull: true);
+		public static Base.ValidatorString ShareToken_Validator = new Base.ValidatorString(null, null, "^eyJ[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+$|^Z\\d+\\.\\d+\\.\\d+\\.[A-Za-z0-9-_+/]+$", false);
 		public bool Validate()
 		{
 			return ShareToken_Validator.Validate(ShareToken);
@@ -48,7 +48,7 @@ namespace Melvimex.Communication.Api.Resources.Keys.AdoptShareKey
 		/// <summary>
 		/// IsAdoptable is a plain bool, so an absent field reads as false.
 		/// </summary>
-		public static Base.ValidatorBase IsAdoptable_Validator = new Base.ValidatorBase(allowNull: true);
+		public static Base.ValidatorBase IsAdoptable_Validator = new Base.ValidatorBase(false);
 		/// <summary>
 		/// Gets or sets canBeAdoptedBy.
 		/// </summary>
@@ -58,7 +58,7 @@ namespace Melvimex.Communication.Api.Resources.Keys.AdoptShareKey
 		/// Limits the address to 255 characters in a local@domain form allowing Unicode letters,
 		/// but Validate never applies it.
 		/// </summary>
-		public static Base.ValidatorString CanBeAdoptedBy_Validator = new Base.ValidatorString(255, null, "^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$", allowNull: false);
+		public static Base.ValidatorString CanBeAdoptedBy_Validator = new Base.ValidatorString(255, null, "^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$", true);
 		/// <summary>
 		/// Stores additional properties not defined in the schema.
 		/// </summary>
@@ -106,7 +106,7 @@ namespace Melvimex.Communication.Api.Resources.Keys.AdoptShareKey
 		/// </summary>
 		[Newtonsoft.Json.JsonPropertyAttribute("shareToken")]
 		public string ShareToken { get; set; }
-		public static Base.ValidatorString ShareToken_Validator = new Base.ValidatorString(null, null, "^eyJ[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+$|^Z\\d+\\.\\d+\\.\\d+\\.[A-Za-z0-9-_+/]+$", allowNull: true);
+		public static Base.ValidatorString ShareToken_Validator = new Base.ValidatorString(null, null, "^eyJ[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+$|^Z\\d+\\.\\d+\\.\\d+\\.[A-Za-z0-9-_+/]+$", false);
 		public bool Validate()
 		{
 			return ShareToken_Validator.Validate(ShareToken);

@@ -21,7 +21,7 @@ namespace Melvimex.Communication.Api.Resources.Keys.Recovery
 		/// The validator is declared but Validate below never consults it, so a missing lastSent
 		/// still counts as valid.
 		/// </summary>
-		public static Base.ValidatorBase LastSent_Validator = new Base.ValidatorBase(allowNull: false);
+		public static Base.ValidatorBase LastSent_Validator = new Base.ValidatorBase(true);
 		public bool Validate()
 		{
 			return true;

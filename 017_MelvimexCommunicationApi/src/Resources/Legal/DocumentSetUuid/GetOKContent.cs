@@ -43,20 +43,20 @@ namespace Melvimex.Communication.Api.Resources.Legal.DocumentSetUuid
 		}
 
 		#region static validators
-		public static ValidatorBase AcceptedAt_Validator = new ValidatorBase(isRequired: false);
-		    public static ValidatorBase AccountType_Validator = new ValidatorBase(isRequired: true);
+		public static ValidatorBase AcceptedAt_Validator = new ValidatorBase(false);
+		    public static ValidatorBase AccountType_Validator = new ValidatorBase(true);
 		    /// <summary>
 		    /// At least one document is required, and duplicates are not allowed.
 		    /// </summary>
-		    public static ValidatorArray Documents_Validator = new ValidatorArray(maxItems: null, minItems: 1, unique: true, isRequired: true);
-		    public static ValidatorBase Effective_Validator = new ValidatorBase(isRequired: true);
-		    public static ValidatorString Id_Validator = new ValidatorString(maxLength: null, minLength: null, regex: null, isRequired: true);
-		    public static ValidatorBase Invitee_Validator = new ValidatorBase(isRequired: false);
+		    public static ValidatorArray Documents_Validator = new ValidatorArray(null, 1, true, true);
+		    public static ValidatorBase Effective_Validator = new ValidatorBase(true);
+		    public static ValidatorString Id_Validator = new ValidatorString(null, null, null, true);
+		    public static ValidatorBase Invitee_Validator = new ValidatorBase(false);
 		    /// <summary>
 		    /// Two or three lowercase letters, such as "en" or "deu". Uppercase values like "EN"
 		    /// fail.
 		    /// </summary>
-		    public static ValidatorString Language_Validator = new ValidatorString(maxLength: null, minLength: null, regex: "^[a-z]{2,3}$", isRequired: true);
+		    public static ValidatorString Language_Validator = new ValidatorString(null, null, "^[a-z]{2,3}$", true);
 		    #endregion
     }
 } // end namespace

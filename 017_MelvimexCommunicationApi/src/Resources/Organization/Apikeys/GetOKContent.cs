@@ -14,7 +14,7 @@ namespace Melvimex.Communication.Api.Resources.Organization.Apikeys
 /// <summary>
 /// elementValidator: true asks the array validator to check each element as well.
 /// </summary>
-public static ValidatorArray Items_Validator = new ValidatorArray(maxCount: null, minCount: null, elementValidator: true, nullAllowed: true);
+public static ValidatorArray Items_Validator = new ValidatorArray(null, null, false, false);
     public bool Validate()
     {
         return Items_Validator.Validate(Items);

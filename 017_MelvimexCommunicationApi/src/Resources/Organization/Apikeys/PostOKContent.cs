@@ -32,17 +32,17 @@ namespace Melvimex.Communication.Api.Resources.Organization.Apikeys
 
         [JsonProperty("permissions")]
 		public ICollection<string> Permissions { get; set; }
-public static ValidatorBase Enabled_Validator = new ValidatorBase( nullAllowed: true);
-public static ValidatorString Id_Validator = new ValidatorString(maxLength: null, minLength: null, pattern: null, nullAllowed: true);
-public static ValidatorBase IssuedBy_Validator = new ValidatorBase( nullAllowed: true);
-public static ValidatorString IssuedDate_Validator = new ValidatorString(maxLength: null, minLength: null, pattern: null, nullAllowed: false);
+public static ValidatorBase Enabled_Validator = new ValidatorBase(false);
+public static ValidatorString Id_Validator = new ValidatorString(null, null, null, false);
+public static ValidatorBase IssuedBy_Validator = new ValidatorBase(false);
+public static ValidatorString IssuedDate_Validator = new ValidatorString(null, null, null, true);
 /// <summary>
 /// Accepts either a three-part dot-separated token starting with eyJ or a Z-prefixed form with
 /// three numeric parts and a final segment.
 /// </summary>
-public static ValidatorString Key_Validator = new ValidatorString(maxLength: null, minLength: null, pattern: @"^eyJ[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+$|^Z\d+\.\d+\.\d+\.[A-Za-z0-9-_+/]+$", nullAllowed: true);
-public static ValidatorString Name_Validator = new ValidatorString(maxLength: null, minLength: null, pattern: null, nullAllowed: true);
-public static ValidatorArray Permissions_Validator = new ValidatorArray(maxCount: null, minCount: null, elementValidator: true, nullAllowed: true);
+public static ValidatorString Key_Validator = new ValidatorString(null, null, @"^eyJ[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+$|^Z\d+\.\d+\.\d+\.[A-Za-z0-9-_+/]+$", false);
+public static ValidatorString Name_Validator = new ValidatorString(null, null, null, false);
+public static ValidatorArray Permissions_Validator = new ValidatorArray(null, null, false, false);
     /// <summary>
     /// Leaves issuedDate unchecked, although its validator forbids null.
     /// </summary>

@@ -17,8 +17,8 @@ namespace Melvimex.Communication.Api.Resources.Organization.Apikeys
 /// <summary>
 /// Name up to 255 characters; null passes.
 /// </summary>
-public static ValidatorString Name_Validator = new ValidatorString(maxLength: 255, minLength: null, pattern: null, nullAllowed: true);
-public static ValidatorArray Permissions_Validator = new ValidatorArray(maxCount: null, minCount: null, elementValidator: true, nullAllowed: true);
+public static ValidatorString Name_Validator = new ValidatorString(255, null, null, false);
+public static ValidatorArray Permissions_Validator = new ValidatorArray(null, null, false, false);
     /// <summary>
     /// Null permissions pass; no minimum count is enforced.
     /// </summary>

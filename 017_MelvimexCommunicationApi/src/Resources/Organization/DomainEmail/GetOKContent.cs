@@ -20,7 +20,7 @@ namespace Melvimex.Communication.Api.Resources.Organization.DomainEmail
 
 		
 
-		public static ValidatorArray Items_Validator = new ValidatorArray(maximum: default, minimum: default, exclusiveMaximum: false, optional: true);
+		public static ValidatorArray Items_Validator = new ValidatorArray(default, default, false, false);
 
 		public bool Validate()
 		{

@@ -13,7 +13,7 @@ namespace Melvimex.Communication.Api.Resources.Organization.ExemptedDomains
 		/// <summary>
 		/// Only presence is checked; an empty list is valid.
 		/// </summary>
-		public static ValidatorArray Domains_Validator = new ValidatorArray(minItems: null, maxItems: null, uniqueItems: false, required: true);
+		public static ValidatorArray Domains_Validator = new ValidatorArray(null, null, false, true);
 		[JsonProperty("domains")]
 		public ICollection<string> Domains { get; set; }
 

@@ -12,7 +12,7 @@ namespace Melvimex.Communication.Api.Resources.Organization.ExemptedDomains
 		/// <summary>
 		/// Presence only; duplicates and item format are not checked.
 		/// </summary>
-		public static ValidatorArray Domains_Validator = new ValidatorArray(minItems: null, maxItems: null, uniqueItems: false, required: true);
+		public static ValidatorArray Domains_Validator = new ValidatorArray(null, null, false, true);
 		[JsonProperty("domains")]
 		public ICollection<string> Domains { get; set; }
 

@@ -9,11 +9,11 @@ public class PutOKContent : ResponseContent {
 
 	[JsonProperty("automaticScheduledExpiration")]
 	public bool AutomaticScheduledExpiration { get; set; }
-	public static ValidatorBase AutomaticScheduledExpiration_Validator = new ValidatorBase(required : true);
+	public static ValidatorBase AutomaticScheduledExpiration_Validator = new ValidatorBase(true);
 
 	[JsonProperty("defaults", NullValueHandling = NullValueHandling.Ignore)]
 	public ScheduledExpirationDefaultOptions Defaults { get; set; }
-	public static ValidatorBase Defaults_Validator = new ValidatorBase(required : false);
+	public static ValidatorBase Defaults_Validator = new ValidatorBase(false);
 
 	/// <summary>
 	/// Only the required flag is checked; Defaults is never validated here, even when set.

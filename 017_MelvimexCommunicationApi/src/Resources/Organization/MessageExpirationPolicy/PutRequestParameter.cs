@@ -9,11 +9,11 @@ public class PutRequestParameter {
 
 	[JsonProperty("automaticScheduledExpiration")]
 	public bool AutomaticScheduledExpiration { get; set; }
-	public static ValidatorBase AutomaticScheduledExpiration_Validator = new ValidatorBase(required : true);
+	public static ValidatorBase AutomaticScheduledExpiration_Validator = new ValidatorBase(true);
 
 	[JsonProperty("defaults", NullValueHandling = NullValueHandling.Ignore)]
 	public ScheduledExpirationDefaultOptions Defaults { get; set; }
-	public static ValidatorBase Defaults_Validator = new ValidatorBase(required : false);
+	public static ValidatorBase Defaults_Validator = new ValidatorBase(false);
 
 	/// <summary>
 	/// Checks just AutomaticScheduledExpiration; a bool always has a value, so required adds no

@@ -63,44 +63,44 @@ namespace Melvimex.Communication.Api.Resources.Organization.Quickstats
         /// one.
         /// </summary>
         public static Validators.ValidatorNumber ActiveUsers_Validator = new Validators.ValidatorNumber(
-          maximum: default(double?), 
-          minimum: default(double?), 
-          exclusiveMaximum: default(bool), 
-          exclusiveMinimum: default(double?), 
-          exclusiveMinimumFlag: default(bool), 
-          isRequired: true
+          null,
+          default(double?),
+          false,
+          default(double?),
+          false,
+          true
         );
         public static Validators.ValidatorNumber Admins_Validator = new Validators.ValidatorNumber(
-          maximum: default(double?), 
-          minimum: default(double?), 
-          exclusiveMaximum: default(bool), 
-          exclusiveMinimum: default(double?), 
-          exclusiveMinimumFlag: default(bool), 
-          isRequired: true
+          null,
+          default(double?),
+          false,
+          default(double?),
+          false,
+          true
         );
         public static Validators.ValidatorNumber MessagesSent_Validator = new Validators.ValidatorNumber(
-          maximum: default(double?), 
-          minimum: default(double?), 
-          exclusiveMaximum: default(bool), 
-          exclusiveMinimum: default(double?), 
-          exclusiveMinimumFlag: default(bool), 
-          isRequired: true
+          null,
+          default(double?),
+          false,
+          default(double?),
+          false,
+          true
         );
         public static Validators.ValidatorNumber RekeyableAccounts_Validator = new Validators.ValidatorNumber(
-          maximum: default(double?), 
-          minimum: default(double?), 
-          exclusiveMaximum: default(bool), 
-          exclusiveMinimum: default(double?), 
-          exclusiveMinimumFlag: default(bool), 
-          isRequired: true
+          null,
+          default(double?),
+          false,
+          default(double?),
+          false,
+          true
         );
         public static Validators.ValidatorNumber SuspendedUsers_Validator = new Validators.ValidatorNumber(
-          maximum: default(double?), 
-          minimum: default(double?), 
-          exclusiveMaximum: default(bool), 
-          exclusiveMinimum: default(double?), 
-          exclusiveMinimumFlag: default(bool), 
-          isRequired: true
+          null,
+          default(double?),
+          false,
+          default(double?),
+          false,
+          true
         );
     }
 }

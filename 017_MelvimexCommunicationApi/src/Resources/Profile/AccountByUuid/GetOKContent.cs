@@ -17,7 +17,7 @@ public class GetOKContent : ResponseContent {
         /// <summary>Gets the absenceDisablesPush</summary>
         [JsonProperty("absenceDisablesPush", NullValueHandling=NullValueHandling.Ignore)]
         public bool? AbsenceDisablesPush{ get; set; }
-        public static ValidatorString AbsenceMessage_Validator = new ValidatorString(minimumLength: (int?)null, maximumLength: (int?)null, patternString: (string)null, isRequired: (bool?)false);
+        public static ValidatorString AbsenceMessage_Validator = new ValidatorString((int?)null, (int?)null, (string)null, false);
         /// <summary>Gets the absenceMessage</summary>
         [JsonProperty("absenceMessage", NullValueHandling=NullValueHandling.Ignore)]
         public string AbsenceMessage{ get; set; }
@@ -30,7 +30,7 @@ public class GetOKContent : ResponseContent {
         [JsonProperty("accountType")]
         [JsonConverter(typeof(TolerantStringEnumConverter))]
         public EAccountType AccountType{ get; set; }
-        public static ValidatorString Email_Validator = new ValidatorString(maximumLength: (int?)255, minimumLength: (int?)null, patternString: (string)@"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$", isRequired: (bool?)true);
+        public static ValidatorString Email_Validator = new ValidatorString((int?)255, (int?)null, (string)@"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$", true);
         /// <summary>Gets the email</summary>
         [JsonProperty("email")]
         public string Email{ get; set; }
@@ -38,11 +38,11 @@ public class GetOKContent : ResponseContent {
         /// A length range of 1 to 255 means an empty string counts as invalid, while a missing
         /// value is allowed because the field is optional.
         /// </summary>
-        public static ValidatorString FullName_Validator = new ValidatorString(maximumLength: (int?)255, minimumLength: (int?)1, patternString: (string)null, isRequired: (bool?)false);
+        public static ValidatorString FullName_Validator = new ValidatorString((int?)255, (int?)1, (string)null, false);
         /// <summary>Gets the fullName</summary>
         [JsonProperty("fullName", NullValueHandling=NullValueHandling.Ignore)]
         public string FullName{ get; set; }
-        public static ValidatorString HolidayMessage_Validator = new ValidatorString(minimumLength: (int?)null, maximumLength: (int?)null, patternString: (string)null, isRequired: (bool?)false);
+        public static ValidatorString HolidayMessage_Validator = new ValidatorString((int?)null, (int?)null, (string)null, false);
         /// <summary>Gets the holidayMessage</summary>
         [JsonProperty("holidayMessage", NullValueHandling=NullValueHandling.Ignore)]
         public string HolidayMessage{ get; set; }
@@ -50,35 +50,35 @@ public class GetOKContent : ResponseContent {
         /// Only two or three lower-case letters, e.g. "nl" or "eng"; upper case or a region suffix
         /// such as "en-GB" fails.
         /// </summary>
-        public static ValidatorString Language_Validator = new ValidatorString(minimumLength: (int?)null, maximumLength: (int?)null, patternString: (string)@"^[a-z]{2,3}$", isRequired: (bool?)false);
+        public static ValidatorString Language_Validator = new ValidatorString((int?)null, (int?)null, (string)@"^[a-z]{2,3}$", false);
         /// <summary>Gets the language</summary>
         [JsonProperty("language", NullValueHandling=NullValueHandling.Ignore)]
         public string Language{ get; set; }
-        public static ValidatorString NickName_Validator = new ValidatorString(maximumLength: (int?)255, minimumLength: (int?)1, patternString: (string)null, isRequired: (bool?)false);
+        public static ValidatorString NickName_Validator = new ValidatorString((int?)255, (int?)1, (string)null, false);
         /// <summary>Gets the nickName</summary>
         [JsonProperty("nickName", NullValueHandling=NullValueHandling.Ignore)]
         public string NickName{ get; set; }
-        public static ValidatorString OrganizationLogo_Validator = new ValidatorString(minimumLength: (int?)null, maximumLength: (int?)null, patternString: (string)null, isRequired: (bool?)false);
+        public static ValidatorString OrganizationLogo_Validator = new ValidatorString((int?)null, (int?)null, (string)null, false);
         /// <summary>Gets the organizationLogo</summary>
         [JsonProperty("organizationLogo", NullValueHandling=NullValueHandling.Ignore)]
         public string OrganizationLogo{ get; set; }
-        public static ValidatorString OrganizationName_Validator = new ValidatorString(maximumLength: (int?)255, minimumLength: (int?)1, patternString: (string)null, isRequired: (bool?)false);
+        public static ValidatorString OrganizationName_Validator = new ValidatorString((int?)255, (int?)1, (string)null, false);
         /// <summary>Gets the organizationName</summary>
         [JsonProperty("organizationName", NullValueHandling=NullValueHandling.Ignore)]
         public string OrganizationName{ get; set; }
-        public static ValidatorString OrganizationId_Validator = new ValidatorString(minimumLength: (int?)null, maximumLength: (int?)null, patternString: (string)null, isRequired: (bool?)false);
+        public static ValidatorString OrganizationId_Validator = new ValidatorString((int?)null, (int?)null, (string)null, false);
         /// <summary>Gets the organizationId</summary>
         [JsonProperty("organizationId", NullValueHandling=NullValueHandling.Ignore)]
         public string OrganizationId{ get; set; }
-        public static ValidatorString Picture_Validator = new ValidatorString(minimumLength: (int?)null, maximumLength: (int?)null, patternString: (string)null, isRequired: (bool?)false);
+        public static ValidatorString Picture_Validator = new ValidatorString((int?)null, (int?)null, (string)null, false);
         /// <summary>Gets the picture</summary>
         [JsonProperty("picture", NullValueHandling=NullValueHandling.Ignore)]
         public string Picture{ get; set; }
-        public static ValidatorString PhoneNumber_Validator = new ValidatorString(maximumLength: (int?)255, minimumLength: (int?)null, patternString: (string)null, isRequired: (bool?)false);
+        public static ValidatorString PhoneNumber_Validator = new ValidatorString((int?)255, (int?)null, (string)null, false);
         /// <summary>Gets the phoneNumber</summary>
         [JsonProperty("phoneNumber", NullValueHandling=NullValueHandling.Ignore)]
         public string PhoneNumber{ get; set; }
-        public static ValidatorString Registered_Validator = new ValidatorString(minimumLength: (int?)null, maximumLength: (int?)null, patternString: (string)null, isRequired: (bool?)false);
+        public static ValidatorString Registered_Validator = new ValidatorString((int?)null, (int?)null, (string)null, false);
         /// <summary>Gets the registered</summary>
         [JsonProperty("registered", NullValueHandling=NullValueHandling.Ignore)]
         public string Registered{ get; set; }
@@ -94,11 +94,11 @@ public class GetOKContent : ResponseContent {
         /// <summary>Gets the showRealSenderDefault</summary>
         [JsonProperty("showRealSenderDefault", NullValueHandling=NullValueHandling.Ignore)]
         public bool? ShowRealSenderDefault{ get; set; }
-        public static ValidatorString Timezone_Validator = new ValidatorString(minimumLength: (int?)null, maximumLength: (int?)null, patternString: (string)null, isRequired: (bool?)false);
+        public static ValidatorString Timezone_Validator = new ValidatorString((int?)null, (int?)null, (string)null, false);
         /// <summary>Gets the timezone</summary>
         [JsonProperty("timezone", NullValueHandling=NullValueHandling.Ignore)]
         public string Timezone{ get; set; }
-        public static ValidatorString Uuid_Validator = new ValidatorString(minimumLength: (int?)null, maximumLength: (int?)null, patternString: (string)null, isRequired: (bool?)true);
+        public static ValidatorString Uuid_Validator = new ValidatorString((int?)null, (int?)null, (string)null, true);
         /// <summary>Gets the uuid</summary>
         [JsonProperty("uuid")]
         public string Uuid{ get; set; }

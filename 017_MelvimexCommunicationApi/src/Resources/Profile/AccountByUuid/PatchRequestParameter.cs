@@ -49,27 +49,27 @@ public class PatchRequestParameter {
         /// Unlike GetOKContent, outgoing absence and holiday messages are limited to 255
         /// characters.
         /// </summary>
-        public static ValidatorString AbsenceMessage_Validator = new ValidatorString(maximumLength: (int?)255, minimumLength: (int?)null, patternString: (string)null, isRequired: (bool?)false);
+        public static ValidatorString AbsenceMessage_Validator = new ValidatorString((int?)255, (int?)null, (string)null, false);
         /// <summary>Gets the absenceMessage</summary>
         [JsonProperty("absenceMessage", NullValueHandling=NullValueHandling.Ignore)]
         public string AbsenceMessage{ get; set; }
-        public static ValidatorString FullName_Validator = new ValidatorString(maximumLength: (int?)255, minimumLength: (int?)1, patternString: (string)null, isRequired: (bool?)false);
+        public static ValidatorString FullName_Validator = new ValidatorString((int?)255, (int?)1, (string)null, false);
         /// <summary>Gets the fullName</summary>
         [JsonProperty("fullName", NullValueHandling=NullValueHandling.Ignore)]
         public string FullName{ get; set; }
-        public static ValidatorString HolidayMessage_Validator = new ValidatorString(maximumLength: (int?)255, minimumLength: (int?)null, patternString: (string)null, isRequired: (bool?)false);
+        public static ValidatorString HolidayMessage_Validator = new ValidatorString((int?)255, (int?)null, (string)null, false);
         /// <summary>Gets the holidayMessage</summary>
         [JsonProperty("holidayMessage", NullValueHandling=NullValueHandling.Ignore)]
         public string HolidayMessage{ get; set; }
-        public static ValidatorString Language_Validator = new ValidatorString(minimumLength: (int?)null, maximumLength: (int?)null, patternString: (string)@"^[a-z]{2,3}$", isRequired: (bool?)false);
+        public static ValidatorString Language_Validator = new ValidatorString((int?)null, (int?)null, (string)@"^[a-z]{2,3}$", false);
         /// <summary>Gets the language</summary>
         [JsonProperty("language", NullValueHandling=NullValueHandling.Ignore)]
         public string Language{ get; set; }
-        public static ValidatorString NickName_Validator = new ValidatorString(maximumLength: (int?)255, minimumLength: (int?)1, patternString: (string)null, isRequired: (bool?)false);
+        public static ValidatorString NickName_Validator = new ValidatorString((int?)255, (int?)1, (string)null, false);
         /// <summary>Gets the nickName</summary>
         [JsonProperty("nickName", NullValueHandling=NullValueHandling.Ignore)]
         public string NickName{ get; set; }
-        public static ValidatorString PhoneNumber_Validator = new ValidatorString(maximumLength: (int?)255, minimumLength: (int?)null, patternString: (string)null, isRequired: (bool?)false);
+        public static ValidatorString PhoneNumber_Validator = new ValidatorString((int?)255, (int?)null, (string)null, false);
         /// <summary>Gets the phoneNumber</summary>
         [JsonProperty("phoneNumber", NullValueHandling=NullValueHandling.Ignore)]
         public string PhoneNumber{ get; set; }
@@ -85,7 +85,7 @@ public class PatchRequestParameter {
         /// <summary>Gets the showRealSenderDefault</summary>
         [JsonProperty("showRealSenderDefault", NullValueHandling=NullValueHandling.Ignore)]
         public bool? ShowRealSenderDefault{ get; set; }
-        public static ValidatorString Timezone_Validator = new ValidatorString(minimumLength: (int?)null, maximumLength: (int?)null, patternString: (string)null, isRequired: (bool?)false);
+        public static ValidatorString Timezone_Validator = new ValidatorString((int?)null, (int?)null, (string)null, false);
         /// <summary>Gets the timezone</summary>
         [JsonProperty("timezone", NullValueHandling=NullValueHandling.Ignore)]
         public string Timezone{ get; set; }

@@ -22,7 +22,7 @@ namespace Melvimex.Communication.Api.Resources.Profile.AccountByUuid
 		[JsonProperty("absenceDisablesPush", NullValueHandling = NullValueHandling.Ignore)]
 		public bool? AbsenceDisablesPush { get; set; }
 
-        public static ValidatorString AbsenceMessage_Validator = new ValidatorString(maxLength:null, minLength:null, regex:null, required:false);
+        public static ValidatorString AbsenceMessage_Validator = new ValidatorString(null, null, null, false);
 
 		[JsonProperty("absenceMessage", NullValueHandling = NullValueHandling.Ignore)]
 		public string AbsenceMessage { get; set; }
@@ -41,17 +41,17 @@ namespace Melvimex.Communication.Api.Resources.Profile.AccountByUuid
         /// Email must be present, at most 255 characters, and match a local-part@domain shape with
         /// at least one dot in the domain; Unicode letters are accepted on both sides.
         /// </summary>
-        public static ValidatorString Email_Validator = new ValidatorString(maxLength:255, minLength:null, regex:"^([\\p{L}0-9!#$%&\'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&\'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$", required:true);
+        public static ValidatorString Email_Validator = new ValidatorString(255, null, "^([\\p{L}0-9!#$%&\'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&\'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$", true);
 
 		[JsonProperty("email")]
 		public string Email { get; set; }
 
-        public static ValidatorString FullName_Validator = new ValidatorString(maxLength:255, minLength:1, regex:null, required:false);
+        public static ValidatorString FullName_Validator = new ValidatorString(255, 1, null, false);
 
 		[JsonProperty("fullName", NullValueHandling = NullValueHandling.Ignore)]
 		public string FullName { get; set; }
 
-        public static ValidatorString HolidayMessage_Validator = new ValidatorString(maxLength:null, minLength:null, regex:null, required:false);
+        public static ValidatorString HolidayMessage_Validator = new ValidatorString(null, null, null, false);
 
 		[JsonProperty("holidayMessage", NullValueHandling = NullValueHandling.Ignore)]
 		public string HolidayMessage { get; set; }
@@ -60,42 +60,42 @@ namespace Melvimex.Communication.Api.Resources.Profile.AccountByUuid
         /// Language must be two or three lowercase ASCII letters, for example "en" or "nld"; "EN"
         /// or "en-GB" fail.
         /// </summary>
-        public static ValidatorString Language_Validator = new ValidatorString(maxLength:null, minLength:null, regex:"^[a-z]{2,3}$", required:false);
+        public static ValidatorString Language_Validator = new ValidatorString(null, null, "^[a-z]{2,3}$", false);
 
 		[JsonProperty("language", NullValueHandling = NullValueHandling.Ignore)]
 		public string Language { get; set; }
 
-        public static ValidatorString NickName_Validator = new ValidatorString(maxLength:255, minLength:1, regex:null, required:false);
+        public static ValidatorString NickName_Validator = new ValidatorString(255, 1, null, false);
 
 		[JsonProperty("nickName", NullValueHandling = NullValueHandling.Ignore)]
 		public string NickName { get; set; }
 
-        public static ValidatorString OrganizationLogo_Validator = new ValidatorString(maxLength:null, minLength:null, regex:null, required:false);
+        public static ValidatorString OrganizationLogo_Validator = new ValidatorString(null, null, null, false);
 
 		[JsonProperty("organizationLogo", NullValueHandling = NullValueHandling.Ignore)]
 		public string OrganizationLogo { get; set; }
 
-        public static ValidatorString OrganizationName_Validator = new ValidatorString(maxLength:255, minLength:1, regex:null, required:false);
+        public static ValidatorString OrganizationName_Validator = new ValidatorString(255, 1, null, false);
 
 		[JsonProperty("organizationName", NullValueHandling = NullValueHandling.Ignore)]
 		public string OrganizationName { get; set; }
 
-        public static ValidatorString OrganizationId_Validator = new ValidatorString(maxLength:null, minLength:null, regex:null, required:false);
+        public static ValidatorString OrganizationId_Validator = new ValidatorString(null, null, null, false);
 
 		[JsonProperty("organizationId", NullValueHandling = NullValueHandling.Ignore)]
 		public string OrganizationId { get; set; }
 
-        public static ValidatorString Picture_Validator = new ValidatorString(maxLength:null, minLength:null, regex:null, required:false);
+        public static ValidatorString Picture_Validator = new ValidatorString(null, null, null, false);
 
 		[JsonProperty("picture", NullValueHandling = NullValueHandling.Ignore)]
 		public string Picture { get; set; }
 
-        public static ValidatorString PhoneNumber_Validator = new ValidatorString(maxLength:255, minLength:null, regex:null, required:false);
+        public static ValidatorString PhoneNumber_Validator = new ValidatorString(255, null, null, false);
 
 		[JsonProperty("phoneNumber", NullValueHandling = NullValueHandling.Ignore)]
 		public string PhoneNumber { get; set; }
 
-        public static ValidatorString Registered_Validator = new ValidatorString(maxLength:null, minLength:null, regex:null, required:false);
+        public static ValidatorString Registered_Validator = new ValidatorString(null, null, null, false);
 
 		[JsonProperty("registered", NullValueHandling = NullValueHandling.Ignore)]
 		public string Registered { get; set; }
@@ -114,12 +114,12 @@ namespace Melvimex.Communication.Api.Resources.Profile.AccountByUuid
 		[JsonProperty("showRealSenderDefault", NullValueHandling = NullValueHandling.Ignore)]
 		public bool? ShowRealSenderDefault { get; set; }
 
-        public static ValidatorString Timezone_Validator = new ValidatorString(maxLength:null, minLength:null, regex:null, required:false);
+        public static ValidatorString Timezone_Validator = new ValidatorString(null, null, null, false);
 
 		[JsonProperty("timezone", NullValueHandling = NullValueHandling.Ignore)]
 		public string Timezone { get; set; }
 
-        public static ValidatorString Uuid_Validator = new ValidatorString(maxLength:null, minLength:null, regex:null, required:true);
+        public static ValidatorString Uuid_Validator = new ValidatorString(null, null, null, true);
 
 		[JsonProperty("uuid")]
 		public string Uuid { get; set; }
@@ -142,22 +142,22 @@ namespace Melvimex.Communication.Api.Resources.Profile.AccountByUuid
     /// </summary>
     public class PostRequestParameter
     {
-        public static ValidatorString FullName_Validator = new ValidatorString(maxLength:255, minLength:1, regex:null, required:true);
+        public static ValidatorString FullName_Validator = new ValidatorString(255, 1, null, true);
 
 		[JsonProperty("fullName")]
 		public string FullName { get; set; }
 
-        public static ValidatorString Language_Validator = new ValidatorString(maxLength:null, minLength:null, regex:"^[a-z]{2,3}$", required:false);
+        public static ValidatorString Language_Validator = new ValidatorString(null, null, "^[a-z]{2,3}$", false);
 
 		[JsonProperty("language", NullValueHandling = NullValueHandling.Ignore)]
 		public string Language { get; set; }
 
-        public static ValidatorString NickName_Validator = new ValidatorString(maxLength:255, minLength:1, regex:null, required:false);
+        public static ValidatorString NickName_Validator = new ValidatorString(255, 1, null, false);
 
 		[JsonProperty("nickName", NullValueHandling = NullValueHandling.Ignore)]
 		public string NickName { get; set; }
 
-        public static ValidatorString Timezone_Validator = new ValidatorString(maxLength:null, minLength:null, regex:null, required:false);
+        public static ValidatorString Timezone_Validator = new ValidatorString(null, null, null, false);
 
 		[JsonProperty("timezone", NullValueHandling = NullValueHandling.Ignore)]
 		public string Timezone { get; set; }
@@ -166,17 +166,17 @@ namespace Melvimex.Communication.Api.Resources.Profile.AccountByUuid
         /// Unlike the response model, the request caps absence and holiday messages at 255
         /// characters.
         /// </summary>
-        public static ValidatorString AbsenceMessage_Validator = new ValidatorString(maxLength:255, minLength:null, regex:null, required:false);
+        public static ValidatorString AbsenceMessage_Validator = new ValidatorString(255, null, null, false);
 
 		[JsonProperty("absenceMessage", NullValueHandling = NullValueHandling.Ignore)]
 		public string AbsenceMessage { get; set; }
 
-        public static ValidatorString HolidayMessage_Validator = new ValidatorString(maxLength:255, minLength:null, regex:null, required:false);
+        public static ValidatorString HolidayMessage_Validator = new ValidatorString(255, null, null, false);
 
 		[JsonProperty("holidayMessage", NullValueHandling = NullValueHandling.Ignore)]
 		public string HolidayMessage { get; set; }
 
-        public static ValidatorString PhoneNumber_Validator = new ValidatorString(maxLength:255, minLength:null, regex:null, required:false);
+        public static ValidatorString PhoneNumber_Validator = new ValidatorString(255, null, null, false);
 
 		[JsonProperty("phoneNumber", NullValueHandling = NullValueHandling.Ignore)]
 		public string PhoneNumber { get; set; }

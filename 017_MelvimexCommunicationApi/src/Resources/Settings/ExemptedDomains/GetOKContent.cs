@@ -25,7 +25,7 @@ namespace Melvimex.Communication.Api.Resources.Settings.ExemptedDomains
             return true;
         }
 
-        public static ValidatorArray Domains_Validator = new ValidatorArray(null, null, isNotNullable: false, isRequired: true);
+        public static ValidatorArray Domains_Validator = new ValidatorArray(null, null, false, true);
 
     }
 }

@@ -25,7 +25,7 @@ namespace Melvimex.Communication.Api.Resources.Settings.Organization
             return true;
         }
 
-        public static ValidatorArray Settings_Validator = new ValidatorArray(null, null, isNotNullable: false, isRequired: true);
+        public static ValidatorArray Settings_Validator = new ValidatorArray(null, null, false, true);
 
     }
 }

@@ -22,7 +22,7 @@ namespace Melvimex.Communication.Api.Resources.SharesIn.InShareUuid {
         /// AccessRights must be present, has no count limit and may contain duplicates. The items
         /// themselves are not validated.
         /// </summary>
-        public static ValidatorArray AccessRights_Validator = new ValidatorArray(rangeMax: null, rangeMin: null, uniqueItems: false, mandatory: true);
+        public static ValidatorArray AccessRights_Validator = new ValidatorArray(null, null, false, true);
         // AccessRights
         [JsonProperty("accessRights")]
         public System.Collections.Generic.ICollection<Melvimex.Communication.Api.Models.AccessRightResponse> AccessRights { get; set; }
@@ -39,17 +39,17 @@ namespace Melvimex.Communication.Api.Resources.SharesIn.InShareUuid {
         /// <summary>
         /// These identifiers need only be present. No format or length is enforced.
         /// </summary>
-        public static ValidatorString ConversationCreatorAccountUuid_Validator = new ValidatorString(rangeMax: null, rangeMin: null, pattern: null, mandatory: true);
+        public static ValidatorString ConversationCreatorAccountUuid_Validator = new ValidatorString(null, null, null, true);
         // ConversationCreatorAccountUuid
         [JsonProperty("conversationCreatorAccountUuid")]
         public string /* REF PRIMITIVE STRING */ ConversationCreatorAccountUuid { get; set; }
         
-        public static ValidatorString ConversationId_Validator = new ValidatorString(rangeMax: null, rangeMin: null, pattern: null, mandatory: true);
+        public static ValidatorString ConversationId_Validator = new ValidatorString(null, null, null, true);
         // ConversationId
         [JsonProperty("conversationId")]
         public string /* REF PRIMITIVE STRING */ ConversationId { get; set; }
         
-        public static ValidatorString Id_Validator = new ValidatorString(rangeMax: null, rangeMin: null, pattern: null, mandatory: true);
+        public static ValidatorString Id_Validator = new ValidatorString(null, null, null, true);
         // Id
         [JsonProperty("id")]
         public string /* REF PRIMITIVE STRING */ Id { get; set; }

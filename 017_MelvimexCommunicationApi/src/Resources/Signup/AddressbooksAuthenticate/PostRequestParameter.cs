@@ -34,10 +34,10 @@ namespace Melvimex.Communication.Api.Resources.Signup.AddressbooksAuthenticate
         /// Token is required and must match one of the two forms, with no length limit.
         /// </summary>
         public static Validators.ValidatorString Token_Validator = new Validators.ValidatorString(
-          maxLength: default(int?), 
-          minLength: default(int?), 
-          pattern: @"^eyJ[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+$|^Z\d+\.\d+\.\d+\.[A-Za-z0-9-_+/]+$", 
-          isRequired: true
+          default(int?),
+          default(int?),
+          @"^eyJ[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+$|^Z\d+\.\d+\.\d+\.[A-Za-z0-9-_+/]+$",
+          true
         );
     }
 }

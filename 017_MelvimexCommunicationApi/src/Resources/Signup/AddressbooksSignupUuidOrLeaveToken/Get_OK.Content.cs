@@ -61,39 +61,39 @@ namespace Melvimex.Communication.Api.Resources.Signup.AddressbooksSignupUuidOrLe
         /// Uuid and Color are only checked for presence, with no length or pattern rules.
         /// </summary>
         public static Validators.ValidatorString Uuid_Validator = new Validators.ValidatorString(
-          maxLength: default(int?), 
-          minLength: default(int?), 
-          pattern: default(string), 
-          isRequired: true
+          default(int?),
+          default(int?),
+          default(string),
+          true
         );
         public static Validators.ValidatorString Name_Validator = new Validators.ValidatorString(
-          maxLength: 255, 
-          minLength: default(int?), 
-          pattern: default(string), 
-          isRequired: true
+          255,
+          default(int?),
+          default(string),
+          true
         );
         public static Validators.ValidatorString Description_Validator = new Validators.ValidatorString(
-          maxLength: 255, 
-          minLength: default(int?), 
-          pattern: default(string), 
-          isRequired: true
+          255,
+          default(int?),
+          default(string),
+          true
         );
         public static Validators.ValidatorString Color_Validator = new Validators.ValidatorString(
-          maxLength: default(int?), 
-          minLength: default(int?), 
-          pattern: default(string), 
-          isRequired: true
+          default(int?),
+          default(int?),
+          default(string),
+          true
         );
         /// <summary>
         /// No bounds are set, so any count passes this validator, including a negative one.
         /// </summary>
         public static Validators.ValidatorNumber MemberCount_Validator = new Validators.ValidatorNumber(
-          maximum: default(double?), 
-          minimum: default(double?), 
-          exclusiveMaximum: default(bool), 
-          exclusiveMinimum: default(double?), 
-          exclusiveMinimumFlag: default(bool), 
-          isRequired: true
+          null,
+          default(double?),
+          false,
+          default(double?),
+          false,
+          true
         );
     }
 }

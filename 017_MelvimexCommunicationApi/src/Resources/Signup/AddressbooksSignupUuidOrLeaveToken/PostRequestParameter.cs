@@ -43,16 +43,16 @@ namespace Melvimex.Communication.Api.Resources.Signup.AddressbooksSignupUuidOrLe
         /// fails.
         /// </summary>
         public static Validators.ValidatorString Email_Validator = new Validators.ValidatorString(
-          maxLength: 255, 
-          minLength: default(int?), 
-          pattern: @"^([!#-'*+\/-9=?A-Z^-~-]+(\.[!#-'*+\/-9=?A-Z^-~-]+)*)@[a-zA-Z0-9-]+\.[a-zA-Z0-9-.]+$", 
-          isRequired: true
+          255,
+          default(int?),
+          @"^([!#-'*+\/-9=?A-Z^-~-]+(\.[!#-'*+\/-9=?A-Z^-~-]+)*)@[a-zA-Z0-9-]+\.[a-zA-Z0-9-.]+$",
+          true
         );
         /// <summary>
         /// Profile only has to be non-null. Its own fields are not examined by this validator.
         /// </summary>
         public static Validators.ValidatorBase Profile_Validator = new Validators.ValidatorBase(
-          isRequired: true
+          true
         );
     }
 }

@@ -39,19 +39,19 @@ namespace Melvimex.Communication.Api.Resources.Signup.Business
     
 
         public static Validators.ValidatorString Email_Validator = new Validators.ValidatorString(
-          maxLength: 255, 
-          minLength: default(int?), 
-          pattern: @"^([!#-'*+\/-9=?A-Z^-~-]+(\.[!#-'*+\/-9=?A-Z^-~-]+)*)@[a-zA-Z0-9-]+\.[a-zA-Z0-9-.]+$", 
-          isRequired: true
+          255,
+          default(int?),
+          @"^([!#-'*+\/-9=?A-Z^-~-]+(\.[!#-'*+\/-9=?A-Z^-~-]+)*)@[a-zA-Z0-9-]+\.[a-zA-Z0-9-.]+$",
+          true
         );
         /// <summary>
         /// Code is required and must be 1 to 100 characters long. No pattern is checked.
         /// </summary>
         public static Validators.ValidatorString Code_Validator = new Validators.ValidatorString(
-          maxLength: 100, 
-          minLength: 1, 
-          pattern: default(string), 
-          isRequired: true
+          100,
+          1,
+          default(string),
+          true
         );
     }
 }

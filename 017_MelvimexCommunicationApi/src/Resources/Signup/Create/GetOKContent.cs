@@ -21,7 +21,7 @@ namespace Melvimex.Communication.Api.Resources.Signup.Create {
         /// The length is capped at 255 characters. The pattern accepts letters from any script on
         /// both sides of the '@' and needs at least one dot in the domain.
         /// </summary>
-        public static ValidatorString EmailAddress_Validator = new ValidatorString(rangeMax: 255, rangeMin: null, pattern: @"^([\p{L}0-9!#$%&\'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&\'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$", mandatory: true);
+        public static ValidatorString EmailAddress_Validator = new ValidatorString(255, null, @"^([\p{L}0-9!#$%&\'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&\'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$", true);
         // EmailAddress
         [JsonProperty("emailAddress")]
         public string /* REF PRIMITIVE STRING */ EmailAddress { get; set; }

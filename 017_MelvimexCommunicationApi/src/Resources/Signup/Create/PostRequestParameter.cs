@@ -29,7 +29,7 @@ namespace Melvimex.Communication.Api.Resources.Signup.Create {
         /// <summary>
         /// FullName must have 1 to 255 characters and must not be null.
         /// </summary>
-        public static ValidatorString FullName_Validator = new ValidatorString(rangeMax: 255, rangeMin: 1, pattern: null, mandatory: true);
+        public static ValidatorString FullName_Validator = new ValidatorString(255, 1, null, true);
         // FullName
         [JsonProperty("fullName")]
         public string /* REF PRIMITIVE STRING */ FullName { get; set; }
@@ -46,7 +46,7 @@ namespace Melvimex.Communication.Api.Resources.Signup.Create {
         /// <summary>
         /// The upper bound is 72 characters.
         /// </summary>
-        public static ValidatorString Password_Validator = new ValidatorString(rangeMax: 72, rangeMin: 1, pattern: null, mandatory: true);
+        public static ValidatorString Password_Validator = new ValidatorString(72, 1, null, true);
         // Password
         [JsonProperty("password")]
         public string /* REF PRIMITIVE STRING */ Password { get; set; }
@@ -55,7 +55,7 @@ namespace Melvimex.Communication.Api.Resources.Signup.Create {
         /// Two token formats are accepted: three dot-separated segments beginning with "eyJ", or
         /// "Z" followed by three dot-separated digit groups and then one more segment.
         /// </summary>
-        public static ValidatorString Token_Validator = new ValidatorString(rangeMax: null, rangeMin: null, pattern: @"^eyJ[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+$|^Z\d+\.\d+\.\d+\.[A-Za-z0-9-_+/]+$", mandatory: true);
+        public static ValidatorString Token_Validator = new ValidatorString(null, null, @"^eyJ[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+$|^Z\d+\.\d+\.\d+\.[A-Za-z0-9-_+/]+$", true);
         // Token
         [JsonProperty("token")]
         public string /* REF PRIMITIVE STRING */ Token { get; set; }

@@ -40,19 +40,21 @@ namespace Melvimex.Communication.Api.Resources.Signup.Subscription
         }
 
         public static Melvimex.Communication.Api.Base.ValidatorString Email_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
-            maxLength: 255,
-            minLength: null,
-            regexPattern: @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$",
-            required: true);
+            255,
+            null,
+            @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$",
+            true
+            );
         /// <summary>
         /// At least 1 and at most 255 characters. Unlike the query parameter in Get, an empty
         /// string fails here.
         /// </summary>
         public static Melvimex.Communication.Api.Base.ValidatorString SubscriptionId_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
-            maxLength: 255,
-            minLength: 1,
-            regexPattern: null,
-            required: true);
+            255,
+            1,
+            null,
+            true
+            );
 
 #pragma warning restore 1591
     }

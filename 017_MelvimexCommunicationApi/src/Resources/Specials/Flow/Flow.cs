@@ -152,10 +152,11 @@ namespace Melvimex.Communication.Api.Resources.Specials.Flow
             false,
             false);
         public static Melvimex.Communication.Api.Base.ValidatorString SpecialId_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
-            maxLength: null,
-            minLength: null,
-            regexPattern: null,
-            required: true);
+            null,
+            null,
+            null,
+            true
+            );
         /// <summary>
         /// The last argument differs from AllowedAddRecipients_Validator (true here, false there).
         /// </summary>

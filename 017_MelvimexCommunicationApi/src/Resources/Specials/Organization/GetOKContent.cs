@@ -20,7 +20,7 @@ public bool Validate()
 			return Items_Validator.Validate(this.Items);
 }
 
-public static ValidatorArray Items_Validator = new ValidatorArray(maxItems: null, minItems: null, uniqueItems: false, required: true);
+public static ValidatorArray Items_Validator = new ValidatorArray(null, null, false, true);
 
   }
 } 

@@ -13,20 +13,24 @@ namespace Melvimex.Communication.Api.Resources.Specials.SpecialByUuid
         [JsonProperty("id")]
         public string Id { get; set; }
         
-        public static ValidatorString Id_Validator = new ValidatorString(maxLength: null,
-	                                                                                minLength: null,
-	                                                                                pattern: null,
-	                                                                                isRequired: true);
+        public static ValidatorString Id_Validator = new ValidatorString(
+	                                                                                null,
+	                                                                                null,
+	                                                                                null,
+	                                                                                true
+	                                                                                );
         ///<summary>
         ///Flow initiation methods for the special to initiate secure messages
         ///</summary>
         [JsonProperty("flowInitiations", NullValueHandling = NullValueHandling.Ignore)]
         public ICollection<EntityFlowInitiation> FlowInitiations { get; set; }
         
-        public static ValidatorArray FlowInitiations_Validator = new ValidatorArray(maxItems: null,
-	                                                                                minItems: null,
-	                                                                                uniqueItems: false,
-	                                                                                isRequired: false);
+        public static ValidatorArray FlowInitiations_Validator = new ValidatorArray(
+	                                                                                null,
+	                                                                                null,
+	                                                                                false,
+	                                                                                false
+	                                                                                );
         ///<summary>
         ///Name of the special
         ///</summary>
@@ -36,20 +40,24 @@ namespace Melvimex.Communication.Api.Resources.Specials.SpecialByUuid
         /// <summary>
         /// 1 to 255 characters, and required.
         /// </summary>
-        public static ValidatorString Name_Validator = new ValidatorString(maxLength: 255,
-	                                                                                minLength: 1,
-	                                                                                pattern: null,
-	                                                                                isRequired: true);
+        public static ValidatorString Name_Validator = new ValidatorString(
+	                                                                                255,
+	                                                                                1,
+	                                                                                null,
+	                                                                                true
+	                                                                                );
         ///<summary>
         ///Exterior description of the special
         ///</summary>
         [JsonProperty("description", NullValueHandling = NullValueHandling.Ignore)]
         public string Description { get; set; }
         
-        public static ValidatorString Description_Validator = new ValidatorString(maxLength: 255,
-	                                                                                minLength: 1,
-	                                                                                pattern: null,
-	                                                                                isRequired: false);
+        public static ValidatorString Description_Validator = new ValidatorString(
+	                                                                                255,
+	                                                                                1,
+	                                                                                null,
+	                                                                                false
+	                                                                                );
         ///<summary>
         ///Additional information about the special
         ///</summary>
@@ -59,10 +67,12 @@ namespace Melvimex.Communication.Api.Resources.Specials.SpecialByUuid
         /// <summary>
         /// Up to 2550 characters, ten times the description limit.
         /// </summary>
-        public static ValidatorString AdditionalInfo_Validator = new ValidatorString(maxLength: 2550,
-	                                                                                minLength: 1,
-	                                                                                pattern: null,
-	                                                                                isRequired: false);
+        public static ValidatorString AdditionalInfo_Validator = new ValidatorString(
+	                                                                                2550,
+	                                                                                1,
+	                                                                                null,
+	                                                                                false
+	                                                                                );
         ///<summary>
         ///Select&lt;br/&gt;- ACTIVE&lt;br/&gt;- INACTIVE
         ///</summary>
@@ -70,17 +80,19 @@ namespace Melvimex.Communication.Api.Resources.Specials.SpecialByUuid
         [JsonConverter(typeof(TolerantStringEnumConverter))]
         public ESpecialUserStatusType Status { get; set; }
         
-        public static ValidatorBase Status_Validator = new ValidatorBase(isRequired: true);
+        public static ValidatorBase Status_Validator = new ValidatorBase(true);
         ///<summary>
         ///Style theme to initiate the special in the Melvimex Packte productfamily
         ///</summary>
         [JsonProperty("theme", NullValueHandling = NullValueHandling.Ignore)]
         public string Theme { get; set; }
         
-        public static ValidatorString Theme_Validator = new ValidatorString(maxLength: null,
-	                                                                                minLength: null,
-	                                                                                pattern: null,
-	                                                                                isRequired: false);
+        public static ValidatorString Theme_Validator = new ValidatorString(
+	                                                                                null,
+	                                                                                null,
+	                                                                                null,
+	                                                                                false
+	                                                                                );
         
         public bool Validate()
         {

@@ -15,10 +15,10 @@ namespace Melvimex.Communication.Api.Resources.Accounts.AccountByUuid.AdminRoles
         /// Only presence is checked; the value's format is not.
         /// </summary>
         public static global::Melvimex.Communication.Api.Base.ValidatorString RoleUuid_Validator = new global::Melvimex.Communication.Api.Base.ValidatorString(
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            required: true
+            default(int?),
+            default(int?),
+            null,
+            true
         );
 
         [Newtonsoft.Json.JsonProperty("roleUuid")]

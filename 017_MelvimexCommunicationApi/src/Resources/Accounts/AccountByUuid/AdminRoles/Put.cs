@@ -17,12 +17,11 @@ namespace Melvimex.Communication.Api.Resources.Accounts.AccountByUuid.AdminRoles
         {
             return RoleUuid_Validator.Validate(RoleUuid);
         }
-        public static Melvimex.Communication.Api.Base.ValidatorString RoleUuid_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorString RoleUuid_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        true
         );
     }
 
@@ -41,12 +40,11 @@ namespace Melvimex.Communication.Api.Resources.Accounts.AccountByUuid.AdminRoles
         {
             return RoleUuid_Validator.Validate(RoleUuid);
         }
-        public static Melvimex.Communication.Api.Base.ValidatorString RoleUuid_Validator = new Melvimex.Communication.Api.Base.ValidatorString
-        (
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            isRequired: true
+        public static Melvimex.Communication.Api.Base.ValidatorString RoleUuid_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
+        default(int?),
+        default(int?),
+        null,
+        true
         );
     }
 

@@ -17,10 +17,10 @@ namespace Melvimex.Communication.Api.Resources.Accounts.AccountByUuid.Aliases
         /// list counts as present.
         /// </summary>
         public static global::Melvimex.Communication.Api.Base.ValidatorArray Items_Validator = new global::Melvimex.Communication.Api.Base.ValidatorArray(
-				minSize: default(int?),
-				maxSize: default(int?),
-				uniqueItems: false,
-				required: true
+				default(int?),
+				default(int?),
+				false,
+				true
 		);
 
         [Newtonsoft.Json.JsonProperty("items")]

@@ -13,16 +13,16 @@ namespace Melvimex.Communication.Api.Resources.Accounts.AccountByUuid.Aliases
     public class PostConflictContent : global::Melvimex.Communication.Api.Base.ResponseContent
     {
         public static global::Melvimex.Communication.Api.Base.ValidatorString AccountId_Validator = new global::Melvimex.Communication.Api.Base.ValidatorString(
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            required: true
+            default(int?),
+            default(int?),
+            null,
+            true
         );
         /// <summary>
         /// Only checks that a value is set; being a non-nullable enum, AliasError always has one.
         /// </summary>
         public static global::Melvimex.Communication.Api.Base.ValidatorBase AliasError_Validator = new global::Melvimex.Communication.Api.Base.ValidatorBase(
-				required: true
+				true
 		);
         /// <summary>
         /// At most 255 characters; the pattern needs dot-separated local parts, an '@', and a

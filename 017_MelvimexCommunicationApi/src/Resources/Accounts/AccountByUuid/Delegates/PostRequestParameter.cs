@@ -15,10 +15,10 @@ namespace Melvimex.Communication.Api.Resources.Accounts.AccountByUuid.Delegates
         /// Only presence is checked: no length limits and no pattern.
         /// </summary>
         public static global::Melvimex.Communication.Api.Base.ValidatorString DelegateAccountId_Validator = new global::Melvimex.Communication.Api.Base.ValidatorString(
-            minLength: default(int?),
-            maxLength: default(int?),
-            pattern: null,
-            required: true
+            default(int?),
+            default(int?),
+            null,
+            true
         );
 
         [Newtonsoft.Json.JsonProperty("delegateAccountId")]

@@ -18,28 +18,28 @@ namespace Melvimex.Communication.Api.Resources.Accounts.Invites.InviteByUuid
         /// </summary>
         [JsonProperty("fullName", NullValueHandling = NullValueHandling.Ignore)]
         public string FullName { get; set; }
-        public static Melvimex.Communication.Api.Base.ValidatorString FullName_Validator = new Melvimex.Communication.Api.Base.ValidatorString(maxLength:255,minLength:null,regex:null,required:false);
+        public static Melvimex.Communication.Api.Base.ValidatorString FullName_Validator = new Melvimex.Communication.Api.Base.ValidatorString(255, null, null, false);
 
         /// <summary>
         /// The invite_message property
         /// </summary>
         [JsonProperty("inviteMessage", NullValueHandling = NullValueHandling.Ignore)]
         public string InviteMessage { get; set; }
-        public static Melvimex.Communication.Api.Base.ValidatorString InviteMessage_Validator = new Melvimex.Communication.Api.Base.ValidatorString(maxLength:4096,minLength:null,regex:null,required:false);
+        public static Melvimex.Communication.Api.Base.ValidatorString InviteMessage_Validator = new Melvimex.Communication.Api.Base.ValidatorString(4096, null, null, false);
 
         /// <summary>
         /// The status property
         /// </summary>
         [JsonProperty("status", NullValueHandling = NullValueHandling.Ignore), JsonConverter(typeof(Melvimex.Communication.Api.Base.TolerantStringEnumConverter))]
         public Melvimex.Communication.Api.Models.EAccountInviteStatus? Status { get; set; }
-        public static Melvimex.Communication.Api.Base.ValidatorBase Status_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(required:false);
+        public static Melvimex.Communication.Api.Base.ValidatorBase Status_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(false);
 
         /// <summary>
         /// The send_notification property
         /// </summary>
         [JsonProperty("sendNotification", NullValueHandling = NullValueHandling.Ignore)]
         public bool? SendNotification { get; set; }
-        public static Melvimex.Communication.Api.Base.ValidatorBase SendNotification_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(required:false);
+        public static Melvimex.Communication.Api.Base.ValidatorBase SendNotification_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(false);
 
         /// <summary>
         /// The public copy is hidden from JSON. Extra fields travel through the private

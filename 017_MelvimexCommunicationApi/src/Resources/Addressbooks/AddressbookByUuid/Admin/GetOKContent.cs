@@ -68,34 +68,34 @@ namespace Melvimex.Communication.Api.Resources.Addressbooks.AddressbookByUuid.Ad
         /// <summary>
         /// Required, with no length limit, unlike Name, Color and Description.
         /// </summary>
-        public static ValidatorString AcceptedNotificationCustomMessage_Validator = new ValidatorString(required: true);
-        public static ValidatorBase AllowSignup_Validator = new ValidatorBase(required: true);
+        public static ValidatorString AcceptedNotificationCustomMessage_Validator = new ValidatorString(null, null, null, true);
+        public static ValidatorBase AllowSignup_Validator = new ValidatorBase(true);
         /// <summary>
         /// A single string, not a list, with no length limit.
         /// </summary>
-        public static ValidatorString ApprovedDomains_Validator = new ValidatorString(required: true);
+        public static ValidatorString ApprovedDomains_Validator = new ValidatorString(null, null, null, true);
         /// <summary>
         /// Color, Description and Name are capped at 255 characters; 256 fails.
         /// </summary>
-        public static ValidatorString Color_Validator = new ValidatorString(maxLength: 255, required: true);
-        public static ValidatorString Description_Validator = new ValidatorString(maxLength: 255, required: true);
+        public static ValidatorString Color_Validator = new ValidatorString(255, null, null, true);
+        public static ValidatorString Description_Validator = new ValidatorString(255, null, null, true);
         /// <summary>
         /// No minimum or maximum is given, so any long value passes once present.
         /// </summary>
-        public static ValidatorNumber MemberCount_Validator = new ValidatorNumber(exclusiveMinimum: false, exclusiveMaximum: false, required: true);
-        public static ValidatorString Name_Validator = new ValidatorString(maxLength: 255, required: true);
+        public static ValidatorNumber MemberCount_Validator = new ValidatorNumber(null, null, false, null, false, true);
+        public static ValidatorString Name_Validator = new ValidatorString(255, null, null, true);
         /// <summary>
         /// No item limits and duplicates allowed; the list must be present, though it may be empty.
         /// </summary>
-        public static ValidatorArray Owners_Validator = new ValidatorArray(minItems: null, maxItems: null, uniqueItems: false, required: true);
-        public static ValidatorString RejectedNotificationCustomMessage_Validator = new ValidatorString(required: true);
+        public static ValidatorArray Owners_Validator = new ValidatorArray(null, null, false, true);
+        public static ValidatorString RejectedNotificationCustomMessage_Validator = new ValidatorString(null, null, null, true);
         /// <summary>
         /// Same rules as Owners: the list is required but may be empty.
         /// </summary>
-        public static ValidatorArray SignupLinks_Validator = new ValidatorArray(minItems: null, maxItems: null, uniqueItems: false, required: true);
+        public static ValidatorArray SignupLinks_Validator = new ValidatorArray(null, null, false, true);
         /// <summary>
         /// Required here, unlike the optional uuid on member records.
         /// </summary>
-        public static ValidatorString Uuid_Validator = new ValidatorString(required: true);
+        public static ValidatorString Uuid_Validator = new ValidatorString(null, null, null, true);
     }
 }

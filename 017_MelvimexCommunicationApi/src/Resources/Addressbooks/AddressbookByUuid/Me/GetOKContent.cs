@@ -34,12 +34,12 @@ namespace Melvimex.Communication.Api.Resources.Addressbooks.AddressbookByUuid.Me
                 Profile_Validator.Validate(Profile);
         }
 
-        public static ValidatorString Email_Validator = new ValidatorString(maxLength: 255, pattern: @"^([!#-'*+\/-9=?A-Z^-~-]+(\.[!#-'*+\/-9=?A-Z^-~-]+)*)@[a-zA-Z0-9-]+\.[a-zA-Z0-9-.]+$", required: true);
+        public static ValidatorString Email_Validator = new ValidatorString(255, null, @"^([!#-'*+\/-9=?A-Z^-~-]+(\.[!#-'*+\/-9=?A-Z^-~-]+)*)@[a-zA-Z0-9-]+\.[a-zA-Z0-9-.]+$", true);
         /// <summary>
         /// Optional because the JSON may omit or null the uuid, which is then ignored on read.
         /// </summary>
-        public static ValidatorString Uuid_Validator = new ValidatorString(required: false);
-        public static ValidatorBase IsOwner_Validator = new ValidatorBase(required: true);
-        public static ValidatorBase Profile_Validator = new ValidatorBase(required: true);
+        public static ValidatorString Uuid_Validator = new ValidatorString(null, null, null, false);
+        public static ValidatorBase IsOwner_Validator = new ValidatorBase(true);
+        public static ValidatorBase Profile_Validator = new ValidatorBase(true);
     }
 }

@@ -25,6 +25,6 @@ namespace Melvimex.Communication.Api.Resources.Addressbooks.AddressbookByUuid.Me
         /// <summary>
         /// No limit on count and duplicates are allowed; only the presence of the list is required.
         /// </summary>
-        public static ValidatorArray Items_Validator = new ValidatorArray(minItems: null, maxItems: null, uniqueItems: false, required: true);
+        public static ValidatorArray Items_Validator = new ValidatorArray(null, null, false, true);
     }
 }

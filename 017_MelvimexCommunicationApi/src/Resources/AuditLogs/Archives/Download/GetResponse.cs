@@ -32,7 +32,7 @@ namespace Melvimex.Communication.Api.Resources.AuditLogs.Archives.Download
                 TokenExpirySeconds_Validator.Validate(this.TokenExpirySeconds);
         }
     
-        public static Melvimex.Communication.Api.Base.ValidatorString Token_Validator = new Melvimex.Communication.Api.Base.ValidatorString(maxLength: null, minLength: null, pattern: null, isRequired: true);
+        public static Melvimex.Communication.Api.Base.ValidatorString Token_Validator = new Melvimex.Communication.Api.Base.ValidatorString(null, null, null, true);
         public static Melvimex.Communication.Api.Base.ValidatorNumber TokenExpirySeconds_Validator = new Melvimex.Communication.Api.Base.ValidatorNumber(null, null, false, null, false, true);
     }
 

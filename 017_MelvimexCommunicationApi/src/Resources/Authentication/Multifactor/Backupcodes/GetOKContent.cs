@@ -24,10 +24,10 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Backup
 		/// The codes are numbers, so a leading zero in a code is lost.
 		/// </summary>
 		public static ValidatorArray Authcodes_Validator = new ValidatorArray(
-            MinItems: null,
-            MaxItems: null,
+            null,
+            null,
             false,
-            Required: true
+            true
 			);
 
 		/// <returns>
@@ -41,7 +41,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Backup
 		/// CreationTime is a value type, so a missing field reads as default, and a presence check
 		/// cannot detect that.
 		/// </summary>
-		public static ValidatorBase CreationTime_Validator = new ValidatorBase(Required: true);
+		public static ValidatorBase CreationTime_Validator = new ValidatorBase(true);
 
 
 

@@ -24,10 +24,10 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Backup
 		/// The codes are held as numbers, so any leading zeros are dropped.
 		/// </summary>
 		public static ValidatorArray Authcodes_Validator = new ValidatorArray(
-            MinItems: null,
-            MaxItems: null,
+            null,
+            null,
             false,
-            Required: true
+            true
 			);
 
 		/// <returns>
@@ -40,7 +40,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Backup
 		/// <summary>
 		/// A missing creation time reads as default and still passes this check.
 		/// </summary>
-		public static ValidatorBase CreationTime_Validator = new ValidatorBase(Required: true);
+		public static ValidatorBase CreationTime_Validator = new ValidatorBase(true);
 
 
 

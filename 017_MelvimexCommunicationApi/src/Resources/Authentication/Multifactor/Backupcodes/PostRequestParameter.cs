@@ -22,8 +22,10 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Backup
 		/// The token pattern is never applied, because Validate returns true.
 		/// </summary>
 		public static ValidatorString Token_Validator = new ValidatorString(
-            Pattern: "^eyJ[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+$|^Z\\d+\\.\\d+\\.\\d+\\.[A-Za-z0-9-_+/]+$",
-            Required: false
+            null,
+            null,
+            "^eyJ[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+$|^Z\\d+\\.\\d+\\.\\d+\\.[A-Za-z0-9-_+/]+$",
+            false
 			);
 
 

@@ -22,7 +22,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Factor
 		/// <summary>
 		/// The missing properties stay null because of NullValueHandling.Ignore.
 		/// </summary>
-		public static ValidatorBase WasBackupCode_Validator = new ValidatorBase(Required: false);
+		public static ValidatorBase WasBackupCode_Validator = new ValidatorBase(false);
 
 		/// <summary>
 		/// The more privileged scopes
@@ -35,8 +35,10 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Factor
 		/// write-all".
 		/// </summary>
 		public static ValidatorString Scope_Validator = new ValidatorString(
-            Pattern: "^[-\\w]+(?: [-\\w]+)*$",
-            Required: false
+            null,
+            null,
+            "^[-\\w]+(?: [-\\w]+)*$",
+            false
 			);
 
 		/// <summary>
@@ -46,7 +48,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Factor
         // Generation Path: #/paths/Factor_by_uuidResourceType_Post/OK/Content/mfa_required
 		public bool? MfaRequired { get; set; }
 
-		public static ValidatorBase MfaRequired_Validator = new ValidatorBase(Required: false);
+		public static ValidatorBase MfaRequired_Validator = new ValidatorBase(false);
 
 
 

@@ -19,7 +19,10 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Factor
 		/// The response is optional with no format rule, and a null value is left out of the JSON.
 		/// </summary>
 		public static ValidatorString Response_Validator = new ValidatorString(
-            Required: false
+            null,
+            null,
+            null,
+            false
 			);
 
 

@@ -29,10 +29,11 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Token
         /// wrapped form; any other value fails validation.
         /// </summary>
         public static ValidatorString Token_Validator = new ValidatorString(
-            maximumLength: null, 
-            minimumLength: null, 
-            pattern: @"^eyJ[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+$|^Z\d+\.\d+\.\d+\.[A-Za-z0-9-_+/]+$",
-            required: true);
+            null,
+            null,
+            @"^eyJ[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+$|^Z\d+\.\d+\.\d+\.[A-Za-z0-9-_+/]+$",
+            true
+            );
     
         /// <summary>
         /// Validate the content against the validator JSON schema, returns true when content is validated

@@ -26,10 +26,11 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Token
         /// callers should not assume it is a plain JWT.
         /// </summary>
         public static ValidatorString Token_Validator = new ValidatorString(
-            maximumLength: null, 
-            minimumLength: null, 
-            pattern: @"^eyJ[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+$|^Z\d+\.\d+\.\d+\.[A-Za-z0-9-_+/]+$",
-            required: true);
+            null,
+            null,
+            @"^eyJ[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+$|^Z\d+\.\d+\.\d+\.[A-Za-z0-9-_+/]+$",
+            true
+            );
     
         /// <summary>
         /// Validate the content against the validator JSON schema, returns true when content is validated
@@ -51,7 +52,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Token
         /// <summary>
         /// The password must be 1 to 72 characters, the same bounds as the other password fields.
         /// </summary>
-        public static ValidatorString Password_Validator = new ValidatorString(maximumLength: 72, minimumLength: 1, pattern: null, required: true);
+        public static ValidatorString Password_Validator = new ValidatorString(72, 1, null, true);
     
         /// <summary>
         /// Validate the content against the validator JSON schema, returns true when content is validated

@@ -18,7 +18,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Password.Change
         [JsonProperty("oldPassword")]
         public string OldPassword { get; set; }
         
-        public static ValidatorString OldPassword_Validator = new ValidatorString(maximumLength: 72, minimumLength: 1, pattern: null, required: true);
+        public static ValidatorString OldPassword_Validator = new ValidatorString(72, 1, null, true);
     
         /// <summary>
         /// New password
@@ -26,7 +26,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Password.Change
         [JsonProperty("newPassword")]
         public string NewPassword { get; set; }
         
-        public static ValidatorString NewPassword_Validator = new ValidatorString(maximumLength: 72, minimumLength: 1, pattern: null, required: true);
+        public static ValidatorString NewPassword_Validator = new ValidatorString(72, 1, null, true);
     
         /// <summary>
         /// Validate the content against the validator JSON schema, returns true when content is validated

@@ -38,10 +38,11 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Password.Forgot
         public string Email { get; set; }
         
         public static ValidatorString Email_Validator = new ValidatorString(
-            maximumLength: 255, 
-            minimumLength: null, 
-            pattern: @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$",
-            required: true);
+            255,
+            null,
+            @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$",
+            true
+            );
     
         /// <summary>
         /// Type of account
@@ -50,7 +51,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Password.Forgot
         [JsonConverter(typeof(TolerantStringEnumConverter))]
         public Melvimex.Communication.Api.Models.EAccountType AccountType { get; set; }
         
-        public static ValidatorBase AccountType_Validator = new ValidatorBase(required: true);
+        public static ValidatorBase AccountType_Validator = new ValidatorBase(true);
     
         /// <summary>
         /// Organization under which the user is managed
@@ -58,7 +59,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Password.Forgot
         [JsonProperty("organization", NullValueHandling = NullValueHandling.Ignore)]
         public string Organization { get; set; }
         
-        public static ValidatorString Organization_Validator = new ValidatorString(maximumLength: null, minimumLength: null, pattern: null, required: false);
+        public static ValidatorString Organization_Validator = new ValidatorString(null, null, null, false);
     
         /// <summary>
         /// DateTime indicating when the recovery email was sent
@@ -66,7 +67,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Password.Forgot
         [JsonProperty("recoverySent", NullValueHandling = NullValueHandling.Ignore)]
         public DateTimeOffset? RecoverySent { get; set; }
         
-        public static ValidatorBase RecoverySent_Validator = new ValidatorBase(required: false);
+        public static ValidatorBase RecoverySent_Validator = new ValidatorBase(false);
     
         /// <summary>
         /// Label of the source system
@@ -74,7 +75,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Password.Forgot
         [JsonProperty("recoveryLabel", NullValueHandling = NullValueHandling.Ignore)]
         public string RecoveryLabel { get; set; }
         
-        public static ValidatorString RecoveryLabel_Validator = new ValidatorString(maximumLength: null, minimumLength: null, pattern: null, required: false);
+        public static ValidatorString RecoveryLabel_Validator = new ValidatorString(null, null, null, false);
     
         /// <summary>
         /// Subject of the recovery message
@@ -82,7 +83,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Password.Forgot
         [JsonProperty("recoveryMessageSubject", NullValueHandling = NullValueHandling.Ignore)]
         public string RecoveryMessageSubject { get; set; }
         
-        public static ValidatorString RecoveryMessageSubject_Validator = new ValidatorString(maximumLength: null, minimumLength: null, pattern: null, required: false);
+        public static ValidatorString RecoveryMessageSubject_Validator = new ValidatorString(null, null, null, false);
     
         /// <summary>
         /// A boolean indicating whether a recovery code is mandatory before recovery can take place
@@ -90,7 +91,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Password.Forgot
         [JsonProperty("recoveryCodeMandatory")]
         public bool RecoveryCodeMandatory { get; set; }
         
-        public static ValidatorBase RecoveryCodeMandatory_Validator = new ValidatorBase(required: true);
+        public static ValidatorBase RecoveryCodeMandatory_Validator = new ValidatorBase(true);
     
         /// <summary>
         /// Validate the content against the validator JSON schema, returns true when content is validated

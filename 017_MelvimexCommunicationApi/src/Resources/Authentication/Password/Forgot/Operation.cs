@@ -49,10 +49,11 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Password.Forgot
         /// dot-separated numbers followed by a base64-like tail.
         /// </summary>
         public static ValidatorString ResetToken_Validator = new ValidatorString(
-            maximumLength: null, 
-            minimumLength: null, 
-            pattern: @"^eyJ[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+$|^Z\d+\.\d+\.\d+\.[A-Za-z0-9-_+/]+$",
-            required: true);
+            null,
+            null,
+            @"^eyJ[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+$|^Z\d+\.\d+\.\d+\.[A-Za-z0-9-_+/]+$",
+            true
+            );
     
         /// <summary>
         /// Account recovery password
@@ -63,7 +64,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Password.Forgot
         /// <summary>
         /// 72 characters is the upper limit for every password field in this API.
         /// </summary>
-        public static ValidatorString Password_Validator = new ValidatorString(maximumLength: 72, minimumLength: 1, pattern: null, required: true);
+        public static ValidatorString Password_Validator = new ValidatorString(72, 1, null, true);
     
         /// <summary>
         /// Recovery code to be accepted before recovering the password
@@ -71,7 +72,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Password.Forgot
         [JsonProperty("recoveryCode", NullValueHandling = NullValueHandling.Ignore)]
         public string RecoveryCode { get; set; }
         
-        public static ValidatorString RecoveryCode_Validator = new ValidatorString(maximumLength: null, minimumLength: null, pattern: null, required: false);
+        public static ValidatorString RecoveryCode_Validator = new ValidatorString(null, null, null, false);
     
         /// <summary>
         /// Validate the content against the validator JSON schema, returns true when content is validated

@@ -30,7 +30,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Password.Test
         /// A crack time must be strictly greater than the lower bound, given exclusiveMin is true,
         /// while the upper side is left open.
         /// </summary>
-        public static ValidatorNumber CrackTime_Validator = new ValidatorNumber(min: null, max: null, isIntegerOnly: false, multipleOf: null, exclusiveMax: false, exclusiveMin: true);
+        public static ValidatorNumber CrackTime_Validator = new ValidatorNumber(null, null, false, null, true, false);
     
         /// <summary>
         /// Display time estimate
@@ -38,7 +38,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Password.Test
         [JsonProperty("crackTimeToDisplay")]
         public string CrackTimeToDisplay { get; set; }
         
-        public static ValidatorString CrackTimeToDisplay_Validator = new ValidatorString(maximumLength: null, minimumLength: null, pattern: null, required: true);
+        public static ValidatorString CrackTimeToDisplay_Validator = new ValidatorString(null, null, null, true);
     
         /// <summary>
         /// Entropy score
@@ -46,7 +46,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Password.Test
         [JsonProperty("entropy")]
         public double Entropy { get; set; }
         
-        public static ValidatorNumber Entropy_Validator = new ValidatorNumber(min: null, max: null, isIntegerOnly: false, multipleOf: null, exclusiveMax: false, exclusiveMin: true);
+        public static ValidatorNumber Entropy_Validator = new ValidatorNumber(null, null, false, null, true, false);
     
         /// <summary>
         /// Compliant minimal score
@@ -58,7 +58,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Password.Test
         /// MinimumScore and Score share the same rule: at most 4 and strictly above the unset
         /// minimum; the multipleOf of 0 is passed as it stands.
         /// </summary>
-        public static ValidatorNumber MinimumScore_Validator = new ValidatorNumber(min: null, max: 4L, isIntegerOnly: false, multipleOf: 0L, exclusiveMax: false, exclusiveMin: true);
+        public static ValidatorNumber MinimumScore_Validator = new ValidatorNumber(0L, 4L, false, null, true, false);
     
         /// <summary>
         /// Zxcvbn score
@@ -66,7 +66,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Password.Test
         [JsonProperty("score")]
         public long Score { get; set; }
         
-        public static ValidatorNumber Score_Validator = new ValidatorNumber(min: null, max: 4L, isIntegerOnly: false, multipleOf: 0L, exclusiveMax: false, exclusiveMin: true);
+        public static ValidatorNumber Score_Validator = new ValidatorNumber(0L, 4L, false, null, true, false);
     
         /// <summary>
         /// Password suggestions
@@ -74,7 +74,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Password.Test
         [JsonProperty("suggestions", NullValueHandling = NullValueHandling.Ignore)]
         public ICollection<string> Suggestions { get; set; }
         
-        public static ValidatorArray Suggestions_Validator = new ValidatorArray(minContainsCount: null, maxContainsCount: null, uniqueItems: false, required: false);
+        public static ValidatorArray Suggestions_Validator = new ValidatorArray(null, null, false, false);
     
         /// <summary>
         /// Password warning
@@ -82,7 +82,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Password.Test
         [JsonProperty("warning", NullValueHandling = NullValueHandling.Ignore)]
         public string Warning { get; set; }
         
-        public static ValidatorString Warning_Validator = new ValidatorString(maximumLength: null, minimumLength: null, pattern: null, required: false);
+        public static ValidatorString Warning_Validator = new ValidatorString(null, null, null, false);
     
         /// <summary>
         /// Validate the content against the validator JSON schema, returns true when content is validated
@@ -112,7 +112,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Password.Test
         [JsonProperty("password")]
         public string Password { get; set; }
         
-        public static ValidatorString Password_Validator = new ValidatorString(maximumLength: 72, minimumLength: 1, pattern: null, required: true);
+        public static ValidatorString Password_Validator = new ValidatorString(72, 1, null, true);
     
         /// <summary>
         /// Validate the content against the validator JSON schema, returns true when content is validated

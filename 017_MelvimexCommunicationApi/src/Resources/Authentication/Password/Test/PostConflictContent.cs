@@ -74,19 +74,19 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Password.Test
                 Score_Validator.Validate(this.Score);
         }
 
-        public static Base.ValidatorNumber CrackTime_Validator = new Base.ValidatorNumber(maxValue: default(double?), _minValue: default(double?), _enableMaxValue: default, _enableMinValue: default, _required: true);
-        public static Base.ValidatorString CrackTimeToDisplay_Validator = new Base.ValidatorString(maxLength: default, _minLength: default, _pattern: default, _required: true);
-        public static Base.ValidatorNumber Entropy_Validator = new Base.ValidatorNumber(maxValue: default(double?), _minValue: default(double?), _enableMaxValue: default, _enableMinValue: default, _required: true);
+        public static Base.ValidatorNumber CrackTime_Validator = new Base.ValidatorNumber(null, default(double?), false, default(double?), false, true);
+        public static Base.ValidatorString CrackTimeToDisplay_Validator = new Base.ValidatorString(default, default, default, true);
+        public static Base.ValidatorNumber Entropy_Validator = new Base.ValidatorNumber(null, default(double?), false, default(double?), false, true);
         /// <summary>
         /// Both scores are expected in the range 0 to 4.
         /// </summary>
-        public static Base.ValidatorNumber MinimumScore_Validator = new Base.ValidatorNumber(maxValue: 4, _minValue: 0, _enableMaxValue: default, _enableMinValue: default, _required: true);
+        public static Base.ValidatorNumber MinimumScore_Validator = new Base.ValidatorNumber(null, 4, false, 0, false, true);
         /// <summary>
         /// A 409 response with a Score below MinimumScore, for example 2 against 3, means the
         /// password was rejected.
         /// </summary>
-        public static Base.ValidatorNumber Score_Validator = new Base.ValidatorNumber(maxValue: 4, _minValue: 0, _enableMaxValue: default, _enableMinValue: default, _required: true);
-        public static Base.ValidatorArray Suggestions_Validator = new Base.ValidatorArray(maxItems: default, _minItems: default, _required: false, _isUnique: false);
-        public static Base.ValidatorString Warning_Validator = new Base.ValidatorString(maxLength: default, _minLength: default, _pattern: default, _required: false);
+        public static Base.ValidatorNumber Score_Validator = new Base.ValidatorNumber(null, 4, false, 0, false, true);
+        public static Base.ValidatorArray Suggestions_Validator = new Base.ValidatorArray(default, default, false, false);
+        public static Base.ValidatorString Warning_Validator = new Base.ValidatorString(default, default, default, false);
     }
 }

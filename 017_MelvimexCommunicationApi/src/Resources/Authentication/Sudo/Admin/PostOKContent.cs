@@ -93,34 +93,34 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Sudo.Admin
         /// The value must match one of two shapes: three dot-separated segments starting with
         /// "eyJ", or "Z" followed by three number groups and a final segment.
         /// </summary>
-        public static Base.ValidatorString AccessToken_Validator = new Base.ValidatorString(maxLength: default, _minLength: default, _pattern: "^eyJ[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+$|^Z\\d+\\.\\d+\\.\\d+\\.[A-Za-z0-9-_+/]+$", _required: true);
-        public static Base.ValidatorString AccountId_Validator = new Base.ValidatorString(maxLength: default, _minLength: default, _pattern: default, _required: true);
+        public static Base.ValidatorString AccessToken_Validator = new Base.ValidatorString(default, default, "^eyJ[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+$|^Z\\d+\\.\\d+\\.\\d+\\.[A-Za-z0-9-_+/]+$", true);
+        public static Base.ValidatorString AccountId_Validator = new Base.ValidatorString(default, default, default, true);
         /// <summary>
         /// The minimum of 1 rejects a zero or negative lifetime, provided the validator enforces
         /// it.
         /// </summary>
-        public static Base.ValidatorNumber ExpiresIn_Validator = new Base.ValidatorNumber(maxValue: default(double?), _minValue: 1, _enableMaxValue: default, _enableMinValue: default, _required: true);
+        public static Base.ValidatorNumber ExpiresIn_Validator = new Base.ValidatorNumber(null, default(double?), false, 1, false, true);
         /// <summary>
         /// The field is optional. A missing mfa_required deserializes to null, which means MFA is
         /// not required.
         /// </summary>
-        public static Base.ValidatorBase MfaRequired_Validator = new Base.ValidatorBase(_required: false);
-        public static Base.ValidatorString RefreshToken_Validator = new Base.ValidatorString(maxLength: default, _minLength: default, _pattern: "^eyJ[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+$|^Z\\d+\\.\\d+\\.\\d+\\.[A-Za-z0-9-_+/]+$", _required: true);
+        public static Base.ValidatorBase MfaRequired_Validator = new Base.ValidatorBase(false);
+        public static Base.ValidatorString RefreshToken_Validator = new Base.ValidatorString(default, default, "^eyJ[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+$|^Z\\d+\\.\\d+\\.\\d+\\.[A-Za-z0-9-_+/]+$", true);
         /// <summary>
         /// Scopes are space-separated words of letters, digits, '_' or '-'. For example "read
         /// write-all" passes, while a double space or a trailing space fails.
         /// </summary>
-        public static Base.ValidatorString Scope_Validator = new Base.ValidatorString(maxLength: default, _minLength: default, _pattern: "^[-\\w]+(?: [-\\w]+)*$", _required: true);
-        public static Base.ValidatorString SessionId_Validator = new Base.ValidatorString(maxLength: default, _minLength: default, _pattern: default, _required: true);
+        public static Base.ValidatorString Scope_Validator = new Base.ValidatorString(default, default, "^[-\\w]+(?: [-\\w]+)*$", true);
+        public static Base.ValidatorString SessionId_Validator = new Base.ValidatorString(default, default, default, true);
         /// <summary>
         /// The pattern has no anchors, so any token type containing "bearer" as a regex match
         /// passes.
         /// </summary>
-        public static Base.ValidatorString TokenType_Validator = new Base.ValidatorString(maxLength: default, _minLength: default, _pattern: "bearer", _required: true);
+        public static Base.ValidatorString TokenType_Validator = new Base.ValidatorString(default, default, "bearer", true);
         /// <summary>
         /// Usernames are email-like and at most 255 characters. Unicode letters are allowed in both
         /// the local part and the domain.
         /// </summary>
-        public static Base.ValidatorString Username_Validator = new Base.ValidatorString(maxLength: 255, _minLength: default, _pattern: "^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$", _required: true);
+        public static Base.ValidatorString Username_Validator = new Base.ValidatorString(255, default, "^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$", true);
     }
 }

@@ -30,6 +30,6 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Sudo.Admin
         /// The password must be 1 to 72 characters long, so an empty string fails even though
         /// required is also set.
         /// </summary>
-        public static Base.ValidatorString Password_Validator = new Base.ValidatorString(maxLength: 72, _minLength: 1, _pattern: default, _required: true);
+        public static Base.ValidatorString Password_Validator = new Base.ValidatorString(72, 1, default, true);
     }
 }

@@ -10,21 +10,22 @@ namespace Melvimex.Communication.Api.Resources.BusinessRules.Organization.RuleBy
         /// Non-nullable bools default to false when absent, so this presence check always passes.
         /// </summary>
         public static Melvimex.Communication.Api.Base.ValidatorBase AllowEnabled_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(
-            isRequired: true
+            true
         );
         [Newtonsoft.Json.JsonProperty("allowEnabled")]
         public bool AllowEnabled { get; set; }
 		
         public static Melvimex.Communication.Api.Base.ValidatorString BusinessRuleId_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
-            minLength: null,
-            maxLength: null,
-            isRequired: true
+            null,
+            null,
+            null,
+            true
         );
         [Newtonsoft.Json.JsonProperty("businessRuleId")]
         public string BusinessRuleId { get; set; }
 		
         public static Melvimex.Communication.Api.Base.ValidatorBase Blocking_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(
-            isRequired: true
+            true
         );
         [Newtonsoft.Json.JsonProperty("blocking")]
         public bool Blocking { get; set; }
@@ -34,44 +35,47 @@ namespace Melvimex.Communication.Api.Resources.BusinessRules.Organization.RuleBy
         /// default member is used.
         /// </summary>
         public static Melvimex.Communication.Api.Base.ValidatorBase Category_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(
-			isRequired : true
+			true
         );
         [Newtonsoft.Json.JsonProperty("category")]
         [Newtonsoft.Json.JsonConverter(typeof(Melvimex.Communication.Api.Base.TolerantStringEnumConverter))]
         public Melvimex.Communication.Api.Models.EBusinessRulesCategoryType Category { get; set; }
 		
         public static Melvimex.Communication.Api.Base.ValidatorString Description_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
-            minLength: null,
-            maxLength: null,
-            isRequired: true
+            null,
+            null,
+            null,
+            true
         );
         [Newtonsoft.Json.JsonProperty("description")]
         public string Description { get; set; }
 		
         public static Melvimex.Communication.Api.Base.ValidatorString DisplayName_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
-            minLength: null,
-            maxLength: null,
-            isRequired: true
+            null,
+            null,
+            null,
+            true
         );
         [Newtonsoft.Json.JsonProperty("displayName")]
         public string DisplayName { get; set; }
 		
         public static Melvimex.Communication.Api.Base.ValidatorBase Enabled_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(
-            isRequired: true
+            true
         );
         [Newtonsoft.Json.JsonProperty("enabled")]
         public bool Enabled { get; set; }
 		
         public static Melvimex.Communication.Api.Base.ValidatorString Id_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
-            minLength: null,
-            maxLength: null,
-            isRequired: true
+            null,
+            null,
+            null,
+            true
         );
         [Newtonsoft.Json.JsonProperty("id")]
         public string Id { get; set; }
 		
         public static Melvimex.Communication.Api.Base.ValidatorBase ViolationLevel_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(
-			isRequired : true
+			true
         );
         [Newtonsoft.Json.JsonProperty("violationLevel")]
         [Newtonsoft.Json.JsonConverter(typeof(Melvimex.Communication.Api.Base.TolerantStringEnumConverter))]

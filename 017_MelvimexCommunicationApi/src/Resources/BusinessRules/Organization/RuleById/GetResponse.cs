@@ -1,3 +1,5 @@
+using System.Net.Http;
+
 namespace Melvimex.Communication.Api.Resources.BusinessRules.Organization.RuleById
 {
 	/// <summary>

@@ -229,7 +229,7 @@ namespace Melvimex.Communication.Api.Resources.Drafts {
 		// items
 		[Newtonsoft.Json.JsonProperty("items")]
 		public System.Collections.Generic.ICollection<Melvimex.Communication.Api.Models.DraftResponse> Items { get; set; }
-		public static Melvimex.Communication.Api.Base.ValidatorArray Items_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(null, null, unique: false, nullable: true);
+		public static Melvimex.Communication.Api.Base.ValidatorArray Items_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(null, null, false, false);
 		
 		// pagination
 		[Newtonsoft.Json.JsonProperty("pagination")]
@@ -278,7 +278,7 @@ namespace Melvimex.Communication.Api.Resources.Drafts {
 		// files
 		[Newtonsoft.Json.JsonProperty("files")]
 		public System.Collections.Generic.ICollection<Melvimex.Communication.Api.Models.FileOutResponse> Files { get; set; }
-		public static Melvimex.Communication.Api.Base.ValidatorArray Files_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(null, null, unique: false, nullable: true);
+		public static Melvimex.Communication.Api.Base.ValidatorArray Files_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(null, null, false, false);
 		
 		// documentIds
 		[Newtonsoft.Json.JsonProperty("documentIds", NullValueHandling=Newtonsoft.Json.NullValueHandling.Ignore)]
@@ -286,7 +286,7 @@ namespace Melvimex.Communication.Api.Resources.Drafts {
 		/// <summary>
 		/// The response may list document ids, but this validator is never called in Validate.
 		/// </summary>
-		public static Melvimex.Communication.Api.Base.ValidatorArray DocumentIds_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(null, 0, unique: true, nullable: false);
+		public static Melvimex.Communication.Api.Base.ValidatorArray DocumentIds_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(null, 0, true, true);
 		
 		// id
 		[Newtonsoft.Json.JsonProperty("id")]
@@ -311,7 +311,7 @@ namespace Melvimex.Communication.Api.Resources.Drafts {
 		// recipients
 		[Newtonsoft.Json.JsonProperty("recipients")]
 		public System.Collections.Generic.ICollection<Melvimex.Communication.Api.Models.Recipient> Recipients { get; set; }
-		public static Melvimex.Communication.Api.Base.ValidatorArray Recipients_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(null, null, unique: false, nullable: true);
+		public static Melvimex.Communication.Api.Base.ValidatorArray Recipients_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(null, null, false, false);
 		
 		// readOnlyToRecipient
 		[Newtonsoft.Json.JsonProperty("readOnlyToRecipient")]
@@ -361,12 +361,12 @@ namespace Melvimex.Communication.Api.Resources.Drafts {
 		/// The 50 and 0 bounds and the uniqueness flag apply to the list of file ids sent with a
 		/// new draft. The response-side Files validator carries no bounds.
 		/// </summary>
-		public static Melvimex.Communication.Api.Base.ValidatorArray Files_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(50, 0, unique: true, nullable: true);
-		public static Melvimex.Communication.Api.Base.ValidatorArray DocumentIds_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(null, 0, unique: true, nullable: false);
+		public static Melvimex.Communication.Api.Base.ValidatorArray Files_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(50, 0, true, false);
+		public static Melvimex.Communication.Api.Base.ValidatorArray DocumentIds_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(null, 0, true, true);
 		public static Melvimex.Communication.Api.Base.ValidatorBase EmailProperties_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(false);
 		public static Melvimex.Communication.Api.Base.ValidatorString MessageDefinitionId_Validator = new Melvimex.Communication.Api.Base.ValidatorString(null, null, null, false);
 		public static Melvimex.Communication.Api.Base.ValidatorBase Quote_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(false);
-		public static Melvimex.Communication.Api.Base.ValidatorArray Recipients_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(null, 0, unique: true, nullable: true);
+		public static Melvimex.Communication.Api.Base.ValidatorArray Recipients_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(null, 0, true, false);
 		public static Melvimex.Communication.Api.Base.ValidatorString Subject_Validator = new Melvimex.Communication.Api.Base.ValidatorString(255, 0, null, false);
 		public static Melvimex.Communication.Api.Base.ValidatorBase UserClassifications_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(false);
 		public static Melvimex.Communication.Api.Base.ValidatorBase ScheduledExpiration_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(false);

@@ -52,8 +52,8 @@ namespace Melvimex.Communication.Api.Resources.FilesOut.FileByUuid.Multipart
         /// Parts must be 1 to 10000. Zero, which is also the default when the property is missing,
         /// fails.
         /// </summary>
-        public static ValidatorNumber Parts_Validator = new ValidatorNumber(maximum: 10000F, minimum: 1F, isNotNull: true);
-        public static ValidatorNumber PartSize_Validator = new ValidatorNumber(maximum: 5368709120, minimum: 1F, isNotNull: true);
+        public static ValidatorNumber Parts_Validator = new ValidatorNumber(null, 10000F, false, 1F, false, true);
+        public static ValidatorNumber PartSize_Validator = new ValidatorNumber(null, 5368709120, false, 1F, false, true);
         public bool Validate()
         {
             return Parts_Validator.Validate(Parts) && PartSize_Validator.Validate(PartSize);

@@ -43,18 +43,18 @@ namespace Melvimex.Communication.Api.Resources.Geo.Phonenumbers.Validate
 				&& Region_Validator.Validate(Region)
 				;
 		}
-		public static Base.ValidatorBase CanReceiveSms_Validator = new Base.ValidatorBase(_Nullable: true);
-		public static Base.ValidatorBase CanReceiveVoice_Validator = new Base.ValidatorBase(_Nullable: true);
+		public static Base.ValidatorBase CanReceiveSms_Validator = new Base.ValidatorBase(false);
+		public static Base.ValidatorBase CanReceiveVoice_Validator = new Base.ValidatorBase(false);
 		/// <summary>
 		/// No range limits are set, so any value passes.
 		/// </summary>
-		public static Base.ValidatorNumber CountryCode_Validator = new Base.ValidatorNumber(_Minimum: null, _Maximum: null, _ExclusiveMinimum: false, _ExclusiveMaximum: null, _MultipleOf: false, _Nullable: true);
-		public static Base.ValidatorString FormattedNumber_Validator = new Base.ValidatorString(_MinLength: null, _MaxLength: null, _Pattern: null, _Nullable: true);
-		public static Base.ValidatorNumber NationalNumber_Validator = new Base.ValidatorNumber(_Minimum: null, _Maximum: null, _ExclusiveMinimum: false, _ExclusiveMaximum: null, _MultipleOf: false, _Nullable: true);
-		public static Base.ValidatorBase NumberType_Validator = new Base.ValidatorBase(_Nullable: true);
+		public static Base.ValidatorNumber CountryCode_Validator = new Base.ValidatorNumber(null, null, false, null, false, false);
+		public static Base.ValidatorString FormattedNumber_Validator = new Base.ValidatorString(null, null, null, false);
+		public static Base.ValidatorNumber NationalNumber_Validator = new Base.ValidatorNumber(null, null, false, null, false, false);
+		public static Base.ValidatorBase NumberType_Validator = new Base.ValidatorBase(false);
 		/// <summary>
 		/// Region must be exactly two characters when present; null passes.
 		/// </summary>
-		public static Base.ValidatorString Region_Validator = new Base.ValidatorString(_MinLength: 2, _MaxLength: 2, _Pattern: null, _Nullable: true);
+		public static Base.ValidatorString Region_Validator = new Base.ValidatorString(2, 2, null, false);
 	}
 }

@@ -27,7 +27,7 @@ namespace Melvimex.Communication.Api.Resources.Geo.Phonenumbers.Validate
 		/// <summary>
 		/// DefaultRegion must be exactly two characters and is not nullable under this validator.
 		/// </summary>
-		public static Base.ValidatorString DefaultRegion_Validator = new Base.ValidatorString(_MinLength: 2, _MaxLength: 2, _Pattern: null, _Nullable: false);
-		public static Base.ValidatorString PhoneNumber_Validator = new Base.ValidatorString(_MinLength: 255, _MaxLength: null, _Pattern: null, _Nullable: true);
+		public static Base.ValidatorString DefaultRegion_Validator = new Base.ValidatorString(2, 2, null, true);
+		public static Base.ValidatorString PhoneNumber_Validator = new Base.ValidatorString(null, 255, null, false);
 	}
 }

@@ -20,6 +20,6 @@ namespace Melvimex.Communication.Api.Resources.Insights.BusinessRuleViolations.B
 		/// <summary>
 		/// No count or uniqueness limits; null passes.
 		/// </summary>
-		public static Base.ValidatorArray Data_Validator = new Base.ValidatorArray(_MinItems: null, _MaxItems: null, _UniqueItems: false, _Nullable: true);
+		public static Base.ValidatorArray Data_Validator = new Base.ValidatorArray(null, null, false, false);
 	}
 }

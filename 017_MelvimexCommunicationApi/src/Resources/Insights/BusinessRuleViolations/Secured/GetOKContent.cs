@@ -23,6 +23,6 @@ namespace Melvimex.Communication.Api.Resources.Insights.BusinessRuleViolations.S
 		/// <summary>
 		/// No size or uniqueness limits; a null or empty list passes.
 		/// </summary>
-		public static Base.ValidatorArray Data_Validator = new Base.ValidatorArray(_MinItems: null, _MaxItems: null, _UniqueItems: false, _Nullable: true);
+		public static Base.ValidatorArray Data_Validator = new Base.ValidatorArray(null, null, false, false);
 	}
 }

@@ -22,7 +22,7 @@ namespace Melvimex.Communication.Api.Resources.Keys.Recovery.Inaccessibles
 		/// Arguments allow any length and a null list, so an empty or absent inaccessibles field
 		/// passes.
 		/// </summary>
-		public static Base.ValidatorArray Inaccessibles_Validator = new Base.ValidatorArray(null, null, false, allowNull: true);
+		public static Base.ValidatorArray Inaccessibles_Validator = new Base.ValidatorArray(null, null, false, false);
 		public bool Validate()
 		{
 			return Inaccessibles_Validator.Validate(Inaccessibles);
@@ -78,7 +78,7 @@ namespace Melvimex.Communication.Api.Resources.Keys.Recovery.Inaccessibles
 		[Newtonsoft.Json.JsonPropertyAttribute("reason"),
 		JsonConverter(typeof(Api.Base.TolerantStringEnumConverter))]
 		public string Reason { get; set; }
-		public static Base.ValidatorString Reason_Validator = new Base.ValidatorString(null, null, null, allowNull: true);
+		public static Base.ValidatorString Reason_Validator = new Base.ValidatorString(null, null, null, false);
 		public bool Validate()
 		{
 			return Reason_Validator.Validate(Reason);
@@ -95,13 +95,13 @@ namespace Melvimex.Communication.Api.Resources.Keys.Recovery.Inaccessibles
 		/// Recovered is a non-nullable long, so a missing field deserializes to zero and zero
 		/// cannot be told apart from an absent count.
 		/// </summary>
-		public static Base.ValidatorNumber Recovered_Validator = new Base.ValidatorNumber(null, null, false, null, false, allowNull: true);
+		public static Base.ValidatorNumber Recovered_Validator = new Base.ValidatorNumber(null, null, false, null, false, false);
 		/// <summary>
 		/// Gets or sets details.
 		/// </summary>
 		[Newtonsoft.Json.JsonPropertyAttribute("details", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
 		public Models.RecoveryResultDetails Details { get; set; }
-		public static Base.ValidatorBase Details_Validator = new Base.ValidatorBase(allowNull: false);
+		public static Base.ValidatorBase Details_Validator = new Base.ValidatorBase(true);
 		public bool Validate()
 		{
 			// Only Recovered is checked; Details is not part of the result even though its
@@ -124,13 +124,13 @@ namespace Melvimex.Communication.Api.Resources.Keys.Recovery.Inaccessibles
 		/// RecoveryCode must be at least one character and non-null; OldPassword additionally caps
 		/// at 72 characters.
 		/// </summary>
-		public static Base.ValidatorString RecoveryCode_Validator = new Base.ValidatorString(null, 1, null, allowNull: false);
+		public static Base.ValidatorString RecoveryCode_Validator = new Base.ValidatorString(null, 1, null, true);
 		/// <summary>
 		/// Gets or sets oldPassword.
 		/// </summary>
 		[Newtonsoft.Json.JsonPropertyAttribute("oldPassword", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
 		public string OldPassword { get; set; }
-		public static Base.ValidatorString OldPassword_Validator = new Base.ValidatorString(72, 1, null, allowNull: false);
+		public static Base.ValidatorString OldPassword_Validator = new Base.ValidatorString(72, 1, null, true);
 		public bool Validate()
 		{
 			// Always true, so the validation hook in Post never fires for this body and the length

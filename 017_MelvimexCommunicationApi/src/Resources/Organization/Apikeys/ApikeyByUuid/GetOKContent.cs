@@ -32,16 +32,16 @@ namespace Melvimex.Communication.Api.Resources.Organization.Apikeys.ApikeyByUuid
 
         [JsonProperty("permissions")]
 		public ICollection<string> Permissions { get; set; }
-public static ValidatorBase Enabled_Validator = new ValidatorBase( nullAllowed: true);
-public static ValidatorString Id_Validator = new ValidatorString(maxLength: null, minLength: null, pattern: null, nullAllowed: true);
-public static ValidatorBase IssuedBy_Validator = new ValidatorBase( nullAllowed: true);
-public static ValidatorString IssuedDate_Validator = new ValidatorString(maxLength: null, minLength: null, pattern: null, nullAllowed: true);
+public static ValidatorBase Enabled_Validator = new ValidatorBase(false);
+public static ValidatorString Id_Validator = new ValidatorString(null, null, null, false);
+public static ValidatorBase IssuedBy_Validator = new ValidatorBase(false);
+public static ValidatorString IssuedDate_Validator = new ValidatorString(null, null, null, false);
 /// <summary>
 /// Not part of Validate, so its null ban is not applied.
 /// </summary>
-public static ValidatorString LastUsedDate_Validator = new ValidatorString(maxLength: null, minLength: null, pattern: null, nullAllowed: false);
-public static ValidatorString Name_Validator = new ValidatorString(maxLength: null, minLength: null, pattern: null, nullAllowed: true);
-public static ValidatorArray Permissions_Validator = new ValidatorArray(maxCount: null, minCount: null, elementValidator: true, nullAllowed: true);
+public static ValidatorString LastUsedDate_Validator = new ValidatorString(null, null, null, true);
+public static ValidatorString Name_Validator = new ValidatorString(null, null, null, false);
+public static ValidatorArray Permissions_Validator = new ValidatorArray(null, null, false, false);
     /// <summary>
     /// Does not check lastUsedDate; other fields all allow null, so this mostly tests element
     /// validity of permissions.

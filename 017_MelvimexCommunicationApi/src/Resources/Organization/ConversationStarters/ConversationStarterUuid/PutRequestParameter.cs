@@ -44,16 +44,16 @@ namespace Melvimex.Communication.Api.Resources.Organization.ConversationStarters
 /// <summary>
 /// Limits are in characters: description and subject up to 255, introduction text up to 4096.
 /// </summary>
-public static ValidatorString Description_Validator = new ValidatorString(maxLength: 255, minLength: null, pattern: null, nullAllowed: true);
-public static ValidatorString Email_Validator = new ValidatorString(maxLength: 255, minLength: null, pattern: @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$", nullAllowed: false);
-public static ValidatorBase IsValidEmail_Validator = new ValidatorBase( nullAllowed: false);
-public static ValidatorString Id_Validator = new ValidatorString(maxLength: null, minLength: null, pattern: null, nullAllowed: false);
-public static ValidatorString IntroductionText_Validator = new ValidatorString(maxLength: 4096, minLength: null, pattern: null, nullAllowed: true);
-public static ValidatorString Subject_Validator = new ValidatorString(maxLength: 255, minLength: null, pattern: null, nullAllowed: false);
-public static ValidatorBase IsPersonal_Validator = new ValidatorBase( nullAllowed: true);
-public static ValidatorBase IsDatetimeAdded_Validator = new ValidatorBase( nullAllowed: false);
-public static ValidatorBase IsSubjectEditable_Validator = new ValidatorBase( nullAllowed: false);
-public static ValidatorBase CanOverwriteRecipient_Validator = new ValidatorBase( nullAllowed: false);
+public static ValidatorString Description_Validator = new ValidatorString(255, null, null, false);
+public static ValidatorString Email_Validator = new ValidatorString(255, null, @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$", true);
+public static ValidatorBase IsValidEmail_Validator = new ValidatorBase(true);
+public static ValidatorString Id_Validator = new ValidatorString(null, null, null, true);
+public static ValidatorString IntroductionText_Validator = new ValidatorString(4096, null, null, false);
+public static ValidatorString Subject_Validator = new ValidatorString(255, null, null, true);
+public static ValidatorBase IsPersonal_Validator = new ValidatorBase(false);
+public static ValidatorBase IsDatetimeAdded_Validator = new ValidatorBase(true);
+public static ValidatorBase IsSubjectEditable_Validator = new ValidatorBase(true);
+public static ValidatorBase CanOverwriteRecipient_Validator = new ValidatorBase(true);
     /// <summary>
     /// Only description, introduction text and isPersonal are checked; a 300-character subject
     /// would still pass.

@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using System.Net;
+using System.Net.Http;
 using System.Threading.Tasks;
 using Melvimex.Communication.Api.Base;
 

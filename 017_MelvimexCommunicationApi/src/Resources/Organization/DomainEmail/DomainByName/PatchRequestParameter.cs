@@ -19,7 +19,7 @@ namespace Melvimex.Communication.Api.Resources.Organization.DomainEmail.DomainBy
 
 		
 
-		public static ValidatorBase IsInboundDirectDeliveryActive_Validator = new ValidatorBase(optional: false);
+		public static ValidatorBase IsInboundDirectDeliveryActive_Validator = new ValidatorBase(true);
 
 		public bool Validate()
 		{

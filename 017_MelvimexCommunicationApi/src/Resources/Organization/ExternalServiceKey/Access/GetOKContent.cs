@@ -11,7 +11,7 @@ namespace Melvimex.Communication.Api.Resources.Organization.ExternalServiceKey.A
 		/// <summary>
 		/// Any number is accepted; only presence is required.
 		/// </summary>
-		public static ValidatorNumber AccountsWithoutAccess_Validator = new ValidatorNumber(minimum: null, maximum: null, exclusiveMinimum: false, multipleOf: null, exclusiveMaximum: false, required: true);
+		public static ValidatorNumber AccountsWithoutAccess_Validator = new ValidatorNumber(null, null, false, null, false, true);
 		/// <summary>
 		/// Not nullable, so a missing field reads as 0 and looks the same as full access.
 		/// </summary>

@@ -9,12 +9,12 @@ namespace Melvimex.Communication.Api.Resources.Organization.ExternalServiceKey.E
 	/// </summary>
 	public class PatchOKContent : ResponseContent
 	{
-		public static ValidatorString EmailAddress_Validator = new ValidatorString(maxLength : 255 , minLength: null, pattern: "^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$", required: false);
-		public static ValidatorString FormalName_Validator = new ValidatorString(maxLength : 255 , minLength : 1 , pattern: null, required: false);
+		public static ValidatorString EmailAddress_Validator = new ValidatorString(255, null, "^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$", false);
+		public static ValidatorString FormalName_Validator = new ValidatorString(255, 1, null, false);
 		/// <summary>
 		/// Validate below checks only this, and a missing value reads as DateTimeOffset.MinValue.
 		/// </summary>
-		public static ValidatorBase LastUpdated_Validator = new ValidatorBase(required: true);
+		public static ValidatorBase LastUpdated_Validator = new ValidatorBase(true);
 		[JsonProperty("emailAddress", NullValueHandling=NullValueHandling.Ignore)]
 		public string EmailAddress { get; set; }
 

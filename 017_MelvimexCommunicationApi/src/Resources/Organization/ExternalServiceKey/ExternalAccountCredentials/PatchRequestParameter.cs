@@ -9,13 +9,13 @@ namespace Melvimex.Communication.Api.Resources.Organization.ExternalServiceKey.E
 	/// </summary>
 	public class PatchRequestParameter
 	{
-		public static ValidatorString EmailAddress_Validator = new ValidatorString(minLength: null, maxLength: null, pattern: null, required: true);
+		public static ValidatorString EmailAddress_Validator = new ValidatorString(null, null, null, true);
 		/// <summary>
 		/// Optional; when null it is left out of the JSON, and when set it must be 1 to 255
 		/// characters if validated.
 		/// </summary>
-		public static ValidatorString FormalName_Validator = new ValidatorString(maxLength : 255 , minLength : 1 , pattern: null, required: false);
-		public static ValidatorString Password_Validator = new ValidatorString(minLength: null, maxLength: null, pattern: null, required: true);
+		public static ValidatorString FormalName_Validator = new ValidatorString(255, 1, null, false);
+		public static ValidatorString Password_Validator = new ValidatorString(null, null, null, true);
 		[JsonProperty("emailAddress")]
 		public string EmailAddress { get; set; }
 

@@ -12,7 +12,7 @@ public class GetOKContent : ResponseContent {
 	/// </summary>
 	[JsonProperty("lastUpdated")]
 	public System.DateTimeOffset LastUpdated { get; set; }
-	public static ValidatorBase LastUpdated_Validator = new ValidatorBase(required : true);
+	public static ValidatorBase LastUpdated_Validator = new ValidatorBase(true);
 
 	public bool Validate() {
 		return 	LastUpdated_Validator.Validate(LastUpdated) ;

@@ -12,7 +12,7 @@ namespace Melvimex.Communication.Api.Resources.Organization.ExternalServiceKey.G
 		/// Only presence is required; no length or pattern is checked, so any non-null string
 		/// passes.
 		/// </summary>
-		public static ValidatorString ServiceAccountKey_Validator = new ValidatorString(minLength: null, maxLength: null, pattern: null, required: true);
+		public static ValidatorString ServiceAccountKey_Validator = new ValidatorString(null, null, null, true);
 		[JsonProperty("serviceAccountKey")]
 		public string ServiceAccountKey { get; set; }
 

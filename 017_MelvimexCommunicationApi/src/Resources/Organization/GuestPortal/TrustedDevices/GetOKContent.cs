@@ -9,7 +9,7 @@ public class GetOKContent : ResponseContent {
 
 	[JsonProperty("enabled")]
 	public bool Enabled { get; set; }
-	public static ValidatorBase Enabled_Validator = new ValidatorBase(required : true);
+	public static ValidatorBase Enabled_Validator = new ValidatorBase(true);
 
 	/// <summary>
 	/// A bool always holds a value, so this check adds no constraint.

@@ -9,7 +9,7 @@ public class PutOKContent : ResponseContent {
 
 	[JsonProperty("enabled")]
 	public bool Enabled { get; set; }
-	public static ValidatorBase Enabled_Validator = new ValidatorBase(required : true);
+	public static ValidatorBase Enabled_Validator = new ValidatorBase(true);
 
 	/// <summary>
 	/// Only the required flag on Enabled is checked.

@@ -9,7 +9,7 @@ public class PutRequestParameter {
 
 	[JsonProperty("enabled")]
 	public bool Enabled { get; set; }
-	public static ValidatorBase Enabled_Validator = new ValidatorBase(required : true);
+	public static ValidatorBase Enabled_Validator = new ValidatorBase(true);
 
 	/// <summary>
 	/// Enabled is a bool, so this only fails if the validator rejects a default value.

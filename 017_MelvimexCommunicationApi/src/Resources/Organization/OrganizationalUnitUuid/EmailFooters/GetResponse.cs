@@ -1,5 +1,6 @@
 using Melvimex.Communication.Api.Base;
 using System.Net;
+using System.Net.Http;
 
 namespace Melvimex.Communication.Api.Resources.Organization.OrganizationalUnitUuid.EmailFooters
 {

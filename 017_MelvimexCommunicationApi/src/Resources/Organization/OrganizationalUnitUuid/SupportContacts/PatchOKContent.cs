@@ -31,14 +31,14 @@ namespace Melvimex.Communication.Api.Resources.Organization.OrganizationalUnitUu
 		}
 
 		#region static validators
-		public static ValidatorBase CanNotifySender_Validator = new ValidatorBase(isRequired: false);
-		    public static ValidatorString Phonenumber_Validator = new ValidatorString(maxLength: 255, minLength: null, regex: null, isRequired: false);
-		    public static ValidatorString Url_Validator = new ValidatorString(maxLength: null, minLength: null, regex: null, isRequired: false);
+		public static ValidatorBase CanNotifySender_Validator = new ValidatorBase(false);
+		    public static ValidatorString Phonenumber_Validator = new ValidatorString(255, null, null, false);
+		    public static ValidatorString Url_Validator = new ValidatorString(null, null, null, false);
 		    /// <summary>
 		    /// Stays under 255 characters and must match the pattern when checked. A value with no
 		    /// dot after the "@" does not match.
 		    /// </summary>
-		    public static ValidatorString EmailContact_Validator = new ValidatorString(maxLength: 255, minLength: null, regex: "^([!#-'*+\\/-9=?A-Z^-~-]+(\\.[!#-'*+\\/-9=?A-Z^-~-]+)*)@[a-zA-Z0-9-]+\\.[a-zA-Z0-9-.]+$", isRequired: false);
+		    public static ValidatorString EmailContact_Validator = new ValidatorString(255, null, "^([!#-'*+\\/-9=?A-Z^-~-]+(\\.[!#-'*+\\/-9=?A-Z^-~-]+)*)@[a-zA-Z0-9-]+\\.[a-zA-Z0-9-.]+$", false);
 		    #endregion
     }
 } // end namespace

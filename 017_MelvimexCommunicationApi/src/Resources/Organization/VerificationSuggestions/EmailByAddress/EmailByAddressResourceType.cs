@@ -29,11 +29,11 @@ namespace Melvimex.Communication.Api.Resources.Organization.VerificationSuggesti
     {
         #region Static validators
 
-        public static ValidatorString EmailAddress_Validator = new ValidatorString(Maximum: 255, Pattern: @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$", Nullable: true);
-        public static ValidatorString FullName_Validator = new ValidatorString(Maximum: 255, Minimum: 1, Nullable: false);
-        public static ValidatorString PhoneNumber_Validator = new ValidatorString(Maximum: 255, Nullable: false);
-        public static ValidatorString AccessCode_Validator = new ValidatorString(Maximum: 255, Minimum: 1, Nullable: false);
-        public static ValidatorString AccessCodeHint_Validator = new ValidatorString(Maximum: 255, Minimum: 1, Nullable: false);
+        public static ValidatorString EmailAddress_Validator = new ValidatorString(255, null, @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$", false);
+        public static ValidatorString FullName_Validator = new ValidatorString(255, 1, null, true);
+        public static ValidatorString PhoneNumber_Validator = new ValidatorString(255, null, null, true);
+        public static ValidatorString AccessCode_Validator = new ValidatorString(255, 1, null, true);
+        public static ValidatorString AccessCodeHint_Validator = new ValidatorString(255, 1, null, true);
         #endregion
 
         #region Properties and setters

@@ -13,7 +13,7 @@ namespace Melvimex.Communication.Api.Resources.Profile.AccountByUuid.Rechtspraak
         /// <summary>
         /// Required and capped at 255 characters.
         /// </summary>
-        public static ValidatorString ObfuscatedBar_Validator = new ValidatorString(maxLength:255, minLength:null, regex:null, required:true);
+        public static ValidatorString ObfuscatedBar_Validator = new ValidatorString(255, null, null, true);
 
 		[JsonProperty("obfuscatedBar")]
 		public string ObfuscatedBar { get; set; }

@@ -15,7 +15,7 @@ namespace Melvimex.Communication.Api.Resources.Profile.AccountByUuid.Rechtspraak
     /// </summary>
     public class PutRequestParameter
     {
-        public static ValidatorString Bar_Validator = new ValidatorString(maxLength:255, minLength:null, regex:null, required:true);
+        public static ValidatorString Bar_Validator = new ValidatorString(255, null, null, true);
 
 		[JsonProperty("bar")]
 		public string Bar { get; set; }

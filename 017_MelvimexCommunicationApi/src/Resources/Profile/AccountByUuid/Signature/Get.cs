@@ -10,7 +10,7 @@ namespace Melvimex.Communication.Api.Resources.Profile.AccountByUuid.Signature
     using Melvimex.Communication.Api.Base;
     public class GetOKContent : ResponseContent
     {
-        public static ValidatorString Content_Validator = new ValidatorString(maxLength:null, minLength:null, regex:null, required:false);
+        public static ValidatorString Content_Validator = new ValidatorString(null, null, null, false);
 
 		[JsonProperty("content", NullValueHandling = NullValueHandling.Ignore)]
 		public string Content { get; set; }

@@ -19,7 +19,7 @@ namespace Melvimex.Communication.Api.Resources.SharesIn.InShareUuid.SupportConta
         /// <summary>
         /// Name must be present, but an empty string passes because no minimum length is set.
         /// </summary>
-        public static ValidatorString Name_Validator = new ValidatorString(rangeMax: null, rangeMin: null, pattern: null, mandatory: true);
+        public static ValidatorString Name_Validator = new ValidatorString(null, null, null, true);
         // Name
         [JsonProperty("name")]
         public string /* REF PRIMITIVE STRING */ Name { get; set; }
@@ -35,12 +35,12 @@ namespace Melvimex.Communication.Api.Resources.SharesIn.InShareUuid.SupportConta
         /// <summary>
         /// Phonenumber is optional and capped at 255 characters, though Validate does not check it.
         /// </summary>
-        public static ValidatorString Phonenumber_Validator = new ValidatorString(rangeMax: 255, rangeMin: null, pattern: null, mandatory: false);
+        public static ValidatorString Phonenumber_Validator = new ValidatorString(255, null, null, false);
         // Phonenumber
         [JsonProperty("phonenumber", NullValueHandling = NullValueHandling.Ignore)]
         public string /* REF PRIMITIVE STRING */ Phonenumber { get; set; }
         
-        public static ValidatorString Url_Validator = new ValidatorString(rangeMax: null, rangeMin: null, pattern: null, mandatory: false);
+        public static ValidatorString Url_Validator = new ValidatorString(null, null, null, false);
         // Url
         [JsonProperty("url", NullValueHandling = NullValueHandling.Ignore)]
         public string /* REF PRIMITIVE STRING */ Url { get; set; }
@@ -48,7 +48,7 @@ namespace Melvimex.Communication.Api.Resources.SharesIn.InShareUuid.SupportConta
         /// <summary>
         /// Uses the same email pattern as the signup lookup but is optional, and Validate skips it.
         /// </summary>
-        public static ValidatorString EmailContact_Validator = new ValidatorString(rangeMax: 255, rangeMin: null, pattern: @"^([\p{L}0-9!#$%&\'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&\'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$", mandatory: false);
+        public static ValidatorString EmailContact_Validator = new ValidatorString(255, null, @"^([\p{L}0-9!#$%&\'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&\'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$", false);
         // EmailContact
         [JsonProperty("emailContact", NullValueHandling = NullValueHandling.Ignore)]
         public string /* REF PRIMITIVE STRING */ EmailContact { get; set; }

@@ -58,38 +58,38 @@ namespace Melvimex.Communication.Api.Resources.Signup.Business.Create
     
 
         public static Validators.ValidatorString Email_Validator = new Validators.ValidatorString(
-          maxLength: 255, 
-          minLength: default(int?), 
-          pattern: @"^([!#-'*+\/-9=?A-Z^-~-]+(\.[!#-'*+\/-9=?A-Z^-~-]+)*)@[a-zA-Z0-9-]+\.[a-zA-Z0-9-.]+$", 
-          isRequired: true
+          255,
+          default(int?),
+          @"^([!#-'*+\/-9=?A-Z^-~-]+(\.[!#-'*+\/-9=?A-Z^-~-]+)*)@[a-zA-Z0-9-]+\.[a-zA-Z0-9-.]+$",
+          true
         );
         public static Validators.ValidatorString Code_Validator = new Validators.ValidatorString(
-          maxLength: 100, 
-          minLength: 1, 
-          pattern: default(string), 
-          isRequired: true
+          100,
+          1,
+          default(string),
+          true
         );
         /// <summary>
         /// Subscription only has to be non-null. Its own fields are not examined by this validator.
         /// </summary>
         public static Validators.ValidatorBase Subscription_Validator = new Validators.ValidatorBase(
-          isRequired: true
+          true
         );
         /// <summary>
         /// Features must be present but may be empty, with no size limit and no uniqueness
         /// requirement.
         /// </summary>
         public static Validators.ValidatorArray Features_Validator = new Validators.ValidatorArray(
-          maxLength: default(int?), 
-          minLength: default(int?), 
-          isUnique: default(bool), 
-          isRequired: true
+          default(int?),
+          default(int?),
+          false,
+          true
         );
         public static Validators.ValidatorArray LegalDocumentSets_Validator = new Validators.ValidatorArray(
-          maxLength: default(int?), 
-          minLength: default(int?), 
-          isUnique: default(bool), 
-          isRequired: false
+          default(int?),
+          default(int?),
+          false,
+          false
         );
     }
 }

@@ -59,29 +59,29 @@ namespace Melvimex.Communication.Api.Resources.Signup.Business.Create
         /// segment that may contain "/".
         /// </summary>
         public static Validators.ValidatorString Token_Validator = new Validators.ValidatorString(
-          maxLength: default(int?), 
-          minLength: default(int?), 
-          pattern: @"^eyJ[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+$|^Z\d+\.\d+\.\d+\.[A-Za-z0-9-_+/]+$", 
-          isRequired: true
+          default(int?),
+          default(int?),
+          @"^eyJ[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+$|^Z\d+\.\d+\.\d+\.[A-Za-z0-9-_+/]+$",
+          true
         );
         /// <summary>
         /// Administrator and Organization only need to be non-null. Their inner fields are not
         /// examined by these validators.
         /// </summary>
         public static Validators.ValidatorBase Administrator_Validator = new Validators.ValidatorBase(
-          isRequired: true
+          true
         );
         public static Validators.ValidatorBase Organization_Validator = new Validators.ValidatorBase(
-          isRequired: true
+          true
         );
         /// <summary>
         /// Features must be present, and an empty collection passes.
         /// </summary>
         public static Validators.ValidatorArray Features_Validator = new Validators.ValidatorArray(
-          maxLength: default(int?), 
-          minLength: default(int?), 
-          isUnique: default(bool), 
-          isRequired: true
+          default(int?),
+          default(int?),
+          false,
+          true
         );
     }
 }

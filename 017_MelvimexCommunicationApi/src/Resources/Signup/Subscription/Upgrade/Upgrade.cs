@@ -40,18 +40,20 @@ namespace Melvimex.Communication.Api.Resources.Signup.Subscription.Upgrade
         }
 
         public static Melvimex.Communication.Api.Base.ValidatorString OrganizationName_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
-            maxLength: 255,
-            minLength: 1,
-            regexPattern: null,
-            required: true);
+            255,
+            1,
+            null,
+            true
+            );
         /// <summary>
         /// Same limits as the organisation name. Validate requires both to pass.
         /// </summary>
         public static Melvimex.Communication.Api.Base.ValidatorString SubscriptionId_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
-            maxLength: 255,
-            minLength: 1,
-            regexPattern: null,
-            required: true);
+            255,
+            1,
+            null,
+            true
+            );
 
 #pragma warning restore 1591
     }

@@ -35,17 +35,17 @@ public bool Validate()
 			&& Roles_Validator.Validate(this.Roles);
 }
 
-public static ValidatorString Id_Validator = new ValidatorString(maxLength: null, minLength: null, pattern: null, required: true);
+public static ValidatorString Id_Validator = new ValidatorString(null, null, null, true);
 /// <summary>
 /// Name must be 1 to 255 characters long.
 /// </summary>
-public static ValidatorString Name_Validator = new ValidatorString(maxLength: 255, minLength: 1, pattern: null, required: true);
+public static ValidatorString Name_Validator = new ValidatorString(255, 1, null, true);
 /// <summary>
 /// Optional. When present, it must be 1 to 2550 characters long.
 /// </summary>
-public static ValidatorString Description_Validator = new ValidatorString(maxLength: 2550, minLength: 1, pattern: null, required: false);
-public static ValidatorString AdditionalInfo_Validator = new ValidatorString(maxLength: 2550, minLength: 1, pattern: null, required: false);
-public static ValidatorArray Roles_Validator = new ValidatorArray(maxItems: null, minItems: null, uniqueItems: false, required: true);
+public static ValidatorString Description_Validator = new ValidatorString(2550, 1, null, false);
+public static ValidatorString AdditionalInfo_Validator = new ValidatorString(2550, 1, null, false);
+public static ValidatorArray Roles_Validator = new ValidatorArray(null, null, false, true);
 
   }
 } 

@@ -12,14 +12,14 @@ namespace Melvimex.Communication.Api.Resources.Specials.SpecialByUuid.UserInform
         [JsonProperty("userInformation")]
         public MessageDefinition UserInformation { get; set; }
         
-        public static ValidatorBase UserInformation_Validator = new ValidatorBase(isRequired: true);
+        public static ValidatorBase UserInformation_Validator = new ValidatorBase(true);
         ///<summary>
         ///Message data containing values needed for the flowInitiation.
         ///</summary>
         [JsonProperty("userInformationData")]
         public EntityMessageResponse UserInformationData { get; set; }
         
-        public static ValidatorBase UserInformationData_Validator = new ValidatorBase(isRequired: true);
+        public static ValidatorBase UserInformationData_Validator = new ValidatorBase(true);
         
         public bool Validate()
         {

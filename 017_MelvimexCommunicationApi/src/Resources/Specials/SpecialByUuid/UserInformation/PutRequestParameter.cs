@@ -15,17 +15,19 @@ namespace Melvimex.Communication.Api.Resources.Specials.SpecialByUuid.UserInform
         /// <summary>
         /// Required, but it has no length or pattern limits.
         /// </summary>
-        public static ValidatorString MessageDefinition_Validator = new ValidatorString(maxLength: null,
-	                                                                                minLength: null,
-	                                                                                pattern: null,
-	                                                                                isRequired: true);
+        public static ValidatorString MessageDefinition_Validator = new ValidatorString(
+	                                                                                null,
+	                                                                                null,
+	                                                                                null,
+	                                                                                true
+	                                                                                );
         ///<summary>
         ///Values and/or additional info for the definition to be used in the user information message
         ///</summary>
         [JsonProperty("data")]
         public EntityMessageData Data { get; set; }
         
-        public static ValidatorBase Data_Validator = new ValidatorBase(isRequired: true);
+        public static ValidatorBase Data_Validator = new ValidatorBase(true);
         
         public bool Validate()
         {

@@ -15,10 +15,12 @@ namespace Melvimex.Communication.Api.Resources.Sso.Saml.AdoptSamlKey
 		/// Max 255 characters, and a local@domain shape with at least one dot in the domain; a null
 		/// value fails.
 		/// </summary>
-		public static ValidatorString Email_Validator = new ValidatorString(maxLength: 255,
-			                                                                      minLength: null,
-			                                                                      pattern: @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$",
-			                                                                      isRequired: true);
+		public static ValidatorString Email_Validator = new ValidatorString(
+			                                                                      255,
+			                                                                      null,
+			                                                                      @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$",
+			                                                                      true
+			                                                                      );
 		
 		public bool Validate()
 		{

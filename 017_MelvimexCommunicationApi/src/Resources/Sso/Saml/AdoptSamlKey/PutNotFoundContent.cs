@@ -14,10 +14,12 @@ namespace Melvimex.Communication.Api.Resources.Sso.Saml.AdoptSamlKey
 		/// <summary>
 		/// Same rule as on the conflict body: required, max 255 characters, local@domain.
 		/// </summary>
-		public static ValidatorString Email_Validator = new ValidatorString(maxLength: 255,
-			                                                                      minLength: null,
-			                                                                      pattern: @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$",
-			                                                                      isRequired: true);
+		public static ValidatorString Email_Validator = new ValidatorString(
+			                                                                      255,
+			                                                                      null,
+			                                                                      @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$",
+			                                                                      true
+			                                                                      );
 		
 		public bool Validate()
 		{

@@ -14,10 +14,12 @@ namespace Melvimex.Communication.Api.Resources.Sso.Saml.AdoptSamlKey
 		/// <summary>
 		/// 1 to 72 characters when present; a null password is left out of the JSON.
 		/// </summary>
-		public static ValidatorString Password_Validator = new ValidatorString(maxLength: 72,
-			                                                                      minLength: 1,
-			                                                                      pattern: null,
-			                                                                      isRequired: false);
+		public static ValidatorString Password_Validator = new ValidatorString(
+			                                                                      72,
+			                                                                      1,
+			                                                                      null,
+			                                                                      false
+			                                                                      );
 		///<summary>
 		///SAML Response
 		///</summary>
@@ -28,10 +30,12 @@ namespace Melvimex.Communication.Api.Resources.Sso.Saml.AdoptSamlKey
 		/// Accepts either three dot-separated base64url parts starting with eyJ, or Z followed by
 		/// three dot-separated numbers and a token.
 		/// </summary>
-		public static ValidatorString SamlResponseJwt_Validator = new ValidatorString(maxLength: null,
-			                                                                      minLength: null,
-			                                                                      pattern: @"^eyJ[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+$|^Z\d+\.\d+\.\d+\.[A-Za-z0-9-_+/]+$",
-			                                                                      isRequired: true);
+		public static ValidatorString SamlResponseJwt_Validator = new ValidatorString(
+			                                                                      null,
+			                                                                      null,
+			                                                                      @"^eyJ[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+\.[A-Za-z0-9-_+]+$|^Z\d+\.\d+\.\d+\.[A-Za-z0-9-_+/]+$",
+			                                                                      true
+			                                                                      );
 		
 		/// <summary>
 		/// Only the JWT is checked here; the password rule is not applied.

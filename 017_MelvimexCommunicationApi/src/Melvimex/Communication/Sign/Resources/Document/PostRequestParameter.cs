@@ -1,6 +1,7 @@
 namespace Melvimex.Communication.Sign.Resources.Document;
 
 using Api.Base;
+using System.IO;
 using Newtonsoft.Json;
 
 /// <summary>

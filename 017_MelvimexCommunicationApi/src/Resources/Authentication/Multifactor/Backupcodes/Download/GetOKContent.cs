@@ -22,10 +22,10 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Backup
 		/// The token is required, but it has no length or format limits.
 		/// </summary>
 		public static ValidatorString Token_Validator = new ValidatorString(
-            MaxLength: null,
-            MinLength: null,
-            Pattern: null,
-            Required: true
+            null,
+            null,
+            null,
+            true
 			);
 
 

@@ -24,7 +24,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Setup.
 		/// Only presence is checked for the setup type; any value the tolerant converter produces
 		/// passes.
 		/// </summary>
-		public static ValidatorBase OtpType_Validator = new ValidatorBase(Required: true);
+		public static ValidatorBase OtpType_Validator = new ValidatorBase(true);
 
 		/// <summary>
 		/// Current status of the setup
@@ -37,7 +37,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Setup.
 		/// Only presence is checked for the status; the converter reads unknown status strings
 		/// without throwing.
 		/// </summary>
-		public static ValidatorBase Status_Validator = new ValidatorBase(Required: true);
+		public static ValidatorBase Status_Validator = new ValidatorBase(true);
 
 		/// <returns>
 		/// device identification
@@ -46,7 +46,10 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Setup.
         // Generation Path: #/paths/OnetimepasswordResourceType_Post/OK/Content/id
 		public string Id { get; set; }
 		public static ValidatorString Id_Validator = new ValidatorString(
-            Required: true
+            null,
+            null,
+            null,
+            true
 			);
 
 		/// <returns>
@@ -60,7 +63,10 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Setup.
 		/// unpadded input.
 		/// </summary>
 		public static ValidatorString Secret_Validator = new ValidatorString(
-            Required: true
+            null,
+            null,
+            null,
+            true
 			);
 
 		/// <summary>
@@ -73,10 +79,12 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Setup.
 		/// No bounds are set, so this validator accepts any period, and Validate never calls it.
 		/// </summary>
 		public static ValidatorNumber Period_Validator = new ValidatorNumber(
-            Min: null,
-            Max: null,
-            MinExclusive: false,
-            MultipleOf: null
+            null,
+            null,
+            false,
+            null,
+            false,
+            false
 			);
 
 		/// <summary>
@@ -89,10 +97,12 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Setup.
 		/// No bounds are set on the code length, and Validate never calls this validator.
 		/// </summary>
 		public static ValidatorNumber Digits_Validator = new ValidatorNumber(
-            Min: null,
-            Max: null,
-            MinExclusive: false,
-            MultipleOf: null
+            null,
+            null,
+            false,
+            null,
+            false,
+            false
 			);
 
 		/// <summary>
@@ -102,10 +112,12 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Setup.
         // Generation Path: #/paths/OnetimepasswordResourceType_Post/OK/Content/counter
 		public long? Counter { get; set; }
 		public static ValidatorNumber Counter_Validator = new ValidatorNumber(
-            Min: null,
-            Max: null,
-            MinExclusive: false,
-            MultipleOf: null
+            null,
+            null,
+            false,
+            null,
+            false,
+            false
 			);
 
 		/// <returns>
@@ -115,7 +127,10 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Setup.
         // Generation Path: #/paths/OnetimepasswordResourceType_Post/OK/Content/account
 		public string Account { get; set; }
 		public static ValidatorString Account_Validator = new ValidatorString(
-            Required: true
+            null,
+            null,
+            null,
+            true
 			);
 
 		/// <summary>
@@ -129,10 +144,10 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Setup.
 		/// '=' signs; an empty string matches the pattern.
 		/// </summary>
 		public static ValidatorString Qrcode_Validator = new ValidatorString(
-            MaxLength: 1000000,
-            MinLength: 0,
-            Pattern: "^[a-zA-Z0-9+/]*=?=?$",
-            Required: true
+            1000000,
+            0,
+            "^[a-zA-Z0-9+/]*=?=?$",
+            true
 			);
 
 

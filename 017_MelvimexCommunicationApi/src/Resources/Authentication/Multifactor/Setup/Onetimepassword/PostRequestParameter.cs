@@ -23,7 +23,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Setup.
 		/// <summary>
 		/// This is the only rule Validate applies to this request.
 		/// </summary>
-		public static ValidatorBase OtpType_Validator = new ValidatorBase(Required: true);
+		public static ValidatorBase OtpType_Validator = new ValidatorBase(true);
 
 		/// <summary>
 		/// Verification token of currently active authentication factor
@@ -37,8 +37,10 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Setup.
 		/// call this validator, so a token that breaks the pattern still gets sent.
 		/// </summary>
 		public static ValidatorString Token_Validator = new ValidatorString(
-            Pattern: "^eyJ[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+$|^Z\\d+\\.\\d+\\.\\d+\\.[A-Za-z0-9-_+/]+$",
-            Required: false
+            null,
+            null,
+            "^eyJ[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+$|^Z\\d+\\.\\d+\\.\\d+\\.[A-Za-z0-9-_+/]+$",
+            false
 			);
 
 

@@ -23,7 +23,7 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Setup.
 		/// <summary>
 		/// Only presence is checked for the setup type.
 		/// </summary>
-		public static ValidatorBase OtpType_Validator = new ValidatorBase(Required: true);
+		public static ValidatorBase OtpType_Validator = new ValidatorBase(true);
 
 		/// <returns>
 		/// code returned by etc. Google Authenticator to prove setup success.
@@ -36,7 +36,10 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Setup.
 		/// passes.
 		/// </summary>
 		public static ValidatorString Authcode_Validator = new ValidatorString(
-            Required: true
+            null,
+            null,
+            null,
+            true
 			);
 
 		/// <summary>
@@ -49,8 +52,10 @@ namespace Melvimex.Communication.Api.Resources.Authentication.Multifactor.Setup.
 		/// The token pattern is not enforced, because Validate leaves Token out.
 		/// </summary>
 		public static ValidatorString Token_Validator = new ValidatorString(
-            Pattern: "^eyJ[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+$|^Z\\d+\\.\\d+\\.\\d+\\.[A-Za-z0-9-_+/]+$",
-            Required: false
+            null,
+            null,
+            "^eyJ[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+$|^Z\\d+\\.\\d+\\.\\d+\\.[A-Za-z0-9-_+/]+$",
+            false
 			);
 
 

@@ -10,9 +10,10 @@ namespace Melvimex.Communication.Api.Resources.ConnectedServices.Organization.Me
         /// Only presence is required; no length limits apply.
         /// </summary>
         public static Melvimex.Communication.Api.Base.ValidatorString AgbCode_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
-            minLength: null,
-            maxLength: null,
-            isRequired: true
+            null,
+            null,
+            null,
+            true
         );
         [Newtonsoft.Json.JsonProperty("agbCode")]
         public string AgbCode { get; set; }
@@ -22,29 +23,31 @@ namespace Melvimex.Communication.Api.Resources.ConnectedServices.Organization.Me
         /// absent from false.
         /// </summary>
         public static Melvimex.Communication.Api.Base.ValidatorBase AutoUse_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(
-            isRequired: true
+            true
         );
         [Newtonsoft.Json.JsonProperty("autoUse")]
         public bool AutoUse { get; set; }
 		
         public static Melvimex.Communication.Api.Base.ValidatorString DisplayName_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
-            minLength: null,
-            maxLength: null,
-            isRequired: true
+            null,
+            null,
+            null,
+            true
         );
         [Newtonsoft.Json.JsonProperty("displayName")]
         public string DisplayName { get; set; }
 		
         public static Melvimex.Communication.Api.Base.ValidatorBase Enabled_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(
-            isRequired: true
+            true
         );
         [Newtonsoft.Json.JsonProperty("enabled")]
         public bool Enabled { get; set; }
 		
         public static Melvimex.Communication.Api.Base.ValidatorString Id_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
-            minLength: null,
-            maxLength: null,
-            isRequired: true
+            null,
+            null,
+            null,
+            true
         );
         [Newtonsoft.Json.JsonProperty("id")]
         public string Id { get; set; }
@@ -54,10 +57,10 @@ namespace Melvimex.Communication.Api.Resources.ConnectedServices.Organization.Me
         /// needs at least one dot, and \p{L} admits non-ASCII letters.
         /// </summary>
         public static Melvimex.Communication.Api.Base.ValidatorString ZorgmailMailbox_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
-            minLength: null,
-            maxLength: 255,
-            isRequired: true,
-            pattern: @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$"
+            255,
+            null,
+            @"^([\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+(\.[\p{L}0-9!#$%&'*+\-/=?^_`{|}~]+)*)@([\p{L}0-9-]+\.)+[\p{L}0-9-]+$",
+            true
         );
         [Newtonsoft.Json.JsonProperty("zorgmailMailbox")]
         public string ZorgmailMailbox { get; set; }

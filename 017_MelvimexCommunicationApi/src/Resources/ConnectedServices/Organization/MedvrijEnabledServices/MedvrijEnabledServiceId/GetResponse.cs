@@ -1,3 +1,5 @@
+using System.Net.Http;
+
 namespace Melvimex.Communication.Api.Resources.ConnectedServices.Organization.MedvrijEnabledServices.MedvrijEnabledServiceId
 {
 	/// <summary>

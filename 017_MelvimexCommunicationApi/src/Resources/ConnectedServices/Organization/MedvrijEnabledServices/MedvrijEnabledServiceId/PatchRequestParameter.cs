@@ -6,9 +6,10 @@ namespace Melvimex.Communication.Api.Resources.ConnectedServices.Organization.Me
     public class PatchRequestParameter
     {
         public static Melvimex.Communication.Api.Base.ValidatorString AgbCode_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
-            minLength: null,
-            maxLength: null,
-            isRequired: false
+            null,
+            null,
+            null,
+            false
         );
         /// <summary>
         /// With the null omitted, clearing a value to null cannot be expressed; only new values can
@@ -18,15 +19,16 @@ namespace Melvimex.Communication.Api.Resources.ConnectedServices.Organization.Me
         public string AgbCode { get; set; }
 		
         public static Melvimex.Communication.Api.Base.ValidatorBase AutoUse_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(
-            isRequired: false
+            false
         );
         [Newtonsoft.Json.JsonProperty("autoUse",NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
         public bool? AutoUse { get; set; }
 		
         public static Melvimex.Communication.Api.Base.ValidatorString DisplayName_Validator = new Melvimex.Communication.Api.Base.ValidatorString(
-            minLength: null,
-            maxLength: null,
-            isRequired: false
+            null,
+            null,
+            null,
+            false
         );
         [Newtonsoft.Json.JsonProperty("displayName",NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
         public string DisplayName { get; set; }

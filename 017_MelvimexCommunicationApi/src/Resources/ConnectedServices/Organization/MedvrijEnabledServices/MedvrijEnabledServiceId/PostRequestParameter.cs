@@ -6,7 +6,7 @@ namespace Melvimex.Communication.Api.Resources.ConnectedServices.Organization.Me
     public class PostRequestParameter
     {
         public static Melvimex.Communication.Api.Base.ValidatorBase Enabled_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(
-            isRequired: true
+            true
         );
         /// <summary>
         /// A non-nullable bool is always serialized; the default false is sent if it is never set.

@@ -11,9 +11,9 @@ namespace Melvimex.Communication.Api.Resources.Conversations.ConversationByUuid.
 {
     public partial class FinalizeResourceType
     {
-        private readonly Melvimex.Communication.ApiClient proxy;
+        private readonly Melvimex.Communication.Api.ApiClient proxy;
 
-        internal FinalizeResourceType(Melvimex.Communication.ApiClient proxy)
+        internal FinalizeResourceType(Melvimex.Communication.Api.ApiClient proxy)
         {
             this.proxy = proxy;
         }

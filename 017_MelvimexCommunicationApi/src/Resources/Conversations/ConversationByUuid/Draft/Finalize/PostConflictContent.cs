@@ -18,8 +18,8 @@ namespace Melvimex.Communication.Api.Resources.Conversations.ConversationByUuid.
 
 
         public static Melvimex.Communication.Api.Base.ValidatorBase ValidDraft_Validator = new Melvimex.Communication.Api.Base.ValidatorBase(true);
-        public static Melvimex.Communication.Api.Base.ValidatorArray Violations_Validator = new Melvimex.Communication.Api.Base.ValidatorArray();
-        public static Melvimex.Communication.Api.Base.ValidatorArray Classifications_Validator = new Melvimex.Communication.Api.Base.ValidatorArray();
+        public static Melvimex.Communication.Api.Base.ValidatorArray Violations_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(null, null, false, false);
+        public static Melvimex.Communication.Api.Base.ValidatorArray Classifications_Validator = new Melvimex.Communication.Api.Base.ValidatorArray(null, null, false, false);
 
         /// <summary>
         /// Only ValidDraft is checked; the Violations and Classifications validators are not

@@ -21,9 +21,9 @@ namespace Melvimex.Communication.Api.Resources.Conversations.ConversationByUuid.
         [JsonProperty("classifications" , NullValueHandling = NullValueHandling.Ignore)]
         
         public System.Collections.Generic.ICollection<Melvimex.Communication.Api.Models.EntitySystemClassification> Classifications {get;set;} 
-        public static ValidatorBase ValidDraft_Validator = new ValidatorBase(allowNull : true);
-        public static ValidatorArray Violations_Validator = new ValidatorArray(minLength : null, maxLength : null, allowDuplicates : false, allowNull : false);
-        public static ValidatorArray Classifications_Validator = new ValidatorArray(minLength : null, maxLength : null, allowDuplicates : false, allowNull : false);
+        public static ValidatorBase ValidDraft_Validator = new ValidatorBase(false);
+        public static ValidatorArray Violations_Validator = new ValidatorArray(null, null, true, true);
+        public static ValidatorArray Classifications_Validator = new ValidatorArray(null, null, true, true);
 
         /// <summary>
         /// Only ValidDraft is checked despite the collection validators.

@@ -44,7 +44,7 @@ namespace Melvimex.Communication.Api.Resources.Conversations.ConversationByUuid.
         /// <summary>
         /// Null metadata passes validation.
         /// </summary>
-        public static ValidatorBase Metadata_Validator = new ValidatorBase(allowNull : true);
+        public static ValidatorBase Metadata_Validator = new ValidatorBase(false);
 
         public bool Validate()
         {

@@ -43,12 +43,12 @@ namespace Melvimex.Communication.Api.Resources.Conversations.ConversationByUuid.
                 _additionalProperties = AdditionalProperties.ToDictionary(kv => kv.Key, kv => kv.Value);
             }
         }
-        public static ValidatorBase Draft_Validator = new ValidatorBase(allowNull : true);
+        public static ValidatorBase Draft_Validator = new ValidatorBase(false);
         /// <summary>
         /// Only this validator carries a pattern, but Validate never calls it, so the grant token
         /// is not checked before sending.
         /// </summary>
-        public static ValidatorString DownloadGrantToken_Validator = new ValidatorString(minLength:null, maxLength:null, pattern:"^eyJ[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+$|^Z\\d+\\.\\d+\\.\\d+\\.[A-Za-z0-9-_+/]+$", allowNull:false);
+        public static ValidatorString DownloadGrantToken_Validator = new ValidatorString(null, null, "^eyJ[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+$|^Z\\d+\\.\\d+\\.\\d+\\.[A-Za-z0-9-_+/]+$", true);
 
         public bool Validate()
         {

@@ -6,6 +6,7 @@ namespace Melvimex.Communication.Api.Resources.Conversations.ConversationByUuid.
     using System;
     using System.Collections.Generic;
     using System.Net;
+    using System.Net.Http;
     using Melvimex.Communication.Api.Base;
     using Melvimex.Communication.Api.Models;
 

@@ -22,8 +22,8 @@ namespace Melvimex.Communication.Api.Resources.Conversations.ConversationByUuid.
         [JsonProperty("classifications", NullValueHandling = NullValueHandling.Ignore)]
         public ICollection<EntitySystemClassification> Classifications { get; set; }
         public static ValidatorBase ValidDraft_Validator = new ValidatorBase(true);
-        public static ValidatorArray Violations_Validator = new ValidatorArray();
-        public static ValidatorArray Classifications_Validator = new ValidatorArray();
+        public static ValidatorArray Violations_Validator = new ValidatorArray(null, null, false, false);
+        public static ValidatorArray Classifications_Validator = new ValidatorArray(null, null, false, false);
         
         /// <summary>
         /// Only validDraft is checked; missing lists stay null.

@@ -3,6 +3,7 @@ namespace Melvimex.Communication.Api.Resources.Conversations.ConversationByUuid.
     #region Imports
 
     using System.Net;
+    using System.Net.Http;
     using Newtonsoft.Json;
     using Melvimex.Communication.Api.Base;
     using Melvimex.Communication.Api.Models;

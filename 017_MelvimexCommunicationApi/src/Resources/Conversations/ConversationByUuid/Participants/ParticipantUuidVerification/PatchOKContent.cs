@@ -35,9 +35,9 @@ namespace Melvimex.Communication.Api.Resources.Conversations.ConversationByUuid.
         /// </summary>
         public static ValidatorBase AccessRightType_Validator = new ValidatorBase(true);
         public static ValidatorBase CanChangeAccessRight_Validator = new ValidatorBase(true);
-        public static ValidatorString ChallengeInformation_Validator = new ValidatorString();
+        public static ValidatorString ChallengeInformation_Validator = new ValidatorString(null, null, null, false);
         public static ValidatorBase VerificationProblem_Validator = new ValidatorBase(true);
-        public static ValidatorBase VerificationMethod_Validator = new ValidatorBase();
+        public static ValidatorBase VerificationMethod_Validator = new ValidatorBase(false);
         
         public bool Validate()
         {

@@ -13,12 +13,12 @@ public class GetOKContent : ResponseContent {
 	[JsonProperty("target")]
 	[JsonConverter(typeof(TolerantStringEnumConverter))]
 	public ESmartGatewaySecuredSendingNotificationEnum Target { get; set; }
-	public static ValidatorBase Target_Validator = new ValidatorBase(required : true);
+	public static ValidatorBase Target_Validator = new ValidatorBase(true);
 
 	[JsonProperty("overrule")]
 	[JsonConverter(typeof(TolerantStringEnumConverter))]
 	public ESmartGatewaySecuredSendingNotificationEnum Overrule { get; set; }
-	public static ValidatorBase Overrule_Validator = new ValidatorBase(required : true);
+	public static ValidatorBase Overrule_Validator = new ValidatorBase(true);
 
 	/// <summary>
 	/// Both fields must pass; the second check is skipped if the first fails.

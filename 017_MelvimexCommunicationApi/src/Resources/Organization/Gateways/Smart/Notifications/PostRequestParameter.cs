@@ -10,12 +10,12 @@ public class PostRequestParameter {
 	[JsonProperty("target")]
 	[JsonConverter(typeof(TolerantStringEnumConverter))]
 	public ESmartGatewaySecuredSendingNotificationEnum Target { get; set; }
-	public static ValidatorBase Target_Validator = new ValidatorBase(required : true);
+	public static ValidatorBase Target_Validator = new ValidatorBase(true);
 
 	[JsonProperty("overrule")]
 	[JsonConverter(typeof(TolerantStringEnumConverter))]
 	public ESmartGatewaySecuredSendingNotificationEnum Overrule { get; set; }
-	public static ValidatorBase Overrule_Validator = new ValidatorBase(required : true);
+	public static ValidatorBase Overrule_Validator = new ValidatorBase(true);
 
 	/// <summary>
 	/// Both fields must pass, checked in order, with the second skipped on failure.

@@ -20,7 +20,7 @@ public bool Validate()
 			return Users_Validator.Validate(this.Users);
 }
 
-public static ValidatorArray Users_Validator = new ValidatorArray(maxItems: null, minItems: null, uniqueItems: false, required: true);
+public static ValidatorArray Users_Validator = new ValidatorArray(null, null, false, true);
 
   }
 } 

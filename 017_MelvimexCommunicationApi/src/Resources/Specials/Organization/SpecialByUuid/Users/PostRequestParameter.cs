@@ -34,13 +34,13 @@ public bool Validate()
 /// At most 255 characters, with a local part, '@', and a domain of at least two labels. Letters may
 /// come from any script.
 /// </summary>
-public static ValidatorString Email_Validator = new ValidatorString(maxLength: 255, minLength: null, pattern: "^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$", required: true);
-public static ValidatorString Name_Validator = new ValidatorString(maxLength: 255, minLength: 1, pattern: null, required: false);
+public static ValidatorString Email_Validator = new ValidatorString(255, null, "^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$", true);
+public static ValidatorString Name_Validator = new ValidatorString(255, 1, null, false);
 /// <summary>
 /// Optional message, up to 1024 characters. An empty string is allowed.
 /// </summary>
-public static ValidatorString Message_Validator = new ValidatorString(maxLength: 1024, minLength: null, pattern: null, required: false);
-public static ValidatorString Role_Validator = new ValidatorString(maxLength: null, minLength: null, pattern: null, required: true);
+public static ValidatorString Message_Validator = new ValidatorString(1024, null, null, false);
+public static ValidatorString Role_Validator = new ValidatorString(null, null, null, true);
 
   }
 } 

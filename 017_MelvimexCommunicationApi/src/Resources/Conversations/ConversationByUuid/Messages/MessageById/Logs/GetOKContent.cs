@@ -34,12 +34,12 @@ namespace Melvimex.Communication.Api.Resources.Conversations.ConversationByUuid.
 		}
 
 		#region static validators
-		public static ValidatorBase RequestData_Validator = new ValidatorBase(isRequired: true);
-		    public static ValidatorBase MessageDetails_Validator = new ValidatorBase(isRequired: true);
+		public static ValidatorBase RequestData_Validator = new ValidatorBase(true);
+		    public static ValidatorBase MessageDetails_Validator = new ValidatorBase(true);
 		    /// <summary>
 		    /// The list must be present, but it may be empty.
 		    /// </summary>
-		    public static ValidatorArray EventList_Validator = new ValidatorArray(maxItems: null, minItems: null, unique: false, isRequired: true);
+		    public static ValidatorArray EventList_Validator = new ValidatorArray(null, null, false, true);
 		    #endregion
     }
 } // end namespace

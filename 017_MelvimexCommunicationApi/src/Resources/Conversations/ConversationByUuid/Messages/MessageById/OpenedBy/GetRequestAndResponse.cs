@@ -71,12 +71,12 @@ namespace Melvimex.Communication.Api.Resources.Conversations.ConversationByUuid.
 		/// <summary>
 		/// The BCC list is optional, and its validator is not part of Validate.
 		/// </summary>
-		public static ValidatorArray BccRecipients_Validator = new ValidatorArray(null, null, isUniqueItems: false, isRequired: false);
-		public static ValidatorArray OpenedBy_Validator = new ValidatorArray(null, null, isUniqueItems: false, isRequired: true);
-		public static ValidatorArray QuotedBy_Validator = new ValidatorArray(null, null, isUniqueItems: false, isRequired: true);
-		public static ValidatorArray NotYetOpenedBy_Validator = new ValidatorArray(null, null, isUniqueItems: false, isRequired: true);
-		public static ValidatorArray HardBouncedBy_Validator = new ValidatorArray(null, null, isUniqueItems: false, isRequired: true);
-		public static ValidatorArray SoftBouncedBy_Validator = new ValidatorArray(null, null, isUniqueItems: false, isRequired: true);
+		public static ValidatorArray BccRecipients_Validator = new ValidatorArray(null, null, false, false);
+		public static ValidatorArray OpenedBy_Validator = new ValidatorArray(null, null, false, true);
+		public static ValidatorArray QuotedBy_Validator = new ValidatorArray(null, null, false, true);
+		public static ValidatorArray NotYetOpenedBy_Validator = new ValidatorArray(null, null, false, true);
+		public static ValidatorArray HardBouncedBy_Validator = new ValidatorArray(null, null, false, true);
+		public static ValidatorArray SoftBouncedBy_Validator = new ValidatorArray(null, null, false, true);
 
 
         /// <summary>

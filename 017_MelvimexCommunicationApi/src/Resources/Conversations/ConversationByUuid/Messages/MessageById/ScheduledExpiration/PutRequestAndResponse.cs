@@ -32,13 +32,13 @@ namespace Melvimex.Communication.Api.Resources.Conversations.ConversationByUuid.
         [JsonProperty("expiresIn", NullValueHandling = NullValueHandling.Include)]
         public string ExpiresIn { get; set; }
         
-        public static ValidatorBase Action_Validator = new ValidatorBase(isRequired: true);
-        public static ValidatorBase ExpiresAt_Validator = new ValidatorBase(isRequired: false);
+        public static ValidatorBase Action_Validator = new ValidatorBase(true);
+        public static ValidatorBase ExpiresAt_Validator = new ValidatorBase(false);
         /// <summary>
         /// The pattern needs at least one component after "P", and a "T" must be followed by a
         /// digit; a lone "P" or "PT" fails.
         /// </summary>
-        public static ValidatorString ExpiresIn_Validator = new ValidatorString(null, null, regularExpression: "^P(?!$)(-?(\\d+[,.])?\\d+Y)?(-?(\\d+[,.])?\\d+M)?(-?(\\d+[,.])?\\d+W)?(-?(\\d+[,.])?\\d+D)?(T(?=\\d)(-?(\\d+[,.])?\\d+H)?(-?(\\d+[,.])?\\d+M)?(-?(\\d+[,.])?\\d+S)?)?$", isRequired: false);
+        public static ValidatorString ExpiresIn_Validator = new ValidatorString(null, null, "^P(?!$)(-?(\\d+[,.])?\\d+Y)?(-?(\\d+[,.])?\\d+M)?(-?(\\d+[,.])?\\d+W)?(-?(\\d+[,.])?\\d+D)?(T(?=\\d)(-?(\\d+[,.])?\\d+H)?(-?(\\d+[,.])?\\d+M)?(-?(\\d+[,.])?\\d+S)?)?$", false);
 
 
         /// <summary>

@@ -36,14 +36,14 @@ public bool Validate()
 			&& Status_Validator.Validate(this.Status);
 }
 
-public static ValidatorString Id_Validator = new ValidatorString(maxLength: null, minLength: null, pattern: null, required: true);
-public static ValidatorString Email_Validator = new ValidatorString(maxLength: 255, minLength: null, pattern: "^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$", required: true);
+public static ValidatorString Id_Validator = new ValidatorString(null, null, null, true);
+public static ValidatorString Email_Validator = new ValidatorString(255, null, "^([\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+(\\.[\\p{L}0-9!#$%&'*+\\-/=?^_`{|}~]+)*)@([\\p{L}0-9-]+\\.)+[\\p{L}0-9-]+$", true);
 /// <summary>
 /// Name is required here, with a length of 1 to 255 characters.
 /// </summary>
-public static ValidatorString Name_Validator = new ValidatorString(maxLength: 255, minLength: 1, pattern: null, required: true);
-public static ValidatorBase Role_Validator = new ValidatorBase(required: true);
-public static ValidatorBase Status_Validator = new ValidatorBase(required: true);
+public static ValidatorString Name_Validator = new ValidatorString(255, 1, null, true);
+public static ValidatorBase Role_Validator = new ValidatorBase(true);
+public static ValidatorBase Status_Validator = new ValidatorBase(true);
 
   }
 } 

@@ -33,13 +33,13 @@ public bool Validate()
 			&& Role_Validator.Validate(this.Role);
 }
 
-public static ValidatorString Name_Validator = new ValidatorString(maxLength: 255, minLength: 1, pattern: null, required: false);
+public static ValidatorString Name_Validator = new ValidatorString(255, 1, null, false);
 /// <summary>
 /// Optional, up to 1024 characters.
 /// </summary>
-public static ValidatorString Message_Validator = new ValidatorString(maxLength: 1024, minLength: null, pattern: null, required: false);
-public static ValidatorBase ResendInvite_Validator = new ValidatorBase(required: true);
-public static ValidatorString Role_Validator = new ValidatorString(maxLength: null, minLength: null, pattern: null, required: true);
+public static ValidatorString Message_Validator = new ValidatorString(1024, null, null, false);
+public static ValidatorBase ResendInvite_Validator = new ValidatorBase(true);
+public static ValidatorString Role_Validator = new ValidatorString(null, null, null, true);
 
   }
 } 

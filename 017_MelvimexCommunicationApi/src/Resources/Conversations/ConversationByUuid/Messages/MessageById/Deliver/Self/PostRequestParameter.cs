@@ -50,7 +50,7 @@ namespace Melvimex.Communication.Api.Resources.Conversations.ConversationByUuid.
         /// <summary>
         /// Null is allowed for SecurityLevel.
         /// </summary>
-        public static ValidatorBase SecurityLevel_Validator = new ValidatorBase(allowNull : true);
+        public static ValidatorBase SecurityLevel_Validator = new ValidatorBase(false);
 
         public bool Validate()
         {

@@ -48,7 +48,7 @@ namespace Melvimex.Communication.Api.Resources.Conversations.ConversationByUuid.
         /// <summary>
         /// No length or pattern limits and null allowed, so any Uuid passes.
         /// </summary>
-        public static ValidatorString Uuid_Validator = new ValidatorString(minLength:null, maxLength:null, pattern:null, allowNull:true);
+        public static ValidatorString Uuid_Validator = new ValidatorString(null, null, null, false);
 
         public bool Validate()
         {

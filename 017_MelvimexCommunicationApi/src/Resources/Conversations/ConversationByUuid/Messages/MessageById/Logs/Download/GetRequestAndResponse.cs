@@ -54,8 +54,8 @@ namespace Melvimex.Communication.Api.Resources.Conversations.ConversationByUuid.
 		/// Accepts one of two shapes: three dot-separated segments starting "eyJ", or "Z" with
 		/// three numeric parts and a final segment.
 		/// </summary>
-		public static ValidatorString Token_Validator = new ValidatorString(null, null, regularExpression: "^eyJ[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+$|^Z\\d+\\.\\d+\\.\\d+\\.[A-Za-z0-9-_+/]+$", isRequired: true);
-		public static ValidatorBase ExpirationTime_Validator = new ValidatorBase(isRequired: true);
+		public static ValidatorString Token_Validator = new ValidatorString(null, null, "^eyJ[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+\\.[A-Za-z0-9-_+]+$|^Z\\d+\\.\\d+\\.\\d+\\.[A-Za-z0-9-_+/]+$", true);
+		public static ValidatorBase ExpirationTime_Validator = new ValidatorBase(true);
 
 
         /// <summary>

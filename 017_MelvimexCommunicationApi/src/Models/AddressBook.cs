@@ -1,0 +1,9 @@
+namespace Melvimex.Communication.Api.Models
+{
+    /// <summary>
+    /// An address book.
+    /// </summary>
+    public class AddressBook
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Melvimex.Communication.Api.Models
+{
+    /// <summary>
+    /// Sending statistics of one sender.
+    /// </summary>
+    public class EntitySenderStatistic
+    {
+    }
+}

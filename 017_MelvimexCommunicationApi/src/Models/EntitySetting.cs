@@ -1,0 +1,9 @@
+namespace Melvimex.Communication.Api.Models
+{
+    /// <summary>
+    /// One user or organization setting.
+    /// </summary>
+    public class EntitySetting
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Melvimex.Communication.Api.Models
+{
+    /// <summary>
+    /// SMTP relay credentials of the organization.
+    /// </summary>
+    public class EntitySmtpCredentials
+    {
+    }
+}

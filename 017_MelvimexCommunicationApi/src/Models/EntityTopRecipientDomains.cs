@@ -1,0 +1,9 @@
+namespace Melvimex.Communication.Api.Models
+{
+    /// <summary>
+    /// A recipient domain and how often it was sent to.
+    /// </summary>
+    public class EntityTopRecipientDomains
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Melvimex.Communication.Api.Models
+{
+    /// <summary>
+    /// A participant of a conversation.
+    /// </summary>
+    public class Participant
+    {
+    }
+}
