@@ -1,0 +1,151 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using Melvimex.Communication.Api;
+using Melvimex.Communication.Api.Models;
+using Melvimex.Communication.Api.Resources.Authentication.Login;
+using Xunit;
+
+namespace Melvimex.Tests.Api
+{
+	/// <summary>
+	/// Resource calls of the API client against a listener on localhost that plays the backend.
+	/// </summary>
+	public class ApiClientTests
+	{
+		private sealed class Backend : IDisposable
+		{
+			private readonly HttpListener _listener = new HttpListener();
+
+			public Backend()
+			{
+				var probe = new TcpListener(IPAddress.Loopback, 0);
+				probe.Start();
+				int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+				probe.Stop();
+				BaseAddress = new Uri($"http://localhost:{port}/api/");
+				_listener.Prefixes.Add(BaseAddress.ToString());
+				_listener.Start();
+			}
+
+			public Uri BaseAddress { get; }
+			public string Method { get; private set; }
+			public string Path { get; private set; }
+			public string Body { get; private set; }
+			public string Authorization { get; private set; }
+
+			/// <summary>Answers the next request with the given status and JSON body, and records the request.</summary>
+			public async Task Answer(HttpStatusCode status, string json)
+			{
+				var context = await _listener.GetContextAsync();
+				Method = context.Request.HttpMethod;
+				Path = context.Request.Url.AbsolutePath;
+				Authorization = context.Request.Headers["Authorization"];
+				using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+					Body = await reader.ReadToEndAsync();
+				var bytes = Encoding.UTF8.GetBytes(json);
+				context.Response.StatusCode = (int)status;
+				context.Response.ContentType = "application/json";
+				context.Response.ContentLength64 = bytes.Length;
+				await context.Response.OutputStream.WriteAsync(bytes, 0, bytes.Length);
+				context.Response.Close();
+			}
+
+			public void Dispose() => _listener.Close();
+		}
+
+		private static PostRequestParameter PasswordLogin() => new PostRequestParameter
+		{
+			GrantType = EGrantType.Password,
+			Username = "jane@example.com",
+			Password = "secret pw",
+			ClientId = "outlook",
+		};
+
+		[Fact]
+		public async Task LoginPostsTheFormAndReadsTheTokens()
+		{
+			using (var backend = new Backend())
+			using (var http = new HttpClient { BaseAddress = backend.BaseAddress })
+			{
+				var client = new ApiClient(http);
+				var answered = backend.Answer(HttpStatusCode.OK,
+					"{\"access_token\":\"eyJa.eyJb.sig\",\"refresh_token\":\"eyJc.eyJd.sig\",\"token_type\":\"bearer\",\"expires_in\":3600," +
+					"\"scope\":\"api\",\"accountId\":\"acc-1\",\"sessionId\":\"s-1\",\"username\":\"jane@example.com\"}");
+
+				var response = await client.Authentication.Login.Post(PasswordLogin());
+				await answered;
+
+				Assert.Equal("POST", backend.Method);
+				Assert.Equal("/api/authentication/login", backend.Path);
+				Assert.Equal("grant_type=password&username=jane%40example.com&password=secret+pw&client_id=outlook&melvimex_session_duration=0", backend.Body);
+				Assert.Null(backend.Authorization);
+				Assert.True(response.IsOK);
+				Assert.Equal("eyJa.eyJb.sig", response.ContentOK.AccessToken);
+				Assert.Equal(3600, response.ContentOK.ExpiresIn);
+				Assert.True(response.ContentOK.Validate());
+				Assert.Null(response.ContentBadRequest);
+			}
+		}
+
+		[Fact]
+		public async Task RefusedLoginComesBackAsTypedError()
+		{
+			using (var backend = new Backend())
+			using (var http = new HttpClient { BaseAddress = backend.BaseAddress })
+			{
+				var client = new ApiClient(http);
+				var answered = backend.Answer(HttpStatusCode.BadRequest,
+					"{\"error\":\"invalid_grant\",\"error_description\":\"Wrong password\"}");
+
+				var response = await client.Authentication.Login.Post(PasswordLogin());
+				await answered;
+
+				Assert.False(response.IsOK);
+				Assert.Null(response.ContentOK);
+				Assert.Equal(EOauthErrorEnum.InvalidGrant, response.ContentBadRequest.Error);
+				Assert.Equal("Wrong password", response.ContentBadRequest.ErrorDescription);
+			}
+		}
+
+		[Fact]
+		public void TokensThatBreakTheValidatorsAreRejected()
+		{
+			var content = new PostOKContent
+			{
+				AccessToken = "not-a-token", RefreshToken = "eyJc.eyJd.sig", TokenType = "bearer", ExpiresIn = 3600,
+				Scope = "api", AccountId = "acc-1", SessionId = "s-1", Username = "jane@example.com",
+			};
+			Assert.False(content.Validate());
+
+			content.AccessToken = "eyJa.eyJb.sig";
+			content.ExpiresIn = 0;
+			Assert.False(content.Validate());
+		}
+
+		[Fact]
+		public async Task SecuredCallsNeedATokenAndSendItAsBearer()
+		{
+			using (var backend = new Backend())
+			using (var http = new HttpClient { BaseAddress = backend.BaseAddress })
+			{
+				var client = new ApiClient(http);
+				await Assert.ThrowsAsync<InvalidOperationException>(() => client.Labels.Get("a b"));
+
+				client.OAuthAccessToken = "eyJa.eyJb.sig";
+				var answered = backend.Answer(HttpStatusCode.OK, "{\"items\":[{},{}]}");
+				var response = await client.Labels.Get("a b");
+				await answered;
+
+				Assert.Equal("GET", backend.Method);
+				Assert.Equal("/api/labels", backend.Path);
+				Assert.Equal("Bearer eyJa.eyJb.sig", backend.Authorization);
+				Assert.Equal(2, response.ContentOK.Items.Count);
+			}
+		}
+	}
+}
