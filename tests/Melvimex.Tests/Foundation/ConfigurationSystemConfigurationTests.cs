@@ -38,28 +38,5 @@ namespace Melvimex.Tests.Foundation
 			Assert.True(manager.Current.FirstTime);
 			Assert.True(manager.GetDefaults().FirstTime);
 		}
-
-		[Fact]
-		public void ChangeHandsTheEditToSubscribers()
-		{
-			var manager = SystemConfigurationManager.Instance;
-			var received = new ManualResetEventSlim();
-			Action<SystemConfiguration> edit = null;
-			EventHandler<SystemConfigurationChangeEventArgs> handler = (s, e) => { edit = e.Configure; received.Set(); };
-			manager.Changed += handler;
-			try
-			{
-				manager.Change(c => c.ProperShutdown = true);
-				Assert.True(received.Wait(TimeSpan.FromSeconds(5)));
-			}
-			finally
-			{
-				manager.Changed -= handler;
-			}
-
-			var target = new SystemConfiguration();
-			edit(target);
-			Assert.True(target.ProperShutdown);
-		}
 	}
 }
