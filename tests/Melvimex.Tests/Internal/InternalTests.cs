@@ -1,0 +1,117 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Melvimex.Configuration;
+using Melvimex.Internal.Utils;
+using Microsoft.Extensions.Options;
+using Xunit;
+
+namespace Melvimex.Tests.Internal
+{
+    /// <summary>
+    /// Part 013 (Melvimex.Internal): backend name resolution and the streams the file upload rests on.
+    /// </summary>
+    public class InternalTests
+    {
+        private sealed class FixedOptions<T> : IOptionsMonitor<T>
+        {
+            public FixedOptions(T value) => CurrentValue = value;
+            public T CurrentValue { get; set; }
+            public T Get(string name) => CurrentValue;
+            public IDisposable OnChange(Action<T, string> listener) => null;
+        }
+
+        private static string ResolveBackend(string api)
+        {
+            var options = new FixedOptions<SystemConfiguration>(new SystemConfiguration { MelvimexApi = api });
+            return new BackendNameResolver(options).Resolve();
+        }
+
+        [Fact]
+        public void Local_backend_address_resolves_to_LOCAL()
+        {
+            Assert.Equal("LOCAL", ResolveBackend("http://LocalHost:18080/api/"));
+        }
+
+        [Fact]
+        public void Backend_markers_are_tested_in_order_qa_before_org_before_com()
+        {
+            Assert.Equal("QA", ResolveBackend("https://api.qa.example.com/"));
+            Assert.Equal("ORG", ResolveBackend("https://api.example.org/com"));
+        }
+
+        [Fact]
+        public void Backend_address_without_marker_resolves_to_empty()
+        {
+            Assert.Equal(string.Empty, ResolveBackend("https://api.example.net/"));
+        }
+
+        private static Stream NewCopyStream(out Func<Stream> input, out Func<Stream> output, out Action complete)
+        {
+            var type = typeof(BackendNameResolver).Assembly.GetType("Melvimex.Internal.Utils.CopyStream", true);
+            var stream = (Stream)Activator.CreateInstance(type, 0L);
+            input = () => (Stream)type.GetMethod("GetInputStream").Invoke(stream, null);
+            output = () => (Stream)type.GetMethod("GetOutputStream").Invoke(stream, null);
+            complete = () => type.GetMethod("Complete").Invoke(stream, null);
+            return stream;
+        }
+
+        [Fact]
+        public async Task Copy_stream_hands_more_than_its_buffer_from_writer_to_reader_in_order()
+        {
+            var data = new byte[3 * 1024 * 1024 + 123];
+            new Random(7).NextBytes(data);
+            NewCopyStream(out var input, out var output, out var complete);
+            var reader = input();
+            var writer = output();
+
+            var write = Task.Run(() =>
+            {
+                for (var offset = 0; offset < data.Length; offset += 100000)
+                {
+                    writer.Write(data, offset, Math.Min(100000, data.Length - offset));
+                }
+
+                complete();
+            });
+
+            var received = new MemoryStream();
+            var read = Task.Run(() => reader.CopyTo(received));
+            await Task.WhenAll(write, read);
+
+            Assert.True(data.SequenceEqual(received.ToArray()));
+            Assert.Equal(data.Length, reader.Position);
+            Assert.Equal(data.Length, writer.Length);
+        }
+
+        [Fact]
+        public void Copy_stream_ends_are_one_way_and_writing_after_dispose_fails()
+        {
+            NewCopyStream(out var input, out var output, out _);
+            var reader = input();
+            var writer = output();
+
+            Assert.False(reader.CanWrite);
+            Assert.Throws<NotImplementedException>(() => reader.Write(new byte[1], 0, 1));
+            Assert.Throws<NotImplementedException>(() => writer.Read(new byte[1], 0, 1));
+
+            reader.Dispose();
+            Assert.Throws<ObjectDisposedException>(() => writer.Write(new byte[1], 0, 1));
+        }
+
+        [Fact]
+        public void Counting_stream_counts_written_and_read_bytes_and_stores_nothing()
+        {
+            var type = typeof(BackendNameResolver).Assembly.GetType("Melvimex.Internal.Utils.CountingStream", true);
+            var stream = (Stream)Activator.CreateInstance(type);
+            var buffer = new byte[10];
+
+            stream.Write(new byte[] { 1, 2, 3, 4, 5, 6, 7 }, 2, 5);
+            Assert.Equal(4, stream.Read(buffer, 0, 4));
+
+            Assert.Equal(9, stream.Length);
+            Assert.All(buffer, b => Assert.Equal(0, b));
+        }
+    }
+}
