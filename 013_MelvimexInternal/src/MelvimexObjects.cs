@@ -53,7 +53,7 @@ namespace Melvimex.Internal
       }
     }
 
-    public async Task Close()
+    public virtual async Task Close()
     {
       // The user is warned about transfers still in progress before any object is closed, and the
       // close continues regardless.
