@@ -113,5 +113,46 @@ namespace Melvimex.Tests.Internal
             Assert.Equal(9, stream.Length);
             Assert.All(buffer, b => Assert.Equal(0, b));
         }
+
+        private sealed class TrickleStream : MemoryStream
+        {
+            public TrickleStream(byte[] data) : base(data) { }
+            public override int Read(byte[] buffer, int offset, int count) => base.Read(buffer, offset, Math.Min(count, 7));
+        }
+
+        [Fact]
+        public async Task Splitter_hands_every_part_once_to_parallel_workers_in_source_order()
+        {
+            var data = new byte[250];
+            new Random(3).NextBytes(data);
+            var parts = new System.Collections.Concurrent.ConcurrentDictionary<int, byte[]>();
+
+            using (var splitter = new BufferedStreamSplitter(new TrickleStream(data), 100, 4))
+            {
+                Assert.True(splitter.CanBeUsed);
+                var workers = Enumerable.Range(0, splitter.AvailableParts).Select(_ => Task.Run(async () =>
+                {
+                    BufferedStreamSplitter.Part next;
+                    while ((next = await splitter.Next()) != null)
+                    {
+                        using (next)
+                        {
+                            var first = new MemoryStream();
+                            next.Data.CopyTo(first);
+                            var retry = new MemoryStream();
+                            next.Data.CopyTo(retry);
+                            Assert.Equal(first.ToArray(), retry.ToArray());
+                            Assert.Equal(next.Size, first.Length);
+                            Assert.True(parts.TryAdd(next.PartId, first.ToArray()));
+                        }
+                    }
+                })).ToArray();
+                await Task.WhenAll(workers);
+            }
+
+            Assert.Equal(new[] { 0, 1, 2 }, parts.Keys.OrderBy(k => k));
+            Assert.Equal(new[] { 100, 100, 50 }, parts.OrderBy(p => p.Key).Select(p => p.Value.Length));
+            Assert.Equal(data, parts.OrderBy(p => p.Key).SelectMany(p => p.Value).ToArray());
+        }
     }
 }
