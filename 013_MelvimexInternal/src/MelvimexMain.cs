@@ -11,7 +11,6 @@ using Melvimex.Common;
 using Melvimex.Common.Interfaces;
 using Melvimex.Common.Model;
 using Melvimex.Common.Types;
-using Melvimex.Common.Utils;
 using Melvimex.Configuration;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Internal.Utils;

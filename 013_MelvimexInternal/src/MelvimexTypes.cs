@@ -1,4 +1,3 @@
-using Melvimex.Localization.Provider;
 
 namespace Melvimex.Internal
 {

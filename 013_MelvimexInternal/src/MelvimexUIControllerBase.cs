@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Windows.Threading;
 using Melvimex.Common;
 using Melvimex.Common.Interfaces;
-using Melvimex.Common.Utils;
 
 namespace Melvimex.Internal
 {

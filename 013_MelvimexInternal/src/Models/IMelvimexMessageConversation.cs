@@ -8,7 +8,6 @@ using Melvimex.Core.Message.Model.Contracts;
 using Melvimex.Conversations;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Messages;
-using Melvimex.Common.Model.Contracts;
 
 namespace Melvimex.Internal.Models
 {

@@ -1,5 +1,4 @@
 using System;
-using Melvimex.Core.Message.ViewModel.Base;
 using Melvimex.Legacy;
 using Melvimex.Messages;
 

@@ -7,7 +7,6 @@ using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using Ionic.Zip;
-using MimeTypes;
 using Melvimex.Accounts;
 using Melvimex.Common;
 using Melvimex.Common.Extensions;

@@ -17,7 +17,6 @@ using Melvimex.Common.Utils;
 using Melvimex.Communication;
 using Melvimex.Communication.Api;
 using Melvimex.Communication.Api.Models;
-using Melvimex.Core.Http.Configuration.Contracts;
 using Melvimex.Core.Http.Service.Contracts;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Internal.Utils;

@@ -6,7 +6,6 @@ using Melvimex.Communication.Api.Base;
 using Melvimex.Communication.Api.Resources.SharesIn.InShareUuid;
 using Melvimex.Core.Http.Service.Contracts;
 using Melvimex.Internal.Models.Interfaces;
-using Melvimex.Internal.OutlookAddin;
 using Melvimex.Mail;
 
 namespace Melvimex.Internal.Models

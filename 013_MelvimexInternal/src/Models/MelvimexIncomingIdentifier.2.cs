@@ -1,5 +1,4 @@
 using Melvimex.Internal.Models.Interfaces;
-using Melvimex.OfficePlugin.Rules.Data;
 
 namespace Melvimex.Internal.Models
 {

@@ -16,14 +16,12 @@ using Melvimex.Common.SessionLogging;
 using Melvimex.Common.Types;
 using Melvimex.Communication.Api.Models;
 using Melvimex.Core.Message.Model.Contracts;
-using Melvimex.Internal.Helpers;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Internal.Models.StaticWrappers;
 using Melvimex.Localization.Provider;
 using Melvimex.Mail;
 using Melvimex.Messages;
 using Melvimex.OfficePlugin.Legacy;
-using Melvimex.OfficePlugin.Office.Views;
 
 namespace Melvimex.Internal.Models
 {

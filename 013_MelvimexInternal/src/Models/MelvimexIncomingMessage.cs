@@ -12,18 +12,14 @@ using Melvimex.Common.Interfaces;
 using Melvimex.Common.Model;
 using Melvimex.Common.Types;
 using Melvimex.Communication.Api.Models;
-using Melvimex.Core.Message.Dto;
 using Melvimex.Core.Message.Model;
 using Melvimex.Core.Message.Model.Contracts;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Internal.Models.StaticWrappers;
-using Melvimex.Internal.Services;
 using Melvimex.Localization.Provider;
 using Melvimex.Mail;
 using Melvimex.Messages;
 using Melvimex.OfficePlugin.Legacy;
-using Melvimex.OfficePlugin.MsWord.Contract;
-using Melvimex.OfficePlugin.MsWord.Models;
 
 namespace Melvimex.Internal.Models
 {

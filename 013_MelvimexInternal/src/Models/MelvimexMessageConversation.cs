@@ -5,23 +5,19 @@ using System.Threading.Tasks;
 using Melvimex.Common;
 using Melvimex.Common.Interfaces;
 using Melvimex.Communication.Api;
-using Melvimex.Communication.Api.Http;
 using Melvimex.Communication.Api.Models;
 using Melvimex.Communication.Api.Resources.Conversations.ConversationByUuid.Draft.Finalize;
 using Melvimex.Communication.Api.Resources.Drafts.DraftByUuid;
-using Melvimex.Communication.Api.Services;
 using Melvimex.Conversations;
 using Melvimex.Core.Http;
 using Melvimex.Core.Http.Service.Contracts;
 using Melvimex.Core.Message.Model.Contracts;
-using Melvimex.Core.Message.Models;
 using Melvimex.Core.Message.Provider.Contracts;
 using Melvimex.Core.Time.Model;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Internal.WPF.Custom;
 using Melvimex.Mail;
 using Melvimex.Preferences;
-using Melvimex.Validation.Rules;
 
 using CommunicationMessages = Melvimex.Communication.Api.Models;
 

@@ -14,7 +14,6 @@ using Melvimex.Mail;
 using Melvimex.Messages;
 using Melvimex.Preferences;
 using Melvimex.Recipients;
-using Melvimex.Reporting;
 using Melvimex.Rules;
 
 namespace Melvimex.Internal.Models

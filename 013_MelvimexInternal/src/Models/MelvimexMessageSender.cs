@@ -21,11 +21,9 @@ using Melvimex.Internal.Analytics.Creator;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Internal.Network.Model;
 using Melvimex.Messages;
-using Melvimex.Messages.InternalMessages;
 using Melvimex.Extensions.Analytics;
 using Melvimex.Common;
 using Melvimex.Common.Interfaces;
-using Melvimex.Common.Model.Contracts;
 using Melvimex.Common.Types;
 
 namespace Melvimex.Internal.Models;

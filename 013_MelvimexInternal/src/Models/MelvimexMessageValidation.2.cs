@@ -13,14 +13,10 @@ using Melvimex.Core.Config;
 using Melvimex.Core.Http.Service.Contracts;
 using Melvimex.Extensions.Analytics;
 using Melvimex.Internal.Models.Interfaces;
-using Melvimex.Internal.Services.Intefaces;
 using Melvimex.Internal.Utils;
 using Melvimex.Communication;
-using Melvimex.Extensions.Logging.Interfaces;
 using Melvimex.Internal.Analytics.Creator;
-using Melvimex.OfficePlugin.DryIoc.ExtensionMethods;
 using Melvimex.OfficePlugin.Legacy;
-using Melvimex.Rules;
 using Melvimex.Validation;
 
 namespace Melvimex.Internal.Models;

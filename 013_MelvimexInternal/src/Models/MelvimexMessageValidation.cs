@@ -1,24 +1,16 @@
 using System;
 
 using Melvimex.Analytics.Models.Com.Melvimex.Client;
-using Melvimex.Http.Communication.Exceptions;
 using Melvimex.Accounts;
-using Melvimex.Common.Model.Contracts;
 using Melvimex.Communication;
 using Melvimex.Communication.Api.Models;
 using Melvimex.Core.Config;
-using Melvimex.Dialogs;
 using Melvimex.Extensions.Analytics;
 using Melvimex.Http;
 using Melvimex.Internal.Analytics.Creator;
 using Melvimex.Internal.Models.Interfaces;
-using Melvimex.Internal.Models.MessageInfo;
-using Melvimex.Internal.Models.Services;
 using Melvimex.Internal.Utils;
-using Melvimex.Localization;
 using Melvimex.OfficePlugin.Legacy;
-using Melvimex.PubSub;
-using Melvimex.Rules;
 using static Melvimex.Common.Model.EPropertyChanged;
 using static Melvimex.Common.Resources;
 using static Melvimex.Common.Types.ELogLevel;
@@ -40,7 +32,6 @@ using Melvimex.Conversations;
 using Melvimex.Core.Http.Service.Contracts;
 using Melvimex.Messages;
 using EViolationChangeType = Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationChanged.EViolationChangeType;
-using Melvimex.Http.Service.Contracts;
 
 namespace Melvimex.Internal.Models {
     /// <summary>

@@ -16,7 +16,6 @@ using Melvimex.Communication.Api;
 using Melvimex.Communication.Api.Resources.Geo.Countries.CurrentByIp;
 using Melvimex.Communication.Api.Resources.Geo.Phonenumbers.Validate;
 using Melvimex.Core.Http.Service.Contracts;
-using Melvimex.Internal.Accounts;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Internal.Utils;
 

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Melvimex.Common.Model;
 using Melvimex.Communication.Api.Models;
 using Melvimex.Core.Config;
-using Melvimex.Internal.Extensions;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Mail;
 using Melvimex.Preferences;

@@ -3,29 +3,13 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 using Melvimex.Common;
-using Melvimex.Common.Exceptions;
 using Melvimex.Common.Interfaces;
 using Melvimex.Common.Model;
-using Melvimex.Common.Model.FileUpload;
-using Melvimex.Common.Processors;
-using Melvimex.Common.Serialization;
 using Melvimex.Common.Types;
-using Melvimex.Communication.Contracts;
-using Melvimex.Communication.Model;
 using Melvimex.Core.Config;
-using Melvimex.Internal.Converters;
-using Melvimex.Internal.Database.Repositories;
-using Melvimex.Internal.Factories;
-using Melvimex.Internal.Factories.MessageModelFactory;
 using Melvimex.Internal.Models.Interfaces;
-using Melvimex.Internal.Outlook;
-using Melvimex.Localization.Provider;
 using Melvimex.Messages;
-using Melvimex.OfficePlugin.Core.Interfaces;
-using Melvimex.OfficePlugin.Core.Types;
-using Melvimex.Rules;
 using Melvimex.Validation;
-using Melvimex.Validation.Actions;
 
 namespace Melvimex.Internal.Models
 {

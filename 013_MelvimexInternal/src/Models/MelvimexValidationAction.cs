@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Melvimex.Common.Model;
 using Melvimex.Core.Config;
 using Melvimex.Internal.Models.Interfaces;
-using Melvimex.Localization.Provider;
 using Melvimex.Messages;
 using EViolationType = Melvimex.Communication.Api.Models.EViolationType;
 

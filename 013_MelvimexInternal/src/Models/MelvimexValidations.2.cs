@@ -17,7 +17,6 @@ using Melvimex.Conversations;
 using Melvimex.Core;
 using Melvimex.Core.Config;
 using Melvimex.Core.Message.Provider.Contracts;
-using Melvimex.EventBus;
 using Melvimex.Files;
 using Melvimex.Internal.Analytics.Creator;
 using Melvimex.Internal.Models.Interfaces;

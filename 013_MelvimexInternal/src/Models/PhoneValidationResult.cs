@@ -1,8 +1,5 @@
 using PhoneNumbers;
-using Melvimex.Common.Constants;
 using Melvimex.Common.Interfaces;
-using Melvimex.Common.Languages;
-using Melvimex.Common.Properties;
 
 namespace Melvimex.Internal.Models
 {

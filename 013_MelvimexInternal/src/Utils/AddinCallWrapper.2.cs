@@ -2,10 +2,8 @@ using System;
 using System.IO;
 using System.Threading;
 using Melvimex.Common;
-using Melvimex.Common.Collections;
 using Melvimex.Common.Interfaces;
 using Melvimex.Common.Types;
-using Melvimex.Common.Utils;
 
 namespace Melvimex.Internal.Utils
 {

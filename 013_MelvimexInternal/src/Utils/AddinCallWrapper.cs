@@ -6,7 +6,6 @@ using Microsoft.Extensions.Logging;
 using Melvimex.Common;
 using Melvimex.Common.Interfaces;
 using Melvimex.Common.Types;
-using Melvimex.Common.Utils;
 using ILogger = Melvimex.Common.Interfaces.ILogger;
 using Thread = System.Threading.Thread;
 

@@ -1,5 +1,4 @@
 using Melvimex.Accounts;
-using Melvimex.Common.Extensions;
 
 namespace Melvimex.Internal.Account.Processor;
 

@@ -1,5 +1,4 @@
 using Melvimex.Accounts;
-using Melvimex.Common.Extensions;
 using Melvimex.Internal.Account.Service;
 
 namespace Melvimex.Internal.Account.Processor;

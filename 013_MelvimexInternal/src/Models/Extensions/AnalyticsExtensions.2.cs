@@ -1,7 +1,6 @@
 using Melvimex.Analytics.Models.Com.Melvimex;
 using Melvimex.Analytics.Models.Com.Melvimex.Client;
 using Melvimex.Messages;
-using Melvimex.Rules;
 
 namespace Melvimex.Internal.Models.Extensions
 {

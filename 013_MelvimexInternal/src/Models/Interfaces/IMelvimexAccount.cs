@@ -6,7 +6,6 @@ using Melvimex.Core.Message.Model.Contracts;
 using Melvimex.Core.Organization.Model.Contracts;
 using Melvimex.Http;
 using Melvimex.Mail;
-using Melvimex.Common.Model.Contracts;
 
 namespace Melvimex.Internal.Models.Interfaces
 {

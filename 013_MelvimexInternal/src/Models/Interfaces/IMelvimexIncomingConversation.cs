@@ -9,7 +9,6 @@ using Melvimex.Core.Message.Model.Contracts;
 using Melvimex.Messages;
 using Melvimex.Mail;
 using Melvimex.Recipients;
-using Melvimex.Common.Model.Contracts;
 
 namespace Melvimex.Internal.Models.Interfaces
 {

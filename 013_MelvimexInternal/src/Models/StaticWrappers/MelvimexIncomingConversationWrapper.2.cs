@@ -1,9 +1,5 @@
 using Melvimex.Common;
-using Melvimex.Common.Exceptions;
-using Melvimex.Common.Model.Preferences;
-using Melvimex.Common.Model.SensitiveItemPreferences;
 using Melvimex.Core.Config;
-using Melvimex.Localization.Provider;
 
 namespace Melvimex.Internal.Models.StaticWrappers
 {

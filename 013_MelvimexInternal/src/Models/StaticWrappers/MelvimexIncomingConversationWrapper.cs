@@ -1,6 +1,5 @@
 using Melvimex.Common;
 using Melvimex.Core.Config;
-using Melvimex.Localization.Provider;
 
 // ReSharper disable once CheckNamespace
 namespace Melvimex.Internal.Models.StaticWrappers
