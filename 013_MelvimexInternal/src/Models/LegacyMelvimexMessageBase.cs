@@ -54,3 +54,32 @@ namespace Melvimex.Internal.Models
     }
     #pragma warning restore CS0618
 }
+
+namespace Melvimex.Internal.Models.Interfaces
+{
+    /// <summary>
+    ///     What <see cref="Melvimex.Internal.Models.LegacyMelvimexMessageBase{T}" /> offers callers that hold an old
+    ///     message model: the members of the wrapped message and the weak PropertyChanged subscription.
+    /// </summary>
+    [Obsolete("Use Melvimex.Messages.IMelvimexMessageBase instead.")]
+    public interface ILegacyMelvimexMessageBase
+    {
+        MelvimexMessageId MelvimexMessageId { get; }
+
+        long MessageIndex { get; set; }
+
+        bool IsDraft { get; }
+
+        bool IsEnabled { get; }
+
+        bool CanRender { get; set; }
+
+        bool IsReplyOrQuote { get; }
+
+        bool IsReply { get; }
+
+        bool IsQuote { get; }
+
+        WeakEventHandler<Common.Model.PropertyChangedEventArgs> PropertyChangedWeak { get; set; }
+    }
+}

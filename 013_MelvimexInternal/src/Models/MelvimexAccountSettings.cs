@@ -21,7 +21,7 @@ using Melvimex.Http;
 
 namespace Melvimex.Internal.Models
 {
-    public class MelvimexAccountSettings : MelvimexBase, IMelvimexAccountSettings
+    public class MelvimexAccountSettings : MelvimexBase, Interfaces.IMelvimexAccountSettings
     {
         private readonly IMelvimexAccount _account;
         private readonly List<IMelvimexAccountSetting> _settings;

@@ -40,7 +40,7 @@ namespace Melvimex.Internal.Models
         /// Challenges are rebuilt from the share content first, so the grant can then mark those
         /// already satisfied.
         /// </summary>
-        public async Task Initialize(GetOKContent shareContent)
+        public async Task Initialize(Communication.Api.Resources.SharesIn.InShareUuid.GetOKContent shareContent)
         {
             SetGrantProperties(shareContent);
             await GetGrant();
@@ -50,7 +50,7 @@ namespace Melvimex.Internal.Models
         /// Like Initialize, but raises no property-changed event and instead reloads the
         /// conversation's messages.
         /// </summary>
-        public async Task InitializeSyncSentItem(GetOKContent shareContent)
+        public async Task InitializeSyncSentItem(Communication.Api.Resources.SharesIn.InShareUuid.GetOKContent shareContent)
         {
             SetGrantProperties(shareContent);
 
@@ -195,7 +195,7 @@ namespace Melvimex.Internal.Models
         /// <summary>
         /// Replaces the whole challenge list, dropping any earlier completion state.
         /// </summary>
-        private void SetGrantProperties(GetOKContent shareContent)
+        private void SetGrantProperties(Communication.Api.Resources.SharesIn.InShareUuid.GetOKContent shareContent)
         {
             ShareId = shareContent.Id;
             Challenges = shareContent.AccessRights.Select(c => new MelvimexAccessChallenge()

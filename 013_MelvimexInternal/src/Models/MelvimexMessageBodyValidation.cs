@@ -59,7 +59,7 @@ namespace Melvimex.Internal.Models
             {
                 // AutoReset is false, so it fires once; the elapsed handler nulls it, so the next
                 // edit makes a new timer.
-                _timeSinceLastValidation = new Timer();
+                _timeSinceLastValidation = new System.Timers.Timer();
                 _timeSinceLastValidation.Start();
                 // The interval is set after Start, which restarts the countdown, e.g. 5 seconds
                 // gives 5000 ms.
@@ -164,6 +164,6 @@ namespace Melvimex.Internal.Models
         private string _latestBody = null;
         readonly Melvimex.Internal.Models.Interfaces.IMelvimexMessageOutlookEmail _message;
         private readonly int _secondsToAutoValidate;
-        private Timer _timeSinceLastValidation;
+        private System.Timers.Timer _timeSinceLastValidation;
     }
 }

@@ -31,10 +31,10 @@ namespace Melvimex.Internal.Models
 
         public bool AdminPolicyIsSet { get; set; }
         public bool AdminPolicyIsUsed { get; set; }
-        public const ExpirationMethod DEFAULT_EXPIRATION_METHOD = ExpirationMethod.DeleteMessage;
+        public const ExpirationMethod DEFAULT_EXPIRATION_METHOD = Melvimex.Messages.ExpirationMethod.Delete;
 
         public const int DEFAULT_PERIOD_TILL_EXPIRATION = 30;
-        public const TimeConstructType DEFAULT_TIME_PERIOD = TimeConstructType.Days;
+        public const TimeConstructType DEFAULT_TIME_PERIOD = TimeConstructType.Day;
         public ExpirationMethod? ExpirationMethod { get; set; }
         public bool ExpirationSet { get; set; }
         public TimeConstructType? TimeConstruct { get; set; }
