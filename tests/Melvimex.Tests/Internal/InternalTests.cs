@@ -154,5 +154,20 @@ namespace Melvimex.Tests.Internal
             Assert.Equal(new[] { 100, 100, 50 }, parts.OrderBy(p => p.Key).Select(p => p.Value.Length));
             Assert.Equal(data, parts.OrderBy(p => p.Key).SelectMany(p => p.Value).ToArray());
         }
+
+        [Fact]
+        public void Incoming_identifiers_with_same_date_subject_and_entry_are_one_key()
+        {
+            var seen = new System.Collections.Generic.Dictionary<Melvimex.Internal.Models.MelvimexIncomingIdentifier, int>();
+            seen[new Melvimex.Internal.Models.MelvimexIncomingIdentifier("2026-12-13", "Secure message", null)] = 1;
+
+            var same = new Melvimex.Internal.Models.MelvimexIncomingIdentifier("2026-12-13", "Secure message", null);
+            var otherEntry = new Melvimex.Internal.Models.MelvimexIncomingIdentifier("2026-12-13", "Secure message", "E2");
+
+            Assert.True(seen.ContainsKey(same));
+            Assert.True(same.Equals((Melvimex.Internal.Models.Interfaces.IMelvimexIncomingIdentifier)new Melvimex.Internal.Models.MelvimexIncomingIdentifier(same)));
+            Assert.False(seen.ContainsKey(otherEntry));
+            Assert.True(same != null);
+        }
     }
 }
