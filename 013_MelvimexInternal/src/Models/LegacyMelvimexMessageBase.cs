@@ -2,10 +2,7 @@ using System;
 using Melvimex.Common.Commands;
 using Melvimex.Common.Interfaces;
 using Melvimex.Common.Properties;
-using Melvimex.Core.Language.Translation.Service.Contracts;
-using Melvimex.Core.Message.Helper.Contracts;
 using Melvimex.Core.Message.Model;
-using Melvimex.Core.Message.Service.Contracts;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Messages;
 using Melvimex.Rules;
@@ -56,4 +53,33 @@ namespace Melvimex.Internal.Models
         public bool IsQuote => MelvimexMessage.IsQuote;
     }
     #pragma warning restore CS0618
+}
+
+namespace Melvimex.Internal.Models.Interfaces
+{
+    /// <summary>
+    ///     What <see cref="Melvimex.Internal.Models.LegacyMelvimexMessageBase{T}" /> offers callers that hold an old
+    ///     message model: the members of the wrapped message and the weak PropertyChanged subscription.
+    /// </summary>
+    [Obsolete("Use Melvimex.Messages.IMelvimexMessageBase instead.")]
+    public interface ILegacyMelvimexMessageBase
+    {
+        MelvimexMessageId MelvimexMessageId { get; }
+
+        long MessageIndex { get; set; }
+
+        bool IsDraft { get; }
+
+        bool IsEnabled { get; }
+
+        bool CanRender { get; set; }
+
+        bool IsReplyOrQuote { get; }
+
+        bool IsReply { get; }
+
+        bool IsQuote { get; }
+
+        WeakEventHandler<Common.Model.PropertyChangedEventArgs> PropertyChangedWeak { get; set; }
+    }
 }
