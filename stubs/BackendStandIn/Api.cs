@@ -258,7 +258,7 @@ namespace BackendStandIn
 				var body = r.Json;
 				var file = new StoredFile { Owner = r.User.Uuid, Name = body.Value<string>("name"), Size = body.Value<long?>("size") ?? 0, FileType = body.Value<string>("fileType"), Inline = body.Value<bool?>("inline") ?? false };
 				Files[file.Id] = file;
-				return Resp.Json(FileJson(file), 201);
+				return Resp.Json(FileJson(file));
 			});
 			Map("GET", "api/files_out/{file_uuid}", r => OwnFile(r, f => Resp.Json(FileJson(f))));
 			Map("DELETE", "api/files_out/{file_uuid}", r => OwnFile(r, f => { Files.Remove(f.Id); return Resp.Empty(); }));
@@ -281,12 +281,27 @@ namespace BackendStandIn
 			// Shares in (reading and downloading what was sent)
 			Map("GET", "api/shares_in/{in_share_uuid}", r => InShare(r, (c, a) => Resp.Json(ShareJson(c, a))));
 			Map("DELETE", "api/shares_in/{in_share_uuid}", r => InShare(r, (c, a) => { c.Participants.Remove(a); return Resp.Empty(); }));
-			Map("GET", "api/shares_in/{in_share_uuid}/grant", r => InShare(r, (c, a) => Resp.Json(new JObject { ["token"] = NewDownloadToken(a), ["tokenExpirySeconds"] = 300 })));
-			Map("POST", "api/shares_in/{in_share_uuid}/download", r => InShare(r, (c, a) => Resp.Json(new JObject { ["token"] = NewDownloadToken(a), ["tokenExpirySeconds"] = 300 })));
+			// The access grant lists the share's met access rights; the download call trades it for a download token.
+			Map("GET", "api/shares_in/{in_share_uuid}/grant", r => InShare(r, (c, a) =>
+			{
+				var grant = Tokens.New();
+				_grants[grant] = (a, c.Shares[a.Uuid]);
+				return Resp.Json(new JObject { ["accessRights"] = new JArray(c.Shares[a.Uuid]), ["token"] = grant });
+			}));
+			Map("POST", "api/shares_in/{in_share_uuid}/download", r => InShare(r, (c, a) =>
+				_grants.TryGetValue(r.Json.Value<string>("token") ?? "", out var grant) && grant.Account == a && grant.Share == c.Shares[a.Uuid]
+					? Resp.Json(new JObject { ["token"] = NewDownloadToken(a), ["tokenExpirySeconds"] = 300 })
+					: Resp.Error(401, "invalid access grant")));
 			Map("GET", "api/shares_in/{in_share_uuid}/access_rights/{access_right_uuid}", r => InShare(r, (c, a) => Resp.Json(AccessRightJson(c, a))));
 			Map("POST", "api/shares_in/{in_share_uuid}/access_rights/{access_right_uuid}", r => InShare(r, (c, a) => AccessGranted(c, a, r)));
 			Map("PUT", "api/shares_in/{in_share_uuid}/access_rights/{access_right_uuid}", r => InShare(r, (c, a) => AccessGranted(c, a, r)));
-			Map("GET", "api/shares_in/{in_share_uuid}/files/{file_uuid}/download/content", r => InShare(r, (c, a) => SharedFile(c, r.Arg("file_uuid"), f => Resp.Bytes(f.Content ?? new byte[0], f.FileType ?? "application/octet-stream"))));
+			// The client sends no bearer token here: the download token from POST download comes in the query.
+			Map("GET", "api/shares_in/{in_share_uuid}/files/{file_uuid}/download/content", r =>
+			{
+				if (!_downloadTokens.TryGetValue(r.Query["download_token"] ?? "", out var holder)) return Resp.Error(401, "invalid download token");
+				r.User = holder;
+				return InShare(r, (c, a) => SharedFile(c, r.Arg("file_uuid"), f => Resp.Bytes(f.Content ?? new byte[0], f.FileType ?? "application/octet-stream")));
+			}, open: true);
 			Map("GET", "api/shares_in/{in_share_uuid}/files/{file_uuid}/opened_by", r => InShare(r, (c, a) => SharedFile(c, r.Arg("file_uuid"), f => Resp.Json(new JObject
 			{
 				["openedBy"] = new JArray(c.Participants.Where(p => c.Messages.Any(m => OpenedSet(c, m).Contains(p.Uuid))).Select(p => p.Email)),
@@ -350,7 +365,7 @@ namespace BackendStandIn
 					session = Sessions.FirstOrDefault(s => s.RefreshToken == form["refresh_token"]);
 					if (session == null)
 						return Resp.Json(new JObject { ["error"] = "invalid_grant", ["error_description"] = "unknown refresh token" }, 400);
-					session.AccessToken = Guid.NewGuid().ToString("N");
+					session.AccessToken = Tokens.New();
 					break;
 				case "authorization_code":
 					var code = _codes.FirstOrDefault(c => c.Key == form["code"]);
@@ -381,6 +396,7 @@ namespace BackendStandIn
 		private readonly Dictionary<string, Account> _codes = new Dictionary<string, Account>();
 		private readonly Dictionary<string, Account> _trustedClients = new Dictionary<string, Account>();
 		private readonly Dictionary<string, Account> _downloadTokens = new Dictionary<string, Account>();
+		private readonly Dictionary<string, (Account Account, string Share)> _grants = new Dictionary<string, (Account, string)>();
 
 		private string NewCode(Req r)
 		{
@@ -391,7 +407,7 @@ namespace BackendStandIn
 
 		private string NewDownloadToken(Account account)
 		{
-			var token = Guid.NewGuid().ToString("N");
+			var token = Tokens.New();
 			_downloadTokens[token] = account;
 			return token;
 		}
@@ -541,7 +557,7 @@ namespace BackendStandIn
 			AddMessage(conversation, r.User, draft);
 			var draftId = draft.Value<string>("id");
 			if (draftId != null) Drafts.Remove(draftId);
-			return Resp.Json(new JObject { ["conversation"] = ConversationJson(conversation, r.User) });
+			return Resp.Json(new JObject { ["conversation"] = conversation.Id });
 		}
 
 		/// <summary>Adds a draft as a message: its recipients join the conversation, each gets a share, and open websockets hear of it.</summary>
@@ -594,7 +610,7 @@ namespace BackendStandIn
 			["picture"] = a.Profile["picture"],
 			["active"] = c.Participants.Contains(a),
 			["removable"] = false,
-			["accessRight"] = a.Password != null ? "registered" : "guest",
+			["accessRight"] = new JObject { ["accessRightType"] = a.Password != null ? "melvimex" : "email", ["canChangeAccessRight"] = false, ["verificationProblem"] = false },
 		};
 
 		private JObject MessageJson(Conversation c, JObject m)
@@ -608,12 +624,12 @@ namespace BackendStandIn
 				["body"] = revoked ? null : m["body"],
 				["contentType"] = m["contentType"],
 				["created"] = m["created"],
-				["sender"] = sender.Uuid,
+				["sender"] = sender.Email,
 				["participant"] = ParticipantJson(c, sender),
 				["recipients"] = new JArray(recipients.Select(a => ParticipantJson(c, a))),
 				["bcc"] = ((JArray)m["bccUuids"]).Count > 0,
 				["files"] = revoked ? new JArray() : new JArray(((JArray)m["fileIds"]).Values<string>().Where(Files.ContainsKey).Select(id => FileJson(Files[id]))),
-				["openedBy"] = OpenedSet(c, m).Count(u => u != sender.Uuid),
+				["opened_by"] = OpenedSet(c, m).Count(u => u != sender.Uuid),
 				["softBouncedBy"] = 0,
 				["hardBouncedBy"] = 0,
 				["revoked"] = revoked,

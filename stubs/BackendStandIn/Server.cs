@@ -67,13 +67,23 @@ namespace BackendStandIn
 	public class Session
 	{
 		public string Id = Guid.NewGuid().ToString();
-		public string AccessToken = Guid.NewGuid().ToString("N");
-		public string RefreshToken = Guid.NewGuid().ToString("N");
+		public string AccessToken = Tokens.New();
+		public string RefreshToken = Tokens.New();
 		public Account Account;
 		public DateTime Created = DateTime.UtcNow;
 		public DateTime AccessExpiry;
 		public string UserAgent;
 		public string RemoteAddress;
+	}
+
+	/// <summary>Tokens in the three-part form the API client's validators ask for (eyJ....eyJ....sig); the stand-in only looks them up.</summary>
+	public static class Tokens
+	{
+		public static string New()
+		{
+			string part(string json) => Convert.ToBase64String(Encoding.UTF8.GetBytes(json)).TrimEnd('=').Replace('+', '-').Replace('/', '_');
+			return part("{\"alg\":\"none\",\"typ\":\"JWT\"}") + "." + part("{\"jti\":\"" + Guid.NewGuid().ToString("N") + "\"}") + "." + Guid.NewGuid().ToString("N");
+		}
 	}
 
 	public partial class StandInServer : IDisposable
