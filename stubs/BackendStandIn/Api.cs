@@ -186,11 +186,6 @@ namespace BackendStandIn
 				return Resp.Json(Page(mine.Select(c => ConversationJson(c, r.User)).ToList(), r));
 			});
 			Map("GET", "api/conversations/search", r => Resp.Json(Page(SearchConversations(r).Select(c => ConversationJson(c, r.User)).ToList(), r)));
-			Map("GET", "api/search", r => Resp.Json(new JObject
-			{
-				["conversations"] = new JArray(SearchConversations(r).Select(c => ConversationJson(c, r.User))),
-				["contacts"] = new JArray(SearchContacts(r)),
-			}));
 			Map("GET", "api/conversations/{conversation_uuid}", r => InConversation(r, c => Resp.Json(ConversationJson(c, r.User))));
 			Map("PATCH", "api/conversations/{conversation_uuid}", r => InConversation(r, c =>
 			{
@@ -306,18 +301,6 @@ namespace BackendStandIn
 			{
 				["openedBy"] = new JArray(c.Participants.Where(p => c.Messages.Any(m => OpenedSet(c, m).Contains(p.Uuid))).Select(p => p.Email)),
 			}))));
-			Map("GET", "api/files/{file_uuid}/download/content", r =>
-			{
-				var conversation = Conversations.FirstOrDefault(c => c.Participants.Contains(r.User) && c.Messages.Any(m => ((JArray)m["fileIds"]).Values<string>().Contains(r.Arg("file_uuid"))));
-				return conversation == null ? Resp.Error(404, "no such file") : SharedFile(conversation, r.Arg("file_uuid"), f => Resp.Bytes(f.Content ?? new byte[0], f.FileType ?? "application/octet-stream"));
-			});
-			Map("GET", "api/handle_public_link/{public_link_uuid}", r =>
-			{
-				var conversation = Conversations.FirstOrDefault(c => c.Shares.ContainsValue(r.Arg("public_link_uuid")));
-				if (conversation == null) return Resp.Error(404, "unknown link");
-				var account = Accounts.First(a => conversation.Shares.TryGetValue(a.Uuid, out var s) && s == r.Arg("public_link_uuid"));
-				return Resp.Json(new JObject { ["conversationId"] = conversation.Id, ["shareId"] = r.Arg("public_link_uuid"), ["email"] = account.Email, ["registered"] = account.Password != null });
-			}, open: true);
 
 			// Geo
 			Map("PUT", "api/geo/phonenumbers/validate", ValidatePhoneNumber, open: true);
@@ -686,7 +669,6 @@ namespace BackendStandIn
 			["empty"] = f.Size == 0,
 			["downloadable"] = f.Content != null,
 			["transformed"] = false,
-			["downloadUrl"] = f.Content != null ? $"{BaseUrl}api/files/{f.Id}/download/content" : null,
 		};
 
 		private Resp OwnFile(Req r, Func<StoredFile, Resp> action) =>

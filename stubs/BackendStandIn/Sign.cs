@@ -37,7 +37,7 @@ namespace BackendStandIn
 					return Resp.Json(new JObject { ["error"] = "NOT_A_PDF", ["message"] = "only PDF documents can be signed" }, 400);
 				var doc = new SignDocument { Owner = r.User.Uuid, Name = name, Original = bytes };
 				Documents[doc.Uuid] = doc;
-				return Resp.Json(DocumentJson(doc), 201);
+				return Resp.Json(DocumentJson(doc));
 			});
 			Map("GET", "sign/api/v1/document/{uuid}", r => InDocument(r, d => Resp.Json(DocumentJson(d))));
 			Map("DELETE", "sign/api/v1/document/{uuid}", r => OwnDocument(r, d => { Documents.Remove(d.Uuid); return Resp.Empty(); }));
@@ -56,9 +56,12 @@ namespace BackendStandIn
 				var results = new JArray();
 				foreach (var order in r.Json["signingOrders"] as JArray ?? new JArray())
 				{
-					var uuid = order.Value<string>("documentUuid") ?? order.Value<string>("uuid") ?? order.Value<string>("documentId");
+					var uuid = order.Value<string>("uuid");
 					if (uuid == null || !Documents.TryGetValue(uuid, out var d) || d.Owner != r.User.Uuid) return Resp.Error(404, "no such document: " + uuid);
-					SetRecipients(d, order["signers"] as JArray ?? order["recipients"] as JArray ?? new JArray(), "SIGNER", order["reviewers"] as JArray);
+					// The client sends each document's signing order as items {signingOrder, emailAddress, role}.
+					var items = (order["signingOrderItems"] as JArray ?? new JArray()).OrderBy(x => x.Value<int?>("signingOrder") ?? 0).ToList();
+					JArray Emails(string role) => new JArray(items.Where(x => string.Equals(x.Value<string>("role"), role, StringComparison.OrdinalIgnoreCase)).Select(x => x.Value<string>("emailAddress")));
+					SetRecipients(d, Emails("SIGNER"), "SIGNER", Emails("REVIEWER"));
 					d.Status = "signing";
 					results.Add(DocumentJson(d));
 				}
@@ -100,12 +103,6 @@ namespace BackendStandIn
 			})));
 			Map("GET", "sign/api/v1/user-signature", r => _cards.TryGetValue(r.User.Uuid, out var card) ? Resp.Bytes(card, "image/png") : Resp.Error(404, "no signature"));
 			Map("POST", "sign/api/v1/user-signature", r => { _cards[r.User.Uuid] = r.Body; return Resp.Empty(201); });
-			Map("POST", "sign/api/v1/card", r =>
-			{
-				var body = r.Json;
-				var name = body.Value<string>("name") ?? r.User.Profile.Value<string>("fullName");
-				return Resp.Json(new JObject { ["name"] = name, ["email"] = r.User.Email, ["initials"] = string.Concat(name.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(p => char.ToUpperInvariant(p[0]))) });
-			});
 		}
 
 		private void SetRecipients(SignDocument d, JArray signers, string role, JArray reviewers)
