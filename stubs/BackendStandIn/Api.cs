@@ -77,7 +77,7 @@ namespace BackendStandIn
 			Map("GET", "api/authentication/trusted-clients", r => Resp.Json(new JObject { ["items"] = new JArray(_trustedClients.Where(t => t.Value == r.User).Select(t => new JObject { ["token"] = t.Key })) }));
 			Map("POST", "api/authentication/trusted-clients", r =>
 			{
-				var token = Guid.NewGuid().ToString("N");
+				var token = Tokens.New();
 				_trustedClients[token] = r.User;
 				return Resp.Json(new JObject { ["token"] = token });
 			});
@@ -218,7 +218,8 @@ namespace BackendStandIn
 				m["revoked"] = true;
 				return Resp.Empty();
 			}));
-			Map("POST", "api/conversations/{conversation_uuid}/messages/{message_id}/unrevoke", r => InMessage(r, (c, m) => { m["revoked"] = false; return Resp.Json(MessageJson(c, m)); }));
+			Map("GET", "api/conversations/{conversation_uuid}/messages/{message_id}", r => InMessage(r, (c, m) => Resp.Json(MessageJson(c, m))));
+			Map("POST", "api/conversations/{conversation_uuid}/messages/{message_id}/un_revoke", r => InMessage(r, (c, m) => { m["revoked"] = false; return Resp.Json(MessageJson(c, m)); }));
 			Map("POST", "api/conversations/{conversation_uuid}/messages/{message_id}/deliver/service", r => InMessage(r, (c, m) => Resp.Empty()));
 			Map("POST", "api/conversations/{conversation_uuid}/messages/{message_id}/deliver/self", r => InMessage(r, (c, m) => Resp.Empty()));
 			Map("GET", "api/conversations/{conversation_uuid}/messages/{message_id}/opened_by", r => InMessage(r, (c, m) =>
