@@ -163,6 +163,8 @@ namespace Melvimex.Tests.Backend
 				var second = await Sync("Alice New", false);
 				Assert.Equal("Alice New", second.Target.Users.Single(u => u.Filter("alice")).Name);
 				Assert.False(second.Target.Users.Single(u => u.Filter("carol")).IsActive);
+				// Membership is checked after the second run: in the first, the updater cannot read the answer to a new user's POST
+				// when it has no phoneNumbers (GetListArray on a missing key throws), so the new group gets no members yet.
 				Assert.Equal("alice@example.com", second.Target.Groups.Single(g => g.Filter("team@example.com")).Members.Single().PrimaryEmailAddress.Canonical);
 
 				var third = await Sync("Alice New", false);
