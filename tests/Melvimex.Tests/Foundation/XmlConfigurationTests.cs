@@ -11,18 +11,12 @@ namespace Melvimex.Tests.Foundation
     /// <summary>
     /// XML configuration file (part 003).
     /// </summary>
-    public class XmlConfigurationTests : IDisposable
+    public class XmlConfigurationTests
     {
+        // Every built provider stays subscribed to the process-wide SystemConfigurationManager and saves to its own
+        // file on each change, so the folders are left in place: a deleted one would fail the earlier providers.
         private readonly string _directory = Path.Combine(Path.GetTempPath(), "melvimex-tests-" + Guid.NewGuid().ToString("N"));
         private string ConfigPath => Path.Combine(_directory, "Config", "SystemConfig.xml");
-
-        public void Dispose()
-        {
-            if (Directory.Exists(_directory))
-            {
-                Directory.Delete(_directory, true);
-            }
-        }
 
         private IConfigurationRoot Build(bool createIfNotExists) =>
             new ConfigurationBuilder().AddXmlConfiguration(options =>
