@@ -61,9 +61,9 @@ namespace Melvimex.Office.Interop
         {
             if(_application.Explorers?.Count > 0)
             {
-                return OutlookMode.Outlook;
+                return OutlookMode.Normal;
             }
-            return OutlookMode.Mailbox;
+            return OutlookMode.Headless;
         }
     }
 }

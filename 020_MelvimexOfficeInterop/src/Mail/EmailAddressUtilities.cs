@@ -4,11 +4,13 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using Microsoft.Extensions.Logging;
 using Microsoft.Office.Interop.Outlook;
-using Melvimex.ApplicationConstants;
+using static Melvimex.ApplicationConstants;
 using Melvimex.Mail;
 using Melvimex.Office.Interop;
 
 namespace Melvimex.Office.Interop.Mail {
+	using Account = Microsoft.Office.Interop.Outlook.Account;
+	using Accounts = Microsoft.Office.Interop.Outlook.Accounts;
 	internal class EmailAddressUtilities : IEmailAddressUtilities {
 		readonly IEmailAddressValidator _emailAddressValidator;
 		readonly IEmailAddressCacheProvider _cache;

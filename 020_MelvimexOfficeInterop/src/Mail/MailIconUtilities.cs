@@ -2,7 +2,7 @@ namespace Melvimex.Office.Interop.Mail
 {
     using Microsoft.Extensions.Logging;
     using Microsoft.Office.Interop.Outlook;
-    using Redemption;
+    using global::Redemption;
     using System;
     using Melvimex.Mail;
     using Melvimex.Messages;
@@ -168,7 +168,7 @@ namespace Melvimex.Office.Interop.Mail
             // its flag untouched.
             if (_userPropertyStore.IsSecureMailIconSet(mailItem, melvimexMessageId)) return false;
 
-            SetIcon(mailItem, melvimexMessageId, MailIcon.SecureMail, doSave);
+            SetIcon(mailItem, melvimexMessageId, MailIcon.Lock, doSave);
             // The result reflects storing the marker, not setting the icon, which logs its own
             // failures.
             return _userPropertyStore.SetSecureMailIconPlaced(mailItem, melvimexMessageId, doSave);

@@ -4,7 +4,6 @@ namespace Melvimex.Office.Interop.Mail
     using Microsoft.Office.Interop.Outlook;
     using Newtonsoft.Json;
     using System;
-    using Melvimex.Extensions.Collections.Generic;
     using Melvimex.Mail;
     using Melvimex.Messages;
     using Melvimex.Office.Interop.Messages;

@@ -2,10 +2,9 @@ namespace Melvimex.Office.Interop.Mail
 {
     using Microsoft.Extensions.Logging;
     using Microsoft.Office.Interop.Outlook;
-    using Redemption;
+    using global::Redemption;
     using System;
     using System.Linq;
-    using Melvimex.Extensions.Collections.Generic;
     using Melvimex.Mail;
     using Melvimex.Messages;
     using Melvimex.Office.Interop.Messages;

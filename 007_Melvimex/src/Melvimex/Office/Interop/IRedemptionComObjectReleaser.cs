@@ -13,54 +13,54 @@ namespace Melvimex.Office.Interop
         /// Release the COM object from memory.
         /// </summary>
         /// <param name="obj">UserProperty COM object to release.</param>
-        void TryRelease(Redemption.RDOUserProperty obj);
+        void TryRelease(global::Redemption.RDOUserProperty obj);
 
         /// <summary>
         /// Release the COM object from memory.
         /// </summary>
         /// <param name="obj">UserProperties COM object to release.</param>
-        void TryRelease(Redemption.RDOUserProperties obj);
+        void TryRelease(global::Redemption.RDOUserProperties obj);
 
         /// <summary>
         /// Release the COM object from memory.
         /// </summary>
         /// <param name="obj">Recipient COM object to release.</param>
-        void TryRelease(Redemption.RDORecipient obj);
+        void TryRelease(global::Redemption.RDORecipient obj);
 
         /// <summary>
         /// Release the COM object from memory.
         /// </summary>
         /// <param name="obj">Recipients COM object to release.</param>
-        void TryRelease(Redemption.RDORecipients obj);
+        void TryRelease(global::Redemption.RDORecipients obj);
 
         /// <summary>
         /// Release the COM object from memory.
         /// </summary>
         /// <param name="obj">SelectNamesDialog COM object to release.</param>
-        void TryRelease(Redemption.RDOSelectNamesDialog obj);
+        void TryRelease(global::Redemption.RDOSelectNamesDialog obj);
 
         /// <summary>
         /// Release the COM object from memory.
         /// </summary>
         /// <param name="obj">AddressEntry COM object to release.</param>
-        void TryRelease(Redemption.RDOAddressEntry obj);
+        void TryRelease(global::Redemption.RDOAddressEntry obj);
 
         /// <summary>
         /// Release the COM object from memory.
         /// </summary>
         /// <param name="obj">ContactItem COM object to release.</param>
-        void TryRelease(Redemption.RDOContactItem obj);
+        void TryRelease(global::Redemption.RDOContactItem obj);
 
         /// <summary>
         /// Release the COM object from memory.
         /// </summary>
         /// <param name="obj">MailItem COM object to release.</param>
-        void TryRelease(Redemption.RDOMail obj);
+        void TryRelease(global::Redemption.RDOMail obj);
 
         /// <summary>
         /// Release the COM object from memory.
         /// </summary>
         /// <param name="obj">Session COM object to release.</param>
-        void TryRelease(Redemption.RDOSession obj);
+        void TryRelease(global::Redemption.RDOSession obj);
     }
 }

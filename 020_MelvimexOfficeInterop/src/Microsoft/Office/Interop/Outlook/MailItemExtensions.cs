@@ -123,7 +123,7 @@ namespace Microsoft.Office.Interop.Outlook
                     .MailItemWindowState
                     .TryGetValue(mailItem.GetHashCode(), out Melvimex.Mail.ContextType contextType);
 
-                return !isInlineResponse && contextType == Melvimex.Mail.ContextType.Standalone;
+                return !isInlineResponse && contextType == Melvimex.Mail.ContextType.Inspector;
             }
             catch (Exception)
             {
