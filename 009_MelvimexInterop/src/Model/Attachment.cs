@@ -63,7 +63,7 @@ public class Attachment : IAttachment
 
         try
         {
-            var mimeTypePropertyValue = _attachment?.PropertyAccessor.GetProperty(Mapi.GetPropURI(EMAPITags.PR_ATTACHMENT_MIME_TAG));
+            var mimeTypePropertyValue = _attachment?.PropertyAccessor.GetProperty(ApplicationConstants.Mapi.GetPropURI(EMAPITags.PR_ATTACH_MIME_TAG));
             // A missing or non-string property falls back to the stored type, which is null for
             // live attachments.
             return mimeTypePropertyValue as string ?? _mimeType;
@@ -71,7 +71,7 @@ public class Attachment : IAttachment
         catch (COMException ex)
         {
             // Logged only at trace level, and the result is null rather than the fallback.
-            MelvimexCore.Get<Melvimex.Common.Interfaces.ILogger>().LogException(ex, ELogLevel.Trace);
+            MelvimexCore.Get<Melvimex.Common.Interfaces.ILogger>().LogException(ex, ELogLevel.Verbose);
             return null;
         }
     }

@@ -60,7 +60,7 @@ public class Recipient : IRecipient
         }
         catch (COMException ex)
         {
-            MelvimexCore.Get<Melvimex.Common.Interfaces.ILogger>().LogException(ex, ELogLevel.Trace);
+            MelvimexCore.Get<Melvimex.Common.Interfaces.ILogger>().LogException(ex, ELogLevel.Verbose);
             // Errors give null, which makes Email fall back to the stored value.
             return null;
         }

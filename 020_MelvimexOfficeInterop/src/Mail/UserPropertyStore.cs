@@ -98,7 +98,7 @@ namespace Melvimex.Office.Interop.Mail
 		public bool Set(List<(string PropertyName, string PropertyValue)> propertiesToAdd, MailItem mailItem, MelvimexMessageId melvimexMessageId, bool doSave = false, bool appendValueIfPropertyAlreadyExists = false, bool storeInHeaderToo = false)
 		{
 			var propertiesToAddWithOutlookPropertyType = new List<(string PropertyName, object PropertyValue, OlUserPropertyType OlUserPropertyType)>();
-			foreach ((var PropertyName, var PropertyValue) propertyToSet in propertiesToAdd)
+			foreach ((string PropertyName, string PropertyValue) propertyToSet in propertiesToAdd)
 			{
 				propertiesToAddWithOutlookPropertyType.Add((propertyToSet.PropertyName, propertyToSet.PropertyValue, OlUserPropertyType.olText));
 			}

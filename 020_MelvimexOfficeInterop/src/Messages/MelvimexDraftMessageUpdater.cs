@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using Melvimex;
 using Melvimex.Configuration;
-using Melvimex.Extensions.Validation;
 using Melvimex.Mail;
 using Melvimex.Messages;
 using HtmlAgilityPack;
@@ -112,7 +111,7 @@ namespace Melvimex.Office.Interop.Messages
                 mailItem.HTMLBody = htmlBody;
             }
             // Anything not HTML, including rich text not sent with Melvimex, is reported as Text.
-            return mailItem.BodyFormat != OlBodyFormat.olFormatHTML ? BodyType.Text : BodyType.Html;
+            return mailItem.BodyFormat != OlBodyFormat.olFormatHTML ? BodyType.PlainText : BodyType.HTML;
         }
 
         private bool SetBodyForValidation(IMelvimexDraftMessage message, BodyType bodyType, string bodyTextForValidation)

@@ -268,7 +268,7 @@ namespace Melvimex.Office.Interop.Messages
 				message.IsDecrypted = IsMelvimexMessageLocallyDecrypted(mailItem, message);
 				_logger.LogDebug($"About to set message info ({emailAddress?.Canonical ?? "<null>"}, convid: {conversationGuid.Value})");
 				// A missing message index defaults to 1.
-				message.SetMessageInfo(emailAddress, conversationGuid.Value.ToString(), melvimexMessageIndex ?? 1, melvimexGuestMessageShareToken, setFilled: true, isActionNotification);
+				message.SetMessageInfo(emailAddress, conversationGuid.Value.ToString(), melvimexMessageIndex ?? 1, melvimexGuestMessageShareToken, loadFullMessage: true, isActionNotification);
 			}
 			else
 			{
