@@ -55,7 +55,7 @@ namespace Melvimex.Office.Interop
 
         /// <summary>
         /// Any open explorer means full Outlook mode. Zero explorers, or a null Explorers
-        /// collection (null?.Count &gt; 0 is false), gives Mailbox.
+        /// collection (null?.Count &gt; 0 is false), gives Headless.
         /// </summary>
         public OutlookMode GetOutlookMode()
         {
