@@ -55,15 +55,15 @@ namespace Melvimex.Office.Interop
 
         /// <summary>
         /// Any open explorer means full Outlook mode. Zero explorers, or a null Explorers
-        /// collection (null?.Count &gt; 0 is false), gives Mailbox.
+        /// collection (null?.Count &gt; 0 is false), gives Headless.
         /// </summary>
         public OutlookMode GetOutlookMode()
         {
             if(_application.Explorers?.Count > 0)
             {
-                return OutlookMode.Outlook;
+                return OutlookMode.Normal;
             }
-            return OutlookMode.Mailbox;
+            return OutlookMode.Headless;
         }
     }
 }
