@@ -26,6 +26,7 @@ namespace Microsoft.Office.Interop.Outlook
         Application Application { get; }
         Accounts Accounts { get; }
         Stores Stores { get; }
+        object MAPIOBJECT { get; }
         Recipient CurrentUser { get; }
         Recipient CreateRecipient(string RecipientName);
         MAPIFolder GetDefaultFolder(OlDefaultFolders FolderType);
@@ -68,15 +69,19 @@ namespace Microsoft.Office.Interop.Outlook
         Inspector this[object Index] { get; }
     }
 
-    public interface MailItem
+    public interface _MailItem
+    {
+        string Body { get; set; }
+        string HTMLBody { get; set; }
+    }
+
+    public interface MailItem : _MailItem
     {
         Application Application { get; }
         NameSpace Session { get; }
         object Parent { get; }
         string EntryID { get; }
         string Subject { get; set; }
-        string Body { get; set; }
-        string HTMLBody { get; set; }
         OlBodyFormat BodyFormat { get; set; }
         OlImportance Importance { get; set; }
         string ConversationIndex { get; }
@@ -227,6 +232,7 @@ namespace Microsoft.Office.Interop.Outlook
         string Name { get; }
         string Address { get; }
         OlAddressEntryUserType AddressEntryUserType { get; }
+        object MAPIOBJECT { get; }
         AddressEntries Members { get; }
         PropertyAccessor PropertyAccessor { get; }
         ExchangeUser GetExchangeUser();
@@ -264,6 +270,7 @@ namespace Microsoft.Office.Interop.Outlook
     {
         string Name { get; }
         OlUserPropertyType Type { get; }
+        bool IsUserProperty { get; }
         object Value { get; set; }
         void Delete();
     }

@@ -23,6 +23,7 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
 
         public AddressEntries Members => AddressEntryUserType == OlAddressEntryUserType.olExchangeDistributionListAddressEntry ? MemberList : null;
         public PropertyAccessor PropertyAccessor { get; } = new PropertyBag();
+        public object MAPIOBJECT => this;
 
         public ExchangeUser GetExchangeUser() =>
             AddressEntryUserType == OlAddressEntryUserType.olExchangeUserAddressEntry || AddressEntryUserType == OlAddressEntryUserType.olExchangeRemoteUserAddressEntry ? this : null;

@@ -45,6 +45,7 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
 
         public string Name { get; }
         public OlUserPropertyType Type { get; }
+        public bool IsUserProperty => true;
         public object Value { get; set; }
 
         public void Delete() => _owner.List.Remove(this);

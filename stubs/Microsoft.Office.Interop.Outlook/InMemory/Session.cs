@@ -29,6 +29,7 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         internal OutlookApp App => _app;
         public Accounts Accounts => AccountList;
         public Stores Stores => StoreList;
+        public object MAPIOBJECT => this;
 
         public MessageStore DefaultStore => (MessageStore)StoreList.List.First();
 
