@@ -11,6 +11,9 @@ namespace Melvimex.Synctool.App.Services
     /// profile-level settings. Dictionary.Add throws ArgumentException on a duplicate key, so a
     /// given name may be added only once per source.
     /// </summary>
+#if VALIDATOR_EXTENSIONS_V1
+    // An older copy of ValidatorExtentions (ValidatorExtentions.cs), written against a ValidationResult constructor
+    // and an EValidationErrorType that no longer exist: left out of the build, ValidatorExtentions.cs is the one built.
     static class ValidatorExtentions
     {
         public static void AddMissingOptional(this Dictionary<Tuple<string, SourceSettings>, ValidationResult> dict, string value, SourceSettings source)
@@ -26,6 +29,7 @@ namespace Melvimex.Synctool.App.Services
             dict.Add(new Tuple<string, SourceSettings>(value, source), new ValidationResult(value, EValidationErrorType.IsError, description));
         }
     }
+#endif
 
     class SettingsValidator
     {

@@ -12,7 +12,6 @@ using Melvimex.Synctool.Worker.Source;
 using Melvimex.Synctool.Worker.Target;
 using Melvimex.Synctool.App.ViewModels.Utils;
 using Melvimex.Synctool.Worker.Extensions;
-using Melvimex.Synctool.Worker.Tasks;
 
 namespace Melvimex.Synctool.App.ViewModels
 {

@@ -1,7 +1,6 @@
 using Prism.Commands;
 using Melvimex.Synctool.App.Services.Interfaces;
 using Melvimex.Synctool.Worker.DataModel;
-using Melvimex.Synctool.Worker.SyncDataOperation;
 
 namespace Melvimex.Synctool.App.ViewModels
 {

@@ -1,7 +1,6 @@
 using Melvimex.Synctool.App.Services.Interfaces;
 using Melvimex.Synctool.Worker.Common;
 using Melvimex.Synctool.Worker.Extensions;
-using Melvimex.Synctool.Worker.SyncDataOperation;
 
 namespace Melvimex.Synctool.App.ViewModels
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Melvimex.Synctool.Worker.Comparer;
 using Melvimex.Synctool.Worker.DataModel;
-using Melvimex.Synctool.Worker.Serializer;
 using Melvimex.Synctool.Worker.Settings.Current;
 using Melvimex.Synctool.Worker.Source;
 

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using Melvimex.Synctool.Worker.Common;
 using Melvimex.Synctool.Worker.Settings.Current;
-using Melvimex.Synctool.Worker.Settings.Setup;
 using Melvimex.Synctool.Worker.Target;
 
 namespace Melvimex.Synctool.App.Services.Interfaces

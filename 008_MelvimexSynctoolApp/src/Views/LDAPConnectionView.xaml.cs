@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace Melvimex.Synctool.App.Views
+{
+    /// <summary>
+    /// Bound to its view model, which the container sets as DataContext on navigation.
+    /// </summary>
+    public partial class LDAPConnectionView : UserControl
+    {
+        public LDAPConnectionView()
+        {
+            InitializeComponent();
+        }
+    }
+}
