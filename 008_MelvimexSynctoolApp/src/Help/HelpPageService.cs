@@ -144,7 +144,7 @@ namespace Melvimex.Synctool.App.Help
             }
             catch (Exception ex)
             {
-                _logger.LogError($"Unable to load help pages at {path}", ex);
+                _logger.LogError($"Unable to load help pages at {path}", ex, ESyncLogLevel.Error);
             }
             if (_pages == null || _pages.Count == 0)
             {

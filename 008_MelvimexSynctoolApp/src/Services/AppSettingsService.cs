@@ -38,7 +38,7 @@ namespace Melvimex.Synctool.App.Services
 
             try
             {
-                _logger.Log("Start serializing application settings");
+                _logger.Log("Start serializing application settings", ESyncLogLevel.Debug);
                 // Serializing into a MemoryStream first means a serializer error is caught before
                 // the file on disk is touched.
                 var doc = new XmlDocument();
@@ -75,7 +75,7 @@ namespace Melvimex.Synctool.App.Services
             {
                 try
                 {
-                    _logger.Log("Start deserializing application settings");
+                    _logger.Log("Start deserializing application settings", ESyncLogLevel.Debug);
                     using (var reader = File.OpenRead(SyncGlobalConstants.ApplicationSettingsPath))
                     {
                         var serializer = new XmlSerializer(typeof(ApplicationSettings));

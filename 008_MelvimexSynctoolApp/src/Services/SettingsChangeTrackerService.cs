@@ -91,9 +91,9 @@ namespace Melvimex.Synctool.App.Services
             // Stop polling while the snapshots are reset, so a tick cannot compare the new
             // settings against the old baselines.
             _timer.Change(-1, -1);
-            string json = newSettings.SerializeToString(saveProfileSourcePath: false);
+            string json = newSettings.SerializeToString(serializeAllUpdateSettings: false);
             _settingsBeforeSave = json;
-            json = newSettings.SerializeToString(saveProfileSourcePath: true);
+            json = newSettings.SerializeToString(serializeAllUpdateSettings: true);
             _settingsBeforeLast = json;
             _setttingsBeforeCheck = json;
             CurrentSettingChanged = false;
@@ -112,7 +112,7 @@ namespace Melvimex.Synctool.App.Services
         {
             // Changes are measured against the previous save. Then the baseline moves to the
             // current state.
-            string json = _settingService.Current.SerializeToString(saveProfileSourcePath: false);
+            string json = _settingService.Current.SerializeToString(serializeAllUpdateSettings: false);
             SyncSettings original = SyncSettings.DeserializeFromString(_settingsBeforeSave);
             List<string> result = _settingService.Current.FindChanges(original);
             _settingsBeforeSave = json;
@@ -186,7 +186,7 @@ namespace Melvimex.Synctool.App.Services
                 {
                     // Reverts only when the state differs from the last save. History is cleared,
                     // so the next tick pushes the reverted state as the only entry.
-                    if (_settingService.Current.SerializeToString(saveProfileSourcePath: false) != _settingsBeforeSave)
+                    if (_settingService.Current.SerializeToString(serializeAllUpdateSettings: false) != _settingsBeforeSave)
                     {
                         SyncSettings.DeserializeFromString(_settingsBeforeSave).CopyTo(_settingService.Current);
                         _undo.Clear();
@@ -210,7 +210,7 @@ namespace Melvimex.Synctool.App.Services
                 if (_settingService.Current != null)
                 {
                     var settings = _settingService.Current;
-                    string json = settings.SerializeToString(saveProfileSourcePath: false);
+                    string json = settings.SerializeToString(serializeAllUpdateSettings: false);
                     // SettingsUnsavedEvent fires only when the flag flips, in either direction,
                     // not on every tick that sees a difference.
                     if (!CurrentSettingChanged && json != _settingsBeforeSave)
@@ -227,7 +227,7 @@ namespace Melvimex.Synctool.App.Services
                         .Publish(_settingService.Current);
                     }
 
-                    json = settings.SerializeToString(saveProfileSourcePath: true);
+                    json = settings.SerializeToString(serializeAllUpdateSettings: true);
                     if (json != _settingsBeforeLast)
                     {
                         _settingsBeforeLast = json;

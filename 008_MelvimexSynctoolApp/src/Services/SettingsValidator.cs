@@ -170,7 +170,7 @@ namespace Melvimex.Synctool.App.Services
 
                 // Undefined is only optional; Custom needs a name, and any other mode needs
                 // nothing more.
-                if (source.OrgUnitSelectionMode == EOrganizationalUnitSelectionMode.Undefined)
+                if (source.OrgUnitSelectionMode == EOrganizationalUnitSelectionMode.None)
                 {
                     result.AddMissingOptional(nameof(source.OrgUnitSelectionMode), source);
                 }
@@ -197,7 +197,7 @@ namespace Melvimex.Synctool.App.Services
                 if (source.SettingsType == EMelvimexLocalSyncSettingsType.Exchange)
                 {
                     // Login methods other than these two get no credential checks.
-                    if (source.ExchangeSettings.ExchangeLoginMethod == EExchangeLoginMethod.UsernamePassword)
+                    if (source.ExchangeSettings.ExchangeLoginMethod == EExchangeLoginMethod.OnPremiseUser)
                     {
                         if (string.IsNullOrWhiteSpace(source.ExchangeSettings.ExchangeAdminUserPassword))
                         {
@@ -324,7 +324,7 @@ namespace Melvimex.Synctool.App.Services
                     }
                 }
 
-                if (source.SettingsType == EMelvimexLocalSyncSettingsType.Ldap)
+                if (source.SettingsType == EMelvimexLocalSyncSettingsType.LDAP)
                 {
                     if (string.IsNullOrWhiteSpace(source.LdapSyncSettings.LdapServerLocation))
                     {

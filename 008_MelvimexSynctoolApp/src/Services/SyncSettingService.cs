@@ -103,7 +103,7 @@ namespace Melvimex.Synctool.App.Services
             }
             catch (Exception ex)
             {
-                _logger.LogError($"Error while loading settings {path}.", ex);
+                _logger.LogError($"Error while loading settings {path}.", ex, ESyncLogLevel.Error);
             }
             // Removes repeats and nulls. A cached profile can come back more than once.
             return settings.Distinct().WhereNotNull().ToList();
@@ -194,7 +194,7 @@ namespace Melvimex.Synctool.App.Services
         {
             var settings = new List<SyncSettings>();
 
-            if (path.CreateFolderAndCheckPermissions())
+            if (GeneralUtils.CreateFolderAndCheckPermissions(path))
             {
                 var dir = new DirectoryInfo(path);
                 foreach (var file in dir.GetFiles())

@@ -141,7 +141,7 @@ namespace Melvimex.Synctool.App.SilentMode
                             process.RunAll(progress).Wait();
                         }).Wait();
 
-                        progress.ReportStatus("Complete syncing");
+                        progress.ReportStatus("Complete syncing", EEventId.Unknown, null);
                         // Results are read before the using block ends. Dispose then writes the
                         // final Done line.
                         canContinue = progress.CanContinue;

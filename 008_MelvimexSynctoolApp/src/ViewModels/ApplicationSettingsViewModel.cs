@@ -43,7 +43,7 @@ internal class ApplicationSettingsViewModel : ViewModelBase
         _regionManager = regionManager;
         // Keys are display labels such as "Description (code)", and values are region identifiers.
         // ToDictionary throws if two regions produce the same label.
-        _mapping = PhoneNumber.Regions.ToDictionary(s => $"{s.Description} ({s.PhoneNumberCode})", r => r.Region);
+        _mapping = PhoneNumber.Regions.ToDictionary(s => $"{s.name} ({s.countryCode})", r => r.isoCode);
         // If no label maps to the saved region, the default pair is returned and DefaultRegion
         // becomes null.
         DefaultRegion = _mapping.FirstOrDefault(kv => kv.Value == ApplicationSettings.DefaultPhoneRegion).Key;

@@ -52,9 +52,9 @@ namespace Melvimex.Synctool.App.ViewModels
         /// </summary>
         private static readonly Dictionary<string, List<string>> _viewPropertyMap = new()
         {
-            { "DomainFilter", new() { nameof(SourceSettings.ApplyEmailFilter), nameof(SourceSettings.EmailFilterText) } },
+            { "DomainFilter", new() { nameof(SyncSettings.ApplyEmailFilter), nameof(SyncSettings.EmailFilterText) } },
             { "Emailreporting", new() },
-            { "Eventlogging", new() { nameof(SettingsBase.FileReportLocation), nameof(SyncSettings.SummaryFileLocation) } },
+            { "Eventlogging", new() { nameof(ReportingSettings.FileReportLocation), nameof(ReportingSettings.SummaryFileLocation) } },
             { "ExcelFileSelection", new() {$"{nameof(SourceSettings.ExcelSyncSettings)}.{nameof(ExcelSyncSettings.ExcelFilePath)}" }  },
             { "ExchangeConnection", new() {
                 $"{nameof(SourceSettings.ExchangeSettings)}.{nameof(ExchangeSettings.ExchangeAdminUserPassword)}",
@@ -107,33 +107,33 @@ namespace Melvimex.Synctool.App.ViewModels
             }},
             { "NetworkProxy", new ()
             {
-                $"{nameof(SourceSettings.ProxySettings)}.{nameof(ProxySettings.UseProxy)}",
-                $"{nameof(SourceSettings.ProxySettings)}.{nameof(ProxySettings.UseAnonymousProxy)}",
-                $"{nameof(SourceSettings.ProxySettings)}.{nameof(ProxySettings.ProxyAddress)}",
-                $"{nameof(SourceSettings.ProxySettings)}.{nameof(ProxySettings.ProxyPort)}",
-                $"{nameof(SourceSettings.ProxySettings)}.{nameof(ProxySettings.ProxyUsername)}",
-                $"{nameof(SourceSettings.ProxySettings)}.{nameof(ProxySettings.ProxyPassword)}"
+                $"{nameof(SyncSettings.ProxySettings)}.{nameof(ProxySettings.UseProxy)}",
+                $"{nameof(SyncSettings.ProxySettings)}.{nameof(ProxySettings.UseAnonymousProxy)}",
+                $"{nameof(SyncSettings.ProxySettings)}.{nameof(ProxySettings.ProxyAddress)}",
+                $"{nameof(SyncSettings.ProxySettings)}.{nameof(ProxySettings.ProxyPort)}",
+                $"{nameof(SyncSettings.ProxySettings)}.{nameof(ProxySettings.ProxyUsername)}",
+                $"{nameof(SyncSettings.ProxySettings)}.{nameof(ProxySettings.ProxyPassword)}"
             } },
             { "OrganizationalUnits", new()
             {
                 "OrgUnitSelectionMode",
                 "CustomOrgUnitName"
             }},
-            { "ProfileDetails", new() { nameof(SyncSettings.Name), nameof(SyncSettings.Description) } },
+            { "ProfileDetails", new() { nameof(SyncSettings.ProfileName), nameof(SyncSettings.ProfileDescription) } },
             { "Source", new() { "Source.Name", "Source.Description" } },
             { "SourceMerge", new() { "Source.SourceMergeStrategy" } },
             { "Sources", new() { nameof(SyncSettings.Sources) } },
-            { "SyncActions", new () { nameof(SourceSettings.UpdateSettings) } },
-            { "SyncMapping", new () { nameof(SettingsBase.SourceTargetMapFile) } },                 
+            { "SyncActions", new () { nameof(SyncSettings.UpdateSettings) } },
+            { "SyncMapping", new () { nameof(SyncSettings.SourceTargetMapFile) } },                 
             { "TargetConnection", new() { 
-                $"{nameof(SourceSettings.ApiSettings)}.{nameof(ApiSettings.ApiKey)}",
-                $"{nameof(SourceSettings.ApiSettings)}.{nameof(ApiSettings.ApiURI)}",
+                $"{nameof(SyncSettings.ApiSettings)}.{nameof(ApiSettings.ApiKey)}",
+                $"{nameof(SyncSettings.ApiSettings)}.{nameof(ApiSettings.ApiURI)}",
             }},
             { "TargetFilter", new() { 
-                $"{nameof(SourceSettings.ApiSettings)}.{nameof(ApiSettings.ApplyFilter)}",
-                nameof(ApiSettings.ApiSettingsFilterVariable),
-                $"{nameof(SourceSettings.ApiSettings)}.{nameof(ApiSettings.FilterText)}",
-                $"{nameof(SourceSettings.ApiSettings)}.{nameof(ApiSettings.AsPositiveFilter)}",
+                $"{nameof(SyncSettings.ApiSettings)}.{nameof(ApiSettings.ApplyFilter)}",
+                nameof(ApiSettings.FilterVariable),
+                $"{nameof(SyncSettings.ApiSettings)}.{nameof(ApiSettings.FilterText)}",
+                $"{nameof(SyncSettings.ApiSettings)}.{nameof(ApiSettings.AsPositiveFilter)}",
             } }
         };
 

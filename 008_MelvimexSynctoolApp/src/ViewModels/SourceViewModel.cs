@@ -25,7 +25,7 @@ internal class SourceViewModel : SourceViewModelBase
 
     public SourceViewModel(ISyncSettingService settingService) : base(settingService)
     {
-        _mapping = PhoneNumber.Regions.ToDictionary(s => $"{s.Description} ({s.PhoneNumberCode})", r => r.Region);
+        _mapping = PhoneNumber.Regions.ToDictionary(s => $"{s.name} ({s.countryCode})", r => r.isoCode);
     }
 
     protected override void OnSourceSet(SourceSettings? source)

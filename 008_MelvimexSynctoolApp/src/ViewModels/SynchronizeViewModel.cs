@@ -149,7 +149,7 @@ namespace Melvimex.Synctool.App.ViewModels
             // Settings count as valid unless some validation is Invalid or Error; any other state
             // is allowed.
             ValidSettings = !_changeTrackerService.GetUpToDateValidation().Values
-                .Any(v => v.State == EValidationState.Invalid || v.State == EValidationState.Error);
+                .Any(v => v.State == EValidationState.MissingCritical || v.State == EValidationState.Error);
 
             SetSteps(_processService.Steps);
             // A missing trial result becomes an empty one, so bindings never see null.

@@ -8,6 +8,7 @@ using System.Windows.Controls.Primitives;
 using Melvimex.Synctool.App.Services;
 using Melvimex.Synctool.Worker.Extensions;
 using Melvimex.Synctool.Worker.Settings.Current;
+using ValidationResult = Melvimex.Synctool.App.Services.ValidationResult;
 
 namespace Melvimex.Synctool.App.Views.Behaviors
 {
