@@ -11,6 +11,9 @@ namespace Melvimex.Synctool.App.Services
     /// profile-level settings. Dictionary.Add throws ArgumentException on a duplicate key, so a
     /// given name may be added only once per source.
     /// </summary>
+#if VALIDATOR_EXTENSIONS_V1
+    // An older copy of ValidatorExtentions (ValidatorExtentions.cs), written against a ValidationResult constructor
+    // and an EValidationErrorType that no longer exist: left out of the build, ValidatorExtentions.cs is the one built.
     static class ValidatorExtentions
     {
         public static void AddMissingOptional(this Dictionary<Tuple<string, SourceSettings>, ValidationResult> dict, string value, SourceSettings source)
@@ -26,6 +29,7 @@ namespace Melvimex.Synctool.App.Services
             dict.Add(new Tuple<string, SourceSettings>(value, source), new ValidationResult(value, EValidationErrorType.IsError, description));
         }
     }
+#endif
 
     class SettingsValidator
     {
@@ -166,7 +170,7 @@ namespace Melvimex.Synctool.App.Services
 
                 // Undefined is only optional; Custom needs a name, and any other mode needs
                 // nothing more.
-                if (source.OrgUnitSelectionMode == EOrganizationalUnitSelectionMode.Undefined)
+                if (source.OrgUnitSelectionMode == EOrganizationalUnitSelectionMode.None)
                 {
                     result.AddMissingOptional(nameof(source.OrgUnitSelectionMode), source);
                 }
@@ -193,7 +197,7 @@ namespace Melvimex.Synctool.App.Services
                 if (source.SettingsType == EMelvimexLocalSyncSettingsType.Exchange)
                 {
                     // Login methods other than these two get no credential checks.
-                    if (source.ExchangeSettings.ExchangeLoginMethod == EExchangeLoginMethod.UsernamePassword)
+                    if (source.ExchangeSettings.ExchangeLoginMethod == EExchangeLoginMethod.OnPremiseUser)
                     {
                         if (string.IsNullOrWhiteSpace(source.ExchangeSettings.ExchangeAdminUserPassword))
                         {
@@ -320,7 +324,7 @@ namespace Melvimex.Synctool.App.Services
                     }
                 }
 
-                if (source.SettingsType == EMelvimexLocalSyncSettingsType.Ldap)
+                if (source.SettingsType == EMelvimexLocalSyncSettingsType.LDAP)
                 {
                     if (string.IsNullOrWhiteSpace(source.LdapSyncSettings.LdapServerLocation))
                     {
