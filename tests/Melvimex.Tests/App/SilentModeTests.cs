@@ -1,0 +1,104 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Melvimex.Synctool.App.SilentMode;
+using Melvimex.Synctool.Worker;
+using Melvimex.Synctool.Worker.Common;
+using Melvimex.Synctool.Worker.Loggers;
+using Melvimex.Synctool.Worker.Settings.Current;
+using Melvimex.Tests.Synctool;
+using Xunit;
+
+namespace Melvimex.Tests.App
+{
+	/// <summary>
+	/// The Synctool's silent mode (-s -p PROFILE [-w PASSWORD]) on the path its Run takes after parsing: DoSync
+	/// loads the profile, decrypts and validates it, syncs it to a local SCIM stand-in and returns the exit code.
+	/// </summary>
+	public class SilentModeTests : IDisposable
+	{
+		private static readonly MethodInfo DoSync = typeof(SilentMode).GetMethod("DoSync", BindingFlags.NonPublic | BindingFlags.Static);
+
+		private readonly string _dir = Path.Combine(Path.GetTempPath(), "silentmode-" + Guid.NewGuid().ToString("N"));
+		private readonly ScimStandIn _server = new ScimStandIn();
+		private readonly SyncWorker _worker = new SyncWorker();
+
+		public SilentModeTests()
+		{
+			Directory.CreateDirectory(_dir);
+			_worker.Initialize(new DebugLogger(ESyncLogLevel.Error), null, new ApplicationSettings { IgnoreVersionChecker = true });
+		}
+
+		public void Dispose()
+		{
+			_server.Dispose();
+			Directory.Delete(_dir, true);
+		}
+
+		[Fact]
+		public void RandomProfileIsSyncedToTheTarget()
+		{
+			var path = SaveProfile(s => { });
+
+			Assert.Equal(SilentMode.RESULT_OK, Run(path));
+			Assert.Equal(3, _server.Users.Count);
+			Assert.Equal(3, _server.Writes.Count(r => r == "POST Users"));
+		}
+
+		[Fact]
+		public void EncryptedProfileNeedsItsPassword()
+		{
+			var path = SaveProfile(s =>
+			{
+				s.EncryptWithCustomPassword = true;
+				s.Password = "correct horse";
+			});
+
+			Assert.Equal(SilentMode.ERROR_DECRYPTION_FAILED, Run(path, "wrong"));
+			Assert.Equal(SilentMode.ERROR_DECRYPTION_FAILED, Run(path));
+			Assert.Empty(_server.Requests);
+			Assert.Equal(SilentMode.RESULT_OK, Run(path, "correct horse"));
+			Assert.Equal(3, _server.Users.Count);
+		}
+
+		[Fact]
+		public void InvalidProfileIsNotSynced()
+		{
+			var path = SaveProfile(s => s.ApiSettings.ApiKey = "");
+
+			Assert.Equal(SilentMode.ERROR_VALIDATION_FAILED, Run(path));
+			Assert.Empty(_server.Requests);
+		}
+
+		[Fact]
+		public void MissingProfileIsReported()
+		{
+			Assert.Equal(SilentMode.ERROR_SETTINGS_NOT_FOUND, Run(Path.Combine(_dir, "none.xml")));
+		}
+
+		private int Run(string profile, string password = null)
+		{
+			return (int)DoSync.Invoke(null, new object[] { new Options { Silent = true, Profile = profile, Password = password } });
+		}
+
+		private string SaveProfile(Action<SyncSettings> change)
+		{
+			var path = Path.Combine(_dir, "profile.xml");
+			var settings = _worker.CreateNewSettings(path);
+			settings.ProfileName = "silent";
+			settings.ApiSettings.ApiURI = _server.ApiUri;
+			settings.ApiSettings.ApiKey = ScimStandIn.ApiKey;
+			settings.UpdateSettings.AddUsers = true;
+			var source = SourceSettings.Create(EMelvimexLocalSyncSettingsType.Random);
+			source.Name = "random";
+			source.RandomSourceSettings.UserCount = 3;
+			source.RandomSourceSettings.Domains = "example.com";
+			source.RandomSourceSettings.RandomSeed = 7;
+			settings.Sources.Add(source);
+			change(settings);
+			_worker.SaveSettings(settings, path);
+			return path;
+		}
+	}
+}
