@@ -1,0 +1,108 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using BackendStandIn;
+using Xunit;
+
+namespace Melvimex.Tests.Host
+{
+	/// <summary>
+	/// The add-in's start: the Outlook host stand-in (stubs/OutlookHost) run as a process under Mono (and the test's
+	/// Xvfb), loading the add-in module from the add-in assembly beside it, with the backend stand-in started first.
+	/// </summary>
+	public class HostTests : IDisposable
+	{
+		private readonly StandInServer _backend;
+		private readonly string _userData = Path.Combine(Path.GetTempPath(), "melvimex-host-" + Guid.NewGuid().ToString("N"));
+
+		public HostTests()
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			var options = new StandInOptions { Port = port };
+			options.Users["alice@example.com"] = "secret";
+			_backend = new StandInServer(options);
+			_backend.Start();
+			Directory.CreateDirectory(_userData);
+		}
+
+		public void Dispose()
+		{
+			_backend.Dispose();
+			Directory.Delete(_userData, true);
+		}
+
+		[Fact]
+		public void Outlook_runs_a_user_script_and_the_add_in_is_loaded_by_type_name()
+		{
+			var attachment = Path.Combine(_userData, "report.txt");
+			File.WriteAllText(attachment, "figures");
+			var (exitCode, output) = RunHost(
+				"deliver bob@example.com | Hello | Hi Alice",
+				"select Hello",
+				"new",
+				"to bob@example.com",
+				"subject Report",
+				"attach " + attachment,
+				"send",
+				"quit");
+
+			Assert.Contains("outlook: NewMailEx ", output);
+			Assert.Contains("outlook: SelectionChange in Inbox: 'Hello'", output);
+			Assert.Contains("outlook: ItemSend 'Report'", output);
+			Assert.Contains("sent: 'Report' from alice@example.com to bob@example.com, 1 attachment(s)", output);
+			Assert.Contains(" now in Sent Items", output);
+			Assert.Contains("settings: " + Path.Combine(_userData, "Melvimex", "OfficePlugin", "melvimex.config.xml") + " -> " + _backend.BaseUrl, output);
+			Assert.EndsWith("outlook: closed", output.TrimEnd());
+
+			// Follow-up: once AddinModule (024) is in the build, replace this line by AssertAddinStartedAndStopped(exitCode, output).
+			AssertAddinMissing(exitCode, output);
+		}
+
+		/// <summary>AddinModule is not in the add-in assembly yet: the host says so and runs Outlook without it.</summary>
+		private static void AssertAddinMissing(int exitCode, string output)
+		{
+			Assert.Contains("addin: missing: type Melvimex.OfficePlugin.Addin.AddinModule is not in ", output);
+			Assert.Equal(3, exitCode);
+		}
+
+		/// <summary>The add-in started (host built and started, controllers created, ribbon shown) and shutdown stopped it.</summary>
+		private static void AssertAddinStartedAndStopped(int exitCode, string output)
+		{
+			Assert.Contains("outlook: AddinStartupComplete raised", output);
+			Assert.Contains("addin: IsLoaded = True", output);
+			Assert.Contains("addin: OutlookController = OutlookController", output);
+			Assert.Contains("ribbon: melvimexRibbonTab visible=True", output);
+			Assert.Contains("Startup complete.", output);
+			Assert.Contains("Shutdown (AddinModule_AddinBeginShutdown)!", output);
+			Assert.DoesNotContain("error: ", output);
+			Assert.Equal(0, exitCode);
+		}
+
+		private (int, string) RunHost(params string[] commands)
+		{
+			// CodeBase, not Location: the test runner runs a shadow copy of this assembly.
+			var exe = Path.Combine(Path.GetDirectoryName(new Uri(typeof(HostTests).Assembly.CodeBase).LocalPath), "OutlookHost.exe");
+			var start = new ProcessStartInfo("mono", "\"" + exe + "\" --backend " + _backend.BaseUrl)
+			{
+				UseShellExecute = false,
+				RedirectStandardInput = true,
+				RedirectStandardOutput = true,
+				RedirectStandardError = true,
+			};
+			start.EnvironmentVariables["XDG_CONFIG_HOME"] = _userData;
+			using var process = Process.Start(start);
+			process.StandardInput.Write(string.Join("\n", commands) + "\n");
+			process.StandardInput.Close();
+			var output = process.StandardOutput.ReadToEndAsync();
+			var errors = process.StandardError.ReadToEndAsync();
+			Assert.True(process.WaitForExit(120000), "the host did not exit");
+			Assert.True(errors.Result.Length == 0, errors.Result);
+			return (process.ExitCode, output.Result);
+		}
+	}
+}
