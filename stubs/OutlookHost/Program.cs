@@ -26,7 +26,6 @@ namespace OutlookHost
 		[STAThread]
 		public static int Main(string[] args)
 		{
-			Console.Out.Flush();
 			var stdout = new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true };
 			Console.SetOut(stdout);
 			string addin = null, backend = null, user = "Alice <alice@example.com>";
@@ -46,6 +45,7 @@ namespace OutlookHost
 				}
 			}
 
+			AppDomain.CurrentDomain.UnhandledException += (s, e) => Console.WriteLine("error: unhandled: " + e.ExceptionObject);
 			var host = new Host(addin ?? DefaultAddinPath(), backend, collectorPort, user);
 			int code = host.Run(Console.In);
 			Environment.Exit(code);
@@ -186,6 +186,7 @@ namespace OutlookHost
 					Console.WriteLine("outlook: AddinStartupComplete raised");
 					Console.WriteLine("addin: IsLoaded = " + type.GetField("IsLoaded")?.GetValue(null));
 					Console.WriteLine("addin: OutlookController = " + (type.GetProperty("OutlookController")?.GetValue(_module)?.GetType().Name ?? "null"));
+					Console.WriteLine("addin: host started = " + HostLifetime("ApplicationStarted"));
 				}
 				else
 				{
@@ -243,11 +244,28 @@ namespace OutlookHost
 				Pump(500);
 				Guard("AddinFinalize", () => _module.RaiseFinalize());
 				Console.WriteLine("outlook: AddinFinalize raised");
-				Pump(1000);
+				var until = DateTime.UtcNow.AddSeconds(10);
+				do
+				{
+					Pump(100);
+				}
+				while (HostLifetime("ApplicationStopped") == false && DateTime.UtcNow < until);
+				Console.WriteLine("addin: host stopped = " + HostLifetime("ApplicationStopped"));
 			}
 
 			Report();
 			Console.WriteLine("outlook: closed");
+		}
+
+		/// <summary>Whether the add-in's application host (the module's Host) has raised this lifetime event; null when there is no host.</summary>
+		private bool? HostLifetime(string tokenName)
+		{
+			var host = _module?.GetType().GetProperty("Host", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)?.GetValue(_module);
+			var ihost = host?.GetType().GetInterface("Microsoft.Extensions.Hosting.IHost");
+			var services = ihost?.GetProperty("Services")?.GetValue(host) as IServiceProvider;
+			var lifetimeType = ihost?.Assembly.GetType("Microsoft.Extensions.Hosting.IHostApplicationLifetime");
+			var lifetime = lifetimeType == null ? null : services?.GetService(lifetimeType);
+			return lifetime == null ? (bool?)null : ((CancellationToken)lifetimeType.GetProperty(tokenName).GetValue(lifetime)).IsCancellationRequested;
 		}
 
 		#endregion
@@ -649,7 +667,7 @@ namespace OutlookHost
 			catch (System.Exception ex)
 			{
 				var inner = ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
-				bool wpf = inner.ToString().Contains("PresentationFramework") || inner.ToString().Contains("PresentationCore") || inner.ToString().Contains("System.Windows.Markup");
+				bool wpf = inner.ToString().Contains("PresentationFramework") || inner.ToString().Contains("PresentationCore") || inner.ToString().Contains("System.Windows.Markup") || inner.ToString().Contains("WindowsFormsIntegration");
 				Console.WriteLine(wpf
 					? "addin: " + what + " reaches a WPF window, which does not run under Mono (" + inner.GetType().Name + ": " + inner.Message + ")"
 					: "error: " + what + ": " + inner.GetType().Name + ": " + inner.Message);
