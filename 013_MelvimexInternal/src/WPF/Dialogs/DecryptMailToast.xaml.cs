@@ -7,7 +7,7 @@ namespace Melvimex.Internal.WPF.Dialogs
     using Melvimex.Common;
     using Melvimex.Common.Types;
     using Melvimex.Internal.Models.Interfaces;
-    using Melvimex.Internal.Utils.GeneralUtils;
+    using static Melvimex.Internal.Utils.GeneralUtils;
     using Melvimex.Internal.WPF.Wrappers;
     using Melvimex.Localization.Provider;
 

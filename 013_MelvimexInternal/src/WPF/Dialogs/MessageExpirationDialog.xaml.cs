@@ -7,10 +7,8 @@ using Melvimex.Common;
 using Melvimex.Core;
 using Melvimex.Core.Time.Model;
 using Melvimex.Internal.WPF.Custom;
-using Melvimex.Internal.WPF.Resources.Properties;
 using Melvimex.Internal.WPF.Wrappers;
 using Melvimex.Messages;
-using Melvimex.Services;
 
 #nullable enable
 namespace Melvimex.Internal.WPF.Dialogs

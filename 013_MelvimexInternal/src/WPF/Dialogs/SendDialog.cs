@@ -2,15 +2,11 @@ using DateTimeExtensions.TimeOfDay;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Melvimex.Communication;
-using Melvimex.Communication.Types;
 using Melvimex.Internal.Models;
 using Melvimex.Internal.WPF.Wrappers;
 using Melvimex.Localization.Provider;
-using Melvimex.Rules.Result;
-using Melvimex.Rules.Validation;
 using Melvimex.Core;
 using Melvimex.Core.Config;
-using Melvimex.Rules;
 using Melvimex;
 using Melvimex.Common;
 using System.Collections.Generic;
@@ -23,7 +19,6 @@ using Image = System.Windows.Controls.Image;
 using Timer = System.Windows.Forms.Timer;
 using MaterialDesignThemes.Wpf;
 using Melvimex.Internal.WPF.Custom;
-using Melvimex.Rules.Models;
 
 namespace Melvimex.Internal.WPF.Dialogs
 {

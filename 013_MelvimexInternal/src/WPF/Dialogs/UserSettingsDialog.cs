@@ -16,7 +16,6 @@ using Melvimex.Core.Config;
 using Melvimex.Folders;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Internal.Utils;
-using Melvimex.Internal.Wrappers;
 using Melvimex.Internal.WPF.Custom;
 using Melvimex.Internal.WPF.Wrappers;
 using Melvimex.Localization.Provider;
