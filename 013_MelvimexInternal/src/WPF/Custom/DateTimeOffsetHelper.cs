@@ -71,16 +71,16 @@ namespace Melvimex.Internal.WPF.Custom
         }
 
         /// <summary>
-        /// Null, or any action other than Disallow_Retrieving, maps to DeleteBox.
+        /// Null, or any action other than Revoke, maps to Delete.
         /// </summary>
         public static ExpirationMethod FromAPIEnum(this EMessageExpirationAction? eMessageExpirationAction)
         {
-            return eMessageExpirationAction == EMessageExpirationAction.Disallow_Retrieving ? ExpirationMethod.DisallowRetrieving : ExpirationMethod.DeleteBox;
+            return eMessageExpirationAction == EMessageExpirationAction.Revoke ? ExpirationMethod.Revoke : ExpirationMethod.Delete;
         }
 
         public static EMessageExpirationAction ToAPIEnum(this ExpirationMethod eExpirationMethod)
         {
-            return eExpirationMethod == ExpirationMethod.DisallowRetrieving ? EMessageExpirationAction.Disallow_Retrieving : EMessageExpirationAction.Delete_MailBox;
+            return eExpirationMethod == ExpirationMethod.Revoke ? EMessageExpirationAction.Revoke : EMessageExpirationAction.Delete;
         }
 
         private static void GetCorrectTimePart(char letter, List<char> currentTimeValue, bool datePart, ref TimeConstruct toReturn)

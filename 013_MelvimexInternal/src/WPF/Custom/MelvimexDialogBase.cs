@@ -559,7 +559,7 @@ namespace Melvimex.Internal.WPF.Custom
             // ShowTitleInHeader set in markup is therefore replaced by these values; to keep them,
             // set them after initialization.
             ShowTitleInHeader = false;
-            Title = ResourceProvider.GetString(nameof(Localization.LocalizationResource.melvimexDialogBaseDefaultWindow_Title));
+            Title = ResourceProvider.GetString("melvimexDialogBaseDefaultWindow_Title");
         }
 
         /// <summary>

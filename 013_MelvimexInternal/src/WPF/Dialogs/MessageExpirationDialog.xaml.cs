@@ -195,7 +195,7 @@ namespace Melvimex.Internal.WPF.Dialogs
                 _messageWrapper = message ?? throw new ArgumentNullException(nameof(message));
                 var timeConstructType = _messageWrapper?.ExpireStatus.ZivExpirationCore.TimeConstruct;
                 // Days is used when no time construct comes back.
-                TimeConstruct = timeConstructType ?? TimeConstructType.Days;
+                TimeConstruct = timeConstructType ?? TimeConstructType.Day;
                 TimeValue = _messageWrapper?.ExpireStatus.ZivExpirationCore.TimeValue ?? 0;
                 // RevokeTurnedOn raises no change notification. It is set before
                 // InitializeComponent so the toggle's binding reads the loaded value.
@@ -236,7 +236,7 @@ namespace Melvimex.Internal.WPF.Dialogs
                 // wrapper when RevokeTurnedOn is false.
                 _draftWrapper = draft ?? throw new ArgumentNullException(nameof(draft));
                 var timeConstructType = _draftWrapper?.TimeConstruct;
-                TimeConstruct = timeConstructType ?? TimeConstructType.Days;
+                TimeConstruct = timeConstructType ?? TimeConstructType.Day;
                 TimeValue = _draftWrapper?.TimeValue ?? 0;
                 RevokeTurnedOn = _draftWrapper.ExpirationSet;
                 // Unlike the message constructor, this does not check ExpirationSet, so a draft

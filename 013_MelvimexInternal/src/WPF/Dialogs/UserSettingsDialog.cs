@@ -72,7 +72,7 @@ namespace Melvimex.Internal.WPF.Dialogs {
                 // progress bar.
                 IsSyncingThisAccount = new NotifyWrapper<bool>(account.IsSyncingSentItems, Dispatcher);
 
-                // Only a DoneWithError event sets this, and the next Started or Done event clears
+                // Only a SentItemsFolderError event sets this, and the next Syncing or Synced event clears
                 // it.
                 IsSyncedWithError = new NotifyWrapper<bool>(false, Dispatcher);
 
@@ -148,7 +148,7 @@ namespace Melvimex.Internal.WPF.Dialogs {
                 // three, leave all flags unchanged.
                 if (syncChange is SyncStatus syncStatus) {
                     switch (syncStatus) {
-                        case SyncStatus.Started:
+                        case SyncStatus.Syncing:
 
                             Account.IsSyncingSentItems = true;
                             IsSyncingThisAccount.Value = true;
@@ -156,7 +156,7 @@ namespace Melvimex.Internal.WPF.Dialogs {
 
                             break;
 
-                        case SyncStatus.Done:
+                        case SyncStatus.Synced:
 
                             Account.IsSyncingSentItems = false;
                             IsSyncingThisAccount.Value = false;
@@ -164,7 +164,7 @@ namespace Melvimex.Internal.WPF.Dialogs {
 
                             break;
 
-                        case SyncStatus.DoneWithError:
+                        case SyncStatus.SentItemsFolderError:
 
                             Account.IsSyncingSentItems = false;
                             IsSyncingThisAccount.Value = false;

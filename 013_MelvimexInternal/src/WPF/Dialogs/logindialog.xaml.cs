@@ -267,7 +267,7 @@ namespace Melvimex.Internal.WPF.Dialogs
 
                 DialogResult = result;
             }
-            catch (AuthenticationException ex) when (ex.Reason == AuthenticationErrorReason.WrongUsernameOrPassword || ex.Reason == AuthenticationErrorReason.TwoFAAttemptsExceeded)
+            catch (AuthenticationException ex) when (ex.Reason == AuthenticationErrorReason.WrongPassword || ex.Reason == AuthenticationErrorReason.TooManyAttempts)
             {
                 LoginPasswordFailed.Visibility = Visibility.Visible;
             }
@@ -275,15 +275,15 @@ namespace Melvimex.Internal.WPF.Dialogs
             {
                 LoginPasswordFailedSuspended.Visibility = Visibility.Visible;
             }
-            catch (AuthenticationException ex) when(ex.Reason == AuthenticationErrorReason.RestrictedIpRange)
+            catch (AuthenticationException ex) when(ex.Reason == AuthenticationErrorReason.RestrictedIp)
             {
                 LoginPasswordFailedRetrictedIp.Visibility = Visibility.Visible;
             }
-            catch (AuthenticationException ex) when(ex.Reason == AuthenticationErrorReason.OtherServerProblem )
+            catch (AuthenticationException ex) when(ex.Reason == AuthenticationErrorReason.Unknown )
             {
                 LoginPasswordFailedConnectionProblem.Visibility = Visibility.Visible;
             }
-            catch (AuthenticationException ex) when(ex.Reason == AuthenticationErrorReason.ConnectionFailed )
+            catch (AuthenticationException ex) when(ex.Reason == AuthenticationErrorReason.ConnectionProblem )
             {
                 LoginPasswordFailedConnectionProblem.Visibility = Visibility.Visible;
             }
@@ -486,7 +486,7 @@ namespace Melvimex.Internal.WPF.Dialogs
             // OpenMFASelection catch and log, leaving the current tab unchanged.
             if (mfaOptions.Count == 0)
             {
-                throw new MFAOptionsRetrievalException(MFACodeRetrievalReason.NoOptionsFound);
+                throw new MFAOptionsRetrievalException(MFACodeRetrievalReason.Empty);
             }
 
             Multiple2FA.Value = mfaOptions.Count > 1;
@@ -538,22 +538,22 @@ namespace Melvimex.Internal.WPF.Dialogs
         {
             switch (accountLoginStage)
             {
-                case LoginInteractionStage.Initialize:
+                case LoginInteractionStage.Checking:
                     LoginSelection.Value = ELoginTabSelection.Checking;
                     break;
-                case LoginInteractionStage.SsoFailed:
+                case LoginInteractionStage.SSOFailed:
                     LoginSelection.Value = ELoginTabSelection.SSOFailed;
                     break;
-                case LoginInteractionStage.ChangePassword:
+                case LoginInteractionStage.PasswordChange:
                     LoginSelection.Value = ELoginTabSelection.PasswordChange;
                     break;
-                case LoginInteractionStage.WaitForMfaSetup:
+                case LoginInteractionStage.WaitForMFA:
                     LoginSelection.Value = ELoginTabSelection.WaitForMFA;
                     break;
-                case LoginInteractionStage.SetMFA:
+                case LoginInteractionStage.MFACode:
                     await SetMFA();
                     break;
-                case LoginInteractionStage.SelectLoginMethod:
+                case LoginInteractionStage.Password:
                     LoginSelection.Value = ELoginTabSelection.Password;
                     break;
             }
