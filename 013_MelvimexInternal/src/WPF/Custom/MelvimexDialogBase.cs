@@ -252,6 +252,9 @@ namespace Melvimex.Internal.WPF.Custom
 
         public MelvimexDialogBase() : base(true)
         {
+            // The frame with the PART_ elements that OnApplyTemplate looks for.
+            Template = (ControlTemplate)((ResourceDictionary)Application.LoadComponent(
+                new Uri("/Melvimex.OfficePlugin;component/013_melvimexinternal/wpf/custom/melvimexdialogbasetemplate.xaml", UriKind.Relative)))["MelvimexDialogBaseTemplate"];
             Activate();
             // Initialized is raised from EndInit, so the size and position are copied there as
             // well as in OnFirstShown.
