@@ -252,6 +252,9 @@ namespace Melvimex.Internal.WPF.Custom
 
         public MelvimexDialogBase() : base(true)
         {
+            // The frame with the PART_ elements that OnApplyTemplate looks for.
+            Template = (ControlTemplate)((ResourceDictionary)Application.LoadComponent(
+                new Uri("/Melvimex.OfficePlugin;component/013_melvimexinternal/wpf/custom/melvimexdialogbasetemplate.xaml", UriKind.Relative)))["MelvimexDialogBaseTemplate"];
             Activate();
             // Initialized is raised from EndInit, so the size and position are copied there as
             // well as in OnFirstShown.
@@ -559,7 +562,7 @@ namespace Melvimex.Internal.WPF.Custom
             // ShowTitleInHeader set in markup is therefore replaced by these values; to keep them,
             // set them after initialization.
             ShowTitleInHeader = false;
-            Title = ResourceProvider.GetString(nameof(Localization.LocalizationResource.melvimexDialogBaseDefaultWindow_Title));
+            Title = ResourceProvider.GetString("melvimexDialogBaseDefaultWindow_Title");
         }
 
         /// <summary>
