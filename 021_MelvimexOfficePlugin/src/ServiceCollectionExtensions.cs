@@ -15,7 +15,7 @@ namespace Melvimex.OfficePlugin
         {
             // Handlers are discovered from the assembly holding SetCurrentMessageCommand, so
             // commands in this assembly need no separate registration.
-            services.AddMediatR(typeof(SetCurrentMessageCommand).Assembly);
+            services.AddMediatR(configuration => configuration.RegisterServicesFromAssembly(typeof(SetCurrentMessageCommand).Assembly));
 
             services.AddSingleton<IOutlookItemEvents, OutlookItemEvents>();
             // The scoped connections interface resolves to the same singleton instance, so both

@@ -809,6 +809,13 @@ namespace Melvimex.OfficePlugin.Addin
             Host.TryRun<IOutlookAppEvents>(e => { e.OnExplorerSelectionChange(sender, explorer); });
         }
 
+        private void OutlookEventListener_ExplorerInlineResponse(object sender, object itemObject)
+        {
+            using var metric = _eventMetrics?.MeasureEvent(nameof(OutlookEventListener_ExplorerInlineResponse));
+
+            Host.TryRun<IOutlookAppEvents>(e => { e.OnExplorerInlineResponse(sender, itemObject); });
+        }
+
         private void OutlookEventListener_ItemSend(object sender, ADXOlItemSendEventArgs eventArgs)
         {
             using var metric = _eventMetrics?.MeasureEvent(nameof(OutlookEventListener_ItemSend));
