@@ -10,7 +10,6 @@ using Microsoft.Office.Interop.Outlook;
 using Melvimex.Common;
 using Melvimex.Common.Interfaces;
 using Melvimex.Internal.Models.Interfaces;
-using Melvimex.OfficePlugin.Extensions;
 using Melvimex.OfficePlugin.Models;
 using Melvimex.OfficePlugin.Models.Mapi;
 
@@ -552,7 +551,7 @@ namespace Melvimex.OfficePlugin.Labels
             }
 
             // Get existing props
-            Properties effectiveProperties = openXMLfile.CustomFilePropertiesPart.Properties;
+            DocumentFormat.OpenXml.CustomProperties.Properties effectiveProperties = openXMLfile.CustomFilePropertiesPart.Properties;
 
             // Check if any props exist
             if (effectiveProperties != null)
@@ -593,14 +592,14 @@ namespace Melvimex.OfficePlugin.Labels
             }
 
             // Get existing Custom Props 
-            Properties existingProperties = openXMLfile.CustomFilePropertiesPart.Properties;
+            DocumentFormat.OpenXml.CustomProperties.Properties existingProperties = openXMLfile.CustomFilePropertiesPart.Properties;
 
             // Partial match: every property whose name contains "MSIP_Label" anywhere is removed,
             // not only those that start with it.
             RemoveOpenXmlPropertiesIfMatch(existingProperties, "MSIP_Label", false, saveChanges);
         }
 
-        private static void RemoveOpenXmlPropertiesIfMatch(Properties properties, string textToMatch, bool fullmatch = false, bool saveChanges = false)
+        private static void RemoveOpenXmlPropertiesIfMatch(DocumentFormat.OpenXml.CustomProperties.Properties properties, string textToMatch, bool fullmatch = false, bool saveChanges = false)
         {
             // Remove existing MSIP props
             if (properties != null)

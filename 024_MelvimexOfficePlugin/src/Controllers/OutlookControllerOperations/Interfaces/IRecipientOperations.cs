@@ -1,6 +1,7 @@
 using Microsoft.Office.Interop.Outlook;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Recipients;
+using IMelvimexRecipient = Melvimex.Internal.Models.Interfaces.IMelvimexRecipient;
 
 namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations.Interfaces
 {
