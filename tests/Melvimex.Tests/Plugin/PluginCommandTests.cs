@@ -1,10 +1,17 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using MediatR;
+using Melvimex.Accounts;
 using Melvimex.Configuration;
+using Melvimex.Configuration.UserConfiguration;
+using Melvimex.Legacy;
+using Melvimex.OfficePlugin.Accounts;
+using Melvimex.OfficePlugin.Legacy;
 using Melvimex.OfficePlugin.CurrentMessage;
 using Melvimex.OfficePlugin.Events;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging.Abstractions;
 using InMemoryMail = Microsoft.Office.Interop.Outlook.InMemory.Mail;
 using OutlookApp = Microsoft.Office.Interop.Outlook.InMemory.OutlookApp;
 using Xunit;
@@ -76,4 +83,61 @@ namespace Melvimex.Tests.Plugin
 			Assert.Empty(connections.Calls);
 		}
 	}
+
+#pragma warning disable CS0618 // the add-in's own legacy facades
+	/// <summary>
+	/// Start-up account setup: SetupAccountsCommand turns the saved user configurations into account
+	/// fragments and starts the account setup once.
+	/// </summary>
+	public class AccountSetupCommandTests
+	{
+		private sealed class SavedConfigurations : IUserConfigurationManager
+		{
+			public List<UserConfiguration> Saved { get; } = new List<UserConfiguration>();
+			public IEnumerable<UserConfiguration> Load() => Saved;
+			public void Remove(UserConfiguration userConfiguration) => Saved.Remove(userConfiguration);
+			public void Update(UserConfiguration userConfiguration, IAccount account) { }
+		}
+
+		private sealed class Mailboxes : IAccountUtilsFacade
+		{
+			public List<string> GetMailboxAddresses() => new List<string> { "user@localhost" };
+		}
+
+		private sealed class FragmentsFromConfig : IAccountFragmentProvider
+		{
+			public AccountFragment FromConfig(UserConfiguration userConfig) => new AccountFragment(userConfig.EmailAddress, true, userConfig);
+			public AccountFragment FromEmail(string email, bool isOriginal) => new AccountFragment(email, isOriginal, new UserConfiguration());
+		}
+
+		private sealed class RecordingSetup : ICompletionAwareAccountSetupServiceFacade
+		{
+			public int Runs { get; private set; }
+			public void SetupAccounts() => Runs++;
+		}
+
+		[Fact]
+		public void Setup_stores_a_fragment_per_saved_account_with_an_address_and_runs_once()
+		{
+			var state = new ApplicationState();
+			state.Value.IsAccountsSetupComplete = false;
+			state.Value.AccountFragments.Clear();
+			var configurations = new SavedConfigurations();
+			configurations.Saved.Add(new UserConfiguration { EmailAddress = "first@localhost" });
+			configurations.Saved.Add(new UserConfiguration { EmailAddress = " " });
+			configurations.Saved.Add(new UserConfiguration { EmailAddress = "second@localhost" });
+			var setup = new RecordingSetup();
+			IRequestHandler<SetupAccountsCommand> handler = new SetupAccountsCommand.Handler(
+				new AccountFragmentStore(state), new FragmentsFromConfig(), configurations, state, new Mailboxes(), setup,
+				NullLogger<SetupAccountsCommand>.Instance);
+
+			handler.Handle(new SetupAccountsCommand(), default).GetAwaiter().GetResult();
+			state.Value.IsAccountsSetupComplete = true;
+			handler.Handle(new SetupAccountsCommand(), default).GetAwaiter().GetResult();
+
+			Assert.Equal(new[] { "first@localhost", "second@localhost" }, state.Value.AccountFragments.Select(f => f.EmailAddress.Canonical));
+			Assert.Equal(1, setup.Runs);
+		}
+	}
+#pragma warning restore CS0618
 }
