@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Automation;
@@ -65,25 +66,33 @@ namespace Melvimex.OfficePlugin.Utils
         {
             try
             {
-                var window = AutomationElement.FocusedElement;
-                while (window != null && window.Current.ControlType != ControlType.Window)
-                {
-                    window = TreeWalker.ControlViewWalker.GetParent(window);
-                }
-
-                var button = window?.FindFirst(TreeScope.Descendants, new AndCondition(
-                    new PropertyCondition(AutomationElement.ControlTypeProperty, ControlType.Button),
-                    new PropertyCondition(AutomationElement.NameProperty, "Discard")));
-
-                if (button?.GetCurrentPattern(InvokePattern.Pattern) is InvokePattern invoke)
-                {
-                    invoke.Invoke();
-                    return true;
-                }
+                return InvokeDiscardButton();
             }
             catch (Exception ex)
             {
+                // Also where UI Automation's assemblies are missing: they load with the method below.
                 Logger.LogWarning(ex, "Could not invoke the discard button of the inline response.");
+                return false;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static bool InvokeDiscardButton()
+        {
+            var window = AutomationElement.FocusedElement;
+            while (window != null && window.Current.ControlType != ControlType.Window)
+            {
+                window = TreeWalker.ControlViewWalker.GetParent(window);
+            }
+
+            var button = window?.FindFirst(TreeScope.Descendants, new AndCondition(
+                new PropertyCondition(AutomationElement.ControlTypeProperty, ControlType.Button),
+                new PropertyCondition(AutomationElement.NameProperty, "Discard")));
+
+            if (button?.GetCurrentPattern(InvokePattern.Pattern) is InvokePattern invoke)
+            {
+                invoke.Invoke();
+                return true;
             }
 
             return false;
