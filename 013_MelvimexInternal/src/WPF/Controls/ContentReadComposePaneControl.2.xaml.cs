@@ -6,7 +6,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Melvimex.Core.Message.Converter;
 using Melvimex.Core.Message.Model.Contracts;
 using Melvimex.Internal.Models;
 using Melvimex.Internal.Models.Interfaces;

@@ -7,7 +7,6 @@ using Melvimex.Common;
 using Melvimex.Common.Model;
 using Melvimex.Communication.Api.Models;
 using Melvimex.Internal.Models;
-using Melvimex.Internal.Models.Common;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Internal.WPF.Wrappers;
 using Melvimex.Localization.Provider;

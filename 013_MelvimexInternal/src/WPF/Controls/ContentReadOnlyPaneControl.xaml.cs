@@ -23,18 +23,14 @@ using Melvimex.Communication.Api.Models;
 using Melvimex.Core.Config;
 using Melvimex.Core.Message.Model.Contracts;
 using Melvimex.Core.Message.Processor.Contracts;
-using Melvimex.Core.Server;
 using Melvimex.Extensions.Logging;
-using Melvimex.Internal.Enums;
 using Melvimex.Internal.Models;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Internal.Network.Model;
 using Melvimex.Internal.Utils;
 using Melvimex.Internal.Webapp;
-using Melvimex.Internal.WPF.ViewModel;
 using Melvimex.Internal.WPF.Wrappers;
 using Melvimex.Localization.Provider;
-using Melvimex.Mapi;
 using Melvimex.Messages;
 using PropertyChangedEventArgs = Melvimex.Common.Model.PropertyChangedEventArgs;
 

@@ -10,7 +10,6 @@ using Melvimex.Common.Utils;
 using Melvimex.Internal.Models;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Internal.WPF.Custom;
-using Melvimex.Localization.Extensions;
 using Melvimex.Localization.Provider;
 
 namespace Melvimex.Internal.WPF.Controls

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Melvimex.Common;
 using Melvimex.Common.Interfaces;
-using Melvimex.Localization.Extensions;
 using Melvimex.Localization.Provider;
 
 namespace Melvimex.Internal.WPF.Controls

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Melvimex.Localization.Extensions;
 using Melvimex.Localization.Provider;
 
 namespace Melvimex.Internal.WPF.Controls

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Melvimex.Common;
 using Melvimex.Common.Interfaces;
-using Melvimex.Internal.Management.Aspects;
 using Melvimex.Internal.Models;
 using Melvimex.Internal.WPF.Wrappers;
 

@@ -6,7 +6,6 @@ using System.Windows.Data;
 using System.Windows.Media.Imaging;
 using Melvimex.Common;
 using Melvimex.Common.Interfaces;
-using Melvimex.Common.Models;
 using Melvimex.Common.Types;
 using Melvimex.Localization;
 

@@ -1,4 +1,3 @@
-using Melvimex.Presentation.Converter;
 
 namespace Melvimex.Internal.WPF.Converters
 {

@@ -1,5 +1,4 @@
 using System.Windows;
-using Melvimex.Presentation.Converter;
 
 namespace Melvimex.Internal.WPF.Converters
 {

@@ -7,10 +7,8 @@ using Melvimex.Common;
 using Melvimex.Common.Interfaces;
 using Melvimex.Common.Model;
 using Melvimex.Common.Types;
-using Melvimex.Internal.Account.Models;
 using Melvimex.Internal.Models;
 using Melvimex.Internal.Models.Interfaces;
-using Melvimex.Internal.WPF.Wrappers.Contracts;
 using Melvimex.Mail;
 using Melvimex.Internal.Account.Model;
 

@@ -6,10 +6,8 @@ using Melvimex.Common;
 using Melvimex.Common.Interfaces;
 using Melvimex.Common.Model;
 using Melvimex.Communication.Api.Models;
-using Melvimex.Internal.Account.Models;
 using Melvimex.Internal.Models;
 using Melvimex.Internal.Models.Interfaces;
-using Melvimex.Internal.WPF.Wrappers.Contracts;
 using Melvimex.Localization.Provider;
 using Melvimex.Mail;
 

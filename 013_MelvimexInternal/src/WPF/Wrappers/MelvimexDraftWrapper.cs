@@ -7,14 +7,10 @@ using System.Windows.Threading;
 using Melvimex.Internal.Models;
 using Melvimex.Messages;
 using Melvimex.Localization.Provider;
-using Melvimex.Common.Security.Encryption;
 using Melvimex.Communication.Api.Models;
-using Melvimex.Core.Plugin;
-using Melvimex.Communication.Api.Encryption;
 using Melvimex.Core.Config;
 using Melvimex.Common;
 using Melvimex.Common.Interfaces;
-using Melvimex.WPF.Converters;
 using Melvimex.Core.Time.Model;
 using Melvimex.Common.Types;
 using System.Collections.Specialized;
@@ -23,8 +19,6 @@ using Melvimex.Recipients;
 using Melvimex.Accounts;
 using Melvimex.Conversations;
 using DateTimeExtensions;
-using Melvimex.RESTAPI.Extensions;
-using Melvimex.Communication.Dispatcher;
 using Melvimex.Internal.Models.Interfaces;
 
 namespace Melvimex.Internal.WPF.Wrappers

@@ -11,12 +11,9 @@ using Melvimex.Common.Interfaces;
 using Melvimex.Common.Model;
 using Melvimex.Core.Message.ViewModel.Contracts;
 using Melvimex.Internal.Models;
-using Melvimex.Internal.Models.Builders;
 using Melvimex.Internal.Models.Interfaces;
-using Melvimex.Internal.Services.Interfaces;
 using Melvimex.Internal.WPF.Utils;
 using Melvimex.Localization.Provider;
-using Melvimex.WPF;
 
 namespace Melvimex.Internal.WPF.Wrappers
 {

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
 using Melvimex.Communication.Api.Models;
-using Melvimex.Core.Logging;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Localization.Provider;
 

@@ -8,7 +8,6 @@ using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 
 using Melvimex.Communication.Api.Models;
-using Melvimex.Communication.Interfaces.Api;
 using Melvimex.Internal.Models;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Localization.Provider;

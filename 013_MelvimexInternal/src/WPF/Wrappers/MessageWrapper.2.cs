@@ -10,7 +10,6 @@ using Melvimex.Common;
 using Melvimex.Common.Interfaces;
 using Melvimex.Common.Model;
 using Melvimex.Common.Types;
-using Melvimex.Common.Types.CeisUploader;
 using Melvimex.Communication.Api.Models;
 using Melvimex.Core.Config;
 using Melvimex.Core.Message.ViewModel.Contracts;

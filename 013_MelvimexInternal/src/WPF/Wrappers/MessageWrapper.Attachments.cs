@@ -9,7 +9,6 @@ using System.Windows.Threading;
 using Melvimex.Common;
 using Melvimex.Common.Types;
 using Melvimex.Communication.Api.Models;
-using Melvimex.Internal.Management.Aspects;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Internal.Utils;
 using Melvimex.Localization.Provider;

@@ -14,7 +14,6 @@ using Melvimex.Communication.Api.Models;
 using Melvimex.Core.Config;
 using Melvimex.Core.Message.Model.Contracts;
 using Melvimex.Core.Message.ViewModel.Contracts;
-using Melvimex.Internal.Messages;
 using Melvimex.Internal.Models;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Internal.Utils;

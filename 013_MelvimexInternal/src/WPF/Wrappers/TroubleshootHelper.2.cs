@@ -23,7 +23,6 @@ using Melvimex.Core.Config;
 using Melvimex.Internal.HttpsRequestValidation;
 using Melvimex.Internal.Utils;
 using Melvimex.Legacy;
-using Melvimex.Presentation.Framework.ViewModels;
 
 namespace Melvimex.Internal.WPF.Wrappers
 {
