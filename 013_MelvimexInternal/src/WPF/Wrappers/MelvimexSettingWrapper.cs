@@ -29,7 +29,7 @@ namespace Melvimex.Internal.WPF.Wrappers
         private readonly MelvimexAccountSettingBool _setting;
 
         /// <inheritdoc/>
-        public MelvimexSettingWrapper(Interfaces.IMelvimexAccountSettings item, Dispatcher dispatcher, MelvimexAccountSettingBool setting, bool? localValue = null) : base(item as MelvimexAccountSettings, dispatcher)
+        public MelvimexSettingWrapper(Models.Interfaces.IMelvimexAccountSettings item, Dispatcher dispatcher, MelvimexAccountSettingBool setting, bool? localValue = null) : base(item as MelvimexAccountSettings, dispatcher)
         {
             _setting = setting;
             _localValue = localValue;
