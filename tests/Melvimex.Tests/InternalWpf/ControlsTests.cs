@@ -1,3 +1,4 @@
+using System.Windows.Threading;
 using Melvimex.Internal.WPF.Wrappers;
 using Xunit;
 
@@ -16,6 +17,21 @@ namespace Melvimex.Tests.InternalWpf
 			Assert.Equal(EFileType.Document, TypeOf("notes.docx"));
 			Assert.Equal(EFileType.Unknown, TypeOf("README"));
 			Assert.Equal(EFileType.Unknown, TypeOf(" "));
+		}
+
+		[Fact]
+		public void ReadBodyIsPreparedForTheHtmlRenderer()
+		{
+			var body = "<html><head></head><body><p style=\"font-family: Calibri, ; width: 300px\">x</p><td style=\"min-width: 5px\"></td></body></html>";
+
+			var prepared = new ScrollableWrapper(Dispatcher.CurrentDispatcher, body).Body;
+
+			Assert.Contains("<head><style>table { border-collapse: collapse;", prepared);
+			Assert.Contains("font-family: Calibri;", prepared);
+			Assert.Contains("min-width: 300px; max-width: 300px", prepared);
+			// A size already given as min- is left alone.
+			Assert.Contains("\"min-width: 5px\"", prepared);
+			Assert.Null(new ScrollableWrapper(Dispatcher.CurrentDispatcher, null).Body);
 		}
 	}
 }

@@ -96,7 +96,7 @@ public class ScrollableWrapper : NotifyImpl
         var updatedHtml = SanitizeFontFamilyCSS(mailBody);
 
         // HtmlRenderer has issues with parsing defined width and height. Setting min-width and min-height.
-        Regex regex = new Regex(@"(?<!min|max)(height|width):\s*((\d+(\.\d+)?)|(\.\d+))(cm|in|mm|pc|pt|px|%|q|vw|vh|vmin|vmax|em|ex|ch|rem)");
+        Regex regex = new Regex(@"(?<!min-|max-)(height|width):\s*((\d+(\.\d+)?)|(\.\d+))(cm|in|mm|pc|pt|px|%|q|vw|vh|vmin|vmax|em|ex|ch|rem)");
         return regex.Replace(updatedHtml, match => $"min-{match.Value}; max-{match.Value}");
     }
 
