@@ -23,7 +23,7 @@ namespace Melvimex.Validation.Dane
         {
             if (_tlsaRecord == null)
             {
-                MelvimexCore.Get<ILogger>().LogMessage($"No TLSA RR obtained");
+                MelvimexCore.Get<ILogger>().LogMessage($"No TLSA RR obtained", ELogLevel.Info);
                 return sslPolicyErrors == SslPolicyErrors.None;
             }
 
@@ -31,13 +31,13 @@ namespace Melvimex.Validation.Dane
 
             if (certificateToUse == null)
             {
-                MelvimexCore.Get<ILogger>().LogMessage($"SslPolicy error {sslPolicyErrors} not allowed with TLSA RR certificate usage {_tlsaRecord.CertificateUsage}");
+                MelvimexCore.Get<ILogger>().LogMessage($"SslPolicy error {sslPolicyErrors} not allowed with TLSA RR certificate usage {_tlsaRecord.CertificateUsage}", ELogLevel.Info);
                 return false;
             }
 
             if (!certificateToUse.Any())
             {
-                MelvimexCore.Get<ILogger>().LogMessage($"TLSA RR certificate usage not supported value {_tlsaRecord.CertificateUsage}");
+                MelvimexCore.Get<ILogger>().LogMessage($"TLSA RR certificate usage not supported value {_tlsaRecord.CertificateUsage}", ELogLevel.Info);
                 return sslPolicyErrors == SslPolicyErrors.None;
             }
 
@@ -45,7 +45,7 @@ namespace Melvimex.Validation.Dane
 
             if (!dataToUse.Any())
             {
-                MelvimexCore.Get<ILogger>().LogMessage($"TLSA RR selector not supported value {_tlsaRecord.Selector}");
+                MelvimexCore.Get<ILogger>().LogMessage($"TLSA RR selector not supported value {_tlsaRecord.Selector}", ELogLevel.Info);
                 return sslPolicyErrors == SslPolicyErrors.None;
             }
 
@@ -53,7 +53,7 @@ namespace Melvimex.Validation.Dane
 
             if (!dataConvertedBasedOnMatchingType.Any())
             {
-                MelvimexCore.Get<ILogger>().LogMessage($"TLSA RR matching type not supported value {_tlsaRecord.MatchingType}");
+                MelvimexCore.Get<ILogger>().LogMessage($"TLSA RR matching type not supported value {_tlsaRecord.MatchingType}", ELogLevel.Info);
                 return sslPolicyErrors == SslPolicyErrors.None;
             }
 

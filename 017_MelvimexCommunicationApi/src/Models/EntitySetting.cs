@@ -1,9 +1,16 @@
 namespace Melvimex.Communication.Api.Models
 {
+    using Newtonsoft.Json;
+
     /// <summary>
     /// One user or organization setting.
     /// </summary>
     public class EntitySetting
     {
+        [JsonProperty("keyName")]
+        public string KeyName { get; set; }
+
+        [JsonProperty("valueData")]
+        public string ValueData { get; set; }
     }
 }

@@ -30,6 +30,12 @@ namespace Melvimex.Communication.Sign.Models
         Failed,
 
         [EnumMember(Value = "sealed")]
-        Sealed
+        Sealed,
+
+        /// <summary>
+        /// Set by the add-in when a prepared document's recipients change, so it is prepared again.
+        /// </summary>
+        [EnumMember(Value = "should_prepare")]
+        ShouldPrepare
     }
 }

@@ -1,6 +1,7 @@
 namespace Melvimex.Communication.Sign.Resources;
 
 using Api;
+using Resources.Card;
 using Resources.Document;
 using Resources.SigningOrders.Orders;
 using Resources.UserSignature;
@@ -16,6 +17,8 @@ public class SignResourceType
     {
         _proxy = proxy;
     }
+
+    public CardResourceType Card => new CardResourceType(_proxy);
 
     public DocumentResourceType Document => new DocumentResourceType(_proxy);
 

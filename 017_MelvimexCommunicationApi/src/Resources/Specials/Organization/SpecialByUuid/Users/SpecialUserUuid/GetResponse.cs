@@ -9,7 +9,7 @@ namespace Melvimex.Communication.Api.Resources.Specials.Organization.SpecialByUu
   /// <summary>
   /// Typed view of the single-user reply. Parsed once, and only for 200.
   /// </summary>
-  public class GetResponse : Response
+  public partial class GetResponse : Response
   {
     private ResponseContent _typedContent;
     public override ResponseContent Content

@@ -3,29 +3,8 @@ namespace Melvimex.Communication.Api.Resources.Specials.Organization.SpecialByUu
     /// <summary>
     /// Response of HTTP-operation put
     /// </summary>
-    public class PutResponse: Melvimex.Communication.Api.Base.Response
+    public partial class PutResponse: Melvimex.Communication.Api.Base.Response
     {
-        #region Private members
-
-        Melvimex.Communication.Api.Base.ResponseContent _typedContent;
-
-        #endregion // Private members
-
-        #region Properties
-
-        /// <summary>
-        /// Typed response content
-        /// </summary>
-        public override Melvimex.Communication.Api.Base.ResponseContent Content
-        {
-            get
-            {
-                // Nothing ever assigns this field, so Content is always null; read RawContent
-                // instead.
-                return this._typedContent;
-            }
-        }
-
-        #endregion // Properties
+        // The typed Content (parsed for 200) and ContentOK are in PutResponse.cs.
     }
 }

@@ -9,7 +9,7 @@ namespace Melvimex.Communication.Api.Resources.Specials.Organization.SpecialByUu
   /// <summary>
   /// Typed view of the update reply. A 200 body is parsed as PutOKContent and cached.
   /// </summary>
-  public class PutResponse : Response
+  public partial class PutResponse : Response
   {
     private ResponseContent _typedContent;
     public override ResponseContent Content
