@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Http;
@@ -8,6 +9,10 @@ using System.Threading.Tasks;
 using Melvimex.Communication.Api;
 using Melvimex.Communication.Api.Models;
 using Melvimex.Communication.Api.Resources.Authentication.Login;
+using Melvimex.Communication.Sign.Models;
+using Melvimex.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Options;
 using Xunit;
 
 namespace Melvimex.Tests.Api
@@ -145,6 +150,33 @@ namespace Melvimex.Tests.Api
 				Assert.Equal("/api/labels", backend.Path);
 				Assert.Equal("Bearer eyJa.eyJb.sig", backend.Authorization);
 				Assert.Equal(2, response.ContentOK.Items.Count);
+			}
+		}
+		[Fact]
+		public async Task SignCardPostsTheDocumentsToTheSignApiAndReturnsTheCard()
+		{
+			using (var backend = new Backend())
+			{
+				var services = new ServiceCollection()
+					.AddHttpClient()
+					.Configure<SystemConfiguration>(c => { c.MelvimexApi = "http://localhost:1/api/"; c.SignApi = backend.BaseAddress.ToString(); })
+					.BuildServiceProvider();
+				var client = new ApiClient(services.GetRequiredService<System.Net.Http.IHttpClientFactory>(), services.GetRequiredService<IOptionsMonitor<SystemConfiguration>>());
+				client.OAuthAccessToken = "eyJa.eyJb.sig";
+				var answered = backend.Answer(HttpStatusCode.OK, "<div>card</div>");
+
+				var response = await client.Sign.Card.Post(new Melvimex.Communication.Sign.Resources.Card.PostRequestParameter
+				{
+					CardDocumentInfos = new List<CardDocumentInfo> { new CardDocumentInfo { Filename = "offer.pdf", Uuid = "doc-1" } }
+				}, null, HttpCompletionOption.ResponseContentRead);
+				await answered;
+
+				Assert.Equal("POST", backend.Method);
+				Assert.Equal("/api/api/v1/card", backend.Path);
+				Assert.Equal("Bearer eyJa.eyJb.sig", backend.Authorization);
+				Assert.Equal("{\"cardDocumentInfos\":[{\"uuid\":\"doc-1\",\"filename\":\"offer.pdf\"}]}", backend.Body);
+				Assert.True(response.IsOK);
+				Assert.Equal("<div>card</div>", await response.RawContent.ReadAsStringAsync());
 			}
 		}
 	}
