@@ -110,9 +110,21 @@ namespace BackendStandIn
 				["mustVerifyPassword"] = false,
 			}));
 			Map("GET", "api/profile/{account_uuid}/aliases", r => Resp.Json(new JArray(Accounts.FirstOrDefault(a => a.Uuid == r.Arg("account_uuid"))?.Aliases.Select(a => new JObject { ["email"] = a }) ?? Enumerable.Empty<JObject>())));
-			Map("GET", "api/settings/user", r => Resp.Json(new JObject { ["settings"] = r.User.Settings }));
-			Map("PUT", "api/settings/user", r => { r.User.Settings.Merge(r.Json["settings"] as JObject ?? new JObject()); return Resp.Json(new JObject { ["settings"] = r.User.Settings }); });
-			Map("DELETE", "api/settings/user", r => { r.User.Settings = new JObject(); return Resp.Empty(); });
+			// User settings travel as {"settings":[{"keyName":...,"valueData":...}]}; stored here as keyName -> valueData.
+			Map("GET", "api/settings/user", r => Resp.Json(SettingsJson(r.User)));
+			Map("PUT", "api/settings/user", r =>
+			{
+				foreach (var setting in (r.Json["settings"] as JArray ?? new JArray()).OfType<JObject>())
+					if (setting.Value<string>("keyName") is string key) r.User.Settings[key] = setting["valueData"] ?? JValue.CreateNull();
+				return Resp.Json(SettingsJson(r.User));
+			});
+			// ?setting=KEY deletes that key, no query deletes them all; the client takes only 200 as done.
+			Map("DELETE", "api/settings/user", r =>
+			{
+				if (string.IsNullOrWhiteSpace(r.Query["setting"])) r.User.Settings = new JObject();
+				else r.User.Settings.Remove(r.Query["setting"]);
+				return Resp.Json(SettingsJson(r.User));
+			});
 
 			// Contacts
 			Map("GET", "api/contacts/personal", r => Resp.Json(Page(r.User.Contacts, r)));
@@ -757,8 +769,14 @@ namespace BackendStandIn
 			return dash > 0 && language.Length >= dash + 3 ? language.Substring(dash + 1, 2).ToUpperInvariant() : _options.Country;
 		}
 
+		private static JObject SettingsJson(Account account) => new JObject
+		{
+			["settings"] = new JArray(account.Settings.Properties().Select(p => new JObject { ["keyName"] = p.Name, ["valueData"] = p.Value })),
+		};
+
+		/// <summary>The user's connected services: the JSON array stored as the valueData of the "connectedServices" setting.</summary>
 		private IEnumerable<JObject> ConnectedServices(Account account) =>
-			(account.Settings["connectedServices"] as JArray ?? new JArray()).OfType<JObject>();
+			((account.Settings["connectedServices"] as JValue)?.Value is string json && json.TrimStart().StartsWith("[") ? JArray.Parse(json) : new JArray()).OfType<JObject>();
 
 		/// <summary>
 		/// The websocket at ws://localhost:PORT/api/ws/TICKET (the ticket from POST ws). The client subscribes more

@@ -1,5 +1,5 @@
 // Stand-in for the product's backend: the Sign API (documents, preparing, signing orders, signing, the
-// signed copy, the signature card) under /sign/, so the add-in's SignApi setting points at http://localhost:PORT/sign/.
+// signed copy, the signature image, the signing card) under /sign/, so the add-in's SignApi setting points at http://localhost:PORT/sign/.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -101,8 +101,37 @@ namespace BackendStandIn
 				["valid"] = d.Status == "sealed",
 				["signedBy"] = new JArray(d.SignedBy),
 			})));
+			Map("POST", "sign/api/v1/card", Card);
 			Map("GET", "sign/api/v1/user-signature", r => _cards.TryGetValue(r.User.Uuid, out var card) ? Resp.Bytes(card, "image/png") : Resp.Error(404, "no signature"));
 			Map("POST", "sign/api/v1/user-signature", r => { _cards[r.User.Uuid] = r.Body; return Resp.Empty(201); });
+		}
+
+		/// <summary>
+		/// The signing card that 005 appends to a message body: for each document the body names
+		/// ({"cardDocumentInfos":[{"uuid","filename"}]}), its file name, status and recipients as stored here.
+		/// </summary>
+		private Resp Card(Req r)
+		{
+			var infos = (r.Json["cardDocumentInfos"] as JArray ?? new JArray()).OfType<JObject>().ToList();
+			if (infos.Count == 0) return Resp.Error(400, "no documents");
+			string H(string text) => System.Net.WebUtility.HtmlEncode(text ?? "");
+			var html = new StringBuilder("<div class=\"sign-card\">");
+			foreach (var info in infos)
+			{
+				var uuid = info.Value<string>("uuid");
+				if (uuid == null || !Documents.TryGetValue(uuid, out var d)) return Resp.Error(404, "no such document: " + uuid);
+				if (d.Owner != r.User.Uuid && d.Recipients.All(x => x.Value<string>("email") != r.User.Email)) return Resp.Error(403, "not your document");
+				html.Append($"<div class=\"sign-card-document\" data-uuid=\"{H(d.Uuid)}\"><p><b>{H(info.Value<string>("filename") ?? d.Name)}</b> ({H(d.Status)})</p><ul>");
+				foreach (var x in d.Recipients)
+				{
+					var email = x.Value<string>("email");
+					var who = string.IsNullOrEmpty(x.Value<string>("name")) ? H(email) : $"{H(x.Value<string>("name"))} &lt;{H(email)}&gt;";
+					html.Append($"<li>{who}: {H(x.Value<string>("role"))} {H(x.Value<string>("signingStatus"))}</li>");
+				}
+				html.Append("</ul></div>");
+			}
+			html.Append("</div>");
+			return Resp.Bytes(Encoding.UTF8.GetBytes(html.ToString()), "text/html; charset=utf-8");
 		}
 
 		private void SetRecipients(SignDocument d, JArray signers, string role, JArray reviewers)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -9,12 +10,16 @@ using System.Threading.Tasks;
 using BackendStandIn;
 using Melvimex.Communication.Api;
 using Melvimex.Communication.Api.Models;
+using Melvimex.Communication.Sign.Models;
+using Melvimex.Configuration;
 using Melvimex.Synctool.Worker;
 using Melvimex.Synctool.Worker.Common;
 using Melvimex.Synctool.Worker.Comparer;
 using Melvimex.Synctool.Worker.Loggers;
 using Melvimex.Synctool.Worker.Settings.Current;
 using Melvimex.Synctool.Worker.Source;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Options;
 using NPOI.XSSF.UserModel;
 using Xunit;
 using LoginParameter = Melvimex.Communication.Api.Resources.Authentication.Login.PostRequestParameter;
@@ -22,6 +27,9 @@ using NewFileParameter = Melvimex.Communication.Api.Resources.FilesOut.PostReque
 using FileContentParameter = Melvimex.Communication.Api.Resources.FilesOut.FileByUuid.Content.PostRequestParameter;
 using FinalizeParameter = Melvimex.Communication.Api.Resources.Drafts.Finalize.PostRequestParameter;
 using DownloadParameter = Melvimex.Communication.Api.Resources.SharesIn.InShareUuid.Download.PostRequestParameter;
+using SignDocumentParameter = Melvimex.Communication.Sign.Resources.Document.PostRequestParameter;
+using PrepareParameter = Melvimex.Communication.Sign.Resources.Document.Id.Prepare.PostRequestParameter;
+using CardParameter = Melvimex.Communication.Sign.Resources.Card.PostRequestParameter;
 
 namespace Melvimex.Tests.Backend
 {
@@ -120,6 +128,31 @@ namespace Melvimex.Tests.Backend
 			// Without the access grant there is no download token, and without a download token no content.
 			Assert.Equal(HttpStatusCode.Unauthorized, (await bob.SharesIn.InShareUuid.Download.Post(share, new DownloadParameter { Token = "eyJa.eyJb.forged" })).StatusCode);
 			Assert.Equal(HttpStatusCode.Unauthorized, (await bob.SharesIn.InShareUuid.FilesFileUuid.Download.Content.Get(share, fileId, "eyJa.eyJb.forged", null)).StatusCode);
+		}
+
+		[Fact]
+		public async Task SignCardListsTheNamedDocumentsWithTheirSigners()
+		{
+			var services = new ServiceCollection()
+				.AddHttpClient()
+				.Configure<SystemConfiguration>(c => { c.MelvimexApi = _server.BaseUrl + "api/"; c.SignApi = _server.BaseUrl + "sign/"; })
+				.BuildServiceProvider();
+			var alice = new ApiClient(services.GetRequiredService<IHttpClientFactory>(), services.GetRequiredService<IOptionsMonitor<SystemConfiguration>>());
+			alice.OAuthAccessToken = (await SignIn("alice@example.com", "secret")).OAuthAccessToken;
+			var pdf = Encoding.ASCII.GetBytes("%PDF-1.4\n%%EOF\n");
+			var uploaded = await alice.Sign.Document.Post(new SignDocumentParameter { ContentStream = new MemoryStream(pdf), ContentName = "offer.pdf" });
+			var uuid = uploaded.ContentOK.Document.Uuid;
+			Assert.True((await alice.Sign.Document.Id.Prepare.Post(uuid, new PrepareParameter { Signers = new[] { "bob@example.com" } })).IsOK);
+
+			var card = await alice.Sign.Card.Post(new CardParameter { CardDocumentInfos = new List<CardDocumentInfo> { new CardDocumentInfo { Uuid = uuid, Filename = "offer.pdf" } } });
+			var html = await card.RawContent.ReadAsStringAsync();
+			Assert.True(card.IsOK, html);
+			Assert.Contains("offer.pdf", html);
+			Assert.Contains("(prepared)", html);
+			Assert.Contains("bob@example.com: SIGNER TO_SIGN", html);
+
+			var unknown = await alice.Sign.Card.Post(new CardParameter { CardDocumentInfos = new List<CardDocumentInfo> { new CardDocumentInfo { Uuid = Guid.NewGuid().ToString(), Filename = "other.pdf" } } });
+			Assert.Equal(HttpStatusCode.NotFound, unknown.StatusCode);
 		}
 
 		[Fact]
