@@ -62,7 +62,7 @@ internal class MelvimexApiLogger : ILogger
 
         var loggingEvent = new LoggingEvent(
             logLevel,
-            _provider.SensitiveDataProcessor.Process(message ?? exception!.Message),
+            _provider.SensitiveDataProcessor.Process(string.IsNullOrEmpty(message) ? exception!.Message : message),
             properties);
 
         _sending = true;
