@@ -50,7 +50,7 @@ namespace Melvimex.Internal
             }
             catch (Exception ex)
             {
-               MelvimexCore.Get<ILogger>().LogException(ex, ELogLevel.ERROR);
+               MelvimexCore.Get<ILogger>().LogException(ex, ELogLevel.Error);
             }
 
             _namedQueues.Clear();
@@ -91,7 +91,7 @@ namespace Melvimex.Internal
          _namedQueues["ContactQueue"] = new SimpleTaskQueue(5);
          _namedQueues["OpenedByQueue"] = new SimpleTaskQueue(1);
 
-         _pollScheduler = new SimpleTaskScheduler(Resources.MessageMaxPollPeriod);
+         _pollScheduler = new SimpleTaskScheduler(Common.Resources.MessageMaxPollPeriod);
 
          _taskMonitor = new Thread(MonitorTasks) {Name = "Melvimex Task monitor"};
          _taskMonitor.Start();

@@ -95,7 +95,7 @@ namespace Melvimex.Internal.Cache
                 }
                 else
                 {
-                    MelvimexCore.Get<ILogger>().LogMessage("Could not freeze image");
+                    MelvimexCore.Get<ILogger>().LogMessage("Could not freeze image", Common.Types.ELogLevel.Info);
                 }
                 return Task.FromResult(bitmap);
             }

@@ -258,33 +258,3 @@ namespace Melvimex.Internal.Models
 		}
 	}
 }
-
-namespace Melvimex.Internal.Models
-{
-	/// <summary>
-	///     The weak side of an event of a <see cref="MelvimexBase" />-like source: <c>x.PropertyChangedWeak += handler</c>
-	///     hands the handler to the source's weak event manager (<see cref="IWeakEventHandlerSource{T}.AddHandler" />),
-	///     so the subscription does not keep the subscriber alive; <c>-=</c> removes it again.
-	/// </summary>
-	public class WeakEventHandler<T>
-	{
-		private readonly IWeakEventHandlerSource<T> _source;
-
-		public WeakEventHandler(IWeakEventHandlerSource<T> source)
-		{
-			_source = source;
-		}
-
-		public static WeakEventHandler<T> operator +(WeakEventHandler<T> weakEventHandler, EventHandler<T> handler)
-		{
-			weakEventHandler._source.AddHandler(handler);
-			return weakEventHandler;
-		}
-
-		public static WeakEventHandler<T> operator -(WeakEventHandler<T> weakEventHandler, EventHandler<T> handler)
-		{
-			weakEventHandler._source.RemoveHandler(handler);
-			return weakEventHandler;
-		}
-	}
-}

@@ -1,3 +1,4 @@
+using BufferedStreamSplitter = Melvimex.Internal.Utils.BufferedStreamSplitter;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
