@@ -92,7 +92,7 @@ namespace Melvimex.Internal.HttpsRequestValidation
         public bool ShouldObtainTlsaRecords(DateTime currentDateTime)
         {
             // If there are no TLSA records loaded and the last check without records is longer ago than the retry interval, we try the lookup again
-            var dnsLookupDoneAndRetryTimeoutReached = _tlsaRecordsWithEndDate?.Any() == false && currentDateTime - SystemConfigurationFacade.CurrentValue.LastCheckNoTlsaFound > Resources.IntervalCheckTlsaRecordWhenNotFound;
+            var dnsLookupDoneAndRetryTimeoutReached = _tlsaRecordsWithEndDate?.Any() == false && currentDateTime - SystemConfigurationFacade.CurrentValue.LastCheckNoTlsaFound > Common.Resources.IntervalCheckTlsaRecordWhenNotFound;
 
             // If there are TLSA records and they are all expired, we try to obtain them again
             var dnsLookupDoneAndAllExpired = _tlsaRecordsWithEndDate?.Any() == true && _tlsaRecordsWithEndDate.All(tlsa => tlsa.ExpirationDate < currentDateTime);
@@ -119,11 +119,11 @@ namespace Melvimex.Internal.HttpsRequestValidation
         /// </summary>
         private static int DetermineTimeToLive(int timeToLiveTlsa)
         {
-            if (timeToLiveTlsa > Resources.MaximumTimeToLiveTlsaRecord.TotalSeconds)
-                return (int)Resources.MaximumTimeToLiveTlsaRecord.TotalSeconds;
+            if (timeToLiveTlsa > Common.Resources.MaximumTimeToLiveTlsaRecord.TotalSeconds)
+                return (int)Common.Resources.MaximumTimeToLiveTlsaRecord.TotalSeconds;
 
-            if (timeToLiveTlsa < Resources.MinimumTimeToLiveTlsaRecord.TotalSeconds)
-                return (int)Resources.MinimumTimeToLiveTlsaRecord.TotalSeconds;
+            if (timeToLiveTlsa < Common.Resources.MinimumTimeToLiveTlsaRecord.TotalSeconds)
+                return (int)Common.Resources.MinimumTimeToLiveTlsaRecord.TotalSeconds;
 
             return timeToLiveTlsa;
         }
@@ -151,7 +151,7 @@ namespace Melvimex.Internal.HttpsRequestValidation
                 var lastCheckNoTlsaFound = default(DateTime);
                 if (tlsaRecordsWithEndDate == null || !tlsaRecordsWithEndDate.Any())
                 {
-                    MelvimexCore.Get<ILogger>().LogMessage("No TLSA records founds, http request is validated");
+                    MelvimexCore.Get<ILogger>().LogMessage("No TLSA records founds, http request is validated", ELogLevel.Info);
                     lastCheckNoTlsaFound = DateTime.Now;
                 }
 

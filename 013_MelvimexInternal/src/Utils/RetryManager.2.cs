@@ -38,7 +38,7 @@ namespace Melvimex.Internal.Utils
         .WaitAndRetryForever(retryAttempt => CalculateSleepDuration(retryAttempt, isLinear: isLinear),
         (exception, timeSpan) =>
         {
-          MelvimexCore.Get<ILogger>().LogException(exception, ELogLevel.Warn);
+          MelvimexCore.Get<ILogger>().LogException(exception, ELogLevel.Warning);
         });
     }
 
@@ -62,7 +62,7 @@ namespace Melvimex.Internal.Utils
         .WaitAndRetryForeverAsync(retryAttempt => CalculateSleepDuration(retryAttempt, isLinear: isLinear),
         (exception, timeSpan) =>
         {
-          MelvimexCore.Get<ILogger>().LogException(exception, ELogLevel.Warn);
+          MelvimexCore.Get<ILogger>().LogException(exception, ELogLevel.Warning);
         });
     }
 
