@@ -194,7 +194,7 @@ namespace Melvimex.Internal
                         {
                             MelvimexCore.Get<ILogger>().LogMessage("iexplore being killed", ELogLevel.Error);
                             process.Kill();
-                            MelvimexCore.Get<ILogger>().LogMessage("iexplore killed", ELogLevel.Warn);
+                            MelvimexCore.Get<ILogger>().LogMessage("iexplore killed", ELogLevel.Warning);
                         }
                     }
                 }
@@ -228,7 +228,7 @@ namespace Melvimex.Internal
                     }
                     catch { }
 
-                    MelvimexCore.Get<ILogger>()?.LogMessage($"Last time Outlook did not shut down properly. {(string.IsNullOrWhiteSpace(addinNames) ? string.Empty : $"Addins: {addinNames}. ")}", ELogLevel.Warn);
+                    MelvimexCore.Get<ILogger>()?.LogMessage($"Last time Outlook did not shut down properly. {(string.IsNullOrWhiteSpace(addinNames) ? string.Empty : $"Addins: {addinNames}. ")}", ELogLevel.Warning);
                 }
 
                 // Cleared on every start, so the next start warns unless the flag is set to true
@@ -296,7 +296,7 @@ namespace Melvimex.Internal
                     var max = Math.Min(systemMem.ullTotalPhys, Math.Min(systemMem.ullTotalVirtual, systemMem.ullTotalPageFile));
                     if (procMem > max * 0.66)
                     {
-                        MelvimexCore.Get<ILogger>()?.LogMessage($"Possible memory problem. used: {procMem} available: {max}", ELogLevel.Warn);
+                        MelvimexCore.Get<ILogger>()?.LogMessage($"Possible memory problem. used: {procMem} available: {max}", ELogLevel.Warning);
                     }
                 }
             }

@@ -153,7 +153,7 @@ namespace Melvimex.Internal.Models
       }
       catch (Exception e)
       {
-        _melvimexLogReporter.LogException(e, ELogLevel.NotCritical);
+        _melvimexLogReporter.LogException(e, ELogLevel.Warning);
       }
     }
 
@@ -208,7 +208,7 @@ namespace Melvimex.Internal.Models
         }
         catch (Exception e)
         {
-          _melvimexLogReporter.LogException(e, ELogLevel.NotCritical);
+          _melvimexLogReporter.LogException(e, ELogLevel.Warning);
         }
       }
     }
@@ -274,7 +274,7 @@ namespace Melvimex.Internal.Models
         }
         catch (Exception e)
         {
-          _melvimexLogReporter.LogException(e, ELogLevel.NotCritical);
+          _melvimexLogReporter.LogException(e, ELogLevel.Warning);
         }
       }
     }

@@ -78,7 +78,7 @@ namespace Melvimex.Internal.Models
       catch (Exception ex)
       {
         // Failures are only logged; Services keeps whatever it held before.
-        MelvimexCore.Get<ILogger>().LogException(ex, ELogLevel.NotCritical, _account, false, nameof (GetConnectedServices));
+        MelvimexCore.Get<ILogger>().LogException(ex, ELogLevel.Warning, _account, false, nameof (GetConnectedServices));
       }
     }
   }

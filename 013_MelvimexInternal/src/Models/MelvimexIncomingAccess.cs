@@ -148,7 +148,7 @@ namespace Melvimex.Internal.Models
         {
             // Now retrieve the grant with the rightids which are given
             var getGrantResult = await MelvimexCore.Get<IApiService>().Request(
-            apiClient => apiClient.SharesIn.InShareUuid.Grant.Get(Conversation.ShareId),
+            apiClient => apiClient.SharesIn.InShareUuid.Grant.Get(Conversation.ShareId, null),
             Conversation.Account);
 
             // Check the status code

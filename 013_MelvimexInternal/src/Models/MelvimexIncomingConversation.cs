@@ -132,7 +132,7 @@ namespace Melvimex.Internal.Models
                 if ( _isMelvimexConversation != value )
                 {
                     _isMelvimexConversation = value;
-                    OnPropertyChanged( EPropertyChanged.eIsMelvimexConversation );
+                    OnPropertyChanged( EPropertyChanged.IsMelvimexConversation );
                 }
             }
         }
@@ -175,7 +175,7 @@ namespace Melvimex.Internal.Models
                 if ( _retrievingData != value )
                 {
                     _retrievingData = value;
-                    OnPropertyChanged( EPropertyChanged.eRetrievingData );
+                    OnPropertyChanged( EPropertyChanged.RetrievingData );
                 }
             }
         }
@@ -644,7 +644,7 @@ namespace Melvimex.Internal.Models
                 MelvimexCore.Get<ILogger>().LogMessage( "Account for email address " + email.Canonical + " is null" );
             }
 
-            OnPropertyChanged( EPropertyChanged.eAccount );
+            OnPropertyChanged( EPropertyChanged.Account );
         }
 
         /// <summary>
@@ -859,7 +859,7 @@ namespace Melvimex.Internal.Models
 
         private void Access_PropertyChanged( object sender, PropertyChangedEventArgs e )
         {
-            OnPropertyChanged( EPropertyChanged.eAccess, sender, e );
+            OnPropertyChanged( EPropertyChanged.Access, sender, e );
 
             // Gaining full access triggers the full message load in the background.
             if ( e.ChangedProperty == EPropertyChanged.eFullAccess && Access.FullAccess )
@@ -873,7 +873,7 @@ namespace Melvimex.Internal.Models
 
         private void Account_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            OnPropertyChanged(EPropertyChanged.eAccount, sender, e);
+            OnPropertyChanged(EPropertyChanged.Account, sender, e);
 
             if ( !MetaDataReceived )
             {
@@ -884,7 +884,7 @@ namespace Melvimex.Internal.Models
             }
 
             // update owner if the conversation was added to the wrong account
-            if ( e.ChangedProperty == EPropertyChanged.eAccountId )
+            if ( e.ChangedProperty == EPropertyChanged.AccountId )
             {
                 UpdateOwner( Email );
             }
@@ -1206,7 +1206,7 @@ namespace Melvimex.Internal.Models
             // File changes are forwarded only for auto-downloading files, such as inline images.
             if ( sender is IMelvimexIncomingFile && ( (IMelvimexIncomingFile)sender ).AutoDownload )
             {
-                OnPropertyChanged( EPropertyChanged.eAccess, sender, e );
+                OnPropertyChanged( EPropertyChanged.Access, sender, e );
             }
         }
 
@@ -1393,7 +1393,7 @@ namespace Melvimex.Internal.Models
                                 _messageOpenData[messageId] = response.ContentOK;
                             }
 
-                            OnPropertyChanged(EPropertyChanged.eOpenedBy);
+                            OnPropertyChanged(EPropertyChanged.OpenedBy);
                         }
                     }
                     catch (Exception exception)
@@ -1580,7 +1580,7 @@ namespace Melvimex.Internal.Models
                     {
                         MelvimexCore.Get<ILogger>().LogMessage("Did not find backed-up image source url for key: " +
                                                        match.Groups[2].Value + " in _externalImageSources dictionary.",
-                            Common.Types.ELogLevel.eWarning);
+                            Common.Types.ELogLevel.Warning);
 
                         continue;
                     }

@@ -465,7 +465,7 @@ namespace Melvimex.Internal.Models
                     }
                     catch (Exception ex)
                     {
-                        _melvimexLogReporter.LogException(ex, ELogLevel.LogErr, Conversation.Account, false);
+                        _melvimexLogReporter.LogException(ex, ELogLevel.Error, Conversation.Account, false);
                     }
                 });
         }
@@ -633,7 +633,7 @@ namespace Melvimex.Internal.Models
                         // is logged and stops the loop. Otherwise the loop tries again.
                         if (downloaded == 0 && !token.IsCancellationRequested)
                         {
-                            _melvimexLogReporter.LogException(ex, ELogLevel.LogErr, Conversation.Account, false);
+                            _melvimexLogReporter.LogException(ex, ELogLevel.Error, Conversation.Account, false);
                             break;
                         }
                     }
@@ -702,7 +702,7 @@ namespace Melvimex.Internal.Models
             {
                 // Errors from Wait arrive wrapped in AggregateException.
                 Status = EIncomingFileStatus.Error;
-                _melvimexLogReporter.LogException(ex, ELogLevel.LogErr, Conversation.Account, false);
+                _melvimexLogReporter.LogException(ex, ELogLevel.Error, Conversation.Account, false);
             }
         }
 
@@ -801,7 +801,7 @@ namespace Melvimex.Internal.Models
                 // the count written so far.
                 if (downloaded == 0 && !token.IsCancellationRequested)
                 {
-                    _melvimexLogReporter.LogException(ex, ELogLevel.LogErr, Conversation.Account, false);
+                    _melvimexLogReporter.LogException(ex, ELogLevel.Error, Conversation.Account, false);
                 }
 
                 return downloaded;

@@ -356,7 +356,7 @@ public class MelvimexMessageOutlookEmail : LegacyMelvimexMessageBase<IMelvimexDr
     {
         IsBeeingSent = isBeingSent;
 
-        OnPropertyChanged(EPropertyChanged.IsBeeingSent);
+        OnPropertyChanged(EPropertyChanged.IsBeingSent);
     }
 
     /// <summary>

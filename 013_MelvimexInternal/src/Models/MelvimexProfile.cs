@@ -96,7 +96,7 @@ namespace Melvimex.Internal.Models
             }
             catch (InvalidOperationException e) when (e.Message.StartsWith("This API call is secured with OAuth"))
             {
-                _melvimexLogReporter.LogException(e, Common.Types.ELogLevel.Default, _account, false, nameof(LoadProfile), 103);
+                _melvimexLogReporter.LogException(e, Common.Types.ELogLevel.Info, _account, false, nameof(LoadProfile), 103);
             }
             catch (Exception e)
             {

@@ -110,7 +110,7 @@ namespace Melvimex.Internal.Models
             {
                 Actions.Map(a => a.Value.PropertyChanged -= Action_PropertyChanged);
                 Actions.Clear();
-                OnPropertyChanged(EPropertyChanged.ipbActions);
+                OnPropertyChanged(EPropertyChanged.Actions);
             }
         }
 
@@ -179,9 +179,9 @@ namespace Melvimex.Internal.Models
         private void Action_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // Only forward the handled events of the action
-            if (e.ChangedProperty == EPropertyChanged.ipaHandled)
+            if (e.ChangedProperty == EPropertyChanged.Handled)
             {
-                OnPropertyChanged(EPropertyChanged.ipaHandled);
+                OnPropertyChanged(EPropertyChanged.Handled);
             }
         }
 
@@ -240,7 +240,7 @@ namespace Melvimex.Internal.Models
 
                 action.PropertyChanged += Action_PropertyChanged;
 
-                OnPropertyChanged(EPropertyChanged.ipbActions);
+                OnPropertyChanged(EPropertyChanged.Actions);
             }
             return Actions[action.Id];
         }
@@ -1218,7 +1218,7 @@ namespace Melvimex.Internal.Models
                 if (ids.Any() || _previouslyCheckedValidationCount > 0)
                 {
                     _previouslyCheckedValidationCount = ids.Count;
-                    OnPropertyChanged(EPropertyChanged.ipbActions);
+                    OnPropertyChanged(EPropertyChanged.Actions);
                 }
             }
             catch (System.Exception e)
@@ -1380,7 +1380,7 @@ namespace Melvimex.Internal.Models
                         Clear();
                         break;
                     }
-                case EPropertyChanged.imRecipients:
+                case EPropertyChanged.Recipients:
                     {
                         CheckRecipients();
                         CheckSuspendedRecipients();
@@ -1410,7 +1410,7 @@ namespace Melvimex.Internal.Models
                         CheckSuspendedRecipients();
                         break;
                     }
-                case EPropertyChanged.imSendWithMelvimex:
+                case EPropertyChanged.SendWithMelvimex:
                     {
                         CheckInvalidRecipients();
                         CheckBccInMelvimexSign();
@@ -1430,7 +1430,7 @@ namespace Melvimex.Internal.Models
 
                         break;
                     }
-                case EPropertyChanged.imBody:
+                case EPropertyChanged.Body:
                     {
                         CheckSubject();
                         break;
@@ -1454,12 +1454,12 @@ namespace Melvimex.Internal.Models
                         break;
                     }
                 case EPropertyChanged.imUpdateVisibleExpiration:
-                case EPropertyChanged.imExpiration:
+                case EPropertyChanged.Expiration:
                     {
                         CheckScheduledExpiration();
                         break;
                     }
-                case EPropertyChanged.imDeferredDeliveryTime:
+                case EPropertyChanged.DeferredDeliveryTime:
                     {
                         CheckDeliveryTime();
                         break;
@@ -1523,7 +1523,7 @@ namespace Melvimex.Internal.Models
 
                 if (Actions[id].Handled)
                 {
-                    OnPropertyChanged(EPropertyChanged.ipbActions);
+                    OnPropertyChanged(EPropertyChanged.Actions);
                     return true;
                 }
             }

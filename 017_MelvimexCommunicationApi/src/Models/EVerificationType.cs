@@ -16,6 +16,8 @@ namespace Melvimex.Communication.Api.Models
         [EnumMember(Value = "none")]
         None,
         [EnumMember(Value = "direct")]
-        Direct
+        Direct,
+        [EnumMember(Value = "email")]
+        Email
     }
 }

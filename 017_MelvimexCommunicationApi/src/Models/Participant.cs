@@ -1,9 +1,9 @@
 namespace Melvimex.Communication.Api.Models
 {
     /// <summary>
-    /// A participant of a conversation.
+    /// A participant of a conversation: the same fields as <see cref="ConversationParticipant"/>.
     /// </summary>
-    public class Participant
+    public class Participant : ConversationParticipant
     {
     }
 }

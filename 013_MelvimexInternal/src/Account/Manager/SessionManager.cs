@@ -72,7 +72,7 @@ namespace Melvimex.Internal.Account.Manager
             }
             catch (InvalidOperationException exception)
             {
-                _logger.LogException(exception, ELogLevel.Default, account);
+                _logger.LogException(exception, ELogLevel.Info, account);
                 return false;
             }
         }
@@ -91,7 +91,7 @@ namespace Melvimex.Internal.Account.Manager
             }
             catch (InvalidOperationException exception)
             {
-                _logger.LogException(exception, ELogLevel.Default, account);
+                _logger.LogException(exception, ELogLevel.Info, account);
                 return false;
             }
         }
