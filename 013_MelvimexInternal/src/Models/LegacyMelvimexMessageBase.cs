@@ -51,6 +51,8 @@ namespace Melvimex.Internal.Models
         public bool IsReply => MelvimexMessage.IsReply;
 
         public bool IsQuote => MelvimexMessage.IsQuote;
+
+        public bool Equals(IMelvimexMessageBase other) => MelvimexMessage.Equals(other);
     }
     #pragma warning restore CS0618
 }
@@ -80,6 +82,6 @@ namespace Melvimex.Internal.Models.Interfaces
 
         bool IsQuote { get; }
 
-        WeakEventHandler<Common.Model.PropertyChangedEventArgs> PropertyChangedWeak { get; set; }
+        Common.Model.WeakEventHandler<Common.Model.PropertyChangedEventArgs> PropertyChangedWeak { get; set; }
     }
 }

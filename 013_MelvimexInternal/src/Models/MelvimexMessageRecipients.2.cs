@@ -88,7 +88,7 @@ namespace Melvimex.Internal.Models
 
         public Interfaces.IMelvimexRecipient Find(string email) => Recipients.FirstOrDefault(r => r.Contact.EmailAddress.Equals(email));
 
-        public bool RecipientsInBCC() => Recipients.Any(r => r.RecipientType == RecipientType.Bcc);
+        public bool RecipientsInBCC() => Recipients.Any(r => r.RecipientType == RecipientType.BCC);
         
         public async Task RemoveRecipientAsync(Interfaces.IMelvimexRecipient recipient)
         {
@@ -117,9 +117,9 @@ namespace Melvimex.Internal.Models
 
         public void MoveRecpientsToBCC()
         {
-            foreach (var recipient in this.Recipients.Where(r => r.RecipientType == RecipientType.To || r.RecipientType == RecipientType.Cc).ToList())
+            foreach (var recipient in this.Recipients.Where(r => r.RecipientType == RecipientType.To || r.RecipientType == RecipientType.CC).ToList())
             {
-                recipient.RecipientType = RecipientType.Bcc;
+                recipient.RecipientType = RecipientType.BCC;
             }
 
             OnPropertyChanged(EPropertyChanged.MelvimexMessageRecipients_RecipientsMovedToBCC);
@@ -302,9 +302,9 @@ namespace Melvimex.Internal.Models
         {
             switch (recipientType)
             {
-                case RecipientType.Cc:
+                case RecipientType.CC:
                     return ERecipientType.Cc;
-                case RecipientType.Bcc:
+                case RecipientType.BCC:
                     return ERecipientType.Bcc;
                 // Any type other than Cc or Bcc maps to To.
                 case RecipientType.To:

@@ -555,7 +555,7 @@ namespace Melvimex.Internal.Models
             {
                 if (ShouldRetryValidation())
                 {
-                    _melvimexLogReporter.LogMessage("Canceling sending to force revalidation after conflicting response.", ELogLevel.debug);
+                    _melvimexLogReporter.LogMessage("Canceling sending to force revalidation after conflicting response.", ELogLevel.Debug);
                     return null;
                 }
 
@@ -626,7 +626,7 @@ namespace Melvimex.Internal.Models
             {
                 if (ShouldRetryValidation())
                 {
-                    _melvimexLogReporter.LogMessage("Canceling sending to force revalidation after conflicting response.", ELogLevel.debug);
+                    _melvimexLogReporter.LogMessage("Canceling sending to force revalidation after conflicting response.", ELogLevel.Debug);
                     return null;
                 }
 

@@ -278,7 +278,7 @@ public class MelvimexMessageSender(IMelvimexMessageOutlookEmail message) : Melvi
     {
         if (IsReplyWithoutConversationID)
         {
-            _melvimexLogReporter.LogMessage("Failed to send to Melvimex: Message was reply without conversationID", ELogLevel.Warning);
+            _melvimexLogReporter.LogMessage("Failed to send to Melvimex: Message was reply without conversationID", ELogLevel.Warn);
             _melvimexUIController.ShowSendFailedDialog(_message);
             return false;
         }
@@ -334,7 +334,7 @@ public class MelvimexMessageSender(IMelvimexMessageOutlookEmail message) : Melvi
     {
         if (IsReplyWithoutConversationID)
         {
-            _melvimexLogReporter.LogMessage("Failed to send to Melvimex with AMS: Message was reply without conversationID", ELogLevel.Warning);
+            _melvimexLogReporter.LogMessage("Failed to send to Melvimex with AMS: Message was reply without conversationID", ELogLevel.Warn);
             _melvimexUIController.ShowSendFailedDialog(_message);
             return false;
         }
@@ -570,7 +570,7 @@ public class MelvimexMessageSender(IMelvimexMessageOutlookEmail message) : Melvi
             // from earlier attempts count toward the limit.
             if (ShouldRetryValidation())
             {
-                _melvimexLogReporter.LogMessage("Canceling sending to force revalidation after conflicting response.", ELogLevel.Warning);
+                _melvimexLogReporter.LogMessage("Canceling sending to force revalidation after conflicting response.", ELogLevel.Warn);
                 return null;
             }
 
@@ -633,7 +633,7 @@ public class MelvimexMessageSender(IMelvimexMessageOutlookEmail message) : Melvi
         {
             if (ShouldRetryValidation())
             {
-                _melvimexLogReporter.LogMessage("Canceling sending to force revalidation after conflicting response.", ELogLevel.Warning);
+                _melvimexLogReporter.LogMessage("Canceling sending to force revalidation after conflicting response.", ELogLevel.Warn);
                 return null;
             }
 

@@ -167,6 +167,15 @@ namespace Melvimex.Common.Model
         imOnlyRequired,
         imSecurityComplianceResults,
         imUpdateVisibleExpiration,
-        imUpdateVisibleRecipients
+        imUpdateVisibleRecipients,
+        MelvimexMessageRecipients_RecipientsAdded,
+        MelvimexMessageRecipients_RecipientsChanged,
+        MelvimexMessageRecipients_RecipientsRemoved,
+        MelvimexMessageRecipients_RecipientsMovedToBCC,
+        MelvimexRecipients_RecipientsChanged,
+        ReloadForwardAllCheckbox,
+        FilesRemoved,
+        FileStatus,
+        Secured
     }
 }
