@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Windows.Threading;
 using Melvimex.Common;
 using Melvimex.Common.Interfaces;
+using Melvimex.Common.Utils;
 
 namespace Melvimex.Internal
 {
@@ -61,7 +62,7 @@ namespace Melvimex.Internal
             _uiThread.Start();
 
             startEvent.WaitOne();
-            MelvimexCore.Get<ILogger>().LogMessage($@"UI thread started with id {_uiThread.ManagedThreadId}");
+            MelvimexCore.Get<ILogger>().LogMessage($@"UI thread started with id {_uiThread.ManagedThreadId}", Common.Types.ELogLevel.Info);
         }
 
         /// <summary>
