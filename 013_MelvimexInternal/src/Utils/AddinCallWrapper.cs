@@ -6,6 +6,7 @@ using Microsoft.Extensions.Logging;
 using Melvimex.Common;
 using Melvimex.Common.Interfaces;
 using Melvimex.Common.Types;
+using Melvimex.Common.Utils;
 using ILogger = Melvimex.Common.Interfaces.ILogger;
 using Thread = System.Threading.Thread;
 
@@ -144,7 +145,7 @@ namespace Melvimex.Internal.Utils
                 // Checked before touching the lock, so refused calls never block.
                 if (_stopped || (_skip && !forceWork))
                 {
-                    MelvimexCore.Get<ILogger>().LogMessage($"WrapImpl cannot proceed with call {call}, since: _stopped={_stopped}, _skip={_skip}, forceWork={forceWork}. StackTrace:{Environment.StackTrace}");
+                    MelvimexCore.Get<ILogger>().LogMessage($"WrapImpl cannot proceed with call {call}, since: _stopped={_stopped}, _skip={_skip}, forceWork={forceWork}. StackTrace:{Environment.StackTrace}", ELogLevel.Info);
                     return default(T);
                 }
 
@@ -162,7 +163,7 @@ namespace Melvimex.Internal.Utils
 
 	                    if (!lockTaken && waitLock)
 	                    {
-		                    MelvimexCore.Get<ILogger>().LogMessage("Waiting for lock");
+		                    MelvimexCore.Get<ILogger>().LogMessage("Waiting for lock", ELogLevel.Info);
 	                    }
 
 	                    // With returnLock the lock is released at once, so call runs without
