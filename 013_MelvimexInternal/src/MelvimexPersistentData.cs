@@ -192,7 +192,7 @@ namespace Melvimex.Internal
                         // Falls back to the creation time when no write time is recorded.
                         var lastUsed = fi.LastWriteTime == default(DateTime) ? fi.CreationTime : fi.LastWriteTime;
 
-                        if (DateTime.Now - lastUsed > Resources.PersistentDataLifeTime)
+                        if (DateTime.Now - lastUsed > Common.Resources.PersistentDataLifeTime)
                         {
                             File.Delete(file);
                         }
@@ -223,7 +223,7 @@ namespace Melvimex.Internal
             {
                 if (!tryLock.HasLock)
                 {
-                    MelvimexCore.Get<ILogger>().LogMessage("Could not get a read-write lock on persistent data");
+                    MelvimexCore.Get<ILogger>().LogMessage("Could not get a read-write lock on persistent data", Common.Types.ELogLevel.Verbose);
                     return;
                 }
 
@@ -247,7 +247,7 @@ namespace Melvimex.Internal
                     {
                         File.WriteAllText(Path.Combine(_folderPath, pair.Key + ".json"), pair.Value);
 
-                        MelvimexCore.Get<ILogger>().LogMessage($"Data with {pair.Key} has been persisted to {_folderPath}");
+                        MelvimexCore.Get<ILogger>().LogMessage($"Data with {pair.Key} has been persisted to {_folderPath}", Common.Types.ELogLevel.Verbose);
                     }
                     catch (Exception ex)
                     {
@@ -265,7 +265,7 @@ namespace Melvimex.Internal
                         {
                             File.Delete(fileName);
 
-                            MelvimexCore.Get<ILogger>().LogMessage($"File {fileName} has been deleted");
+                            MelvimexCore.Get<ILogger>().LogMessage($"File {fileName} has been deleted", Common.Types.ELogLevel.Verbose);
                         }
                     }
                     catch (Exception ex)

@@ -10,7 +10,7 @@ using Xunit;
 namespace Melvimex.Tests.Internal
 {
     /// <summary>
-    /// Part 013 (Melvimex.Internal): backend name resolution and the streams the file upload rests on.
+    /// Part 013 (Melvimex.Internal): backend name resolution, the streams the file upload rests on, persistent data.
     /// </summary>
     public class InternalTests
     {
@@ -168,6 +168,50 @@ namespace Melvimex.Tests.Internal
             Assert.True(same.Equals((Melvimex.Internal.Models.Interfaces.IMelvimexIncomingIdentifier)new Melvimex.Internal.Models.MelvimexIncomingIdentifier(same)));
             Assert.False(seen.ContainsKey(otherEntry));
             Assert.True(same != null);
+        }
+        private static void WaitFor(Func<bool> condition)
+        {
+            var until = DateTime.Now.AddSeconds(10);
+            while (!condition() && DateTime.Now < until)
+            {
+                System.Threading.Thread.Sleep(20);
+            }
+        }
+
+        [Fact]
+        public void Persistent_data_writes_one_file_per_bucket_and_removes_the_file_of_an_emptied_bucket()
+        {
+            // Initialize (reload and expiry) reads Common.Resources, whose WPF colours don't load
+            // here: this covers the write side.
+#pragma warning disable CS0618
+            if (Melvimex.Common.MelvimexCore.Get<Melvimex.Common.Interfaces.ITaskScheduler>() == null)
+            {
+                Melvimex.Common.MelvimexCore.Set<Melvimex.Common.Interfaces.ITaskScheduler>(new Melvimex.Internal.MelvimexTaskScheduler());
+            }
+            if (Melvimex.Common.MelvimexCore.Get<Melvimex.Common.Interfaces.ILogger>() == null)
+            {
+                Melvimex.Common.MelvimexCore.Set<Melvimex.Common.Interfaces.ILogger>(new Melvimex.Internal.MelvimexLoggerFacade(Microsoft.Extensions.Logging.Abstractions.NullLoggerFactory.Instance));
+            }
+#pragma warning restore CS0618
+            var folder = Path.Combine(Path.GetTempPath(), "melvimex-persist-" + Guid.NewGuid().ToString("N"));
+            var data = new Melvimex.Internal.MelvimexPersistentData(folder);
+            data.Set("alice", "signature", "Regards");
+            data.Set("bob", "signature", "Bye");
+            data.Set("bob", "theme", "dark");
+            var alice = Path.Combine(folder, "alice.json");
+            var bob = Path.Combine(folder, "bob.json");
+            WaitFor(() => File.Exists(alice) && File.Exists(bob) && File.ReadAllText(bob).Contains("dark"));
+
+            Assert.Contains("Regards", File.ReadAllText(alice));
+            Assert.DoesNotContain("Regards", File.ReadAllText(bob));
+            Assert.Equal(new[] { "alice", "bob" }, data.GetAll("signature").Select(p => p.Key).OrderBy(k => k));
+
+            Assert.Equal("Regards", data.Set("alice", "signature", " "));
+            Assert.Null(data.Get("alice", "signature"));
+            WaitFor(() => !File.Exists(alice));
+            Assert.False(File.Exists(alice));
+            Assert.True(File.Exists(bob));
+            Directory.Delete(folder, true);
         }
     }
 }

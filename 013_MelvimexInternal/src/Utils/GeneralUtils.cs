@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using System.Security.AccessControl;
+using System.Security.Principal;
+using Melvimex.Mail;
+
+namespace Melvimex.Internal.Utils
+{
+    /// <summary>
+    /// Small helpers of the add-in: folders it writes to, e-mail address checks, name distances.
+    /// </summary>
+    public static class GeneralUtils
+    {
+        /// <summary>
+        /// Creates the folder when missing. True only when some rule grants Write and no rule denies
+        /// it, inherited rules counted; any failure, creating the folder included, gives false.
+        /// </summary>
+        public static bool CreateFolderAndCheckPermissions(string path)
+        {
+            try
+            {
+                if (!Directory.Exists(path))
+                {
+                    Directory.CreateDirectory(path);
+                }
+
+                var acl = Directory.GetAccessControl(path);
+                var rules = acl?.GetAccessRules(true, true, typeof(SecurityIdentifier));
+                if (rules == null)
+                {
+                    return false;
+                }
+
+                bool allowed = false;
+                bool denied = false;
+                foreach (FileSystemAccessRule rule in rules)
+                {
+                    if ((rule.FileSystemRights & FileSystemRights.Write) == FileSystemRights.Write)
+                    {
+                        if (rule.AccessControlType == AccessControlType.Allow)
+                        {
+                            allowed = true;
+                        }
+                        else
+                        {
+                            denied = true;
+                        }
+                    }
+                }
+
+                return allowed && !denied;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        public static bool IsValidEmailAddress(string emailAddress)
+        {
+            return !string.IsNullOrWhiteSpace(emailAddress) && new EmailAddress(emailAddress).IsValid;
+        }
+
+        /// <summary>
+        /// The number of single-character insertions, deletions and substitutions that turn one
+        /// string into the other.
+        /// </summary>
+        public static int ComputeLevenshteinDistance(string a, string b)
+        {
+            a = a ?? string.Empty;
+            b = b ?? string.Empty;
+            var previous = new int[b.Length + 1];
+            var current = new int[b.Length + 1];
+            for (int j = 0; j <= b.Length; j++)
+            {
+                previous[j] = j;
+            }
+
+            for (int i = 1; i <= a.Length; i++)
+            {
+                current[0] = i;
+                for (int j = 1; j <= b.Length; j++)
+                {
+                    int cost = a[i - 1] == b[j - 1] ? 0 : 1;
+                    current[j] = Math.Min(Math.Min(current[j - 1] + 1, previous[j] + 1), previous[j - 1] + cost);
+                }
+
+                var swap = previous;
+                previous = current;
+                current = swap;
+            }
+
+            return previous[b.Length];
+        }
+    }
+}
