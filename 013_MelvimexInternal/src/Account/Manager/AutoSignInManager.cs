@@ -2,6 +2,7 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Options;
 using Melvimex.Accounts;
 using Melvimex.Common.Interfaces;
+using Melvimex.Common.Types;
 using Melvimex.Common.Utils;
 using Melvimex.Configuration;
 
@@ -49,13 +50,13 @@ namespace Melvimex.Internal.Account.Manager
             {
                 if (account == null)
                 {
-                    _logger.LogMessage("Not trying to auto re-login: Account is null");
+                    _logger.LogMessage("Not trying to auto re-login: Account is null", ELogLevel.Info);
                     return false;
                 }
 
                 if (!_systemConfiguration.CurrentValue.TryAutoReloginSso)
                 {
-                    _logger.LogMessage("Not trying to auto re-login: TryAutoReloginSso is off");
+                    _logger.LogMessage("Not trying to auto re-login: TryAutoReloginSso is off", ELogLevel.Info);
                     return false;
                 }
                 
@@ -63,7 +64,7 @@ namespace Melvimex.Internal.Account.Manager
                 // re-signed in.
                 if (!string.IsNullOrWhiteSpace(account?.EmailAddress?.Canonical) && _explicitLogoutManager.HasExplicitlyLoggedOut(account.EmailAddress.Canonical))
                 {
-                	_logger.LogMessage($"Not trying to auto re-login: Account {account.AccountId} with email {account.EmailAddress.Canonical} has explicitly logged out");
+                	_logger.LogMessage($"Not trying to auto re-login: Account {account.AccountId} with email {account.EmailAddress.Canonical} has explicitly logged out", ELogLevel.Info);
                 	return false;
                 }
 
@@ -74,7 +75,7 @@ namespace Melvimex.Internal.Account.Manager
                     if (account.Delegate?.IsEligibleForSSO == false)
                     {
                         _logger.LogMessage(
-                            $"Not trying to auto re-login: Account {account.AccountId} with email {account.EmailAddress.Canonical} is not eligible for SSO");
+                            $"Not trying to auto re-login: Account {account.AccountId} with email {account.EmailAddress.Canonical} is not eligible for SSO", ELogLevel.Info);
                         return false;
                     }
                 }
@@ -84,15 +85,15 @@ namespace Melvimex.Internal.Account.Manager
                 if (account.RefreshToken.HasValue && tryWithoutUserInteraction)
                 {
                     _logger.LogMessage(
-                        $"Trying to auto re-login: Account {account.AccountId} with email {account.EmailAddress.Canonical}");
+                        $"Trying to auto re-login: Account {account.AccountId} with email {account.EmailAddress.Canonical}", ELogLevel.Info);
                     
                     await _sessionManager.SignInWithoutInteraction(account);
                 }
                 
-                if (!account.IsValidAccount && account.ConnectionStatus == Models.ConnectionStatus.None)
+                if (!account.IsValidAccount && account.ConnectionStatus == Models.ConnectionStatus.InvalidAccount)
                 {
                     _logger.LogMessage(
-                        $"Not trying to auto re-login: Account {account.AccountId} with email {account.EmailAddress.Canonical}: not valid and not an account");
+                        $"Not trying to auto re-login: Account {account.AccountId} with email {account.EmailAddress.Canonical}: not valid and not an account", ELogLevel.Info);
 				
                     return false;
                 }
