@@ -27,7 +27,7 @@ namespace Melvimex.Internal
             // down.
             if (accountId == null)
             {
-                MelvimexCore.Get<ILogger>().LogMessage("Account id is null");
+                MelvimexCore.Get<ILogger>().LogMessage("Account id is null", Common.Types.ELogLevel.Verbose);
             }
 
             // The configured location may contain environment variables. It is used only if the
@@ -50,7 +50,7 @@ namespace Melvimex.Internal
         {
             if (accountId == null)
             {
-                MelvimexCore.Get<ILogger>().LogMessage("Account id is null");
+                MelvimexCore.Get<ILogger>().LogMessage("Account id is null", Common.Types.ELogLevel.Verbose);
             }
 
             // Always one level below the cache folder chosen above, so it follows a configured
@@ -62,7 +62,7 @@ namespace Melvimex.Internal
         {
             if (accountId == null)
             {
-                MelvimexCore.Get<ILogger>().LogMessage("Account id is null");
+                MelvimexCore.Get<ILogger>().LogMessage("Account id is null", Common.Types.ELogLevel.Verbose);
             }
 
             return Path.Combine(Path.Combine(PathProvider.UserPluginPath, "accounts"), accountId);
