@@ -213,5 +213,38 @@ namespace Melvimex.Tests.Internal
             Assert.True(File.Exists(bob));
             Directory.Delete(folder, true);
         }
+        [Fact]
+        public void Cancelable_task_cancels_the_running_job_when_a_new_one_starts_but_not_a_job_on_an_external_token()
+        {
+#pragma warning disable CS0618
+            if (Melvimex.Common.MelvimexCore.Get<Melvimex.Common.Interfaces.ITaskScheduler>() == null)
+            {
+                Melvimex.Common.MelvimexCore.Set<Melvimex.Common.Interfaces.ITaskScheduler>(new Melvimex.Internal.MelvimexTaskScheduler());
+            }
+#pragma warning restore CS0618
+            var job = new CancelableTask();
+            var firstCancelled = false;
+            var started = new System.Threading.ManualResetEventSlim();
+            job.StartNew(token =>
+            {
+                started.Set();
+                firstCancelled = token.WaitHandle.WaitOne(TimeSpan.FromSeconds(10));
+            });
+            started.Wait(TimeSpan.FromSeconds(10));
+
+            var second = job.StartNew(token => { });
+            Assert.True(job.WaitForOldTasks(TimeSpan.FromSeconds(10)));
+            Assert.True(firstCancelled);
+            Assert.True(second.Wait(TimeSpan.FromSeconds(10)));
+
+            using (var external = new System.Threading.CancellationTokenSource())
+            {
+                var externalCancelled = true;
+                job.StartNew(token => externalCancelled = token.WaitHandle.WaitOne(TimeSpan.FromMilliseconds(300)), external.Token);
+                job.Cancel();
+                Assert.True(job.WaitForOldTasks(TimeSpan.FromSeconds(10)));
+                Assert.False(externalCancelled);
+            }
+        }
     }
 }
