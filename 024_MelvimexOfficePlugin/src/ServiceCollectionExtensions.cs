@@ -310,6 +310,7 @@ namespace Microsoft.Extensions.DependencyInjection
             preApplicationHostLogger.LogDebug("Added CoreServices.");
 
             _ = services.AddRulesServices();
+            _ = services.AddSingleton<IHighlyConfidentialDomainsRules, HighlyConfidentialDomainsRules>();
 
             preApplicationHostLogger.LogDebug("Added RulesServices.");
 

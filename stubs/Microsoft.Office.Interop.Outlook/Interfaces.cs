@@ -283,4 +283,11 @@ namespace Microsoft.Office.Interop.Outlook
         UserProperty Find(string Name, object Custom = null);
         void Remove(int Index);
     }
+
+    // Only handed to the add-in's COM releaser: no members are called.
+    public interface ContactItem { }
+
+    public interface UserDefinedProperties { }
+
+    public interface UserDefinedProperty { }
 }

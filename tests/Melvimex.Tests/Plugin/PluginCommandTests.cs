@@ -139,5 +139,60 @@ namespace Melvimex.Tests.Plugin
 			Assert.Equal(1, setup.Runs);
 		}
 	}
+
+	/// <summary>
+	/// The highly confidential domains rules on a draft: blocked when the configuration blocks such
+	/// recipients, otherwise switched to Melvimex sending; monitoring only off when blocked.
+	/// </summary>
+	public class HighlyConfidentialDomainsRulesTests
+	{
+		private sealed class Recipients : Melvimex.Recipients.IMelvimexRecipients
+		{
+			public bool ConsiderAsHighlyConfidential { get; set; }
+			public bool AnyDomainIsConfidential => false;
+			public bool AllRecipientsAreConfidential => ConsiderAsHighlyConfidential;
+			public IReadOnlyList<Melvimex.Recipients.IMelvimexRecipient> GetRecipients() => new List<Melvimex.Recipients.IMelvimexRecipient>();
+			public void ApplyPreferences(Melvimex.Preferences.MelvimexRecipientsModulePreferences preferences) { }
+			public void FillPreferences(Melvimex.Preferences.MelvimexRecipientsModulePreferences preferences) { }
+		}
+
+		private sealed class Draft : Melvimex.Messages.MelvimexDraftMessage, Melvimex.Messages.IMelvimexDraftMessage
+		{
+			private readonly Recipients _recipients;
+			public Draft(bool confidential) : base(new Melvimex.Messages.MelvimexMessageId())
+			{
+				_recipients = new Recipients { ConsiderAsHighlyConfidential = confidential };
+			}
+			Melvimex.Recipients.IMelvimexRecipients Melvimex.Messages.IMelvimexDraftMessage.GetRecipients() => _recipients;
+		}
+
+		private sealed class Options : Microsoft.Extensions.Options.IOptionsMonitor<SystemConfiguration>
+		{
+			public SystemConfiguration CurrentValue { get; set; }
+			public SystemConfiguration Get(string name) => CurrentValue;
+			public System.IDisposable OnChange(System.Action<SystemConfiguration, string> listener) => null;
+		}
+
+		private static Melvimex.Rules.HighlyConfidentialDomainsRules Rules(bool blocks) =>
+			new Melvimex.Rules.HighlyConfidentialDomainsRules(new Options
+			{
+				CurrentValue = new SystemConfiguration { HighlyConfidentialDomains = "secret.example", HighlyConfidentialDomainsBlocksMelvimexSending = blocks }
+			});
+
+		[Theory]
+		[InlineData(false, false, false, false, true)]
+		[InlineData(false, true, false, false, true)]
+		[InlineData(true, false, false, true, true)]
+		[InlineData(true, true, true, false, false)]
+		public void Rules_FollowConfidentialRecipientsAndBlockingSetting(bool confidential, bool blocks, bool block, bool autoEnable, bool monitor)
+		{
+			var rules = Rules(blocks);
+			var draft = new Draft(confidential);
+
+			Assert.Equal(block, rules.ShouldBlockMelvimexSending(draft));
+			Assert.Equal(autoEnable, rules.ShouldAutoEnableSendingViaMelvimex(draft));
+			Assert.Equal(monitor, rules.ShouldEnableMonitoring(draft));
+		}
+	}
 #pragma warning restore CS0618
 }
