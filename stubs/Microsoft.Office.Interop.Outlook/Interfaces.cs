@@ -45,6 +45,7 @@ namespace Microsoft.Office.Interop.Outlook
         Selection Selection { get; }
         object ActiveInlineResponse { get; }
         object ActiveInlineResponseWordEditor { get; }
+        void ClearSelection();
     }
 
     public interface Explorers : IEnumerable
@@ -61,6 +62,8 @@ namespace Microsoft.Office.Interop.Outlook
         int Height { get; set; }
         object WordEditor { get; }
         bool IsWordMail();
+        void Activate();
+        void Close(OlInspectorClose SaveMode);
     }
 
     public interface Inspectors : IEnumerable
@@ -108,6 +111,7 @@ namespace Microsoft.Office.Interop.Outlook
         void Send();
         void Delete();
         void Close(OlInspectorClose SaveMode);
+        void Display(object Modal = null);
         object Copy();
         object Move(MAPIFolder DestFldr);
         MailItem Reply();

@@ -427,7 +427,7 @@ namespace Melvimex.OfficePlugin.Controllers
                 // The mail item is taken from the current context and released in finally even if
                 // synchronising with the incoming message throws.
                 mailItem = GetCurrentMailFromContext();
-                MailDecryptionOps.SyncMailItemWithIncomingMessage(mailItem, message);
+                MailDecryptionOps.SyncMailItemWithIncomingMessage(mailItem, message, true);
             }
             finally
             {

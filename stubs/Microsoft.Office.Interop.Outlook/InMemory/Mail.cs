@@ -204,6 +204,8 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
 
         public MailItem Forward() => Respond(ItemForward, "FW: ", all: false, forward: true);
 
+        void MailItem.Display(object Modal) => Display();
+
         /// <summary>Opens the item in an inspector (raising the item's Open event and NewInspector).</summary>
         public InspectorWindow Display()
         {

@@ -52,6 +52,12 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
             SelectionChange?.Invoke();
         }
 
+        public void ClearSelection()
+        {
+            SelectedItems.List.Clear();
+            SelectionChange?.Invoke();
+        }
+
         /// <summary>Starts (or, with null, ends) an inline response in the reading pane.</summary>
         public void SetInlineResponse(Mail response)
         {

@@ -75,6 +75,11 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
             private set => _currentMessageManager.Set(value);
         }
 
+        /// <summary>
+        /// Null when there is no current message or it is not an IMelvimexMessageOutlookEmail.
+        /// </summary>
+        public IMelvimexMessageOutlookEmail CurrentDraftMessage => CurrentMessage as IMelvimexMessageOutlookEmail;
+
         public void ValidateIncomingMessagesDecryptedFiles()
         {
             IncomingMessagesAddDecryptedFiles
