@@ -8,11 +8,8 @@ using Melvimex.Messages;
 using Melvimex.Office.Interop.Mail;
 using Melvimex.Office.Interop.Messages;
 using Melvimex.OfficePlugin.Events;
-using Melvimex.OfficePlugin.Helpers;
 using Melvimex.OfficePlugin.Labels;
 using Melvimex.OfficePlugin.Legacy;
-using Melvimex.OfficePlugin.Legacy.Security;
-using Melvimex.OfficePlugin.UserInterface;
 using Melvimex.Rules;
 using Melvimex.Legacy;
 

@@ -146,7 +146,7 @@ namespace Melvimex.OfficePlugin.Events
             {
                 // Exceptions from the COM calls are logged as warnings and not rethrown, because a
                 // failing selection handler must not break Outlook's event loop.
-                _logger.LogWarning(exception);
+                _logger.LogWarning(exception, exception.Message);
             }
             finally
             {

@@ -260,7 +260,7 @@ internal class MailItemResolver : IMailItemResolver
 
         // Anything that is not an Inspector, including null, counts as an Explorer.
         return context is Microsoft.Office.Interop.Outlook.Inspector
-            ? ContextType.Message
+            ? ContextType.Inspector
             : ContextType.Explorer;
     }
 
