@@ -194,5 +194,36 @@ namespace Melvimex.Tests.Plugin
 			Assert.Equal(monitor, rules.ShouldEnableMonitoring(draft));
 		}
 	}
+
+	/// <summary>
+	/// The mail resolver tells whether the active Outlook window is an inspector or an explorer
+	/// (stored per mail and read back as ContextType.Inspector by the mail item extensions).
+	/// </summary>
+	public class MailItemResolverContextTests
+	{
+		[Fact]
+		public void Context_is_inspector_while_a_mail_is_open_and_explorer_otherwise()
+		{
+			var app = new OutlookApp();
+			var services = new ServiceCollection();
+			services.AddLogging();
+			services.AddSingleton<IApplicationState, ApplicationState>();
+			Melvimex.Extensions.Caching.ServiceCollectionExtensions.AddCachingServices(services);
+			services.AddScoped<Melvimex.Mail.IEmailAddressValidator, Melvimex.OfficePlugin.Legacy.EmailAddressValidator>();
+			Melvimex.Office.Interop.ServiceCollectionExtensions.AddMelvimexOfficeInteropServices(services, app);
+			// (AddOfficePluginCoreServices scans the assembly for MediatR handlers, which stops at WPF under Mono.)
+			services.AddScoped<Melvimex.OfficePlugin.Mail.IOutboxFolderHelper, Melvimex.OfficePlugin.Mail.OutboxFolderHelper>();
+			services.AddScoped<Melvimex.OfficePlugin.Mail.IMailItemResolver, Melvimex.OfficePlugin.Mail.MailItemResolver>();
+			var resolver = services.BuildServiceProvider().CreateScope().ServiceProvider.GetRequiredService<Melvimex.OfficePlugin.Mail.IMailItemResolver>();
+
+			Assert.Equal(Melvimex.Mail.ContextType.Explorer, resolver.GetContextType());
+
+			var inspector = new InMemoryMail(app).Display();
+			Assert.Equal(Melvimex.Mail.ContextType.Inspector, resolver.GetContextType());
+
+			inspector.Close(Microsoft.Office.Interop.Outlook.OlInspectorClose.olDiscard);
+			Assert.Equal(Melvimex.Mail.ContextType.Explorer, resolver.GetContextType());
+		}
+	}
 #pragma warning restore CS0618
 }
