@@ -104,4 +104,71 @@ namespace Melvimex.Tests.Host
 			return (process.ExitCode, output.Result + (errors.Result.Length > 0 ? "\nstderr: " + errors.Result : string.Empty));
 		}
 	}
+
+	/// <summary>
+	/// Work run through the add-in's application host (IApplicationHost.TryRun): it passes the exception logging and
+	/// threading middleware, runs on the UI thread's context when the request asks for it, and a failure is reported
+	/// as not run.
+	/// </summary>
+	public class ApplicationHostRunTests
+	{
+		private sealed class Recorder
+		{
+			public int Runs { get; set; }
+		}
+
+		private sealed class RecordingContext : System.Threading.SynchronizationContext
+		{
+			public int Sends { get; private set; }
+
+			public override void Send(System.Threading.SendOrPostCallback d, object state)
+			{
+				Sends++;
+				d(state);
+			}
+		}
+
+		private static Melvimex.Extensions.Hosting.IApplicationHost BuildHost(System.Threading.SynchronizationContext uiContext)
+		{
+			var previous = System.Threading.SynchronizationContext.Current;
+			System.Threading.SynchronizationContext.SetSynchronizationContext(uiContext);
+			try
+			{
+				return new Melvimex.Extensions.Hosting.ApplicationHostBuilder()
+					.ConfigureServices((services, _) =>
+					{
+						Microsoft.Extensions.DependencyInjection.ServiceCollectionServiceExtensions.AddSingleton<Recorder>(services);
+						Microsoft.Extensions.DependencyInjection.ServiceCollectionServiceExtensions.AddScoped<Melvimex.Extensions.Logging.ExceptionLoggingMiddleware>(services);
+						Melvimex.Windows.Threading.ServiceCollectionThreadingExtensions.AddThreadingServices(services);
+					})
+					.ConfigureMiddleware(app =>
+					{
+						Melvimex.Extensions.Hosting.ApplicationBuilderExtensions.UseMiddleware<Melvimex.Extensions.Logging.ExceptionLoggingMiddleware>(app);
+						Melvimex.Extensions.Hosting.ApplicationBuilderExtensions.UseMiddleware<Melvimex.Windows.Threading.IThreadingMiddleware>(app);
+					})
+					.Build();
+			}
+			finally
+			{
+				System.Threading.SynchronizationContext.SetSynchronizationContext(previous);
+			}
+		}
+
+		[Fact]
+		public void TryRun_runs_the_service_on_the_UI_context_only_when_asked_and_reports_failures()
+		{
+			var uiContext = new RecordingContext();
+			using var host = BuildHost(uiContext);
+			var recorder = (Recorder)host.Services.GetService(typeof(Recorder));
+
+			Assert.True(Melvimex.Extensions.Hosting.ApplicationHostRunExtensions.TryRun<Recorder>(host, r => r.Runs++));
+			Assert.Equal(0, uiContext.Sends);
+
+			Assert.True(Melvimex.Extensions.Hosting.ApplicationHostRunExtensions.TryRun<Recorder>(host, r => r.Runs++, o => o.RunOnUIThread = true));
+			Assert.Equal(1, uiContext.Sends);
+			Assert.Equal(2, recorder.Runs);
+
+			Assert.False(Melvimex.Extensions.Hosting.ApplicationHostRunExtensions.TryRun<Recorder>(host, _ => throw new InvalidOperationException("broken")));
+		}
+	}
 }
