@@ -225,5 +225,45 @@ namespace Melvimex.Tests.Plugin
 			Assert.Equal(Melvimex.Mail.ContextType.Explorer, resolver.GetContextType());
 		}
 	}
+
+	/// <summary>
+	/// The add-in's registrations: system configuration read from the "SystemConfiguration" section the
+	/// configuration providers fill, and phone numbers normalized for recipient verification.
+	/// </summary>
+	public class PluginRegistrationTests
+	{
+		[Fact]
+		public void System_configuration_is_bound_from_the_providers_section()
+		{
+			var configuration = Microsoft.Extensions.Configuration.MemoryConfigurationBuilderExtensions.AddInMemoryCollection(
+				new Microsoft.Extensions.Configuration.ConfigurationBuilder(), new Dictionary<string, string>
+				{
+					["SystemConfiguration:HighlyConfidentialDomains"] = "secret.example",
+					["SystemConfiguration:HighlyConfidentialDomainsBlocksMelvimexSending"] = "true",
+				}).Build();
+			var services = new ServiceCollection();
+			services.AddSingleton<Microsoft.Extensions.Configuration.IConfiguration>(configuration);
+			Melvimex.Configuration.ServiceCollectionSystemConfigurationExtensions.AddSystemConfiguration(services);
+
+			var value = services.BuildServiceProvider().GetRequiredService<Microsoft.Extensions.Options.IOptionsMonitor<SystemConfiguration>>().CurrentValue;
+
+			Assert.Equal("secret.example", value.HighlyConfidentialDomains);
+			Assert.True(value.HighlyConfidentialDomainsBlocksMelvimexSending);
+		}
+
+		[Theory]
+		[InlineData("+31 6 12345678", true, "+31612345678")]
+		[InlineData("+31 20 123 4567", true, null)]
+		[InlineData("+31 20 123 4567", false, "+31201234567")]
+		[InlineData("not a number", false, null)]
+		public void Phone_numbers_are_normalized_to_E164_and_mobile_only_when_required(string raw, bool mobileRequired, string expected)
+		{
+			var services = new ServiceCollection();
+			Melvimex.Extensions.Validation.Libphonenumber.ServiceCollectionPhoneValidationExtensions.AddPhoneValidationServices(services);
+			var provider = services.BuildServiceProvider().GetRequiredService<Melvimex.Validation.IPhoneNumberValidationProvider>();
+
+			Assert.Equal(expected, provider.GetNormalizedPhoneNumber(raw, mobileRequired));
+		}
+	}
 #pragma warning restore CS0618
 }
