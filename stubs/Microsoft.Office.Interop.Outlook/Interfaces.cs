@@ -45,6 +45,7 @@ namespace Microsoft.Office.Interop.Outlook
         Selection Selection { get; }
         object ActiveInlineResponse { get; }
         object ActiveInlineResponseWordEditor { get; }
+        void ClearSelection();
     }
 
     public interface Explorers : IEnumerable
@@ -61,6 +62,8 @@ namespace Microsoft.Office.Interop.Outlook
         int Height { get; set; }
         object WordEditor { get; }
         bool IsWordMail();
+        void Activate();
+        void Close(OlInspectorClose SaveMode);
     }
 
     public interface Inspectors : IEnumerable
@@ -108,6 +111,7 @@ namespace Microsoft.Office.Interop.Outlook
         void Send();
         void Delete();
         void Close(OlInspectorClose SaveMode);
+        void Display(object Modal = null);
         object Copy();
         object Move(MAPIFolder DestFldr);
         MailItem Reply();
@@ -283,4 +287,11 @@ namespace Microsoft.Office.Interop.Outlook
         UserProperty Find(string Name, object Custom = null);
         void Remove(int Index);
     }
+
+    // Only handed to the add-in's COM releaser: no members are called.
+    public interface ContactItem { }
+
+    public interface UserDefinedProperties { }
+
+    public interface UserDefinedProperty { }
 }
