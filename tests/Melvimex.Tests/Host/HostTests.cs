@@ -139,7 +139,7 @@ namespace Melvimex.Tests.Host
 					{
 						Microsoft.Extensions.DependencyInjection.ServiceCollectionServiceExtensions.AddSingleton<Recorder>(services);
 						Microsoft.Extensions.DependencyInjection.ServiceCollectionServiceExtensions.AddScoped<Melvimex.Extensions.Logging.ExceptionLoggingMiddleware>(services);
-						Melvimex.Windows.Threading.ServiceCollectionThreadingExtensions.AddThreadingServices(services);
+						Microsoft.Extensions.DependencyInjection.ServiceCollectionThreadingExtensions.AddThreadingServices(services);
 					})
 					.ConfigureMiddleware(app =>
 					{
