@@ -1,8 +1,6 @@
 using System;
 using System.Net.Http.Headers;
 using Melvimex.Communication.Api.Resources.Sessions.Current;
-using Melvimex.Http.Extensions;
-using Melvimex.Time.Extensions;
 
 namespace Melvimex.Core.Authentication.Model
 {
