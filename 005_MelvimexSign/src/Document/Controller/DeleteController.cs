@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using Melvimex.Accounts;
-using Melvimex.Common.Attributes;
 using Melvimex.Common.Interfaces;
 using Melvimex.Sign.Document.Service.Contracts;
 

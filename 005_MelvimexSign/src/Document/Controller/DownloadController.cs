@@ -4,7 +4,6 @@ using Melvimex.Sign.Document.Exception;
 using Melvimex.Sign.Document.Model;
 using Melvimex.Sign.Document.Service.Contracts;
 using Melvimex.Core.Message.ViewModel.Contracts;
-using Melvimex.Common.Attributes;
 using Melvimex.Common.Interfaces;
 using Melvimex.Sign.Presentation.ViewModel;
 

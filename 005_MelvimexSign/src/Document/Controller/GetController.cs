@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Melvimex.Core.Message.ViewModel.Contracts;
 using Melvimex.Accounts;
-using Melvimex.Common.Attributes;
 using Melvimex.Common.Interfaces;
 using Melvimex.Communication.Sign.Models;
 using Melvimex.Sign.Document.Builder.Contracts;

@@ -3,7 +3,6 @@ using Melvimex.Sign.Document.Exception;
 using Melvimex.Sign.Document.Service.Contracts;
 using Melvimex.Core.FileSystem.Model.Contracts;
 using Melvimex.Accounts;
-using Melvimex.Common.Attributes;
 using Melvimex.Common.Interfaces;
 using Melvimex.Localization.Properties;
 using Melvimex.Sign.Presentation.ViewModel;

@@ -29,6 +29,10 @@ namespace Melvimex.Localization.Properties
         /// </summary>
         public static CultureInfo Culture { get; set; }
 
+        public static string melvimexSign_DownloadAuditReportSuffix_Text => ResourceManager.GetString(nameof(melvimexSign_DownloadAuditReportSuffix_Text), Culture);
+
+        public static string melvimexSign_DownloadSignedSuffix_Text => ResourceManager.GetString(nameof(melvimexSign_DownloadSignedSuffix_Text), Culture);
+
         public static string melvimexSign_GeneralUploadDocumentFailedMessage => ResourceManager.GetString(nameof(melvimexSign_GeneralUploadDocumentFailedMessage), Culture);
 
         public static string melvimexSign_PlaceholderRemovalNotificationCaption => ResourceManager.GetString(nameof(melvimexSign_PlaceholderRemovalNotificationCaption), Culture);
