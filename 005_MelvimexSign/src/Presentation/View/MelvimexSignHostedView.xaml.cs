@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using Melvimex.Common.Interfaces;
-using Melvimex.OfficePlugin.Core.Contracts.Controls;
 using Melvimex.Presentation.Component;
 using Melvimex.Presentation.Component.Contracts;
 using Melvimex.Sign.Analytics.Logger.Contracts;

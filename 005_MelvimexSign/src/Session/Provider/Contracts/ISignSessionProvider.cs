@@ -10,5 +10,7 @@ namespace Melvimex.Sign.Session.Provider.Contracts
 		/// </summary>
 		ISignSession ByEmailAddress(string emailAddress);
 		ISignSession ByMelvimexMessageId(System.Guid messageId);
+
+		ISignSession ByInspectorSessionId(int inspectorSessionId);
 	}
 }
