@@ -97,6 +97,92 @@ public class StringMetricsExporter : BaseExporter<OpenTelemetry.Metrics.Metric>
     }
 
     /// <summary>
+    ///     Takes the latest values of each exported metric: sums per event as counts, histograms
+    ///     per event as count, sum, mean, min, P95 and max. Each point is named after its tags.
+    /// </summary>
+    public override ExportResult Export(in Batch<OpenTelemetry.Metrics.Metric> batch)
+    {
+        lock (_lock)
+        {
+            foreach (var metric in batch)
+            {
+                var snapshot = new MetricSnapshot
+                {
+                    Name = metric.Name,
+                    Description = metric.Description,
+                    Unit = metric.Unit,
+                    MeterName = metric.MeterName,
+                    Timestamp = DateTimeOffset.UtcNow
+                };
+
+                foreach (ref readonly var point in metric.GetMetricPoints())
+                {
+                    var eventName = GetEventName(point);
+
+                    switch (metric.MetricType)
+                    {
+                        case MetricType.LongSum:
+                        case MetricType.LongSumNonMonotonic:
+                        case MetricType.LongGauge:
+                            snapshot.EventCounts[eventName] = metric.MetricType == MetricType.LongGauge ? point.GetGaugeLastValueLong() : point.GetSumLong();
+                            break;
+                        case MetricType.Histogram:
+                            snapshot.EventHistograms[eventName] = GetHistogramData(point);
+                            break;
+                    }
+                }
+
+                _latestMetrics[$"{metric.MeterName}.{metric.Name}"] = snapshot;
+            }
+        }
+
+        return ExportResult.Success;
+    }
+
+    private static string GetEventName(in MetricPoint point)
+    {
+        var tags = new List<string>();
+        foreach (var tag in point.Tags)
+        {
+            tags.Add(tags.Count == 0 && point.Tags.Count == 1 ? $"{tag.Value}" : $"{tag.Key}={tag.Value}");
+        }
+
+        return tags.Count == 0 ? "total" : string.Join(", ", tags);
+    }
+
+    private static HistogramData GetHistogramData(in MetricPoint point)
+    {
+        var data = new HistogramData
+        {
+            Count = point.GetHistogramCount(),
+            Sum = point.GetHistogramSum()
+        };
+        data.Mean = data.Count == 0 ? 0 : data.Sum / data.Count;
+
+        if (point.TryGetHistogramMinMaxValues(out var min, out var max))
+        {
+            data.Min = min;
+            data.Max = max;
+        }
+
+        // P95 is the upper bound of the bucket holding the 95th percentile, never above the maximum.
+        var rank = data.Count * 0.95;
+        long seen = 0;
+        data.P95 = data.Max;
+        foreach (var bucket in point.GetHistogramBuckets())
+        {
+            seen += bucket.BucketCount;
+            if (seen >= rank && seen > 0)
+            {
+                data.P95 = double.IsPositiveInfinity(bucket.ExplicitBound) ? data.Max : Math.Min(bucket.ExplicitBound, data.Max);
+                break;
+            }
+        }
+
+        return data;
+    }
+
+    /// <summary>
     ///     Gets metrics as a dictionary for programmatic access.
     /// </summary>
     public Dictionary<string, object> GetMetricsAsDictionary()

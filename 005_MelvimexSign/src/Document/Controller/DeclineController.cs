@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Melvimex.Common.Interfaces;
 using Melvimex.Common.Types;
 using Melvimex.Core.Message.ViewModel.Contracts;
-using Melvimex.Presentation.Commands;
 using Melvimex.Sign.Document.Exception;
 using Melvimex.Sign.Document.Service.Contracts;
 using Melvimex.Sign.Presentation.ViewModel;

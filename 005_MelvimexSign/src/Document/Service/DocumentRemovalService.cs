@@ -6,10 +6,10 @@ using Melvimex.Communication.Sign.Resources.Document.Id;
 using Melvimex.Core.Http.Service.Contracts;
 using Melvimex.Sign.Document.Exception;
 using Melvimex.Sign.Document.Service.Contracts;
-using Document = Melvimex.Sign.Document.Model.Document;
 
 namespace Melvimex.Sign.Document.Service
 {
+    using Document = Melvimex.Sign.Document.Model.Document;
     /// <summary>
     /// The service handling document removal
     /// </summary>

@@ -12,7 +12,6 @@ using Melvimex.Sign.Presentation.ViewModel;
 using Melvimex.Sign.Session.Provider.Contracts;
 using System;
 using Melvimex.Sign.Document.Processor;
-using Melvimex.Sign.Document.Model.Contracts;
 
 namespace Melvimex.Sign.Message.Service
 {

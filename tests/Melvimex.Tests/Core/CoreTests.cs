@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using System.Diagnostics.Metrics;
+using Melvimex.Core.Metrics;
+using OpenTelemetry;
+using OpenTelemetry.Metrics;
+using Xunit;
+
+namespace Melvimex.Tests.Core
+{
+    /// <summary>
+    /// Core (part 004): the metrics exporter the add-in logs its usage counts and durations with.
+    /// </summary>
+    public class CoreTests
+    {
+        [Fact]
+        public void Metrics_exporter_keeps_counts_and_durations_per_event()
+        {
+            var exporter = new StringMetricsExporter();
+            using var meter = new Meter("Melvimex.Tests.Core");
+            using (var provider = Sdk.CreateMeterProviderBuilder()
+                       .AddMeter(meter.Name)
+                       .AddReader(new BaseExportingMetricReader(exporter))
+                       .Build())
+            {
+                var events = meter.CreateCounter<long>("events");
+                var durations = meter.CreateHistogram<double>("durations", "ms");
+                events.Add(2, new KeyValuePair<string, object>("event", "send"));
+                events.Add(1, new KeyValuePair<string, object>("event", "send"));
+                events.Add(1, new KeyValuePair<string, object>("event", "open"));
+                durations.Record(10, new KeyValuePair<string, object>("event", "send"));
+                durations.Record(30, new KeyValuePair<string, object>("event", "send"));
+
+                provider.ForceFlush();
+            }
+
+            var metrics = exporter.GetMetricsAsDictionary();
+            var counts = (Dictionary<string, long>)((Dictionary<string, object>)metrics["Melvimex.Tests.Core.events"])["counts"];
+            Assert.Equal(3, counts["send"]);
+            Assert.Equal(1, counts["open"]);
+
+            var histograms = (Dictionary<string, Dictionary<string, object>>)((Dictionary<string, object>)metrics["Melvimex.Tests.Core.durations"])["histograms"];
+            Assert.Equal(2L, histograms["send"]["count"]);
+            Assert.Equal(20.0, histograms["send"]["mean"]);
+            Assert.Equal(30.0, histograms["send"]["max"]);
+            Assert.Contains("send: 3", exporter.GetFormattedMetrics());
+        }
+    }
+}
