@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Diagnostics.Metrics;
+using System;
 using Melvimex.Core.Metrics;
+using Melvimex.Core.Time.Model;
 using OpenTelemetry;
 using OpenTelemetry.Metrics;
 using Xunit;
@@ -43,6 +45,19 @@ namespace Melvimex.Tests.Core
             Assert.Equal(20.0, histograms["send"]["mean"]);
             Assert.Equal(30.0, histograms["send"]["max"]);
             Assert.Contains("send: 3", exporter.GetFormattedMetrics());
+        }
+
+        [Fact]
+        public void Expiry_period_becomes_a_construct_in_its_unit_and_a_date_that_far_ahead()
+        {
+            var construct = ETimeConstructHelper.GetTimeConstruct(3, TimeConstructType.Day);
+
+            Assert.Equal(TimeConstructType.Day, construct.GetCorrectTimeConstruct());
+            Assert.Equal(3, construct.GetCorrectTimeValue());
+            Assert.Null(ETimeConstructHelper.GetTimeConstruct(null, TimeConstructType.Week));
+
+            var expiry = ETimeConstructHelper.ToDateOffset(2, TimeConstructType.Week).Value;
+            Assert.InRange((expiry - DateTimeOffset.Now).TotalDays, 13.9, 14.1);
         }
     }
 }

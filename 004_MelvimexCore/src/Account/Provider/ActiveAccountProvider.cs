@@ -7,6 +7,7 @@ using Melvimex.Office.Interop.Mail;
 
 namespace Melvimex.Core.Account.Provider
 {
+    using IAccount = Melvimex.Accounts.IAccount;
     /// <summary>
     /// Resolves the account an open message window will send from.
     /// </summary>

@@ -119,9 +119,9 @@ namespace Melvimex.Core.Authentication.Service
         {
             switch (factor.FactorType)
             {
-                case EFactorType.SMS:
+                case EFactorType.Sms:
                     return string.Format(ResourceProvider.GetString("melvimexLoginDialogFactorSMSCode_Text"), factor.ChallengeInformation);
-                case EFactorType.TOTP:
+                case EFactorType.Rfc6238Totp:
                     return ResourceProvider.GetString("melvimexLoginDialogFactorTOTPCode_Text");
                 default:
                     return string.Empty;
@@ -132,9 +132,9 @@ namespace Melvimex.Core.Authentication.Service
         {
             switch (factor.FactorType)
             {
-                case EFactorType.SMS:
+                case EFactorType.Sms:
                     return string.Format(ResourceProvider.GetString("melvimexLoginDialogFactorChallengeSMSCode_Text"), factor.ChallengeInformation);
-                case EFactorType.TOTP:
+                case EFactorType.Rfc6238Totp:
                     return ResourceProvider.GetString("melvimexLoginDialogFactorChallengeTOTPCode_Text");
                 default:
                     return null;
@@ -145,9 +145,9 @@ namespace Melvimex.Core.Authentication.Service
         {
             switch (factor.FactorType)
             {
-                case EFactorType.SMS:
+                case EFactorType.Sms:
                     return ResourceProvider.GetString("melvimexLoginDialogVerificationPlaceholderSMSCode_Text");
-                case EFactorType.TOTP:
+                case EFactorType.Rfc6238Totp:
                     return ResourceProvider.GetString("melvimexLoginDialogVerificationPlaceholderTOTPCode_Text");
                 default:
                     return null;

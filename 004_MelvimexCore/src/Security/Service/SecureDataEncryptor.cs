@@ -132,7 +132,7 @@ namespace Melvimex.Core.Security.Service
             List<IDisposable> disposables = new List<IDisposable>();
 
             RegistryKey key = RegistryUtils.OpenOrCreateKeyChain(
-                Registry.CurrentUser,
+                Microsoft.Win32.Registry.CurrentUser,
                 @"Software\Melvimex\OfficePlugin\Secrets\",
                 disposables);
 

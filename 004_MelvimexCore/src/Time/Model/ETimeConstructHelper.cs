@@ -19,15 +19,15 @@ public static class ETimeConstructHelper
         {
             switch (etimeConstruct.Value)
             {
-                case TimeConstructType.Hours:
+                case TimeConstructType.Hour:
                     timeConstruct.Hours = timeValue.Value;
                     break;
-                case TimeConstructType.Days:
+                case TimeConstructType.Day:
                     // Only one unit is set per construct; the other two stay 0. A type outside
                     // Hours, Days and Weeks leaves all three at 0.
                     timeConstruct.Days = timeValue.Value;
                     break;
-                case TimeConstructType.Weeks:
+                case TimeConstructType.Week:
                     timeConstruct.Weeks = timeValue.Value;
                     break;
             }

@@ -14,9 +14,9 @@ public class TimeConstruct
 
     public TimeConstructType? GetCorrectTimeConstruct()
     {
-        if (Hours > 0) return TimeConstructType.Hours;
-        if (Days > 0) return TimeConstructType.Days;
-        if (Weeks > 0) return TimeConstructType.Weeks;
+        if (Hours > 0) return TimeConstructType.Hour;
+        if (Days > 0) return TimeConstructType.Day;
+        if (Weeks > 0) return TimeConstructType.Week;
 
         return null;
     }
