@@ -59,7 +59,7 @@ namespace Melvimex.Sign.Document.Controller
                 fileViewModel.HasUploadFailed = true;
                 // Unexpected exceptions show a general localized message instead of their own
                 // text.
-                fileViewModel.UploadError = Resources.melvimexSign_GeneralUploadDocumentFailedMessage;
+                fileViewModel.UploadError = Localization.Properties.Resources.melvimexSign_GeneralUploadDocumentFailedMessage;
             }
             finally
             {

@@ -62,7 +62,7 @@ namespace Melvimex.Sign.Document.Service
                 // downloaded.
                 return  new File(fileStream, document.Name);
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 throw new DocumentDownloadException(null, e);
             }
@@ -92,7 +92,7 @@ namespace Melvimex.Sign.Document.Service
                 // must tell them apart.
                 return  new File(fileStream, document.Name);
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 throw new DocumentDownloadException(null, e);
             }
@@ -121,7 +121,7 @@ namespace Melvimex.Sign.Document.Service
                 // Named after the document, the same as the original download.
                 return  new File(fileStream, document.Name);
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 // Wraps any failure, including a null document or a non-OK status, in a
                 // DocumentDownloadException.

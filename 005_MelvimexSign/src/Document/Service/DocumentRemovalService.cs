@@ -49,7 +49,7 @@ namespace Melvimex.Sign.Document.Service
                     throw new DocumentRemovalException();
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 // Every failure, including a null document, reaches the caller as a
                 // DocumentRemovalException.

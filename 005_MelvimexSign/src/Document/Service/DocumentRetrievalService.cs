@@ -46,7 +46,7 @@ namespace Melvimex.Sign.Document.Service
                     ? response.ContentOK
                     : throw new DocumentRetrievalException($"Failed to fetch document with uuid {uuid}, http status: {response.StatusCode}");
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 // This also wraps the non-OK exception thrown just above, so callers see one type
                 // with the status code in its inner exception.

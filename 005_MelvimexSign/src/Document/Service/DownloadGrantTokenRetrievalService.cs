@@ -71,7 +71,7 @@ namespace Melvimex.Sign.Document.Service
 
                 return response.ContentOK.Token;
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 // Every failure, including the guard and non-OK exceptions above, is wrapped once
                 // more here, so callers catch only this type.

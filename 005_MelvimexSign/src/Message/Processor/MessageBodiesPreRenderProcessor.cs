@@ -46,7 +46,7 @@ namespace Melvimex.Sign.Message.Processor
             try
             {
 
-                if (conversation is null || !conversation.FileNames.Any(x => x == Resources.MelvimexSign_AttachmentName))
+                if (conversation is null || !conversation.FileNames.Any(x => x == Properties.Resources.MelvimexSign_AttachmentName))
                 {
                     return;
                 }
@@ -60,7 +60,7 @@ namespace Melvimex.Sign.Message.Processor
                     // attribute compare as empty and are kept.
                     doc.DocumentNode
                         .Descendants("div")
-                        .Where(node => node.GetAttributeValue(_resourceProviderFacade.GetString("melvimexDataIntegrationAttribute"), string.Empty).Equals(Resources.MelvimexSign_DataIntegrationAttributeValue, StringComparison.InvariantCulture))
+                        .Where(node => node.GetAttributeValue(_resourceProviderFacade.GetString("melvimexDataIntegrationAttribute"), string.Empty).Equals(Properties.Resources.MelvimexSign_DataIntegrationAttributeValue, StringComparison.InvariantCulture))
                         .ToList()
                         .Map(node =>
                         {

@@ -134,8 +134,8 @@ namespace Melvimex.Sign.Session.Subscriber
         private async Task HandleRecipientsRemoval(IMailItem mailItem, IEnumerable<RecipientViewModel> recipientsToRemove, IEnumerable<DocumentViewModel> documents, IAccount account)
         {
             // Modal and blocking: documents stay unchanged until the user answers.
-            var result = MessageBox.Show(Resources.melvimexSign_PlaceholderRemovalNotificationCaption,
-                Resources.melvimexSign_PlaceholderRemovalNotificationTitle, MessageBoxButton.OKCancel);
+            var result = MessageBox.Show(Localization.Properties.Resources.melvimexSign_PlaceholderRemovalNotificationCaption,
+                Localization.Properties.Resources.melvimexSign_PlaceholderRemovalNotificationTitle, MessageBoxButton.OKCancel);
 
             if (result == MessageBoxResult.Cancel)
             {
