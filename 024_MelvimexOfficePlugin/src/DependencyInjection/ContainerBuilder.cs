@@ -44,7 +44,6 @@ using Melvimex.Legacy;
 using Melvimex.Office.Interop.Mail;
 using Melvimex.OfficePlugin.Labels;
 using Melvimex.OfficePlugin.Legacy;
-using Melvimex.Presentation.Registry;
 using Melvimex.Rules;
 using Melvimex.Sign.Message.Processor;
 using Melvimex.Sign.Presentation.View;
