@@ -139,7 +139,7 @@ namespace Melvimex.OfficePlugin.Controllers
             // logged but still wires up its own helpers.
             if (Instance != null)
             {
-                _melvimexLogReporter.LogMessage("There should be only one instance of OutlookController");
+                _melvimexLogReporter.LogMessage("There should be only one instance of OutlookController", ELogLevel.Info);
             }
             if (Instance == null)
             {
@@ -213,14 +213,14 @@ namespace Melvimex.OfficePlugin.Controllers
             if (this.CurrentDraftMessage?.IsPreferencesSaved == false)
             {
                 this.CurrentDraftMessage.IsPreferencesSaved = MelvimexCore.Get<IPreferencesManager>().SavePreferencesAsUserPropertyOnPersistenData(this.CurrentDraftMessage);
-                MelvimexCore.Get<ILogger>().LogMessage("MelvimexPreferences saved in persistent data");
+                MelvimexCore.Get<ILogger>().LogMessage("MelvimexPreferences saved in persistent data", ELogLevel.Info);
             }
             // Any write event marks the draft as saved, whether or not the preferences save above
             // succeeded.
             if(this.CurrentDraftMessage != null)
             {
                 CurrentDraftMessage.IsSaved = true;
-                MelvimexCore.Get<ILogger>().LogMessage("Draft message marked as saved, all files now have IsSaved = true");
+                MelvimexCore.Get<ILogger>().LogMessage("Draft message marked as saved, all files now have IsSaved = true", ELogLevel.Info);
             }
         }
 
@@ -447,7 +447,7 @@ namespace Melvimex.OfficePlugin.Controllers
                 return;
             }
 
-            MelvimexCore.Get<ILogger>().LogMessage($"OnMelvimexModelChanged with event {eventArgs.ChangedProperty}");
+            MelvimexCore.Get<ILogger>().LogMessage($"OnMelvimexModelChanged with event {eventArgs.ChangedProperty}", ELogLevel.Info);
             base.OnMelvimexModelChanged(message, eventArgs);
             // The base handler runs for every message, but the Outlook-side updates below only
             // apply to the active message.
@@ -483,7 +483,7 @@ namespace Melvimex.OfficePlugin.Controllers
             if (isOutlookInForefront != _isOutlookInForeFront)
             {
                 _isOutlookInForeFront = isOutlookInForefront;
-                MelvimexCore.Get<ILogger>().LogMessage("Outlook " + (isOutlookInForefront ? "IS in front" : "is NOT in front"));
+                MelvimexCore.Get<ILogger>().LogMessage("Outlook " + (isOutlookInForefront ? "IS in front" : "is NOT in front"), ELogLevel.Info);
             }
 
             return isOutlookInForefront;

@@ -464,7 +464,7 @@ namespace Melvimex.OfficePlugin.Controllers
                                     }
                                     else
                                     {
-                                        MelvimexCore.Get<ILogger>().LogMessage("Unable to get exchange user from " + address);
+                                        MelvimexCore.Get<ILogger>().LogMessage("Unable to get exchange user from " + address, ELogLevel.Info);
                                     }
                                 }
                                 catch (Exception ex)
@@ -623,22 +623,22 @@ namespace Melvimex.OfficePlugin.Controllers
 
             // This is logged even when the thorough method is switched off.
             MelvimexCore.Get<ILogger>()
-                .LogMessage($"Email address not found for mail '{mail.Subject}' via the new method. Falling back to the previous resolution method.");
+                .LogMessage($"Email address not found for mail '{mail.Subject}' via the new method. Falling back to the previous resolution method.", ELogLevel.Info);
 
             string result = string.Empty;
             if (potentialUsers == null || potentialUsers.Count == 0)
             {
-                MelvimexCore.Get<ILogger>().LogMessage("Potential users empty, not filtering senders");
+                MelvimexCore.Get<ILogger>().LogMessage("Potential users empty, not filtering senders", ELogLevel.Info);
             }
 
             var receiverHeader = GetSMTPAddressFrom.ReceiverHeader(mail);
-            MelvimexCore.Get<ILogger>().LogMessage($"Email address found for mail '{mail.Subject}' via ReceiverHeader = '{(string.IsNullOrEmpty(receiverHeader) ? "<empty>" : receiverHeader)}'");
+            MelvimexCore.Get<ILogger>().LogMessage($"Email address found for mail '{mail.Subject}' via ReceiverHeader = '{(string.IsNullOrEmpty(receiverHeader) ? "<empty>" : receiverHeader)}'", ELogLevel.Info);
 
             var receivedByProperty = GetSMTPAddressFrom.ReceivedByProperty(mail);
-            MelvimexCore.Get<ILogger>().LogMessage($"Email address found for mail '{mail.Subject}' via ReceivedByProperty = '{(string.IsNullOrEmpty(receivedByProperty) ? "<empty>" : receivedByProperty)}'");
+            MelvimexCore.Get<ILogger>().LogMessage($"Email address found for mail '{mail.Subject}' via ReceivedByProperty = '{(string.IsNullOrEmpty(receivedByProperty) ? "<empty>" : receivedByProperty)}'", ELogLevel.Info);
 
             var receivedMAPIProperty = GetSMTPAddressFrom.ReceivedMAPIProperty(mail);
-            MelvimexCore.Get<ILogger>().LogMessage($"Email address found for mail '{mail.Subject}' via ReceivedMAPIProperty = '{(string.IsNullOrEmpty(receivedMAPIProperty) ? "<empty>" : receivedMAPIProperty)}'");
+            MelvimexCore.Get<ILogger>().LogMessage($"Email address found for mail '{mail.Subject}' via ReceivedMAPIProperty = '{(string.IsNullOrEmpty(receivedMAPIProperty) ? "<empty>" : receivedMAPIProperty)}'", ELogLevel.Info);
 
             // Only the first non-blank candidate that is in potentialUsers is chosen, compared
             // without regard to case. An empty or null list accepts any candidate. If none
@@ -647,7 +647,7 @@ namespace Melvimex.OfficePlugin.Controllers
                 !string.IsNullOrWhiteSpace(email) && (potentialUsers == null || potentialUsers.Count == 0 || potentialUsers.Contains(email, StringComparer.OrdinalIgnoreCase)))
                 ?? GetSMTPAddressOfSenderOfMail(mail, potentialUsers);
 
-            MelvimexCore.Get<ILogger>().LogMessage($"Found Email address '{result ?? "not found"} via the old method for mail '{mail.Subject}'");
+            MelvimexCore.Get<ILogger>().LogMessage($"Found Email address '{result ?? "not found"} via the old method for mail '{mail.Subject}'", ELogLevel.Info);
 
             return result;
         }
@@ -672,29 +672,29 @@ namespace Melvimex.OfficePlugin.Controllers
             var result = string.Empty;
 
             var viaSenderProperty = GetSMTPAddressFrom.ViaSenderProperty(mail);
-            MelvimexCore.Get<ILogger>().LogMessage($"Email address found for mail '{mail.Subject}' via ViaSenderProperty = '{(string.IsNullOrEmpty(viaSenderProperty) ? "<empty>" : viaSenderProperty)}'");
+            MelvimexCore.Get<ILogger>().LogMessage($"Email address found for mail '{mail.Subject}' via ViaSenderProperty = '{(string.IsNullOrEmpty(viaSenderProperty) ? "<empty>" : viaSenderProperty)}'", ELogLevel.Info);
 
             var sentOnBehalf = GetSMTPAddressFrom.SentOnBehalf(mail);
-            MelvimexCore.Get<ILogger>().LogMessage($"Email address found for mail '{mail.Subject}' via SentOnBehalf = '{(string.IsNullOrEmpty(sentOnBehalf) ? "<empty>" : sentOnBehalf)}'");
+            MelvimexCore.Get<ILogger>().LogMessage($"Email address found for mail '{mail.Subject}' via SentOnBehalf = '{(string.IsNullOrEmpty(sentOnBehalf) ? "<empty>" : sentOnBehalf)}'", ELogLevel.Info);
 
             var usingAccount = GetSMTPAddressFrom.UsingAccount(mail);
-            MelvimexCore.Get<ILogger>().LogMessage($"Email address found for mail '{mail.Subject}' via UsingAccount = '{(string.IsNullOrEmpty(usingAccount) ? "<empty>" : usingAccount)}'");
+            MelvimexCore.Get<ILogger>().LogMessage($"Email address found for mail '{mail.Subject}' via UsingAccount = '{(string.IsNullOrEmpty(usingAccount) ? "<empty>" : usingAccount)}'", ELogLevel.Info);
 
             var senderOfMail = GetSMTPAddressFrom.SenderOfMail(mail);
-            MelvimexCore.Get<ILogger>().LogMessage($"Email address found for mail '{mail.Subject}' via SenderOfMail = '{(string.IsNullOrEmpty(senderOfMail) ? "<empty>" : senderOfMail)}'");
+            MelvimexCore.Get<ILogger>().LogMessage($"Email address found for mail '{mail.Subject}' via SenderOfMail = '{(string.IsNullOrEmpty(senderOfMail) ? "<empty>" : senderOfMail)}'", ELogLevel.Info);
 
             var displayName = GetSMTPAddressFrom.DisplayName(mail);
-            MelvimexCore.Get<ILogger>().LogMessage($"Email address found for mail '{mail.Subject}' via DisplayName = '{(string.IsNullOrEmpty(displayName) ? "<empty>" : displayName)}'");
+            MelvimexCore.Get<ILogger>().LogMessage($"Email address found for mail '{mail.Subject}' via DisplayName = '{(string.IsNullOrEmpty(displayName) ? "<empty>" : displayName)}'", ELogLevel.Info);
 
             var currentSessionUser = GetSMTPAddressFrom.CurrentSessionUser(mail);
-            MelvimexCore.Get<ILogger>().LogMessage($"Email address found for mail '{mail.Subject}' via CurrentSessionUser = '{(string.IsNullOrEmpty(currentSessionUser) ? "<empty>" : currentSessionUser)}'");
+            MelvimexCore.Get<ILogger>().LogMessage($"Email address found for mail '{mail.Subject}' via CurrentSessionUser = '{(string.IsNullOrEmpty(currentSessionUser) ? "<empty>" : currentSessionUser)}'", ELogLevel.Info);
 
             // All six resolvers run eagerly, and each logs its result. Priority is by position in
             // this array, not by which one finished.
             result = new[] { viaSenderProperty, sentOnBehalf, usingAccount, senderOfMail, displayName, currentSessionUser }.FirstOrDefault(email =>
                 !string.IsNullOrWhiteSpace(email) && (potentialUsers == null || potentialUsers.Count == 0 || potentialUsers.Contains(email, StringComparer.OrdinalIgnoreCase)));
 
-            MelvimexCore.Get<ILogger>().LogMessage($"Found Sender Email address '{result ?? "not found"} via the old method for mail '{mail.Subject}'");
+            MelvimexCore.Get<ILogger>().LogMessage($"Found Sender Email address '{result ?? "not found"} via the old method for mail '{mail.Subject}'", ELogLevel.Info);
 
             return result;
         }
@@ -711,7 +711,7 @@ namespace Melvimex.OfficePlugin.Controllers
                 }
 
                 MelvimexCore.Get<ILogger>()
-                    .LogMessage($"Email address not found for mail '{mail.Subject}' via the new method. Falling back to the previous resolution method.");
+                    .LogMessage($"Email address not found for mail '{mail.Subject}' via the new method. Falling back to the previous resolution method.", ELogLevel.Info);
             }
 
             string result = string.Empty;
@@ -723,7 +723,7 @@ namespace Melvimex.OfficePlugin.Controllers
                 result = senderFoundViaOldMethod;
             }
 
-            MelvimexCore.Get<ILogger>().LogMessage($"Found Email address '{result ?? "not found"} via the old method for mail '{mail.Subject}'");
+            MelvimexCore.Get<ILogger>().LogMessage($"Found Email address '{result ?? "not found"} via the old method for mail '{mail.Subject}'", ELogLevel.Info);
 
             return result;
         }
@@ -831,7 +831,7 @@ namespace Melvimex.OfficePlugin.Controllers
 
                 if (!accountWithMatchingEmailAdress)
                 {
-                    MelvimexCore.Get<ILogger>().LogMessage("Email found but not an account: " + email);
+                    MelvimexCore.Get<ILogger>().LogMessage("Email found but not an account: " + email, ELogLevel.Info);
                 }
 
                 return accountWithMatchingEmailAdress;
@@ -934,7 +934,7 @@ namespace Melvimex.OfficePlugin.Controllers
                         try
                         {
                             store = stores[i];
-                            MelvimexCore.Get<ILogger>().LogMessage("store.DisplayName: " + store.DisplayName + ", userName: " + userName);
+                            MelvimexCore.Get<ILogger>().LogMessage("store.DisplayName: " + store.DisplayName + ", userName: " + userName, ELogLevel.Info);
 
                             // A delegate's store is matched by exact, case-sensitive equality
                             // between its display name and the SentOnBehalfOfName value.
@@ -967,7 +967,7 @@ namespace Melvimex.OfficePlugin.Controllers
                                 if (rootFolder != null)
                                 {
                                     MelvimexCore.Get<ILogger>().LogMessage(
-                                        $"Store {i}: {store.DisplayName} found root folder: {rootFolder.Name} in path {rootFolder.FolderPath}");
+                                        $"Store {i}: {store.DisplayName} found root folder: {rootFolder.Name} in path {rootFolder.FolderPath}", ELogLevel.Info);
                                     MailItem sentmail = null;
                                     OutlookUtils.FolderUtils.FindFirstMailItemInFolder(rootFolder, ref sentmail);
 

@@ -90,7 +90,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                 var userPropertyStore = MelvimexCore.Get<IUserPropertyStore>();
                 // A null value is written when no ids remain.
                 userPropertyStore.Set("x-melvimex-AddedAttachment", attachmentPropertyValue, mail, melvimexMessageId, doSave, false, false);
-                MelvimexCore.Get<ILogger>().LogMessage("Added attachment-added property to mail with EntryID " + mail.EntryID + ".");
+                MelvimexCore.Get<ILogger>().LogMessage("Added attachment-added property to mail with EntryID " + mail.EntryID + ".", ELogLevel.Info);
                 return true;
             }
             catch (Exception ex)
@@ -135,7 +135,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                         // placeholder HTML.
                         string attachHtmlFile = GetHTMLFileForAttachmentInfo(message.Conversation.Subject, 0, false, message.Conversation.ConversationId);
                         addedAttachment = attachments.Add(attachHtmlFile, Type.Missing, Type.Missing, Type.Missing);
-                        _melvimexLogReporter.LogMessage($"'Html info file' attachment ({attachHtmlFile}) created and attached, so as to make Outlook show the attachment icon. ");
+                        _melvimexLogReporter.LogMessage($"'Html info file' attachment ({attachHtmlFile}) created and attached, so as to make Outlook show the attachment icon. ", ELogLevel.Info);
 
                         // save email; if there are issues doing this, nothing to do; attachment icon just won't be shown
                         MailStateUtils.Save(outlookMailItemFromEntryId);
@@ -225,7 +225,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
             // Make sure all MelvimexFiles are local before adding them
             _retryManager.GetPolicyForResultHandling<bool>(5, true).Execute(() =>
             {
-                _melvimexLogReporter.LogMessage("Waiting for the files to become local files, before proceeding with attaching them.");
+                _melvimexLogReporter.LogMessage("Waiting for the files to become local files, before proceeding with attaching them.", ELogLevel.Info);
                 return melvimexFilesToAttach.All(f => f.Status == EIncomingFileStatus.ReadyForUse);
             });
 
@@ -265,7 +265,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
 
         public void ProcessAttachmentsOfCurrentMail()
         {
-            _melvimexLogReporter.LogMessage("Processing attachments of Current Mail");
+            _melvimexLogReporter.LogMessage("Processing attachments of Current Mail", ELogLevel.Info);
 
             MailItem mail = null;
             try
@@ -290,7 +290,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
         {
             if (!forceUpdate && OutlookController.IsBusySending)
             {
-                _melvimexLogReporter.LogMessage("Cannot process attachments when Outlook is busy sending...");
+                _melvimexLogReporter.LogMessage("Cannot process attachments when Outlook is busy sending...", ELogLevel.Info);
                 return;
             }
 
@@ -327,7 +327,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                         // event retries it.
                         if (attachmentExt.Info.HasErrors)
                         {
-                            _melvimexLogReporter.LogMessage($"Attachment with {nameof(attachmentExt.Info.Identifier)}.{nameof(attachmentExt.Info.Identifier.Name)} {attachmentExt.Info.Identifier.Name} is not accessible yet. Aborting checking attachments..");
+                            _melvimexLogReporter.LogMessage($"Attachment with {nameof(attachmentExt.Info.Identifier)}.{nameof(attachmentExt.Info.Identifier.Name)} {attachmentExt.Info.Identifier.Name} is not accessible yet. Aborting checking attachments..", ELogLevel.Info);
                             return;
                         }
 
@@ -390,7 +390,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                                 //Removing these files from the message so the correct amount (and types) of files will be attached to and mail
                                 if (key != null)
                                 {
-                                    _melvimexLogReporter.LogMessage($"Amount of files in MelvimexMessage does not match. Will remove files for MelvimexIdentifier with ID {key.ID} from message");
+                                    _melvimexLogReporter.LogMessage($"Amount of files in MelvimexMessage does not match. Will remove files for MelvimexIdentifier with ID {key.ID} from message", ELogLevel.Info);
                                     message.MessageFiles.RemoveFiles(key);
                                 }
 
@@ -425,7 +425,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                     // Any remaining MelvimexAttachments, should be removed
                     foreach (IMelvimexFileIdentifier id in melvimexAttachmentsInMessage.Select(f => f.Key))
                     {
-                        _melvimexLogReporter.LogMessage($"Removing all files that do not have a corresponding attachment for file with Identifier.Name {id.Name}");
+                        _melvimexLogReporter.LogMessage($"Removing all files that do not have a corresponding attachment for file with Identifier.Name {id.Name}", ELogLevel.Info);
                         message.MessageFiles.RemoveFiles(id);
                     }
                 }
@@ -525,7 +525,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
             {
                 if (attachment == null)
                 {
-                    _melvimexLogReporter.LogMessage("Not adding attachment to mail because it was null.");
+                    _melvimexLogReporter.LogMessage("Not adding attachment to mail because it was null.", ELogLevel.Info);
                     return false;
                 }
 
@@ -537,13 +537,13 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                 AttachmentInfo attachmentInfo = attachmentExt?.Info ?? attachment.GetAttachmentInfo();
                 if (attachmentInfo == null)
                 {
-                    _melvimexLogReporter.LogMessage("AttachmentInfo is null.");
+                    _melvimexLogReporter.LogMessage("AttachmentInfo is null.", ELogLevel.Info);
                     return false;
                 }
 
                 if (attachmentInfo.HasErrors)
                 {
-                    _melvimexLogReporter.LogMessage($"Attachment with {nameof(attachmentInfo.Identifier)}.{nameof(attachmentInfo.Identifier.Name)} {attachmentInfo.Identifier.Name} is not accessible yet.");
+                    _melvimexLogReporter.LogMessage($"Attachment with {nameof(attachmentInfo.Identifier)}.{nameof(attachmentInfo.Identifier.Name)} {attachmentInfo.Identifier.Name} is not accessible yet.", ELogLevel.Info);
                     return false;
                 }
 
@@ -558,13 +558,13 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
 
                 if (message is null || message.IsHighlyConfidentialMessage)
                 {
-                    _melvimexLogReporter.LogMessage($"Not adding attachment with {nameof(MelvimexIdentifier)}.{nameof(attachmentInfo.Name)} '{attachmentInfo.Name}'. The message is a highly confidential. (isAttachmentEmbedded: {isAttachmentEmbedded})");
+                    _melvimexLogReporter.LogMessage($"Not adding attachment with {nameof(MelvimexIdentifier)}.{nameof(attachmentInfo.Name)} '{attachmentInfo.Name}'. The message is a highly confidential. (isAttachmentEmbedded: {isAttachmentEmbedded})", ELogLevel.Info);
                     return false;
                 }
 
                 try
                 {
-                    _melvimexLogReporter.LogMessage($"Start adding attachment with {nameof(MelvimexIdentifier)}.{nameof(attachmentInfo.Name)} '{attachmentInfo.Name}'. (isAttachmentEmbedded: {isAttachmentEmbedded})");
+                    _melvimexLogReporter.LogMessage($"Start adding attachment with {nameof(MelvimexIdentifier)}.{nameof(attachmentInfo.Name)} '{attachmentInfo.Name}'. (isAttachmentEmbedded: {isAttachmentEmbedded})", ELogLevel.Info);
 
                     // Property updates are suspended while the file is added and always resumed in
                     // finally. The comment below explains why.
@@ -578,12 +578,12 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                     {
                         // A null return is treated as success, covering both an already added file
                         // and the 50-file limit.
-                        _melvimexLogReporter.LogMessage($"Attachment with {nameof(MelvimexIdentifier)}.{nameof(attachmentInfo.Name)} '{attachmentInfo.Name}' is already added, or maximum number 50 of attachments reached. ");
+                        _melvimexLogReporter.LogMessage($"Attachment with {nameof(MelvimexIdentifier)}.{nameof(attachmentInfo.Name)} '{attachmentInfo.Name}' is already added, or maximum number 50 of attachments reached. ", ELogLevel.Info);
 
                         return true;
                     }
 
-                    _melvimexLogReporter.LogMessage($"Finished adding attachment with {nameof(MelvimexIdentifier)}.{nameof(attachmentInfo.Name)} '{attachmentInfo.Name}' and path {fileAdded.Path}");
+                    _melvimexLogReporter.LogMessage($"Finished adding attachment with {nameof(MelvimexIdentifier)}.{nameof(attachmentInfo.Name)} '{attachmentInfo.Name}' and path {fileAdded.Path}", ELogLevel.Info);
                 }
                 catch (Exception ex)
                 {
@@ -638,7 +638,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                             var attachmentInfo = attachment.GetAttachmentInfo();
                             if (melvimexFile.Identifier.Equals(attachmentInfo.Identifier))
                             {
-                                _melvimexLogReporter.LogMessage("Restarting file upload for file with MelvimexIdentifier.Name " + melvimexFile.Identifier.Name);
+                                _melvimexLogReporter.LogMessage("Restarting file upload for file with MelvimexIdentifier.Name " + melvimexFile.Identifier.Name, ELogLevel.Info);
                                 var attachmentPath = MelvimexCore.Get<IRetryManager>().GetPolicyForResultHandling<string>(5, false).Execute(() => attachment.GetFilePath(attachmentInfo));
                                 melvimexFile.RestartUploading(attachmentPath);
                             }
@@ -667,7 +667,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
         {
             try
             {
-                _melvimexLogReporter.LogMessage("Creating 'html info file' for file '" + incomingFile.Name + "'. ");
+                _melvimexLogReporter.LogMessage("Creating 'html info file' for file '" + incomingFile.Name + "'. ", ELogLevel.Info);
                 return GetHTMLFileForAttachmentInfo(incomingFile.Name, incomingFile.Size, incomingFile.AddFileAsHtmlLinkToDecryptedMessage, incomingFile.Conversation.ConversationId);
             }
             catch (Exception ex)
@@ -850,7 +850,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                                     attachment.Delete(); //the can be deleted; sometimes the mail gets a stream with the same name again
                                                          //https://stackoverflow.com/questions/12542728/outlook-generated-stream-name-is-visible-in-mail-attachments-after-deletion-in-p
                                     
-                                    _melvimexLogReporter.LogMessage($"Removed attachment {indexOfAttachmentToDelete}, mail currently has {attachments.Count} attachments left");
+                                    _melvimexLogReporter.LogMessage($"Removed attachment {indexOfAttachmentToDelete}, mail currently has {attachments.Count} attachments left", ELogLevel.Info);
                                     removedAttachments = true;
                                 }
                                 finally
@@ -868,7 +868,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
 
                 // This runs after the catch as well, so the count is logged even when a removal
                 // failed.
-                _melvimexLogReporter.LogMessage($"Mail currently has {attachments.Count} attachments left");
+                _melvimexLogReporter.LogMessage($"Mail currently has {attachments.Count} attachments left", ELogLevel.Info);
                 return removedAttachments;
             }
         }
@@ -965,7 +965,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
             if (!forceRefresh && !string.IsNullOrWhiteSpace(mailItem.EntryID)  && _mailentryIdsWithSuccessfullAddedAttachments.Contains(mailItem.EntryID))
             {
                 // The mail has already been succesfully synced
-                _melvimexLogReporter.LogMessage("Mail with subject '" + _generalUtilsFacade.CalculateSHA256Hash(mailItem.Subject) + "' is already succesfully synced");
+                _melvimexLogReporter.LogMessage("Mail with subject '" + _generalUtilsFacade.CalculateSHA256Hash(mailItem.Subject) + "' is already succesfully synced", ELogLevel.Info);
                 return;
             }
 
@@ -1006,7 +1006,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                     return;
                 }
 
-                _melvimexLogReporter.LogMessage("SyncMelvimexFilesWithMailAttachments: Sync START");
+                _melvimexLogReporter.LogMessage("SyncMelvimexFilesWithMailAttachments: Sync START", ELogLevel.Info);
                 bool hasCriticalErrors = false;
                 bool needsSaving = false;
                 bool filesSuccesfullyAddedToMail = false;
@@ -1086,7 +1086,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
 
                 }
 
-                _melvimexLogReporter.LogMessage("SyncMelvimexFilesWithMailAttachments: Sync DONE");
+                _melvimexLogReporter.LogMessage("SyncMelvimexFilesWithMailAttachments: Sync DONE", ELogLevel.Info);
             }
         }
 
@@ -1134,7 +1134,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                 // with "a|b|c" stored counts as fully synced.
                 if (filesToAdd.Count == 0 && mAttachments.Count == filesAlreadyAdded.Count)
                 {
-                    _melvimexLogReporter.LogMessage($"All {filesAlreadyAdded.Count} files already part of mail");
+                    _melvimexLogReporter.LogMessage($"All {filesAlreadyAdded.Count} files already part of mail", ELogLevel.Info);
 
                     filesSuccesfullyAddedToMail = true;
                     return;
@@ -1165,7 +1165,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                     _melvimexTaskScheduler.StartTask(() => MelvimexCore.Get<IUIController>().ShowBusyDecryptingToast(true, objForm: incoming, filesAlreadyAdded.Count));
                 }
 
-                _melvimexLogReporter.LogMessage($"{DateTime.Now:mm:ss:FFF}: Started adding {filesToAdd.Count} attachments to email with Subject: '{_generalUtilsFacade.CalculateSHA256Hash(mail.Subject)}'");
+                _melvimexLogReporter.LogMessage($"{DateTime.Now:mm:ss:FFF}: Started adding {filesToAdd.Count} attachments to email with Subject: '{_generalUtilsFacade.CalculateSHA256Hash(mail.Subject)}'", ELogLevel.Info);
                 using (AddinCallWrapper.SkipAllEvents())
                 {
 
@@ -1180,7 +1180,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                         // Files marked as oversized are attached as a generated HTML link file
                         // instead of the real file.
                         var filePathToAdd = fileToAdd.AddFileAsHtmlLinkToDecryptedMessage ? GetHTMLFileForAttachmentInfo(fileToAdd) : fileToAdd.LocalCopy;
-                        _melvimexLogReporter.LogMessage("File to be attached: '" + filePathToAdd + "'. ");
+                        _melvimexLogReporter.LogMessage("File to be attached: '" + filePathToAdd + "'. ", ELogLevel.Info);
 
                         // A failed placeholder generation returns null, and that file is skipped.
                         if (!string.IsNullOrWhiteSpace(filePathToAdd))
@@ -1371,7 +1371,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                 {
                     filePathToAdd = GetHTMLFileForAttachmentInfo(Path.GetFileName(fileInfoToAdd.FullName), fileInfoToAdd.Length, true, conversationId);
                     fileInfoToAdd = new FileInfo(filePathToAdd);
-                    _melvimexLogReporter.LogMessage("Could not add file '" + filePathToAdd + "' as an Outlook attachment; maximum attachment size will be exceeded. Created '" + fileInfoToAdd.FullName + "' as an 'html info file' to be attached instead. ");
+                    _melvimexLogReporter.LogMessage("Could not add file '" + filePathToAdd + "' as an Outlook attachment; maximum attachment size will be exceeded. Created '" + fileInfoToAdd.FullName + "' as an 'html info file' to be attached instead. ", ELogLevel.Info);
                 }
 
                 // The size of the placeholder HTML also counts toward the budget.

@@ -47,13 +47,13 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
         {
             if (logWhenCalled)
             {
-                MelvimexCore.Get<ILogger>().LogMessage("Getting Current Mail from Context");
+                MelvimexCore.Get<ILogger>().LogMessage("Getting Current Mail from Context", ELogLevel.Info);
             }
 
             var currentMail = _mailItemResolver.GetMailItemFromActiveContext(false);
             if (currentMail != null && expectedMelvimexId != null && !HasSameMelvimexId(expectedMelvimexId, currentMail))
             {
-                MelvimexCore.Get<ILogger>().LogMessage("MelvimexId of mail does not match expected MelvimexId.");
+                MelvimexCore.Get<ILogger>().LogMessage("MelvimexId of mail does not match expected MelvimexId.", ELogLevel.Info);
 
                 // The mismatched mail is released here because the caller receives null and has no
                 // way to release it.
@@ -122,7 +122,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
             }
             catch (System.Exception e)
             {
-                MelvimexCore.Get<ILogger>().LogMessage(e.Message);
+                MelvimexCore.Get<ILogger>().LogMessage(e.Message, ELogLevel.Info);
                 // Rethrowing with "throw;" keeps the original stack trace after logging.
                 throw;
             }
@@ -210,7 +210,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
             if (originalMessage is null || mail is null)
                 return;
 
-            _melvimexLogReporter.LogMessage("Adding Melvimex conversation to email body for forwarding. ");
+            _melvimexLogReporter.LogMessage("Adding Melvimex conversation to email body for forwarding. ", ELogLevel.Info);
             // The quoted id is passed only when the draft quotes exactly one message: ids {42}
             // pass 42, while {} or {42, 43} pass null.
             _outlookController.MailItemOps.AddMelvimexConversationToDraftMessageBody(mail, originalMessage, filesToAttach, false, draft.Conversation.QuotedMessageIds.Count() == 1 ? draft.Conversation.QuotedMessageIds.FirstOrDefault() : (long?)null);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Melvimex.Common;
 using Melvimex.Common.Interfaces;
+using Melvimex.Common.Types;
 using Melvimex.Common.Model.Contracts;
 using Melvimex.Legacy;
 using Melvimex.Messages;
@@ -35,7 +36,7 @@ internal class CurrentMessageOperationsFacade : ICurrentMessageOperationsFacade
     public void AttachPropertyChangedEvent(IMelvimexMessageBase melvimexMessage)
     {
         MelvimexCore.Get<ILogger>().LogMessage(
-            $"{nameof(CurrentMessageOperations.Message_PropertyChangedEvent)} attached for message with id {melvimexMessage.MelvimexMessageId.MessageId}");
+            $"{nameof(CurrentMessageOperations.Message_PropertyChangedEvent)} attached for message with id {melvimexMessage.MelvimexMessageId.MessageId}", ELogLevel.Info);
         ((IMelvimexBase)melvimexMessage).PropertyChangedWeak += CurrentMessageOperations.Message_PropertyChangedEvent;
         // Attaching twice subscribes the handler twice but records the id once. One detach then
         // removes the record even though one subscription remains.
@@ -45,7 +46,7 @@ internal class CurrentMessageOperationsFacade : ICurrentMessageOperationsFacade
     public void DetachPropertyChangedEvent(IMelvimexMessageBase melvimexMessage)
     {
         MelvimexCore.Get<ILogger>().LogMessage(
-            $"{nameof(CurrentMessageOperations.Message_PropertyChangedEvent)} detached for message with id {melvimexMessage.MelvimexMessageId.MessageId}");
+            $"{nameof(CurrentMessageOperations.Message_PropertyChangedEvent)} detached for message with id {melvimexMessage.MelvimexMessageId.MessageId}", ELogLevel.Info);
         ((IMelvimexBase)melvimexMessage).PropertyChangedWeak -= CurrentMessageOperations.Message_PropertyChangedEvent;
         // Removing an id that was never recorded is harmless, because HashSet.Remove returns
         // false.

@@ -103,7 +103,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
 
                 _melvimexLogReporter.LogMessage(
                     $"Subject of draft to delete ({subjectOfMailToLookFor}) doest not equal subject of mail from context " +
-                    $"({(mailItemToDelete == null? "mail is null" : mailItemToDelete.Subject)})! Mail is not deleted");
+                    $"({(mailItemToDelete == null? "mail is null" : mailItemToDelete.Subject)})! Mail is not deleted", ELogLevel.Info);
             }
             finally
             {
@@ -169,7 +169,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
 
             if (!succeeded)
             {
-                this._melvimexLogReporter.LogMessage("Discarding by calling a method didn't work. Reverting to finding the discard button to close the inline response");
+                this._melvimexLogReporter.LogMessage("Discarding by calling a method didn't work. Reverting to finding the discard button to close the inline response", ELogLevel.Info);
                 GeneralAddinUtils.TryInvokeDiscardButtonInInlineResponse();
             }
 

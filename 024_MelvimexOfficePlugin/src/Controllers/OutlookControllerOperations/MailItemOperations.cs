@@ -128,12 +128,12 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                 if (message.MonitoringEnabled)
                 {
                     _mailHeaderStore.Set("X-Melvimex-DLP", SystemConfigurationManager.Instance.Current.AssemblySemanticVersion, mailItem, message.MelvimexMessageId);
-                    _melvimexLogReporter.LogMessage($"Added 'X-Melvimex-DLP' header to the message due to Monitoring being enabled.");
+                    _melvimexLogReporter.LogMessage($"Added 'X-Melvimex-DLP' header to the message due to Monitoring being enabled.", ELogLevel.Info);
                 }
                 else
                 {
                     _mailHeaderStore.Remove("X-Melvimex-DLP", mailItem, message.MelvimexMessageId);
-                    _melvimexLogReporter.LogMessage($"Removed 'X-Melvimex-DLP' header from the message due to Monitoring not being enabled.");
+                    _melvimexLogReporter.LogMessage($"Removed 'X-Melvimex-DLP' header from the message due to Monitoring not being enabled.", ELogLevel.Info);
                 }
 
                 return true;

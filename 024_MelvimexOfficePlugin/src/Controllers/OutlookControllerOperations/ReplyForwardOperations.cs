@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
+using Melvimex.Common.Types;
 using Melvimex.Core.Config;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.OfficePlugin.Controllers.OutlookControllerOperations.Interfaces;
@@ -63,7 +64,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
 
         public bool OnStartReplyForward(MailItem newMail, EReplyForwardMailOperationType replyForwardMailOperationType)
         {
-            Common.MelvimexCore.Get<ILogger>().LogMessage("Processing reply/forward");
+            Common.MelvimexCore.Get<ILogger>().LogMessage("Processing reply/forward", ELogLevel.Info);
             IMelvimexIncomingMessage incoming = null;
             IMelvimexMessageOutlookEmail setQuoteOnMessage = null;
             bool isMelvimexMessage = true;
@@ -89,7 +90,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                     // without touching it further.
                     if (!incoming.Account?.IsValidAccount ?? true)
                     {
-                        Common.MelvimexCore.Get<ILogger>().LogMessage($"Account {incoming.Account?.EmailAddress?.Canonical} is null or invalid");
+                        Common.MelvimexCore.Get<ILogger>().LogMessage($"Account {incoming.Account?.EmailAddress?.Canonical} is null or invalid", ELogLevel.Info);
                         return true;
                     }
 
@@ -206,7 +207,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                     }
                     else
                     {
-                        Common.MelvimexCore.Get<ILogger>().LogMessage($"IsMelvimexMessage set to false for account {incoming.Account?.EmailAddress?.Canonical}. Treating as normal email");
+                        Common.MelvimexCore.Get<ILogger>().LogMessage($"IsMelvimexMessage set to false for account {incoming.Account?.EmailAddress?.Canonical}. Treating as normal email", ELogLevel.Info);
 
                         if (!string.IsNullOrWhiteSpace(incoming.NTA7516Provider) && setQuoteOnMessage != null)
                         {
@@ -253,22 +254,22 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
 
                 if (message == null)
                 {
-                    Common.MelvimexCore.Get<ILogger>().LogMessage("Validation failed: message is null");
+                    Common.MelvimexCore.Get<ILogger>().LogMessage("Validation failed: message is null", ELogLevel.Info);
                     return;
                 }
                 if(message.Conversation == null)
                 {
-                    Common.MelvimexCore.Get<ILogger>().LogMessage($"Validation failed: Conversation is null for account '{message.Account?.AccountId}'");
+                    Common.MelvimexCore.Get<ILogger>().LogMessage($"Validation failed: Conversation is null for account '{message.Account?.AccountId}'", ELogLevel.Info);
                     return;
                 }
                 if(message.Account == null)
                 {
-                    Common.MelvimexCore.Get<ILogger>().LogMessage($"Validation failed: Account is null");
+                    Common.MelvimexCore.Get<ILogger>().LogMessage($"Validation failed: Account is null", ELogLevel.Info);
                     return;
                 }
                 if(string.IsNullOrWhiteSpace(senderUsingAddress))
                 {
-                    Common.MelvimexCore.Get<ILogger>().LogMessage($"Validation failed: Sender's using address is null or empty for account '{message.Account?.AccountId}'");
+                    Common.MelvimexCore.Get<ILogger>().LogMessage($"Validation failed: Sender's using address is null or empty for account '{message.Account?.AccountId}'", ELogLevel.Info);
                     return;
                 }
                 
@@ -285,7 +286,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
             }
             catch (Exception ex)
             {
-                Common.MelvimexCore.Get<ILogger>().LogMessage(ex.Message);
+                Common.MelvimexCore.Get<ILogger>().LogMessage(ex.Message, ELogLevel.Info);
                 // The exception is logged and rethrown, so the outer handler in
                 // OnStartReplyForward decides the outcome.
                 throw;
@@ -343,7 +344,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
 
             if (message.SetQuoteOn(incoming))
             {
-                Common.MelvimexCore.Get<ILogger>().LogMessage("Quote set on, activating inspector");
+                Common.MelvimexCore.Get<ILogger>().LogMessage("Quote set on, activating inspector", ELogLevel.Info);
 
                 _inspectorOperations.ActivateInspector(mailItem);
             }
@@ -455,7 +456,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
         //doing it via object now, since we still have legacy attachmens via MelvimexEmail, but not sending them via SetQuotes
         private void RemoveAllAttachments(MailItem mailToFilter, IMelvimexMessageOutlookEmail message = null)
         {
-            Common.MelvimexCore.Get<ILogger>().LogMessage("Removing all attachments");
+            Common.MelvimexCore.Get<ILogger>().LogMessage("Removing all attachments", ELogLevel.Info);
             AttachmentUtils.RemoveAttachments(mailToFilter);
             // The draft's file list is cleared as well, so the mail object and the draft model
             // agree on having no attachments.

@@ -3,6 +3,7 @@ using Microsoft.Extensions.Options;
 using Microsoft.Office.Interop.Outlook;
 using Melvimex.Common;
 using Melvimex.Common.Interfaces;
+using Melvimex.Common.Types;
 using Melvimex.Configuration;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Internal.WPF.Dialogs;
@@ -68,7 +69,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
             // A second ItemSend while one is still being handled is stopped.
             if (!skipCheckSendState && _applicationState.Value.IsBusySending)
             {
-                _logger.LogMessage("A send is already in progress; this send is stopped.");
+                _logger.LogMessage("A send is already in progress; this send is stopped.", ELogLevel.Info);
                 result.SendFlowCancelled = true;
                 return result;
             }

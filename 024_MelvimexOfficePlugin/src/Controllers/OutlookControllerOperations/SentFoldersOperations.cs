@@ -669,7 +669,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                         }
                         else
                         {
-                            MelvimexCore.Get<ILogger>().LogMessage($"Can not find sent items folder for store {store.DisplayName}");
+                            MelvimexCore.Get<ILogger>().LogMessage($"Can not find sent items folder for store {store.DisplayName}", ELogLevel.Info);
                         }
                     }
                     catch (Exception ex)

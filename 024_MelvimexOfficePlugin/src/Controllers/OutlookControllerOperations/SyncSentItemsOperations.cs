@@ -63,7 +63,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                 }
 
                 var senderAddress = account.EmailAddress.Canonical;
-                _melvimexLogReporter.LogMessage($"SyncSentItems- Sync starting on {DateTime.UtcNow} UTC for account - {senderAddress}");
+                _melvimexLogReporter.LogMessage($"SyncSentItems- Sync starting on {DateTime.UtcNow} UTC for account - {senderAddress}", ELogLevel.Info);
 
                 MAPIFolder saveSentMessageFolderFromMail = null;
 
@@ -75,12 +75,12 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                     {
                         saveSentMessageFolderFromMail = sentItemsFolders.FirstOrDefault();
 
-                        _melvimexLogReporter.LogMessage($"SyncSentItems- Sent items folder found with ID - {saveSentMessageFolderFromMail.EntryID}");
+                        _melvimexLogReporter.LogMessage($"SyncSentItems- Sent items folder found with ID - {saveSentMessageFolderFromMail.EntryID}", ELogLevel.Info);
                     }
 
                     if (saveSentMessageFolderFromMail is null)
                     {
-                        _melvimexLogReporter.LogMessage($"SyncSentItems- No sent folder could be found");
+                        _melvimexLogReporter.LogMessage($"SyncSentItems- No sent folder could be found", ELogLevel.Info);
 
                         account.CallOnPropertyChangedEventSyncing(SyncStatus.NoFolder);
 
@@ -90,7 +90,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                     if (account.Config.LastSentItemsSyncCheck != default)
                     {
                         startDate = account.Config.LastSentItemsSyncCheck.ToUniversalTime();
-                        _melvimexLogReporter.LogMessage($"SyncSentItems- StartDate set to {startDate.ToUniversalTime()} UTC");
+                        _melvimexLogReporter.LogMessage($"SyncSentItems- StartDate set to {startDate.ToUniversalTime()} UTC", ELogLevel.Info);
                     }
                 });
 
@@ -107,7 +107,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
 
                     DateTime latestConversationDate = startDate;
 
-                    _melvimexLogReporter.LogMessage($"SyncSentItems- LatestConversationDate updated to {latestConversationDate} UTC");
+                    _melvimexLogReporter.LogMessage($"SyncSentItems- LatestConversationDate updated to {latestConversationDate} UTC", ELogLevel.Info);
 
                     while (!stopAfterCurrentRun & isSyncEnabled)
                     {
@@ -122,7 +122,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
 
                         var conversations = await account.GetUpdatedConversationsSyncSentItemsAsync(startDate, skip, 1, "inbox");
 
-                        _melvimexLogReporter.LogMessage($"SyncSentItems- {conversations.Count()} messages returned from API");
+                        _melvimexLogReporter.LogMessage($"SyncSentItems- {conversations.Count()} messages returned from API", ELogLevel.Info);
 
                         if (conversations.Count() < 1)
                         {
@@ -141,7 +141,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
 
                             foreach (var conversationMessage in conversationMessages)
                             {
-                                _melvimexLogReporter.LogMessage($"SyncSentItems- Message from {conversationMessage.Created} UTC adding to list of ");
+                                _melvimexLogReporter.LogMessage($"SyncSentItems- Message from {conversationMessage.Created} UTC adding to list of ", ELogLevel.Info);
 
                                 try
                                 {
@@ -194,7 +194,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
         {
             try
             {
-                _melvimexLogReporter.LogMessage($"SyncSentItems- Updating LastSentItemsSyncCheck to date - {latestConversationDate} UTC");
+                _melvimexLogReporter.LogMessage($"SyncSentItems- Updating LastSentItemsSyncCheck to date - {latestConversationDate} UTC", ELogLevel.Info);
                 account.Config.LastSentItemsSyncCheck = latestConversationDate;
                 return;
             }
@@ -212,7 +212,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                 HashSet<string> conversationMessagesAlreadyInFolder = new HashSet<string>();
                 AddinCallWrapper.WaitCall(() => conversationMessagesAlreadyInFolder = _sentFoldersOperations.GetAllConversationMessagesAlreadyInSentItemsSince(startDateToSearchInSentFolder, endDateToSearchInSentFolder, saveSentMessageFolderFromMail));
 
-                _melvimexLogReporter.LogMessage($"SyncSentItems- Conversations count found in sent items folder - {conversationMessagesAlreadyInFolder.Count}");
+                _melvimexLogReporter.LogMessage($"SyncSentItems- Conversations count found in sent items folder - {conversationMessagesAlreadyInFolder.Count}", ELogLevel.Info);
 
                 foreach (var melvimexMailData in MelvimexMailDataItems.Where(z => z.CreationDate >= startDateToSearchInSentFolder && z.CreationDate <= endDateToSearchInSentFolder))
                 {

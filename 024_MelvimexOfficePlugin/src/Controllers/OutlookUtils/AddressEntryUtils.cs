@@ -65,7 +65,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 		{
 			if (entry == null)
 			{
-				MelvimexCore.Get<ILogger>().LogMessage("GetSmtpAddresses: entry is null, returning null");
+				MelvimexCore.Get<ILogger>().LogMessage("GetSmtpAddresses: entry is null, returning null", ELogLevel.Info);
 				return null;
 			}
 
@@ -119,7 +119,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 			{
 				ReleaserUtils.TryRelease(members);
 			}
-			MelvimexCore.Get<ILogger>().LogMessage($"Trying to find email address for '{entry.Name}' of type '{entry.AddressEntryUserType}'");
+			MelvimexCore.Get<ILogger>().LogMessage($"Trying to find email address for '{entry.Name}' of type '{entry.AddressEntryUserType}'", ELogLevel.Info);
 
 			// Reached when there are no members, the members yielded nothing, or reading them
 			// failed.
@@ -134,7 +134,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 					return new HashSet<string> { emailAddress };
 				}
 
-				MelvimexCore.Get<ILogger>().LogMessage($"GetSmtpAddresses: fallback found no valid address for '{entry.Name}' of type '{entry.AddressEntryUserType}'");
+				MelvimexCore.Get<ILogger>().LogMessage($"GetSmtpAddresses: fallback found no valid address for '{entry.Name}' of type '{entry.AddressEntryUserType}'", ELogLevel.Info);
 			}
 			catch (System.Exception e)
 			{
@@ -145,7 +145,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 				ReleaserUtils.TryRelease(propertyAccessorEntry);
 			}
 
-			MelvimexCore.Get<ILogger>().LogMessage($"GetSmtpAddresses: trying to extract address by entry type for '{entry.Name}' of type '{entry.AddressEntryUserType}'");
+			MelvimexCore.Get<ILogger>().LogMessage($"GetSmtpAddresses: trying to extract address by entry type for '{entry.Name}' of type '{entry.AddressEntryUserType}'", ELogLevel.Info);
 			// Last resort when neither members nor the property accessor gave a valid address;
 			// this can return an empty set but never null.
 			return GetSMTPAddressesByEntryType(entry);
@@ -166,7 +166,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 
 					if (string.IsNullOrWhiteSpace(entry.Address))
 					{
-						MelvimexCore.Get<ILogger>().LogMessage($"ExtractSMTPAddressesByEntryType: entry.Address is empty for '{entry.Name}' of type '{entry.AddressEntryUserType}'");
+						MelvimexCore.Get<ILogger>().LogMessage($"ExtractSMTPAddressesByEntryType: entry.Address is empty for '{entry.Name}' of type '{entry.AddressEntryUserType}'", ELogLevel.Info);
 					}
 					else if (GeneralUtils.IsValidEmailAddress(entry.Address))
 					{
@@ -174,12 +174,12 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 					}
 					else
 					{
-						MelvimexCore.Get<ILogger>().LogMessage($"ExtractSMTPAddressesByEntryType: invalid Contact address '{entry.Address}' for '{entry.Name}' of type '{entry.AddressEntryUserType}'");
+						MelvimexCore.Get<ILogger>().LogMessage($"ExtractSMTPAddressesByEntryType: invalid Contact address '{entry.Address}' for '{entry.Name}' of type '{entry.AddressEntryUserType}'", ELogLevel.Info);
 					}
 
 					return addresses;
 				default:
-					MelvimexCore.Get<ILogger>().LogMessage($"ExtractSMTPAddressesByEntryType: don't know how to extract addresses of type '{entry.AddressEntryUserType} '{entry.Address}' for '{entry.Name}'");
+					MelvimexCore.Get<ILogger>().LogMessage($"ExtractSMTPAddressesByEntryType: don't know how to extract addresses of type '{entry.AddressEntryUserType} '{entry.Address}' for '{entry.Name}'", ELogLevel.Info);
 					return new HashSet<string>();
 			}
 		}
@@ -195,11 +195,11 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 				// *** EXPENSIVE ***
 				exUser = entry.GetExchangeUser();
 				sw.Stop();
-				MelvimexCore.Get<ILogger>().LogMessage($"GetSmtpAddresses: GetExchangeUser() for '{entry.Name}' of type '{entry.AddressEntryUserType}' took {sw.ElapsedMilliseconds} ms.");
+				MelvimexCore.Get<ILogger>().LogMessage($"GetSmtpAddresses: GetExchangeUser() for '{entry.Name}' of type '{entry.AddressEntryUserType}' took {sw.ElapsedMilliseconds} ms.", ELogLevel.Info);
 
 				if (exUser is null)
 				{
-					MelvimexCore.Get<ILogger>().LogMessage($"GetSmtpAddresses: ExchangeUser == null for '{entry.Name}' of type '{entry.AddressEntryUserType}'");
+					MelvimexCore.Get<ILogger>().LogMessage($"GetSmtpAddresses: ExchangeUser == null for '{entry.Name}' of type '{entry.AddressEntryUserType}'", ELogLevel.Info);
 
 					return addresses;
 				}
@@ -207,7 +207,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 				Stopwatch stm = Stopwatch.StartNew();
 				string stmpAddress = GetStmpAddress(exUser);
 				stm.Stop();
-				MelvimexCore.Get<ILogger>().LogMessage($"GetSmtpAddresses: GetStmpAddress(exUser) for '{entry.Name}' took {stm.ElapsedMilliseconds} ms.");
+				MelvimexCore.Get<ILogger>().LogMessage($"GetSmtpAddresses: GetStmpAddress(exUser) for '{entry.Name}' took {stm.ElapsedMilliseconds} ms.", ELogLevel.Info);
 
 				if (GeneralUtils.IsValidEmailAddress(stmpAddress))
 				{
@@ -217,7 +217,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 				}
 				else
 				{
-					MelvimexCore.Get<ILogger>().LogMessage($"GetSmtpAddresses: no valid Exchange address for '{entry.Name}' of type '{entry.AddressEntryUserType}'");
+					MelvimexCore.Get<ILogger>().LogMessage($"GetSmtpAddresses: no valid Exchange address for '{entry.Name}' of type '{entry.AddressEntryUserType}'", ELogLevel.Info);
 				}
 			}
 			finally
@@ -294,14 +294,14 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 					}
 					finally
 					{
-						MelvimexCore.Get<ILogger>().LogMessage($"Getting SMTP for {member?.Name} took {membersStopWatch.ElapsedMilliseconds} ms.");
+						MelvimexCore.Get<ILogger>().LogMessage($"Getting SMTP for {member?.Name} took {membersStopWatch.ElapsedMilliseconds} ms.", ELogLevel.Info);
 						ReleaserUtils.TryRelease(member);
 						membersStopWatch.Stop();
 					}
 				}
 
 				stopWatch.Stop();
-				MelvimexCore.Get<ILogger>().LogMessage($"Getting SMTP for all members took {stopWatch.ElapsedMilliseconds} ms.");
+				MelvimexCore.Get<ILogger>().LogMessage($"Getting SMTP for all members took {stopWatch.ElapsedMilliseconds} ms.", ELogLevel.Info);
 			}
 			return emailAddresses;
 		}

@@ -48,7 +48,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
                     {
                         attInfo.Name = attachment.DisplayName;
                         attInfo.HasErrors = true;
-                        MelvimexCore.Get<Common.Interfaces.ILogger>().LogMessage($"Using DisplayName '{attInfo.Name}' for attachment's Name");
+                        MelvimexCore.Get<Common.Interfaces.ILogger>().LogMessage($"Using DisplayName '{attInfo.Name}' for attachment's Name", ELogLevel.Info);
                     }
                     catch (Exception e)
                     {

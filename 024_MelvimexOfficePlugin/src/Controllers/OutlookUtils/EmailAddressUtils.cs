@@ -124,7 +124,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 				// fallback, where CurrentUser evaluates to null.
 				if (string.IsNullOrWhiteSpace(account?.SmtpAddress) && fallBackToCurrentUser)
 				{
-					MelvimexCore.Get<ILogger>().LogMessage("Outlook.Account.SmtpAddress is empty. Falling back to using Outlook.Account.CurrentUser to get the email address.");
+					MelvimexCore.Get<ILogger>().LogMessage("Outlook.Account.SmtpAddress is empty. Falling back to using Outlook.Account.CurrentUser to get the email address.", ELogLevel.Info);
 					Recipient recipient = null;
 					try
 					{
@@ -142,7 +142,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 				}
 				if (string.IsNullOrWhiteSpace(result))
 				{
-					MelvimexCore.Get<ILogger>().LogMessage("Could not get a valid email address for the Outlook.Account");
+					MelvimexCore.Get<ILogger>().LogMessage("Could not get a valid email address for the Outlook.Account", ELogLevel.Info);
 				}
 			}
 			catch (Exception exception3)

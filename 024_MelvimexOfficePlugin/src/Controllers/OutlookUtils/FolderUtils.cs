@@ -226,7 +226,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
                 OfficeOL.Items folderItems = null;
                 try
                 {
-                    MelvimexCore.Get<ILogger>().LogMessage("Search in " + folderToSearch.Name);
+                    MelvimexCore.Get<ILogger>().LogMessage("Search in " + folderToSearch.Name, ELogLevel.Info);
                     folderItems = folderToSearch.Items;
                     // Only the last 10 items, or fewer, are checked, starting from index Count and
                     // going down. With 25 items, indices 25 down to 16 are tried.
@@ -240,7 +240,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
                             // identify the account that owns the folder.
                             if (!MailStateUtils.IsMailDraft(foundMailItem))
                             {
-                                MelvimexCore.Get<ILogger>().LogMessage("First mail item found in " + folderToSearch.Name + ", subject: " + foundMailItem.Subject);
+                                MelvimexCore.Get<ILogger>().LogMessage("First mail item found in " + folderToSearch.Name + ", subject: " + foundMailItem.Subject, ELogLevel.Info);
                                 break;
                             }
                             else
@@ -348,7 +348,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 
                 // This is reached only when reading the property or opening the folder threw an
                 // exception.
-                MelvimexCore.Get<ILogger>().LogMessage($"Store {store.DisplayName} does not have a folder for {defaultFolderType}");
+                MelvimexCore.Get<ILogger>().LogMessage($"Store {store.DisplayName} does not have a folder for {defaultFolderType}", ELogLevel.Info);
             }
 
             return null;
@@ -393,10 +393,10 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
                         try
                         {
                             store = stores[counter];
-                            MelvimexCore.Get<ILogger>().LogMessage("Looking in store " + store.DisplayName);
+                            MelvimexCore.Get<ILogger>().LogMessage("Looking in store " + store.DisplayName, ELogLevel.Info);
                             if (GeneralUtils.IsValidEmailAddress(store.DisplayName) && string.Equals(store.DisplayName, address, StringComparison.OrdinalIgnoreCase))
                             {
-                                MelvimexCore.Get<ILogger>().LogMessage("Found folder by display name " + store.DisplayName);
+                                MelvimexCore.Get<ILogger>().LogMessage("Found folder by display name " + store.DisplayName, ELogLevel.Info);
                                 sharedFolderToUse = store.GetRootFolder();
                                 break;
                             }
@@ -436,7 +436,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
                                         OfficeOL.MailItem mailFromStore = null;
                                         try
                                         {
-                                            MelvimexCore.Get<ILogger>().LogMessage("Looking for first mail item in " + store.DisplayName);
+                                            MelvimexCore.Get<ILogger>().LogMessage("Looking for first mail item in " + store.DisplayName, ELogLevel.Info);
                                             FindFirstMailItemInFolder(sentItemsFolderInStore, ref mailFromStore);
                                             if (mailFromStore != null)
                                             {
@@ -447,7 +447,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
                                             }
                                             if (receivedBy != null && string.Equals(receivedBy, address, StringComparison.OrdinalIgnoreCase))
                                             {
-                                                MelvimexCore.Get<ILogger>().LogMessage("Found folder " + sentItemsFolderInStore.Name + " in path " + sentItemsFolderInStore.FolderPath);
+                                                MelvimexCore.Get<ILogger>().LogMessage("Found folder " + sentItemsFolderInStore.Name + " in path " + sentItemsFolderInStore.FolderPath, ELogLevel.Info);
                                                 sharedFolderToUse = store.GetRootFolder();
                                             }
                                         }
@@ -511,7 +511,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
                                     }
                                     if (receivedBy != null && string.Equals(receivedBy, address, StringComparison.OrdinalIgnoreCase))
                                     {
-                                        MelvimexCore.Get<ILogger>().LogMessage("Found folder " + sentFolderInStore.Name + " in path " + sentFolderInStore.FolderPath);
+                                        MelvimexCore.Get<ILogger>().LogMessage("Found folder " + sentFolderInStore.Name + " in path " + sentFolderInStore.FolderPath, ELogLevel.Info);
                                         sharedFolderToUse = store.GetRootFolder();
                                     }
                                 }

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using Melvimex.Common;
 using Melvimex.Common.Interfaces;
+using Melvimex.Common.Types;
 using Melvimex.OfficePlugin.Utils;
 
 namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
@@ -14,7 +15,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 			// asked for.
 			if (AddinControllerBase.AddinClosed)
 			{
-				MelvimexCore.Get<ILogger>().LogMessage("Not returning active window as Add-in is closed");
+				MelvimexCore.Get<ILogger>().LogMessage("Not returning active window as Add-in is closed", ELogLevel.Info);
 				return null;
 			}
 

@@ -27,7 +27,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 			// first address or null.
 			if (addresses is null || (addresses.Count != 1))
 			{
-				Logger.LogMessage("Recipient does not have a valid SMTP address or has multiple addresses");
+				Logger.LogMessage("Recipient does not have a valid SMTP address or has multiple addresses", ELogLevel.Info);
 			}
 
 			return addresses?.FirstOrDefault();
@@ -38,7 +38,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 			// If the recipient is not resolved, we should not be checking for the SMTP address.
 			if (!recipient.Resolved)
 			{
-				Logger.LogMessage("Recipient is not resolved; returning null");
+				Logger.LogMessage("Recipient is not resolved; returning null", ELogLevel.Info);
 				return null;
 			}
 
@@ -48,7 +48,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 				return _recipientAddressDictionary[recipient.EntryID];
 			}
 
-			Logger.LogMessage("Recipient is not yet cached; finding out email address");
+			Logger.LogMessage("Recipient is not yet cached; finding out email address", ELogLevel.Info);
 			HashSet<string> address = new HashSet<string>();
 			AddressEntry entry = null;
 			try
@@ -66,7 +66,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 					address = AddressEntryUtils.GetSmtpAddresses(entry);
 					if ((address is object) && address.Any() && string.IsNullOrWhiteSpace(recipient.EntryID) && !string.IsNullOrWhiteSpace(entry.ID))
 					{
-						Logger.LogMessage("Recipient EntryID is null, but set result to cache via addressEntry.ID");
+						Logger.LogMessage("Recipient EntryID is null, but set result to cache via addressEntry.ID", ELogLevel.Info);
 						_recipientAddressDictionary[entry.ID] = address;
 					}
 				}
@@ -80,7 +80,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 			// Address, then to the property accessor.
 			if (address is null || !address.Any())
 			{
-				Logger.LogMessage($"Could not get email address from addressEntry. Trying direct recipient address");
+				Logger.LogMessage($"Could not get email address from addressEntry. Trying direct recipient address", ELogLevel.Info);
 				if (GeneralUtils.IsValidEmailAddress(recipient.Address))
 				{
 					address = new HashSet<string> { recipient.Address };
