@@ -11,10 +11,7 @@ using Melvimex.Common.Model;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Messages;
 using Melvimex.OfficePlugin.Controllers.OutlookPane;
-using Melvimex.OfficePlugin.Dialogs;
 using Melvimex.OfficePlugin.Events;
-using Melvimex.OfficePlugin.MVP.Presenters;
-using Melvimex.OfficePlugin.Views.OutlookPane;
 using System.Collections.Specialized;
 using Outlook = Microsoft.Office.Interop.Outlook;
 

@@ -6,7 +6,6 @@ using Microsoft.Extensions.Logging;
 using Melvimex.Common;
 using Melvimex.Messages;
 using Melvimex.Sign.Presentation.View;
-using Melvimex.Sign.Session.Exception;
 using ILogger = Microsoft.Extensions.Logging.ILogger;
 
 namespace Melvimex.OfficePlugin.Addin.OutlookPane

@@ -4,18 +4,12 @@ using Melvimex.Common;
 using Melvimex.Common.Interfaces;
 using Melvimex.Common.Types;
 using Melvimex.Configuration;
-using Melvimex.Exceptions;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.OfficePlugin.Controllers.OutlookControllerOperations.Interfaces;
 using Melvimex.OfficePlugin.Controllers.OutlookUtils;
 using Microsoft.Office.Interop.Outlook;
 using Melvimex.Messages;
 using Melvimex.Office.Interop.Mail;
-using Melvimex.OfficePlugin.Exceptions;
-using Melvimex.Internal.AttachmentFinder.Models.Interfaces;
-using Melvimex.OfficePlugin.Controllers.Helpers;
-using Melvimex.OfficePlugin.Controllers.MessageHandling;
-using Melvimex.OfficePlugin.Controllers.OutlookUtils.MailItemExtensions;
 
 
 namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations

@@ -1,15 +1,9 @@
 using Microsoft.Office.Interop.Outlook;
 using Melvimex.Common;
-using Melvimex.Common.Exceptions;
 using Melvimex.Common.Interfaces;
 using Melvimex.Common.Types;
-using Melvimex.DomainFilter.Models;
-using Melvimex.Exceptions;
-using Melvimex.Exceptions.Exceptions;
 using Melvimex.Internal;
 using Melvimex.Internal.Models.Interfaces;
-using Melvimex.OfficePlugin.Exceptions;
-using Melvimex.OfficePlugin.Controllers.MessageHandling;
 using Melvimex.OfficePlugin.Controllers.OutlookControllerOperations;
 
 
