@@ -287,7 +287,7 @@ namespace Melvimex.OfficePlugin.Controllers
                        mailItem = GetCurrentMailFromContext(logWhenCalled: false);
                        if (mailItem == null)
                        {
-                           _melvimexLogReporter.LogMessage("mailitem is null in OnSendUsingAccountChanged. This should not happen!", ELogLevel.Severe);
+                           _melvimexLogReporter.LogMessage("mailitem is null in OnSendUsingAccountChanged. This should not happen!", ELogLevel.Error);
                            return false;
                        }
                        emailAddress = new EmailAddress(OutlookEmailAddressUtils.GetSMTPAddressOfDraft(mailItem));

@@ -14,6 +14,7 @@ using Melvimex.Internal.Utils;
 using Melvimex.Mail;
 using Melvimex.Office.Interop.Mail;
 using Melvimex.OfficePlugin.Utils;
+using static Melvimex.ApplicationConstants;
 
 namespace Melvimex.OfficePlugin.Controllers
 {
@@ -150,7 +151,7 @@ namespace Melvimex.OfficePlugin.Controllers
             {
                 string result = null;
 
-                Recipients recipients = null;
+                Microsoft.Office.Interop.Outlook.Recipients recipients = null;
 
                 try
                 {
@@ -360,7 +361,7 @@ namespace Melvimex.OfficePlugin.Controllers
 
                 MAPIFolder maipFolder = null;
                 MailItem replyMail = null;
-                Recipients recipients = null;
+                Microsoft.Office.Interop.Outlook.Recipients recipients = null;
                 Recipient recipient = null;
 
                 try

@@ -126,7 +126,7 @@ namespace Melvimex.OfficePlugin.Labels
                     {
                         returnList.Add(new Tuple<string, string>(item.Name.Value, item.InnerText));
 
-                        MelvimexCore.Get<ILogger>().LogMessage(string.Format("Found property '{0}' with value '{1}'", item.Name, item.InnerText), Common.Types.ELogLevel.INFO);
+                        MelvimexCore.Get<ILogger>().LogMessage(string.Format("Found property '{0}' with value '{1}'", item.Name, item.InnerText), Common.Types.ELogLevel.Info);
                     }
                 }
             }
@@ -245,7 +245,7 @@ namespace Melvimex.OfficePlugin.Labels
                 }
                 catch (System.Exception ex)
                 {
-                    MelvimexCore.Get<ILogger>().LogException(ex, Common.Types.ELogLevel.INFO);
+                    MelvimexCore.Get<ILogger>().LogException(ex, Common.Types.ELogLevel.Info);
                     // If the copy fails, the error is logged and nothing is labelled at all; the
                     // method does not fall back to the original file.
                     return;
@@ -318,7 +318,7 @@ namespace Melvimex.OfficePlugin.Labels
                 }
                 catch (System.Exception ex)
                 {
-                    MelvimexCore.Get<ILogger>().LogException(ex, Common.Types.ELogLevel.INFO);
+                    MelvimexCore.Get<ILogger>().LogException(ex, Common.Types.ELogLevel.Info);
                     // Same as for setting: a failed copy is logged and neither file is changed.
                     return;
                 }
@@ -646,7 +646,7 @@ namespace Melvimex.OfficePlugin.Labels
             }
             catch (System.Exception ex)
             {
-                MelvimexCore.Get<ILogger>().LogException(ex, Common.Types.ELogLevel.INFO);
+                MelvimexCore.Get<ILogger>().LogException(ex, Common.Types.ELogLevel.Info);
             }
 
             return removed;

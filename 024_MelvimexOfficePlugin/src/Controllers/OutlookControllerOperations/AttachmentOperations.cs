@@ -30,6 +30,7 @@ using Melvimex.Office.Interop.Mail;
 using System.Threading;
 using MediatR;
 using Exception = System.Exception;
+using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
 namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
 {

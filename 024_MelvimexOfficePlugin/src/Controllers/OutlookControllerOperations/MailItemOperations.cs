@@ -63,7 +63,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
         {
             // These COM references are kept outside the try so the finally block can release
             // whichever were obtained, even when a later step throws.
-            Recipients recipients = null;
+            Microsoft.Office.Interop.Outlook.Recipients recipients = null;
             Recipient melvimexServiceDeskRecipient = null;
             Attachments attachments = null;
             Attachment dataCollectionAttachment = null;

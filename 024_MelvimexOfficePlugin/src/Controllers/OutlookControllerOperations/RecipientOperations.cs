@@ -62,7 +62,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
 
             WithMailOf(fromMessage, mail =>
             {
-                Recipients recipients = mail.Recipients;
+                Microsoft.Office.Interop.Outlook.Recipients recipients = mail.Recipients;
                 try
                 {
                     // Removed from the end, so the 1-based positions of the ones still to check stay valid.
@@ -180,7 +180,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                     return;
                 }
 
-                Recipients recipients = mail.Recipients;
+                Microsoft.Office.Interop.Outlook.Recipients recipients = mail.Recipients;
                 try
                 {
                     for (int i = recipients.Count; i >= 1; i--)
@@ -205,7 +205,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
         {
             WithMailOf(draftMessage, mail =>
             {
-                Recipients recipients = mail.Recipients;
+                Microsoft.Office.Interop.Outlook.Recipients recipients = mail.Recipients;
                 try
                 {
                     for (int i = 1; i <= recipients.Count; i++)
@@ -239,7 +239,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                     return;
                 }
 
-                Recipients recipients = mail.Recipients;
+                Microsoft.Office.Interop.Outlook.Recipients recipients = mail.Recipients;
                 OutlookRecipient outlookRecipient = null;
                 try
                 {
@@ -283,7 +283,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
         private static List<(EmailAddress Address, RecipientType Type)> GetMailRecipients(MailItem mail)
         {
             var result = new List<(EmailAddress Address, RecipientType Type)>();
-            Recipients recipients = mail.Recipients;
+            Microsoft.Office.Interop.Outlook.Recipients recipients = mail.Recipients;
             try
             {
                 for (int i = 1; i <= recipients.Count; i++)

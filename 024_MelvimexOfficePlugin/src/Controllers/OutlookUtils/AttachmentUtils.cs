@@ -15,6 +15,7 @@ using Melvimex.Common.Types;
 using Melvimex.Core.Config;
 using Melvimex.Common.Utils;
 using MAPITag = Melvimex.EMAPITags;
+using static Melvimex.ApplicationConstants;
 using Outlook = Microsoft.Office.Interop.Outlook;
 using Exception = System.Exception;
 

@@ -349,7 +349,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 		{
 			string result = string.Empty;
 			MailItem mailItem = null;
-			Recipients recipients = null;
+			Microsoft.Office.Interop.Outlook.Recipients recipients = null;
 			Recipient recipient = null;
 			try
 			{

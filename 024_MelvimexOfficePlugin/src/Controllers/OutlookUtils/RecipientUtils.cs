@@ -122,7 +122,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 
 		public static int GetRecipientCount(MailItem mailItem)
 		{
-			Recipients recipients = null;
+			Microsoft.Office.Interop.Outlook.Recipients recipients = null;
 			try
 			{
 				recipients = mailItem.Recipients;
@@ -136,7 +136,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 
 		public static void SetRecipients(MailItem mailItem, List<string> recipients)
 		{
-			Recipients recipientsCollection = null;
+			Microsoft.Office.Interop.Outlook.Recipients recipientsCollection = null;
 			try
 			{
 				recipientsCollection = mailItem.Recipients;

@@ -1,6 +1,7 @@
 using System;
 using Microsoft.Office.Interop.Outlook;
 using Melvimex.Common.Utils;
+using static Melvimex.ApplicationConstants;
 
 namespace Melvimex.OfficePlugin.Controllers.OutlookUtils;
 
