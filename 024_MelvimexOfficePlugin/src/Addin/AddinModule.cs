@@ -772,7 +772,7 @@ namespace Melvimex.OfficePlugin.Addin
             }
             catch (Exception ex)
             {
-                MelvimexCore.Get<Melvimex.Common.Interfaces.ILogger>().LogException(ex, source: nameof(OutlookEventListener_ExplorerActivate));
+                MelvimexCore.Get<Melvimex.Common.Interfaces.ILogger>().LogException(ex, callingMethod: nameof(OutlookEventListener_ExplorerActivate));
             }
         }
 
@@ -789,7 +789,7 @@ namespace Melvimex.OfficePlugin.Addin
             }
             catch (Exception ex)
             {
-                MelvimexCore.Get<Melvimex.Common.Interfaces.ILogger>().LogException(ex, source: nameof(OutlookEventListener_ExplorerClose));
+                MelvimexCore.Get<Melvimex.Common.Interfaces.ILogger>().LogException(ex, callingMethod: nameof(OutlookEventListener_ExplorerClose));
             }
             finally
             {
