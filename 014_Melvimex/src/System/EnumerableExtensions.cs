@@ -33,5 +33,26 @@ namespace System
 
             return -1;
         }
+
+        /// <summary>
+        /// Whether any item matches; a null source has none.
+        /// </summary>
+        public static bool IsAny<T>(this IEnumerable<T> source, Func<T, bool> predicate)
+        {
+            if (source == null)
+            {
+                return false;
+            }
+
+            foreach (T item in source)
+            {
+                if (predicate(item))
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
     }
 }

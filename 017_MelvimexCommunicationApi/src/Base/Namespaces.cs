@@ -19,6 +19,10 @@ namespace Melvimex.Communication.Api.Exceptions
 {
 }
 
+namespace Melvimex.Communication.Api.Models.Exceptions
+{
+}
+
 namespace Melvimex.Communication.Api.Extenders
 {
 }

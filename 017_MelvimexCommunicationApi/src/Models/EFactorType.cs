@@ -11,6 +11,8 @@ namespace Melvimex.Communication.Api.Models
         [EnumMember(Value = "rfc6238_totp")]
         Rfc6238Totp = 1,
         [EnumMember(Value = "u2f")]
-        U2f = 2
+        U2f = 2,
+        [EnumMember(Value = "email")]
+        Email = 3
     }
 }

@@ -24,9 +24,9 @@ namespace Melvimex.Core.Account.Provider
         /// </summary>
         public async Task<SessionState> ForAccount(IAccount account)
         {
-            var session = await GetSessionAsync(account.TokenStore.Access);
+            var session = await GetSessionAsync(account.TokenStore.AccessToken);
 
-            if (session?.IsCurrent != true && !await _signInService.SignInAccountWithStoredToken(account, false, true))
+            if (session?.IsCurrent != true && !await SignInWithStoredToken(account))
             {
                 return new SessionState
                 {
@@ -41,6 +41,20 @@ namespace Melvimex.Core.Account.Provider
         {
             var session = await _sessionService.GetCurrent(token);
             return session;
+        }
+
+        // Signs in again with the account's stored refresh token; a failed sign-in gives false.
+        private async Task<bool> SignInWithStoredToken(IAccount account)
+        {
+            try
+            {
+                await _signInService.SignInWithToken(account);
+                return true;
+            }
+            catch (System.Exception)
+            {
+                return false;
+            }
         }
     }
 }

@@ -82,7 +82,7 @@ public class ApiService : IApiService
     // If the middleware has already been applied to the request, return the response.
     if (requestClaim.MiddlewareApplied)
     {
-      MelvimexCore.Get<ILogger>().LogMessage("ApiService => Request => MiddlewareApplied  is True");
+      MelvimexCore.Get<ILogger>().LogMessage("ApiService => Request => MiddlewareApplied  is True", Common.Types.ELogLevel.Info);
       return requestResult;
     }
 
@@ -128,7 +128,7 @@ public class ApiService : IApiService
     // Instance id plus a per-call id lets all lines of one call, across its retries, be matched
     // up.
     var processId = $"{this._instanceId} | {Guid.NewGuid()}";
-    MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => Start  => {typeof(T)}");
+    MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => Start  => {typeof(T)}", Common.Types.ELogLevel.Info);
 
     try
     {
@@ -162,19 +162,19 @@ public class ApiService : IApiService
           // exception.
           if (response == null)
           {
-            MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => Retry Count: {retryCount} => Null Response");
+            MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => Retry Count: {retryCount} => Null Response", Common.Types.ELogLevel.Info);
             throw new System.InvalidOperationException("Response should not be null.");
           }
 
           if (!_statusCodesForRetry.Contains(response.StatusCode))
           {
-            MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => Retry Count: {retryCount} => Acceptable Response: {response.StatusCode}");
+            MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => Retry Count: {retryCount} => Acceptable Response: {response.StatusCode}", Common.Types.ELogLevel.Info);
             return response;
           }
 
           // A retryable status falls through and loops; if all attempts end this way, the last
           // retryable response is returned below.
-          MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => Retry Count: {retryCount} => Bad Response: {response.StatusCode}");
+          MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => Retry Count: {retryCount} => Bad Response: {response.StatusCode}", Common.Types.ELogLevel.Warning);
         }
         catch (System.InvalidOperationException ex) when (!isLogApi)
         {
@@ -185,18 +185,18 @@ public class ApiService : IApiService
           // The is an additional check to prevent unnecessary logging.
           if (ex.Message.Equals("This API call is secured with OAuth, you must provide an access token (set OAuthAccessToken before calling this method)"))
           {
-            MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => Retry Count: {retryCount} => Not (yet) authenticated");
+            MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => Retry Count: {retryCount} => Not (yet) authenticated", Common.Types.ELogLevel.Info);
             throw;
           }
           else
           {
-            MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => Retry Count: {retryCount} => {ex?.GetType()?.Name}: {ex?.Message} {ex?.InnerException?.Message} {ex?.StackTrace}");
+            MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => Retry Count: {retryCount} => {ex?.GetType()?.Name}: {ex?.Message} {ex?.InnerException?.Message} {ex?.StackTrace}", Common.Types.ELogLevel.Warning);
           }
         }
         catch (System.Threading.Tasks.TaskCanceledException ex) when (!isLogApi) // or inner exception == System.TimeoutException
         {
           // An extra check is required when running under MFA, MFA freezes the application, this will occur always after running for a long while (10+ minutes).
-          MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => Retry Count: {retryCount} => {ex?.GetType()?.Name}: {ex?.Message} {ex?.InnerException?.Message} {ex?.StackTrace}");
+          MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => Retry Count: {retryCount} => {ex?.GetType()?.Name}: {ex?.Message} {ex?.InnerException?.Message} {ex?.StackTrace}", Common.Types.ELogLevel.Warning);
 
           // Let's check if the API is still accessible.
           var apiAccessible = await CheckApiAccessAsync(processId);
@@ -213,7 +213,7 @@ public class ApiService : IApiService
         catch (System.Exception ex)
         {
           exception = ex;
-          MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => Retry Count: {retryCount} => {ex?.GetType()?.Name}: {ex?.Message} {ex?.InnerException?.Message} {ex?.StackTrace}");
+          MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => Retry Count: {retryCount} => {ex?.GetType()?.Name}: {ex?.Message} {ex?.InnerException?.Message} {ex?.StackTrace}", Common.Types.ELogLevel.Warning);
         }
 
         // For log posts the first failure ends the loop, since their filtered catches never match
@@ -245,12 +245,12 @@ public class ApiService : IApiService
     catch (System.Exception ex)
     {
       // Every failure path, including the rethrows above, is logged once here before leaving.
-      MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => Request Failed => {ex?.GetType()?.Name}: {ex?.Message} {ex?.InnerException?.Message} {ex?.StackTrace}");
+      MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => Request Failed => {ex?.GetType()?.Name}: {ex?.Message} {ex?.InnerException?.Message} {ex?.StackTrace}", Common.Types.ELogLevel.Error);
       throw;
     }
     finally
     {
-      MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => Finish => {typeof(T)}");
+      MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => Finish => {typeof(T)}", Common.Types.ELogLevel.Info);
     }
   }
 
@@ -265,12 +265,12 @@ public class ApiService : IApiService
       // Accessible only when the call is OK and returns content.
       var apiAccessible = result?.IsOK == true && result?.Content != null;
 
-      MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => CheckApiAccess => Result => {apiAccessible}");
+      MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => CheckApiAccess => Result => {apiAccessible}", Common.Types.ELogLevel.Info);
       return apiAccessible;
     }
     catch (System.Exception ex)
     {
-      MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => CheckApiAccess => Throw Exception => {ex?.GetType()?.Name}: {ex?.Message} {ex?.InnerException?.Message} {ex?.StackTrace}");
+      MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => CheckApiAccess => Throw Exception => {ex?.GetType()?.Name}: {ex?.Message} {ex?.InnerException?.Message} {ex?.StackTrace}", Common.Types.ELogLevel.Error);
     }
 
     return false;

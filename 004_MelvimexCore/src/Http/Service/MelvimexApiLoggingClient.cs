@@ -33,20 +33,20 @@ namespace Melvimex.Core.Http.Service
       }
 
       // Any level not matched below, such as None, is sent as INFORMATION.
-      ELogLevel logLevel = ELogLevel.INFORMATION;
+      ELogLevel logLevel = ELogLevel.INFO;
       switch (loggingEvent.LogLevel)
       {
         case LogLevel.Error:
           logLevel = ELogLevel.ERROR;
           break;
         case LogLevel.Critical:
-          logLevel = ELogLevel.CRITICAL;
+          logLevel = ELogLevel.FATAL;
           break;
         case LogLevel.Information:
-          logLevel = ELogLevel.INFORMATION;
+          logLevel = ELogLevel.INFO;
           break;
         case LogLevel.Warning:
-          logLevel = ELogLevel.WARNING;
+          logLevel = ELogLevel.WARN;
           break;
       }
 

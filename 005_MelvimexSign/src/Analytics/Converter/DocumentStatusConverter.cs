@@ -17,11 +17,11 @@ public static class DocumentStatusConverter
     {
         return modelDocumentStatus switch
         {
-            EDocumentStatus.Draft => DocumentContext.EDocumentStatus.Draft,
-            EDocumentStatus.ReadyForSigners => DocumentContext.EDocumentStatus.ReadyForSigners,
-            EDocumentStatus.ReadyForCopyReceivers => DocumentContext.EDocumentStatus.ReadyForCopyReceivers,
-            EDocumentStatus.SigningCompleted => DocumentContext.EDocumentStatus.SigningCompleted,
-            EDocumentStatus.Canceled => DocumentContext.EDocumentStatus.Canceled,
+            EDocumentStatus.Draft => DocumentContext.EDocumentStatus.DRAFT,
+            EDocumentStatus.Prepared => DocumentContext.EDocumentStatus.PREPARED,
+            EDocumentStatus.Signing => DocumentContext.EDocumentStatus.SIGNING,
+            EDocumentStatus.Failed => DocumentContext.EDocumentStatus.FAILED,
+            EDocumentStatus.Sealed => DocumentContext.EDocumentStatus.SEALED,
             _ => null
         };
     }

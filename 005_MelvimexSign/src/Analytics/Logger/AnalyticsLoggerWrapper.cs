@@ -64,49 +64,49 @@ public class AnalyticsLoggerWrapper : IAnalyticsLoggerWrapper
     public void LogDocumentAdded(Document.Model.Document document, IEnumerable<Document.Model.Document> documents,
         IAccount account)
     {
-        LogDocumentUpdated(document, documents, account, DocumentUpdated.EAction.Added);
+        LogDocumentUpdated(document, documents, account, DocumentUpdated.EAction.ADDED);
     }
 
     /// <inheritdoc/>
     public void LogDocumentRemoved(Document.Model.Document document, IEnumerable<Document.Model.Document> documents,
         IAccount account)
     {
-        LogDocumentUpdated(document, documents, account, DocumentUpdated.EAction.Removed);
+        LogDocumentUpdated(document, documents, account, DocumentUpdated.EAction.REMOVED);
     }
 
     /// <inheritdoc/>
     public void LogDocumentSigningDeclined(Document.Model.Document document, IEnumerable<Document.Model.Document> documents,
         IAccount account)
     {
-        LogDocumentUpdated(document, documents, account, DocumentUpdated.EAction.SigningDeclined);
+        LogDocumentUpdated(document, documents, account, DocumentUpdated.EAction.DECLINED);
     }
     
     /// <inheritdoc/>
     public void LogDocumentSigned(Document.Model.Document document, IEnumerable<Document.Model.Document> documents,
         IAccount account)
     {
-        LogDocumentUpdated(document, documents, account, DocumentUpdated.EAction.Signed);
+        LogDocumentUpdated(document, documents, account, DocumentUpdated.EAction.SIGNED);
     }
 
     /// <inheritdoc/>
     public void LogDocumentDownloadedOriginal(DocumentViewModel document, IEnumerable<DocumentViewModel> documents,
         IAccount account)
     {
-        LogDocumentDownloaded(document, documents, account, DocumentDownloaded.EDocumentType.Original);
+        LogDocumentDownloaded(document, documents, account, DocumentDownloaded.EDocumentType.ORIGINAL);
     }
 
     /// <inheritdoc/>
     public void LogDocumentDownloadedSigned(DocumentViewModel document, IEnumerable<DocumentViewModel> documents,
         IAccount account)
     {
-        LogDocumentDownloaded(document, documents, account, DocumentDownloaded.EDocumentType.Signed);
+        LogDocumentDownloaded(document, documents, account, DocumentDownloaded.EDocumentType.SIGNED);
     }
 
     /// <inheritdoc/>
     public void LogDocumentDownloadedAudit(DocumentViewModel document, IEnumerable<DocumentViewModel> documents,
         IAccount account)
     {
-        LogDocumentDownloaded(document, documents, account, DocumentDownloaded.EDocumentType.Audit);
+        LogDocumentDownloaded(document, documents, account, DocumentDownloaded.EDocumentType.AUDIT);
     }
 
     /// <inheritdoc/>
@@ -118,7 +118,7 @@ public class AnalyticsLoggerWrapper : IAnalyticsLoggerWrapper
         if (recipients is null && oldRecipients is null)
         {
             string errorMessage = "Could not create a RecipientsUpdated tracking event";
-            _logger.LogMessage($"{errorMessage}");
+            _logger.LogMessage($"{errorMessage}", Common.Types.ELogLevel.Error);
             return;
         }
 
@@ -127,7 +127,7 @@ public class AnalyticsLoggerWrapper : IAnalyticsLoggerWrapper
         foreach (var recipient in recipients.Where(r =>
                      !oldRecipients.Select(x => x.Email).Contains(r.GetContact()?.EmailAddress?.Canonical)))
         {
-            LogRecipientUpdated(oldRecipients, documents, recipient.GetContact()?.EmailAddress?.Canonical, null, RecipientUpdated.EUpdateType.Added, account);
+            LogRecipientUpdated(oldRecipients, documents, recipient.GetContact()?.EmailAddress?.Canonical, null, RecipientUpdated.EUpdateType.ADDED, account);
         }
 
         // Old recipients missing from the new list are reported as removed, except the current
@@ -135,7 +135,7 @@ public class AnalyticsLoggerWrapper : IAnalyticsLoggerWrapper
         foreach (var recipient in oldRecipients.Where(r =>
                      !recipients.Select(x => x.GetContact()?.EmailAddress?.Canonical).Contains(r.Email) && !r.IsCurrentUser))
         {
-            LogRecipientUpdated(oldRecipients, documents, recipient.Email, null, RecipientUpdated.EUpdateType.Removed, account);
+            LogRecipientUpdated(oldRecipients, documents, recipient.Email, null, RecipientUpdated.EUpdateType.REMOVED, account);
         }
     }
 
@@ -148,7 +148,7 @@ public class AnalyticsLoggerWrapper : IAnalyticsLoggerWrapper
         if (preEventData is null)
         {
             string errorMessage = $"Could not create a {nameof(DocumentUpdated)} tracking event for document with uuid {updatedDocument?.Uuid} for the user with account id {account?.AccountId}";
-            _logger.LogMessage($"{errorMessage}");
+            _logger.LogMessage($"{errorMessage}", Common.Types.ELogLevel.Error);
             return;
         }
 
@@ -177,7 +177,7 @@ public class AnalyticsLoggerWrapper : IAnalyticsLoggerWrapper
         if (preEventData is null)
         {
             string errorMessage = $"Could not create a {nameof(RecipientUpdated)} tracking event for recipient with email {recipientEmail}";
-            _logger.LogMessage($"{errorMessage}");
+            _logger.LogMessage($"{errorMessage}", Common.Types.ELogLevel.Error);
             return;
         }
 
@@ -206,7 +206,7 @@ public class AnalyticsLoggerWrapper : IAnalyticsLoggerWrapper
         if (preEventData is null)
         {
             string errorMessage = $"Could not create a RecipientRoleUpdated tracking event for recipient with email {recipient.Email}";
-            _logger.LogMessage($"{errorMessage}");
+            _logger.LogMessage($"{errorMessage}", Common.Types.ELogLevel.Error);
             return;
         }
 
@@ -230,7 +230,7 @@ public class AnalyticsLoggerWrapper : IAnalyticsLoggerWrapper
         {
             string errorMessage = $"Could not create a {nameof(DocumentDownloaded)} " +
                                   $"tracking event for document with uuid {downloadedDocument?.Document.Uuid}";
-            _logger.LogMessage($"{errorMessage}");
+            _logger.LogMessage($"{errorMessage}", Common.Types.ELogLevel.Error);
             return;
         }
 

@@ -69,7 +69,7 @@ namespace Melvimex.Sign.Message.Processor
                             // document as it stands after the latest change.
                             msg.Body = doc.DocumentNode.OuterHtml;
 
-                            Common.MelvimexCore.Get<Common.Interfaces.ILogger>().LogMessage($"Removed fallback 'data-melvimex-sign-integration' html block in incoming message {msg.Id} for conversation {conversation.ConversationId}");
+                            Common.MelvimexCore.Get<Common.Interfaces.ILogger>().LogMessage($"Removed fallback 'data-melvimex-sign-integration' html block in incoming message {msg.Id} for conversation {conversation.ConversationId}", Common.Types.ELogLevel.Info);
                         });
                 }
             }

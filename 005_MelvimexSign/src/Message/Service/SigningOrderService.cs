@@ -39,7 +39,7 @@ namespace Melvimex.Sign.Message.Service
                     EmailAddress = rec.Email,
                     Role = rec.Type == RecipientType.Signer
                         ? EDocumentRecipientRole.Signer
-                        : EDocumentRecipientRole.Viewer
+                        : EDocumentRecipientRole.Reviewer
                 }).ToList() : null
             });
 

@@ -66,7 +66,7 @@ namespace Melvimex.Sign.Presentation.Controller
                 case "sessionRequested":
                     // The null-conditional guards only the account; a non-null account with a null
                     // EmailAddress would still throw.
-                    _logger.LogMessage("Prepare dialog session requested for " + _account?.EmailAddress.Canonical);
+                    _logger.LogMessage("Prepare dialog session requested for " + _account?.EmailAddress.Canonical, Common.Types.ELogLevel.Info);
                     // Not awaited, so posting the session data runs on its own after this handler
                     // returns.
                     ProvideSessionData(dialog);
@@ -113,7 +113,7 @@ namespace Melvimex.Sign.Presentation.Controller
                 dialog.PostMessage(messageToPost);
             }));
 
-            _logger.LogMessage($"Provided session data in scope of prepare dialog session");
+            _logger.LogMessage($"Provided session data in scope of prepare dialog session", Common.Types.ELogLevel.Info);
         }
         
         /// <summary>

@@ -86,7 +86,7 @@ namespace Melvimex.Sign.Presentation.Controller
                 case "sessionRequested":
                     // Unlike the other members here, this dereferences _message and its account
                     // without null checks, so a null message throws inside the handler.
-                    _logger.LogMessage("Sign dialog session requested for " + _message.Account.EmailAddress.Canonical);
+                    _logger.LogMessage("Sign dialog session requested for " + _message.Account.EmailAddress.Canonical, Common.Types.ELogLevel.Info);
                     // Not awaited: token retrieval and posting continue after the handler returns.
                     ProvideSessionData(dialog);
                     break;
@@ -143,7 +143,7 @@ namespace Melvimex.Sign.Presentation.Controller
                 dialog.PostMessage(messageToPost);
             }));
 
-            _logger.LogMessage($"Provided session data in scope of sign dialog session");
+            _logger.LogMessage($"Provided session data in scope of sign dialog session", Common.Types.ELogLevel.Info);
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace Melvimex.Sign.Presentation.Controller
                 case "sessionRequested":
                     // A null account gives an empty address in the log, but a null EmailAddress on
                     // a real account would throw.
-                    _logger.LogMessage("Sign dialog session requested for " + _account?.EmailAddress.Canonical);
+                    _logger.LogMessage("Sign dialog session requested for " + _account?.EmailAddress.Canonical, Common.Types.ELogLevel.Info);
                     // Not awaited; the post back happens after this handler has returned.
                     ProvideSessionData(dialog);
                     break;
@@ -82,7 +82,7 @@ namespace Melvimex.Sign.Presentation.Controller
                 dialog.PostMessage(messageToPost);
             }));
 
-            _logger.LogMessage($"Provided session data in scope of overview dialog session");
+            _logger.LogMessage($"Provided session data in scope of overview dialog session", Common.Types.ELogLevel.Info);
         }
 
         /// <summary>

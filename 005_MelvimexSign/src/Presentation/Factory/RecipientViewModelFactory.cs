@@ -29,12 +29,12 @@ namespace Melvimex.Sign.Presentation.Factory
             RecipientViewModel recipientViewModel3 = recipientViewModel1;
             // Only To recipients become signers. CC, BCC and every other type become reviewers.
             recipientViewModel3.Type = newRecipient.RecipientType != Melvimex.Recipients.RecipientType.To
-          ? (newRecipient.RecipientType != Melvimex.Recipients.RecipientType.BlindCarbonCopy && newRecipient.RecipientType != Melvimex.Recipients.RecipientType.CarbonCopy ? ViewModel.RecipientType.Reviewer : ViewModel.RecipientType.Reviewer)
+          ? (newRecipient.RecipientType != Melvimex.Recipients.RecipientType.BCC && newRecipient.RecipientType != Melvimex.Recipients.RecipientType.CC ? ViewModel.RecipientType.Reviewer : ViewModel.RecipientType.Reviewer)
           : ViewModel.RecipientType.Signer;
             // The new recipient is ordered after the highest existing signing order.
             recipientViewModel1.SigningOrder = this.CalculateSigningOrder(recipients != null ? recipients.ToList<RecipientViewModel>() : (List<RecipientViewModel>)null);
             // Only CC recipients lose CanSign, so BCC reviewers can still sign.
-            recipientViewModel1.CanSign = newRecipient.RecipientType != Melvimex.Recipients.RecipientType.CarbonCopy;
+            recipientViewModel1.CanSign = newRecipient.RecipientType != Melvimex.Recipients.RecipientType.CC;
             recipientViewModel1.IsCurrentUser = false;
             return recipientViewModel1;
         }
@@ -90,7 +90,7 @@ namespace Melvimex.Sign.Presentation.Factory
                     case EDocumentRecipientSigningStatus.Signed:
                         recipientViewModel4.SigningStatus = RecipientSigningStatus.Signed;
                         break;
-                    case EDocumentRecipientSigningStatus.SignsNext:
+                    case EDocumentRecipientSigningStatus.SignesNext:
                         recipientViewModel4.SigningStatus = RecipientSigningStatus.SignesNext;
                         break;
                     case EDocumentRecipientSigningStatus.CannotSign:

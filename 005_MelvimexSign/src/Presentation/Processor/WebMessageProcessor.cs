@@ -32,7 +32,7 @@ public class WebMessageProcessor : IWebMessageProcessor
         catch (JsonException exception)
         {
             // Parse failures are logged only at trace level.
-            _logger.LogException(exception, ELogLevel.Trace);
+            _logger.LogException(exception, ELogLevel.Verbose);
         }
 
         return webMessage;

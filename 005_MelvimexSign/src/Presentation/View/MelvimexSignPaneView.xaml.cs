@@ -150,7 +150,7 @@ public partial class MelvimexSignPaneView : ContainerAwareControl
         // through HasUploadFailed and not by throwing.
         if (!document.File.HasUploadFailed)
         {
-            _logger.LogMessage($"Succesful document upload for account {Account?.EmailAddress.Canonical}");
+            _logger.LogMessage($"Succesful document upload for account {Account?.EmailAddress.Canonical}", Common.Types.ELogLevel.Info);
 
             OnSuccesfulDocumentUpload(document);
         }
@@ -166,7 +166,7 @@ public partial class MelvimexSignPaneView : ContainerAwareControl
         {
             if (_currentMessageManager.Get() is IMelvimexBase melvimexMessage)
             {
-                melvimexMessage.OnPropertyChanged(EPropertyChanged.MelvimexSigningSession);
+                melvimexMessage.OnPropertyChanged(EPropertyChanged.HasSignDocuments);
             }
         }
 
@@ -185,7 +185,7 @@ public partial class MelvimexSignPaneView : ContainerAwareControl
         {
             if (_currentMessageManager.Get() is IMelvimexBase melvimexMessage)
             {
-                melvimexMessage.OnPropertyChanged(EPropertyChanged.MelvimexSigningSession);
+                melvimexMessage.OnPropertyChanged(EPropertyChanged.HasSignDocuments);
             }
 
             AddDefaultDocument();
@@ -226,11 +226,11 @@ public partial class MelvimexSignPaneView : ContainerAwareControl
         // Only changes to Signer or Reviewer are logged; other types fall through silently.
         switch (e.Recipient.Type)
         {
-            case RecipientType.Signer:
-                _analyticsLoggerWrapper.LogRecipientRoleUpdated(e.Recipient, copy, ViewModel.Documents.Select(doc => doc.Document), e.Recipient.Email, null, EUpdatedRole.Signer, Account);
+            case Melvimex.Sign.Presentation.ViewModel.RecipientType.Signer:
+                _analyticsLoggerWrapper.LogRecipientRoleUpdated(e.Recipient, copy, ViewModel.Documents.Select(doc => doc.Document), e.Recipient.Email, null, EUpdatedRole.SIGNER, Account);
                 break;
-            case RecipientType.Reviewer:
-                _analyticsLoggerWrapper.LogRecipientRoleUpdated(e.Recipient, copy, ViewModel.Documents.Select(doc => doc.Document), e.Recipient.Email, null, EUpdatedRole.Reviewer, Account);
+            case Melvimex.Sign.Presentation.ViewModel.RecipientType.Reviewer:
+                _analyticsLoggerWrapper.LogRecipientRoleUpdated(e.Recipient, copy, ViewModel.Documents.Select(doc => doc.Document), e.Recipient.Email, null, EUpdatedRole.VIEWER, Account);
                 break;
         }
     }

@@ -131,7 +131,7 @@ namespace Melvimex.Sign.Session.Subscriber
 
         }
 
-        private async Task HandleRecipientsRemoval(IMailItem mailItem, IEnumerable<RecipientViewModel> recipientsToRemove, IEnumerable<DocumentViewModel> documents, IAccount account)
+        private async Task HandleRecipientsRemoval(IMailItem mailItem, IEnumerable<RecipientViewModel> recipientsToRemove, IEnumerable<DocumentViewModel> documents, Melvimex.Accounts.IAccount account)
         {
             // Modal and blocking: documents stay unchanged until the user answers.
             var result = MessageBox.Show(Localization.Properties.Resources.melvimexSign_PlaceholderRemovalNotificationCaption,
