@@ -1,7 +1,9 @@
 using System;
 using System.Net;
 using System.Threading.Tasks;
+using Melvimex.Communication.Api.Models;
 using Melvimex.Core.Authentication.Exception;
+using Melvimex.Core.Authentication.Model;
 using Melvimex.Core.Authentication.Service;
 using Melvimex.Core.Time.Service.Contracts;
 using Melvimex.Http;
@@ -61,6 +63,41 @@ namespace Melvimex.Tests.Core
             await answered;
 
             Assert.Contains("new password 1", backend.Body);
+        }
+
+        private static readonly MFAOption EmailFactor = new MFAOption("f-1", "E-mail", "Code", "123456", null, EFactorType.Email);
+
+        [Fact]
+        public async Task Code_send_that_is_only_queued_is_reported_with_reason_queued()
+        {
+            using var backend = new TestBackend();
+            var answered = backend.Answer(HttpStatusCode.Accepted, "{}");
+
+            var exception = await Assert.ThrowsAsync<MFACodeSendException>(() => new MFAService(backend).SendCode(EmailFactor, AccessToken));
+            await answered;
+
+            Assert.Equal(MFACodeSendReason.Queued, exception.Reason);
+            Assert.Equal("POST", backend.Method);
+            Assert.EndsWith("/f-1", backend.Path.TrimEnd('/'));
+        }
+
+        [Fact]
+        public async Task Code_verification_passes_only_when_no_further_factor_is_required()
+        {
+            using (var backend = new TestBackend())
+            {
+                var answered = backend.Answer(HttpStatusCode.OK, "{\"mfa_required\":false}");
+                await new MFAService(backend).VerifyCode(EmailFactor, "424242", AccessToken);
+                await answered;
+                Assert.Contains("424242", backend.Body);
+            }
+
+            using (var backend = new TestBackend())
+            {
+                var answered = backend.Answer(HttpStatusCode.OK, "{\"mfa_required\":true}");
+                await Assert.ThrowsAsync<MFACodeVerificationException>(() => new MFAService(backend).VerifyCode(EmailFactor, "000000", AccessToken));
+                await answered;
+            }
         }
     }
 }

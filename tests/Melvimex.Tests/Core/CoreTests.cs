@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Diagnostics.Metrics;
 using System;
 using Melvimex.Core.Metrics;
+using Melvimex.Core.Security.Exception;
+using Melvimex.Core.Security.Service;
 using Melvimex.Core.Time.Model;
 using OpenTelemetry;
 using OpenTelemetry.Metrics;
@@ -58,6 +60,19 @@ namespace Melvimex.Tests.Core
 
             var expiry = ETimeConstructHelper.ToDateOffset(2, TimeConstructType.Week).Value;
             Assert.InRange((expiry - DateTimeOffset.Now).TotalDays, 13.9, 14.1);
+        }
+
+        [Fact]
+        public void Secure_data_decrypts_to_what_was_encrypted_and_refuses_altered_data()
+        {
+            var key = SecureDataEncryptor.GetKey("tests-" + Guid.NewGuid().ToString("N"), "token");
+
+            var encrypted = SecureDataEncryptor.Encrypt(key, "refresh token 1");
+            Assert.Equal("refresh token 1", SecureDataEncryptor.Decrypt(key, encrypted));
+
+            var bytes = Convert.FromBase64String(encrypted);
+            bytes[bytes.Length / 2] ^= 0x5A;
+            Assert.Throws<SecureDataDecryptionException>(() => SecureDataEncryptor.Decrypt(key, Convert.ToBase64String(bytes)));
         }
     }
 }
