@@ -6,6 +6,7 @@ using System.Windows;
 using Melvimex.Accounts;
 using Melvimex.Interop.Model.Contracts;
 using Melvimex.Interop.Publisher;
+using Melvimex.Sign.Analytics.Converter;
 using Melvimex.Sign.Analytics.Logger.Contracts;
 using Melvimex.Sign.Document.Controller.Contracts;
 using Melvimex.Sign.Presentation.Factory.Contracts;
@@ -77,7 +78,7 @@ namespace Melvimex.Sign.Session.Subscriber
 
             if (documentRecipients != null)
             {
-                _analyticsLoggerWrapper.LogRecipientsChanged(e.MailItem?.Recipients, documentRecipients, signSession.ViewModel.UploadedDocuments, account);
+                _analyticsLoggerWrapper.LogRecipientsChanged(e.MailItem?.Recipients?.Select(r => new MailItemRecipient(r)), documentRecipients, signSession.ViewModel.UploadedDocuments, account);
             }
 
             // With no documents there is nothing to keep in step, so the handler stops after the
@@ -170,7 +171,7 @@ namespace Melvimex.Sign.Session.Subscriber
                 // comparison, so an address that differs only in case is added again.
                 if (!string.IsNullOrEmpty(mailItemRecipient.Email) && !document.Recipients.Any(rec => rec.Email == mailItemRecipient.Email))
                 {
-                    var recipient = _recipientViewModelFactory.CreateFromRecipient(mailItemRecipient, document.Recipients);
+                    var recipient = _recipientViewModelFactory.CreateFromRecipient(new MailItemRecipient(mailItemRecipient), document.Recipients);
                     document.Recipients.Add(recipient);
                 }
             }
