@@ -23,9 +23,7 @@ using Melvimex.Internal.Utils;
 using Melvimex.Internal.WPF.Dialogs;
 using Melvimex.Internal.WPF.Wrappers;
 using Melvimex.Localization.Provider;
-using Melvimex.Presentation.Dialog;
 using Melvimex.Rules.RuleActions.Actions;
-using Settings = Melvimex.Configuration.Settings;
 
 namespace Melvimex.Internal
 {
@@ -40,7 +38,7 @@ namespace Melvimex.Internal
         public event EventHandler<ToggleEventArgs> MelvimexSignPaneToggle;
         public event EventHandler<EventArgs> ShowReadingPaneButtonClicked;
 
-        public Position CurrentWindowCenter { get; set; }
+        public GeneralUtils.WindowPosition CurrentWindowCenter { get; set; }
 
         public bool CanToggleSignPane { get; set; }
 

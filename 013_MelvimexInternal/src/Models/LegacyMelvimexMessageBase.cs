@@ -1,7 +1,5 @@
 using System;
-using Melvimex.Common.Commands;
 using Melvimex.Common.Interfaces;
-using Melvimex.Common.Properties;
 using Melvimex.Core.Message.Model;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Messages;

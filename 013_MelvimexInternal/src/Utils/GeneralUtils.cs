@@ -1,5 +1,7 @@
 using System;
+using System.ComponentModel;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using Melvimex.Mail;
@@ -91,6 +93,42 @@ namespace Melvimex.Internal.Utils
             }
 
             return previous[b.Length];
+        }
+
+        /// <summary>
+        /// Screen edges of a window, in pixels.
+        /// </summary>
+        public class WindowPosition
+        {
+            public int Left { get; set; }
+            public int Top { get; set; }
+            public int Right { get; set; }
+            public int Bottom { get; set; }
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct RECT
+        {
+            public int Left;
+            public int Top;
+            public int Right;
+            public int Bottom;
+        }
+
+        [DllImport("user32.dll", SetLastError = true)]
+        private static extern bool GetWindowRect(IntPtr hWnd, out RECT lpRect);
+
+        /// <summary>
+        /// Where the window of the handle stands on screen; a failing call throws with the system's error.
+        /// </summary>
+        public static WindowPosition GetLocationOfWindow(IntPtr handle)
+        {
+            if (!GetWindowRect(handle, out var rect))
+            {
+                throw new Win32Exception(Marshal.GetLastWin32Error());
+            }
+
+            return new WindowPosition { Left = rect.Left, Top = rect.Top, Right = rect.Right, Bottom = rect.Bottom };
         }
     }
 }

@@ -39,15 +39,7 @@ using Melvimex.Interop;
 using Melvimex.Localization;
 using Melvimex.Localization.Resources;
 using Melvimex.Mail;
-using Melvimex.Presentation.Metro;
-using Melvimex.Presentation.Metro.Controls.Dialog;
-using Melvimex.Presentation.Metro.Controls.Dialog.Contents;
 using Melvimex.Security;
-using Melvimex.UI.Contracts;
-using Melvimex.UI.Controls.Dialog;
-using Melvimex.UI.Controls.Dialog.Contents;
-using Melvimex.UI.Dialog;
-using Melvimex.UI.WindowManagement.Contracts;
 
 
 

@@ -1,8 +1,8 @@
-using Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationChanged;
-using Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationContext;
-using Melvimex.Analytics.Models.Com.Melvimex.Client.RecipientContext;
-using Melvimex.Analytics.Models.Com.Melvimex.Client.ZofpDraftContext;
-using Melvimex.Analytics.Models.Com.Melvimex.MelvimexMessageSent;
+using static Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationChanged;
+using static Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationContext;
+using static Melvimex.Analytics.Models.Com.Melvimex.Client.RecipientContext;
+using static Melvimex.Analytics.Models.Com.Melvimex.Client.ZofpDraftContext;
+using static Melvimex.Analytics.Models.Com.Melvimex.MelvimexMessageSent;
 using Melvimex.Messages;
 using ClientViolationLevel = Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationContext.EViolationLevel;
 using ZofpViolationLevel = Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationChanged.EViolationLevel;
