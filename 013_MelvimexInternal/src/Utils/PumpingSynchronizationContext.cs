@@ -67,6 +67,38 @@ namespace Melvimex.Common.Utils
             }
         }
 
+        /// <summary>
+        /// Posts the work to run later on the host's context (the old one when a pumping context is
+        /// current), each run under its own new pumping context as a host call is; with no context it
+        /// runs on the thread pool. An exception of the work is logged.
+        /// </summary>
+        public static void PostOnUniqueContext(Action work, ILogger logger)
+        {
+            var target = Current is PumpingSynchronizationContext pumping ? pumping.Old : Current;
+            SendOrPostCallback run = _ =>
+            {
+                using (Create(logger))
+                {
+                    try
+                    {
+                        work();
+                    }
+                    catch (Exception ex)
+                    {
+                        logger?.LogError(ex, "Work posted on a unique context failed");
+                    }
+                }
+            };
+            if (target != null)
+            {
+                target.Post(run, null);
+            }
+            else
+            {
+                ThreadPool.QueueUserWorkItem(_ => run(null));
+            }
+        }
+
         public override void Post(SendOrPostCallback d, object state)
         {
             if (Old != null)
