@@ -15,8 +15,6 @@ using static Melvimex.Common.Model.EPropertyChanged;
 using static Melvimex.Common.Resources;
 using static Melvimex.Common.Types.ELogLevel;
 using static Melvimex.Core.Http.Service.Http.ServerApi;
-using static Melvimex.Internal.Localization.Resources;
-using static Melvimex.Internal.Localization.Resources.GeneralKeys;
 using static Melvimex.Rules.RulesEnums;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

@@ -37,7 +37,6 @@ using Melvimex.Internal.Models;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Interop;
 using Melvimex.Localization;
-using Melvimex.Localization.Resources;
 using Melvimex.Mail;
 using Melvimex.Security;
 

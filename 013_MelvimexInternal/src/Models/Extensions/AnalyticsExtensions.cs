@@ -7,6 +7,7 @@ using Melvimex.Messages;
 using ClientViolationLevel = Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationContext.EViolationLevel;
 using ZofpViolationLevel = Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationChanged.EViolationLevel;
 using ClientViolationType = Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationContext.EViolationType;
+using BusinessRuleViolationContext = Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationContext;
 using ZofpViolationType = Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationChanged.EViolationType;
 using RecipientType = Melvimex.Recipients.RecipientType;
 using ClientRecipientType = Melvimex.Analytics.Models.Com.Melvimex.Client.RecipientContext.ERecipientType;
@@ -152,28 +153,28 @@ namespace Melvimex.Internal.Models.Extensions
             };
         }
 
-        public static EBusinessRuleType TransformBusinessRuleType(this bool isServerSideBusinessRule)
+        public static BusinessRuleViolationContext.EBusinessRuleType TransformBusinessRuleType(this bool isServerSideBusinessRule)
         {
             // Client side business rule check
             if (!isServerSideBusinessRule)
             {
-                return EBusinessRuleType.Client;
+                return BusinessRuleViolationContext.EBusinessRuleType.CLIENT;
             }
 
             // Server side business rule check
-            return EBusinessRuleType.Server;
+            return BusinessRuleViolationContext.EBusinessRuleType.SERVER;
         }
         
-        public static EViolationStatus TransformHandledStatus(this bool isHandled)
+        public static BusinessRuleViolationContext.EViolationStatus TransformHandledStatus(this bool isHandled)
         {
             // User did not handle violation
             if (!isHandled)
             {
-                return EViolationStatus.Unhandled;
+                return BusinessRuleViolationContext.EViolationStatus.OPEN;
             }
 
             // User handled violation (fix or sent anyway)
-            return EViolationStatus.Handled;
+            return BusinessRuleViolationContext.EViolationStatus.HANDLED;
         }
     }
 }

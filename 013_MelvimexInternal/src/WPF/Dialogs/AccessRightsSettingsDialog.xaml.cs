@@ -187,7 +187,7 @@ namespace Melvimex.Internal.WPF.Dialogs
 			return true;
 		}
 
-		private void SetRecipients(IEnumerable<IMelvimexRecipient> recipients)
+		private void SetRecipients(IEnumerable<Models.Interfaces.IMelvimexRecipient> recipients)
 		{
 			// Old wrappers are disposed before the lists are rebuilt from the new recipients.
 			_recipients.Map(r => r.Dispose());

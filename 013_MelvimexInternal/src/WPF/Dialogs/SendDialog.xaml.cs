@@ -27,7 +27,7 @@ namespace Melvimex.Internal.WPF.Dialogs
         public NotifyWrapper<bool> WithMelvimex { get; }
         public NotifyWrapper<bool> ChangedDuringSend { get; }
         
-        private readonly Timer _timer;
+        private readonly System.Windows.Forms.Timer _timer;
         private bool _autoSkipCountdown;
         private bool _canceled;
         private Action _onClose;
@@ -38,7 +38,7 @@ namespace Melvimex.Internal.WPF.Dialogs
         public SendDialog(bool withMelvimexMode = true)
         {
             _canceled = false;
-            _timer = new Timer();
+            _timer = new System.Windows.Forms.Timer();
             _autoSkipCountdown = false;
 
             try
