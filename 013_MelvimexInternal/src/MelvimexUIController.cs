@@ -23,7 +23,6 @@ using Melvimex.Internal.Utils;
 using Melvimex.Internal.WPF.Dialogs;
 using Melvimex.Internal.WPF.Wrappers;
 using Melvimex.Localization.Provider;
-using Melvimex.Rules.RuleActions.Actions;
 
 namespace Melvimex.Internal
 {

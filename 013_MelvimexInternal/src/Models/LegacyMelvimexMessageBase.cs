@@ -3,9 +3,6 @@ using Melvimex.Common.Interfaces;
 using Melvimex.Core.Message.Model;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Messages;
-using Melvimex.Rules;
-using Melvimex.Rules.Model.Results;
-using Melvimex.Rules.Service.Contracts;
 
 namespace Melvimex.Internal.Models
 {

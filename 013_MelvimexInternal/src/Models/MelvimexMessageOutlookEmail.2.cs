@@ -8,7 +8,6 @@ using Melvimex.Accounts;
 using Melvimex.Analytics.Models.Com.Melvimex.Client;
 using Melvimex.Common;
 using Melvimex.Common.Interfaces;
-using Melvimex.Common.LegacySupport;
 using Melvimex.Common.Model;
 using Melvimex.Common.Model.Contracts;
 using Melvimex.Common.Types;

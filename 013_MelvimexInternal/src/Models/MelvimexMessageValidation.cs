@@ -14,8 +14,6 @@ using Melvimex.OfficePlugin.Legacy;
 using static Melvimex.Common.Model.EPropertyChanged;
 using static Melvimex.Common.Resources;
 using static Melvimex.Common.Types.ELogLevel;
-using static Melvimex.Core.Http.Service.Http.ServerApi;
-using static Melvimex.Rules.RulesEnums;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;

@@ -8,7 +8,6 @@ using Melvimex.Analytics;
 using Melvimex.Analytics.Models.Com.Melvimex.Client;
 using Melvimex.Common;
 using Melvimex.Common.Extensions;
-using Melvimex.Common.Markup;
 using Melvimex.Common.Model;
 using Melvimex.Common.Model.Contracts;
 using Melvimex.Common.Types;
@@ -184,14 +183,14 @@ namespace Melvimex.Internal.Models
       {
         _message.Recipients.Recipients.Where(r => !r.ValidSecurity).Map(r => r.DoNotUseAccessRight());
 
-        LogBackendBusinessRule(violation, BusinessRuleViolationChanged.EViolationChangeType.Ignored);
+        LogBackendBusinessRule(violation, BusinessRuleViolationChanged.EViolationChangeType.DISMISSED);
         _message.Validation.RevalidateEnvelope();
         return false;
       } : (Func<bool>)null, userWithoutGSK ? Provider.ResourceProvider.GetString("melvimexActionButtonMissingSecurityIgnore_Text", true) : null,
       Provider.ResourceProvider.GetString("melvimexActionToolTipMissingSecurityIgnore_Text", true), null, null, delegate
       {
         _melvimexUIController.ShowCompleteSecurityRights(_message);
-        LogBackendBusinessRule(violation, BusinessRuleViolationChanged.EViolationChangeType.Manually);
+        LogBackendBusinessRule(violation, BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
         _message.Validation.RevalidateEnvelope();
         return false;
       }, Provider.ResourceProvider.GetString("melvimexActionButtonMissingSecurity_Text", true),
@@ -272,7 +271,7 @@ namespace Melvimex.Internal.Models
       {
         action = delegate
         {
-          LogBackendBusinessRule(violation, BusinessRuleViolationChanged.EViolationChangeType.Manually);
+          LogBackendBusinessRule(violation, BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
           files.Map(f => _message.MessageFiles.RemoveFiles(f, true));
           return true;
         };
@@ -376,7 +375,7 @@ namespace Melvimex.Internal.Models
           // before they finish.
           _message.Recipients.Recipients.Map(async r => await _message.Recipients.RemoveRecipientAsync(r.Contact.EmailAddress));
 
-          LogPluginBusinessRule(violation.BusinessRuleId, violation.ShowStopper, ActionType.Error, BusinessRuleViolationChanged.EViolationChangeType.Manually);
+          LogPluginBusinessRule(violation.BusinessRuleId, violation.ShowStopper, ActionType.Error, BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
           return true;
         }, header, header2);
       }
@@ -425,7 +424,7 @@ namespace Melvimex.Internal.Models
       {
         _message.MelvimexEnabledAutomatically = _message.Account.Settings.EnableMelvimexOnBusinessRuleTrigger.Value;
         _message.SendWithMelvimex = true;
-        LogBackendBusinessRule(violation, BusinessRuleViolationChanged.EViolationChangeType.Manually);
+        LogBackendBusinessRule(violation, BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
         try
         {
           Task.Run(async () => await UpdateSecureEmailForRecipientsAsync(violation)).GetAwaiter().GetResult();
@@ -456,7 +455,7 @@ namespace Melvimex.Internal.Models
 
     private bool IgnoreAction(Violation violation)
     {
-      LogBackendBusinessRule(violation, BusinessRuleViolationChanged.EViolationChangeType.Ignored);
+      LogBackendBusinessRule(violation, BusinessRuleViolationChanged.EViolationChangeType.DISMISSED);
       return true;
     }
 
@@ -509,7 +508,7 @@ namespace Melvimex.Internal.Models
         {
           _message.Recipients.MoveRecpientsToBCC();
 
-          LogPluginBusinessRule(violation.BusinessRuleId, violation.ShowStopper, ActionType.Error, BusinessRuleViolationChanged.EViolationChangeType.Manually);
+          LogPluginBusinessRule(violation.BusinessRuleId, violation.ShowStopper, ActionType.Error, BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
           _message.Validation.RevalidateEnvelope();
           return true;
         }, header, header2);
@@ -520,7 +519,7 @@ namespace Melvimex.Internal.Models
         {
           _message.Recipients.MoveRecpientsToBCC();
 
-          LogPluginBusinessRule(violation.BusinessRuleId, violation.ShowStopper, ActionType.Error, BusinessRuleViolationChanged.EViolationChangeType.Manually);
+          LogPluginBusinessRule(violation.BusinessRuleId, violation.ShowStopper, ActionType.Error, BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
           _message.Validation.RevalidateEnvelope();
           return true;
         }, header, header2);
@@ -632,7 +631,7 @@ namespace Melvimex.Internal.Models
 
       if (autoFilledRecipients.Count > 0 && _message.SendWithMelvimex)
       {
-        LogPluginBusinessRule("GiveInformationOnAutoFilledRecipients", false, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Triggered);
+        LogPluginBusinessRule("GiveInformationOnAutoFilledRecipients", false, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED);
         foreach (var recipient in autoFilledRecipients)
         {
           var header = Provider.ResourceProvider.GetString("melvimexActionCustomAutoPhoneRecipientResolve_Text", true);
@@ -643,7 +642,7 @@ namespace Melvimex.Internal.Models
             delegate
             {
               // Ignore
-              LogPluginBusinessRule("GiveInformationOnAutoFilledRecipients", false, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Ignored);
+              LogPluginBusinessRule("GiveInformationOnAutoFilledRecipients", false, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.DISMISSED);
               return true;
             },
             null, null,
@@ -651,7 +650,7 @@ namespace Melvimex.Internal.Models
             {
               _melvimexUIController.ShowCompleteSecurityRights(_message);
               recipient.AutoFilledPhone = false;
-              LogPluginBusinessRule("GiveInformationOnAutoFilledRecipients", false, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Manually);
+              LogPluginBusinessRule("GiveInformationOnAutoFilledRecipients", false, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
               return true;
             },
             header, null,
@@ -681,12 +680,12 @@ namespace Melvimex.Internal.Models
 
       if (_message.DeferredDeliveryTimeSet && _message.SendWithMelvimex)
       {
-        LogPluginBusinessRule(businessRuleId, true, ActionType.Blocking, BusinessRuleViolationChanged.EViolationChangeType.Triggered);
+        LogPluginBusinessRule(businessRuleId, true, ActionType.Blocking, BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED);
         AddInternalAction(EInternalActions.DeferredDeliveryTimeSet, ActionType.Blocking, Provider.ResourceProvider.GetString("melvimexDeferredDelivery_Title", true), blocking: true, resolve: delegate
         {
           _message.SendWithMelvimex = false;
 
-          LogPluginBusinessRule(businessRuleId, true, ActionType.Blocking, BusinessRuleViolationChanged.EViolationChangeType.Manually);
+          LogPluginBusinessRule(businessRuleId, true, ActionType.Blocking, BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
           return true;
         }, resolveLabel: Provider.ResourceProvider.GetString("melvimexDeferredDelivery_Resolve", true),
           resolveTooltip: Provider.ResourceProvider.GetString("melvimexDeferredDelivery_ResolveTooltip", true));
@@ -708,7 +707,7 @@ namespace Melvimex.Internal.Models
         if (_message.Conversation.QuotedMessageIds == null ||
             !_message.Conversation.QuotedMessageIds.Any())
         {
-          LogPluginBusinessRule(businessRuleId, true, ActionType.Error, BusinessRuleViolationChanged.EViolationChangeType.Triggered);
+          LogPluginBusinessRule(businessRuleId, true, ActionType.Error, BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED);
           AddInternalAction(EInternalActions.InvalidForwardEmail, ActionType.Error, Provider.ResourceProvider.GetString("melvimexForwardEmailIncorrectly_Text", true), true);
           return;
         }
@@ -728,14 +727,14 @@ namespace Melvimex.Internal.Models
 
       if (_message.SendWithMelvimex && invalidEmailAddresses.Count > 0)
       {
-        LogPluginBusinessRule(businessRuleId, true, ActionType.Blocking, BusinessRuleViolationChanged.EViolationChangeType.Triggered);
+        LogPluginBusinessRule(businessRuleId, true, ActionType.Blocking, BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED);
         AddInternalAction(EInternalActions.InvalidEmailAddress,
           ActionType.Blocking,
           string.Format(Provider.ResourceProvider.GetString("melvimexActionCustomInvalidRecipientsResolveRecipients_Text", true), string.Join(", ", invalidEmailAddresses.Select(e => e.Contact.EmailAddress.Original))),
           blocking: true,
           resolve: delegate
           {
-            LogPluginBusinessRule(businessRuleId, true, ActionType.Blocking, BusinessRuleViolationChanged.EViolationChangeType.Manually);
+            LogPluginBusinessRule(businessRuleId, true, ActionType.Blocking, BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
             invalidEmailAddresses.Map(e => _message.Recipients.RemoveRecipientAsync(e).Wait());
             return true;
           },
@@ -799,14 +798,14 @@ namespace Melvimex.Internal.Models
         return;
       }
 
-      LogPluginBusinessRule(businessRuleId, true, ActionType.Blocking, BusinessRuleViolationChanged.EViolationChangeType.Triggered);
+      LogPluginBusinessRule(businessRuleId, true, ActionType.Blocking, BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED);
       AddInternalAction(EInternalActions.BccinSecureSignMessage,
         ActionType.Error,
         string.Format(Provider.ResourceProvider.GetString("melvimexActionBCCInMelvimexSignMessage_Text", true), string.Join(", ", bccEmailAddresses.Select(e => e.Contact.EmailAddress.Original))),
         blocking: true,
         resolve: delegate
         {
-          LogPluginBusinessRule(businessRuleId, true, ActionType.Blocking, BusinessRuleViolationChanged.EViolationChangeType.Manually);
+          LogPluginBusinessRule(businessRuleId, true, ActionType.Blocking, BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
           bccEmailAddresses.Map(e => _message.Recipients.RemoveRecipientAsync(e).Wait());
           return true;
         },
@@ -840,7 +839,7 @@ namespace Melvimex.Internal.Models
         return;
       }
 
-      LogPluginBusinessRule(businessRuleId, true, ActionType.Blocking, BusinessRuleViolationChanged.EViolationChangeType.Triggered);
+      LogPluginBusinessRule(businessRuleId, true, ActionType.Blocking, BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED);
       AddInternalAction(EInternalActions.SignDocumentsNotPrepared,
         ActionType.Blocking,
         string.Format(Provider.ResourceProvider.GetString("melvimexActionMelvimexSignDocumentsPrepared_Text", true)),
@@ -859,7 +858,7 @@ namespace Melvimex.Internal.Models
       if ((_message.Conversation.IsForwardAll || _message.Conversation.IsForwardSingle || _message.Conversation.IsReply) && _message.SendWithMelvimex && _message.Recipients.Recipients.Any(r => r.RecipientType == RecipientType.Bcc))
       {
         bool isReply = _message.Conversation.IsReply;
-        LogPluginBusinessRule(businessRuleId, blocking, ActionType.Error, BusinessRuleViolationChanged.EViolationChangeType.Triggered);
+        LogPluginBusinessRule(businessRuleId, blocking, ActionType.Error, BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED);
         AddInternalAction(EInternalActions.BCCWhenForwarding,
           ActionType.Error,
           isReply ? Provider.ResourceProvider.GetString("melvimexBCCWhenReplying_Text", true)
@@ -868,7 +867,7 @@ namespace Melvimex.Internal.Models
           resolve: delegate
           {
             _message.Recipients.Recipients.Where(r => r.RecipientType == RecipientType.Bcc).Map(async r => await _message.Recipients.RemoveRecipientAsync(r.Contact.EmailAddress));
-            LogPluginBusinessRule(businessRuleId, blocking, ActionType.Error, BusinessRuleViolationChanged.EViolationChangeType.Manually);
+            LogPluginBusinessRule(businessRuleId, blocking, ActionType.Error, BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
             return true;
           },
           resolveLabel: isReply ? Provider.ResourceProvider.GetString("melvimexActionBCCWhenReplying_Text", true)
@@ -904,7 +903,7 @@ namespace Melvimex.Internal.Models
         var header3 = Provider.ResourceProvider.GetString("melvimexActionCustomReplyRecipientIgnore_Text", true);
         var header4 = Provider.ResourceProvider.GetString("melvimexActionCustomReplyRecipientIgnore_Tooltip", true);
 
-        LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Triggered);
+        LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED);
         AddInternalAction(EInternalActions.RequirededRecipients,
           ActionType.Information,
           Provider.ResourceProvider.GetString("melvimexActionCustomReplyRecipients_Text", true),
@@ -913,7 +912,7 @@ namespace Melvimex.Internal.Models
           delegate
           {
             _message.RebuildIntoQuote(true);
-            LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Ignored);
+            LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.DISMISSED);
             return true;
           },
           header3, header4,
@@ -921,7 +920,7 @@ namespace Melvimex.Internal.Models
           {
             toMany.Map(s => _message.Recipients.RemoveRecipientAsync(new EmailAddress(s)).Forget());
             required.Map(s => _message.Recipients.AddRecipient(new EmailAddress(s), true, false));
-            LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Manually);
+            LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
             return true;
           },
           header, header2,
@@ -949,7 +948,7 @@ namespace Melvimex.Internal.Models
 
       if (_message.SendWithMelvimex && _message.Expiration.ExpirationSet && !_message.Expiration.ExpirationSetCorrectly)
       {
-        LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Triggered);
+        LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED);
         AddInternalAction(EInternalActions.IncompleteScheduledExpiration,
           ActionType.Information,
           Provider.ResourceProvider.GetString("melvimexScheduledExpirationIncorrectly_Text", true),
@@ -957,7 +956,7 @@ namespace Melvimex.Internal.Models
           resolve: delegate
           {
             _message.Expiration.ResetExpiration();
-            LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Manually);
+            LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
             return true;
           },
           resolveLabel: Provider.ResourceProvider.GetString("melvimexActionCustomExpirationResolve_Text", true),
@@ -988,7 +987,7 @@ namespace Melvimex.Internal.Models
         var header3 = Provider.ResourceProvider.GetString("melvimexActionReplySubjectChangeIgnore_Text", true);
         var header4 = Provider.ResourceProvider.GetString("melvimexActionReplySubjectChangeIgnore_Tooltip", true);
 
-        LogPluginBusinessRule(businessRuleId, false, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Triggered);
+        LogPluginBusinessRule(businessRuleId, false, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED);
         AddInternalAction(EInternalActions.ChangedReplySubject,
           ActionType.Information,
           Provider.ResourceProvider.GetString("melvimexActionReplySubjectChange_Text", true),
@@ -996,14 +995,14 @@ namespace Melvimex.Internal.Models
           null, null, null,
           delegate
           {
-            LogPluginBusinessRule(businessRuleId, false, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Ignored);
+            LogPluginBusinessRule(businessRuleId, false, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.DISMISSED);
             return true;
           },
           header3, header4,
           delegate
           {
             _message.RebuildIntoQuote(true);
-            LogPluginBusinessRule(businessRuleId, false, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Manually);
+            LogPluginBusinessRule(businessRuleId, false, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
             return true;
           },
           header, header2);
@@ -1034,7 +1033,7 @@ namespace Melvimex.Internal.Models
               Provider.ResourceProvider.GetString("melvimexActionCustomSuspendedRecipientIgnore_Tooltip", true),
               string.Join(", ", recipients.Select(r => r.Contact.EmailAddress.Original)));
 
-          LogPluginBusinessRule(businessRuleId, false, ActionType.Blocking, BusinessRuleViolationChanged.EViolationChangeType.Triggered);
+          LogPluginBusinessRule(businessRuleId, false, ActionType.Blocking, BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED);
           AddInternalAction(EInternalActions.SuspendedRecipients,
             ActionType.Blocking,
             Provider.ResourceProvider.GetString("melvimexActionCustomSuspendedRecipients_Text", true),
@@ -1042,7 +1041,7 @@ namespace Melvimex.Internal.Models
             null, null, null,
             delegate
             {
-              LogPluginBusinessRule(businessRuleId, false, ActionType.Blocking, BusinessRuleViolationChanged.EViolationChangeType.Ignored);
+              LogPluginBusinessRule(businessRuleId, false, ActionType.Blocking, BusinessRuleViolationChanged.EViolationChangeType.DISMISSED);
               return true;
             },
             null,
@@ -1244,7 +1243,7 @@ namespace Melvimex.Internal.Models
 
       // When a new businessRule gets triggered it should be tracked even if, previously it was already available
       var track = true;
-      if (validationActionAvailable && changeType == BusinessRuleViolationChanged.EViolationChangeType.Triggered)
+      if (validationActionAvailable && changeType == BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED)
       {
         if (!(_message.Validations.ActionList.FirstOrDefault(a => a.Id == businessRuleId)?.ActionShouldBeIgnoredForAnalytics ?? false))
         {
@@ -1423,7 +1422,7 @@ namespace Melvimex.Internal.Models
       }
     }
 
-    private void UntriggerBusinessRuleIfTriggered(string businessRuleId, bool blocking, ActionType actionType, BusinessRuleViolationChanged.EViolationChangeType violationChangeType = BusinessRuleViolationChanged.EViolationChangeType.Automatically)
+    private void UntriggerBusinessRuleIfTriggered(string businessRuleId, bool blocking, ActionType actionType, BusinessRuleViolationChanged.EViolationChangeType violationChangeType = BusinessRuleViolationChanged.EViolationChangeType.AUTORESOLVED)
     {
       if (IdActionCanBeHandled(businessRuleId))
       {
