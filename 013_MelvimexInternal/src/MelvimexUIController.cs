@@ -602,12 +602,12 @@ namespace Melvimex.Internal
 
             return OnUIThread(() =>
             {
-                MelvimexCore.Get<ILogger>().LogMessage("Constructing SAMLDialog");
+                MelvimexCore.Get<ILogger>().LogMessage("Constructing SAMLDialog", ELogLevel.Info);
                 // The redirect URL comes from the account's SSO state and the canonical form of
                 // the address is passed along. Both must be present before this call.
                 var samlDialog = new SAMLDialog(account.SsoState.RedirectUrl, false, account.EmailAddress.Canonical);
                 samlDialog.ShowDialog();
-                MelvimexCore.Get<ILogger>().LogMessage("Finished showing SAMLDialog");
+                MelvimexCore.Get<ILogger>().LogMessage("Finished showing SAMLDialog", ELogLevel.Info);
                 return Task.FromResult(samlDialog.Token);
             });
 
@@ -624,10 +624,10 @@ namespace Melvimex.Internal
 
             return OnUIThread(() =>
             {
-                MelvimexCore.Get<ILogger>().LogMessage("Constructing SAMLPasswordAdoptDialog");
+                MelvimexCore.Get<ILogger>().LogMessage("Constructing SAMLPasswordAdoptDialog", ELogLevel.Info);
                 var adoptPasswordDialog = new SAMLPasswordAdoptDialog();
                 adoptPasswordDialog.ShowDialog();
-                MelvimexCore.Get<ILogger>().LogMessage("Finished showing SAMLPasswordAdoptDialog");
+                MelvimexCore.Get<ILogger>().LogMessage("Finished showing SAMLPasswordAdoptDialog", ELogLevel.Info);
                 return Task.FromResult(adoptPasswordDialog.Password);
             });
         }

@@ -18,6 +18,7 @@ using Melvimex.Core.Http.Service.Contracts;
 using Melvimex.Core.Time.Extensions;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Http;
+using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
 namespace Melvimex.Internal.Models
 {

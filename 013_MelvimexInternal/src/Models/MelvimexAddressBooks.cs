@@ -20,6 +20,7 @@ using Melvimex.Internal.WPF;
 using Melvimex.Localization.Provider;
 using Melvimex.Core.Config;
 using Melvimex.Core.Message.Model;
+using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
 namespace Melvimex.Internal.Models
 {

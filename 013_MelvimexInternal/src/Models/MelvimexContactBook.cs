@@ -16,6 +16,7 @@ using Melvimex.Mail;
 using Melvimex.Common.Types;
 using Melvimex.Communication.Api.Resources.Contacts.EmailByAddress;
 using Melvimex.Http;
+using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
 namespace Melvimex.Internal.Models
 {
@@ -101,7 +102,7 @@ namespace Melvimex.Internal.Models
                     _contacts[contact.EmailAddress] = contact;
                 }
             }
-            MelvimexCore.Get<ILogger>().LogMessage($"Deciding on updating contact '{contact.EmailAddress.ToDebugString()}'. NeedsUpdate: {contact.NeedsUpdate}. forceContactUpdate: {forceContactUpdate}");
+            MelvimexCore.Get<ILogger>().LogMessage($"Deciding on updating contact '{contact.EmailAddress.ToDebugString()}'. NeedsUpdate: {contact.NeedsUpdate}. forceContactUpdate: {forceContactUpdate}", ELogLevel.Info);
 
             if (contact.NeedsUpdate || forceContactUpdate)
             {
@@ -118,7 +119,7 @@ namespace Melvimex.Internal.Models
                 contact.UpdateRequested = true;
                 if (contact.EmailAddress.IsValid)
                 {
-                    MelvimexCore.Get<ILogger>().LogMessage($"UpdateContactDetailsAsync => Account: '{Account?.EmailAddress?.Canonical}'");
+                    MelvimexCore.Get<ILogger>().LogMessage($"UpdateContactDetailsAsync => Account: '{Account?.EmailAddress?.Canonical}'", ELogLevel.Info);
 
                     var response = await MelvimexCore.Get<IApiService>()
                         .Request<GetResponse>(apiClient => apiClient.Contacts.EmailByAddress.Get(contact.EmailAddress.Canonical), Account);

@@ -113,7 +113,7 @@ namespace Melvimex.Internal.Models
             {
                 if (_status != value)
                 {
-                    MelvimexCore.Get<ILogger>().LogMessage($"Changing Status from {_status} to {value} for file with Identifier.Name '{Identifier?.Name}'. Secured is {Secured}. IsUploaded is {IsUploaded}. ");
+                    MelvimexCore.Get<ILogger>().LogMessage($"Changing Status from {_status} to {value} for file with Identifier.Name '{Identifier?.Name}'. Secured is {Secured}. IsUploaded is {IsUploaded}. ", ELogLevel.Info);
                     _status = value;
                     // Every real status change notifies listeners with PreSending.
                     OnPropertyChanged(EPropertyChanged.PreSending);
@@ -237,7 +237,7 @@ namespace Melvimex.Internal.Models
                 }
                 catch
                 {
-                    _melvimexLogReporter.LogMessage($"Could not open file with Identifier.ID '{Identifier?.ID}'");
+                    _melvimexLogReporter.LogMessage($"Could not open file with Identifier.ID '{Identifier?.ID}'", ELogLevel.Info);
                 }
             }
         }
@@ -262,12 +262,12 @@ namespace Melvimex.Internal.Models
             _uploadFileRetryCounter++;
             if (Status == EFileStatus.Uploading)
             {
-                MelvimexCore.Get<ILogger>().LogMessage($"File with Identifier.Name '{Identifier?.Name}' is currently being uploaded. ");
+                MelvimexCore.Get<ILogger>().LogMessage($"File with Identifier.Name '{Identifier?.Name}' is currently being uploaded. ", ELogLevel.Info);
                 return;
             }
             if (_uploadFileRetryCounter > 10)
             {
-                MelvimexCore.Get<ILogger>().LogMessage($"Upload counter for file with Identifier.Name '{Identifier?.Name}' is {_uploadFileRetryCounter}. It has reached the maximum retries of {10} for uploading.");
+                MelvimexCore.Get<ILogger>().LogMessage($"Upload counter for file with Identifier.Name '{Identifier?.Name}' is {_uploadFileRetryCounter}. It has reached the maximum retries of {10} for uploading.", ELogLevel.Info);
                 return;
             }
 
@@ -275,7 +275,7 @@ namespace Melvimex.Internal.Models
             // before 15.
             if (_uploadFileRetryCounter % 5 == 0)
             {
-                _melvimexLogReporter.LogMessage($"Retrying upload for file with Identifier.Name '{Identifier?.Name}' for the {_uploadFileRetryCounter} time");
+                _melvimexLogReporter.LogMessage($"Retrying upload for file with Identifier.Name '{Identifier?.Name}' for the {_uploadFileRetryCounter} time", ELogLevel.Info);
             }
 
             if (filePath != null)
@@ -289,7 +289,7 @@ namespace Melvimex.Internal.Models
         internal static IMelvimexFile CreateFromPreferences(IMelvimexMessageOutlookEmail message,
             MelvimexFilePreferences preferences)
         {
-            MelvimexCore.Get<ILogger>().LogMessage($"Creating file with preferences: {preferences}");
+            MelvimexCore.Get<ILogger>().LogMessage($"Creating file with preferences: {preferences}", ELogLevel.Info);
             var file = new MelvimexFile(message)
             {
                 IsInline = preferences.IsInline,
@@ -365,7 +365,7 @@ namespace Melvimex.Internal.Models
                     {
                         File.Delete(Path);
                     }
-                    MelvimexCore.Get<ILogger>().LogMessage($"File with Identifier.ID '{Identifier?.ID}' was removed");
+                    MelvimexCore.Get<ILogger>().LogMessage($"File with Identifier.ID '{Identifier?.ID}' was removed", ELogLevel.Info);
                 }
                 catch (Exception e)
                 {
@@ -585,7 +585,7 @@ namespace Melvimex.Internal.Models
                                 if (multipartFinish.IsOK || multipartFinish.StatusCode == HttpStatusCode.Accepted)
                                 {
                                     _melvimexLogReporter.LogMessage(
-                                        $"Successful multipart upload for file with Identifier.ID '{Identifier?.ID}' with OnServerID {OnServerID}");
+                                        $"Successful multipart upload for file with Identifier.ID '{Identifier?.ID}' with OnServerID {OnServerID}", ELogLevel.Info);
 
                                     return true;
                                 }
@@ -605,7 +605,7 @@ namespace Melvimex.Internal.Models
                 }
                 else
                 {
-                    _melvimexLogReporter.LogMessage($"StatusCode {multipartInit.StatusCode} returned for file with OnServerID '{OnServerID}'");
+                    _melvimexLogReporter.LogMessage($"StatusCode {multipartInit.StatusCode} returned for file with OnServerID '{OnServerID}'", ELogLevel.Info);
                     return false;
                 }
             }
@@ -712,7 +712,7 @@ namespace Melvimex.Internal.Models
 
             if (Status == EFileStatus.OnServer)
             {
-                MelvimexCore.Get<ILogger>().LogMessage($"File with Identifier.Name '{Identifier?.Name}' is already on the server");
+                MelvimexCore.Get<ILogger>().LogMessage($"File with Identifier.Name '{Identifier?.Name}' is already on the server", ELogLevel.Info);
                 return;
             }
 
@@ -720,7 +720,7 @@ namespace Melvimex.Internal.Models
             // go on.
             if (Message.Account?.IsLoggedIn == false)
             {
-                MelvimexCore.Get<ILogger>().LogMessage($"Account is not connected. Aborting upload of file with Identifier.Name '{Identifier?.Name}'");
+                MelvimexCore.Get<ILogger>().LogMessage($"Account is not connected. Aborting upload of file with Identifier.Name '{Identifier?.Name}'", ELogLevel.Info);
                 return;
             }
 
@@ -728,7 +728,7 @@ namespace Melvimex.Internal.Models
             if (!Secured)
             {
                 Status = EFileStatus.NoFile;
-                MelvimexCore.Get<ILogger>().LogMessage($"File is not secured. Aborting upload of file with Identifier.Name '{Identifier?.Name}'");
+                MelvimexCore.Get<ILogger>().LogMessage($"File is not secured. Aborting upload of file with Identifier.Name '{Identifier?.Name}'", ELogLevel.Info);
                 return;
             }
 
@@ -742,7 +742,7 @@ namespace Melvimex.Internal.Models
                 if (_fileLoader == null)
                 {
                     Status = EFileStatus.NoFile;
-                    MelvimexCore.Get<ILogger>().LogMessage($"File with MelvimexIdentifier.Name '{Identifier?.Name}' has no path and no file loader. FileLoader: '{_fileLoader}'. ");
+                    MelvimexCore.Get<ILogger>().LogMessage($"File with MelvimexIdentifier.Name '{Identifier?.Name}' has no path and no file loader. FileLoader: '{_fileLoader}'. ", ELogLevel.Info);
                     return;
                 }
                 // The loader supplies Path once. It is cleared afterwards, so later starts use
@@ -830,7 +830,7 @@ namespace Melvimex.Internal.Models
                 if (fileslotStatus.HasOKContent())
                 {
                     OnServerID = fileslotStatus.ContentOK.Id;
-                    _melvimexLogReporter.LogMessage($"File slot created: {OnServerID}");
+                    _melvimexLogReporter.LogMessage($"File slot created: {OnServerID}", ELogLevel.Info);
                 }
                 else
                 {
@@ -997,11 +997,11 @@ namespace Melvimex.Internal.Models
         {
             if (Message.IsHighlyConfidentialMessage)
             {
-                MelvimexCore.Get<ILogger>().LogMessage($"File upload canceled for file with Identifier.Name '{Identifier?.Name}' because the message is highly confidential. ");
+                MelvimexCore.Get<ILogger>().LogMessage($"File upload canceled for file with Identifier.Name '{Identifier?.Name}' because the message is highly confidential. ", ELogLevel.Info);
                 return;
             }
             if (SynchronizationContext.Current == null)
-                MelvimexCore.Get<ILogger>().LogMessage("SynchronizationContext.Current is null. Expected this to be sync context free!!!");
+                MelvimexCore.Get<ILogger>().LogMessage("SynchronizationContext.Current is null. Expected this to be sync context free!!!", ELogLevel.Info);
 
             // Holds the lock for the whole attempt, so two uploads of this file never overlap and
             // server deletes wait until the upload ends.
@@ -1009,14 +1009,14 @@ namespace Melvimex.Internal.Models
             {
                 try
                 {
-                    MelvimexCore.Get<ILogger>().LogMessage($"File upload starting for file with Identifier.Name '{Identifier?.Name}'");
+                    MelvimexCore.Get<ILogger>().LogMessage($"File upload starting for file with Identifier.Name '{Identifier?.Name}'", ELogLevel.Info);
                     _uploadRetryCounter++;
                     if (cancelToken.IsCancellationRequested)
                     {
                         // This throws. The outer catch leaves the status unchanged because the
                         // token is cancelled.
                         cancelToken.ThrowIfCancellationRequested();
-                        MelvimexCore.Get<ILogger>().LogMessage($"Upload cancellation requested for file with Identifier.Name '{Identifier?.Name}'. Aborting..");
+                        MelvimexCore.Get<ILogger>().LogMessage($"Upload cancellation requested for file with Identifier.Name '{Identifier?.Name}'. Aborting..", ELogLevel.Info);
                         return;
                     }
 
@@ -1036,7 +1036,7 @@ namespace Melvimex.Internal.Models
                     if (!IsFile())
                     {
                         Status = EFileStatus.NoFile;
-                        MelvimexCore.Get<ILogger>().LogMessage($"File with MelvimexIdentifier.Name '{Identifier?.Name}' not found in path or path empty");
+                        MelvimexCore.Get<ILogger>().LogMessage($"File with MelvimexIdentifier.Name '{Identifier?.Name}' not found in path or path empty", ELogLevel.Info);
                         return;
                     }
 
@@ -1068,19 +1068,19 @@ namespace Melvimex.Internal.Models
                         if (!TryCreateFileSlot(cancelToken).GetAwaiter().GetResult())
                         {
                             Status = EFileStatus.UploadFailedCanRetry;
-                            MelvimexCore.Get<ILogger>().LogMessage($"TryCreateFileSlot failed for file with Identifier.Name '{Identifier?.Name}'");
+                            MelvimexCore.Get<ILogger>().LogMessage($"TryCreateFileSlot failed for file with Identifier.Name '{Identifier?.Name}'", ELogLevel.Info);
                             return;
                         }
 
                         if (TryUploadStream(cancelToken, stream).GetAwaiter().GetResult())
                         {
                             Status = EFileStatus.OnServer;
-                            MelvimexCore.Get<ILogger>().LogMessage($"File upload finished for file with Identifier.Name '{Identifier?.Name}'. Secured is {Secured}. IsUploaded is {IsUploaded}. ");
+                            MelvimexCore.Get<ILogger>().LogMessage($"File upload finished for file with Identifier.Name '{Identifier?.Name}'. Secured is {Secured}. IsUploaded is {IsUploaded}. ", ELogLevel.Info);
                         }
                         else
                         {
                             Status = EFileStatus.UploadFailedCanRetry;
-                            MelvimexCore.Get<ILogger>().LogMessage($"File upload failed (UploadFailedCanRetry) file with Identifier.Name '{Identifier?.Name}'. Secured is {Secured}. IsUploaded is {IsUploaded}. ");
+                            MelvimexCore.Get<ILogger>().LogMessage($"File upload failed (UploadFailedCanRetry) file with Identifier.Name '{Identifier?.Name}'. Secured is {Secured}. IsUploaded is {IsUploaded}. ", ELogLevel.Info);
                         }
                     }
                     catch (TaskCanceledException canceledException)
@@ -1103,7 +1103,7 @@ namespace Melvimex.Internal.Models
                         Status = EFileStatus.UploadFailedCanRetry;
                     }
                     _melvimexLogReporter.LogException(ex);
-                    MelvimexCore.Get<ILogger>().LogMessage($"File upload canceled for file with Identifier.Name '{Identifier?.Name}'");
+                    MelvimexCore.Get<ILogger>().LogMessage($"File upload canceled for file with Identifier.Name '{Identifier?.Name}'", ELogLevel.Info);
                 }
                 finally
                 {
@@ -1114,7 +1114,7 @@ namespace Melvimex.Internal.Models
                     // account.
                     if (CanRetry)
                     {
-                        MelvimexCore.Get<ILogger>().LogMessage($"File upload retry #{_uploadRetryCounter} for file with Identifier.Name '{Identifier?.Name}'");
+                        MelvimexCore.Get<ILogger>().LogMessage($"File upload retry #{_uploadRetryCounter} for file with Identifier.Name '{Identifier?.Name}'", ELogLevel.Info);
                         if (IsAttachedViaMelvimex)
                         {
                             TimerUtils.DelayedStart(TimeSpan.FromSeconds(2), CheckAndUpload,
@@ -1128,7 +1128,7 @@ namespace Melvimex.Internal.Models
                     }
                     else if (Status == EFileStatus.UploadFailedCanRetry && _uploadFileRetryCounter > 10)
                     {
-                        MelvimexCore.Get<ILogger>().LogMessage($"File upload failed (UploadFailedCannotRetry), maximum retry attempts reached for file with Identifier.Name '{Identifier?.Name}'");
+                        MelvimexCore.Get<ILogger>().LogMessage($"File upload failed (UploadFailedCannotRetry), maximum retry attempts reached for file with Identifier.Name '{Identifier?.Name}'", ELogLevel.Info);
                         Status = EFileStatus.UploadFailedCannotRetry;
                     }
                 }

@@ -1,3 +1,4 @@
+using Melvimex.Common.Types;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -422,7 +423,7 @@ namespace Melvimex.Internal.Models
                 // elapsed.
                 var updateIntervalElapsed = DateTime.Now - updateTimespan > _lastUpdate;
 
-                MelvimexCore.Get<ILogger>().LogMessage($"updateIntervalElapsed: {updateIntervalElapsed}, lastupdate: {_lastUpdate}, conversationinqueuetoupdate: {_conversationInQueueToUpdateRetrieveConv}");
+                MelvimexCore.Get<ILogger>().LogMessage($"updateIntervalElapsed: {updateIntervalElapsed}, lastupdate: {_lastUpdate}, conversationinqueuetoupdate: {_conversationInQueueToUpdateRetrieveConv}", ELogLevel.Info);
 
                 if (updateIntervalElapsed || !_conversationInQueueToUpdateRetrieveConv)
                 {
@@ -432,7 +433,7 @@ namespace Melvimex.Internal.Models
                     TimeSpan delay = updateIntervalElapsed && !_conversationInQueueToUpdateRetrieveConv ? TimeSpan.FromSeconds(0) : updateTimespan;
                     _conversationInQueueToUpdateRetrieveConv = delay == updateTimespan;
 
-                    MelvimexCore.Get<ILogger>().LogMessage($"delay {delay}");
+                    MelvimexCore.Get<ILogger>().LogMessage($"delay {delay}", ELogLevel.Info);
                     TimerUtils.DelayedStart(delay, async () =>
                     {
                         _lastUpdate = DateTime.Now;
@@ -641,7 +642,7 @@ namespace Melvimex.Internal.Models
             }
             else
             {
-                MelvimexCore.Get<ILogger>().LogMessage( "Account for email address " + email.Canonical + " is null" );
+                MelvimexCore.Get<ILogger>().LogMessage( "Account for email address " + email.Canonical + " is null" , ELogLevel.Info);
             }
 
             OnPropertyChanged( EPropertyChanged.Account );
@@ -1541,14 +1542,14 @@ namespace Melvimex.Internal.Models
                 _ = _lastUpdate;
                 var updateIntervalElapsed = DateTime.Now - updateTimespan > _lastUpdate;
 
-                MelvimexCore.Get<ILogger>().LogMessage(string.Format("Update interval has elapsed: {0} for conversation with id: {1}. Last update at: {2}, _conversationInQueueToUpdateUpdateConv: {3}", updateIntervalElapsed, ConversationId, _lastUpdate, _conversationInQueueToUpdateUpdateConv));
+                MelvimexCore.Get<ILogger>().LogMessage(string.Format("Update interval has elapsed: {0} for conversation with id: {1}. Last update at: {2}, _conversationInQueueToUpdateUpdateConv: {3}", updateIntervalElapsed, ConversationId, _lastUpdate, _conversationInQueueToUpdateUpdateConv), ELogLevel.Info);
 
                 if (updateIntervalElapsed || !_conversationInQueueToUpdateUpdateConv)
                 {
                     TimeSpan delay = updateIntervalElapsed && !_conversationInQueueToUpdateUpdateConv ? TimeSpan.FromSeconds(0) : updateTimespan;
                     _conversationInQueueToUpdateUpdateConv = delay == updateTimespan;
 
-                    MelvimexCore.Get<ILogger>().LogMessage($"delay {delay}");
+                    MelvimexCore.Get<ILogger>().LogMessage($"delay {delay}", ELogLevel.Info);
                     TimerUtils.DelayedStart(delay, async () =>
                     {
                         _lastUpdate = DateTime.Now;

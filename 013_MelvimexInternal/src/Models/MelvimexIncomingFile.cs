@@ -26,6 +26,7 @@ using DownloadPostResponse = Melvimex.Communication.Api.Resources.SharesIn.InSha
 using DownloadPostRequestParameter = Melvimex.Communication.Api.Resources.SharesIn.InShareUuid.Download.PostRequestParameter;
 using FileDownloadGetResponse = Melvimex.Communication.Api.Resources.SharesIn.InShareUuid.FilesFileUuid.Download.Content.GetResponse;
 using OpenedByGetOKContent = Melvimex.Communication.Api.Resources.SharesIn.InShareUuid.FilesFileUuid.OpenedBy.GetOKContent;
+using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
 namespace Melvimex.Internal.Models
 {
@@ -656,7 +657,7 @@ namespace Melvimex.Internal.Models
             if (DownloadAttachmentQueueUtil.IsFileDownloadCompleted(path) ||
                 DownloadAttachmentQueueUtil.IsFileBeingDownloaded(path))
             {
-                _melvimexLogReporter.LogMessage("File is already downloaded or being downloaded");
+                _melvimexLogReporter.LogMessage("File is already downloaded or being downloaded", ELogLevel.Info);
                 return;
             }
 
@@ -664,7 +665,7 @@ namespace Melvimex.Internal.Models
             // continuations need that context.
             if (SynchronizationContext.Current != null)
             {
-                _melvimexLogReporter.LogMessage("Expected this to be synchronization context-free");
+                _melvimexLogReporter.LogMessage("Expected this to be synchronization context-free", ELogLevel.Info);
             }
 
             try

@@ -20,6 +20,7 @@ using Melvimex.Localization.Provider;
 using Melvimex.Mail;
 using Melvimex.Messages;
 using Melvimex.OfficePlugin.Legacy;
+using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
 namespace Melvimex.Internal.Models
 {
@@ -685,7 +686,7 @@ namespace Melvimex.Internal.Models
             // account.
             if (String.IsNullOrWhiteSpace(conversationId))
             {
-                MelvimexCore.Get<ILogger>().LogMessage($"ConversationId was null or whitespace. Not setting message info.");
+                MelvimexCore.Get<ILogger>().LogMessage($"ConversationId was null or whitespace. Not setting message info.", ELogLevel.Info);
                 return;
             }
 
@@ -695,7 +696,7 @@ namespace Melvimex.Internal.Models
             Conversation = _melvimexMain.GetOrCreateIncomingConversation(conversationId, email);
             IsMelvimexMessage = true;
 
-            MelvimexCore.Get<ILogger>().LogMessage($"IsMelvimexMessage set to true for {email.Canonical}");
+            MelvimexCore.Get<ILogger>().LogMessage($"IsMelvimexMessage set to true for {email.Canonical}", ELogLevel.Info);
 
             _guestMessageShareToken = guestMessageShareToken;
             IsActionNotificationEmail = isActionNotificationEmail;

@@ -1,3 +1,4 @@
+using Melvimex.Common.Types;
 using System;
 using System.Diagnostics;
 using System.Threading;
@@ -284,7 +285,7 @@ namespace Melvimex.Internal.Models
         var incomingMessage = _melvimexMain.GetOrCreateIncomingMessage( incomingId );
         if ( incomingMessage != null )
         {
-          MelvimexCore.Get<ILogger>().LogMessage( "About to set message info." );
+          MelvimexCore.Get<ILogger>().LogMessage( "About to set message info." , ELogLevel.Info);
           incomingMessage.SetMessageInfo( _message.Account.EmailAddress, OnServerID, preferences.IncomingMessageIndex, null, true, false );
           IncomingMessage = incomingMessage;
           if ( !_message.ForceFullAccess() )

@@ -245,7 +245,7 @@ namespace Melvimex.Internal.Models
         {
             if (fileIdentifier == null)
             {
-                MelvimexCore.Get<ILogger>().LogMessage($"Cannot remove files by matching a null {nameof(MelvimexFileIdentifier)}");
+                MelvimexCore.Get<ILogger>().LogMessage($"Cannot remove files by matching a null {nameof(MelvimexFileIdentifier)}", ELogLevel.Info);
                 return;
             }
 
@@ -253,7 +253,7 @@ namespace Melvimex.Internal.Models
             // walked.
             foreach (var fileToRemove in _files.Where(f => f.Identifier.Equals(fileIdentifier)).ToList())
             {
-                MelvimexCore.Get<ILogger>().LogMessage($"Removing file with Identifier.Name '{fileToRemove.Identifier?.Name}' from {nameof(MelvimexMessageFiles)}'s files");
+                MelvimexCore.Get<ILogger>().LogMessage($"Removing file with Identifier.Name '{fileToRemove.Identifier?.Name}' from {nameof(MelvimexMessageFiles)}'s files", ELogLevel.Info);
                 RemoveFile(fileToRemove, shouldTriggerMelvimexModelChanged);
             }
         }
@@ -266,7 +266,7 @@ namespace Melvimex.Internal.Models
         {
             if (string.IsNullOrWhiteSpace(name))
             {
-                MelvimexCore.Get<ILogger>().LogMessage($"Cannot remove files by matching an empty {nameof(name)}");
+                MelvimexCore.Get<ILogger>().LogMessage($"Cannot remove files by matching an empty {nameof(name)}", ELogLevel.Info);
                 return 0;
             }
 
@@ -274,7 +274,7 @@ namespace Melvimex.Internal.Models
 
             foreach (var fileToRemove in _files.Where(f => f.Identifier.Name == name).ToList())
             {
-                MelvimexCore.Get<ILogger>().LogMessage($"Removing file with Identifier.Name '{fileToRemove.Identifier?.Name}' from {nameof(MelvimexMessageFiles)}'s files");
+                MelvimexCore.Get<ILogger>().LogMessage($"Removing file with Identifier.Name '{fileToRemove.Identifier?.Name}' from {nameof(MelvimexMessageFiles)}'s files", ELogLevel.Info);
 
                 RemoveFile(fileToRemove);
                 removedFilesCount++;
@@ -470,7 +470,7 @@ namespace Melvimex.Internal.Models
                 return MelvimexFile.CreateWithZipFolder(_message, fileIdentifier, zipFolder, secured, isAttachedViaMelvimex.GetValueOrDefault(), isInline, mimeType);
             }
 
-            MelvimexCore.Get<ILogger>().LogMessage($"File cannot be created with no fileLoader or path or preferences or zipFolder for the message with MessageID '{_message.MelvimexMessageId}' and conversation ID '{_message.Conversation.OnServerID}'");
+            MelvimexCore.Get<ILogger>().LogMessage($"File cannot be created with no fileLoader or path or preferences or zipFolder for the message with MessageID '{_message.MelvimexMessageId}' and conversation ID '{_message.Conversation.OnServerID}'", ELogLevel.Info);
             return null;
         }
 

@@ -24,6 +24,7 @@ using ConversationDraftMetadata = Melvimex.Communication.Api.Resources.Conversat
 using DraftsFinalize = Melvimex.Communication.Api.Resources.Drafts.Finalize;
 using DraftsMetadata = Melvimex.Communication.Api.Resources.Drafts.Metadata;
 using DraftsSent = Melvimex.Communication.Api.Resources.Drafts.Sent;
+using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
 namespace Melvimex.Internal.Models
 {
@@ -71,7 +72,7 @@ namespace Melvimex.Internal.Models
                 if (awaitedCounter % 10 == 0)
                 {
                     var filenames = string.Join(", ", _message.MessageFiles.Files.Where(validNotUploadedFilePredicate).Select(f => f.Identifier.Name));
-                    MelvimexCore.Get<Common.Interfaces.ILogger>().LogMessage($"Waited {awaitedCounter} rounds. Continue waiting for the upload of {_message.MessageFiles.Files.Count(f => !f.IsUploaded)} files to finish. Checking back in {RESTART_UPLOAD_WAIT} milliseconds. Filenames: [{filenames}]");
+                    MelvimexCore.Get<Common.Interfaces.ILogger>().LogMessage($"Waited {awaitedCounter} rounds. Continue waiting for the upload of {_message.MessageFiles.Files.Count(f => !f.IsUploaded)} files to finish. Checking back in {RESTART_UPLOAD_WAIT} milliseconds. Filenames: [{filenames}]", ELogLevel.Info);
                 }
 
                 // Task.Delay with the token throws on cancellation, so a cancel usually ends this
@@ -270,7 +271,7 @@ namespace Melvimex.Internal.Models
             if (!IsMessageReadyForSending())
             {
                 _melvimexUIController.ShowSendFailedDialog(_message);
-                _melvimexLogReporter.LogMessage("Message was not ready for sending");
+                _melvimexLogReporter.LogMessage("Message was not ready for sending", ELogLevel.Info);
                 return false;
             }
 
@@ -438,7 +439,7 @@ namespace Melvimex.Internal.Models
                     _melvimexLogReporter.LogException(e, account: _message?.Account);
                 }
 
-                _melvimexLogReporter.LogMessage("Sending failed with the conflict: " + content);
+                _melvimexLogReporter.LogMessage("Sending failed with the conflict: " + content, ELogLevel.Info);
             }
 
             return null;
@@ -529,14 +530,14 @@ namespace Melvimex.Internal.Models
         /// </summary>
         private async Task<bool?> SendAsNew(CancellationToken cancelToken)
         {
-            _melvimexLogReporter.LogMessage("Sending new message.");
+            _melvimexLogReporter.LogMessage("Sending new message.", ELogLevel.Info);
             var result = await MelvimexCore.Get<IApiService>().Request<DraftsFinalize.PostResponse>(
                 apiClient => apiClient.Drafts.Finalize.Post(new DraftsFinalize.PostRequestParameter
                 {
                     Draft = _message.Conversation.CreateDraft(),
                     NotificationSuppressions = MelvimexCore.Get<ISigningOrderProvider>().GetNotificationSuppressionsList(_message.MelvimexMessageId?.MessageId)?.ToList()
                 }, cancelToken), _message.Account);
-            _melvimexLogReporter.LogMessage("SendAsNew result obtained.");
+            _melvimexLogReporter.LogMessage("SendAsNew result obtained.", ELogLevel.Info);
 
             if (result.HasOKContent())
             {
@@ -598,7 +599,7 @@ namespace Melvimex.Internal.Models
         /// </summary>
         private async Task<bool?> SendAsReply(CancellationToken cancelToken)
         {
-            _melvimexLogReporter.LogMessage("Sending reply.");
+            _melvimexLogReporter.LogMessage("Sending reply.", ELogLevel.Info);
 
             if (!_message.Conversation.IncomingFullAccess)
             {
@@ -606,7 +607,7 @@ namespace Melvimex.Internal.Models
             }
 
             var result = await MelvimexCore.Get<IApiService>().Request<ConversationDraftFinalize.PostResponse>(apiClient => apiClient.Conversations.ConversationByUuid.Draft.Finalize.Post(_message.Conversation.OnServerID!, _message.Conversation.CreatePostRequestParameter(), cancelToken), _message.Account);
-            _melvimexLogReporter.LogMessage("SendAsReply result obtained.");
+            _melvimexLogReporter.LogMessage("SendAsReply result obtained.", ELogLevel.Info);
 
             if (result.HasOKContent())
             {
@@ -617,7 +618,7 @@ namespace Melvimex.Internal.Models
                 LogAnalyticsEventSendWithMelvimex(_message);
                 var content = result.RawContent.ReadAsStringAsync().ConfigureAwait(false).GetAwaiter().GetResult();
 
-                _melvimexLogReporter.LogMessage($"Draft finalization result: {result.StatusCode}. Content received: {content}");
+                _melvimexLogReporter.LogMessage($"Draft finalization result: {result.StatusCode}. Content received: {content}", ELogLevel.Info);
                 return true;
             }
 
@@ -642,7 +643,7 @@ namespace Melvimex.Internal.Models
                     _melvimexLogReporter.LogException(e, account: _message?.Account);
                 }
 
-                _melvimexLogReporter.LogMessage($"Draft finalization result: {result.StatusCode}. Content received: {content}");
+                _melvimexLogReporter.LogMessage($"Draft finalization result: {result.StatusCode}. Content received: {content}", ELogLevel.Info);
 
                 return false;
             }
@@ -651,7 +652,7 @@ namespace Melvimex.Internal.Models
                 try
                 {
                     var content = result.RawContent.ReadAsStringAsync().ConfigureAwait(false).GetAwaiter().GetResult();
-                    _melvimexLogReporter.LogMessage($"Draft finalization result: {result.StatusCode}. Content received: {content}");
+                    _melvimexLogReporter.LogMessage($"Draft finalization result: {result.StatusCode}. Content received: {content}", ELogLevel.Info);
                 }
                 catch (Exception e)
                 {

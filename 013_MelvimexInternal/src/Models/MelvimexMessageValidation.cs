@@ -138,7 +138,7 @@ namespace Melvimex.Internal.Models {
         /// </summary>
         public void InvalidateEnvelope() {
             IsValidated = false;
-            _melvimexLogReporter.LogMessage($"Message with id {_message.MelvimexMessageId} is invalidated");
+            _melvimexLogReporter.LogMessage($"Message with id {_message.MelvimexMessageId} is invalidated", ELogLevel.Info);
         }
 
         public override async Task Close() {
@@ -266,7 +266,7 @@ namespace Melvimex.Internal.Models {
         /// <param name="waitBeforeValidation">Indicates that delay is needed before validation</param>
         private void StartValidation(CancellationToken token, bool waitBeforeValidation = true) {
             if (SynchronizationContext.Current != null) {
-                _melvimexLogReporter.LogMessage("Expected this to be synchronization context-free");
+                _melvimexLogReporter.LogMessage("Expected this to be synchronization context-free", ELogLevel.Info);
             }
 
             try {
@@ -333,7 +333,7 @@ namespace Melvimex.Internal.Models {
         
         private void ValidateImpl(CancellationToken cancelToken) {
             if (SynchronizationContext.Current != null) {
-                _melvimexLogReporter.LogMessage("Expected this to be synchronization context-free");
+                _melvimexLogReporter.LogMessage("Expected this to be synchronization context-free", ELogLevel.Info);
             }
             // The lock keeps validations for this message from running at the same time. Blocking
             // on the async call is expected to run without a synchronization context, which is
@@ -352,12 +352,12 @@ namespace Melvimex.Internal.Models {
         private async Task<bool> ValidateNewConversation(CancellationToken cancelToken) {
             // Cancellation returns true, which counts as a final outcome and changes no state.
             if (cancelToken.IsCancellationRequested) {
-                _melvimexLogReporter.LogMessage("Validation of new conversation cancellation was requested.");
+                _melvimexLogReporter.LogMessage("Validation of new conversation cancellation was requested.", ELogLevel.Info);
                 return true;
             }
 
             if (!_message.MonitoringEnabled) {
-                _melvimexLogReporter.LogMessage("Canceling validation of new conversation since monitoring is not enabled.");
+                _melvimexLogReporter.LogMessage("Canceling validation of new conversation since monitoring is not enabled.", ELogLevel.Info);
                 return true;
             }
 
@@ -382,7 +382,7 @@ namespace Melvimex.Internal.Models {
             try {
                 response = await validateTask.WithTimeout(DraftValidateApiTimeout);
             } catch (Exception e) {
-                _melvimexLogReporter.LogMessage($"Validation failed => IsCancellationRequested: {cancelToken.IsCancellationRequested}");
+                _melvimexLogReporter.LogMessage($"Validation failed => IsCancellationRequested: {cancelToken.IsCancellationRequested}", ELogLevel.Info);
                 _melvimexLogReporter.LogError($"Validation failed: {e.Message}", e, Error, _message?.Account);
                 IsValidated = true;
                 IsValidatedAsCorrectMessageContent = false;
@@ -404,7 +404,7 @@ namespace Melvimex.Internal.Models {
                 var rawContent = response.RawContent.ReadAsStringAsync().ConfigureAwait(false)
                     .GetAwaiter()
                     .GetResult();
-                _melvimexLogReporter.LogMessage($"Draft validation result: {response.StatusCode}. Content received: {rawContent}");
+                _melvimexLogReporter.LogMessage($"Draft validation result: {response.StatusCode}. Content received: {rawContent}", ELogLevel.Info);
                 SetViolations(response.ContentOK.Violations.ToList());
                 LogBackendBRAnalytics();
                 return true;
@@ -425,7 +425,7 @@ namespace Melvimex.Internal.Models {
                 var rawContent = response.RawContent.ReadAsStringAsync().ConfigureAwait(false)
                     .GetAwaiter()
                     .GetResult();
-                _melvimexLogReporter.LogMessage($"Draft validation result: {response.StatusCode}. Content received: {rawContent}");
+                _melvimexLogReporter.LogMessage($"Draft validation result: {response.StatusCode}. Content received: {rawContent}", ELogLevel.Info);
                 return false;
             }
 
@@ -439,7 +439,7 @@ namespace Melvimex.Internal.Models {
                 var rawJsonContent = response.RawContent.ReadAsStringAsync().ConfigureAwait(false)
                     .GetAwaiter()
                     .GetResult();
-                _melvimexLogReporter.LogMessage($"Draft validation result: {response.StatusCode}. Content received: {rawJsonContent}");
+                _melvimexLogReporter.LogMessage($"Draft validation result: {response.StatusCode}. Content received: {rawJsonContent}", ELogLevel.Info);
             } catch (Exception e) {
                 _melvimexLogReporter.LogException(e, Error, _message?.Account);
             }
@@ -460,17 +460,17 @@ namespace Melvimex.Internal.Models {
             
             if (bothNullOrEmpty || previousOverlapsWithNew) {
                 IsValidated = true;
-                _melvimexLogReporter.LogMessage($"Message with id {_message.MelvimexMessageId} is validated: No new violations found or violations do not overlap.");
+                _melvimexLogReporter.LogMessage($"Message with id {_message.MelvimexMessageId} is validated: No new violations found or violations do not overlap.", ELogLevel.Info);
                 return;
             }
             
             if (newViolations == null) {
-                _melvimexLogReporter.LogMessage($"Clearing violations");
+                _melvimexLogReporter.LogMessage($"Clearing violations", ELogLevel.Info);
                 // An empty list stands for cleared violations, so _violations is not null after a
                 // change.
                 newViolations = new List<Violation>();
             } else {
-                _melvimexLogReporter.LogMessage($"Setting {newViolations.Count} violations");
+                _melvimexLogReporter.LogMessage($"Setting {newViolations.Count} violations", ELogLevel.Info);
             }
 
             // Keep the replaced list before overwriting it, because LogBackendBRAnalytics diffs
@@ -483,7 +483,7 @@ namespace Melvimex.Internal.Models {
         
         private async Task<bool> ValidateNewReplyMessage(CancellationToken cancelToken) {
             if (cancelToken.IsCancellationRequested) {
-                _melvimexLogReporter.LogMessage("Validation of new reply cancellation was requested.");
+                _melvimexLogReporter.LogMessage("Validation of new reply cancellation was requested.", ELogLevel.Info);
                 return true;
             }
 
@@ -535,7 +535,7 @@ namespace Melvimex.Internal.Models {
                 var rawContent = response.RawContent.ReadAsStringAsync().ConfigureAwait(false)
                     .GetAwaiter()
                     .GetResult();
-                _melvimexLogReporter.LogMessage($"Draft validation result: {response.StatusCode}. Content received: {rawContent}");
+                _melvimexLogReporter.LogMessage($"Draft validation result: {response.StatusCode}. Content received: {rawContent}", ELogLevel.Info);
                 return true;
             }
             
@@ -552,7 +552,7 @@ namespace Melvimex.Internal.Models {
                 var rawContent = response.RawContent.ReadAsStringAsync().ConfigureAwait(false)
                     .GetAwaiter()
                     .GetResult();
-                _melvimexLogReporter.LogMessage($"Draft validation result: {response.StatusCode}. Content received: {rawContent}");
+                _melvimexLogReporter.LogMessage($"Draft validation result: {response.StatusCode}. Content received: {rawContent}", ELogLevel.Info);
                 return false;
             }
 
@@ -565,7 +565,7 @@ namespace Melvimex.Internal.Models {
                 var rawContent = response.RawContent.ReadAsStringAsync().ConfigureAwait(false)
                     .GetAwaiter()
                     .GetResult();
-                _melvimexLogReporter.LogMessage($"Draft validation result: {response.StatusCode}. Content received: {rawContent}");
+                _melvimexLogReporter.LogMessage($"Draft validation result: {response.StatusCode}. Content received: {rawContent}", ELogLevel.Info);
             } catch (Exception e) {
                 _melvimexLogReporter.LogException(e, Error, _message?.Account);
             }

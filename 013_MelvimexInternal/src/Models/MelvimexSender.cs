@@ -1,3 +1,4 @@
+using Melvimex.Common.Types;
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
@@ -267,12 +268,12 @@ namespace Melvimex.Internal.Models
         {
           try
           {
-            _melvimexLogReporter.LogMessage($"Awaiting {test.Method.Name}");
+            _melvimexLogReporter.LogMessage($"Awaiting {test.Method.Name}", ELogLevel.Info);
             result = await test(cancelToken);
           }
           catch (TaskCanceledException)
           {
-            _melvimexLogReporter.LogMessage($"Task has been cancelled");
+            _melvimexLogReporter.LogMessage($"Task has been cancelled", ELogLevel.Info);
             result = false;
 
             break;
@@ -313,7 +314,7 @@ namespace Melvimex.Internal.Models
       // cancel source.
       if (_running)
       {
-        MelvimexCore.Get<ILogger>().LogMessage("MelvimexSender is already running!");
+        MelvimexCore.Get<ILogger>().LogMessage("MelvimexSender is already running!", ELogLevel.Info);
 
         return false;
       }

@@ -1123,7 +1123,7 @@ namespace Melvimex.Internal.Models
       finally
       {
         _message.Validation.IsValidated = true;
-        _melvimexLogReporter.LogMessage($"Message with id {_message.MelvimexMessageId} is validated");
+        _melvimexLogReporter.LogMessage($"Message with id {_message.MelvimexMessageId} is validated", ELogLevel.Info);
       }
     }
 

@@ -1,3 +1,4 @@
+using Melvimex.Common.Types;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -150,7 +151,7 @@ namespace Melvimex.Internal.Models
 				{
 					if (account != null && account.IsLoggedIn && !_connectedAccounts.Contains(account))
 					{
-						MelvimexCore.Get<ILogger>().LogMessage(">> ADD WS ACCOUNT: " + account.EmailAddress.Canonical);
+						MelvimexCore.Get<ILogger>().LogMessage(">> ADD WS ACCOUNT: " + account.EmailAddress.Canonical, ELogLevel.Info);
 
 						_webSocket.SendAsync("{\"type\": \"Subscribe\", \"accountToken\": \"" + account.AccessToken.Value + "\"}", null);
 
@@ -295,18 +296,18 @@ namespace Melvimex.Internal.Models
 					if (backOff > sinceLastReconnect)
 					{
 						// Wait before each new try. This prevents a websocket retry loop
-						MelvimexCore.Get<ILogger>().LogMessage($">> Wait a bit before CALL WS POST: {backOff - sinceLastReconnect}");
+						MelvimexCore.Get<ILogger>().LogMessage($">> Wait a bit before CALL WS POST: {backOff - sinceLastReconnect}", ELogLevel.Info);
 						return;
 					}
 
 					// Stamped before the POST, so failed POSTs also count toward the wait.
 					_lastReconnect = DateTimeOffset.Now;
 
-					MelvimexCore.Get<ILogger>().LogMessage(">> CALL WS POST");
+					MelvimexCore.Get<ILogger>().LogMessage(">> CALL WS POST", ELogLevel.Info);
 					var postResponse = await MelvimexCore.Get<IApiService>().Request(apiClient => apiClient.Ws.Post(), account);
 					if (postResponse.HasOKContent())
 					{
-						MelvimexCore.Get<ILogger>().LogMessage(">> CALL WS CONNECT");
+						MelvimexCore.Get<ILogger>().LogMessage(">> CALL WS CONNECT", ELogLevel.Info);
 						this._retryWebsocketConnect++;
 						lock (_collectionLock)
 						{

@@ -1,3 +1,4 @@
+using Melvimex.Common.Types;
 using Melvimex.Internal.WPF;
 using System;
 using System.Threading.Tasks;
@@ -142,7 +143,7 @@ namespace Melvimex.Internal.Account.Manager
                     {
                         ((account as IMelvimexAccount)!).Profile.LoadProfile();
                         
-                        MelvimexCore.Get<ILogger>().LogMessage($"Account {account.AccountId} with email {account.EmailAddress.Canonical} signed in.");
+                        MelvimexCore.Get<ILogger>().LogMessage($"Account {account.AccountId} with email {account.EmailAddress.Canonical} signed in.", ELogLevel.Info);
                         _uiController.RunOnUIThread(() =>
                         {
                             _spinner?.Close();
@@ -156,7 +157,7 @@ namespace Melvimex.Internal.Account.Manager
                     // Sign in not done
                     default:
                     {
-                        MelvimexCore.Get<ILogger>().LogMessage($"Account {account.AccountId} with email {account.EmailAddress.Canonical} could NOT be signed in!");
+                        MelvimexCore.Get<ILogger>().LogMessage($"Account {account.AccountId} with email {account.EmailAddress.Canonical} could NOT be signed in!", ELogLevel.Info);
                         _uiController.RunOnUIThread(() =>
                         {
                             _spinner?.Close();
@@ -181,7 +182,7 @@ namespace Melvimex.Internal.Account.Manager
         /// </summary>
         private async Task<bool> SSOLogin(IAccount account, bool isUserOriginated)
         {
-            MelvimexCore.Get<ILogger>().LogMessage($"Account {account.AccountId} with email {account.EmailAddress.Canonical} requires SSO. SSO login in progress: {account.SsoState.IsInProgress}");
+            MelvimexCore.Get<ILogger>().LogMessage($"Account {account.AccountId} with email {account.EmailAddress.Canonical} requires SSO. SSO login in progress: {account.SsoState.IsInProgress}", ELogLevel.Info);
 
             // Abort when SSO state is already in progress
             if (account.SsoState.IsInProgress)
@@ -191,7 +192,7 @@ namespace Melvimex.Internal.Account.Manager
             }
 
             // Start SSO
-            MelvimexCore.Get<ILogger>().LogMessage($"Account {account.AccountId} with email {account.EmailAddress.Canonical} signing in with SSO");
+            MelvimexCore.Get<ILogger>().LogMessage($"Account {account.AccountId} with email {account.EmailAddress.Canonical} signing in with SSO", ELogLevel.Info);
 
             // Check abort conditions
             if (account.SsoState.HasFailed && account.SsoState.IsForced)
@@ -209,7 +210,7 @@ namespace Melvimex.Internal.Account.Manager
 
             if (string.IsNullOrWhiteSpace(authorizationCode))
             {
-                MelvimexCore.Get<ILogger>().LogMessage("SAML key to adopt is empty. Marking SSO login attempt as failed for account with id '" + account.AccountId + "'. ");
+                MelvimexCore.Get<ILogger>().LogMessage("SAML key to adopt is empty. Marking SSO login attempt as failed for account with id '" + account.AccountId + "'. ", ELogLevel.Info);
                 
                 // An empty code means the SAML dialog was cancelled or failed; the failed state
                 // decides the next step in Next.
@@ -218,7 +219,7 @@ namespace Melvimex.Internal.Account.Manager
             }
             else
             {
-                MelvimexCore.Get<ILogger>().LogMessage("SAML key to adopt retrieved for account with id " + account.AccountId + ". ");
+                MelvimexCore.Get<ILogger>().LogMessage("SAML key to adopt retrieved for account with id " + account.AccountId + ". ", ELogLevel.Info);
             }
 
             try
@@ -229,20 +230,20 @@ namespace Melvimex.Internal.Account.Manager
             {
                 if (exception.Reason == SAMLKeyAdoptionErrorReason.MailboxRequiresPassword)
                 {
-                    MelvimexCore.Get<ILogger>().LogMessage($"SAML key adoption failed with reason: {exception.Reason}. Trying to login with password for account with id '{account.AccountId}'.");
+                    MelvimexCore.Get<ILogger>().LogMessage($"SAML key adoption failed with reason: {exception.Reason}. Trying to login with password for account with id '{account.AccountId}'.", ELogLevel.Info);
                     // The mailbox needs the password as well as the SAML code, so the flow
                     // continues with a password prompt instead of Next.
                     return await SsoConfirmWithPassword(account, authorizationCode);
                 }
                 else
                 {
-                    MelvimexCore.Get<ILogger>().LogMessage($"SAML key adoption failed with reason: {exception.Reason}. Marking SSO login attempt as failed for account with id '{account.AccountId}'.");
+                    MelvimexCore.Get<ILogger>().LogMessage($"SAML key adoption failed with reason: {exception.Reason}. Marking SSO login attempt as failed for account with id '{account.AccountId}'.", ELogLevel.Info);
                     account.SsoState.MarkAsFailed();
                 }
             }
             catch (AuthenticationException exception)
             {
-                MelvimexCore.Get<ILogger>().LogMessage($"SSO authentication failed with reason: {exception.Reason}. Marking SSO login attempt as failed for account with id '{account.AccountId}'.");
+                MelvimexCore.Get<ILogger>().LogMessage($"SSO authentication failed with reason: {exception.Reason}. Marking SSO login attempt as failed for account with id '{account.AccountId}'.", ELogLevel.Info);
                 account.SsoState.MarkAsFailed();
             }
 
@@ -259,7 +260,7 @@ namespace Melvimex.Internal.Account.Manager
 
             if (string.IsNullOrWhiteSpace(password))
             {
-                MelvimexCore.Get<ILogger>().LogMessage("Password is empty. Marking SSO login attempt as failed for account with id '" + account.AccountId + "'.");
+                MelvimexCore.Get<ILogger>().LogMessage("Password is empty. Marking SSO login attempt as failed for account with id '" + account.AccountId + "'.", ELogLevel.Info);
 
                 account.SsoState.MarkAsFailed();
                 return false;
@@ -278,12 +279,12 @@ namespace Melvimex.Internal.Account.Manager
                 }
                 catch (SAMLKeyAdoptionException exception)
                 {
-                    MelvimexCore.Get<ILogger>().LogMessage($"SAML key adoption failed with reason: {exception.Reason}. Trying to login with password for account with id '{account.AccountId}'.");
+                    MelvimexCore.Get<ILogger>().LogMessage($"SAML key adoption failed with reason: {exception.Reason}. Trying to login with password for account with id '{account.AccountId}'.", ELogLevel.Info);
                     account.SsoState.MarkAsFailed();
                 }
                 catch (AuthenticationException exception)
                 {
-                    MelvimexCore.Get<ILogger>().LogMessage($"SSO authentication failed with reason: {exception.Reason}. Marking SSO login attempt as failed for account with id '{account.AccountId}'.");
+                    MelvimexCore.Get<ILogger>().LogMessage($"SSO authentication failed with reason: {exception.Reason}. Marking SSO login attempt as failed for account with id '{account.AccountId}'.", ELogLevel.Info);
                     account.SsoState.MarkAsFailed();
                 }
             }

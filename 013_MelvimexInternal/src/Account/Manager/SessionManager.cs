@@ -104,7 +104,7 @@ namespace Melvimex.Internal.Account.Manager
                 // checked and the method returns.
                 if (!account.RefreshToken.HasValue)
                 {
-                    _logger.LogMessage($"Sign-in with token not performed for account {account.AccountId ?? "<uninitialized>"} with email {account.EmailAddress.Canonical}: No refresh token set");
+                    _logger.LogMessage($"Sign-in with token not performed for account {account.AccountId ?? "<uninitialized>"} with email {account.EmailAddress.Canonical}: No refresh token set", ELogLevel.Info);
                     await _signInService.CheckSSOState(account);
                     return;
                 }
@@ -118,11 +118,11 @@ namespace Melvimex.Internal.Account.Manager
                     _explicitLogoutManager.AddOrUpdateExplicitLogoutStatus(account, false);
                 }
 
-                _logger.LogMessage($"Sign-in with token succeeded for account {account.AccountId} with email {account.EmailAddress.Canonical}");
+                _logger.LogMessage($"Sign-in with token succeeded for account {account.AccountId} with email {account.EmailAddress.Canonical}", ELogLevel.Info);
             }
             catch (AuthenticationException exception)
             {
-                _logger.LogMessage($"Sign-in with token failed (Reason: {exception.Reason}) for account {account.AccountId} with email {account.EmailAddress.Canonical}");
+                _logger.LogMessage($"Sign-in with token failed (Reason: {exception.Reason}) for account {account.AccountId} with email {account.EmailAddress.Canonical}", ELogLevel.Info);
 
                 // A revoked token is finalised before the SSO state check so the account does not
                 // keep the dead token.
@@ -136,7 +136,7 @@ namespace Melvimex.Internal.Account.Manager
                 }
                 catch (SSOStateRetrievalException exceptionSSO)
                 {
-                    _logger.LogMessage(exceptionSSO.Message, account: account);
+                    _logger.LogMessage(exceptionSSO.Message, ELogLevel.Info, account: account);
                 }
             }
             catch (ProfileProgressVerificationException exception)
@@ -145,12 +145,12 @@ namespace Melvimex.Internal.Account.Manager
             }
             catch (TrustedClientVerificationException exception)
             {
-                _logger.LogMessage(exception.Message, account: account);
+                _logger.LogMessage(exception.Message, ELogLevel.Info, account: account);
             }
             catch (Exception exception)
             {
-                _logger.LogMessage($"SignInWithoutInteraction => Exception => {exception}", account: account);
-                _logger.LogMessage(exception.Message, account: account);
+                _logger.LogMessage($"SignInWithoutInteraction => Exception => {exception}", ELogLevel.Info, account: account);
+                _logger.LogMessage(exception.Message, ELogLevel.Info, account: account);
             }
         }
 
@@ -162,11 +162,11 @@ namespace Melvimex.Internal.Account.Manager
             }
             catch (RevokeException exception)
             {
-                _logger.LogMessage(exception.Message, account: account);
+                _logger.LogMessage(exception.Message, ELogLevel.Info, account: account);
             }
             catch (InvalidOperationException exception)
             {
-                _logger.LogMessage(exception.Message, account: account);
+                _logger.LogMessage(exception.Message, ELogLevel.Info, account: account);
             }
         }
 
@@ -195,7 +195,7 @@ namespace Melvimex.Internal.Account.Manager
                 {
                     await SignOut(account);
                 }
-                _logger.LogMessage(exception.Message, account: account);
+                _logger.LogMessage(exception.Message, ELogLevel.Info, account: account);
             }
             catch (AuthenticationException exception)
             {
@@ -203,7 +203,7 @@ namespace Melvimex.Internal.Account.Manager
                 {
                     await SignOut(account);
                 }
-                _logger.LogMessage(exception.Message, account: account);
+                _logger.LogMessage(exception.Message, ELogLevel.Info, account: account);
             }
         }
 

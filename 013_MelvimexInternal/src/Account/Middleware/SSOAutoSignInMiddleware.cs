@@ -1,3 +1,4 @@
+using Melvimex.Common.Types;
 using System.Net;
 using System.Threading.Tasks;
 using Melvimex.Accounts;
@@ -49,7 +50,7 @@ namespace Melvimex.Internal.Account.Middleware
                     if (account.IsLoggedIn)
                     {
                         _logger.LogMessage($"Auto re-login NOT required: " +
-                                            $"Account {account.AccountId} with email {account.EmailAddress.Canonical} and request {requestClaim.RequestAction} is already logged in");
+                                            $"Account {account.AccountId} with email {account.EmailAddress.Canonical} and request {requestClaim.RequestAction} is already logged in", ELogLevel.Info);
                     }
                     else
                     {
@@ -59,14 +60,14 @@ namespace Melvimex.Internal.Account.Middleware
                         if (autoSignInWasSuccessful)
                         {
                             _logger.LogMessage($"Auto re-login successful: " +
-                                                $"Account {account.AccountId} with email {account.EmailAddress.Canonical} and request {requestClaim.RequestAction}");
+                                                $"Account {account.AccountId} with email {account.EmailAddress.Canonical} and request {requestClaim.RequestAction}", ELogLevel.Info);
                             
                             // User has signed in again and we can retry the request here
                             return await _apiService.Request<T>(requestClaim);
                         }
 
                         _logger.LogMessage($"Auto re-login NOT successful: Account {account.AccountId} with email " +
-                                            $"{account.EmailAddress.Canonical} and request {requestClaim.RequestAction}");
+                                            $"{account.EmailAddress.Canonical} and request {requestClaim.RequestAction}", ELogLevel.Info);
                     }
                 }
                 else
@@ -74,12 +75,12 @@ namespace Melvimex.Internal.Account.Middleware
                     if (requestClaim.TokenOwner == null)
                     {
                         _logger.LogMessage(
-                            "Not trying to auto re-login: Request was not made with from an account (e.g. a login request or a log request).");
+                            "Not trying to auto re-login: Request was not made with from an account (e.g. a login request or a log request).", ELogLevel.Info);
                     }
                     else
                     {
                         _logger.LogMessage(
-                            $"Not trying to auto re-login: Account has invalid TokenOwner of type {requestClaim.TokenOwner.GetType().FullName}.");
+                            $"Not trying to auto re-login: Account has invalid TokenOwner of type {requestClaim.TokenOwner.GetType().FullName}.", ELogLevel.Info);
                     }
                     
                 }

@@ -478,7 +478,7 @@ namespace Melvimex.Internal.Account.Model
         {
             if (AccountId != accountId)
             {
-                _melvimexLogReporter.LogMessage($"AccountId {AccountId} for account with email {EmailAddress.Canonical} is updated to {accountId}.");
+                _melvimexLogReporter.LogMessage($"AccountId {AccountId} for account with email {EmailAddress.Canonical} is updated to {accountId}.", ELogLevel.Info);
                 AccountId = accountId;
                 OnPropertyChanged(EPropertyChanged.AccountId);
                 OnPropertyChanged(EPropertyChanged.AccountKey);
@@ -496,41 +496,41 @@ namespace Melvimex.Internal.Account.Model
             if (!IsValidAccount)
             {
                 ConnectionStatus = Models.ConnectionStatus.NotSyncing;
-                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.");
+                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.", ELogLevel.Info);
             }
             else if (HasDelegate && _delegate.IsLoggedIn)
             {
-                _melvimexLogReporter.LogMessage($"UpdateConnectionState => HasDelegate && Delegate.IsLoggedIn");
+                _melvimexLogReporter.LogMessage($"UpdateConnectionState => HasDelegate && Delegate.IsLoggedIn", ELogLevel.Info);
                 ConnectionStatus = Models.ConnectionStatus.LoggedIn;
-                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.");
+                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.", ELogLevel.Info);
             }
             else if (IsLoggedIn)
             {
-                _melvimexLogReporter.LogMessage($"UpdateConnectionState => IsLoggedIn");
+                _melvimexLogReporter.LogMessage($"UpdateConnectionState => IsLoggedIn", ELogLevel.Info);
                 ConnectionStatus = Models.ConnectionStatus.LoggedIn;
-                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.");
+                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.", ELogLevel.Info);
             }
             else if (RequiresSSO || MustChangePassword)
             {
-                _melvimexLogReporter.LogMessage($"UpdateConnectionState => RequiresSSO || MustChangePassword");
+                _melvimexLogReporter.LogMessage($"UpdateConnectionState => RequiresSSO || MustChangePassword", ELogLevel.Info);
                 ConnectionStatus = Models.ConnectionStatus.WaitingForLogin;
-                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.");
+                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.", ELogLevel.Info);
             }
             else if (Requires2FASetup)
             {
                 ConnectionStatus = Models.ConnectionStatus.RequiresTwoFASetup;
-                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.");
+                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.", ELogLevel.Info);
             }
             else if (Requires2FA)
             {
                 ConnectionStatus = Models.ConnectionStatus.RequiresTwoFALogin;
-                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.");
+                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.", ELogLevel.Info);
             }
             else 
             {
-                _melvimexLogReporter.LogMessage($"UpdateConnectionState => Out of if");
+                _melvimexLogReporter.LogMessage($"UpdateConnectionState => Out of if", ELogLevel.Info);
                 ConnectionStatus = Models.ConnectionStatus.WaitingForLogin;
-                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.");
+                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.", ELogLevel.Info);
             }
         }
 

@@ -1,3 +1,4 @@
+using Melvimex.Common.Types;
 using Melvimex.Accounts;
 using Melvimex.Common.Interfaces;
 using Melvimex.Core.Account.Exception;
@@ -28,7 +29,7 @@ public class AccountAliasProcessor : IAccountProcessor
         }
         catch (AccountAliasesRetrievalException e)
         {
-            _logger.LogMessage(e.Message);
+            _logger.LogMessage(e.Message, ELogLevel.Info);
         }
         catch (Exception e)
         {

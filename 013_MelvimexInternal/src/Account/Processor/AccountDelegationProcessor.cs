@@ -11,6 +11,7 @@ using Melvimex.Core.Security.Service;
 using Melvimex.Internal.Account.Model;
 using Melvimex.Internal.Models;
 using Melvimex.Internal.Models.Interfaces;
+using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
 namespace Melvimex.Internal.Account.Processor;
 
@@ -53,7 +54,7 @@ public class AccountDelegationProcessor : IAccountProcessor
         }
         catch (AccountDelegationsRetrievalException e)
         {
-            _logger.LogMessage(e.Message);
+            _logger.LogMessage(e.Message, ELogLevel.Info);
         }
         catch (Exception e)
         {
@@ -72,7 +73,7 @@ public class AccountDelegationProcessor : IAccountProcessor
         foreach (var delegation in delegations)
         {
             _logger.LogMessage("Processing delegated account " + delegation.Email +
-                               " of primary account " + account.EmailAddress.Canonical);
+                               " of primary account " + account.EmailAddress.Canonical, ELogLevel.Info);
 
             // Delegates are matched to local accounts by email address, not by id.
             var existingAccount = _accountRepository.Find(Mail.EmailAddress.CreateValid(delegation.Email)) as IMelvimexAccount;

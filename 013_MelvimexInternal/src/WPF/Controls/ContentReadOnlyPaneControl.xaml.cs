@@ -33,6 +33,7 @@ using Melvimex.Internal.WPF.Wrappers;
 using Melvimex.Localization.Provider;
 using Melvimex.Messages;
 using PropertyChangedEventArgs = Melvimex.Common.Model.PropertyChangedEventArgs;
+using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
 namespace Melvimex.Internal.WPF.Controls
 {
@@ -639,7 +640,7 @@ namespace Melvimex.Internal.WPF.Controls
             // So on this moment we needs to refresh the pane to show the new information
             if ((DateTime.Now - _lastUpdateMessageRun).TotalMilliseconds > minimumMillisecondsBetweenUpdates)
             {
-                MelvimexCore.Get<ILogger>()?.LogMessage("Updating message");
+                MelvimexCore.Get<ILogger>()?.LogMessage("Updating message", ELogLevel.Info);
                 RunUpdateMessageOnUiThread();
             }
             else

@@ -16,6 +16,7 @@ using Melvimex.Internal.WPF.Custom;
 using Melvimex.Internal.WPF.Wrappers;
 using Melvimex.Localization.Provider;
 using Melvimex.Messages;
+using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
 namespace Melvimex.Internal.WPF.Dialogs;
 

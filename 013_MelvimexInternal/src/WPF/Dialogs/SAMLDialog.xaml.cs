@@ -67,7 +67,7 @@ namespace Melvimex.Internal.WPF.Dialogs
                 InitializeComponent();
                 BringToCenter();
 
-                MelvimexCore.Get<ILogger>().LogMessage($"SAMLDialog initialized. Navigating to {url}");
+                MelvimexCore.Get<ILogger>().LogMessage($"SAMLDialog initialized. Navigating to {url}", ELogLevel.Info);
         
                 // Only one engine is ever created; _browser is a WebBrowser on the legacy path and
                 // a WebView2 otherwise, and the casts in the Navigate methods rely on that
@@ -111,14 +111,14 @@ namespace Melvimex.Internal.WPF.Dialogs
             webbrowser.Navigating += Browser_Navigating;
             webbrowser.Navigate(url);
 
-            MelvimexCore.Get<ILogger>().LogMessage($"Navigated to {url}. Bringing the window to front");
+            MelvimexCore.Get<ILogger>().LogMessage($"Navigated to {url}. Bringing the window to front", ELogLevel.Info);
             BringToFront(false);
 
             // Silent sign-on gets six seconds before giving up, interactive sign-on three seconds
             // before the window is shown.
             var delay = _silent ? TimeSpan.FromSeconds(6) : TimeSpan.FromSeconds(3);
 
-            MelvimexCore.Get<ILogger>().LogMessage($"Executing ShowWhenNotDone() after a delay of {delay.TotalSeconds} seconds.");
+            MelvimexCore.Get<ILogger>().LogMessage($"Executing ShowWhenNotDone() after a delay of {delay.TotalSeconds} seconds.", ELogLevel.Info);
             TimerUtils.DelayedStartSyncContext(delay, ShowWhenNotDone);
         }
 
@@ -140,7 +140,7 @@ namespace Melvimex.Internal.WPF.Dialogs
                 e.Cancel = true;
                 Token = code;
 
-                MelvimexCore.Get<ILogger>().LogMessage($"SAML key code successfully retrieved from '{basePath}'. ");
+                MelvimexCore.Get<ILogger>().LogMessage($"SAML key code successfully retrieved from '{basePath}'. ", ELogLevel.Info);
                 Close();
             }
         }
@@ -188,12 +188,12 @@ namespace Melvimex.Internal.WPF.Dialogs
                 return;
             }
 
-            MelvimexCore.Get<ILogger>().LogMessage($"Navigated to {url}. Bringing the window to front");
+            MelvimexCore.Get<ILogger>().LogMessage($"Navigated to {url}. Bringing the window to front", ELogLevel.Info);
             BringToFront(false);
             
             var delay = _silent ? TimeSpan.FromSeconds(6) : TimeSpan.FromSeconds(3);
 
-            MelvimexCore.Get<ILogger>().LogMessage($"Executing ShowWhenNotDone() after a delay of {delay.TotalSeconds} seconds.");
+            MelvimexCore.Get<ILogger>().LogMessage($"Executing ShowWhenNotDone() after a delay of {delay.TotalSeconds} seconds.", ELogLevel.Info);
             TimerUtils.DelayedStartSyncContext(delay, ShowWhenNotDone, null);
         }
 
@@ -223,13 +223,13 @@ namespace Melvimex.Internal.WPF.Dialogs
         {
             if (_done)
             {
-                MelvimexCore.Get<ILogger>().LogMessage("Returning since navigation has completed.");
+                MelvimexCore.Get<ILogger>().LogMessage("Returning since navigation has completed.", ELogLevel.Info);
                 return;
             }
 
             if (_silent)
             {
-                MelvimexCore.Get<ILogger>().LogMessage("Closing the silent window despite navigation not being completed.");
+                MelvimexCore.Get<ILogger>().LogMessage("Closing the silent window despite navigation not being completed.", ELogLevel.Info);
                 Close();
                 return;
             }
@@ -264,7 +264,7 @@ namespace Melvimex.Internal.WPF.Dialogs
                 Top = Math.Max(yScreen + 100, Owner.Top + (Owner.Height / 2) - (Height / 2));
             }
 
-            MelvimexCore.Get<ILogger>().LogMessage("Finished setting window properties.");
+            MelvimexCore.Get<ILogger>().LogMessage("Finished setting window properties.", ELogLevel.Info);
         }
 
         private void OnWindowClosed(object sender, EventArgs e)

@@ -151,7 +151,7 @@ namespace Melvimex.Internal.WPF.Dialogs
                 }
                 catch (PasswordChangeException ex)
                 {
-                    MelvimexCore.Get<ILogger>().LogMessage(ex.Message);
+                    MelvimexCore.Get<ILogger>().LogMessage(ex.Message, ELogLevel.Info);
                 }
                 catch (AuthenticationException)
                 {
@@ -364,7 +364,7 @@ namespace Melvimex.Internal.WPF.Dialogs
             }
             catch (MFACodeSendException ex)
             {
-                MelvimexCore.Get<ILogger>().LogMessage(ex.Message);
+                MelvimexCore.Get<ILogger>().LogMessage(ex.Message, ELogLevel.Info);
             }
 
             // Stamped even when sending failed, so a failed send still blocks retries for ten
@@ -380,7 +380,7 @@ namespace Melvimex.Internal.WPF.Dialogs
             }
             catch (MFAOptionSelectionException ex)
             {
-                MelvimexCore.Get<ILogger>().LogMessage(ex.Message);
+                MelvimexCore.Get<ILogger>().LogMessage(ex.Message, ELogLevel.Info);
             }
 
             // The tab switches to code entry even if selecting the option threw and was only

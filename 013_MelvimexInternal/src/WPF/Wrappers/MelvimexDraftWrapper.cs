@@ -176,7 +176,7 @@ namespace Melvimex.Internal.WPF.Wrappers
                         // Change notifications are still raised in that case.
                         if (!_noActions)
                         {
-                            MelvimexCore.Get<ILogger>().LogMessage($"IsQuoteValue is {Message.Conversation.IsQuote}");
+                            MelvimexCore.Get<ILogger>().LogMessage($"IsQuoteValue is {Message.Conversation.IsQuote}", ELogLevel.Info);
                             _enabled = Message.Conversation.IsQuote ? Message.QuoteToForward() : Message.ToggleMelvimex(value);
                         }
                         _updating = false;

@@ -12,6 +12,7 @@ using Melvimex.Communication.Api;
 using Melvimex.Communication.Api.Models;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Internal.WPF.Utils;
+using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
 namespace Melvimex.Internal.WPF.Wrappers
 {

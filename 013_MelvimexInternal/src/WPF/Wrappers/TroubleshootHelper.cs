@@ -415,52 +415,52 @@ namespace Melvimex.Internal.WPF.Wrappers
             {
                 // Get general info
                 logItems.AddRange(GetGeneralInfo());
-                MelvimexCore.Get<ILogger>().LogMessage("Ready getting General info in Troubleshoorterlog");
+                MelvimexCore.Get<ILogger>().LogMessage("Ready getting General info in Troubleshoorterlog", ELogLevel.Info);
 
                 // Get Internet info
                 logItems.AddRange(GetInternetInfo());
-                MelvimexCore.Get<ILogger>().LogMessage("Ready getting Internet info in Troubleshoorterlog");
+                MelvimexCore.Get<ILogger>().LogMessage("Ready getting Internet info in Troubleshoorterlog", ELogLevel.Info);
 
                 // Get connection search results
                 logItems.AddRange(GetLatestConnectionResults());
-                MelvimexCore.Get<ILogger>().LogMessage("Ready getting latest connection results in Troubleshoorterlog");
+                MelvimexCore.Get<ILogger>().LogMessage("Ready getting latest connection results in Troubleshoorterlog", ELogLevel.Info);
 
                 // Get Metrics info
                 logItems.AddRange(GetMetrics());
-                MelvimexCore.Get<ILogger>().LogMessage("Ready getting Metrics info in Troubleshoorterlog");
+                MelvimexCore.Get<ILogger>().LogMessage("Ready getting Metrics info in Troubleshoorterlog", ELogLevel.Info);
 
                 // Get Account info
                 logItems.AddRange(GetAccountInfo());
-                MelvimexCore.Get<ILogger>().LogMessage("Ready getting Account info in Troubleshoorterlog");
+                MelvimexCore.Get<ILogger>().LogMessage("Ready getting Account info in Troubleshoorterlog", ELogLevel.Info);
 
                 // Get Account modes
-                MelvimexCore.Get<ILogger>().LogMessage("Getting Account modes in Troubleshoorterlog, if there are many accounts, this may take a while");
+                MelvimexCore.Get<ILogger>().LogMessage("Getting Account modes in Troubleshoorterlog, if there are many accounts, this may take a while", ELogLevel.Info);
                 logItems.AddRange(GetAccountModes());
-                MelvimexCore.Get<ILogger>().LogMessage("Ready getting Account modes in Troubleshoorterlog");
+                MelvimexCore.Get<ILogger>().LogMessage("Ready getting Account modes in Troubleshoorterlog", ELogLevel.Info);
 
                 // Get System info
                 logItems.AddRange(GetSystemInfo());
-                MelvimexCore.Get<ILogger>().LogMessage("Ready getting System info in Troubleshoorterlog");
+                MelvimexCore.Get<ILogger>().LogMessage("Ready getting System info in Troubleshoorterlog", ELogLevel.Info);
 
                 // Get Registry entries info
                 logItems.AddRange(GetRegistryEntriesInfo());
-                MelvimexCore.Get<ILogger>().LogMessage("Ready getting RegistryEntries info in Troubleshoorterlog");
+                MelvimexCore.Get<ILogger>().LogMessage("Ready getting RegistryEntries info in Troubleshoorterlog", ELogLevel.Info);
 
                 // Get TypeLib entries info
                 logItems.AddRange(GetTypeLibEntriesInfo());
-                MelvimexCore.Get<ILogger>().LogMessage("Ready getting TypeLibEntries info in Troubleshoorterlog");
+                MelvimexCore.Get<ILogger>().LogMessage("Ready getting TypeLibEntries info in Troubleshoorterlog", ELogLevel.Info);
 
                 // Get Addins info
                 logItems.AddRange(GetAddInsInfo());
-                MelvimexCore.Get<ILogger>().LogMessage("Ready getting Addins info in Troubleshoorterlog");
+                MelvimexCore.Get<ILogger>().LogMessage("Ready getting Addins info in Troubleshoorterlog", ELogLevel.Info);
 
                 // Get Configuration info
                 logItems.AddRange(GetConfigurationInfo());
-                MelvimexCore.Get<ILogger>().LogMessage("Ready getting Configuration info in Troubleshoorterlog");
+                MelvimexCore.Get<ILogger>().LogMessage("Ready getting Configuration info in Troubleshoorterlog", ELogLevel.Info);
 
                 // Get Registry info
                 logItems.AddRange(GetRegistryInfo());
-                MelvimexCore.Get<ILogger>().LogMessage("Ready getting Registry info in Troubleshoorterlog");
+                MelvimexCore.Get<ILogger>().LogMessage("Ready getting Registry info in Troubleshoorterlog", ELogLevel.Info);
             }
             catch (Exception exception)
             {
