@@ -139,5 +139,131 @@ namespace Melvimex.Tests.Plugin
 			Assert.Equal(1, setup.Runs);
 		}
 	}
+
+	/// <summary>
+	/// The highly confidential domains rules on a draft: blocked when the configuration blocks such
+	/// recipients, otherwise switched to Melvimex sending; monitoring only off when blocked.
+	/// </summary>
+	public class HighlyConfidentialDomainsRulesTests
+	{
+		private sealed class Recipients : Melvimex.Recipients.IMelvimexRecipients
+		{
+			public bool ConsiderAsHighlyConfidential { get; set; }
+			public bool AnyDomainIsConfidential => false;
+			public bool AllRecipientsAreConfidential => ConsiderAsHighlyConfidential;
+			public IReadOnlyList<Melvimex.Recipients.IMelvimexRecipient> GetRecipients() => new List<Melvimex.Recipients.IMelvimexRecipient>();
+			public void ApplyPreferences(Melvimex.Preferences.MelvimexRecipientsModulePreferences preferences) { }
+			public void FillPreferences(Melvimex.Preferences.MelvimexRecipientsModulePreferences preferences) { }
+		}
+
+		private sealed class Draft : Melvimex.Messages.MelvimexDraftMessage, Melvimex.Messages.IMelvimexDraftMessage
+		{
+			private readonly Recipients _recipients;
+			public Draft(bool confidential) : base(new Melvimex.Messages.MelvimexMessageId())
+			{
+				_recipients = new Recipients { ConsiderAsHighlyConfidential = confidential };
+			}
+			Melvimex.Recipients.IMelvimexRecipients Melvimex.Messages.IMelvimexDraftMessage.GetRecipients() => _recipients;
+		}
+
+		private sealed class Options : Microsoft.Extensions.Options.IOptionsMonitor<SystemConfiguration>
+		{
+			public SystemConfiguration CurrentValue { get; set; }
+			public SystemConfiguration Get(string name) => CurrentValue;
+			public System.IDisposable OnChange(System.Action<SystemConfiguration, string> listener) => null;
+		}
+
+		private static Melvimex.Rules.HighlyConfidentialDomainsRules Rules(bool blocks) =>
+			new Melvimex.Rules.HighlyConfidentialDomainsRules(new Options
+			{
+				CurrentValue = new SystemConfiguration { HighlyConfidentialDomains = "secret.example", HighlyConfidentialDomainsBlocksMelvimexSending = blocks }
+			});
+
+		[Theory]
+		[InlineData(false, false, false, false, true)]
+		[InlineData(false, true, false, false, true)]
+		[InlineData(true, false, false, true, true)]
+		[InlineData(true, true, true, false, false)]
+		public void Rules_FollowConfidentialRecipientsAndBlockingSetting(bool confidential, bool blocks, bool block, bool autoEnable, bool monitor)
+		{
+			var rules = Rules(blocks);
+			var draft = new Draft(confidential);
+
+			Assert.Equal(block, rules.ShouldBlockMelvimexSending(draft));
+			Assert.Equal(autoEnable, rules.ShouldAutoEnableSendingViaMelvimex(draft));
+			Assert.Equal(monitor, rules.ShouldEnableMonitoring(draft));
+		}
+	}
+
+	/// <summary>
+	/// The mail resolver tells whether the active Outlook window is an inspector or an explorer
+	/// (stored per mail and read back as ContextType.Inspector by the mail item extensions).
+	/// </summary>
+	public class MailItemResolverContextTests
+	{
+		[Fact]
+		public void Context_is_inspector_while_a_mail_is_open_and_explorer_otherwise()
+		{
+			var app = new OutlookApp();
+			var services = new ServiceCollection();
+			services.AddLogging();
+			services.AddSingleton<IApplicationState, ApplicationState>();
+			Melvimex.Extensions.Caching.ServiceCollectionExtensions.AddCachingServices(services);
+			services.AddScoped<Melvimex.Mail.IEmailAddressValidator, Melvimex.OfficePlugin.Legacy.EmailAddressValidator>();
+			Melvimex.Office.Interop.ServiceCollectionExtensions.AddMelvimexOfficeInteropServices(services, app);
+			// (AddOfficePluginCoreServices scans the assembly for MediatR handlers, which stops at WPF under Mono.)
+			services.AddScoped<Melvimex.OfficePlugin.Mail.IOutboxFolderHelper, Melvimex.OfficePlugin.Mail.OutboxFolderHelper>();
+			services.AddScoped<Melvimex.OfficePlugin.Mail.IMailItemResolver, Melvimex.OfficePlugin.Mail.MailItemResolver>();
+			var resolver = services.BuildServiceProvider().CreateScope().ServiceProvider.GetRequiredService<Melvimex.OfficePlugin.Mail.IMailItemResolver>();
+
+			Assert.Equal(Melvimex.Mail.ContextType.Explorer, resolver.GetContextType());
+
+			var inspector = new InMemoryMail(app).Display();
+			Assert.Equal(Melvimex.Mail.ContextType.Inspector, resolver.GetContextType());
+
+			inspector.Close(Microsoft.Office.Interop.Outlook.OlInspectorClose.olDiscard);
+			Assert.Equal(Melvimex.Mail.ContextType.Explorer, resolver.GetContextType());
+		}
+	}
+
+	/// <summary>
+	/// The add-in's registrations: system configuration read from the "SystemConfiguration" section the
+	/// configuration providers fill, and phone numbers normalized for recipient verification.
+	/// </summary>
+	public class PluginRegistrationTests
+	{
+		[Fact]
+		public void System_configuration_is_bound_from_the_providers_section()
+		{
+			var configuration = Microsoft.Extensions.Configuration.MemoryConfigurationBuilderExtensions.AddInMemoryCollection(
+				new Microsoft.Extensions.Configuration.ConfigurationBuilder(), new Dictionary<string, string>
+				{
+					["SystemConfiguration:HighlyConfidentialDomains"] = "secret.example",
+					["SystemConfiguration:HighlyConfidentialDomainsBlocksMelvimexSending"] = "true",
+				}).Build();
+			var services = new ServiceCollection();
+			services.AddSingleton<Microsoft.Extensions.Configuration.IConfiguration>(configuration);
+			Melvimex.Configuration.ServiceCollectionSystemConfigurationExtensions.AddSystemConfiguration(services);
+
+			var value = services.BuildServiceProvider().GetRequiredService<Microsoft.Extensions.Options.IOptionsMonitor<SystemConfiguration>>().CurrentValue;
+
+			Assert.Equal("secret.example", value.HighlyConfidentialDomains);
+			Assert.True(value.HighlyConfidentialDomainsBlocksMelvimexSending);
+		}
+
+		[Theory]
+		[InlineData("+31 6 12345678", true, "+31612345678")]
+		[InlineData("+31 20 123 4567", true, null)]
+		[InlineData("+31 20 123 4567", false, "+31201234567")]
+		[InlineData("not a number", false, null)]
+		public void Phone_numbers_are_normalized_to_E164_and_mobile_only_when_required(string raw, bool mobileRequired, string expected)
+		{
+			var services = new ServiceCollection();
+			Melvimex.Extensions.Validation.Libphonenumber.ServiceCollectionPhoneValidationExtensions.AddPhoneValidationServices(services);
+			var provider = services.BuildServiceProvider().GetRequiredService<Melvimex.Validation.IPhoneNumberValidationProvider>();
+
+			Assert.Equal(expected, provider.GetNormalizedPhoneNumber(raw, mobileRequired));
+		}
+	}
 #pragma warning restore CS0618
 }

@@ -3,7 +3,6 @@ using Melvimex.Sign.Document.Exception;
 using Melvimex.Sign.Document.Service.Contracts;
 using Melvimex.Core.FileSystem.Model.Contracts;
 using Melvimex.Accounts;
-using Melvimex.Common.Attributes;
 using Melvimex.Common.Interfaces;
 using Melvimex.Localization.Properties;
 using Melvimex.Sign.Presentation.ViewModel;
@@ -60,7 +59,7 @@ namespace Melvimex.Sign.Document.Controller
                 fileViewModel.HasUploadFailed = true;
                 // Unexpected exceptions show a general localized message instead of their own
                 // text.
-                fileViewModel.UploadError = Resources.melvimexSign_GeneralUploadDocumentFailedMessage;
+                fileViewModel.UploadError = Localization.Properties.Resources.melvimexSign_GeneralUploadDocumentFailedMessage;
             }
             finally
             {
