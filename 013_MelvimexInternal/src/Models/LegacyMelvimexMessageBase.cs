@@ -59,24 +59,7 @@ namespace Melvimex.Internal.Models.Interfaces
     ///     message model: the members of the wrapped message and the weak PropertyChanged subscription.
     /// </summary>
     [Obsolete("Use Melvimex.Messages.IMelvimexMessageBase instead.")]
-    public interface ILegacyMelvimexMessageBase
+    public interface ILegacyMelvimexMessageBase : IMelvimexMessageBase, Common.Model.Contracts.IMelvimexBase
     {
-        MelvimexMessageId MelvimexMessageId { get; }
-
-        long MessageIndex { get; set; }
-
-        bool IsDraft { get; }
-
-        bool IsEnabled { get; }
-
-        bool CanRender { get; set; }
-
-        bool IsReplyOrQuote { get; }
-
-        bool IsReply { get; }
-
-        bool IsQuote { get; }
-
-        Common.Model.WeakEventHandler<Common.Model.PropertyChangedEventArgs> PropertyChangedWeak { get; set; }
     }
 }

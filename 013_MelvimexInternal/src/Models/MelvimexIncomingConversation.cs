@@ -31,6 +31,7 @@ using VerificationResource = Melvimex.Communication.Api.Resources.Conversations.
 using AdoptShareKeyResource = Melvimex.Communication.Api.Resources.Keys.AdoptShareKey;
 using ImageResizeResource = Melvimex.Communication.Api.Resources.Media.ImageResize;
 using InShareResource = Melvimex.Communication.Api.Resources.SharesIn.InShareUuid;
+using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
 namespace Melvimex.Internal.Models
 {

@@ -23,6 +23,7 @@ using Melvimex.Recipients;
 using ApiClient = Melvimex.Communication.Api.ApiClient;
 using MetadataRequestParameter = Melvimex.Communication.Api.Resources.Conversations.ConversationByUuid.Draft.Metadata.PostRequestParameter;
 using Recipient = Melvimex.Communication.Api.Models.Recipient;
+using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
 namespace Melvimex.Internal.Models
 {

@@ -548,7 +548,7 @@ namespace Melvimex.Internal.Models
                 _melvimexLogReporter.LogError("Enabling Melvimex failed", ex, account: Account);
             }
 
-            _melvimexLogReporter.LogMessage($"SendWithMelvimex is {SendWithMelvimex}");
+            _melvimexLogReporter.LogMessage($"SendWithMelvimex is {SendWithMelvimex}", ELogLevel.Info);
 
             return SendWithMelvimex;
         }
@@ -590,7 +590,7 @@ namespace Melvimex.Internal.Models
 
                     if (Conversation.IsQuote)
                     {
-                        MelvimexCore.Get<ILogger>().LogMessage("FullAccess was false");
+                        MelvimexCore.Get<ILogger>().LogMessage("FullAccess was false", ELogLevel.Info);
                         return false;
                     }
                 }
@@ -629,7 +629,7 @@ namespace Melvimex.Internal.Models
 
                 IEnumerable<IMelvimexIncomingFile> quotedMessageFilesToAttach = incoming.GetFilesOfIncomingMessage(Conversation.QuotedMessageIds);
 
-                _melvimexLogReporter.LogMessage($"Quoted message contains {quotedMessageFilesToAttach.Count()} files. ");
+                _melvimexLogReporter.LogMessage($"Quoted message contains {quotedMessageFilesToAttach.Count()} files. ", ELogLevel.Info);
 
                 // Example: 3 MB already attached plus quoted files of 4 MB and 6 MB gives 13 MB,
                 // which is checked against the configured limit.
@@ -641,7 +641,7 @@ namespace Melvimex.Internal.Models
                 // When no limit is configured, the size check never triggers.
                 if (totalSizeMbs > maxFilesMbs && maxFilesMbs != null)
                 {
-                    _melvimexLogReporter.LogMessage($"Quoted message attachments superseeds Outlook's limit. Allow user to choose which ones to include in the forwarded email. ");
+                    _melvimexLogReporter.LogMessage($"Quoted message attachments superseeds Outlook's limit. Allow user to choose which ones to include in the forwarded email. ", ELogLevel.Info);
                    
                     object filesToAttach = _melvimexUIController.ShowTotalAttachmentSizeTooLargeForNonMelvimex(quotedMessageFilesToAttach, filesSizeMbs);
 
@@ -649,12 +649,12 @@ namespace Melvimex.Internal.Models
                     // keeps the forward secure.
                     if (filesToAttach is IEnumerable<IMelvimexIncomingFile> quotedFiles)
                     {
-                        _melvimexLogReporter.LogMessage($"User selected {quotedFiles.Count()} files to attach to the email. ");
+                        _melvimexLogReporter.LogMessage($"User selected {quotedFiles.Count()} files to attach to the email. ", ELogLevel.Info);
                         quotedMessageFilesToAttach = quotedFiles;
                     }
                     else
                     {
-                        _melvimexLogReporter.LogMessage($"User canceled file selection and forward will be sent as a Melvimex message. ");
+                        _melvimexLogReporter.LogMessage($"User canceled file selection and forward will be sent as a Melvimex message. ", ELogLevel.Info);
                         return true;
                     }
                 }
@@ -867,7 +867,7 @@ namespace Melvimex.Internal.Models
                 }
             }
 
-            _melvimexLogReporter.LogMessage($"New account set: {email}");
+            _melvimexLogReporter.LogMessage($"New account set: {email}", ELogLevel.Info);
 
             return true;
         }
@@ -893,7 +893,7 @@ namespace Melvimex.Internal.Models
         /// </summary>
         public bool SetQuoteOn(IMelvimexIncomingMessage incoming, bool isForwardAll, bool isForwardSingle, long? messageOverride = null)
         {
-            MelvimexCore.Get<ILogger>().LogMessage("Setting quote on");
+            MelvimexCore.Get<ILogger>().LogMessage("Setting quote on", ELogLevel.Info);
 
             // Switching account runs SwitchReplyAccount, which may clear existing reply state
             // before the quote is set.
@@ -923,7 +923,7 @@ namespace Melvimex.Internal.Models
             MonitoringEnabled = true;
             SendWithMelvimex = true;
 
-            MelvimexCore.Get<ILogger>().LogMessage("Set SendWithMelvimex to true");
+            MelvimexCore.Get<ILogger>().LogMessage("Set SendWithMelvimex to true", ELogLevel.Info);
 
             // wait for conversation to cache, up to 2 seconds
             if (!incoming.Conversation.AllDataReceived)
@@ -1056,7 +1056,7 @@ namespace Melvimex.Internal.Models
                     if(!MelvimexEnabledDuringSend)
                     {
                         Sender.ResetSendingWorkflowProperties();
-                        _melvimexLogReporter.LogMessage($"Reseted Send workflow properties");
+                        _melvimexLogReporter.LogMessage($"Reseted Send workflow properties", ELogLevel.Info);
                     }      
                     MelvimexEnabledDuringSend = false;
                     Validation.CancelValidation();
@@ -1208,7 +1208,7 @@ namespace Melvimex.Internal.Models
         /// </summary>
         private void ForwardMessageWithoutMelvimex(IMelvimexIncomingMessage incoming, IEnumerable<IMelvimexIncomingFile> files)
         {
-            MelvimexCore.Get<ILogger>().LogMessage("Forwarding message without Melvimex");
+            MelvimexCore.Get<ILogger>().LogMessage("Forwarding message without Melvimex", ELogLevel.Info);
 
             RemoveReplyOrQuote();
 
@@ -1223,7 +1223,7 @@ namespace Melvimex.Internal.Models
             // never be fetched. The retry policy polls IsEventAttached.
             _retryManager.GetPolicyForResultHandling<bool>().Execute(() =>
             {
-                _melvimexLogReporter.LogMessage($"Waiting for the event handler for message with id {MelvimexMessageId.MessageId} to be attached, before proceeding with firing the event.");
+                _melvimexLogReporter.LogMessage($"Waiting for the event handler for message with id {MelvimexMessageId.MessageId} to be attached, before proceeding with firing the event.", ELogLevel.Info);
                 return MelvimexCore.Get<ICurrentMessageOperationsFacade>().IsEventAttached(this);
             });
 

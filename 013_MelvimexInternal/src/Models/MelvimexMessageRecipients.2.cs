@@ -1,3 +1,4 @@
+using Melvimex.Common.Types;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -398,7 +399,7 @@ namespace Melvimex.Internal.Models
                     {
                         _emailAddressesToHaveReportedErrorFor.Add(address.EmailAddress.Canonical);
                         
-                        _melvimexLogReporter.LogMessage($"Invalid recipient addresses: '{ address.EmailAddress.Canonical}'");
+                        _melvimexLogReporter.LogMessage($"Invalid recipient addresses: '{ address.EmailAddress.Canonical}'", ELogLevel.Info);
                     }
                 }
                 catch (Exception ex)

@@ -28,6 +28,7 @@ using Melvimex.Conversations;
 using Melvimex.Core.Http.Service.Contracts;
 using Melvimex.Messages;
 using EViolationChangeType = Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationChanged.EViolationChangeType;
+using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
 namespace Melvimex.Internal.Models {
     /// <summary>

@@ -26,6 +26,7 @@ using Melvimex.Recipients;
 using Melvimex.Validation;
 using CoreContextCreator = Melvimex.Core.Analytics.Creator.ContextCreator;
 using Provider = Melvimex.Localization.Provider;
+using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
 namespace Melvimex.Internal.Models
 {

@@ -20,6 +20,7 @@ using Melvimex.Accounts;
 using Melvimex.Conversations;
 using DateTimeExtensions;
 using Melvimex.Internal.Models.Interfaces;
+using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
 namespace Melvimex.Internal.WPF.Wrappers
 {
