@@ -14,6 +14,7 @@ using Melvimex.Common.Types;
 using Melvimex.Configuration;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Internal.Utils;
+using Melvimex.Common.Utils;
 using Process = System.Diagnostics.Process;
 using PropertyChangedEventArgs = Melvimex.Common.Model.PropertyChangedEventArgs;
 using Task = System.Threading.Tasks.Task;
@@ -44,7 +45,7 @@ namespace Melvimex.Internal
         {
             // The first tick comes one CheckGCInterval after construction, and ticks repeat at
             // that interval.
-            _gcAndmTimer = new Timer(StartGCandMonitoring, null, Resources.CheckGCInterval, Resources.CheckGCInterval);
+            _gcAndmTimer = new Timer(StartGCandMonitoring, null, Common.Resources.CheckGCInterval, Common.Resources.CheckGCInterval);
             _systemConfiguration = MelvimexCore.Get<IOptionsMonitor<SystemConfiguration>>();
         }
 
@@ -102,7 +103,7 @@ namespace Melvimex.Internal
             // once per GCCompactPeriod.
             lock (_gcLock)
             {
-                if (DateTimeOffset.Now - _lastGCCalled < Resources.GCCompactPeriod)
+                if (DateTimeOffset.Now - _lastGCCalled < Common.Resources.GCCompactPeriod)
                 {
                     return;
                 }
@@ -146,7 +147,7 @@ namespace Melvimex.Internal
 
             if (newPluginVersion && !_systemConfiguration.CurrentValue.DoNotShowTutorials)
             {
-                TimerUtils.DelayedStartSyncContext(Resources.IntroductionWindowDelay, () =>
+                TimerUtils.DelayedStartSyncContext(Common.Resources.IntroductionWindowDelay, () =>
                 {
                     MelvimexCore.Get<IUIController>().ShowTutorialWizard(true);
                 },

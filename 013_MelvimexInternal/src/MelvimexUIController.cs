@@ -230,7 +230,7 @@ namespace Melvimex.Internal
                             .GetString("melvimexDeleteRevokeMessageBoxConfirmButton")
                             .ToUpper()
                     },
-                    1, 2, new SolidColorBrush(Resources.PrimaryColor));
+                    1, 2, new SolidColorBrush(Common.Resources.PrimaryColor));
                 ShowDialogWithParent(dialog);
                 return dialog.SelectedButton == 1;
             });
@@ -412,7 +412,7 @@ namespace Melvimex.Internal
                     {
                         ResourceProvider.GetString("melvimexDeleteRevokeMessageBoxCancelButton").ToUpper(), ResourceProvider.GetString("melvimexDeleteRevokeMessageBoxConfirmButton").ToUpper()
                     },
-                    1, 2, new SolidColorBrush(Resources.LavaRedColor));
+                    1, 2, new SolidColorBrush(Common.Resources.LavaRedColor));
                 ShowDialogWithParent(dialog);
                 return dialog.SelectedButton == 1;
             });
@@ -815,7 +815,7 @@ namespace Melvimex.Internal
                     {
                         ResourceProvider.GetString("melvimexDeleteRevokeMessageBoxCancelButton").ToUpper(), ResourceProvider.GetString("melvimexDeleteRevokeMessageBoxConfirmButton").ToUpper()
                     },
-                    1, 2, new SolidColorBrush(Resources.PrimaryColor));
+                    1, 2, new SolidColorBrush(Common.Resources.PrimaryColor));
 
                 ShowDialogWithParent(dialog);
                 return dialog.SelectedButton == 1;
@@ -1033,7 +1033,7 @@ namespace Melvimex.Internal
                     {
                         ResourceProvider.GetString("melvimexDeleteRevokeMessageBoxCancelButton").ToUpper(), ResourceProvider.GetString("melvimexDeleteRevokeMessageBoxConfirmButton").ToUpper()
                     },
-                    1, 2, new SolidColorBrush(Resources.PrimaryColor));
+                    1, 2, new SolidColorBrush(Common.Resources.PrimaryColor));
 
                 ShowDialogWithParent(dialog);
                 return dialog.SelectedButton == 1;

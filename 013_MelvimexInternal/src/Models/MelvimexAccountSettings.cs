@@ -79,8 +79,8 @@ namespace Melvimex.Internal.Models
             // clients do not poll the server at the same moment.
             _refreshTimer = new Timer(CallbackGetSettings,
                                       null,
-                                      Resources.SettingsRefreshPeriod.Randomize(.25),
-                                      Resources.SettingsRefreshPeriod.Randomize(.25));
+                                      Common.Resources.SettingsRefreshPeriod.Randomize(.25),
+                                      Common.Resources.SettingsRefreshPeriod.Randomize(.25));
         }
 
         public override async Task Close()

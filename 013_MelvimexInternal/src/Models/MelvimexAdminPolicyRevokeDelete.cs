@@ -127,7 +127,7 @@ namespace Melvimex.Internal.Models
                 }
 
                 // Uses local time, so a clock change can shorten or stretch the wait.
-                return DateTime.Now - _lastUpdateRevokeDeleteAdminPolicy > Resources.MinimumTimeBetweenRevokeDeleteUpdating;
+                return DateTime.Now - _lastUpdateRevokeDeleteAdminPolicy > Common.Resources.MinimumTimeBetweenRevokeDeleteUpdating;
             }
         }
 

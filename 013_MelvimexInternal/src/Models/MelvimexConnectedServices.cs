@@ -46,7 +46,7 @@ namespace Melvimex.Internal.Models
         return;
       // The start is delayed by the configured interval raised by up to 25%, which spreads
       // requests from many clients over time.
-      TimerUtils.DelayedStart(Resources.ConnectedServicesDataLoadDelay.RandomizeHigher(0.25), async () =>
+      TimerUtils.DelayedStart(Common.Resources.ConnectedServicesDataLoadDelay.RandomizeHigher(0.25), async () =>
       {
         await GetConnectedServices();
       });

@@ -819,11 +819,11 @@ namespace Melvimex.Internal.Models
 
                 // The request is bounded by CreateFileSlotApiTimeout. A cancelled request is
                 // treated as a failed slot creation.
-                var fileslotStatus = await createSlot.WithTimeout(Resources.CreateFileSlotApiTimeout);
+                var fileslotStatus = await createSlot.WithTimeout(Common.Resources.CreateFileSlotApiTimeout);
                 if (createSlot.IsCanceled)
                 {
                     _melvimexLogReporter.LogMessage(
-                        $"API.FilesOut.Post failed to respond in {Resources.CreateFileSlotApiTimeout.TotalSeconds} seconds");
+                        $"API.FilesOut.Post failed to respond in {Common.Resources.CreateFileSlotApiTimeout.TotalSeconds} seconds");
                     return false;
                 }
 

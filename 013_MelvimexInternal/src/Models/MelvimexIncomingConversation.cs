@@ -1371,7 +1371,7 @@ namespace Melvimex.Internal.Models
                     {
                         var response = MelvimexCore.Get<IApiService>().Request(apiClient =>
                                 apiClient.Conversations.ConversationByUuid.Messages.MessageById.OpenedBy.Get(ConversationId, messageId),
-                            Account).WithTimeout(Resources.GeneralApiTimeout).GetAwaiter().GetResult();
+                            Account).WithTimeout(Common.Resources.GeneralApiTimeout).GetAwaiter().GetResult();
 
                         if (response.HasOKContent())
                         {
@@ -1607,7 +1607,7 @@ namespace Melvimex.Internal.Models
         private void StartRegularUpdate( bool startSoon = false, int priority = 0 )
         {
             _melvimexTaskScheduler.StartTaskOnPollScheduler( () => RegularUpdate(),
-                startSoon ? TimeSpan.Zero : Resources.MessagePollPeriod, priority, ConversationId );
+                startSoon ? TimeSpan.Zero : Common.Resources.MessagePollPeriod, priority, ConversationId );
         }
 
         /// <summary>

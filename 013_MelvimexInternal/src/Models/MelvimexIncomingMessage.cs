@@ -941,7 +941,7 @@ namespace Melvimex.Internal.Models
                 $@"
     <div style='width:100%;'>
         <div style='height:30px; background-color:white;'></div>
-        <hr style='border:none; border-top:1px solid {Resources.FromRgbToHex(Resources.TextDefaultColor)}; margin:10px 0; width:100%;'/>
+        <hr style='border:none; border-top:1px solid {Common.Resources.FromRgbToHex(Common.Resources.TextDefaultColor)}; margin:10px 0; width:100%;'/>
         <div style='height:10px; background-color:white;'></div>
     </div>";
             }
@@ -959,10 +959,10 @@ namespace Melvimex.Internal.Models
     </head>
     <style>
         body {{
-            color: {Resources.FromRgbToHex(Resources.TextDefaultColor)};
+            color: {Common.Resources.FromRgbToHex(Common.Resources.TextDefaultColor)};
             font-size: 14px;
             line-height: 1.5;
-            font-family: {Resources.MelvimexHTMLFontFamily};
+            font-family: {Common.Resources.MelvimexHTMLFontFamily};
             
             /* Modern wrapping properties */
             word-wrap: break-word;       /* legacy name for overflow-wrap */
@@ -990,7 +990,7 @@ namespace Melvimex.Internal.Models
         }}
 
         a {{
-            color: {Resources.FromRgbToHex(Resources.TextDefaultColor)};
+            color: {Common.Resources.FromRgbToHex(Common.Resources.TextDefaultColor)};
             text-decoration-line: underline;
         }}
         .conversation-subject {{
@@ -1000,7 +1000,7 @@ namespace Melvimex.Internal.Models
         }}
         .conversation-info {{
             margin: 0;
-            color: {Resources.FromRgbToHex(Resources.DarkGray)};
+            color: {Common.Resources.FromRgbToHex(Common.Resources.DarkGray)};
         }}
         .message-divider {{
             width: 100%;
@@ -1016,21 +1016,21 @@ namespace Melvimex.Internal.Models
             width: 100%;
         }}
         .message-info {{
-            color: {Resources.FromRgbToHex(Resources.DarkGray)};
+            color: {Common.Resources.FromRgbToHex(Common.Resources.DarkGray)};
             font-size: 12px;
             margin: 8px 0;
         }}
         .melvimex-disclaimer {{
-            color: {Resources.FromRgbToHex(Resources.DarkGray)};
+            color: {Common.Resources.FromRgbToHex(Common.Resources.DarkGray)};
             font-size: 12px;
             margin: 0;
         }}
         .pre-disclaimer {{
-            color: {Resources.FromRgbToHex(Resources.DarkGray)};
+            color: {Common.Resources.FromRgbToHex(Common.Resources.DarkGray)};
             margin: 0px 0 0px 0;
         }}
         .melvimex-quote {{
-            border-left: solid 2px {Resources.FromRgbToHex(Resources.MelvimexOrange)};
+            border-left: solid 2px {Common.Resources.FromRgbToHex(Common.Resources.MelvimexOrange)};
             margin: 0;
             padding: 0 0 0 16px;
             

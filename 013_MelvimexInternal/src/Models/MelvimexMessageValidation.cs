@@ -170,7 +170,7 @@ namespace Melvimex.Internal.Models {
         /// </summary>
         public void EnableDelayBeforeNextValidation() {
             // The delay is applied before each validation that ValidateEnvelope starts.
-            _delayTillNextValidation = Resources.MinTimeBeforeNextValidationInSeconds;
+            _delayTillNextValidation = Common.Resources.MinTimeBeforeNextValidationInSeconds;
         }
 
         /// <summary>

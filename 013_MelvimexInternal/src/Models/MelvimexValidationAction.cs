@@ -4,6 +4,7 @@ using Melvimex.Common.Model;
 using Melvimex.Core.Config;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Messages;
+using Melvimex.Localization.Provider;
 using EViolationType = Melvimex.Communication.Api.Models.EViolationType;
 
 namespace Melvimex.Internal.Models

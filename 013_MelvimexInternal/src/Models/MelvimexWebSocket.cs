@@ -101,7 +101,7 @@ namespace Melvimex.Internal.Models
 		public void Initialize()
 		{
 			// Due time and period are randomized by 25% so that many clients do not ping in step.
-			this._webSocketPingTimer = new System.Threading.Timer(new System.Threading.TimerCallback(this.WebsocketPingTimer_Elapsed), null, Resources.WebsocketPingPeriod.Randomize(.25d), Resources.WebsocketPingPeriod.Randomize(.25d));
+			this._webSocketPingTimer = new System.Threading.Timer(new System.Threading.TimerCallback(this.WebsocketPingTimer_Elapsed), null, Common.Resources.WebsocketPingPeriod.Randomize(.25d), Common.Resources.WebsocketPingPeriod.Randomize(.25d));
 		}
 
 		public void RegisterForConversationUpdates(IAccount account, IEnumerable<string> conversationIds, IMelvimexIncomingConversation callback)
@@ -238,7 +238,7 @@ namespace Melvimex.Internal.Models
 
 		private void ReConnect(bool now = false)
 		{
-			var interval = now ? Resources.WebsocketReconnectShortWait : Resources.WebsocketReconnectWait;
+			var interval = now ? Common.Resources.WebsocketReconnectShortWait : Common.Resources.WebsocketReconnectWait;
 			// Each close or failure pushes the next try back by a random extra delay.
 			TimerUtils.DelayedStart(interval.RandomizeHigher(6d), () =>
 			{
@@ -292,7 +292,7 @@ namespace Melvimex.Internal.Models
 
 					// Wait grows with the square of the retries, up to the max. With a 10 s base,
 					// 3 retries give 90 s.
-					var backOff = TimeSpan.FromSeconds(Math.Min(Resources.WebsocketFailedReconnectWait.TotalSeconds * (_retryWebsocketConnect * _retryWebsocketConnect), Resources.WebsocketMaxReconnectWait.TotalSeconds));
+					var backOff = TimeSpan.FromSeconds(Math.Min(Common.Resources.WebsocketFailedReconnectWait.TotalSeconds * (_retryWebsocketConnect * _retryWebsocketConnect), Common.Resources.WebsocketMaxReconnectWait.TotalSeconds));
 					if (backOff > sinceLastReconnect)
 					{
 						// Wait before each new try. This prevents a websocket retry loop

@@ -647,7 +647,7 @@ namespace Melvimex.Internal.Account.Model
                             // The first run comes after about 5 minutes and later runs use the
                             // configured interval, each randomised with a factor of 0.25 so that
                             // accounts do not all sync at the same moment.
-                            _sentItemsSyncTimer = new Timer(SyncSentItemsTimerCallback, null, TimeSpan.FromMinutes(5).Randomize(0.25), Resources.SentItemsSynchDelay.Randomize(0.25));
+                            _sentItemsSyncTimer = new Timer(SyncSentItemsTimerCallback, null, TimeSpan.FromMinutes(5).Randomize(0.25), Common.Resources.SentItemsSynchDelay.Randomize(0.25));
                         }
                         else
                         {

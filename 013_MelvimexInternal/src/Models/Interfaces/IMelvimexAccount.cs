@@ -13,7 +13,7 @@ namespace Melvimex.Internal.Models.Interfaces
     /// Account with settings, profile, contacts and admin-policy helpers, able to fetch
     /// conversations from the server.
     /// </summary>
-    public interface IMelvimexAccount : IAccount, INonPIAccount, ITokenOwner, IMelvimexAccountFacade, IAsSerializable
+    public interface IMelvimexAccount : IAccount, INonPIAccount, ITokenOwner, IMelvimexAccountFacade, IAsSerializable, Common.Model.Contracts.IMelvimexBase
     {
         IMelvimexAccountSettings Settings { get; }
 

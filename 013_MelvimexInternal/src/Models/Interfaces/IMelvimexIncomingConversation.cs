@@ -16,7 +16,7 @@ namespace Melvimex.Internal.Models.Interfaces
     /// Received conversation holding its messages, files, participants and server-side message
     /// actions.
     /// </summary>
-    public interface IMelvimexIncomingConversation : IConversation, IMelvimexConversation
+    public interface IMelvimexIncomingConversation : IConversation, IMelvimexConversation, Common.Model.Contracts.IMelvimexBase
     {
         MelvimexIncomingAccess Access { get; }
 
