@@ -1,3 +1,4 @@
+using Melvimex.Localization.Provider;
 
 namespace Melvimex.Internal
 {

@@ -332,7 +332,7 @@ namespace Melvimex.Internal.Models
                     {
                         Details =
                             "This file is empty and will not be added to the message",
-                        ActionType = ActionType.Warn,
+                        ActionType = ActionType.Warning,
                         Blocking = false,
                         ForItems = new List<IMelvimexViolationBase>
                         {
@@ -823,7 +823,7 @@ namespace Melvimex.Internal.Models
                 if (createSlot.IsCanceled)
                 {
                     _melvimexLogReporter.LogMessage(
-                        $"API.FilesOut.Post failed to respond in {Common.Resources.CreateFileSlotApiTimeout.TotalSeconds} seconds");
+                        $"API.FilesOut.Post failed to respond in {Common.Resources.CreateFileSlotApiTimeout.TotalSeconds} seconds", ELogLevel.Info);
                     return false;
                 }
 

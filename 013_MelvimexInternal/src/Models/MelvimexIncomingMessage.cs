@@ -259,7 +259,7 @@ namespace Melvimex.Internal.Models
                     catch (Exception ex)
                     {
                         _melvimexLogReporter.LogException(ex, ELogLevel.Warning, account: Conversation.Account,
-                            methodName: "GetFilesOfIncomingMessage");
+                            callingMethod: "GetFilesOfIncomingMessage");
                         continue;
                     }
                 }
@@ -303,7 +303,7 @@ namespace Melvimex.Internal.Models
             }
             catch (Exception ex)
             {
-                MelvimexCore.Get<ILogger>().LogException(ex, account: (INonPIAccount)Conversation.Account, methodName: nameof(GetMessageHtml));
+                MelvimexCore.Get<ILogger>().LogException(ex, account: (INonPIAccount)Conversation.Account, callingMethod: nameof(GetMessageHtml));
             }
             finally
             {
@@ -449,7 +449,7 @@ namespace Melvimex.Internal.Models
             }
             catch (Exception ex)
             {
-                MelvimexCore.Get<ILogger>().LogException(ex, account: (INonPIAccount)Conversation.Account, methodName: nameof(RenderMessages));
+                MelvimexCore.Get<ILogger>().LogException(ex, account: (INonPIAccount)Conversation.Account, callingMethod: nameof(RenderMessages));
             }
             finally
             {
@@ -566,7 +566,7 @@ namespace Melvimex.Internal.Models
             }
             catch (Exception ex)
             {
-                MelvimexCore.Get<ILogger>().LogException(ex, account: (INonPIAccount)Conversation.Account, methodName: nameof(GetCurrentMessageSenderHtml));
+                MelvimexCore.Get<ILogger>().LogException(ex, account: (INonPIAccount)Conversation.Account, callingMethod: nameof(GetCurrentMessageSenderHtml));
             }
             finally
             {
@@ -629,7 +629,7 @@ namespace Melvimex.Internal.Models
             }
             catch (Exception ex)
             {
-                MelvimexCore.Get<ILogger>().LogException(ex, account: (INonPIAccount)Conversation.Account, methodName: nameof(RenderMessagesForSender));
+                MelvimexCore.Get<ILogger>().LogException(ex, account: (INonPIAccount)Conversation.Account, callingMethod: nameof(RenderMessagesForSender));
             }
             finally
             {
@@ -751,7 +751,7 @@ namespace Melvimex.Internal.Models
             }
             catch (Exception ex)
             {
-                MelvimexCore.Get<ILogger>().LogException(ex, ELogLevel.Error, account: (INonPIAccount)Conversation.Account, methodName: "GetMessageInfo");
+                MelvimexCore.Get<ILogger>().LogException(ex, ELogLevel.Error, account: (INonPIAccount)Conversation.Account, callingMethod: "GetMessageInfo");
             }
 
             string message_info = sb.ToString();

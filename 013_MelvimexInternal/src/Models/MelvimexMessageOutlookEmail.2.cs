@@ -1215,9 +1215,9 @@ namespace Melvimex.Internal.Models
             Tuple<IMelvimexIncomingMessage, IEnumerable<IMelvimexIncomingFile>> incomingWithFiles =
                 new Tuple<IMelvimexIncomingMessage, IEnumerable<IMelvimexIncomingFile>>(incoming, files);
 
-            _melvimexLogReporter.LogMessage($"Triggering {nameof(EPropertyChanged.ForwardAsPlain)} event for message with id {incoming.MelvimexMessageId.MessageId} with {files.Count()} files. ");
+            _melvimexLogReporter.LogMessage($"Triggering {nameof(EPropertyChanged.ForwardAsPlain)} event for message with id {incoming.MelvimexMessageId.MessageId} with {files.Count()} files. ", ELogLevel.Info);
 
-            _melvimexLogReporter.LogMessage($"Triggering {nameof(EPropertyChanged.ForwardAsPlain)} event for message with id {incoming.MelvimexMessageId.MessageId} with {files.Count()} files. ");
+            _melvimexLogReporter.LogMessage($"Triggering {nameof(EPropertyChanged.ForwardAsPlain)} event for message with id {incoming.MelvimexMessageId.MessageId} with {files.Count()} files. ", ELogLevel.Info);
 
             // The event must not fire before the handler is attached, or the forward files would
             // never be fetched. The retry policy polls IsEventAttached.

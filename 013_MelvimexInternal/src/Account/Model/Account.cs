@@ -589,7 +589,7 @@ namespace Melvimex.Internal.Account.Model
             }
             catch (Exception e)
             {
-                _melvimexLogReporter.LogException(e, reference:this);
+                _melvimexLogReporter.LogException(e, account:this);
             }
             return specificConversation;
         }
@@ -620,7 +620,7 @@ namespace Melvimex.Internal.Account.Model
             }
             catch (Exception e)
             {
-                _melvimexLogReporter.LogException(e, reference:this);
+                _melvimexLogReporter.LogException(e, account:this);
             }
             return incomingList;
         }
@@ -661,7 +661,7 @@ namespace Melvimex.Internal.Account.Model
             }
             catch (Exception e)
             {
-                _melvimexLogReporter.LogException(e, reference: this);
+                _melvimexLogReporter.LogException(e, account: this);
             }
 
         }
@@ -739,7 +739,7 @@ namespace Melvimex.Internal.Account.Model
             }
             catch (Exception e)
             {
-                _melvimexLogReporter.LogException(e, reference: this);
+                _melvimexLogReporter.LogException(e, account: this);
             }
 
 
@@ -787,7 +787,7 @@ namespace Melvimex.Internal.Account.Model
             }
             catch (Exception e)
             {
-                _melvimexLogReporter.LogException(e, reference: this);
+                _melvimexLogReporter.LogException(e, account: this);
             }
 
 

@@ -71,7 +71,7 @@ namespace Melvimex.Internal.Models.Extensions
         {
             return actionType switch
             {
-                ActionType.Warn => ClientViolationLevel.Warn,
+                ActionType.Warning => ClientViolationLevel.Warn,
                 ActionType.Forbid => ClientViolationLevel.Block,
                 _ => ClientViolationLevel.Unknown
             };
@@ -98,7 +98,7 @@ namespace Melvimex.Internal.Models.Extensions
         {
             return actionType switch
             {
-                ActionType.Warn => ZofpViolationLevel.Warn,
+                ActionType.Warning => ZofpViolationLevel.Warn,
                 ActionType.Forbid => ZofpViolationLevel.Block,
                 _ => ZofpViolationLevel.Unknown
             };

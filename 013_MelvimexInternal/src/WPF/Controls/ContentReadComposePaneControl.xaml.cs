@@ -59,7 +59,7 @@ namespace Melvimex.Internal.WPF.Controls
             }
             catch (Exception e)
             {
-                MelvimexCore.Get<Melvimex.Common.Interfaces.ILogger>().LogException(e, accountContext: Message.Item?.Account);
+                MelvimexCore.Get<Melvimex.Common.Interfaces.ILogger>().LogException(e, account: Message.Item?.Account);
             }
         }
 
@@ -222,7 +222,7 @@ namespace Melvimex.Internal.WPF.Controls
             catch (Exception e)
             {
                 // A failure part-way leaves ForwardMessages partly rebuilt.
-                MelvimexCore.Get<Melvimex.Common.Interfaces.ILogger>().LogException(e, accountContext: Message.Item?.Account);
+                MelvimexCore.Get<Melvimex.Common.Interfaces.ILogger>().LogException(e, account: Message.Item?.Account);
             }
         }
     }

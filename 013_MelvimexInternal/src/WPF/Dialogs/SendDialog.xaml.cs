@@ -71,7 +71,7 @@ namespace Melvimex.Internal.WPF.Dialogs
             }
             catch (Exception ex)
             {
-                MelvimexCore.Get<ILogger>().LogException(ex, ELogLevel.Normal, Sender?.Item?.Message?.Account);
+                MelvimexCore.Get<ILogger>().LogException(ex, ELogLevel.Info, Sender?.Item?.Message?.Account);
             }
         }
 
@@ -103,7 +103,7 @@ namespace Melvimex.Internal.WPF.Dialogs
             }
             catch (Exception e)
             {
-                MelvimexCore.Get<ILogger>().LogException(e, ELogLevel.Normal, Sender?.Item?.Message?.Account);
+                MelvimexCore.Get<ILogger>().LogException(e, ELogLevel.Info, Sender?.Item?.Message?.Account);
             }
         }
 
@@ -129,7 +129,7 @@ namespace Melvimex.Internal.WPF.Dialogs
             }
             catch (Exception e)
             {
-                _melvimexLogReporter.LogException(e, ELogLevel.Normal, Sender?.Item?.Message?.Account);
+                _melvimexLogReporter.LogException(e, ELogLevel.Info, Sender?.Item?.Message?.Account);
             }
         }
 
@@ -153,7 +153,7 @@ namespace Melvimex.Internal.WPF.Dialogs
             }
             catch (Exception e)
             {
-                _melvimexLogReporter.LogException(e, ELogLevel.Normal, Sender?.Item?.Message?.Account);
+                _melvimexLogReporter.LogException(e, ELogLevel.Info, Sender?.Item?.Message?.Account);
             }
         }
 
