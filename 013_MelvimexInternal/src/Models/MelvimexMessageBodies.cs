@@ -85,7 +85,7 @@ namespace Melvimex.Internal.Models
         private string BodyTypeToFileType(BodyType bodyType) =>
            bodyType switch
            {
-               BodyType.Html => "text/html",
+               BodyType.HTML => "text/html",
                _ => "text/plain",
            };
 

@@ -16,6 +16,7 @@ using Melvimex.Messages;
 using Melvimex.Preferences;
 using Melvimex.Recipients;
 using Melvimex.Rules;
+using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
 namespace Melvimex.Internal.Models
 {

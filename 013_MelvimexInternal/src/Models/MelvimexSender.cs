@@ -184,7 +184,7 @@ namespace Melvimex.Internal.Models
       var result = Message is not null && !cancelToken.IsCancellationRequested;
 
       if (result)
-        result = await Message.Sender.SendToMelvimex(cancelToken);
+        result = await Message.Sender.SendToMelvimex(cancelToken) == true;
 
       return result;
     }

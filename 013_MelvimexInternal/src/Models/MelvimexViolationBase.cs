@@ -96,9 +96,9 @@ namespace Melvimex.Internal.Models
         ? EViolationResult.OK
         : action.ActionType switch
         {
-          ActionType.Errors      => EViolationResult.Error,
-          ActionType.Suggestions => EViolationResult.Suggestion,
-          ActionType.Warnings    => EViolationResult.Warning,
+          ActionType.Error      => EViolationResult.Error,
+          ActionType.Suggestion => EViolationResult.Suggestion,
+          ActionType.Warning    => EViolationResult.Warning,
           _                      => EViolationResult.Unknown
         };
     }

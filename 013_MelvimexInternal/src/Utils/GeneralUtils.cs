@@ -106,6 +106,39 @@ namespace Melvimex.Internal.Utils
             public int Bottom { get; set; }
         }
 
+        [DllImport("user32.dll")]
+        private static extern IntPtr GetForegroundWindow();
+
+        [DllImport("user32.dll")]
+        private static extern uint GetWindowThreadProcessId(IntPtr hWnd, out uint processId);
+
+        /// <summary>
+        /// True when the window in the foreground belongs to this process (the host with the add-in).
+        /// Where the system has no window manager API (user32 missing) the application counts as active.
+        /// </summary>
+        public static bool ApplicationIsActivated()
+        {
+            try
+            {
+                var foreground = GetForegroundWindow();
+                if (foreground == IntPtr.Zero)
+                {
+                    return false;
+                }
+
+                GetWindowThreadProcessId(foreground, out var processId);
+                return processId == (uint)System.Diagnostics.Process.GetCurrentProcess().Id;
+            }
+            catch (DllNotFoundException)
+            {
+                return true;
+            }
+            catch (EntryPointNotFoundException)
+            {
+                return true;
+            }
+        }
+
         [StructLayout(LayoutKind.Sequential)]
         private struct RECT
         {

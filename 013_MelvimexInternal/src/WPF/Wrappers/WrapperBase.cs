@@ -130,7 +130,7 @@ namespace Melvimex.Internal.WPF.Wrappers
 
         private void Item_PropertyChangedCall(object? sender, PropertyChangedEventArgs e)
         {
-            if (e.ChangedProperty == EPropertyChanged.Disposed)
+            if (e.ChangedProperty == EPropertyChanged.Closed)
             {
                 // Going through the setter unsubscribes from the disposed item, because
                 // ItemChanged receives null as the new item.
