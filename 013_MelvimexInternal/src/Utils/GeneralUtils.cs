@@ -139,6 +139,77 @@ namespace Melvimex.Internal.Utils
             }
         }
 
+        /// <summary>
+        /// Memory totals of the system, in bytes, as GlobalMemoryStatusEx fills them.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
+        public class MEMORYSTATUSEX
+        {
+            public uint dwLength = (uint)Marshal.SizeOf(typeof(MEMORYSTATUSEX));
+            public uint dwMemoryLoad;
+            public ulong ullTotalPhys;
+            public ulong ullAvailPhys;
+            public ulong ullTotalPageFile;
+            public ulong ullAvailPageFile;
+            public ulong ullTotalVirtual;
+            public ulong ullAvailVirtual;
+            public ulong ullAvailExtendedVirtual;
+        }
+
+        [DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool GlobalMemoryStatusEx([In, Out] MEMORYSTATUSEX buffer);
+
+        /// <summary>
+        /// The system's memory totals; null when the system can't give them.
+        /// </summary>
+        public static MEMORYSTATUSEX GetMemoryStatus()
+        {
+            try
+            {
+                var status = new MEMORYSTATUSEX();
+                return GlobalMemoryStatusEx(status) ? status : null;
+            }
+            catch (DllNotFoundException)
+            {
+                return null;
+            }
+            catch (EntryPointNotFoundException)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// The command line the process was started with (from WMI); empty when it can't be read.
+        /// </summary>
+        public static string GetCommandLine(System.Diagnostics.Process process)
+        {
+            try
+            {
+                using (var searcher = new System.Management.ManagementObjectSearcher(
+                    "SELECT CommandLine FROM Win32_Process WHERE ProcessId = " + process.Id.ToString(System.Globalization.CultureInfo.InvariantCulture)))
+                using (var results = searcher.Get())
+                {
+                    foreach (System.Management.ManagementBaseObject result in results)
+                    {
+                        return result["CommandLine"]?.ToString() ?? string.Empty;
+                    }
+                }
+            }
+            catch (System.Management.ManagementException)
+            {
+            }
+            catch (PlatformNotSupportedException)
+            {
+            }
+            catch (COMException)
+            {
+            }
+
+            return string.Empty;
+        }
+
         [StructLayout(LayoutKind.Sequential)]
         private struct RECT
         {
