@@ -23,9 +23,6 @@ using Melvimex.Internal.Utils;
 using Melvimex.Internal.WPF.Dialogs;
 using Melvimex.Internal.WPF.Wrappers;
 using Melvimex.Localization.Provider;
-using Melvimex.Presentation.Dialog;
-using Melvimex.Rules.RuleActions.Actions;
-using Settings = Melvimex.Configuration.Settings;
 
 namespace Melvimex.Internal
 {
@@ -40,7 +37,7 @@ namespace Melvimex.Internal
         public event EventHandler<ToggleEventArgs> MelvimexSignPaneToggle;
         public event EventHandler<EventArgs> ShowReadingPaneButtonClicked;
 
-        public Position CurrentWindowCenter { get; set; }
+        public GeneralUtils.WindowPosition CurrentWindowCenter { get; set; }
 
         public bool CanToggleSignPane { get; set; }
 
@@ -233,7 +230,7 @@ namespace Melvimex.Internal
                             .GetString("melvimexDeleteRevokeMessageBoxConfirmButton")
                             .ToUpper()
                     },
-                    1, 2, new SolidColorBrush(Resources.PrimaryColor));
+                    1, 2, new SolidColorBrush(Common.Resources.PrimaryColor));
                 ShowDialogWithParent(dialog);
                 return dialog.SelectedButton == 1;
             });
@@ -415,7 +412,7 @@ namespace Melvimex.Internal
                     {
                         ResourceProvider.GetString("melvimexDeleteRevokeMessageBoxCancelButton").ToUpper(), ResourceProvider.GetString("melvimexDeleteRevokeMessageBoxConfirmButton").ToUpper()
                     },
-                    1, 2, new SolidColorBrush(Resources.LavaRedColor));
+                    1, 2, new SolidColorBrush(Common.Resources.LavaRedColor));
                 ShowDialogWithParent(dialog);
                 return dialog.SelectedButton == 1;
             });
@@ -605,12 +602,12 @@ namespace Melvimex.Internal
 
             return OnUIThread(() =>
             {
-                MelvimexCore.Get<ILogger>().LogMessage("Constructing SAMLDialog");
+                MelvimexCore.Get<ILogger>().LogMessage("Constructing SAMLDialog", ELogLevel.Info);
                 // The redirect URL comes from the account's SSO state and the canonical form of
                 // the address is passed along. Both must be present before this call.
                 var samlDialog = new SAMLDialog(account.SsoState.RedirectUrl, false, account.EmailAddress.Canonical);
                 samlDialog.ShowDialog();
-                MelvimexCore.Get<ILogger>().LogMessage("Finished showing SAMLDialog");
+                MelvimexCore.Get<ILogger>().LogMessage("Finished showing SAMLDialog", ELogLevel.Info);
                 return Task.FromResult(samlDialog.Token);
             });
 
@@ -627,10 +624,10 @@ namespace Melvimex.Internal
 
             return OnUIThread(() =>
             {
-                MelvimexCore.Get<ILogger>().LogMessage("Constructing SAMLPasswordAdoptDialog");
+                MelvimexCore.Get<ILogger>().LogMessage("Constructing SAMLPasswordAdoptDialog", ELogLevel.Info);
                 var adoptPasswordDialog = new SAMLPasswordAdoptDialog();
                 adoptPasswordDialog.ShowDialog();
-                MelvimexCore.Get<ILogger>().LogMessage("Finished showing SAMLPasswordAdoptDialog");
+                MelvimexCore.Get<ILogger>().LogMessage("Finished showing SAMLPasswordAdoptDialog", ELogLevel.Info);
                 return Task.FromResult(adoptPasswordDialog.Password);
             });
         }
@@ -818,7 +815,7 @@ namespace Melvimex.Internal
                     {
                         ResourceProvider.GetString("melvimexDeleteRevokeMessageBoxCancelButton").ToUpper(), ResourceProvider.GetString("melvimexDeleteRevokeMessageBoxConfirmButton").ToUpper()
                     },
-                    1, 2, new SolidColorBrush(Resources.PrimaryColor));
+                    1, 2, new SolidColorBrush(Common.Resources.PrimaryColor));
 
                 ShowDialogWithParent(dialog);
                 return dialog.SelectedButton == 1;
@@ -1036,7 +1033,7 @@ namespace Melvimex.Internal
                     {
                         ResourceProvider.GetString("melvimexDeleteRevokeMessageBoxCancelButton").ToUpper(), ResourceProvider.GetString("melvimexDeleteRevokeMessageBoxConfirmButton").ToUpper()
                     },
-                    1, 2, new SolidColorBrush(Resources.PrimaryColor));
+                    1, 2, new SolidColorBrush(Common.Resources.PrimaryColor));
 
                 ShowDialogWithParent(dialog);
                 return dialog.SelectedButton == 1;

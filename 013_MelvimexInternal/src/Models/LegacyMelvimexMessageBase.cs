@@ -1,13 +1,8 @@
 using System;
-using Melvimex.Common.Commands;
 using Melvimex.Common.Interfaces;
-using Melvimex.Common.Properties;
 using Melvimex.Core.Message.Model;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Messages;
-using Melvimex.Rules;
-using Melvimex.Rules.Model.Results;
-using Melvimex.Rules.Service.Contracts;
 
 namespace Melvimex.Internal.Models
 {
@@ -64,24 +59,7 @@ namespace Melvimex.Internal.Models.Interfaces
     ///     message model: the members of the wrapped message and the weak PropertyChanged subscription.
     /// </summary>
     [Obsolete("Use Melvimex.Messages.IMelvimexMessageBase instead.")]
-    public interface ILegacyMelvimexMessageBase
+    public interface ILegacyMelvimexMessageBase : IMelvimexMessageBase, Common.Model.Contracts.IMelvimexBase
     {
-        MelvimexMessageId MelvimexMessageId { get; }
-
-        long MessageIndex { get; set; }
-
-        bool IsDraft { get; }
-
-        bool IsEnabled { get; }
-
-        bool CanRender { get; set; }
-
-        bool IsReplyOrQuote { get; }
-
-        bool IsReply { get; }
-
-        bool IsQuote { get; }
-
-        Common.Model.WeakEventHandler<Common.Model.PropertyChangedEventArgs> PropertyChangedWeak { get; set; }
     }
 }

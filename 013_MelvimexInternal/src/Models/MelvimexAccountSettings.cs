@@ -18,6 +18,7 @@ using Melvimex.Core.Http.Service.Contracts;
 using Melvimex.Core.Time.Extensions;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Http;
+using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
 namespace Melvimex.Internal.Models
 {
@@ -78,8 +79,8 @@ namespace Melvimex.Internal.Models
             // clients do not poll the server at the same moment.
             _refreshTimer = new Timer(CallbackGetSettings,
                                       null,
-                                      Resources.SettingsRefreshPeriod.Randomize(.25),
-                                      Resources.SettingsRefreshPeriod.Randomize(.25));
+                                      Common.Resources.SettingsRefreshPeriod.Randomize(.25),
+                                      Common.Resources.SettingsRefreshPeriod.Randomize(.25));
         }
 
         public override async Task Close()

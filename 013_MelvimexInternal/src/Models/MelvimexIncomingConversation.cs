@@ -1,3 +1,4 @@
+using Melvimex.Common.Types;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -30,6 +31,7 @@ using VerificationResource = Melvimex.Communication.Api.Resources.Conversations.
 using AdoptShareKeyResource = Melvimex.Communication.Api.Resources.Keys.AdoptShareKey;
 using ImageResizeResource = Melvimex.Communication.Api.Resources.Media.ImageResize;
 using InShareResource = Melvimex.Communication.Api.Resources.SharesIn.InShareUuid;
+using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
 namespace Melvimex.Internal.Models
 {
@@ -422,7 +424,7 @@ namespace Melvimex.Internal.Models
                 // elapsed.
                 var updateIntervalElapsed = DateTime.Now - updateTimespan > _lastUpdate;
 
-                MelvimexCore.Get<ILogger>().LogMessage($"updateIntervalElapsed: {updateIntervalElapsed}, lastupdate: {_lastUpdate}, conversationinqueuetoupdate: {_conversationInQueueToUpdateRetrieveConv}");
+                MelvimexCore.Get<ILogger>().LogMessage($"updateIntervalElapsed: {updateIntervalElapsed}, lastupdate: {_lastUpdate}, conversationinqueuetoupdate: {_conversationInQueueToUpdateRetrieveConv}", ELogLevel.Info);
 
                 if (updateIntervalElapsed || !_conversationInQueueToUpdateRetrieveConv)
                 {
@@ -432,7 +434,7 @@ namespace Melvimex.Internal.Models
                     TimeSpan delay = updateIntervalElapsed && !_conversationInQueueToUpdateRetrieveConv ? TimeSpan.FromSeconds(0) : updateTimespan;
                     _conversationInQueueToUpdateRetrieveConv = delay == updateTimespan;
 
-                    MelvimexCore.Get<ILogger>().LogMessage($"delay {delay}");
+                    MelvimexCore.Get<ILogger>().LogMessage($"delay {delay}", ELogLevel.Info);
                     TimerUtils.DelayedStart(delay, async () =>
                     {
                         _lastUpdate = DateTime.Now;
@@ -641,7 +643,7 @@ namespace Melvimex.Internal.Models
             }
             else
             {
-                MelvimexCore.Get<ILogger>().LogMessage( "Account for email address " + email.Canonical + " is null" );
+                MelvimexCore.Get<ILogger>().LogMessage( "Account for email address " + email.Canonical + " is null" , ELogLevel.Info);
             }
 
             OnPropertyChanged( EPropertyChanged.Account );
@@ -1369,7 +1371,7 @@ namespace Melvimex.Internal.Models
                     {
                         var response = MelvimexCore.Get<IApiService>().Request(apiClient =>
                                 apiClient.Conversations.ConversationByUuid.Messages.MessageById.OpenedBy.Get(ConversationId, messageId),
-                            Account).WithTimeout(Resources.GeneralApiTimeout).GetAwaiter().GetResult();
+                            Account).WithTimeout(Common.Resources.GeneralApiTimeout).GetAwaiter().GetResult();
 
                         if (response.HasOKContent())
                         {
@@ -1541,14 +1543,14 @@ namespace Melvimex.Internal.Models
                 _ = _lastUpdate;
                 var updateIntervalElapsed = DateTime.Now - updateTimespan > _lastUpdate;
 
-                MelvimexCore.Get<ILogger>().LogMessage(string.Format("Update interval has elapsed: {0} for conversation with id: {1}. Last update at: {2}, _conversationInQueueToUpdateUpdateConv: {3}", updateIntervalElapsed, ConversationId, _lastUpdate, _conversationInQueueToUpdateUpdateConv));
+                MelvimexCore.Get<ILogger>().LogMessage(string.Format("Update interval has elapsed: {0} for conversation with id: {1}. Last update at: {2}, _conversationInQueueToUpdateUpdateConv: {3}", updateIntervalElapsed, ConversationId, _lastUpdate, _conversationInQueueToUpdateUpdateConv), ELogLevel.Info);
 
                 if (updateIntervalElapsed || !_conversationInQueueToUpdateUpdateConv)
                 {
                     TimeSpan delay = updateIntervalElapsed && !_conversationInQueueToUpdateUpdateConv ? TimeSpan.FromSeconds(0) : updateTimespan;
                     _conversationInQueueToUpdateUpdateConv = delay == updateTimespan;
 
-                    MelvimexCore.Get<ILogger>().LogMessage($"delay {delay}");
+                    MelvimexCore.Get<ILogger>().LogMessage($"delay {delay}", ELogLevel.Info);
                     TimerUtils.DelayedStart(delay, async () =>
                     {
                         _lastUpdate = DateTime.Now;
@@ -1605,7 +1607,7 @@ namespace Melvimex.Internal.Models
         private void StartRegularUpdate( bool startSoon = false, int priority = 0 )
         {
             _melvimexTaskScheduler.StartTaskOnPollScheduler( () => RegularUpdate(),
-                startSoon ? TimeSpan.Zero : Resources.MessagePollPeriod, priority, ConversationId );
+                startSoon ? TimeSpan.Zero : Common.Resources.MessagePollPeriod, priority, ConversationId );
         }
 
         /// <summary>

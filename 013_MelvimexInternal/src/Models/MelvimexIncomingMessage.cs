@@ -20,6 +20,7 @@ using Melvimex.Localization.Provider;
 using Melvimex.Mail;
 using Melvimex.Messages;
 using Melvimex.OfficePlugin.Legacy;
+using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
 namespace Melvimex.Internal.Models
 {
@@ -258,7 +259,7 @@ namespace Melvimex.Internal.Models
                     catch (Exception ex)
                     {
                         _melvimexLogReporter.LogException(ex, ELogLevel.Warning, account: Conversation.Account,
-                            methodName: "GetFilesOfIncomingMessage");
+                            callingMethod: "GetFilesOfIncomingMessage");
                         continue;
                     }
                 }
@@ -302,7 +303,7 @@ namespace Melvimex.Internal.Models
             }
             catch (Exception ex)
             {
-                MelvimexCore.Get<ILogger>().LogException(ex, account: (INonPIAccount)Conversation.Account, methodName: nameof(GetMessageHtml));
+                MelvimexCore.Get<ILogger>().LogException(ex, account: (INonPIAccount)Conversation.Account, callingMethod: nameof(GetMessageHtml));
             }
             finally
             {
@@ -448,7 +449,7 @@ namespace Melvimex.Internal.Models
             }
             catch (Exception ex)
             {
-                MelvimexCore.Get<ILogger>().LogException(ex, account: (INonPIAccount)Conversation.Account, methodName: nameof(RenderMessages));
+                MelvimexCore.Get<ILogger>().LogException(ex, account: (INonPIAccount)Conversation.Account, callingMethod: nameof(RenderMessages));
             }
             finally
             {
@@ -565,7 +566,7 @@ namespace Melvimex.Internal.Models
             }
             catch (Exception ex)
             {
-                MelvimexCore.Get<ILogger>().LogException(ex, account: (INonPIAccount)Conversation.Account, methodName: nameof(GetCurrentMessageSenderHtml));
+                MelvimexCore.Get<ILogger>().LogException(ex, account: (INonPIAccount)Conversation.Account, callingMethod: nameof(GetCurrentMessageSenderHtml));
             }
             finally
             {
@@ -628,7 +629,7 @@ namespace Melvimex.Internal.Models
             }
             catch (Exception ex)
             {
-                MelvimexCore.Get<ILogger>().LogException(ex, account: (INonPIAccount)Conversation.Account, methodName: nameof(RenderMessagesForSender));
+                MelvimexCore.Get<ILogger>().LogException(ex, account: (INonPIAccount)Conversation.Account, callingMethod: nameof(RenderMessagesForSender));
             }
             finally
             {
@@ -685,7 +686,7 @@ namespace Melvimex.Internal.Models
             // account.
             if (String.IsNullOrWhiteSpace(conversationId))
             {
-                MelvimexCore.Get<ILogger>().LogMessage($"ConversationId was null or whitespace. Not setting message info.");
+                MelvimexCore.Get<ILogger>().LogMessage($"ConversationId was null or whitespace. Not setting message info.", ELogLevel.Info);
                 return;
             }
 
@@ -695,7 +696,7 @@ namespace Melvimex.Internal.Models
             Conversation = _melvimexMain.GetOrCreateIncomingConversation(conversationId, email);
             IsMelvimexMessage = true;
 
-            MelvimexCore.Get<ILogger>().LogMessage($"IsMelvimexMessage set to true for {email.Canonical}");
+            MelvimexCore.Get<ILogger>().LogMessage($"IsMelvimexMessage set to true for {email.Canonical}", ELogLevel.Info);
 
             _guestMessageShareToken = guestMessageShareToken;
             IsActionNotificationEmail = isActionNotificationEmail;
@@ -750,7 +751,7 @@ namespace Melvimex.Internal.Models
             }
             catch (Exception ex)
             {
-                MelvimexCore.Get<ILogger>().LogException(ex, ELogLevel.Error, account: (INonPIAccount)Conversation.Account, methodName: "GetMessageInfo");
+                MelvimexCore.Get<ILogger>().LogException(ex, ELogLevel.Error, account: (INonPIAccount)Conversation.Account, callingMethod: "GetMessageInfo");
             }
 
             string message_info = sb.ToString();
@@ -940,7 +941,7 @@ namespace Melvimex.Internal.Models
                 $@"
     <div style='width:100%;'>
         <div style='height:30px; background-color:white;'></div>
-        <hr style='border:none; border-top:1px solid {Resources.FromRgbToHex(Resources.TextDefaultColor)}; margin:10px 0; width:100%;'/>
+        <hr style='border:none; border-top:1px solid {Common.Resources.FromRgbToHex(Common.Resources.TextDefaultColor)}; margin:10px 0; width:100%;'/>
         <div style='height:10px; background-color:white;'></div>
     </div>";
             }
@@ -958,10 +959,10 @@ namespace Melvimex.Internal.Models
     </head>
     <style>
         body {{
-            color: {Resources.FromRgbToHex(Resources.TextDefaultColor)};
+            color: {Common.Resources.FromRgbToHex(Common.Resources.TextDefaultColor)};
             font-size: 14px;
             line-height: 1.5;
-            font-family: {Resources.MelvimexHTMLFontFamily};
+            font-family: {Common.Resources.MelvimexHTMLFontFamily};
             
             /* Modern wrapping properties */
             word-wrap: break-word;       /* legacy name for overflow-wrap */
@@ -989,7 +990,7 @@ namespace Melvimex.Internal.Models
         }}
 
         a {{
-            color: {Resources.FromRgbToHex(Resources.TextDefaultColor)};
+            color: {Common.Resources.FromRgbToHex(Common.Resources.TextDefaultColor)};
             text-decoration-line: underline;
         }}
         .conversation-subject {{
@@ -999,7 +1000,7 @@ namespace Melvimex.Internal.Models
         }}
         .conversation-info {{
             margin: 0;
-            color: {Resources.FromRgbToHex(Resources.DarkGray)};
+            color: {Common.Resources.FromRgbToHex(Common.Resources.DarkGray)};
         }}
         .message-divider {{
             width: 100%;
@@ -1015,21 +1016,21 @@ namespace Melvimex.Internal.Models
             width: 100%;
         }}
         .message-info {{
-            color: {Resources.FromRgbToHex(Resources.DarkGray)};
+            color: {Common.Resources.FromRgbToHex(Common.Resources.DarkGray)};
             font-size: 12px;
             margin: 8px 0;
         }}
         .melvimex-disclaimer {{
-            color: {Resources.FromRgbToHex(Resources.DarkGray)};
+            color: {Common.Resources.FromRgbToHex(Common.Resources.DarkGray)};
             font-size: 12px;
             margin: 0;
         }}
         .pre-disclaimer {{
-            color: {Resources.FromRgbToHex(Resources.DarkGray)};
+            color: {Common.Resources.FromRgbToHex(Common.Resources.DarkGray)};
             margin: 0px 0 0px 0;
         }}
         .melvimex-quote {{
-            border-left: solid 2px {Resources.FromRgbToHex(Resources.MelvimexOrange)};
+            border-left: solid 2px {Common.Resources.FromRgbToHex(Common.Resources.MelvimexOrange)};
             margin: 0;
             padding: 0 0 0 16px;
             

@@ -1,3 +1,4 @@
+using Melvimex.Common.Types;
 using System;
 using System.Diagnostics;
 using System.Threading;
@@ -22,6 +23,7 @@ using Melvimex.Recipients;
 using ApiClient = Melvimex.Communication.Api.ApiClient;
 using MetadataRequestParameter = Melvimex.Communication.Api.Resources.Conversations.ConversationByUuid.Draft.Metadata.PostRequestParameter;
 using Recipient = Melvimex.Communication.Api.Models.Recipient;
+using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
 namespace Melvimex.Internal.Models
 {
@@ -284,7 +286,7 @@ namespace Melvimex.Internal.Models
         var incomingMessage = _melvimexMain.GetOrCreateIncomingMessage( incomingId );
         if ( incomingMessage != null )
         {
-          MelvimexCore.Get<ILogger>().LogMessage( "About to set message info." );
+          MelvimexCore.Get<ILogger>().LogMessage( "About to set message info." , ELogLevel.Info);
           incomingMessage.SetMessageInfo( _message.Account.EmailAddress, OnServerID, preferences.IncomingMessageIndex, null, true, false );
           IncomingMessage = incomingMessage;
           if ( !_message.ForceFullAccess() )

@@ -1,3 +1,4 @@
+using Melvimex.Common.Types;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +16,7 @@ using Melvimex.Messages;
 using Melvimex.Preferences;
 using Melvimex.Recipients;
 using Melvimex.Rules;
+using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
 namespace Melvimex.Internal.Models
 {
@@ -398,7 +400,7 @@ namespace Melvimex.Internal.Models
                     {
                         _emailAddressesToHaveReportedErrorFor.Add(address.EmailAddress.Canonical);
                         
-                        _melvimexLogReporter.LogMessage($"Invalid recipient addresses: '{ address.EmailAddress.Canonical}'");
+                        _melvimexLogReporter.LogMessage($"Invalid recipient addresses: '{ address.EmailAddress.Canonical}'", ELogLevel.Info);
                     }
                 }
                 catch (Exception ex)

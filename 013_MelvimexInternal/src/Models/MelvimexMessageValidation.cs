@@ -14,10 +14,6 @@ using Melvimex.OfficePlugin.Legacy;
 using static Melvimex.Common.Model.EPropertyChanged;
 using static Melvimex.Common.Resources;
 using static Melvimex.Common.Types.ELogLevel;
-using static Melvimex.Core.Http.Service.Http.ServerApi;
-using static Melvimex.Internal.Localization.Resources;
-using static Melvimex.Internal.Localization.Resources.GeneralKeys;
-using static Melvimex.Rules.RulesEnums;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
@@ -32,6 +28,7 @@ using Melvimex.Conversations;
 using Melvimex.Core.Http.Service.Contracts;
 using Melvimex.Messages;
 using EViolationChangeType = Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationChanged.EViolationChangeType;
+using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
 namespace Melvimex.Internal.Models {
     /// <summary>
@@ -142,7 +139,7 @@ namespace Melvimex.Internal.Models {
         /// </summary>
         public void InvalidateEnvelope() {
             IsValidated = false;
-            _melvimexLogReporter.LogMessage($"Message with id {_message.MelvimexMessageId} is invalidated");
+            _melvimexLogReporter.LogMessage($"Message with id {_message.MelvimexMessageId} is invalidated", ELogLevel.Info);
         }
 
         public override async Task Close() {
@@ -173,7 +170,7 @@ namespace Melvimex.Internal.Models {
         /// </summary>
         public void EnableDelayBeforeNextValidation() {
             // The delay is applied before each validation that ValidateEnvelope starts.
-            _delayTillNextValidation = Resources.MinTimeBeforeNextValidationInSeconds;
+            _delayTillNextValidation = Common.Resources.MinTimeBeforeNextValidationInSeconds;
         }
 
         /// <summary>
@@ -270,7 +267,7 @@ namespace Melvimex.Internal.Models {
         /// <param name="waitBeforeValidation">Indicates that delay is needed before validation</param>
         private void StartValidation(CancellationToken token, bool waitBeforeValidation = true) {
             if (SynchronizationContext.Current != null) {
-                _melvimexLogReporter.LogMessage("Expected this to be synchronization context-free");
+                _melvimexLogReporter.LogMessage("Expected this to be synchronization context-free", ELogLevel.Info);
             }
 
             try {
@@ -337,7 +334,7 @@ namespace Melvimex.Internal.Models {
         
         private void ValidateImpl(CancellationToken cancelToken) {
             if (SynchronizationContext.Current != null) {
-                _melvimexLogReporter.LogMessage("Expected this to be synchronization context-free");
+                _melvimexLogReporter.LogMessage("Expected this to be synchronization context-free", ELogLevel.Info);
             }
             // The lock keeps validations for this message from running at the same time. Blocking
             // on the async call is expected to run without a synchronization context, which is
@@ -356,12 +353,12 @@ namespace Melvimex.Internal.Models {
         private async Task<bool> ValidateNewConversation(CancellationToken cancelToken) {
             // Cancellation returns true, which counts as a final outcome and changes no state.
             if (cancelToken.IsCancellationRequested) {
-                _melvimexLogReporter.LogMessage("Validation of new conversation cancellation was requested.");
+                _melvimexLogReporter.LogMessage("Validation of new conversation cancellation was requested.", ELogLevel.Info);
                 return true;
             }
 
             if (!_message.MonitoringEnabled) {
-                _melvimexLogReporter.LogMessage("Canceling validation of new conversation since monitoring is not enabled.");
+                _melvimexLogReporter.LogMessage("Canceling validation of new conversation since monitoring is not enabled.", ELogLevel.Info);
                 return true;
             }
 
@@ -386,7 +383,7 @@ namespace Melvimex.Internal.Models {
             try {
                 response = await validateTask.WithTimeout(DraftValidateApiTimeout);
             } catch (Exception e) {
-                _melvimexLogReporter.LogMessage($"Validation failed => IsCancellationRequested: {cancelToken.IsCancellationRequested}");
+                _melvimexLogReporter.LogMessage($"Validation failed => IsCancellationRequested: {cancelToken.IsCancellationRequested}", ELogLevel.Info);
                 _melvimexLogReporter.LogError($"Validation failed: {e.Message}", e, Error, _message?.Account);
                 IsValidated = true;
                 IsValidatedAsCorrectMessageContent = false;
@@ -408,7 +405,7 @@ namespace Melvimex.Internal.Models {
                 var rawContent = response.RawContent.ReadAsStringAsync().ConfigureAwait(false)
                     .GetAwaiter()
                     .GetResult();
-                _melvimexLogReporter.LogMessage($"Draft validation result: {response.StatusCode}. Content received: {rawContent}");
+                _melvimexLogReporter.LogMessage($"Draft validation result: {response.StatusCode}. Content received: {rawContent}", ELogLevel.Info);
                 SetViolations(response.ContentOK.Violations.ToList());
                 LogBackendBRAnalytics();
                 return true;
@@ -429,7 +426,7 @@ namespace Melvimex.Internal.Models {
                 var rawContent = response.RawContent.ReadAsStringAsync().ConfigureAwait(false)
                     .GetAwaiter()
                     .GetResult();
-                _melvimexLogReporter.LogMessage($"Draft validation result: {response.StatusCode}. Content received: {rawContent}");
+                _melvimexLogReporter.LogMessage($"Draft validation result: {response.StatusCode}. Content received: {rawContent}", ELogLevel.Info);
                 return false;
             }
 
@@ -443,7 +440,7 @@ namespace Melvimex.Internal.Models {
                 var rawJsonContent = response.RawContent.ReadAsStringAsync().ConfigureAwait(false)
                     .GetAwaiter()
                     .GetResult();
-                _melvimexLogReporter.LogMessage($"Draft validation result: {response.StatusCode}. Content received: {rawJsonContent}");
+                _melvimexLogReporter.LogMessage($"Draft validation result: {response.StatusCode}. Content received: {rawJsonContent}", ELogLevel.Info);
             } catch (Exception e) {
                 _melvimexLogReporter.LogException(e, Error, _message?.Account);
             }
@@ -464,17 +461,17 @@ namespace Melvimex.Internal.Models {
             
             if (bothNullOrEmpty || previousOverlapsWithNew) {
                 IsValidated = true;
-                _melvimexLogReporter.LogMessage($"Message with id {_message.MelvimexMessageId} is validated: No new violations found or violations do not overlap.");
+                _melvimexLogReporter.LogMessage($"Message with id {_message.MelvimexMessageId} is validated: No new violations found or violations do not overlap.", ELogLevel.Info);
                 return;
             }
             
             if (newViolations == null) {
-                _melvimexLogReporter.LogMessage($"Clearing violations");
+                _melvimexLogReporter.LogMessage($"Clearing violations", ELogLevel.Info);
                 // An empty list stands for cleared violations, so _violations is not null after a
                 // change.
                 newViolations = new List<Violation>();
             } else {
-                _melvimexLogReporter.LogMessage($"Setting {newViolations.Count} violations");
+                _melvimexLogReporter.LogMessage($"Setting {newViolations.Count} violations", ELogLevel.Info);
             }
 
             // Keep the replaced list before overwriting it, because LogBackendBRAnalytics diffs
@@ -487,7 +484,7 @@ namespace Melvimex.Internal.Models {
         
         private async Task<bool> ValidateNewReplyMessage(CancellationToken cancelToken) {
             if (cancelToken.IsCancellationRequested) {
-                _melvimexLogReporter.LogMessage("Validation of new reply cancellation was requested.");
+                _melvimexLogReporter.LogMessage("Validation of new reply cancellation was requested.", ELogLevel.Info);
                 return true;
             }
 
@@ -539,7 +536,7 @@ namespace Melvimex.Internal.Models {
                 var rawContent = response.RawContent.ReadAsStringAsync().ConfigureAwait(false)
                     .GetAwaiter()
                     .GetResult();
-                _melvimexLogReporter.LogMessage($"Draft validation result: {response.StatusCode}. Content received: {rawContent}");
+                _melvimexLogReporter.LogMessage($"Draft validation result: {response.StatusCode}. Content received: {rawContent}", ELogLevel.Info);
                 return true;
             }
             
@@ -556,7 +553,7 @@ namespace Melvimex.Internal.Models {
                 var rawContent = response.RawContent.ReadAsStringAsync().ConfigureAwait(false)
                     .GetAwaiter()
                     .GetResult();
-                _melvimexLogReporter.LogMessage($"Draft validation result: {response.StatusCode}. Content received: {rawContent}");
+                _melvimexLogReporter.LogMessage($"Draft validation result: {response.StatusCode}. Content received: {rawContent}", ELogLevel.Info);
                 return false;
             }
 
@@ -569,7 +566,7 @@ namespace Melvimex.Internal.Models {
                 var rawContent = response.RawContent.ReadAsStringAsync().ConfigureAwait(false)
                     .GetAwaiter()
                     .GetResult();
-                _melvimexLogReporter.LogMessage($"Draft validation result: {response.StatusCode}. Content received: {rawContent}");
+                _melvimexLogReporter.LogMessage($"Draft validation result: {response.StatusCode}. Content received: {rawContent}", ELogLevel.Info);
             } catch (Exception e) {
                 _melvimexLogReporter.LogException(e, Error, _message?.Account);
             }

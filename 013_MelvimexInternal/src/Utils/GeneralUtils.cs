@@ -1,5 +1,7 @@
 using System;
+using System.ComponentModel;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using Melvimex.Mail;
@@ -91,6 +93,146 @@ namespace Melvimex.Internal.Utils
             }
 
             return previous[b.Length];
+        }
+
+        /// <summary>
+        /// Screen edges of a window, in pixels.
+        /// </summary>
+        public class WindowPosition
+        {
+            public int Left { get; set; }
+            public int Top { get; set; }
+            public int Right { get; set; }
+            public int Bottom { get; set; }
+        }
+
+        [DllImport("user32.dll")]
+        private static extern IntPtr GetForegroundWindow();
+
+        [DllImport("user32.dll")]
+        private static extern uint GetWindowThreadProcessId(IntPtr hWnd, out uint processId);
+
+        /// <summary>
+        /// True when the window in the foreground belongs to this process (the host with the add-in).
+        /// Where the system has no window manager API (user32 missing) the application counts as active.
+        /// </summary>
+        public static bool ApplicationIsActivated()
+        {
+            try
+            {
+                var foreground = GetForegroundWindow();
+                if (foreground == IntPtr.Zero)
+                {
+                    return false;
+                }
+
+                GetWindowThreadProcessId(foreground, out var processId);
+                return processId == (uint)System.Diagnostics.Process.GetCurrentProcess().Id;
+            }
+            catch (DllNotFoundException)
+            {
+                return true;
+            }
+            catch (EntryPointNotFoundException)
+            {
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Memory totals of the system, in bytes, as GlobalMemoryStatusEx fills them.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
+        public class MEMORYSTATUSEX
+        {
+            public uint dwLength = (uint)Marshal.SizeOf(typeof(MEMORYSTATUSEX));
+            public uint dwMemoryLoad;
+            public ulong ullTotalPhys;
+            public ulong ullAvailPhys;
+            public ulong ullTotalPageFile;
+            public ulong ullAvailPageFile;
+            public ulong ullTotalVirtual;
+            public ulong ullAvailVirtual;
+            public ulong ullAvailExtendedVirtual;
+        }
+
+        [DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool GlobalMemoryStatusEx([In, Out] MEMORYSTATUSEX buffer);
+
+        /// <summary>
+        /// The system's memory totals; null when the system can't give them.
+        /// </summary>
+        public static MEMORYSTATUSEX GetMemoryStatus()
+        {
+            try
+            {
+                var status = new MEMORYSTATUSEX();
+                return GlobalMemoryStatusEx(status) ? status : null;
+            }
+            catch (DllNotFoundException)
+            {
+                return null;
+            }
+            catch (EntryPointNotFoundException)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// The command line the process was started with (from WMI); empty when it can't be read.
+        /// </summary>
+        public static string GetCommandLine(System.Diagnostics.Process process)
+        {
+            try
+            {
+                using (var searcher = new System.Management.ManagementObjectSearcher(
+                    "SELECT CommandLine FROM Win32_Process WHERE ProcessId = " + process.Id.ToString(System.Globalization.CultureInfo.InvariantCulture)))
+                using (var results = searcher.Get())
+                {
+                    foreach (System.Management.ManagementBaseObject result in results)
+                    {
+                        return result["CommandLine"]?.ToString() ?? string.Empty;
+                    }
+                }
+            }
+            catch (System.Management.ManagementException)
+            {
+            }
+            catch (PlatformNotSupportedException)
+            {
+            }
+            catch (COMException)
+            {
+            }
+
+            return string.Empty;
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct RECT
+        {
+            public int Left;
+            public int Top;
+            public int Right;
+            public int Bottom;
+        }
+
+        [DllImport("user32.dll", SetLastError = true)]
+        private static extern bool GetWindowRect(IntPtr hWnd, out RECT lpRect);
+
+        /// <summary>
+        /// Where the window of the handle stands on screen; a failing call throws with the system's error.
+        /// </summary>
+        public static WindowPosition GetLocationOfWindow(IntPtr handle)
+        {
+            if (!GetWindowRect(handle, out var rect))
+            {
+                throw new Win32Exception(Marshal.GetLastWin32Error());
+            }
+
+            return new WindowPosition { Left = rect.Left, Top = rect.Top, Right = rect.Right, Bottom = rect.Bottom };
         }
     }
 }

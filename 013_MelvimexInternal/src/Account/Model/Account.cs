@@ -37,17 +37,8 @@ using Melvimex.Internal.Models;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Interop;
 using Melvimex.Localization;
-using Melvimex.Localization.Resources;
 using Melvimex.Mail;
-using Melvimex.Presentation.Metro;
-using Melvimex.Presentation.Metro.Controls.Dialog;
-using Melvimex.Presentation.Metro.Controls.Dialog.Contents;
 using Melvimex.Security;
-using Melvimex.UI.Contracts;
-using Melvimex.UI.Controls.Dialog;
-using Melvimex.UI.Controls.Dialog.Contents;
-using Melvimex.UI.Dialog;
-using Melvimex.UI.WindowManagement.Contracts;
 
 
 
@@ -487,7 +478,7 @@ namespace Melvimex.Internal.Account.Model
         {
             if (AccountId != accountId)
             {
-                _melvimexLogReporter.LogMessage($"AccountId {AccountId} for account with email {EmailAddress.Canonical} is updated to {accountId}.");
+                _melvimexLogReporter.LogMessage($"AccountId {AccountId} for account with email {EmailAddress.Canonical} is updated to {accountId}.", ELogLevel.Info);
                 AccountId = accountId;
                 OnPropertyChanged(EPropertyChanged.AccountId);
                 OnPropertyChanged(EPropertyChanged.AccountKey);
@@ -505,41 +496,41 @@ namespace Melvimex.Internal.Account.Model
             if (!IsValidAccount)
             {
                 ConnectionStatus = Models.ConnectionStatus.NotSyncing;
-                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.");
+                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.", ELogLevel.Info);
             }
             else if (HasDelegate && _delegate.IsLoggedIn)
             {
-                _melvimexLogReporter.LogMessage($"UpdateConnectionState => HasDelegate && Delegate.IsLoggedIn");
+                _melvimexLogReporter.LogMessage($"UpdateConnectionState => HasDelegate && Delegate.IsLoggedIn", ELogLevel.Info);
                 ConnectionStatus = Models.ConnectionStatus.LoggedIn;
-                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.");
+                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.", ELogLevel.Info);
             }
             else if (IsLoggedIn)
             {
-                _melvimexLogReporter.LogMessage($"UpdateConnectionState => IsLoggedIn");
+                _melvimexLogReporter.LogMessage($"UpdateConnectionState => IsLoggedIn", ELogLevel.Info);
                 ConnectionStatus = Models.ConnectionStatus.LoggedIn;
-                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.");
+                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.", ELogLevel.Info);
             }
             else if (RequiresSSO || MustChangePassword)
             {
-                _melvimexLogReporter.LogMessage($"UpdateConnectionState => RequiresSSO || MustChangePassword");
+                _melvimexLogReporter.LogMessage($"UpdateConnectionState => RequiresSSO || MustChangePassword", ELogLevel.Info);
                 ConnectionStatus = Models.ConnectionStatus.WaitingForLogin;
-                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.");
+                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.", ELogLevel.Info);
             }
             else if (Requires2FASetup)
             {
                 ConnectionStatus = Models.ConnectionStatus.RequiresTwoFASetup;
-                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.");
+                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.", ELogLevel.Info);
             }
             else if (Requires2FA)
             {
                 ConnectionStatus = Models.ConnectionStatus.RequiresTwoFALogin;
-                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.");
+                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.", ELogLevel.Info);
             }
             else 
             {
-                _melvimexLogReporter.LogMessage($"UpdateConnectionState => Out of if");
+                _melvimexLogReporter.LogMessage($"UpdateConnectionState => Out of if", ELogLevel.Info);
                 ConnectionStatus = Models.ConnectionStatus.WaitingForLogin;
-                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.");
+                _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.", ELogLevel.Info);
             }
         }
 
@@ -598,7 +589,7 @@ namespace Melvimex.Internal.Account.Model
             }
             catch (Exception e)
             {
-                _melvimexLogReporter.LogException(e, reference:this);
+                _melvimexLogReporter.LogException(e, account:this);
             }
             return specificConversation;
         }
@@ -629,7 +620,7 @@ namespace Melvimex.Internal.Account.Model
             }
             catch (Exception e)
             {
-                _melvimexLogReporter.LogException(e, reference:this);
+                _melvimexLogReporter.LogException(e, account:this);
             }
             return incomingList;
         }
@@ -656,7 +647,7 @@ namespace Melvimex.Internal.Account.Model
                             // The first run comes after about 5 minutes and later runs use the
                             // configured interval, each randomised with a factor of 0.25 so that
                             // accounts do not all sync at the same moment.
-                            _sentItemsSyncTimer = new Timer(SyncSentItemsTimerCallback, null, TimeSpan.FromMinutes(5).Randomize(0.25), Resources.SentItemsSynchDelay.Randomize(0.25));
+                            _sentItemsSyncTimer = new Timer(SyncSentItemsTimerCallback, null, TimeSpan.FromMinutes(5).Randomize(0.25), Common.Resources.SentItemsSynchDelay.Randomize(0.25));
                         }
                         else
                         {
@@ -670,7 +661,7 @@ namespace Melvimex.Internal.Account.Model
             }
             catch (Exception e)
             {
-                _melvimexLogReporter.LogException(e, reference: this);
+                _melvimexLogReporter.LogException(e, account: this);
             }
 
         }
@@ -748,7 +739,7 @@ namespace Melvimex.Internal.Account.Model
             }
             catch (Exception e)
             {
-                _melvimexLogReporter.LogException(e, reference: this);
+                _melvimexLogReporter.LogException(e, account: this);
             }
 
 
@@ -796,7 +787,7 @@ namespace Melvimex.Internal.Account.Model
             }
             catch (Exception e)
             {
-                _melvimexLogReporter.LogException(e, reference: this);
+                _melvimexLogReporter.LogException(e, account: this);
             }
 
 

@@ -27,7 +27,7 @@ namespace Melvimex.Internal.WPF.Dialogs
         public NotifyWrapper<bool> WithMelvimex { get; }
         public NotifyWrapper<bool> ChangedDuringSend { get; }
         
-        private readonly Timer _timer;
+        private readonly System.Windows.Forms.Timer _timer;
         private bool _autoSkipCountdown;
         private bool _canceled;
         private Action _onClose;
@@ -38,7 +38,7 @@ namespace Melvimex.Internal.WPF.Dialogs
         public SendDialog(bool withMelvimexMode = true)
         {
             _canceled = false;
-            _timer = new Timer();
+            _timer = new System.Windows.Forms.Timer();
             _autoSkipCountdown = false;
 
             try
@@ -71,7 +71,7 @@ namespace Melvimex.Internal.WPF.Dialogs
             }
             catch (Exception ex)
             {
-                MelvimexCore.Get<ILogger>().LogException(ex, ELogLevel.Normal, Sender?.Item?.Message?.Account);
+                MelvimexCore.Get<ILogger>().LogException(ex, ELogLevel.Info, Sender?.Item?.Message?.Account);
             }
         }
 
@@ -103,7 +103,7 @@ namespace Melvimex.Internal.WPF.Dialogs
             }
             catch (Exception e)
             {
-                MelvimexCore.Get<ILogger>().LogException(e, ELogLevel.Normal, Sender?.Item?.Message?.Account);
+                MelvimexCore.Get<ILogger>().LogException(e, ELogLevel.Info, Sender?.Item?.Message?.Account);
             }
         }
 
@@ -129,7 +129,7 @@ namespace Melvimex.Internal.WPF.Dialogs
             }
             catch (Exception e)
             {
-                _melvimexLogReporter.LogException(e, ELogLevel.Normal, Sender?.Item?.Message?.Account);
+                _melvimexLogReporter.LogException(e, ELogLevel.Info, Sender?.Item?.Message?.Account);
             }
         }
 
@@ -153,7 +153,7 @@ namespace Melvimex.Internal.WPF.Dialogs
             }
             catch (Exception e)
             {
-                _melvimexLogReporter.LogException(e, ELogLevel.Normal, Sender?.Item?.Message?.Account);
+                _melvimexLogReporter.LogException(e, ELogLevel.Info, Sender?.Item?.Message?.Account);
             }
         }
 
