@@ -1,9 +1,11 @@
 using System;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Security.AccessControl;
 using System.Security.Principal;
+using Ionic.Zip;
 using Melvimex.Mail;
 
 namespace Melvimex.Internal.Utils
@@ -233,6 +235,91 @@ namespace Melvimex.Internal.Utils
             }
 
             return new WindowPosition { Left = rect.Left, Top = rect.Top, Right = rect.Right, Bottom = rect.Bottom };
+        }
+
+        /// <summary>
+        /// The longest full path Windows accepts without the long-path prefix (MAX_PATH, with its
+        /// terminating null counted).
+        /// </summary>
+        private const int MaxPathLength = 260;
+
+        /// <summary>
+        /// True when the path names an existing folder; a file or a missing path gives false.
+        /// </summary>
+        public static bool PathIsDirectory(string path)
+        {
+            return !string.IsNullOrEmpty(path) && Directory.Exists(path);
+        }
+
+        /// <summary>
+        /// The bytes of all files in the folder and in all its subfolders.
+        /// </summary>
+        public static long GetDirectorySize(DirectoryInfo directory)
+        {
+            return directory.EnumerateFiles("*", SearchOption.AllDirectories).Sum(f => f.Length);
+        }
+
+        /// <summary>
+        /// Zips the folder's contents, subfolders included, into "folder name.zip" in a new folder
+        /// under the temp path (so two folders of the same name don't meet) and returns its path.
+        /// </summary>
+        public static string GetZipFileFromFolder(string folderPath)
+        {
+            string folderName = new DirectoryInfo(folderPath).Name;
+            string targetFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N").Substring(0, 8));
+            Directory.CreateDirectory(targetFolder);
+            string zipPath = CreatePathWithMaxLength(targetFolder, folderName + ".zip");
+
+            using (var zip = new ZipFile())
+            {
+                zip.AlternateEncoding = System.Text.Encoding.UTF8;
+                zip.AlternateEncodingUsage = ZipOption.AsNecessary;
+                zip.AddDirectory(folderPath);
+                zip.Save(zipPath);
+            }
+
+            return zipPath;
+        }
+
+        /// <summary>
+        /// The file name in the folder, its name (not its extension) cut short where the full path
+        /// would pass MAX_PATH. One character of the name is always kept.
+        /// </summary>
+        public static string CreatePathWithMaxLength(string folder, string fileName)
+        {
+            string path = Path.Combine(folder, fileName);
+            int excess = path.Length - (MaxPathLength - 1);
+            if (excess <= 0)
+            {
+                return path;
+            }
+
+            string extension = Path.GetExtension(fileName);
+            string name = Path.GetFileNameWithoutExtension(fileName);
+            name = name.Substring(0, Math.Max(1, name.Length - excess));
+            return Path.Combine(folder, name + extension);
+        }
+
+        /// <summary>
+        /// True when the folder's path, or the path of anything in it at any depth, is too long for
+        /// Windows (MAX_PATH); such a folder cannot be read whole to be attached.
+        /// </summary>
+        public static bool FolderContainsToMuchCharacters(string folder)
+        {
+            if (folder.Length >= MaxPathLength)
+            {
+                return true;
+            }
+
+            try
+            {
+                return Directory.EnumerateFileSystemEntries(folder, "*", SearchOption.AllDirectories)
+                    .Any(entry => entry.Length >= MaxPathLength);
+            }
+            catch (PathTooLongException)
+            {
+                return true;
+            }
         }
     }
 }

@@ -4,6 +4,7 @@ namespace Melvimex.Common.Utils
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using Microsoft.Extensions.Logging;
     using Microsoft.Win32;
     #endregion
 
@@ -27,6 +28,46 @@ namespace Melvimex.Common.Utils
             }
 
             return newKey;
+        }
+
+        /// <summary>
+        /// Outlook's own choice "Close original message window when replying or forwarding": the
+        /// CloseOrig value under Outlook\Preferences of the user's Office keys, 1 meaning close. The
+        /// value of the newest Office version found wins; when it is missing or unreadable, false.
+        /// </summary>
+        public static bool NeedToCloseOrgininalEmailUponReplyForward(ILogger logger)
+        {
+            try
+            {
+                using (RegistryKey officeKey = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Office"))
+                {
+                    if (officeKey == null)
+                    {
+                        return false;
+                    }
+
+                    IEnumerable<string> versions = officeKey.GetSubKeyNames()
+                        .Where(name => Version.TryParse(name, out _))
+                        .OrderByDescending(name => Version.Parse(name));
+                    foreach (string version in versions)
+                    {
+                        using (RegistryKey preferences = officeKey.OpenSubKey(version + @"\Outlook\Preferences"))
+                        {
+                            object value = preferences?.GetValue("CloseOrig");
+                            if (value != null)
+                            {
+                                return Convert.ToInt32(value) == 1;
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                logger?.LogWarning(ex, "Could not read whether Outlook closes the original mail upon reply or forward");
+            }
+
+            return false;
         }
     }
 }
