@@ -60,7 +60,7 @@ namespace Melvimex.Internal.Models
                 _handledMode = value;
                 // OnceIgnored is sticky: it is set on entering IGNORED and never cleared here,
                 // even if the mode changes later.
-                if (_handledMode == HandledMode.IGNORED)
+                if (_handledMode == HandledMode.Ignore)
                     OnceIgnored = true;
             }
         }
@@ -121,7 +121,7 @@ namespace Melvimex.Internal.Models
         {
             if (this.CanIgnore && !this.Handled)
             {
-                var handleMode = HandledMode.IGNORED;
+                var handleMode = HandledMode.Ignore;
 
                 // The action runs inside the message's validation DoAction scope, which is
                 // disposed after HandleAction finishes.
@@ -137,7 +137,7 @@ namespace Melvimex.Internal.Models
         public void IndirectHandled()
         {
             // An action already accepted stays ACCEPTED; any other mode becomes INDIRECT.
-            this.HandledMode = this.HandledMode == HandledMode.ACCEPTED ? HandledMode.ACCEPTED : HandledMode.INDIRECT;
+            this.HandledMode = this.HandledMode == HandledMode.Accept ? HandledMode.Accept : HandledMode.IndirectHandled;
             this.Handled = true;
         }
     }

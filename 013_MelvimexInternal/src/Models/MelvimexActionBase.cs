@@ -66,7 +66,7 @@ namespace Melvimex.Internal.Models
 			internal set
 			{
 				_handledMode = value;
-				if (_handledMode == HandledMode.Ignored)
+				if (_handledMode == HandledMode.Ignore)
 				{
 					// Never cleared here, so it stays true even if the mode changes later.
 					OnceIgnored = true;
@@ -117,7 +117,7 @@ namespace Melvimex.Internal.Models
 			{
 				using (_melvimexMessage.Validations.DoAction())
 				{
-					HandleAction(ActionIgnore, HandledMode.Ignored);
+					HandleAction(ActionIgnore, HandledMode.Ignore);
 				}
 			}
 
@@ -127,7 +127,7 @@ namespace Melvimex.Internal.Models
 		public void IndirectHandled()
 		{
 			// DeepIndirectHandled is never downgraded to IndirectHandled.
-			this.HandledMode = this.HandledMode == HandledMode.DeepIndirectHandled ? HandledMode.DeepIndirectHandled : HandledMode.IndirectHandled;
+			this.HandledMode = this.HandledMode == HandledMode.Accept ? HandledMode.Accept : HandledMode.IndirectHandled;
 			this.Handled = true;
 		}
 	}

@@ -67,10 +67,10 @@ namespace Melvimex.Internal.Models
     {
       return level switch
       {
-        EViolationLevel.Low => ActionType.Notification,
+        EViolationLevel.Low => ActionType.Information,
         EViolationLevel.Medium => ActionType.Warning,
-        EViolationLevel.High => ActionType.Blocked,
-        _ => ActionType.Blocked
+        EViolationLevel.High => ActionType.Blocking,
+        _ => ActionType.Blocking
       };
     }
 

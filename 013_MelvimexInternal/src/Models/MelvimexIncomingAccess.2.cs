@@ -115,7 +115,7 @@ namespace Melvimex.Internal.Models
 			{
 				// Only SMS challenges need a server call to send the code; other types are ready
 				// at once.
-				if (challenge.RightType == EAccessRightType.SMS)
+				if (challenge.RightType == EAccessRightType.Sms)
 				{
 					var grantResponse = await MelvimexCore.Get<Core.Http.Service.Contracts.IApiService>().Request(
 						apiClient => apiClient.SharesIn.InShareUuid.AccessRightsAccessRightUuid.Put(_shareId, id), 

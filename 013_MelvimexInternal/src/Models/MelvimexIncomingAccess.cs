@@ -129,7 +129,7 @@ namespace Melvimex.Internal.Models
             
             if(challenge != null)
             {
-                if (challenge.RightType == EAccessRightType.Pin)
+                if (challenge.RightType == EAccessRightType.Sms)
                 {
                     var response = await MelvimexCore.Get<IApiService>().Request(
                         apiClient => apiClient.SharesIn.InShareUuid.AccessRightsAccessRightUuid.Put(ShareId, id),

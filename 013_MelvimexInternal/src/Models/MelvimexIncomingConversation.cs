@@ -727,10 +727,10 @@ namespace Melvimex.Internal.Models
                                 AccessRightSetup = new AccessRightSetup
                                 {
                                     Id = accessRightTypeId,
-                                    Password = ( verificationType == EVerificationType.ePassword )
+                                    Password = ( verificationType == EVerificationType.Password )
                                         ? updatedAccessValue
                                         : null,
-                                    Phonenumber = ( verificationType == EVerificationType.ePhone )
+                                    Phonenumber = ( verificationType == EVerificationType.Sms )
                                         ? updatedAccessValue
                                         : null
                                 }
@@ -1417,8 +1417,8 @@ namespace Melvimex.Internal.Models
 
             if ( isValid && requiredUserInput )
             {
-                if ( verificationType == EVerificationType.ePassword
-                       || verificationType == EVerificationType.ePhone )
+                if ( verificationType == EVerificationType.Password
+                       || verificationType == EVerificationType.Sms )
                 {
                     isValid = !string.IsNullOrEmpty( updatedAccessValue );
                 }

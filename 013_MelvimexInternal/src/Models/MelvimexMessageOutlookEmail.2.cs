@@ -741,7 +741,7 @@ namespace Melvimex.Internal.Models
         public void Rendered()
         {
             _rendered = true;
-            Account?.TutorialCheck(Tutorials.Password);
+            Account?.TutorialCheck(Tutorials.FirstNormalUser);
         }
 
         public void LogSentWithoutMelvimex()
@@ -844,7 +844,7 @@ namespace Melvimex.Internal.Models
 
             if (_rendered)
             {
-                Account?.TutorialCheck(Tutorials.Password);
+                Account?.TutorialCheck(Tutorials.FirstNormalUser);
             }
 
             OnPropertyChanged(EPropertyChanged.AccountChanged);
@@ -1130,7 +1130,7 @@ namespace Melvimex.Internal.Models
                 // Detect a zivversend feature while we have an account not taken into the Tutorial yet.
                 if ((eventArgs.ChangedProperty == EPropertyChanged.Melvimex_Status || eventArgs.ChangedProperty == EPropertyChanged.MelvimexStatus) && Account != null && SendWithMelvimex && Recipients.Recipients.Count > 0)
                 {
-                    Account.TutorialCheck(Tutorials.SecureSend); // feature done!
+                    Account.TutorialCheck(Tutorials.Message); // feature done!
                 }
 
                 if (Account != null && eventArgs.ChangedProperty == EPropertyChanged.Validations)
@@ -1139,7 +1139,7 @@ namespace Melvimex.Internal.Models
                     // pending.
                     if (Validations.Actions.Keys.Any(s => !_skipForTutorial.Contains(s)))
                     {
-                        Account.TutorialCheck(Tutorials.ActionRequired); // feature done
+                        Account.TutorialCheck(Tutorials.BusinessRule); // feature done
                     }
                 }
             }

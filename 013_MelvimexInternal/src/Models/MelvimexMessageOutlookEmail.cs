@@ -690,7 +690,7 @@ public class MelvimexMessageOutlookEmail : LegacyMelvimexMessageBase<IMelvimexDr
     public void Rendered()
     {
         _rendered = true;
-        Account?.TutorialCheck(Tutorials.GeneralTutorial);
+        Account?.TutorialCheck(Tutorials.FirstNormalUser);
     }
 
     public void LogSentWithoutMelvimex()
@@ -783,7 +783,7 @@ public class MelvimexMessageOutlookEmail : LegacyMelvimexMessageBase<IMelvimexDr
 
         if (_rendered)
         {
-            Account?.TutorialCheck(Tutorials.GeneralTutorial);
+            Account?.TutorialCheck(Tutorials.FirstNormalUser);
         }
 
         OnPropertyChanged(EPropertyChanged.Sender);
@@ -1090,12 +1090,12 @@ public class MelvimexMessageOutlookEmail : LegacyMelvimexMessageBase<IMelvimexDr
             {
                 case EPropertyChanged.ContentEncryption when Account != null && SendWithMelvimex && Recipients.Recipients.Count > 0:
                 case EPropertyChanged.SendWithMelvimex when Account != null && SendWithMelvimex && Recipients.Recipients.Count > 0:
-                    Account.TutorialCheck(Tutorials.SendWizard);
+                    Account.TutorialCheck(Tutorials.Message);
                     break;
 
                 // Action keys are compared by their description strings with the skip list.
                 case EPropertyChanged.Validation when Account != null && Validations.Actions.Keys.Any(s => !_skipForTutorial.Contains(s)):
-                    Account.TutorialCheck(Tutorials.ClientActions);
+                    Account.TutorialCheck(Tutorials.BusinessRule);
                     break;
             }
         }

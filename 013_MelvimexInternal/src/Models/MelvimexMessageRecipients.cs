@@ -67,7 +67,7 @@ namespace Melvimex.Internal.Models
             _message = message;
         }
 
-        public void AddRecipient(EmailAddress emailAdress, bool updateRecipient, bool skipUpdate = false, RecipientType type = RecipientType.Recipient)
+        public void AddRecipient(EmailAddress emailAdress, bool updateRecipient, bool skipUpdate = false, RecipientType type = RecipientType.To)
         {
             // A duplicate address is ignored whatever its type. The envelope is revalidated even
             // when skipUpdate suppresses the events.
@@ -95,7 +95,7 @@ namespace Melvimex.Internal.Models
 
         public bool RecipientsInBCC()
         {
-            return Recipients.Any(r => r.RecipientType == RecipientType.BlindCarbonCopy);
+            return Recipients.Any(r => r.RecipientType == RecipientType.BCC);
         }
 
         public async Task RemoveRecipientAsync(IMelvimexRecipient recipient)
@@ -124,9 +124,9 @@ namespace Melvimex.Internal.Models
         public void MoveRecpientsToBCC()
         {
             // Only To and Cc recipients are moved. The event is raised even if none were moved.
-            foreach (IMelvimexRecipient recipient in Recipients.Where(r => r.RecipientType == RecipientType.Recipient || r.RecipientType == RecipientType.CarbonCopy).ToList())
+            foreach (IMelvimexRecipient recipient in Recipients.Where(r => r.RecipientType == RecipientType.To || r.RecipientType == RecipientType.CC).ToList())
             {
-                recipient.RecipientType = RecipientType.BlindCarbonCopy;
+                recipient.RecipientType = RecipientType.BCC;
             }
             OnPropertyChanged(EPropertyChanged.RecipientsSwitchedToBlindCarbonCopy, null, null);
         }
@@ -222,7 +222,7 @@ namespace Melvimex.Internal.Models
         {
             OnlyRequired = preferences.OnlyRequiered;
             RequiredRecipients.Clear();
-            RequiredRecipients.AddRange(preferences.RequiredRecipients.Select(email => new RequiredRecipient(email, RecipientType.Recipient)));
+            RequiredRecipients.AddRange(preferences.RequiredRecipients.Select(email => new RequiredRecipient(email, RecipientType.To)));
 
             // The recipients are replaced without raising events. Restored entries may be revived
             // from the removed set.
@@ -287,7 +287,7 @@ namespace Melvimex.Internal.Models
             }
             // Participants are always added as To recipients. The contact book is updated only
             // when the message has an account.
-            recipient.RecipientType = RecipientType.Recipient;
+            recipient.RecipientType = RecipientType.To;
             recipient.PropertyChanged += Recipient_PropertyChanged;
             _recipients.Add(recipient);
             return recipient;
@@ -297,14 +297,14 @@ namespace Melvimex.Internal.Models
         {
             switch (recipientType)
             {
-                case RecipientType.CarbonCopy:
+                case RecipientType.CC:
                     return ERecipientType.CarbonCopy;
 
-                case RecipientType.BlindCarbonCopy:
+                case RecipientType.BCC:
                     return ERecipientType.BlindCarbonCopy;
 
                 // Any type that is not listed maps to Recipient.
-                case RecipientType.Recipient:
+                case RecipientType.To:
                 default:
                     return ERecipientType.Recipient;
             }

@@ -97,7 +97,7 @@ namespace Melvimex.Internal.Models
                         Id = VerificationsId,
                         Password = RequiresPassword ? EffectiveAccessPassword : null,
                         Phonenumber = RequiresPhonenumber && ValidPhoneNumber == true ? AccessPhoneNumber : null,
-                        AccessType = EAccessRightType.OneClick
+                        AccessType = EAccessRightType.SetupAccessRight
                     });
                     // Revalidation here is fire-and-forget, so the result built above still uses
                     // the previous ValidPhoneNumber.
@@ -117,7 +117,7 @@ namespace Melvimex.Internal.Models
         /// <summary>
         /// Whether this recipient can use the melvimex access right.
         /// </summary>
-        public bool CanUseMelvimexAccessRight => Verifications?.Any(x => x.VerificationType == EVerificationType.SecureLogin) ?? false;
+        public bool CanUseMelvimexAccessRight => Verifications?.Any(x => x.VerificationType == EVerificationType.Melvimex) ?? false;
 
         public IMelvimexContact Contact
         {
@@ -173,7 +173,7 @@ namespace Melvimex.Internal.Models
         /// Throws when no verification matches VerificationsId, since SelectedVerification is then
         /// null.
         /// </summary>
-        public bool RequiresPassword => SelectedVerification.RequiresUserInput && SelectedVerification.VerificationType == EVerificationType.Pin;
+        public bool RequiresPassword => SelectedVerification.RequiresUserInput && SelectedVerification.VerificationType == EVerificationType.Password;
 
         public bool RequiresPhonenumber => SelectedVerification.RequiresUserInput && SelectedVerification.VerificationType == EVerificationType.Sms;
 
@@ -234,7 +234,7 @@ namespace Melvimex.Internal.Models
                             return ValidPhoneNumber == true;
                         }
 
-                        return verification.VerificationType == EVerificationType.Pin && ValidAccessCodeCheck(EffectiveAccessPassword);
+                        return verification.VerificationType == EVerificationType.Password && ValidAccessCodeCheck(EffectiveAccessPassword);
                     }
 
                     return true;

@@ -94,7 +94,7 @@ namespace Melvimex.Internal.Models
 					return true;
 
 				// These actions never require user interaction.
-				if (ActionType == ActionType.ContinueOnlyOne || ActionType == ActionType.InformationOnly)
+				if (ActionType == ActionType.AutoResolve || ActionType == ActionType.Information)
 					return false;
 
 				// A recipient violation needs no user decision when the message is not sent
@@ -118,7 +118,7 @@ namespace Melvimex.Internal.Models
 			{
 				// With IgnoreOnceAcceptedOrResolved set, accepting is recorded as ignored once
 				// instead of accepted.
-				var handleMode = IgnoreOnceAcceptedOrResolved ? HandledMode.IgnoredOnce : HandledMode.Accepted;
+				var handleMode = IgnoreOnceAcceptedOrResolved ? HandledMode.Ignore : HandledMode.Accept;
 				// The handler runs inside the validation action scope, which is released by the
 				// using block even if the handler throws.
 				using (Message.Validations.DoAction())
@@ -140,7 +140,7 @@ namespace Melvimex.Internal.Models
 			// ignored once.
 			if (CanResolve || CanAccept)
 			{
-				var handleMode = HandledMode.IgnoredOnce;
+				var handleMode = HandledMode.Ignore;
 
 				using (Message.Validations.DoAction())
 				{
@@ -185,7 +185,7 @@ namespace Melvimex.Internal.Models
 			if (OnceIgnored && !Handled)
 			{
 				Handled = true;
-				HandledMode = HandledMode.IgnoredOnce;
+				HandledMode = HandledMode.Ignore;
 				changeEventNeeded = true;
 			}
 
@@ -200,7 +200,7 @@ namespace Melvimex.Internal.Models
 			{
 				// Same rule as Accept: with IgnoreOnceAcceptedOrResolved set, a resolve counts
 				// only as ignored once.
-				var handleMode = IgnoreOnceAcceptedOrResolved ? HandledMode.IgnoredOnce : HandledMode.Resolved;
+				var handleMode = IgnoreOnceAcceptedOrResolved ? HandledMode.Ignore : HandledMode.Resolve;
 
 				using (Message.Validations.DoAction())
 				{

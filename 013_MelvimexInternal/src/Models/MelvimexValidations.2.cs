@@ -178,7 +178,7 @@ namespace Melvimex.Internal.Models
     /// </summary>
     private string AddAccessRightsViolation(Violation violation)
     {
-      var userWithoutGSK = _message.Recipients.Recipients.FirstOrDefault(r => !r.ValidSecurity).Verifications.FirstOrDefault(x => x.VerificationType == EVerificationType.GSK) != null;
+      var userWithoutGSK = _message.Recipients.Recipients.FirstOrDefault(r => !r.ValidSecurity).Verifications.FirstOrDefault(x => x.VerificationType == EVerificationType.Direct) != null;
 
       return AddViolationAction(violation, null, null, null, userWithoutGSK ? delegate
       {
@@ -217,7 +217,7 @@ namespace Melvimex.Internal.Models
       // unchanged; only new ids raise it.
       if (Actions.ContainsKey(action.Id))
       {
-        Actions[action.Id].Replace(action, keepHandled || Actions[action.Id].HandledMode == HandledMode.AlwaysHandled);
+        Actions[action.Id].Replace(action, keepHandled || Actions[action.Id].HandledMode == HandledMode.AutoResolve);
       }
       else
       {
@@ -627,7 +627,7 @@ namespace Melvimex.Internal.Models
     /// </summary>
     private void CheckAutoFilledRecipients()
     {
-      var autoFilledRecipients = _message.Recipients.Recipients.Where(r => r.AutoFilledPhone && r.SelectedVerification.VerificationType == EVerificationType.SmsPincode && r.SelectedVerification.RequiresUserInput).ToList();
+      var autoFilledRecipients = _message.Recipients.Recipients.Where(r => r.AutoFilledPhone && r.SelectedVerification.VerificationType == EVerificationType.Sms && r.SelectedVerification.RequiresUserInput).ToList();
       var activeActions = new List<string>();
 
       if (autoFilledRecipients.Count > 0 && _message.SendWithMelvimex)
@@ -789,7 +789,7 @@ namespace Melvimex.Internal.Models
         return;
       }
 
-      var bccEmailAddresses = _message.Recipients.Recipients.Where(r => r.RecipientType == RecipientType.Bcc).ToList();
+      var bccEmailAddresses = _message.Recipients.Recipients.Where(r => r.RecipientType == RecipientType.BCC).ToList();
       var businessRuleId = EInternalActions.BccinSecureSignMessage.GetDescription();
       bool isMelvimexSignMessage = IsMelvimexSignMessage();
 
@@ -856,7 +856,7 @@ namespace Melvimex.Internal.Models
       bool blocking = true;
       var businessRuleId = EInternalActions.BCCWhenForwarding.GetDescription();
 
-      if ((_message.Conversation.IsForwardAll || _message.Conversation.IsForwardSingle || _message.Conversation.IsReply) && _message.SendWithMelvimex && _message.Recipients.Recipients.Any(r => r.RecipientType == RecipientType.Bcc))
+      if ((_message.Conversation.IsForwardAll || _message.Conversation.IsForwardSingle || _message.Conversation.IsReply) && _message.SendWithMelvimex && _message.Recipients.Recipients.Any(r => r.RecipientType == RecipientType.BCC))
       {
         bool isReply = _message.Conversation.IsReply;
         LogPluginBusinessRule(businessRuleId, blocking, ActionType.Error, BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED);
@@ -867,7 +867,7 @@ namespace Melvimex.Internal.Models
           blocking,
           resolve: delegate
           {
-            _message.Recipients.Recipients.Where(r => r.RecipientType == RecipientType.Bcc).Map(async r => await _message.Recipients.RemoveRecipientAsync(r.Contact.EmailAddress));
+            _message.Recipients.Recipients.Where(r => r.RecipientType == RecipientType.BCC).Map(async r => await _message.Recipients.RemoveRecipientAsync(r.Contact.EmailAddress));
             LogPluginBusinessRule(businessRuleId, blocking, ActionType.Error, BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
             return true;
           },
@@ -1458,7 +1458,7 @@ namespace Melvimex.Internal.Models
       {
         return;
       }
-      if (Actions[businessRuleId].Handled && Actions[businessRuleId].HandledMode == HandledMode.Handlable)
+      if (Actions[businessRuleId].Handled && Actions[businessRuleId].HandledMode == HandledMode.Ignore)
       {
         SetHandled(businessRuleId, false);
       }

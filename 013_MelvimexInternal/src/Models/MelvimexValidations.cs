@@ -192,7 +192,7 @@ namespace Melvimex.Internal.Models
         /// </summary>
         private string AddAccessRightsViolation(Violation violation)
         {
-            var mustBeNotifiedAboutMissingAccessRight = _message.Recipients.Recipients.FirstOrDefault(r => r.ValidSecurity == false).Verifications.Any(x => x.VerificationType == EVerificationType.AccessCode);
+            var mustBeNotifiedAboutMissingAccessRight = _message.Recipients.Recipients.FirstOrDefault(r => r.ValidSecurity == false).Verifications.Any(x => x.VerificationType == EVerificationType.Password);
             return AddViolationAction(
                 violation,
                 ignore: mustBeNotifiedAboutMissingAccessRight ? () =>
@@ -232,7 +232,7 @@ namespace Melvimex.Internal.Models
 
             if (Actions.ContainsKey(action.Id))
             {
-                Actions[action.Id].Replace(action, keepHandled || Actions[action.Id].HandledMode == HandledMode.Auto);
+                Actions[action.Id].Replace(action, keepHandled || Actions[action.Id].HandledMode == HandledMode.AutoResolve);
             }
             else
             {
@@ -398,7 +398,7 @@ namespace Melvimex.Internal.Models
                     resolve: disableReplacementButton ? (System.Func<bool>)null : () =>
                     {
                         _message.Recipients.Recipients.Map(async r => await _message.Recipients.RemoveRecipientAsync(r.Contact.EmailAddress));
-                        LogPluginBusinessRule(violation.BusinessRuleId, violation.ShowStopper, ActionType.Validation,
+                        LogPluginBusinessRule(violation.BusinessRuleId, violation.ShowStopper, ActionType.Error,
                                         BusinessRuleViolationChanged.EViolationChangeType.Resolved);
                         return true;
                     },
@@ -547,7 +547,7 @@ namespace Melvimex.Internal.Models
             System.Func<bool> moveToBcc = () =>
             {
                 _message.Recipients.MoveRecpientsToBCC();
-                LogPluginBusinessRule(violation.BusinessRuleId, violation.ShowStopper, ActionType.Validation,
+                LogPluginBusinessRule(violation.BusinessRuleId, violation.ShowStopper, ActionType.Error,
                     BusinessRuleViolationChanged.EViolationChangeType.Resolved);
                 _message.Validation.RevalidateEnvelope();
                 return true;
@@ -616,7 +616,7 @@ namespace Melvimex.Internal.Models
                 // just closes it.
                 if (autoResolveResult)
                 {
-                    AddInternalAction(EInternalActions.AutoResolve, ActionType.Success, autoResolveText, false, null, null, null, ConfirmAutoResolve,
+                    AddInternalAction(EInternalActions.AutoResolve, ActionType.AutoResolve, autoResolveText, false, null, null, null, ConfirmAutoResolve,
                         ResourceProvider.GetString("melvimexActionCustomAutoResolveOk_Text"), null, null, null, null, null,
                         false, id);
                 }
@@ -708,7 +708,7 @@ namespace Melvimex.Internal.Models
             if (autoFilled.Count > 0 && _message.SendWithMelvimex)
             {
                 // Reported is logged once per pass, however many recipients are auto-filled.
-                LogPluginBusinessRule("GiveInformationOnAutoFilledRecipients", false, ActionType.Email,
+                LogPluginBusinessRule("GiveInformationOnAutoFilledRecipients", false, ActionType.Information,
                                         BusinessRuleViolationChanged.EViolationChangeType.Reported);
 
                 autoFilled.ForEach(recipient =>
@@ -720,12 +720,12 @@ namespace Melvimex.Internal.Models
 
                     var id = AddInternalAction(
                                     EInternalActions.AutoFilledRecipient,
-                                    ActionType.Email, ignoreText,
+                                    ActionType.Information, ignoreText,
                                     false,
 
                                     ignore: () =>
                                     {
-                                        LogPluginBusinessRule("GiveInformationOnAutoFilledRecipients", false, ActionType.Email,
+                                        LogPluginBusinessRule("GiveInformationOnAutoFilledRecipients", false, ActionType.Information,
                                                                 BusinessRuleViolationChanged.EViolationChangeType.Ignored);
                                         return true;
                                     },
@@ -733,7 +733,7 @@ namespace Melvimex.Internal.Models
                                     {
                                         _melvimexUIController.ShowCompleteSecurityRights(_message);
                                         recipient.AutoFilledPhone = false;
-                                        LogPluginBusinessRule("GiveInformationOnAutoFilledRecipients", false, ActionType.Email,
+                                        LogPluginBusinessRule("GiveInformationOnAutoFilledRecipients", false, ActionType.Information,
                                                                 BusinessRuleViolationChanged.EViolationChangeType.Resolved);
                                         return true;
                                     },
@@ -800,10 +800,10 @@ namespace Melvimex.Internal.Models
                 if (_message.SendWithMelvimex && _message.Conversation.IncomingMessage.Conversation.Messages.ToList()
                                                     .Any(IsQuotedWithVisibleRecipients))
                 {
-                    LogPluginBusinessRule(businessRuleId, false, ActionType.Email, BusinessRuleViolationChanged.EViolationChangeType.Reported);
+                    LogPluginBusinessRule(businessRuleId, false, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Reported);
 
                     AddInternalAction(
-                        EInternalActions.ForwardQuoteIncludedInForward, ActionType.Email,
+                        EInternalActions.ForwardQuoteIncludedInForward, ActionType.Information,
                         ResourceProvider.GetString("melvimexForwardDoNotshowForwardQuoteValidation_Text"),
                         false, null, null, null,
                         null, null, null, null, null, null, null,
@@ -811,7 +811,7 @@ namespace Melvimex.Internal.Models
                     return;
                 }
             }
-            UntriggerBusinessRuleIfTriggered(businessRuleId, false, ActionType.Email,
+            UntriggerBusinessRuleIfTriggered(businessRuleId, false, ActionType.Information,
                                                    BusinessRuleViolationChanged.EViolationChangeType.Dismissed);
         }
 
@@ -824,11 +824,11 @@ namespace Melvimex.Internal.Models
                 if (_message.Conversation.QuotedMessageIds == null ||
                     _message.Conversation.QuotedMessageIds.Any() == false)
                 {
-                    LogPluginBusinessRule(businessRuleId, true, ActionType.Validation,
+                    LogPluginBusinessRule(businessRuleId, true, ActionType.Error,
                                                  BusinessRuleViolationChanged.EViolationChangeType.Reported);
 
                     AddInternalAction(
-                        EInternalActions.InvalidForwardEmail, ActionType.Validation,
+                        EInternalActions.InvalidForwardEmail, ActionType.Error,
                         ResourceProvider.GetString("melvimexForwardEmailIncorrectly_Text"),
                         true, null, null, null,
                         null, null, null, null, null, null, null,
@@ -837,7 +837,7 @@ namespace Melvimex.Internal.Models
                 }
             }
 
-            UntriggerBusinessRuleIfTriggered(businessRuleId, true, ActionType.Validation,
+            UntriggerBusinessRuleIfTriggered(businessRuleId, true, ActionType.Error,
                                                  BusinessRuleViolationChanged.EViolationChangeType.Dismissed);
         }
 
@@ -903,7 +903,7 @@ namespace Melvimex.Internal.Models
         {
             if (!MelvimexCore.Get<IOptions<SystemConfiguration>>().Value.EnableMelvimexSign) return;
 
-            var bccEmailAddresses = _message.Recipients.Recipients.Where(r => r.RecipientType == RecipientType.Bcc).ToList();
+            var bccEmailAddresses = _message.Recipients.Recipients.Where(r => r.RecipientType == RecipientType.BCC).ToList();
            
             var businessRuleId = EInternalActions.BccinSecureSignMessage.GetDescription();
             var isZivenSignMessage = IsMelvimexSignMessage();
@@ -916,7 +916,7 @@ namespace Melvimex.Internal.Models
             }
             LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Reported);
             AddInternalAction(
-               EInternalActions.BccinSecureSignMessage, ActionType.Validation,
+               EInternalActions.BccinSecureSignMessage, ActionType.Error,
                string.Format(ResourceProvider.GetString("melvimexActionBCCInMelvimexSignMessage_Text"), string.Join(", ", bccEmailAddresses.Select(e => e.Contact.EmailAddress.Original))),
                true,
                resolve: () =>
@@ -961,22 +961,22 @@ namespace Melvimex.Internal.Models
             {
                 if (_message.SendWithMelvimex)
                 {
-                    if (_message.Recipients.Recipients.Any(r => r.RecipientType == RecipientType.Bcc))
+                    if (_message.Recipients.Recipients.Any(r => r.RecipientType == RecipientType.BCC))
                     {
                         var isReply = _message.Conversation.IsReply;
-                        LogPluginBusinessRule(businessRuleId, true, ActionType.Validation,
+                        LogPluginBusinessRule(businessRuleId, true, ActionType.Error,
                                                 BusinessRuleViolationChanged.EViolationChangeType.Reported);
 
                         AddInternalAction(
-                            EInternalActions.BCCWhenForwarding, ActionType.Validation,
+                            EInternalActions.BCCWhenForwarding, ActionType.Error,
                             isReply ? ResourceProvider.GetString("melvimexBCCWhenReplying_Text")
                                     : ResourceProvider.GetString("melvimexBCCWhenForwarding_Text"),
                             true, resolve: () =>
                             {
                                 //remove all recipients marked as BCC.
-                                _message.Recipients.Recipients.Where(r => r.RecipientType == RecipientType.Bcc)
+                                _message.Recipients.Recipients.Where(r => r.RecipientType == RecipientType.BCC)
                                                                 .Map(async r => await _message.Recipients.RemoveRecipientAsync(r.Contact.EmailAddress));
-                                LogPluginBusinessRule(businessRuleId, true, ActionType.Validation, BusinessRuleViolationChanged.EViolationChangeType.Resolved);
+                                LogPluginBusinessRule(businessRuleId, true, ActionType.Error, BusinessRuleViolationChanged.EViolationChangeType.Resolved);
                                 return true;
                             },
                             resolveLabel: isReply ? ResourceProvider.GetString("melvimexActionBCCWhenReplying_Text")
@@ -991,7 +991,7 @@ namespace Melvimex.Internal.Models
                     }
                 }
             }
-            UntriggerBusinessRuleIfTriggered(businessRuleId, true, ActionType.Validation,
+            UntriggerBusinessRuleIfTriggered(businessRuleId, true, ActionType.Error,
                                                     BusinessRuleViolationChanged.EViolationChangeType.Dismissed);
         }
 
@@ -1016,15 +1016,15 @@ namespace Melvimex.Internal.Models
                 var resolveTooltip = ResourceProvider.GetString("melvimexActionCustomReplyRecipientIgnore_Text");
                 var resolveButtonTooltip = ResourceProvider.GetString("melvimexActionCustomReplyRecipientIgnore_Tooltip");
 
-                LogPluginBusinessRule(businessRuleId, true, ActionType.Email, BusinessRuleViolationChanged.EViolationChangeType.Reported);
+                LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Reported);
 
                 AddInternalAction(
-                    EInternalActions.RequirededRecipients, ActionType.Email,
+                    EInternalActions.RequirededRecipients, ActionType.Information,
                     ResourceProvider.GetString("melvimexActionCustomReplyRecipients_Text"),
                     true, ignore: () =>
                     {
                         _message.RebuildIntoQuote(true);
-                        LogPluginBusinessRule(businessRuleId, true, ActionType.Email, BusinessRuleViolationChanged.EViolationChangeType.Ignored);
+                        LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Ignored);
                         return true;
                     },
                     ignoreLabel: resolveTooltip,
@@ -1035,7 +1035,7 @@ namespace Melvimex.Internal.Models
                         // synchronously.
                         toMany.Map(s => _message.Recipients.RemoveRecipientAsync(new EmailAddress(s)).Forget());
                         required.ForEach(s => _message.Recipients.AddRecipient(new EmailAddress(s)));
-                        LogPluginBusinessRule(businessRuleId, true, ActionType.Email, BusinessRuleViolationChanged.EViolationChangeType.Resolved);
+                        LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Resolved);
                         return true;
                     },
                     resolveLabel: ignore,
@@ -1044,7 +1044,7 @@ namespace Melvimex.Internal.Models
             }
             else
             {
-                UntriggerBusinessRuleIfTriggered(businessRuleId, true, ActionType.Email, BusinessRuleViolationChanged.EViolationChangeType.Dismissed);
+                UntriggerBusinessRuleIfTriggered(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Dismissed);
             }
         }
 
@@ -1056,16 +1056,16 @@ namespace Melvimex.Internal.Models
                 if (_message.SendWithMelvimex && _message.Expiration.ExpirationSet &&
                     _message.Expiration.ExpirationSetCorrectly == false)
                 {
-                    LogPluginBusinessRule(businessRuleId, true, ActionType.Email,
+                    LogPluginBusinessRule(businessRuleId, true, ActionType.Information,
                                                 BusinessRuleViolationChanged.EViolationChangeType.Reported);
 
                     AddInternalAction(
-                        EInternalActions.IncompleteScheduledExpiration, ActionType.Email,
+                        EInternalActions.IncompleteScheduledExpiration, ActionType.Information,
                         ResourceProvider.GetString("melvimexScheduledExpirationIncorrectly_Text"),
                         true, resolve: () =>
                         {
                             _message.Expiration.ResetExpiration();
-                            LogPluginBusinessRule(businessRuleId, true, ActionType.Email,
+                            LogPluginBusinessRule(businessRuleId, true, ActionType.Information,
                                                     BusinessRuleViolationChanged.EViolationChangeType.Resolved);
                             return true;
                         },
@@ -1080,7 +1080,7 @@ namespace Melvimex.Internal.Models
                 if (_message.SendWithMelvimex == false || _message.Expiration.ExpirationSet == false ||
                     _message.Expiration.ExpirationSetCorrectly)
                 {
-                    UntriggerBusinessRuleIfTriggered(businessRuleId, true, ActionType.Email,
+                    UntriggerBusinessRuleIfTriggered(businessRuleId, true, ActionType.Information,
                                                         BusinessRuleViolationChanged.EViolationChangeType.Dismissed);
                 }
             }
@@ -1097,15 +1097,15 @@ namespace Melvimex.Internal.Models
                 var ignoreLabel = ResourceProvider.GetString("melvimexActionReplySubjectChangeIgnore_Text");
                 var ignoreTooltip = ResourceProvider.GetString("melvimexActionReplySubjectChangeIgnore_Tooltip");
 
-                LogPluginBusinessRule(businessRuleId, false, ActionType.Email,
+                LogPluginBusinessRule(businessRuleId, false, ActionType.Information,
                                         BusinessRuleViolationChanged.EViolationChangeType.Reported);
 
                 AddInternalAction(
-                    EInternalActions.ChangedReplySubject, ActionType.Email,
+                    EInternalActions.ChangedReplySubject, ActionType.Information,
                     ResourceProvider.GetString("melvimexActionReplySubjectChange_Text"),
                     false, ignore: () =>
                     {
-                        LogPluginBusinessRule(businessRuleId, false, ActionType.Email,
+                        LogPluginBusinessRule(businessRuleId, false, ActionType.Information,
                                                 BusinessRuleViolationChanged.EViolationChangeType.Ignored);
                         return true;
                     },
@@ -1114,7 +1114,7 @@ namespace Melvimex.Internal.Models
                     resolve: () =>
                     {
                         _message.RebuildIntoQuote(true);
-                        LogPluginBusinessRule(businessRuleId, false, ActionType.Email,
+                        LogPluginBusinessRule(businessRuleId, false, ActionType.Information,
                                                 BusinessRuleViolationChanged.EViolationChangeType.Resolved);
                         return true;
                     },
@@ -1124,7 +1124,7 @@ namespace Melvimex.Internal.Models
                 );
                 return;
             }
-            UntriggerBusinessRuleIfTriggered(businessRuleId, false, ActionType.Email,
+            UntriggerBusinessRuleIfTriggered(businessRuleId, false, ActionType.Information,
                                                 BusinessRuleViolationChanged.EViolationChangeType.Dismissed);
         }
 
@@ -1200,7 +1200,7 @@ namespace Melvimex.Internal.Models
                 if (_message.Validation.SecurityComplianceResults?.Count > 0)
                 {
                     //Handle all internal violations without a parent
-                    Actions.Where(a => a.Value.ActionType == ActionType.Success && a.Value.Handled == false && ids.Contains(a.Value.ParentActionId) == false).Map(x => x.Value.IndirectHandled());
+                    Actions.Where(a => a.Value.ActionType == ActionType.AutoResolve && a.Value.Handled == false && ids.Contains(a.Value.ParentActionId) == false).Map(x => x.Value.IndirectHandled());
                 }
 
                 // The untriggered ids get ActionShouldBeIgnoredForAnalytics, which makes
@@ -1537,7 +1537,7 @@ namespace Melvimex.Internal.Models
             {
                 case EViolationLevel.NoAcknowledgement:
                     {
-                        return ActionType.Validation;
+                        return ActionType.Error;
                     }
                 case EViolationLevel.SoftAcknowledgement:
                     {
@@ -1545,12 +1545,12 @@ namespace Melvimex.Internal.Models
                     }
                 case EViolationLevel.RequireAcknowledgement:
                     {
-                        return ActionType.Email;
+                        return ActionType.Information;
                     }
                 // Unknown levels map like RequireAcknowledgement.
                 default:
                     {
-                        return ActionType.Email;
+                        return ActionType.Information;
                     }
             }
         }
@@ -1589,7 +1589,7 @@ namespace Melvimex.Internal.Models
                 return;
             }
 
-            if (Actions[businessRuleId].Handled == true && Actions[businessRuleId].HandledMode == HandledMode.Manual) //show the rule
+            if (Actions[businessRuleId].Handled == true && Actions[businessRuleId].HandledMode == HandledMode.Ignore) //show the rule
             {
                 SetHandled(businessRuleId, false);
             }

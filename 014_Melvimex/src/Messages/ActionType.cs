@@ -9,6 +9,8 @@ namespace Melvimex.Messages
         Suggestion,
         Warning,
         Error,
-        AutoResolve
+        AutoResolve,
+        Information,
+        Blocking
     }
 }

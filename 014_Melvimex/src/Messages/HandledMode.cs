@@ -9,6 +9,7 @@ namespace Melvimex.Messages
         Accept,
         Ignore,
         Resolve,
-        AutoResolve
+        AutoResolve,
+        IndirectHandled
     }
 }

@@ -1074,7 +1074,7 @@ namespace Melvimex.OfficePlugin.Addin
         {
             AddinCallWrapper.WrapCall(() =>
             {
-                OutlookController?.RibbonController.OnWizardButtonClicked(sender, control, pressed, Tutorials.General);
+                OutlookController?.RibbonController.OnWizardButtonClicked(sender, control, pressed, Tutorials.FirstNormalUser);
             });
         }
 
@@ -1082,7 +1082,7 @@ namespace Melvimex.OfficePlugin.Addin
         {
             AddinCallWrapper.WrapCall(() =>
             {
-                OutlookController?.RibbonController.OnWizardButtonClicked(sender, control, pressed, Tutorials.Security);
+                OutlookController?.RibbonController.OnWizardButtonClicked(sender, control, pressed, Tutorials.SecondFactor);
             });
         }
 
@@ -1090,7 +1090,7 @@ namespace Melvimex.OfficePlugin.Addin
         {
             AddinCallWrapper.WrapCall(() =>
             {
-                OutlookController?.RibbonController.OnWizardButtonClicked(sender, control, pressed, Tutorials.BusinessRules);
+                OutlookController?.RibbonController.OnWizardButtonClicked(sender, control, pressed, Tutorials.BusinessRule);
             });
         }
 
@@ -1106,7 +1106,7 @@ namespace Melvimex.OfficePlugin.Addin
         {
             AddinCallWrapper.WrapCall(() =>
             {
-                OutlookController?.RibbonController.OnWizardButtonClicked(sender, control, pressed, Tutorials.NewSafeMessage);
+                OutlookController?.RibbonController.OnWizardButtonClicked(sender, control, pressed, Tutorials.Message);
             });
         }
 

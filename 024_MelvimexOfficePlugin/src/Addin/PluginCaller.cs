@@ -46,7 +46,7 @@ namespace Melvimex.OfficePlugin.Addin
         {
             get
             {
-                return _accountModeResolver.Resolve() == AccountMode.CachedMode;
+                return _accountModeResolver.Resolve() == AccountMode.ExchangeCached;
             }
         }
         #endregion

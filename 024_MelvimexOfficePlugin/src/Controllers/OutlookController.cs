@@ -338,7 +338,7 @@ namespace Melvimex.OfficePlugin.Controllers
                             
                             if (message.IsMelvimexMessage)
                             {
-                                MediaterFacade.Instance.Send(new SetMailIconCommand(mailItem, message.MelvimexMessageId, MailIcon.Normal));
+                                MediaterFacade.Instance.Send(new SetMailIconCommand(mailItem, message.MelvimexMessageId, MailIcon.Lock));
                             }
                         }
                     }

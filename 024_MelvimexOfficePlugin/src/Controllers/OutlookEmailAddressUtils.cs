@@ -733,7 +733,7 @@ namespace Melvimex.OfficePlugin.Controllers
         {
             if (string.IsNullOrWhiteSpace(emailAddress))
             {
-                return AccountMode.Original;
+                return AccountMode.None;
             }
 
             // Keys are stored in lowercase, so both the cache lookup and the cache insert ignore
@@ -780,7 +780,7 @@ namespace Melvimex.OfficePlugin.Controllers
                 OutlookUtils.ReleaserUtils.TryRelease(stores);
             }
 
-            return AccountMode.Original;
+            return AccountMode.None;
         }
 
         /// <summary>

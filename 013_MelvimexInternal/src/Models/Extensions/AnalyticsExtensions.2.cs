@@ -45,7 +45,7 @@ namespace Melvimex.Internal.Models.Extensions
             {
                 case Melvimex.Recipients.RecipientType.To:
                     return RecipientContext.ERecipientType.To;
-                case Melvimex.Recipients.RecipientType.Cc:
+                case Melvimex.Recipients.RecipientType.CC:
                     return RecipientContext.ERecipientType.Cc;
                 default: return RecipientContext.ERecipientType.Bcc;
             }
@@ -56,7 +56,7 @@ namespace Melvimex.Internal.Models.Extensions
         {
             switch (actionType)
             {
-                case ActionType.Block: return BusinessRuleViolationContext.EViolationLevel.Error;
+                case ActionType.Blocking: return BusinessRuleViolationContext.EViolationLevel.Error;
                 case ActionType.Warning: return BusinessRuleViolationContext.EViolationLevel.Warning;
                 default: return BusinessRuleViolationContext.EViolationLevel.Undefined;
             }
@@ -67,7 +67,7 @@ namespace Melvimex.Internal.Models.Extensions
         {
             switch (actionType)
             {
-                case ActionType.Block: return BusinessRuleViolationChanged.EViolationLevel.Error;
+                case ActionType.Blocking: return BusinessRuleViolationChanged.EViolationLevel.Error;
                 case ActionType.Warning: return BusinessRuleViolationChanged.EViolationLevel.Warning;
                 default: return BusinessRuleViolationChanged.EViolationLevel.Undefined;
             }

@@ -72,7 +72,7 @@ namespace Melvimex.Internal.Models.Extensions
             return actionType switch
             {
                 ActionType.Warning => ClientViolationLevel.Warn,
-                ActionType.Forbid => ClientViolationLevel.Block,
+                ActionType.Blocking => ClientViolationLevel.Block,
                 _ => ClientViolationLevel.Unknown
             };
         }
@@ -99,7 +99,7 @@ namespace Melvimex.Internal.Models.Extensions
             return actionType switch
             {
                 ActionType.Warning => ZofpViolationLevel.Warn,
-                ActionType.Forbid => ZofpViolationLevel.Block,
+                ActionType.Blocking => ZofpViolationLevel.Block,
                 _ => ZofpViolationLevel.Unknown
             };
         }

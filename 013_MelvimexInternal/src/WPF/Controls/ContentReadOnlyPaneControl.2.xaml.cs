@@ -763,7 +763,7 @@ namespace Melvimex.Internal.WPF.Controls {
 				this.Loading.Value = !this.Message.Item.Conversation.AllDataReceived;
 
 				if (message.IsMelvimexMessage && message.Account != null) {
-					message.Account.TutorialCheck(Tutorials.ReadPane);
+					message.Account.TutorialCheck(Tutorials.IncomingMessage);
 				}
 
 				if (this.Message.Item.Conversation.AllDataReceived) {

@@ -734,7 +734,7 @@ namespace Melvimex.Internal.WPF.Controls
                 {
                     if (message.Account != null)
                     {
-                        message.Account.TutorialCheck(Tutorials.MessageRead);
+                        message.Account.TutorialCheck(Tutorials.IncomingMessage);
                     }
                 }
 

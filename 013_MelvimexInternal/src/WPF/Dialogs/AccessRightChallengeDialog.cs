@@ -39,7 +39,7 @@ namespace Melvimex.Internal.WPF.Dialogs
         _subject = new NotifyWrapper<string>(Dispatcher);
         // Set once at construction from challenges that are still open; it is not refreshed after
         // a challenge is answered.
-        _missingMelvimex.Value = _access.Item.Challenges.Any(c => !c.Completed && c.RightType == EAccessRightType.MelvimexAccount);
+        _missingMelvimex.Value = _access.Item.Challenges.Any(c => !c.Completed && c.RightType == EAccessRightType.Melvimex);
 
         // InitializeComponent runs a second time here, after the wrappers exist.
         InitializeComponent();
@@ -100,7 +100,7 @@ namespace Melvimex.Internal.WPF.Dialogs
         WrongResponse.Value = false;
         IsEnabled = false;
         Mouse.OverrideCursor = Cursors.Wait;
-        var resp = RightType.Value == EAccessRightType.Code ? AccessCodeInput.Password : ResponseText.Text;
+        var resp = RightType.Value == EAccessRightType.Password ? AccessCodeInput.Password : ResponseText.Text;
         // A false result means the answer was rejected: the flag is set, both inputs are cleared
         // and the dialog stays open for another try.
         bool result = await _access.Item.SendChallenge(_challengeId, resp);

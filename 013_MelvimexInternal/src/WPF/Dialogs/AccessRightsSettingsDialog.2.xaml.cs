@@ -316,7 +316,7 @@ namespace Melvimex.Internal.WPF.Dialogs
                 return false;
             }
 
-            return !_recipients.All(r => r.Item != null && r.Item.Verifications.Count == 1 && r.Item.Verifications.FirstOrDefault().VerificationType == EVerificationType.Account);
+            return !_recipients.All(r => r.Item != null && r.Item.Verifications.Count == 1 && r.Item.Verifications.FirstOrDefault().VerificationType == EVerificationType.Melvimex);
         }
 
         private void SetRecipients(IEnumerable<IMelvimexRecipient> recipients)
@@ -379,7 +379,7 @@ namespace Melvimex.Internal.WPF.Dialogs
                     .Where(r => !string.IsNullOrWhiteSpace(r.Item.Contact.AccessCode))
                     .Where(r => !string.IsNullOrWhiteSpace(r.Item.AccessCode))
                     .Where(r => r.Item.AccessCode != r.Item.Contact.AccessCode)
-                    .Where(r => r.Item.SelectedVerification.VerificationType == EVerificationType.AccessCode)
+                    .Where(r => r.Item.SelectedVerification.VerificationType == EVerificationType.Password)
                     .Where(r => r.Item.SelectedVerification.RequiresUserInput)
                     .Where(r => r.Item.ValidAccessCode)
                     .MapAsync(AskToUpdateAccessCode);

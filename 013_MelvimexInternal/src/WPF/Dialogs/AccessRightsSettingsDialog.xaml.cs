@@ -182,7 +182,7 @@ namespace Melvimex.Internal.WPF.Dialogs
 			// recipient has exactly one verification and it is Link.
 			if (_recipients.All(r => r.Item?.AccessRightNotNone ?? false))
 				return false;
-			if (_recipients.All(r => r.Item?.Verifications.Count == 1 && r.Item.Verifications.FirstOrDefault().VerificationType == Communication.Api.Models.EVerificationType.Link))
+			if (_recipients.All(r => r.Item?.Verifications.Count == 1 && r.Item.Verifications.FirstOrDefault().VerificationType == Communication.Api.Models.EVerificationType.Email))
 				return false;
 			return true;
 		}
@@ -198,7 +198,7 @@ namespace Melvimex.Internal.WPF.Dialogs
 
 			// Recipients whose contact's first verification is Unset sort last, because false
 			// orders before true. Ties are ordered by canonical address, ignoring case.
-			IEnumerable<MelvimexRecipientWrapper> sorted = recipients.OrderBy(r => ((r.Contact?.Verifications?.Any() == true) && r.Contact?.Verifications[0]?.VerificationType == Communication.Api.Models.EVerificationType.Unset)).ThenBy(r => r.Contact?.EmailAddress?.Canonical, StringComparer.OrdinalIgnoreCase).Select(r => new MelvimexRecipientWrapper(r, Dispatcher, this));
+			IEnumerable<MelvimexRecipientWrapper> sorted = recipients.OrderBy(r => ((r.Contact?.Verifications?.Any() == true) && r.Contact?.Verifications[0]?.VerificationType == Communication.Api.Models.EVerificationType.None)).ThenBy(r => r.Contact?.EmailAddress?.Canonical, StringComparer.OrdinalIgnoreCase).Select(r => new MelvimexRecipientWrapper(r, Dispatcher, this));
 
 			// Records each wrapper's security index at creation. OnFirstShown and a contacts
 			// reload write these values back.
@@ -207,8 +207,8 @@ namespace Melvimex.Internal.WPF.Dialogs
 			sorted.Map(r => _recipients.Add(r));
 			// A recipient with null or empty verifications goes into neither list, but still
 			// counts toward RecipientCount and the Unsecure check.
-			sorted.Where(r => r.Verifications?.Any() == true && r.Verifications[0]?.VerificationType == Communication.Api.Models.EVerificationType.Unset).Map(r => UnverifiedRecipients.Add(r));
-			sorted.Where(r => r.Verifications?.Any() == true && r.Verifications[0]?.VerificationType != Communication.Api.Models.EVerificationType.Unset).Map(r => VerifiedRecipients.Add(r));
+			sorted.Where(r => r.Verifications?.Any() == true && r.Verifications[0]?.VerificationType == Communication.Api.Models.EVerificationType.None).Map(r => UnverifiedRecipients.Add(r));
+			sorted.Where(r => r.Verifications?.Any() == true && r.Verifications[0]?.VerificationType != Communication.Api.Models.EVerificationType.None).Map(r => VerifiedRecipients.Add(r));
 
 			Unsecure.Value = RecipientsAreUnsecure();
 			Invalid.Value = !_message.ValidSecuritySettings();
@@ -222,11 +222,11 @@ namespace Melvimex.Internal.WPF.Dialogs
 			// All phone prompts finish before the access code prompts start, and the dialog closes
 			// only after both.
 			await _recipients
-				.Where(r => !string.IsNullOrWhiteSpace(r.Item.Contact.PhoneNumber) && !string.IsNullOrWhiteSpace(r.Item.AccessPhoneNumber) && r.Item.AccessPhoneNumber != r.Item.Contact.PhoneNumber && r.Item.SelectedVerification.VerificationType == Communication.Api.Models.EVerificationType.Phone && r.Item.SelectedVerification.RequiresUserInput && r.Item.ValidPhoneNumber == true)
+				.Where(r => !string.IsNullOrWhiteSpace(r.Item.Contact.PhoneNumber) && !string.IsNullOrWhiteSpace(r.Item.AccessPhoneNumber) && r.Item.AccessPhoneNumber != r.Item.Contact.PhoneNumber && r.Item.SelectedVerification.VerificationType == Communication.Api.Models.EVerificationType.Sms && r.Item.SelectedVerification.RequiresUserInput && r.Item.ValidPhoneNumber == true)
 				.MapAsync(AskToUpdatePhoneNumber);
 
 			await _recipients
-				.Where(r => !string.IsNullOrWhiteSpace(r.Item.Contact.AccessCode) && !string.IsNullOrWhiteSpace(r.Item.AccessCode) && r.Item.AccessCode != r.Item.Contact.AccessCode && r.Item.SelectedVerification.VerificationType == Communication.Api.Models.EVerificationType.AccessCode && r.Item.SelectedVerification.RequiresUserInput && r.Item.ValidAccessCode)
+				.Where(r => !string.IsNullOrWhiteSpace(r.Item.Contact.AccessCode) && !string.IsNullOrWhiteSpace(r.Item.AccessCode) && r.Item.AccessCode != r.Item.Contact.AccessCode && r.Item.SelectedVerification.VerificationType == Communication.Api.Models.EVerificationType.Password && r.Item.SelectedVerification.RequiresUserInput && r.Item.ValidAccessCode)
 				.MapAsync(AskToUpdateAccessCode);
 
 			Close();

@@ -234,7 +234,7 @@ namespace Melvimex.Internal.WPF.Dialogs
                 var selectedValue = this.VerificationTypeCombo.SelectedValue as EntityVerification;
                 // The user is asked only when phone verification is chosen and the entered number
                 // differs from the contact's stored number.
-                if (selectedValue?.VerificationType == EVerificationType.PHONE
+                if (selectedValue?.VerificationType == EVerificationType.Sms
                     && contact.PhoneNumber != this.PhoneNumber)
                 {
                     await this.AskToUpdatePhoneNumber(contact);
@@ -287,7 +287,7 @@ namespace Melvimex.Internal.WPF.Dialogs
                 {
                     switch (selectedValue.VerificationType)
                     {
-                        case EVerificationType.PHONE:
+                        case EVerificationType.Sms:
                             // A phone number is valid only when it is present and the
                             // PhoneValidation control reports no errors.
                             correct = this.PhoneValidation != null
@@ -295,15 +295,15 @@ namespace Melvimex.Internal.WPF.Dialogs
                                 && !this.PhoneValidation.HasErrors;
                             break;
 
-                        case EVerificationType.ACCESS_CODE:
+                        case EVerificationType.Password:
                             // This reads the textbox text directly rather than the AccessCode
                             // property.
                             correct = this.AccessCodeTextBox != null
                                 && !string.IsNullOrEmpty(this.AccessCodeTextBox.Text);
                             break;
 
-                        case EVerificationType.NONE:
-                        case EVerificationType.PGP:
+                        case EVerificationType.None:
+                        case EVerificationType.Direct:
                             correct = true;
                             break;
                     }
@@ -321,7 +321,7 @@ namespace Melvimex.Internal.WPF.Dialogs
             // the boolean puts the default SMS entry first and keeps the order of the rest,
             // because the sort is stable.
             return verificationMethods
-                .WhereNot(v => v.VerificationType == EVerificationType.PHONE && !v.RequiresUserInput) // Can't be filled in - Provided by Melvimex
+                .WhereNot(v => v.VerificationType == EVerificationType.Sms && !v.RequiresUserInput) // Can't be filled in - Provided by Melvimex
                 .OrderByDescending(v => v.Id.ToLowerInvariant() == DEFAULT_SMS_ID_NAME); // For some reason the defaultSMS isn't always the last one
         }
 
@@ -342,15 +342,15 @@ namespace Melvimex.Internal.WPF.Dialogs
             {
                 switch (selectedValue.VerificationType)
                 {
-                    case EVerificationType.PHONE:
+                    case EVerificationType.Sms:
                         // The phone number is editable only for an external person whose access
                         // right can be changed, and only on the default SMS method.
-                        this._canEnterPhoneNumber.Value = this.Participant.Item.AccessRight.AccessRightType == EAccessRightType.EXTERNAL_PERSON
+                        this._canEnterPhoneNumber.Value = this.Participant.Item.AccessRight.AccessRightType == EAccessRightType.Sms
                                                    && this.Participant.Item.AccessRight.CanChangeAccessRight
                                                    && selectedValue.Id.ToLowerInvariant() == DEFAULT_SMS_ID_NAME;
                         break;
 
-                    case EVerificationType.ACCESS_CODE:
+                    case EVerificationType.Password:
                         // Access code entry is allowed only for methods that require input.
                         if (selectedValue.RequiresUserInput)
                         {
@@ -376,10 +376,10 @@ namespace Melvimex.Internal.WPF.Dialogs
             {
                 switch (selectedValue.VerificationType)
                 {
-                    case EVerificationType.PHONE:
+                    case EVerificationType.Sms:
                         verification = this.PhoneNumber?.Trim();
                         break;
-                    case EVerificationType.ACCESS_CODE:
+                    case EVerificationType.Password:
                         verification = this.AccessCode?.Trim();
                         break;
                     default:

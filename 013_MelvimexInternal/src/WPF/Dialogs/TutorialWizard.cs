@@ -41,7 +41,7 @@ namespace Melvimex.Internal.WPF.Dialogs
         // Later and do-not-show-again are offered only when there is an account to store the
         // choice on.
         ShowLater = _account != null;
-        _tutorial = tutorial ?? Tutorials.Default;
+        _tutorial = tutorial ?? Tutorials.FirstNormalUser;
         FirsTimeMode = firsTimeMode;
         InitializeComponent();
         // Both views start collapsed; OnFirstShown picks which one appears once the dialog is on
@@ -173,11 +173,11 @@ namespace Melvimex.Internal.WPF.Dialogs
     {
       var pages = new Dictionary<Tutorials, List<TabItem>>
       {
-          { Tutorials.BetterReply, new List<TabItem>{ TabBR01, TabBR02, TabBR03, TabBR04 }},
-          { Tutorials.Default, new List<TabItem>{ TabSecureMessage, TabDataLeak, TabAttachment, TabAdditionalFeatures }},
-          { Tutorials.IncomingMail, new List<TabItem>{ TabIncoming01, TabIncoming02, TabIncoming03, TabIncoming04, TabIncoming05 }},
+          { Tutorials.BusinessRule, new List<TabItem>{ TabBR01, TabBR02, TabBR03, TabBR04 }},
+          { Tutorials.FirstNormalUser, new List<TabItem>{ TabSecureMessage, TabDataLeak, TabAttachment, TabAdditionalFeatures }},
+          { Tutorials.IncomingMessage, new List<TabItem>{ TabIncoming01, TabIncoming02, TabIncoming03, TabIncoming04, TabIncoming05 }},
           { Tutorials.Message, new List<TabItem>{ TabMessage01, TabMessage02, TabMessage03, TabMessage04 }},
-          { Tutorials.TwoStep, new List<TabItem>{ Tab2FA01, Tab2FA02, Tab2FA03, Tab2FA04, Tab2FA05 }}
+          { Tutorials.SecondFactor, new List<TabItem>{ Tab2FA01, Tab2FA02, Tab2FA03, Tab2FA04, Tab2FA05 }}
       };
       // Removal goes through a separate list because Tabs.Items cannot change while it is being
       // enumerated.

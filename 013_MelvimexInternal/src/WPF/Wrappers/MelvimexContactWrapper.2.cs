@@ -23,7 +23,7 @@ public class MelvimexContactWrapper : WrapperBase<MelvimexContact>
     /// The primary colour is used only when the first verification is of type ValidCertificates;
     /// otherwise, including when there are no verifications, the colour is gray.
     /// </summary>
-    public Color Color => Item?.Verifications?.Any() == true && Item?.Verifications?.FirstOrDefault()?.VerificationType == EVerificationType.ValidCertificates
+    public Color Color => Item?.Verifications?.Any() == true && Item?.Verifications?.FirstOrDefault()?.VerificationType == EVerificationType.Direct
         ? Resources.PrimaryColor
         : Colors.Gray;
 

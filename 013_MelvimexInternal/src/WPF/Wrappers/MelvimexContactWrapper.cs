@@ -27,7 +27,7 @@ namespace Melvimex.Internal.WPF.Wrappers
             {
                 // Only the first verification counts. MelvimexUsers gives the primary colour; any
                 // other type, or no verifications at all, gives grey.
-                if (Item?.Verifications?.Any() == true && Item.Verifications?.FirstOrDefault()?.VerificationType == EVerificationType.MelvimexUsers)
+                if (Item?.Verifications?.Any() == true && Item.Verifications?.FirstOrDefault()?.VerificationType == EVerificationType.Melvimex)
                 {
                     return Resources.PrimaryColor;
                 }

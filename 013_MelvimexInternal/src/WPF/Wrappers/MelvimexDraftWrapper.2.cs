@@ -94,7 +94,7 @@ namespace Melvimex.Internal.WPF.Wrappers
         /// A new filtered copy is built on every read; changes to Recipients do not update an
         /// earlier copy.
         /// </summary>
-        public ObservableCollection<MelvimexRecipientWrapper> BccRecipients => new ObservableCollection<MelvimexRecipientWrapper>(Recipients.Where(r => r.Item.RecipientType == RecipientType.Bcc));
+        public ObservableCollection<MelvimexRecipientWrapper> BccRecipients => new ObservableCollection<MelvimexRecipientWrapper>(Recipients.Where(r => r.Item.RecipientType == RecipientType.BCC));
 
         public bool CanChange2FA
         {
@@ -543,7 +543,7 @@ namespace Melvimex.Internal.WPF.Wrappers
         /// <summary>
         /// Stays true for a blocking or confirming violation even with secure sending off.
         /// </summary>
-        public bool EnabledOrViolationActive => Enabled || ViolationLevel == ActionType.Confirm || ViolationLevel == ActionType.Blocked;
+        public bool EnabledOrViolationActive => Enabled || ViolationLevel == ActionType.Error || ViolationLevel == ActionType.Blocking;
 
         public MelvimexConnectionStatus Status { get; }
 
@@ -726,7 +726,7 @@ namespace Melvimex.Internal.WPF.Wrappers
         /// </summary>
         private IEnumerable<IMelvimexValidationAction> FilterMelvimexValidationActions(IEnumerable<IMelvimexValidationAction> actions)
         {
-            var hasWarning = actions.Any(a => a.ActionType == ActionType.Confirm || a.ActionType == ActionType.Blocked);
+            var hasWarning = actions.Any(a => a.ActionType == ActionType.Error || a.ActionType == ActionType.Blocking);
             return actions.Where(a => a.ActionType != ActionType.Warning || !hasWarning);
         }
 
@@ -1014,7 +1014,7 @@ namespace Melvimex.Internal.WPF.Wrappers
                 ProblemWith2FA = !Message.ValidSecuritySettings();
                 // Persistently handled actions still count, so the flag stays true after such
                 // actions have been dismissed.
-                AnyViolationsEver = Message.Validations.ActionList.Any(a => a.Handled == false || a.HandledMode == HandledMode.Persistent);
+                AnyViolationsEver = Message.Validations.ActionList.Any(a => a.Handled == false || a.HandledMode == HandledMode.Ignore);
             }
         }
 
@@ -1182,7 +1182,7 @@ namespace Melvimex.Internal.WPF.Wrappers
             {
                 UpdateCollection(PendingViolations, Message.Validations.ActionList.Where(a => !a.Handled).Cast<MelvimexValidationAction>(), a => new WrapperBase<MelvimexValidationAction>(a, _dispatcher));
                 UpdateCollection(FilteredPendingViolations, FilterMelvimexValidationActions(Message.Validations.ActionList.Where(a => !a.Handled)).Cast<MelvimexValidationAction>(), a => new WrapperBase<MelvimexValidationAction>(a, _dispatcher));
-                UpdateCollection(DismissedViolations, Message.Validations.ActionList.Where(a => a.Handled && a.HandledMode == HandledMode.Persistent).Cast<MelvimexValidationAction>(), a => new WrapperBase<MelvimexValidationAction>(a, _dispatcher));
+                UpdateCollection(DismissedViolations, Message.Validations.ActionList.Where(a => a.Handled && a.HandledMode == HandledMode.Ignore).Cast<MelvimexValidationAction>(), a => new WrapperBase<MelvimexValidationAction>(a, _dispatcher));
                 // All is true for an empty list, so with no actions everything counts as
                 // dismissable.
                 CanDismissAllViolations = Message.Validations.ActionList.All(a => a.Handled || a.CanIgnore);

@@ -495,8 +495,8 @@ namespace Melvimex.Internal.WPF.Wrappers
         /// off.
         /// </summary>
         public bool EnabledOrViolationActive => Enabled ||
-            ViolationLevel == ActionType.CriticalViolation ||
-            ViolationLevel == ActionType.Violation;
+            ViolationLevel == ActionType.Blocking ||
+            ViolationLevel == ActionType.Error;
 
         public MelvimexConnectionStatus Status { get; }
 
@@ -538,7 +538,7 @@ namespace Melvimex.Internal.WPF.Wrappers
             }
         }
 
-        public ObservableCollection<MelvimexRecipientWrapper> ToRecipients => new(Recipients.Where(r => r.Item.RecipientType == RecipientType.ToRecipient));
+        public ObservableCollection<MelvimexRecipientWrapper> ToRecipients => new(Recipients.Where(r => r.Item.RecipientType == RecipientType.To));
 
         private int _totalFilesAttachedCount;
         public int TotalFilesAttachedCount
@@ -694,7 +694,7 @@ namespace Melvimex.Internal.WPF.Wrappers
         {
             // When any Violation or CriticalViolation exists, plain warnings are dropped from the
             // filtered list. Other action types always pass through.
-            var hasWarning = actions.Any(a => a.ActionType == ActionType.Violation || a.ActionType == ActionType.CriticalViolation);
+            var hasWarning = actions.Any(a => a.ActionType == ActionType.Error || a.ActionType == ActionType.Blocking);
             return actions
                 .Where(a => a.ActionType != ActionType.Warning || !hasWarning);
         }
@@ -993,7 +993,7 @@ namespace Melvimex.Internal.WPF.Wrappers
                 ProblemWith2FA = !Message.ValidSecuritySettings();
                 // Actions dismissed as CancelFalseAlarm still count here, so this flag stays true
                 // once such a violation has been seen.
-                AnyViolationsEver = Message.Validations.ActionList.Any(a => !a.Handled || a.HandledMode == HandledMode.CancelFalseAlarm);
+                AnyViolationsEver = Message.Validations.ActionList.Any(a => !a.Handled || a.HandledMode == HandledMode.Ignore);
             }
         }
 

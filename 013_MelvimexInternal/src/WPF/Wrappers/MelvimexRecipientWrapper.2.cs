@@ -21,9 +21,9 @@ public class MelvimexRecipientWrapper : WrapperBase<MelvimexRecipient>, INotifyD
     private static readonly Dictionary<int, EAccessRightType> _indexMapping
         = new Dictionary<int, EAccessRightType>
         {
-            { 0, EAccessRightType.MELVIMEX },
-            { 1, EAccessRightType.SMS },
-            { 2, EAccessRightType.PIN }
+            { 0, EAccessRightType.Melvimex },
+            { 1, EAccessRightType.Sms },
+            { 2, EAccessRightType.Password }
         };
 
     public event System.EventHandler<DataErrorsChangedEventArgs> ErrorsChanged;
@@ -102,7 +102,7 @@ public class MelvimexRecipientWrapper : WrapperBase<MelvimexRecipient>, INotifyD
             }
 
             // For non-reply recipients, SelectedVerification must be non-null here.
-            return Item.SelectedVerification.VerificationType == EVerificationType.Pin && Item.SelectedVerification.RequiresUserInput;
+            return Item.SelectedVerification.VerificationType == EVerificationType.Password && Item.SelectedVerification.RequiresUserInput;
         }
     }
 
@@ -257,7 +257,7 @@ public class MelvimexRecipientWrapper : WrapperBase<MelvimexRecipient>, INotifyD
                 // the original incoming conversation. A new list is built on every get.
                 ConversationParticipant p = Item?.Message?.Conversation?.IncomingMessage?.Conversation?.Participants?.FirstOrDefault(p => Item.Contact.EmailAddress.Equals(p.Email));
 
-                EAccessRightType itemType = p == null || p.AccessRight == null ? EAccessRightType.NONE : p.AccessRight.AccessRightType;
+                EAccessRightType itemType = p == null || p.AccessRight == null ? EAccessRightType.Email : p.AccessRight.AccessRightType;
 
                 return new List<EntityVerification>()
                 {
@@ -321,11 +321,11 @@ public class MelvimexRecipientWrapper : WrapperBase<MelvimexRecipient>, INotifyD
     {
         switch (input)
         {
-            case EAccessRightType.PIN:
-                return EVerificationType.Pin;
-            case EAccessRightType.SMS:
+            case EAccessRightType.Password:
+                return EVerificationType.Password;
+            case EAccessRightType.Sms:
                 return EVerificationType.Sms;
-            case EAccessRightType.MELVIMEX:
+            case EAccessRightType.Melvimex:
                 return EVerificationType.Melvimex;
             // EMAIL and NONE both map to None, although GetName has a separate EMAIL label.
             default:
@@ -337,13 +337,13 @@ public class MelvimexRecipientWrapper : WrapperBase<MelvimexRecipient>, INotifyD
     {
         switch (input)
         {
-            case EAccessRightType.PIN:
+            case EAccessRightType.Password:
                 return ResourceProvider.GetString("melvimexAccountVerificationAccessCode_Text");
-            case EAccessRightType.SMS:
+            case EAccessRightType.Sms:
                 return ResourceProvider.GetString("melvimexAccountVerificationSms_Text");
-            case EAccessRightType.MELVIMEX:
+            case EAccessRightType.Melvimex:
                 return ResourceProvider.GetString("melvimexAccountVerificationMelvimex_Text");
-            case EAccessRightType.EMAIL:
+            case EAccessRightType.Email:
                 return ResourceProvider.GetString("melvimexAccountVerificationEmail_Text");
             default:
                 return ResourceProvider.GetString("melvimexAccountVerificationNone_Text");

@@ -62,7 +62,7 @@ namespace Melvimex.Internal.WPF.Wrappers
 
                 // Reply recipients never enter input. Otherwise input is allowed only when the
                 // selected option is AccessCode and requires user input.
-                return Item.SelectedVerification.VerificationType == EVerificationType.AccessCode && Item.SelectedVerification.RequiresUserInput;
+                return Item.SelectedVerification.VerificationType == EVerificationType.Password && Item.SelectedVerification.RequiresUserInput;
             }
         }
         public bool CanEnterPhonenumber
@@ -191,7 +191,7 @@ namespace Melvimex.Internal.WPF.Wrappers
                     // e-mail. A new list is built on every read.
                     var myParticipant = Item?.Message?.Conversation?.IncomingMessage?.Conversation?.Participants?.FirstOrDefault(p => Item.Contact.EmailAddress.Equals(p.Email));
                     // A missing participant or a missing access right is treated as None.
-                    var recipientAccessRightType = myParticipant?.AccessRight != null ? myParticipant.AccessRight.AccessRightType : EAccessRightType.None;
+                    var recipientAccessRightType = myParticipant?.AccessRight != null ? myParticipant.AccessRight.AccessRightType : EAccessRightType.Email;
 
                     return new List<EntityVerification>() {
                         new EntityVerification() {
@@ -304,9 +304,9 @@ namespace Melvimex.Internal.WPF.Wrappers
         {
             switch (input)
             {
-                case EAccessRightType.AccessCode:
+                case EAccessRightType.Password:
                     {
-                        return EVerificationType.AccessCode;
+                        return EVerificationType.Password;
                     }
                 case EAccessRightType.Sms:
                     {
@@ -327,7 +327,7 @@ namespace Melvimex.Internal.WPF.Wrappers
         {
             switch (input)
             {
-                case EAccessRightType.AccessCode:
+                case EAccessRightType.Password:
                     {
                         return ResourceProvider.GetString("melvimexAccountVerificationAccessCode_Text");
                     }

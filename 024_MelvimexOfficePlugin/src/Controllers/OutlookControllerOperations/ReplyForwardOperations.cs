@@ -399,7 +399,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                         recp = recipients.Add(recipient.Email);
                         // Only Cc is mapped explicitly. Every other type keeps the default To type
                         // that the new recipient gets.
-                        if (recipient.Type == RecipientType.Cc)
+                        if (recipient.Type == RecipientType.CC)
                             recp.Type = (int)OlMailRecipientType.olCC;
 
                         recp.Resolve();

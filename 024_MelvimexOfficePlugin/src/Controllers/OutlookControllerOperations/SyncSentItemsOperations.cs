@@ -82,7 +82,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                     {
                         _melvimexLogReporter.LogMessage($"SyncSentItems- No sent folder could be found", ELogLevel.Info);
 
-                        account.CallOnPropertyChangedEventSyncing(SyncStatus.NoFolder);
+                        account.CallOnPropertyChangedEventSyncing(SyncStatus.SentItemsFolderError);
 
                         return;
                     }
@@ -96,7 +96,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
 
                 try
                 {
-                    account.CallOnPropertyChangedEventSyncing(SyncStatus.InProgress);
+                    account.CallOnPropertyChangedEventSyncing(SyncStatus.Syncing);
                     var skip = 0;
                     var stopAfterCurrentRun = false;
 
@@ -181,7 +181,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                 }
                 finally
                 {
-                    account.CallOnPropertyChangedEventSyncing(SyncStatus.Finished);
+                    account.CallOnPropertyChangedEventSyncing(SyncStatus.Synced);
                 }
             }
             catch (Exception ex)

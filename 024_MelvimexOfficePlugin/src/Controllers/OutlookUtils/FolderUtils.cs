@@ -704,14 +704,14 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
                 ReleaserUtils.TryRelease(folder);
             }
 
-            return AccountMode.Unknown;
+            return AccountMode.None;
         }
 
         public static AccountMode GetAccountMode(OfficeOL.MAPIFolder folder)
         {
             if (folder == null)
             {
-                return AccountMode.Unknown;
+                return AccountMode.None;
             }
 
             // The cache key is the folder EntryID alone, so folders in different stores with equal
@@ -738,7 +738,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
                 ReleaserUtils.TryRelease(folderStore);
             }
 
-            return AccountMode.Unknown;
+            return AccountMode.None;
         }
 
         public static OfficeOL.MAPIFolder GetCurrentFolder()

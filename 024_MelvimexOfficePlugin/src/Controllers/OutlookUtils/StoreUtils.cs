@@ -37,7 +37,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 			// affect the result.
 			bool flag = store.IsCachedExchange;
 			ExchangeStoreType exchangeStoreType = store.ExchangeStoreType;
-			AccountMode accountMode = ((!flag) ? AccountMode.Connected : AccountMode.Cached);
+			AccountMode accountMode = ((!flag) ? AccountMode.ExchangeOnlineMode : AccountMode.ExchangeCached);
 			storeModeDictionary[sId] = accountMode;
 			return accountMode;
 		}
