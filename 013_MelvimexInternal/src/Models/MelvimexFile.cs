@@ -1,4 +1,3 @@
-using BufferedStreamSplitter = Melvimex.Internal.Utils.BufferedStreamSplitter;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -22,47 +22,6 @@ namespace Melvimex.Tests.Api
 	/// </summary>
 	public class ApiClientTests
 	{
-		private sealed class Backend : IDisposable
-		{
-			private readonly HttpListener _listener = new HttpListener();
-
-			public Backend()
-			{
-				var probe = new TcpListener(IPAddress.Loopback, 0);
-				probe.Start();
-				int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-				probe.Stop();
-				BaseAddress = new Uri($"http://localhost:{port}/api/");
-				_listener.Prefixes.Add(BaseAddress.ToString());
-				_listener.Start();
-			}
-
-			public Uri BaseAddress { get; }
-			public string Method { get; private set; }
-			public string Path { get; private set; }
-			public string Body { get; private set; }
-			public string Authorization { get; private set; }
-
-			/// <summary>Answers the next request with the given status and JSON body, and records the request.</summary>
-			public async Task Answer(HttpStatusCode status, string json)
-			{
-				var context = await _listener.GetContextAsync();
-				Method = context.Request.HttpMethod;
-				Path = context.Request.Url.AbsolutePath;
-				Authorization = context.Request.Headers["Authorization"];
-				using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
-					Body = await reader.ReadToEndAsync();
-				var bytes = Encoding.UTF8.GetBytes(json);
-				context.Response.StatusCode = (int)status;
-				context.Response.ContentType = "application/json";
-				context.Response.ContentLength64 = bytes.Length;
-				await context.Response.OutputStream.WriteAsync(bytes, 0, bytes.Length);
-				context.Response.Close();
-			}
-
-			public void Dispose() => _listener.Close();
-		}
-
 		private static PostRequestParameter PasswordLogin() => new PostRequestParameter
 		{
 			GrantType = EGrantType.Password,
@@ -74,7 +33,7 @@ namespace Melvimex.Tests.Api
 		[Fact]
 		public async Task LoginPostsTheFormAndReadsTheTokens()
 		{
-			using (var backend = new Backend())
+			using (var backend = new LocalBackend())
 			using (var http = new HttpClient { BaseAddress = backend.BaseAddress })
 			{
 				var client = new ApiClient(http);
@@ -100,7 +59,7 @@ namespace Melvimex.Tests.Api
 		[Fact]
 		public async Task RefusedLoginComesBackAsTypedError()
 		{
-			using (var backend = new Backend())
+			using (var backend = new LocalBackend())
 			using (var http = new HttpClient { BaseAddress = backend.BaseAddress })
 			{
 				var client = new ApiClient(http);
@@ -135,7 +94,7 @@ namespace Melvimex.Tests.Api
 		[Fact]
 		public async Task SecuredCallsNeedATokenAndSendItAsBearer()
 		{
-			using (var backend = new Backend())
+			using (var backend = new LocalBackend())
 			using (var http = new HttpClient { BaseAddress = backend.BaseAddress })
 			{
 				var client = new ApiClient(http);
@@ -155,7 +114,7 @@ namespace Melvimex.Tests.Api
 		[Fact]
 		public async Task SignCardPostsTheDocumentsToTheSignApiAndReturnsTheCard()
 		{
-			using (var backend = new Backend())
+			using (var backend = new LocalBackend())
 			{
 				var services = new ServiceCollection()
 					.AddHttpClient()

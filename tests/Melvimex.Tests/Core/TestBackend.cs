@@ -1,9 +1,6 @@
 using System;
-using System.IO;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
-using System.Text;
 using System.Threading.Tasks;
 using Melvimex.Accounts;
 using Melvimex.Common.Types;
@@ -21,39 +18,19 @@ namespace Melvimex.Tests.Core
     /// </summary>
     internal sealed class TestBackend : IApiService, IDisposable
     {
-        private readonly HttpListener _listener = new HttpListener();
+        private readonly Melvimex.Tests.Api.LocalBackend _backend = new Melvimex.Tests.Api.LocalBackend();
         private readonly HttpClient _http;
 
         public TestBackend()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            var baseAddress = new Uri($"http://localhost:{port}/api/");
-            _listener.Prefixes.Add(baseAddress.ToString());
-            _listener.Start();
-            _http = new HttpClient { BaseAddress = baseAddress };
+            _http = new HttpClient { BaseAddress = _backend.BaseAddress };
         }
 
-        public string Method { get; private set; }
-        public string Path { get; private set; }
-        public string Body { get; private set; }
+        public string Method => _backend.Method;
+        public string Path => _backend.Path;
+        public string Body => _backend.Body;
 
-        public async Task Answer(HttpStatusCode status, string json)
-        {
-            var context = await _listener.GetContextAsync();
-            Method = context.Request.HttpMethod;
-            Path = context.Request.Url.AbsolutePath;
-            using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
-                Body = await reader.ReadToEndAsync();
-            var bytes = Encoding.UTF8.GetBytes(json);
-            context.Response.StatusCode = (int)status;
-            context.Response.ContentType = "application/json";
-            context.Response.ContentLength64 = bytes.Length;
-            await context.Response.OutputStream.WriteAsync(bytes, 0, bytes.Length);
-            context.Response.Close();
-        }
+        public Task Answer(HttpStatusCode status, string json) => _backend.Answer(status, json);
 
         public Task<T> Request<T>(Func<ApiClient, Task<T>> requestAction) where T : Response => requestAction(new ApiClient(_http));
 
@@ -70,7 +47,7 @@ namespace Melvimex.Tests.Core
         public void Dispose()
         {
             _http.Dispose();
-            _listener.Close();
+            _backend.Dispose();
         }
     }
 

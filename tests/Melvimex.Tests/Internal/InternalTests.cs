@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Melvimex.Common.Utils;
 using Melvimex.Configuration;
 using Melvimex.Internal.Utils;
 using Microsoft.Extensions.Options;

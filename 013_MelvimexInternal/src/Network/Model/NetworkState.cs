@@ -1,4 +1,4 @@
-using Melvimex.Common.Model;
+using Melvimex.Presentation.ViewModel;
 
 namespace Melvimex.Internal.Network.Model;
 

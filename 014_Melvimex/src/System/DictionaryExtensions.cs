@@ -1,14 +1,14 @@
 using System.Collections.Generic;
 
-namespace Melvimex.Internal.WPF.Wrappers
+namespace System
 {
     /// <summary>
-    /// Dictionary.TryAdd as newer frameworks have it, for net48: adds only when the key is absent,
-    /// so the first stored value stays.
+    /// Dictionary.TryAdd, which .NET Framework 4.8 lacks: adds the value only when the key is not
+    /// there yet.
     /// </summary>
     internal static class DictionaryExtensions
     {
-        public static bool TryAdd<TKey, TValue>(this Dictionary<TKey, TValue> dictionary, TKey key, TValue value)
+        public static bool TryAdd<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue value)
         {
             if (dictionary.ContainsKey(key))
             {

@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace Melvimex.Tests.Api
+{
+	/// <summary>
+	/// A listener on a free localhost port that plays the backend: it answers one request at a time and records it.
+	/// </summary>
+	internal sealed class LocalBackend : IDisposable
+	{
+		private readonly HttpListener _listener = new HttpListener();
+
+		public LocalBackend()
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			BaseAddress = new Uri($"http://localhost:{port}/api/");
+			_listener.Prefixes.Add(BaseAddress.ToString());
+			_listener.Start();
+		}
+
+		public Uri BaseAddress { get; }
+		public string Method { get; private set; }
+		public string Path { get; private set; }
+		public string Body { get; private set; }
+		public string Authorization { get; private set; }
+
+		/// <summary>Answers the next request with the given status and JSON body, and records the request.</summary>
+		public async Task Answer(HttpStatusCode status, string json)
+		{
+			var context = await _listener.GetContextAsync();
+			Method = context.Request.HttpMethod;
+			Path = context.Request.Url.AbsolutePath;
+			Authorization = context.Request.Headers["Authorization"];
+			using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+				Body = await reader.ReadToEndAsync();
+			var bytes = Encoding.UTF8.GetBytes(json);
+			context.Response.StatusCode = (int)status;
+			context.Response.ContentType = "application/json";
+			context.Response.ContentLength64 = bytes.Length;
+			await context.Response.OutputStream.WriteAsync(bytes, 0, bytes.Length);
+			context.Response.Close();
+		}
+
+		public void Dispose() => _listener.Close();
+	}
+}
