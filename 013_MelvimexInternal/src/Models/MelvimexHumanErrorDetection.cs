@@ -67,9 +67,9 @@ namespace Melvimex.Internal.Models
     {
       return level switch
       {
-        EViolationLevel.Low => ActionType.Information,
-        EViolationLevel.Medium => ActionType.Warning,
-        EViolationLevel.High => ActionType.Blocking,
+        EViolationLevel.Suggestion => ActionType.Information,
+        EViolationLevel.Warning => ActionType.Warning,
+        EViolationLevel.Error => ActionType.Blocking,
         _ => ActionType.Blocking
       };
     }

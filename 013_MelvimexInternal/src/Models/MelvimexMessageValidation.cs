@@ -81,7 +81,7 @@ namespace Melvimex.Internal.Models {
                 // SensitiveMessage violations are returned, as a new list on each read.
                 if (_violations != null && _message.IsHighlyConfidentialMessage == false) {
                     return _violations.Where(v => v.ViolationCategory switch {
-                        EViolationCategory.SafeMessage or EViolationCategory.SensitiveMessage => true,
+                        EViolationCategory.Securitycompliance => true,
                         _ => false
                     }).ToList().AsReadOnly();
                 }
@@ -231,11 +231,11 @@ namespace Melvimex.Internal.Models {
                    if (_previousViolations?.Count > 0) {
                          _violations.Where(v =>
                              !_previousViolations.Select(pvr => pvr.BusinessRuleId).Contains(v.BusinessRuleId)).Map(v  => {
-                             LogBusinessRuleTrigger(v, EViolationChangeType.Added);
+                             LogBusinessRuleTrigger(v, EViolationChangeType.TRIGGERED);
                          });
                          _previousViolations.Where(v =>
                              !_violations.Select(pvr => pvr.BusinessRuleId).Contains(v.BusinessRuleId)).Map(v => {
-                             LogBusinessRuleTrigger(v, EViolationChangeType.Removed);
+                             LogBusinessRuleTrigger(v, EViolationChangeType.UNTRIGGERED);
                          });
 
                          // Untriggered results are matched by Id rather than BusinessRuleId.
@@ -249,7 +249,7 @@ namespace Melvimex.Internal.Models {
         }
 
         private void LogBusinessRuleTrigger(Violation violation, EViolationChangeType changeType) {
-            var ev = EventCreator.CreateBusinessRuleViolationChangedEvent(violation.ShowStopper, violation.BusinessRuleId, BusinessRuleViolationChanged.EBusinessRuleType.ZofpDraft, violation.ViolationLevel, changeType, violation.ViolationType);
+            var ev = EventCreator.CreateBusinessRuleViolationChangedEvent(violation.ShowStopper, violation.BusinessRuleId, BusinessRuleViolationChanged.EBusinessRuleType.SERVER, violation.ViolationLevel, changeType, violation.ViolationType);
             var ctx = new ContextBusinessRuleViolationChanged {
                 BusinessRuleViolationContextClient = ContextCreator.CreateBusinessRuleViolationContextClient(_message.Validations.ActionList),
                 DelegationContext = Core.Analytics.Creator.ContextCreator.CreateDelegationContext(_message.Account),

@@ -198,7 +198,7 @@ namespace Melvimex.Internal.Models
                 ignore: mustBeNotifiedAboutMissingAccessRight ? () =>
                 {
                     _message.Recipients.Recipients.Where(r => r.ValidSecurity == false).Map(r => r.DoNotUseAccessRight());
-                    LogBackendBusinessRule(violation, BusinessRuleViolationChanged.EViolationChangeType.Ignored);
+                    LogBackendBusinessRule(violation, BusinessRuleViolationChanged.EViolationChangeType.DISMISSED);
                     _message.Validation.RevalidateEnvelope();
                     return false;
                 } : (System.Func<bool>)null,
@@ -207,7 +207,7 @@ namespace Melvimex.Internal.Models
                 resolve: () =>
                 {
                     _melvimexUIController.ShowCompleteSecurityRights(_message);
-                    LogBackendBusinessRule(violation, BusinessRuleViolationChanged.EViolationChangeType.Resolved);
+                    LogBackendBusinessRule(violation, BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
                     _message.Validation.RevalidateEnvelope();
                     return false;
                 },
@@ -284,7 +284,7 @@ namespace Melvimex.Internal.Models
             {
                 remove = () =>
                 {
-                    LogBackendBusinessRule(violation, BusinessRuleViolationChanged.EViolationChangeType.Resolved);
+                    LogBackendBusinessRule(violation, BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
                     files.Map(f => _message.MessageFiles.RemoveFiles(f, true));
                     return true;
                 };
@@ -296,7 +296,7 @@ namespace Melvimex.Internal.Models
             if (violation.BusinessRuleId == EExternalActions.NotReady.GetDescription())
             {
                 //This way the action cannot be triggered -> it disables the button
-                violation.ViolationLevel = EViolationLevel.RequireAcknowledgement;
+                violation.ViolationLevel = EViolationLevel.Error;
                 violation.ShowStopper = true;
                 customResolveActionIgnoreName = null;
             }
@@ -399,7 +399,7 @@ namespace Melvimex.Internal.Models
                     {
                         _message.Recipients.Recipients.Map(async r => await _message.Recipients.RemoveRecipientAsync(r.Contact.EmailAddress));
                         LogPluginBusinessRule(violation.BusinessRuleId, violation.ShowStopper, ActionType.Error,
-                                        BusinessRuleViolationChanged.EViolationChangeType.Resolved);
+                                        BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
                         return true;
                     },
                     resolveLabel: remove,
@@ -457,7 +457,7 @@ namespace Melvimex.Internal.Models
             }
             _message.MelvimexEnabledAutomatically = _message.Account.Settings.EnableMelvimexOnBusinessRuleTrigger.Value;
             _message.SendWithMelvimex = true;
-            LogBackendBusinessRule(violation, BusinessRuleViolationChanged.EViolationChangeType.Resolved);
+            LogBackendBusinessRule(violation, BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
 
             // The contact update blocks the calling thread until it finishes. If it fails, false
             // is returned, but SendWithMelvimex stays on and Resolved has already been logged.
@@ -486,7 +486,7 @@ namespace Melvimex.Internal.Models
         }
         private bool IgnoreAction(Violation violation)
         {
-            LogBackendBusinessRule(violation, BusinessRuleViolationChanged.EViolationChangeType.Ignored);
+            LogBackendBusinessRule(violation, BusinessRuleViolationChanged.EViolationChangeType.DISMISSED);
             return true;
         }
 
@@ -499,9 +499,9 @@ namespace Melvimex.Internal.Models
         /// </summary>
         private string AddUnsecuredRecipientViolation(Violation violation)
         {
-            bool? disableReplacementButton = violation.ViolationType == EViolationType.RecipientsWithoutSecurity
+            bool? disableReplacementButton = violation.ViolationType == EViolationType.UnsecuredRecipients
                                                 && _message.Account.Settings.EnableMelvimexOnBusinessRuleTrigger.Value
-                                                && violation.ViolationLevel != EViolationLevel.RequireAcknowledgement
+                                                && violation.ViolationLevel != EViolationLevel.Error
                                                 && !_message.IsBeeingSent;
 
             if (_message.SendWithMelvimex || _message.SecureSendingTurnedOffManually)
@@ -548,7 +548,7 @@ namespace Melvimex.Internal.Models
             {
                 _message.Recipients.MoveRecpientsToBCC();
                 LogPluginBusinessRule(violation.BusinessRuleId, violation.ShowStopper, ActionType.Error,
-                    BusinessRuleViolationChanged.EViolationChangeType.Resolved);
+                    BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
                 _message.Validation.RevalidateEnvelope();
                 return true;
             };
@@ -649,35 +649,35 @@ namespace Melvimex.Internal.Models
         {
             switch (violation.ViolationType)
             {
-                case EViolationType.UnencryptedFiles:
+                case EViolationType.Files:
                     {
                         return AddFilesViolation(violation);
                     }
-                case EViolationType.UnencryptedFilesSentToUnsecuredPersons:
+                case EViolationType.FilesToRecipients:
                     {
                         return AddFilesToRecipientsViolation(violation);
                     }
-                case EViolationType.RecipientsWithCaution:
+                case EViolationType.TrustedRecipients:
                     {
                         return AddTrustedToRecipientsViolation(violation);
                     }
-                case EViolationType.RecipientsWithoutAuthentication:
+                case EViolationType.ToRecipients:
                     {
                         return AddToRecipientsViolation(violation);
                     }
-                case EViolationType.RecipientsWithoutSecurity:
+                case EViolationType.UnsecuredRecipients:
                     {
                         return AddUnsecuredRecipientViolation(violation);
                     }
-                case EViolationType.Recipients:
+                case EViolationType.AccessRights:
                     {
                         return AddAccessRightsViolation(violation);
                     }
-                case EViolationType.Generic:
+                case EViolationType.WithTransport:
                     {
                         return AddGenericViolation(violation);
                     }
-                case EViolationType.FailureToUseBCC:
+                case EViolationType.BccRecipients:
                     {
                         return AddFailureToUseBCCViolation(violation);
                     }
@@ -709,7 +709,7 @@ namespace Melvimex.Internal.Models
             {
                 // Reported is logged once per pass, however many recipients are auto-filled.
                 LogPluginBusinessRule("GiveInformationOnAutoFilledRecipients", false, ActionType.Information,
-                                        BusinessRuleViolationChanged.EViolationChangeType.Reported);
+                                        BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED);
 
                 autoFilled.ForEach(recipient =>
                 {
@@ -726,7 +726,7 @@ namespace Melvimex.Internal.Models
                                     ignore: () =>
                                     {
                                         LogPluginBusinessRule("GiveInformationOnAutoFilledRecipients", false, ActionType.Information,
-                                                                BusinessRuleViolationChanged.EViolationChangeType.Ignored);
+                                                                BusinessRuleViolationChanged.EViolationChangeType.DISMISSED);
                                         return true;
                                     },
                                     resolve: () =>
@@ -734,7 +734,7 @@ namespace Melvimex.Internal.Models
                                         _melvimexUIController.ShowCompleteSecurityRights(_message);
                                         recipient.AutoFilledPhone = false;
                                         LogPluginBusinessRule("GiveInformationOnAutoFilledRecipients", false, ActionType.Information,
-                                                                BusinessRuleViolationChanged.EViolationChangeType.Resolved);
+                                                                BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
                                         return true;
                                     },
                                     resolveLabel: resolveButtonTooltip,
@@ -761,7 +761,7 @@ namespace Melvimex.Internal.Models
             if (_message.DeferredDeliveryTimeSet && _message.SendWithMelvimex)
             {
                 LogPluginBusinessRule(businessRuleId, true, ActionType.Information,
-                                BusinessRuleViolationChanged.EViolationChangeType.Reported);
+                                BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED);
 
                 AddInternalAction(
                     EInternalActions.DeferredDeliveryTimeSet, ActionType.Information,
@@ -773,7 +773,7 @@ namespace Melvimex.Internal.Models
                     {
                         _message.SendWithMelvimex = false;
                         LogPluginBusinessRule(businessRuleId, true, ActionType.Information,
-                                               BusinessRuleViolationChanged.EViolationChangeType.Resolved);
+                                               BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
                         return true;
                     },
                     resolveLabel: ResourceProvider.GetString("melvimexDeferredDelivery_Resolve"),
@@ -782,7 +782,7 @@ namespace Melvimex.Internal.Models
             else
             {
                 UntriggerBusinessRuleIfTriggered(businessRuleId, true, ActionType.Information,
-                                                    BusinessRuleViolationChanged.EViolationChangeType.Dismissed);
+                                                    BusinessRuleViolationChanged.EViolationChangeType.UNTRIGGERED);
             }
         }
 
@@ -800,7 +800,7 @@ namespace Melvimex.Internal.Models
                 if (_message.SendWithMelvimex && _message.Conversation.IncomingMessage.Conversation.Messages.ToList()
                                                     .Any(IsQuotedWithVisibleRecipients))
                 {
-                    LogPluginBusinessRule(businessRuleId, false, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Reported);
+                    LogPluginBusinessRule(businessRuleId, false, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED);
 
                     AddInternalAction(
                         EInternalActions.ForwardQuoteIncludedInForward, ActionType.Information,
@@ -812,7 +812,7 @@ namespace Melvimex.Internal.Models
                 }
             }
             UntriggerBusinessRuleIfTriggered(businessRuleId, false, ActionType.Information,
-                                                   BusinessRuleViolationChanged.EViolationChangeType.Dismissed);
+                                                   BusinessRuleViolationChanged.EViolationChangeType.UNTRIGGERED);
         }
 
         private void CheckForwardValidation()
@@ -825,7 +825,7 @@ namespace Melvimex.Internal.Models
                     _message.Conversation.QuotedMessageIds.Any() == false)
                 {
                     LogPluginBusinessRule(businessRuleId, true, ActionType.Error,
-                                                 BusinessRuleViolationChanged.EViolationChangeType.Reported);
+                                                 BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED);
 
                     AddInternalAction(
                         EInternalActions.InvalidForwardEmail, ActionType.Error,
@@ -838,7 +838,7 @@ namespace Melvimex.Internal.Models
             }
 
             UntriggerBusinessRuleIfTriggered(businessRuleId, true, ActionType.Error,
-                                                 BusinessRuleViolationChanged.EViolationChangeType.Dismissed);
+                                                 BusinessRuleViolationChanged.EViolationChangeType.UNTRIGGERED);
         }
 
         private void CheckInvalidRecipients()
@@ -849,7 +849,7 @@ namespace Melvimex.Internal.Models
             if (_message.SendWithMelvimex && invalidEmailAddresses.Count > 0)
             {
                 LogPluginBusinessRule(businessRuleId, true, ActionType.Information,
-                                        BusinessRuleViolationChanged.EViolationChangeType.Reported);
+                                        BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED);
 
                 AddInternalAction(
                     EInternalActions.InvalidEmailAddress, ActionType.Information,
@@ -858,7 +858,7 @@ namespace Melvimex.Internal.Models
                     true, resolve: () =>
                     {
                         LogPluginBusinessRule(businessRuleId, true, ActionType.Information,
-                                                 BusinessRuleViolationChanged.EViolationChangeType.Resolved);
+                                                 BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
 
                         invalidEmailAddresses.Map(e => _message.Recipients.RemoveRecipientAsync(e).Wait());
                         return true;
@@ -870,7 +870,7 @@ namespace Melvimex.Internal.Models
             else
             {
                 UntriggerBusinessRuleIfTriggered(businessRuleId, true, ActionType.Information,
-                                                     BusinessRuleViolationChanged.EViolationChangeType.Dismissed);
+                                                     BusinessRuleViolationChanged.EViolationChangeType.UNTRIGGERED);
             }
         }
 
@@ -911,17 +911,17 @@ namespace Melvimex.Internal.Models
             //should this rule be triggered
             if (!_message.SendWithMelvimex || !isZivenSignMessage || bccEmailAddresses.Count == 0)
             {
-                UntriggerBusinessRuleIfTriggered(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Dismissed);
+                UntriggerBusinessRuleIfTriggered(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.UNTRIGGERED);
                 return;
             }
-            LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Reported);
+            LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED);
             AddInternalAction(
                EInternalActions.BccinSecureSignMessage, ActionType.Error,
                string.Format(ResourceProvider.GetString("melvimexActionBCCInMelvimexSignMessage_Text"), string.Join(", ", bccEmailAddresses.Select(e => e.Contact.EmailAddress.Original))),
                true,
                resolve: () =>
                {
-                   LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Resolved);
+                   LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
                    bccEmailAddresses.Map(e => _message.Recipients.RemoveRecipientAsync(e).Wait());
                    return true;
                },
@@ -943,10 +943,10 @@ namespace Melvimex.Internal.Models
 
             if (!_message.SendWithMelvimex | areSignDocumentsPrepared)
             {
-                UntriggerBusinessRuleIfTriggered(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Dismissed);
+                UntriggerBusinessRuleIfTriggered(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.UNTRIGGERED);
                 return;
             }
-            LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Reported);
+            LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED);
             AddInternalAction(
                EInternalActions.SignDocumentsNotPrepared, ActionType.Information,
                string.Format(ResourceProvider.GetString("melvimexActionMelvimexSignDocumentsPrepared_Text")),
@@ -965,7 +965,7 @@ namespace Melvimex.Internal.Models
                     {
                         var isReply = _message.Conversation.IsReply;
                         LogPluginBusinessRule(businessRuleId, true, ActionType.Error,
-                                                BusinessRuleViolationChanged.EViolationChangeType.Reported);
+                                                BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED);
 
                         AddInternalAction(
                             EInternalActions.BCCWhenForwarding, ActionType.Error,
@@ -976,7 +976,7 @@ namespace Melvimex.Internal.Models
                                 //remove all recipients marked as BCC.
                                 _message.Recipients.Recipients.Where(r => r.RecipientType == RecipientType.BCC)
                                                                 .Map(async r => await _message.Recipients.RemoveRecipientAsync(r.Contact.EmailAddress));
-                                LogPluginBusinessRule(businessRuleId, true, ActionType.Error, BusinessRuleViolationChanged.EViolationChangeType.Resolved);
+                                LogPluginBusinessRule(businessRuleId, true, ActionType.Error, BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
                                 return true;
                             },
                             resolveLabel: isReply ? ResourceProvider.GetString("melvimexActionBCCWhenReplying_Text")
@@ -992,7 +992,7 @@ namespace Melvimex.Internal.Models
                 }
             }
             UntriggerBusinessRuleIfTriggered(businessRuleId, true, ActionType.Error,
-                                                    BusinessRuleViolationChanged.EViolationChangeType.Dismissed);
+                                                    BusinessRuleViolationChanged.EViolationChangeType.UNTRIGGERED);
         }
 
         /// <summary>
@@ -1016,7 +1016,7 @@ namespace Melvimex.Internal.Models
                 var resolveTooltip = ResourceProvider.GetString("melvimexActionCustomReplyRecipientIgnore_Text");
                 var resolveButtonTooltip = ResourceProvider.GetString("melvimexActionCustomReplyRecipientIgnore_Tooltip");
 
-                LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Reported);
+                LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED);
 
                 AddInternalAction(
                     EInternalActions.RequirededRecipients, ActionType.Information,
@@ -1024,7 +1024,7 @@ namespace Melvimex.Internal.Models
                     true, ignore: () =>
                     {
                         _message.RebuildIntoQuote(true);
-                        LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Ignored);
+                        LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.DISMISSED);
                         return true;
                     },
                     ignoreLabel: resolveTooltip,
@@ -1035,7 +1035,7 @@ namespace Melvimex.Internal.Models
                         // synchronously.
                         toMany.Map(s => _message.Recipients.RemoveRecipientAsync(new EmailAddress(s)).Forget());
                         required.ForEach(s => _message.Recipients.AddRecipient(new EmailAddress(s)));
-                        LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Resolved);
+                        LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
                         return true;
                     },
                     resolveLabel: ignore,
@@ -1044,7 +1044,7 @@ namespace Melvimex.Internal.Models
             }
             else
             {
-                UntriggerBusinessRuleIfTriggered(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.Dismissed);
+                UntriggerBusinessRuleIfTriggered(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.UNTRIGGERED);
             }
         }
 
@@ -1057,7 +1057,7 @@ namespace Melvimex.Internal.Models
                     _message.Expiration.ExpirationSetCorrectly == false)
                 {
                     LogPluginBusinessRule(businessRuleId, true, ActionType.Information,
-                                                BusinessRuleViolationChanged.EViolationChangeType.Reported);
+                                                BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED);
 
                     AddInternalAction(
                         EInternalActions.IncompleteScheduledExpiration, ActionType.Information,
@@ -1066,7 +1066,7 @@ namespace Melvimex.Internal.Models
                         {
                             _message.Expiration.ResetExpiration();
                             LogPluginBusinessRule(businessRuleId, true, ActionType.Information,
-                                                    BusinessRuleViolationChanged.EViolationChangeType.Resolved);
+                                                    BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
                             return true;
                         },
                         resolveLabel: ResourceProvider.GetString("melvimexActionCustomExpirationResolve_Text"),
@@ -1081,7 +1081,7 @@ namespace Melvimex.Internal.Models
                     _message.Expiration.ExpirationSetCorrectly)
                 {
                     UntriggerBusinessRuleIfTriggered(businessRuleId, true, ActionType.Information,
-                                                        BusinessRuleViolationChanged.EViolationChangeType.Dismissed);
+                                                        BusinessRuleViolationChanged.EViolationChangeType.UNTRIGGERED);
                 }
             }
         }
@@ -1098,7 +1098,7 @@ namespace Melvimex.Internal.Models
                 var ignoreTooltip = ResourceProvider.GetString("melvimexActionReplySubjectChangeIgnore_Tooltip");
 
                 LogPluginBusinessRule(businessRuleId, false, ActionType.Information,
-                                        BusinessRuleViolationChanged.EViolationChangeType.Reported);
+                                        BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED);
 
                 AddInternalAction(
                     EInternalActions.ChangedReplySubject, ActionType.Information,
@@ -1106,7 +1106,7 @@ namespace Melvimex.Internal.Models
                     false, ignore: () =>
                     {
                         LogPluginBusinessRule(businessRuleId, false, ActionType.Information,
-                                                BusinessRuleViolationChanged.EViolationChangeType.Ignored);
+                                                BusinessRuleViolationChanged.EViolationChangeType.DISMISSED);
                         return true;
                     },
                     ignoreLabel: ignoreLabel,
@@ -1115,7 +1115,7 @@ namespace Melvimex.Internal.Models
                     {
                         _message.RebuildIntoQuote(true);
                         LogPluginBusinessRule(businessRuleId, false, ActionType.Information,
-                                                BusinessRuleViolationChanged.EViolationChangeType.Resolved);
+                                                BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
                         return true;
                     },
                     resolveLabel: resolveLabel,
@@ -1125,7 +1125,7 @@ namespace Melvimex.Internal.Models
                 return;
             }
             UntriggerBusinessRuleIfTriggered(businessRuleId, false, ActionType.Information,
-                                                BusinessRuleViolationChanged.EViolationChangeType.Dismissed);
+                                                BusinessRuleViolationChanged.EViolationChangeType.UNTRIGGERED);
         }
 
         /// <summary>
@@ -1149,7 +1149,7 @@ namespace Melvimex.Internal.Models
                                     );
 
                 LogPluginBusinessRule(businessRuleId, false, ActionType.Information,
-                                        BusinessRuleViolationChanged.EViolationChangeType.Reported);
+                                        BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED);
 
                 AddInternalAction(
                     EInternalActions.SuspendedRecipients, ActionType.Information,
@@ -1157,7 +1157,7 @@ namespace Melvimex.Internal.Models
                     false, ignore: () =>
                     {
                         LogPluginBusinessRule(businessRuleId, false, ActionType.Information,
-                                                BusinessRuleViolationChanged.EViolationChangeType.Ignored);
+                                                BusinessRuleViolationChanged.EViolationChangeType.DISMISSED);
                         return true;
                     },
                     ignoreTooltip: ignore, forItems: violations
@@ -1165,7 +1165,7 @@ namespace Melvimex.Internal.Models
                 return;
             }
             UntriggerBusinessRuleIfTriggered(businessRuleId, false, ActionType.Information,
-                                                BusinessRuleViolationChanged.EViolationChangeType.Dismissed);
+                                                BusinessRuleViolationChanged.EViolationChangeType.UNTRIGGERED);
         }
 
         /// <summary>
@@ -1266,17 +1266,17 @@ namespace Melvimex.Internal.Models
             var ignorableWordlists = violations.Where(v => v.BusinessRuleId.Contains("correspondenceclass"))
                             .Select(s => s.BusinessRuleId.Split(':').Last())
                             .ToSet();
-            var trustedRecipients = violations.Where(v => v.ViolationType == EViolationType.RecipientsWithCaution).SelectMany(v => v.Recipients).ToSet();
+            var trustedRecipients = violations.Where(v => v.ViolationType == EViolationType.TrustedRecipients).SelectMany(v => v.Recipients).ToSet();
 
 
-            return violations.WhereNot(v => v.ViolationType == EViolationType.RecipientsWithoutSecurity && _message.SendWithMelvimex)
-                            .WhereNot(v => v.ViolationType == EViolationType.RecipientsWithoutSecurity
+            return violations.WhereNot(v => v.ViolationType == EViolationType.UnsecuredRecipients && _message.SendWithMelvimex)
+                            .WhereNot(v => v.ViolationType == EViolationType.UnsecuredRecipients
                                            && v.Recipients.All(r => trustedRecipients.Contains(r)))
                             .WhereNot(v => v.BusinessRuleId.Contains("wordlist")
                                            && v.BusinessRuleId.Split(':').Intersect(ignorableWordlists).Any())
                             .Select(v =>
                             {
-                                if (v.ViolationType == EViolationType.RecipientsWithoutSecurity)
+                                if (v.ViolationType == EViolationType.UnsecuredRecipients)
                                 {
                                     v.Recipients = v.Recipients.Except(trustedRecipients).ToList();
                                 }
@@ -1318,7 +1318,7 @@ namespace Melvimex.Internal.Models
             {
                 BusinessRuleViolationChanged businessRuleViolationChanged = EventCreator.CreateBusinessRuleViolationChangedEvent(violation.ShowStopper,
                                                                                                                         violation.BusinessRuleId,
-                                                                                                                        BusinessRuleViolationChanged.EBusinessRuleType.Backend,
+                                                                                                                        BusinessRuleViolationChanged.EBusinessRuleType.SERVER,
                                                                                                                         violation.ViolationLevel, changeType,
                                                                                                                         violation.ViolationType);
                 ContextBusinessRuleViolationChanged contextBusinessRuleViolationChanged = new ContextBusinessRuleViolationChanged
@@ -1345,14 +1345,14 @@ namespace Melvimex.Internal.Models
             // that is re-checked does not repeat Reported, but one closed through SetHandled does
             // report again.
             if (!_message.Validations.ActionList.Any(a => a.Id == businessRuleId)
-                || changeType != BusinessRuleViolationChanged.EViolationChangeType.Reported
+                || changeType != BusinessRuleViolationChanged.EViolationChangeType.TRIGGERED
                 || _message.Validations.ActionList.FirstOrDefault(a => a.Id == businessRuleId)?.ActionShouldBeIgnoredForAnalytics == true)
             {
                 try
                 {
                     BusinessRuleViolationChanged businessRuleViolationChanged = EventCreator.CreateBusinessRuleViolationChangedEvent(blocking,
                                                                                                                         businessRuleId,
-                                                                                                                        BusinessRuleViolationChanged.EBusinessRuleType.Plugin,
+                                                                                                                        BusinessRuleViolationChanged.EBusinessRuleType.CLIENT,
                                                                                                                         violationLevel, changeType);
                     ContextBusinessRuleViolationChanged contextBusinessRuleViolationChanged = new ContextBusinessRuleViolationChanged
                     {
@@ -1488,7 +1488,7 @@ namespace Melvimex.Internal.Models
             return _message?.MelvimexEnabledAutomatically == true
                    && _message.Validation.IsValidated
                    && _message.Validation.HumanErrorDetectionResults.Any() == false
-                   && _message.Validation.SecurityComplianceResults.Any(x => x.ViolationType != EViolationType.RecipientsWithoutSecurity) == false;
+                   && _message.Validation.SecurityComplianceResults.Any(x => x.ViolationType != EViolationType.UnsecuredRecipients) == false;
         }
 
         /// <summary>
@@ -1535,15 +1535,15 @@ namespace Melvimex.Internal.Models
         {
             switch (level)
             {
-                case EViolationLevel.NoAcknowledgement:
+                case EViolationLevel.Suggestion:
                     {
                         return ActionType.Error;
                     }
-                case EViolationLevel.SoftAcknowledgement:
+                case EViolationLevel.Warning:
                     {
                         return ActionType.Information;
                     }
-                case EViolationLevel.RequireAcknowledgement:
+                case EViolationLevel.Error:
                     {
                         return ActionType.Information;
                     }

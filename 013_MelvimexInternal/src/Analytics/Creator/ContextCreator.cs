@@ -104,11 +104,11 @@ public static class ContextCreator
     {
         return verificationId switch
         {
-            "DefaultMelvimex" => RecipientContext.EAccessRightType.Melvimex,
-            "ContactPassword" => RecipientContext.EAccessRightType.Password,
-            "Email" => RecipientContext.EAccessRightType.EmailOneTimeAccessLink,
-            "OrganizationVerificationSuggestionAccessCode" => RecipientContext.EAccessRightType.IdentificationPin,
-            "ContactSms" => RecipientContext.EAccessRightType.Sms,
+            "DefaultMelvimex" => RecipientContext.EAccessRightType.MELVIMEX,
+            "ContactPassword" => RecipientContext.EAccessRightType.PASSWORD,
+            "Email" => RecipientContext.EAccessRightType.EMAIL,
+            "OrganizationVerificationSuggestionAccessCode" => RecipientContext.EAccessRightType.ORGANIZATION_ACCESS_CODE,
+            "ContactSms" => RecipientContext.EAccessRightType.SMS,
             _ => null
         };
     }

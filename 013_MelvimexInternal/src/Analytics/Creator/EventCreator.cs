@@ -106,7 +106,7 @@ namespace Melvimex.Internal.Analytics.Creator
                 AttachmentsCount = message?.MessageFiles?.Files?.Count() ?? 0,
                 ExpirationAction = message?.Expiration?.ExpirationMethod.GetMessageExpirationAction(message?.Expiration?.ExpirationSet),
                 ExpiresAt = (message?.Expiration?.ExpirationSet ?? false) ? TempTruncateMilliSeconds(message?.Conversation?.CreateDateOffset(message.Expiration.TimeValue, message?.Expiration?.TimeConstruct)?.UtcDateTime.ToString("o")) : null,
-                Medium = SystemConfigurationFacade.CurrentValue.EnableMailAssistedSubmission ? MelvimexMessageSent.EMedium.Msa : MelvimexMessageSent.EMedium.Melvimex,
+                Medium = SystemConfigurationFacade.CurrentValue.EnableMailAssistedSubmission ? MelvimexMessageSent.EMedium.SMTP : MelvimexMessageSent.EMedium.API,
                 RecipientsCount = message?.Recipients?.Recipients?.Where(r => r.Contact?.EmailAddress?.Canonical.ToLower() != message?.Account?.EmailAddress?.Canonical.ToLower())?.Count() ?? 0
             };
         }

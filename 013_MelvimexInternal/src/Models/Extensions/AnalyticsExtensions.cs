@@ -32,25 +32,25 @@ namespace Melvimex.Internal.Models.Extensions
         {
             if (conversation.IsReplyAllOriginalValue)
             {
-                return EDraftType.REPLYALL;
+                return EDraftType.REPLY_TO_ALL;
             }
 
             if (conversation.IsReplyToSenderOriginalValue)
             {
-                return EDraftType.REPLYSENDER;
+                return EDraftType.REPLY_TO_SENDER;
             }
 
             if (conversation.IsForwardSingleOriginalValue)
             {
-                return EDraftType.FORWARDSINGLE;
+                return EDraftType.FORWARD_SINGLE;
             }
 
             if (conversation.IsForwardAllOriginalValue)
             {
-                return EDraftType.FORWARDALL;
+                return EDraftType.FORWARD_ALL;
             }
             
-            return EDraftType.NEW;
+            return EDraftType.NEW_CONVERSATION;
         }
         
         /// <summary>
@@ -60,7 +60,7 @@ namespace Melvimex.Internal.Models.Extensions
         public static EExpirationAction? GetMessageExpirationAction(this ExpirationMethod? expirationMethod, bool? expirationSet)
         {
             return expirationSet == true && expirationMethod.HasValue
-                ? expirationMethod == ExpirationMethod.AnonymizePII ? EExpirationAction.AnonymizePii : EExpirationAction.DeleteMail
+                ? expirationMethod == ExpirationMethod.Revoke ? EExpirationAction.REVOKE : EExpirationAction.DELETE
                 : null;
         }
 
@@ -71,9 +71,9 @@ namespace Melvimex.Internal.Models.Extensions
         {
             return actionType switch
             {
-                ActionType.Warning => ClientViolationLevel.Warn,
-                ActionType.Blocking => ClientViolationLevel.Block,
-                _ => ClientViolationLevel.Unknown
+                ActionType.Warning => ClientViolationLevel.WARNING,
+                ActionType.Blocking => ClientViolationLevel.ERROR,
+                _ => ClientViolationLevel.SUGGESTION
             };
         }
 
@@ -84,9 +84,9 @@ namespace Melvimex.Internal.Models.Extensions
         {
             return recipientType switch
             {
-                RecipientType.Normal => ClientRecipientType.Normal,
-                RecipientType.ExternalOrganization => ClientRecipientType.ExternalOrganization,
-                _ => ClientRecipientType.Unsecure
+                RecipientType.To => ClientRecipientType.TO,
+                RecipientType.CC => ClientRecipientType.CC,
+                _ => ClientRecipientType.BCC
             };
         }
 
@@ -98,9 +98,9 @@ namespace Melvimex.Internal.Models.Extensions
         {
             return actionType switch
             {
-                ActionType.Warning => ZofpViolationLevel.Warn,
-                ActionType.Blocking => ZofpViolationLevel.Block,
-                _ => ZofpViolationLevel.Unknown
+                ActionType.Warning => ZofpViolationLevel.WARNING,
+                ActionType.Blocking => ZofpViolationLevel.ERROR,
+                _ => ZofpViolationLevel.SUGGESTION
             };
         }
         
@@ -112,9 +112,9 @@ namespace Melvimex.Internal.Models.Extensions
         {
             return violationLevel switch
             {
-                CommunicationViolationLevel.Warning => ZofpViolationLevel.Warn,
-                CommunicationViolationLevel.Block => ZofpViolationLevel.Block,
-                _ => ZofpViolationLevel.Unknown
+                CommunicationViolationLevel.Warning => ZofpViolationLevel.WARNING,
+                CommunicationViolationLevel.Error => ZofpViolationLevel.ERROR,
+                _ => ZofpViolationLevel.SUGGESTION
             };
         }
         
@@ -122,34 +122,37 @@ namespace Melvimex.Internal.Models.Extensions
         /// NumbersInBody is reported as NumbersInContent. Unlisted values become NotSet, which is
         /// kept apart from Unknown.
         /// </summary>
-        public static ZofpViolationType TransformViolationType(this CommunicationViolationType violationType)
+        public static ZofpViolationType? TransformViolationType(this CommunicationViolationType violationType)
         {
             return violationType switch
             {
-                CommunicationViolationType.Unknown => ZofpViolationType.Unknown,
-                CommunicationViolationType.Subject => ZofpViolationType.Subject,
-                CommunicationViolationType.Content => ZofpViolationType.Content,
-                CommunicationViolationType.NumbersInSubject => ZofpViolationType.NumbersInSubject,
-                CommunicationViolationType.NumbersInBody => ZofpViolationType.NumbersInContent,
-                CommunicationViolationType.ExternalOrganization => ZofpViolationType.ExternalOrganization,
-                _ => ZofpViolationType.NotSet
+                CommunicationViolationType.AccessRights => ZofpViolationType.ACCESS_RIGHTS,
+                CommunicationViolationType.FilesToRecipients => ZofpViolationType.FILES_TO_RECIPIENTS,
+                CommunicationViolationType.Files => ZofpViolationType.FILES,
+                CommunicationViolationType.ToRecipients => ZofpViolationType.TO_RECIPIENTS,
+                CommunicationViolationType.UnsecuredRecipients => ZofpViolationType.UNSECURED_RECIPIENTS,
+                CommunicationViolationType.WithTransport => ZofpViolationType.WITH_TRANSPORT,
+                CommunicationViolationType.TrustedRecipients => ZofpViolationType.TRUSTED_RECIPIENTS,
+                _ => null
             };
         }
         
         /// <summary>
         /// Null falls through to the default arm and becomes NotSet, just like any unlisted value.
         /// </summary>
-        public static ClientViolationType TransformViolationTypeContextClient(this CommunicationViolationType? violationType)
+        public static ClientViolationType? TransformViolationTypeContextClient(this CommunicationViolationType? violationType)
         {
             return violationType switch
             {
-                CommunicationViolationType.Unknown => ClientViolationType.Unknown,
-                CommunicationViolationType.Subject => ClientViolationType.Subject,
-                CommunicationViolationType.Content => ClientViolationType.Content,
-                CommunicationViolationType.NumbersInSubject => ClientViolationType.NumbersInSubject,
-                CommunicationViolationType.NumbersInBody => ClientViolationType.NumbersInContent,
-                CommunicationViolationType.ExternalOrganization => ClientViolationType.ExternalOrganization,
-                _ => ClientViolationType.NotSet
+                CommunicationViolationType.AccessRights => ClientViolationType.ACCESS_RIGHTS,
+                CommunicationViolationType.BccRecipients => ClientViolationType.BCC_RECIPIENTS,
+                CommunicationViolationType.FilesToRecipients => ClientViolationType.FILES_TO_RECIPIENTS,
+                CommunicationViolationType.Files => ClientViolationType.FILES,
+                CommunicationViolationType.ToRecipients => ClientViolationType.TO_RECIPIENTS,
+                CommunicationViolationType.UnsecuredRecipients => ClientViolationType.UNSECURED_RECIPIENTS,
+                CommunicationViolationType.WithTransport => ClientViolationType.WITH_TRANSPORT,
+                CommunicationViolationType.TrustedRecipients => ClientViolationType.TRUSTED_RECIPIENTS,
+                _ => null
             };
         }
 
