@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Melvimex.Communication;
 using Melvimex.Communication.Api.Base;
 using Melvimex.Communication.Api.Resources.Organization.MessageExpirationPolicy;
 using Melvimex.Core.Http.Service.Contracts;
@@ -103,8 +104,8 @@ namespace Melvimex.Internal.Models
             // fallback to the default
             returnValue = new AdminPolicyStructure
             {
-                DefaultAction = Messages.ExpirationMethod.Expire,
-                DefaultDuration = DateTimeOffsetHelper.GetTimeConstruct(30),
+                DefaultAction = Messages.ExpirationMethod.Delete,
+                DefaultDuration = DateTimeOffsetHelper.GetTimeConstruct(30, TimeConstructType.Day),
             };
             // The fallback also stamps the update time, so a failing server is asked again only
             // after the minimum interval.

@@ -27,6 +27,7 @@ using Melvimex.Common;
 using Melvimex.Conversations;
 using Melvimex.Core.Http.Service.Contracts;
 using Melvimex.Messages;
+using Melvimex.Rules;
 using EViolationChangeType = Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationChanged.EViolationChangeType;
 using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
@@ -53,7 +54,7 @@ namespace Melvimex.Internal.Models {
                 // PropertyChanged fires only when the backing flag actually changes.
                 if (_isValidatedAsCorrectMessageContent != value) {
                     _isValidatedAsCorrectMessageContent = value;
-                    OnPropertyChanged(MelvimexMessageIsValidatedAsCorrectMessageContent);
+                    OnPropertyChanged(ValidatedMessageContent);
                 }
             }
         }
@@ -345,7 +346,7 @@ namespace Melvimex.Internal.Models {
                 // ValidateConversation returns true when the outcome is final and false on a
                 // timeout or a 202 Accepted reply. That bool is handed to the result-handling
                 // policy from IRetryManager.
-                MelvimexCore.Get<IRetryManager>().GetPolicyForResultHandling<bool>(captureVariables: false)
+                MelvimexCore.Get<IRetryManager>().GetPolicyForResultHandling<bool>(isLinear: false)
                     .Execute(() => ValidateConversation(cancelToken).GetAwaiter().GetResult());
             }
         }
@@ -479,7 +480,7 @@ namespace Melvimex.Internal.Models {
             _previousViolations = _violations;
 
             _violations = newViolations;
-            OnPropertyChanged(MelvimexMessageViolations); // Melvimex message (Envelope) has new violations
+            OnPropertyChanged(imSecurityComplianceResults); // Melvimex message (Envelope) has new violations
         }
         
         private async Task<bool> ValidateNewReplyMessage(CancellationToken cancelToken) {

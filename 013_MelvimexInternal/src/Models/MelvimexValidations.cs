@@ -27,6 +27,8 @@ using Melvimex.Validation;
 using Melvimex.Common.Model;
 using ContextCreator = Melvimex.Internal.Analytics.Creator.ContextCreator;
 using CoreContextCreator = Melvimex.Core.Analytics.Creator.ContextCreator;
+using EventCreator = Melvimex.Internal.Analytics.Creator.EventCreator;
+using ELogLevel = Melvimex.Common.Types.ELogLevel;
 
 namespace Melvimex.Internal.Models
 {
@@ -1004,8 +1006,8 @@ namespace Melvimex.Internal.Models
         /// </summary>
         private void CheckRecipients()
         {
-            var required = _message.Recipients.RequiredRecipients.Select(rr => rr.Email).Except(_message.Recipients.Recipients.Select(r => r.Contact.EmailAddress.Canonical)).ToList();
-            var toMany = _message.Recipients.OnlyRequired ? _message.Recipients.Recipients.Select(r => r.Contact.EmailAddress.Canonical).Except(_message.Recipients.RequiredRecipients.Select(rr => rr.Email)) : new List<string>();
+            var required = _message.Recipients.RequiredRecipients.Except(_message.Recipients.Recipients.Select(r => r.Contact.EmailAddress.Canonical)).ToList();
+            var toMany = _message.Recipients.OnlyRequired ? _message.Recipients.Recipients.Select(r => r.Contact.EmailAddress.Canonical).Except(_message.Recipients.RequiredRecipients) : new List<string>();
             var businessRuleId = EInternalActions.RequirededRecipients.GetDescription();
 
             if (required.Count > 0 || toMany.Any())
@@ -1034,7 +1036,7 @@ namespace Melvimex.Internal.Models
                         // The removals are started without waiting, while the additions run
                         // synchronously.
                         toMany.Map(s => _message.Recipients.RemoveRecipientAsync(new EmailAddress(s)).Forget());
-                        required.ForEach(s => _message.Recipients.AddRecipient(new EmailAddress(s)));
+                        required.ForEach(s => _message.Recipients.AddRecipient(new EmailAddress(s), true));
                         LogPluginBusinessRule(businessRuleId, true, ActionType.Information, BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
                         return true;
                     },
@@ -1229,7 +1231,7 @@ namespace Melvimex.Internal.Models
             {
                 _message.Validation.IsValidated = true;
 
-                _melvimexLogReporter.LogMessage($"Message with id {_message.MelvimexMessageId} is validated");
+                _melvimexLogReporter.LogMessage($"Message with id {_message.MelvimexMessageId} is validated", ELogLevel.Info);
             }
         }
 

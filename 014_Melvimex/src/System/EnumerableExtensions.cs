@@ -54,5 +54,27 @@ namespace System
 
             return false;
         }
+
+        /// <summary>
+        /// The items the predicate rejects.
+        /// </summary>
+        public static IEnumerable<T> WhereNot<T>(this IEnumerable<T> source, Func<T, bool> predicate)
+        {
+            foreach (T item in source)
+            {
+                if (!predicate(item))
+                {
+                    yield return item;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Hands the whole sequence to the transformation and returns its result.
+        /// </summary>
+        public static IEnumerable<TResult> Transform<T, TResult>(this IEnumerable<T> source, Func<IEnumerable<T>, IEnumerable<TResult>> transformation)
+        {
+            return transformation(source);
+        }
     }
 }

@@ -24,7 +24,7 @@ namespace Melvimex.Internal.Analytics.Creator
         /// <param name="changeType">The type the change made.</param>
         /// <param name="violationType">The violation type that trigger the rule.</param>
         /// <returns>A new BusinessRuleViolationChanged event.</returns>
-        public static BusinessRuleViolationChanged CreateBusinessRuleViolationChangedEvent(bool isBlocking, string businessRuleId, BusinessRuleViolationChanged.EBusinessRuleType businessRuleType, ActionType actionType, BusinessRuleViolationChanged.EViolationChangeType changeType, EViolationType violationType)
+        public static BusinessRuleViolationChanged CreateBusinessRuleViolationChangedEvent(bool isBlocking, string businessRuleId, BusinessRuleViolationChanged.EBusinessRuleType businessRuleType, ActionType actionType, BusinessRuleViolationChanged.EViolationChangeType changeType, EViolationType? violationType = null)
         {
             return new BusinessRuleViolationChanged
             {
@@ -33,7 +33,7 @@ namespace Melvimex.Internal.Analytics.Creator
                 BusinessRuleType = businessRuleType,
                 ViolationLevel = actionType.TransformViolationLevelEventClient(),
                 ViolationChangeType = changeType,
-                ViolationType = violationType.TransformViolationType()
+                ViolationType = violationType?.TransformViolationType()
 
             };
         }

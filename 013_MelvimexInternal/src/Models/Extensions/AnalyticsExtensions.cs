@@ -26,7 +26,7 @@ namespace Melvimex.Internal.Models.Extensions
         /// <summary>
         /// The flags are checked in a fixed order and the first one set wins: reply-all, then
         /// reply-to-sender, then forward single, then forward all. With none set the draft counts
-        /// as NEW.
+        /// as NEW_CONVERSATION.
         /// </summary>
         public static EDraftType DetermineDraftType(this IMelvimexMessageConversation conversation)
         {
@@ -55,7 +55,7 @@ namespace Melvimex.Internal.Models.Extensions
         
         /// <summary>
         /// Returns null unless expiration is explicitly set (true, not null) and a method is given.
-        /// AnonymizePII maps to AnonymizePii and every other method maps to DeleteMail.
+        /// Revoke maps to REVOKE and every other method maps to DELETE.
         /// </summary>
         public static EExpirationAction? GetMessageExpirationAction(this ExpirationMethod? expirationMethod, bool? expirationSet)
         {
@@ -65,7 +65,7 @@ namespace Melvimex.Internal.Models.Extensions
         }
 
         /// <summary>
-        /// Forbid is reported as Block. Any action type other than Warn or Forbid becomes Unknown.
+        /// Blocking is reported as ERROR. Any action type other than Warning or Blocking becomes SUGGESTION.
         /// </summary>
         public static ClientViolationLevel TransformViolationLevelContextClient(this ActionType actionType)
         {
@@ -78,7 +78,7 @@ namespace Melvimex.Internal.Models.Extensions
         }
 
         /// <summary>
-        /// Any recipient type other than Normal or ExternalOrganization is reported as Unsecure.
+        /// Any recipient type other than To or CC is reported as BCC.
         /// </summary>
         public static ClientRecipientType TransformRecipientType(this RecipientType recipientType)
         {
@@ -105,8 +105,8 @@ namespace Melvimex.Internal.Models.Extensions
         }
         
         /// <summary>
-        /// The communication level Warning maps to Warn. Values other than Warning or Block become
-        /// Unknown.
+        /// The communication level Error maps to ERROR. Values other than Warning or Error become
+        /// SUGGESTION.
         /// </summary>
         public static ZofpViolationLevel TransformViolationLevelEventClient(this CommunicationViolationLevel violationLevel)
         {
@@ -119,8 +119,8 @@ namespace Melvimex.Internal.Models.Extensions
         }
         
         /// <summary>
-        /// NumbersInBody is reported as NumbersInContent. Unlisted values become NotSet, which is
-        /// kept apart from Unknown.
+        /// Mapped by name; BccRecipients has no counterpart in the event enum and, like any unlisted
+        /// value, becomes null (not set).
         /// </summary>
         public static ZofpViolationType? TransformViolationType(this CommunicationViolationType violationType)
         {
@@ -138,7 +138,7 @@ namespace Melvimex.Internal.Models.Extensions
         }
         
         /// <summary>
-        /// Null falls through to the default arm and becomes NotSet, just like any unlisted value.
+        /// Null falls through to the default arm and stays null (not set), just like any unlisted value.
         /// </summary>
         public static ClientViolationType? TransformViolationTypeContextClient(this CommunicationViolationType? violationType)
         {
