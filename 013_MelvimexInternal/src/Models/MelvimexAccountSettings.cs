@@ -10,6 +10,7 @@ using Melvimex.Common;
 using Melvimex.Common.Model;
 using Melvimex.Common.Model.Contracts;
 using Melvimex.Common.Types;
+using Melvimex.Communication;
 using Melvimex.Communication.Api.Models;
 using Melvimex.Communication.Api.Resources.Settings.User;
 using Melvimex.Communication.Api;
@@ -265,7 +266,7 @@ namespace Melvimex.Internal.Models
         {
             // Loads are skipped when the account is disconnected, and no change event is raised in
             // that case.
-            if (_account == null || _account.HasDelegate || _account.ConnectionStatus != ConnectionStatus.Connected)
+            if (_account == null || _account.HasDelegate || _account.ConnectionStatus != ConnectionStatus.LoggedIn)
             {
                 return;
             }

@@ -17,6 +17,7 @@ using Melvimex.Common.Types;
 using Melvimex.Communication.Api.Resources.Contacts.EmailByAddress;
 using Melvimex.Http;
 using ELogLevel = Melvimex.Common.Types.ELogLevel;
+using GetResponse = Melvimex.Communication.Api.Resources.Contacts.EmailByAddress.GetResponse;
 
 namespace Melvimex.Internal.Models
 {
@@ -124,7 +125,7 @@ namespace Melvimex.Internal.Models
                     var response = await MelvimexCore.Get<IApiService>()
                         .Request<GetResponse>(apiClient => apiClient.Contacts.EmailByAddress.Get(contact.EmailAddress.Canonical), Account);
 
-                    MelvimexCore.Get<ILogger>().LogMessage($"UpdateContactDetailsAsync => Result StatusCode: '{response?.StatusCode}'");
+                    MelvimexCore.Get<ILogger>().LogMessage($"UpdateContactDetailsAsync => Result StatusCode: '{response?.StatusCode}'", ELogLevel.Info);
 
                     if (response.HasOKContent())
                     {
@@ -137,7 +138,7 @@ namespace Melvimex.Internal.Models
                             Verifications = response.ContentOK.Verifications,
                         });
 
-                        MelvimexCore.Get<ILogger>().LogMessage($"Updating contact details for {contact.EmailAddress.ToDebugString()}. Verifications count: {response.ContentOK.Verifications.Count}");
+                        MelvimexCore.Get<ILogger>().LogMessage($"Updating contact details for {contact.EmailAddress.ToDebugString()}. Verifications count: {response.ContentOK.Verifications.Count}", ELogLevel.Info);
 
                         // The flag is cleared only after the contact has been filled from an OK
                         // response; any other result keeps it pending.
@@ -145,7 +146,7 @@ namespace Melvimex.Internal.Models
                     }
                     else
                     {
-                        MelvimexCore.Get<ILogger>().LogMessage($"Cannot update contact details. API response is: {response.StatusCode}");
+                        MelvimexCore.Get<ILogger>().LogMessage($"Cannot update contact details. API response is: {response.StatusCode}", ELogLevel.Warning);
                     }
                 }
             }

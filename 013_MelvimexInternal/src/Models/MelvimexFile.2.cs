@@ -22,6 +22,7 @@ using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Internal.Utils;
 using Melvimex.Messages;
 using Melvimex.Preferences;
+using MimeTypeMap = Melvimex.OfficePlugin.MimeTypes;
 
 namespace Melvimex.Internal.Models;
 
@@ -133,9 +134,9 @@ public sealed partial class MelvimexFile : MelvimexViolationBase, IMelvimexFile,
             // Setting the same status again neither logs nor raises StatusChanged.
             if (_status != value)
             {
-                MelvimexCore.Get<ILogger>().LogMessage($"Changing Status from {_status} to {value} for file with Identifier.Name '{Identifier?.Name}'. Secured is {Secured}. IsUploaded is {IsUploaded}. ");
+                MelvimexCore.Get<ILogger>().LogMessage($"Changing Status from {_status} to {value} for file with Identifier.Name '{Identifier?.Name}'. Secured is {Secured}. IsUploaded is {IsUploaded}. ", ELogLevel.Info);
                 _status = value;
-                OnPropertyChanged(EPropertyChanged.StatusChanged);
+                OnPropertyChanged(EPropertyChanged.FileStatus);
             }
         }
     }
@@ -237,7 +238,7 @@ public sealed partial class MelvimexFile : MelvimexViolationBase, IMelvimexFile,
             }
             catch
             {
-                _melvimexLogReporter.LogMessage($"Could not open file with Identifier.ID '{Identifier?.ID}'");
+                _melvimexLogReporter.LogMessage($"Could not open file with Identifier.ID '{Identifier?.ID}'", ELogLevel.Warning);
             }
         }
     }
@@ -264,19 +265,19 @@ public sealed partial class MelvimexFile : MelvimexViolationBase, IMelvimexFile,
         _uploadFileRetryCounter++;
         if (Status == EFileStatus.Uploading)
         {
-            MelvimexCore.Get<ILogger>().LogMessage($"File with Identifier.Name '{Identifier?.Name}' is currently being uploaded. ");
+            MelvimexCore.Get<ILogger>().LogMessage($"File with Identifier.Name '{Identifier?.Name}' is currently being uploaded. ", ELogLevel.Info);
         }
         else
         {
             if (_uploadFileRetryCounter > 10)
             {
-                MelvimexCore.Get<ILogger>().LogMessage($"Upload counter for file with Identifier.Name '{Identifier?.Name}' is {_uploadFileRetryCounter}. It has reached the maximum retries of {10} for uploading.");
+                MelvimexCore.Get<ILogger>().LogMessage($"Upload counter for file with Identifier.Name '{Identifier?.Name}' is {_uploadFileRetryCounter}. It has reached the maximum retries of {10} for uploading.", ELogLevel.Warning);
                 return;
             }
             // Logs to the reporter only on every fifth restart, at 5 and 10.
             if (_uploadFileRetryCounter % 5 == 0)
             {
-                _melvimexLogReporter.LogMessage($"Retrying upload for file with Identifier.Name '{Identifier?.Name}' for the {_uploadFileRetryCounter} time");
+                _melvimexLogReporter.LogMessage($"Retrying upload for file with Identifier.Name '{Identifier?.Name}' for the {_uploadFileRetryCounter} time", ELogLevel.Info);
             }
             if (filePath != null)
             {
@@ -288,7 +289,7 @@ public sealed partial class MelvimexFile : MelvimexViolationBase, IMelvimexFile,
 
     internal static IMelvimexFile CreateFromPreferences(IMelvimexMessageOutlookEmail message, MelvimexFilePreferences preferences)
     {
-        MelvimexCore.Get<ILogger>().LogMessage($"Creating file with preferences: {preferences}");
+        MelvimexCore.Get<ILogger>().LogMessage($"Creating file with preferences: {preferences}", ELogLevel.Info);
 
         var file = new MelvimexFile(message)
         {
@@ -379,7 +380,7 @@ public sealed partial class MelvimexFile : MelvimexViolationBase, IMelvimexFile,
                 {
                     File.Delete(_path);
                 }
-                MelvimexCore.Get<ILogger>().LogMessage($"File with Identifier.ID '{Identifier?.ID}' was removed");
+                MelvimexCore.Get<ILogger>().LogMessage($"File with Identifier.ID '{Identifier?.ID}' was removed", ELogLevel.Info);
             }
             catch (Exception ex)
             {
@@ -486,7 +487,7 @@ public sealed partial class MelvimexFile : MelvimexViolationBase, IMelvimexFile,
                     try
                     {
                         var length = 0L;
-                        using (var countingStream = new CountingStream())
+                        using (var countingStream = new Melvimex.Internal.Utils.CountingStream())
                         using (var zip = new ZipFile())
                         {
                             var progressTimer = new Stopwatch();
@@ -605,7 +606,7 @@ public sealed partial class MelvimexFile : MelvimexViolationBase, IMelvimexFile,
                             // Both 200 and 202 count as a finished multipart upload.
                             if (complete.IsOK || complete.StatusCode == HttpStatusCode.Accepted)
                             {
-                                _melvimexLogReporter.LogMessage("Successful multipart upload for file with Identifier.ID '" + Identifier?.ID + "' with OnServerID " + OnServerID);
+                                _melvimexLogReporter.LogMessage("Successful multipart upload for file with Identifier.ID '" + Identifier?.ID + "' with OnServerID " + OnServerID, ELogLevel.Info);
                                 return true;
                             }
 
@@ -627,7 +628,7 @@ public sealed partial class MelvimexFile : MelvimexViolationBase, IMelvimexFile,
             }
             else
             {
-                _melvimexLogReporter.LogMessage($"StatusCode {multipart.StatusCode} returned for file with OnServerID '{OnServerID}'");
+                _melvimexLogReporter.LogMessage($"StatusCode {multipart.StatusCode} returned for file with OnServerID '{OnServerID}'", ELogLevel.Warning);
                 return false;
 
             }
@@ -665,18 +666,18 @@ public sealed partial class MelvimexFile : MelvimexViolationBase, IMelvimexFile,
 
     private void Message_PropertyChanged(object sender, PropertyChangedEventArgs e)
     {
-        if (e.ChangedProperty == EPropertyChanged.MonitoringChanged)
+        if (e.ChangedProperty == EPropertyChanged.MonitoringEnabled)
         {
             // A change in monitoring changes Secured, so the server copy is dropped and the
             // account is forgotten. The next AccountChanged then counts as a new account.
             ResetFile(removeFromServer: true, startUploading: false);
             _accountID = null;
         }
-        else if (e.ChangedProperty == EPropertyChanged.AccountChanged)
+        else if (e.ChangedProperty == EPropertyChanged.Account)
         {
             UpdateAccount();
         }
-        else if (e.ChangedProperty == EPropertyChanged.ResetFiles)
+        else if (e.ChangedProperty == EPropertyChanged.UploadFile)
         {
             ResetFile(startUploading: true);
         }
@@ -735,7 +736,7 @@ public sealed partial class MelvimexFile : MelvimexViolationBase, IMelvimexFile,
         // Already on the server: nothing to do.
         if (Status == EFileStatus.OnServer)
         {
-            MelvimexCore.Get<ILogger>().LogMessage($"File with Identifier.Name '{Identifier?.Name}' is already on the server");
+            MelvimexCore.Get<ILogger>().LogMessage($"File with Identifier.Name '{Identifier?.Name}' is already on the server", ELogLevel.Info);
 
             return;
         }
@@ -743,7 +744,7 @@ public sealed partial class MelvimexFile : MelvimexViolationBase, IMelvimexFile,
         // logged out stops the upload.
         if (Message.Account?.IsLoggedIn == false)
         {
-            MelvimexCore.Get<ILogger>().LogMessage($"Account is not connected. Aborting upload of file with Identifier.Name '{Identifier?.Name}'");
+            MelvimexCore.Get<ILogger>().LogMessage($"Account is not connected. Aborting upload of file with Identifier.Name '{Identifier?.Name}'", ELogLevel.Info);
 
             return;
         }
@@ -754,7 +755,7 @@ public sealed partial class MelvimexFile : MelvimexViolationBase, IMelvimexFile,
         {
             Status = EFileStatus.NoFile;
 
-            MelvimexCore.Get<ILogger>().LogMessage($"File is not secured. Aborting upload of file with Identifier.Name '{Identifier?.Name}'");
+            MelvimexCore.Get<ILogger>().LogMessage($"File is not secured. Aborting upload of file with Identifier.Name '{Identifier?.Name}'", ELogLevel.Info);
 
             return;
         }
@@ -766,7 +767,7 @@ public sealed partial class MelvimexFile : MelvimexViolationBase, IMelvimexFile,
         {
             Status = EFileStatus.NoFile;
 
-            MelvimexCore.Get<ILogger>().LogMessage($"File with MelvimexIdentifier.Name '{Identifier?.Name}' has no path and no file loader. FileLoader: '{_fileLoader}'. ");
+            MelvimexCore.Get<ILogger>().LogMessage($"File with MelvimexIdentifier.Name '{Identifier?.Name}' has no path and no file loader. FileLoader: '{_fileLoader}'. ", ELogLevel.Info);
 
             return;
         }
@@ -839,21 +840,21 @@ public sealed partial class MelvimexFile : MelvimexViolationBase, IMelvimexFile,
                 Size = Size,
                 Inline = IsInline
             }, cancelToken), Message.Account);
-            var response = await createSlot.WithTimeout(Resources.CreateFileSlotApiTimeout);
+            var response = await createSlot.WithTimeout(Common.Resources.CreateFileSlotApiTimeout);
 
 
             // WithTimeout marks the request as canceled when the timeout is hit, and that is
             // reported as a failure to create the slot.
             if (createSlot.IsCanceled)
             {
-                _melvimexLogReporter.LogMessage($"API.FilesOut.Post failed to respond in {Resources.CreateFileSlotApiTimeout.TotalSeconds.ToString()} seconds", ELogLevel.Warn);
+                _melvimexLogReporter.LogMessage($"API.FilesOut.Post failed to respond in {Common.Resources.CreateFileSlotApiTimeout.TotalSeconds.ToString()} seconds", ELogLevel.Warning);
                 return false;
             }
 
             if (response.HasOKContent())
             {
                 OnServerID = response.ContentOK.Id;
-                _melvimexLogReporter.LogMessage("File slot created: " + OnServerID);
+                _melvimexLogReporter.LogMessage("File slot created: " + OnServerID, ELogLevel.Info);
             }
             else
             {
@@ -1009,20 +1010,20 @@ public sealed partial class MelvimexFile : MelvimexViolationBase, IMelvimexFile,
     {
         if (Message.IsHighlyConfidentialMessage)
         {
-            MelvimexCore.Get<ILogger>().LogMessage($"File upload canceled for file with Identifier.Name '{Identifier?.Name}' because the message is highly confidential. ");
+            MelvimexCore.Get<ILogger>().LogMessage($"File upload canceled for file with Identifier.Name '{Identifier?.Name}' because the message is highly confidential. ", ELogLevel.Info);
             return;
         }
 
         if (SynchronizationContext.Current == null)
         {
-            MelvimexCore.Get<ILogger>().LogMessage($"SynchronizationContext.Current is null. Expected this to be sync context free!!!");
+            MelvimexCore.Get<ILogger>().LogMessage($"SynchronizationContext.Current is null. Expected this to be sync context free!!!", ELogLevel.Warning);
         }
 
         lock (_uploadLock)
         {
             try
             {
-                MelvimexCore.Get<ILogger>().LogMessage($"File upload starting for file with Identifier.Name '{Identifier?.Name}'");
+                MelvimexCore.Get<ILogger>().LogMessage($"File upload starting for file with Identifier.Name '{Identifier?.Name}'", ELogLevel.Info);
                 _uploadRetryCounter++;
 
                 if (cancelToken.IsCancellationRequested)
@@ -1045,7 +1046,7 @@ public sealed partial class MelvimexFile : MelvimexViolationBase, IMelvimexFile,
                 if (!IsFile())
                 {
                     Status = EFileStatus.NoFile;
-                    MelvimexCore.Get<ILogger>().LogMessage($"File with MelvimexIdentifier.Name '{Identifier?.Name}' not found in path or path empty");
+                    MelvimexCore.Get<ILogger>().LogMessage($"File with MelvimexIdentifier.Name '{Identifier?.Name}' not found in path or path empty", ELogLevel.Info);
                     return;
                 }
                 Stream uploadStream = null;
@@ -1109,7 +1110,7 @@ public sealed partial class MelvimexFile : MelvimexViolationBase, IMelvimexFile,
                     Status = EFileStatus.UploadFailedCanRetry;
                 }
                 _melvimexLogReporter.LogException(ex, ELogLevel.Info, Message?.Account);
-                MelvimexCore.Get<ILogger>().LogMessage($"File upload canceled for file with Identifier.Name '{Identifier?.Name}'");
+                MelvimexCore.Get<ILogger>().LogMessage($"File upload canceled for file with Identifier.Name '{Identifier?.Name}'", ELogLevel.Info);
             }
             finally
             {
@@ -1117,7 +1118,7 @@ public sealed partial class MelvimexFile : MelvimexViolationBase, IMelvimexFile,
                 // skip the loader and path checks in StartUploading.
                 if (CanRetry)
                 {
-                    MelvimexCore.Get<ILogger>().LogMessage($"File upload retry #{_uploadRetryCounter} for file with Identifier.Name '{Identifier?.Name}'");
+                    MelvimexCore.Get<ILogger>().LogMessage($"File upload retry #{_uploadRetryCounter} for file with Identifier.Name '{Identifier?.Name}'", ELogLevel.Info);
 
                     if (IsAttachedViaMelvimex)
                     {
@@ -1130,7 +1131,7 @@ public sealed partial class MelvimexFile : MelvimexViolationBase, IMelvimexFile,
                 }
                 else if (Status == EFileStatus.UploadFailedCanRetry && _uploadFileRetryCounter > 10)
                 {
-                    MelvimexCore.Get<ILogger>().LogMessage($"File upload failed (UploadFailedCannotRetry), maximum retry attempts reached for file with Identifier.Name '{Identifier?.Name}'");
+                    MelvimexCore.Get<ILogger>().LogMessage($"File upload failed (UploadFailedCannotRetry), maximum retry attempts reached for file with Identifier.Name '{Identifier?.Name}'", ELogLevel.Error);
                     Status = EFileStatus.UploadFailedCannotRetry;
                 }
             }

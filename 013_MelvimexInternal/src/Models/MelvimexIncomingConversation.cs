@@ -1258,7 +1258,7 @@ namespace Melvimex.Internal.Models
                         {
                             // Inline attachments must auto-download so that the local path written
                             // into the body will exist when the HTML is rendered.
-                            incomingFileInternal.SetAutoDownload( true );
+                            incomingFileInternal.SetAutoDownload( true, false );
                             // string.Replace swaps every occurrence of the matched text. Identical
                             // src attributes in one body therefore all get the first rewrite, and
                             // later matches of the same text find nothing left to replace.

@@ -265,7 +265,7 @@ namespace Melvimex.Internal.Models
             Name = fileResponse.Name;
             IdOnServer = fileResponse.Id;
             // Only an explicit true allows a download. Both null and false give NotAllowed.
-            Status = fileResponse.Downloadable == true ? EIncomingFileStatus.PendingDownload : EIncomingFileStatus.NotAllowed;
+            Status = fileResponse.Downloadable == true ? EIncomingFileStatus.PendingDownload : EIncomingFileStatus.NotAccessible;
             Size = (long)fileResponse.Size;
             _openedBy = fileResponse.OpenedBy;
             FileType = fileResponse.FileType;

@@ -8,6 +8,7 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Melvimex.Accounts;
 using Melvimex.Common;
+using Melvimex.Common.Extensions;
 using Melvimex.Common.Interfaces;
 using Melvimex.Common.Model;
 using Melvimex.Common.Types;

@@ -172,7 +172,7 @@ namespace Melvimex.Internal.Models
       useBodyTextForValidation = ShouldUseValidationBody(useBodyTextForValidation);
 
       return new Melvimex.Communication.Api.Models.DraftRequest {
-        CreatorType = EDraftCreatorType.CORE_DESKTOP,
+        CreatorType = EDraftCreatorType.Plugin,
         DraftCorrelationId = _message.MelvimexMessageId.MessageId.ToString( "D" ),
         Body = (useBodyTextForValidation ? _message.Bodies.BodyTextForValidation : _message.Bodies.BodyText) ?? String.Empty,
         Files = SetDraftFiles(),
@@ -192,7 +192,7 @@ namespace Melvimex.Internal.Models
       useBodyTextForValidation = ShouldUseValidationBody(useBodyTextForValidation);
 
       return new ConversationDraftRequest {
-        CreatorType = EDraftCreatorType.CORE_DESKTOP,
+        CreatorType = EDraftCreatorType.Plugin,
         Body = (useBodyTextForValidation ? _message.Bodies.BodyTextForValidation : _message.Bodies.BodyText) ?? String.Empty,
         Files = _message.MessageFiles.ServerIds.ToList(),
         ContentType = _message.Bodies.ContentType,
@@ -398,8 +398,8 @@ namespace Melvimex.Internal.Models
     private ICollection<Recipient> SetDraftRecipients() {
       var recipients = _message.Recipients.ToModel();
 
-      var senderAsBCCRecipient = BuildSenderAsRecipient(ERecipientType.BCC);
-      var senderAsToRecipient = BuildSenderAsRecipient(ERecipientType.TO);
+      var senderAsBCCRecipient = BuildSenderAsRecipient(ERecipientType.Bcc);
+      var senderAsToRecipient = BuildSenderAsRecipient(ERecipientType.To);
 
       // When the sender is in Bcc, every entry with the sender's address is removed, whatever its
       // type, and the sender is added back once as To. The address is compared ignoring case.

@@ -152,7 +152,7 @@ namespace Melvimex.Internal.Models
                         _deferredDeliveryTimeSet = value;
                         if (value)
                         {
-                            OnPropertyChanged(EPropertyChanged.DeferredDelivery);
+                            OnPropertyChanged(EPropertyChanged.IDeferredDeliveryTimeSet);
                         }
                     }
                 }
@@ -249,7 +249,7 @@ namespace Melvimex.Internal.Models
                 if (_isSending != value)
                 {
                     _isSending = value;
-                    OnPropertyChanged(EPropertyChanged.MailIsSendPropertyChanged);
+                    OnPropertyChanged(EPropertyChanged.IsSending);
                 }
             }
         }
@@ -266,7 +266,7 @@ namespace Melvimex.Internal.Models
                 if (_isSent != value)
                 {
                     _isSent = value;
-                    OnPropertyChanged(EPropertyChanged.IsSentCleared);
+                    OnPropertyChanged(EPropertyChanged.IsSent);
                 }
             }
         }
@@ -297,9 +297,9 @@ namespace Melvimex.Internal.Models
                             MessageFiles.RemoveAllSilent();
                         }
 
-                        OnPropertyChanged(EPropertyChanged.MonitoringChanged);
+                        OnPropertyChanged(EPropertyChanged.MonitoringEnabled);
                         // Both events fire on every real change, in either direction.
-                        OnPropertyChanged(EPropertyChanged.QuoteReplyMadeUnavailable);
+                        OnPropertyChanged(EPropertyChanged.ForceMonitoringEnabled);
                     }
                 }
             }
@@ -348,7 +348,7 @@ namespace Melvimex.Internal.Models
                         // The analytics event is raised for changes in both directions, before the
                         // status change is announced.
                         CreateSendWithMelvimexChangedAnalyticsEvent();
-                        OnPropertyChanged(EPropertyChanged.MelvimexStatus);
+                        OnPropertyChanged(EPropertyChanged.SendWithMelvimex);
                     }
                 }
             }
@@ -388,7 +388,7 @@ namespace Melvimex.Internal.Models
                     {
                         ToggleMelvimex(false);
                     }
-                    OnPropertyChanged(EPropertyChanged.BlockTurnToggleOnStatus);
+                    OnPropertyChanged(EPropertyChanged.BlockTurnMelvimexToggleOn);
                 }
             }
         }
@@ -427,7 +427,7 @@ namespace Melvimex.Internal.Models
         public void SetSendState(bool isBeingSent)
         {
             IsBeeingSent = isBeingSent;
-            OnPropertyChanged(EPropertyChanged.MessageBeingSendStateChanged);
+            OnPropertyChanged(EPropertyChanged.IsBeingSent);
         }
 
         public override async Task Close()
@@ -720,8 +720,8 @@ namespace Melvimex.Internal.Models
                     Conversation.IncomingMessage = null;
                     Conversation.IsForwardAll = false;
                     Conversation.IsForwardSingle = false;
-                    OnPropertyChanged(EPropertyChanged.ReplyIdChanged);
-                    OnPropertyChanged(EPropertyChanged.ConversationIdChanged);
+                    OnPropertyChanged(EPropertyChanged.IsReply);
+                    OnPropertyChanged(EPropertyChanged.IsQuote);
                     Validation.RevalidateEnvelope();
                     // A message that is no longer a reply is unlocked so its recipients can be
                     // edited again.
@@ -772,7 +772,7 @@ namespace Melvimex.Internal.Models
                     // validation.
                     if (RemoveUnsavedFiles() > 0)
                     {
-                        OnPropertyChanged(EPropertyChanged.FileDeleted);
+                        OnPropertyChanged(EPropertyChanged.Files);
                     }
 
                     Validation.CancelValidation();
@@ -790,7 +790,7 @@ namespace Melvimex.Internal.Models
 
         public void SetBodyToPlainText()
         {
-            OnPropertyChanged(EPropertyChanged.HtmlBodyPropertyChanged);
+            OnPropertyChanged(EPropertyChanged.Body);
         }
 
         public bool SetEmailAddress(EmailAddress email, bool hasSenderChanged = false)
@@ -807,7 +807,7 @@ namespace Melvimex.Internal.Models
 
             if (Account != null)
             {
-                OnPropertyChanged(EPropertyChanged.MailAddressChanged);
+                OnPropertyChanged(EPropertyChanged.ReplyAccount);
                 // Unhooks the previous account and discards its envelope in the background before
                 // switching.
                 Account.PropertyChanged -= Account_PropertyChanged;
@@ -847,8 +847,8 @@ namespace Melvimex.Internal.Models
                 Account?.TutorialCheck(Tutorials.FirstNormalUser);
             }
 
-            OnPropertyChanged(EPropertyChanged.AccountChanged);
-            OnPropertyChanged(EPropertyChanged.BackgroundColorChanged);
+            OnPropertyChanged(EPropertyChanged.Sender);
+            OnPropertyChanged(EPropertyChanged.Account);
 
             if (Account != null && Account.MelvimexEventHandlerHelper == null)
             {
@@ -1128,7 +1128,7 @@ namespace Melvimex.Internal.Models
             {
                 _melvimexMain.RaiseMelvimexModelChanged(this, eventArgs);
                 // Detect a zivversend feature while we have an account not taken into the Tutorial yet.
-                if ((eventArgs.ChangedProperty == EPropertyChanged.Melvimex_Status || eventArgs.ChangedProperty == EPropertyChanged.MelvimexStatus) && Account != null && SendWithMelvimex && Recipients.Recipients.Count > 0)
+                if ((eventArgs.ChangedProperty == EPropertyChanged.ContentEncryption || eventArgs.ChangedProperty == EPropertyChanged.SendWithMelvimex) && Account != null && SendWithMelvimex && Recipients.Recipients.Count > 0)
                 {
                     Account.TutorialCheck(Tutorials.Message); // feature done!
                 }
@@ -1147,13 +1147,13 @@ namespace Melvimex.Internal.Models
 
         private void Account_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            OnPropertyChanged(EPropertyChanged.BackgroundColorChanged, sender, e);
-            if (e.ChangedProperty == EPropertyChanged.OrganisationSettingsChanged)
+            OnPropertyChanged(EPropertyChanged.Account, sender, e);
+            if (e.ChangedProperty == EPropertyChanged.AllowsMonitoring)
             {
                 // Only the desired / default monitoring changed..
                 SetMonitoringDefault();
             }
-            else if (e.ChangedProperty == EPropertyChanged.AccountReferenceChanged)
+            else if (e.ChangedProperty == EPropertyChanged.EmailAddress)
             {
                 // Our account reference changed...
                 SetEmailAddress(_emailAddress);
@@ -1185,7 +1185,7 @@ namespace Melvimex.Internal.Models
         private void Files_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             Relay_PropertyChanged(sender, e);
-            if (e.ChangedProperty == EPropertyChanged.FileDeleted)
+            if (e.ChangedProperty == EPropertyChanged.Files)
             {
                 // We need Melvimex to remove an/the attachment..
                 if (MessageFiles.Files.Any(f => f.IsAttachedViaMelvimex))

@@ -58,7 +58,7 @@ namespace Melvimex.Internal.Models
             var initialFileCount = _message.MessageFiles.Files.Count;
             var awaitedCounter = 0;
 
-            Func<IMelvimexFile, bool> validNotUploadedFilePredicate = f => !f.IsUploaded && f.Status != EFileStatus.Error;
+            Func<IMelvimexFile, bool> validNotUploadedFilePredicate = f => !f.IsUploaded && f.Status != EFileStatus.UploadFailedCannotRetry;
             while (_message.MessageFiles.Files.Any(validNotUploadedFilePredicate) && !cancelToken.IsCancellationRequested)
             {
                 if (!MelvimexCore.Get<NetworkState>().IsConnected)
@@ -535,7 +535,7 @@ namespace Melvimex.Internal.Models
                 apiClient => apiClient.Drafts.Finalize.Post(new DraftsFinalize.PostRequestParameter
                 {
                     Draft = _message.Conversation.CreateDraft(),
-                    NotificationSuppressions = MelvimexCore.Get<ISigningOrderProvider>().GetNotificationSuppressionsList(_message.MelvimexMessageId?.MessageId)?.ToList()
+                    NotificationSuppressions = _message.MelvimexMessageId == null ? null : MelvimexCore.Get<ISigningOrderProvider>().GetNotificationSuppressionsList(_message.MelvimexMessageId.MessageId)?.ToList()
                 }, cancelToken), _message.Account);
             _melvimexLogReporter.LogMessage("SendAsNew result obtained.", ELogLevel.Info);
 

@@ -99,7 +99,7 @@ namespace Melvimex.Internal.Models
 
 				// A recipient violation needs no user decision when the message is not sent
 				// through Melvimex.
-				if (ViolationType == EViolationType.Recipient && !Message.SendWithMelvimex)
+				if (ViolationType == EViolationType.ToRecipients && !Message.SendWithMelvimex)
 					return false;
 
 				return true;

@@ -323,11 +323,11 @@ namespace Melvimex.Internal.Models
 						_webSocket = new WebSocket(webSocketUrl + token);
 						_webSocket.Log.Output = this.LogWebsocketOutput;
 						// Only TLS 1.2 is allowed, with the server name taken from the URL host.
-						_webSocket.SslConfiguration = new ClientSslConfiguration(_webSocket.Url.DnsSafeHost)
-						{
-							EnabledSslProtocols = SslProtocols.Tls12
-						};
-						_webSocket.UserAgent = SystemConfigurationManager.Instance.Get().MelvimexSocketUserAgent;
+						// The served websocket-sharp gives a ready SslConfiguration (target host from the URL)
+						// that can't be replaced, so only its protocols are set.
+						_webSocket.SslConfiguration.EnabledSslProtocols = SslProtocols.Tls12;
+						// The served websocket-sharp has no way to set the User-Agent header of the handshake.
+						// _webSocket.UserAgent = SystemConfigurationManager.Instance.Get().MelvimexSocketUserAgent;
 						_webSocket.OnError += this.WebSocket_OnError;
 						_webSocket.OnClose += this.WebSocket_OnClose;
 						_webSocket.OnMessage += this.WebSocket_OnMessage;

@@ -54,5 +54,33 @@ namespace System
 
             return false;
         }
+
+        /// <summary>
+        /// The items that do not match the predicate.
+        /// </summary>
+        public static IEnumerable<T> WhereNot<T>(this IEnumerable<T> source, Func<T, bool> predicate)
+        {
+            foreach (T item in source)
+            {
+                if (!predicate(item))
+                {
+                    yield return item;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Adds the item only when the collection does not hold it yet; true when it was added.
+        /// </summary>
+        public static bool TryAdd<T>(this ICollection<T> collection, T item)
+        {
+            if (collection.Contains(item))
+            {
+                return false;
+            }
+
+            collection.Add(item);
+            return true;
+        }
     }
 }

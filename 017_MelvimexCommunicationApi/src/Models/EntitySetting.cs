@@ -12,5 +12,11 @@ namespace Melvimex.Communication.Api.Models
 
         [JsonProperty("valueData")]
         public string ValueData { get; set; }
+
+        /// <summary>
+        /// Absent for a plain user value; true or false when the organization sets the value.
+        /// </summary>
+        [JsonProperty("forced")]
+        public bool? Forced { get; set; }
     }
 }

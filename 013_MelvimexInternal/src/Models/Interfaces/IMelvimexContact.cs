@@ -10,7 +10,7 @@ namespace Melvimex.Internal.Models.Interfaces
     /// <summary>
     /// Contact with secure-mail verification data and masked phone details.
     /// </summary>
-    public interface IMelvimexContact : Recipients.IMelvimexContact
+    public interface IMelvimexContact : Recipients.IMelvimexContact, IMelvimexBase
     {
         string AccessCode { get; set; }
 

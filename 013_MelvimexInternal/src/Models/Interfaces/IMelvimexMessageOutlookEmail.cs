@@ -28,6 +28,7 @@ namespace Melvimex.Internal.Models.Interfaces
     bool IsActive { get; }
     bool IsSaved { get; set; }
     bool IsSending { get; set; }
+    bool IsSent { get; set; }
     bool IsOriginalMailNTA7516Compliant { get; set; }
     /// <summary>
     /// Signature to use only on Outlook emails
