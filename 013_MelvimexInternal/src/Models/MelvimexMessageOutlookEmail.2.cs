@@ -26,6 +26,8 @@ using Melvimex.Preferences;
 using Melvimex.Recipients;
 using Melvimex.Rules;
 using Melvimex.Validation;
+using ConversationParticipant = Melvimex.Communication.Api.Models.ConversationParticipant;
+using IMelvimexRecipient = Melvimex.Internal.Models.Interfaces.IMelvimexRecipient;
 
 namespace Melvimex.Internal.Models
 {

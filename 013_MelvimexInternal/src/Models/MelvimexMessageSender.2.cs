@@ -546,7 +546,7 @@ namespace Melvimex.Internal.Models
                 _message.MessageIndex = (_message.Conversation.QuotedMessageIds?.Count() ?? 0) + 1;
                 LogAnalyticsEventSendWithMelvimex(_message, result.ContentOK.Conversation);
                 var content = result.RawContent.ReadAsStringAsync().ConfigureAwait(false).GetAwaiter().GetResult();
-                _melvimexLogReporter.LogMessage($"Draft finalization result: {result.StatusCode}. Content received: {content}");
+                _melvimexLogReporter.LogMessage($"Draft finalization result: {result.StatusCode}. Content received: {content}", ELogLevel.Info);
                 return true;
             }
 
@@ -572,7 +572,7 @@ namespace Melvimex.Internal.Models
                     _melvimexLogReporter.LogException(e, account: _message?.Account);
                 }
                 content = result.RawContent.ReadAsStringAsync().ConfigureAwait(false).GetAwaiter().GetResult();
-                _melvimexLogReporter.LogMessage($"Draft finalization result: {result.StatusCode}. Content received: {content}");
+                _melvimexLogReporter.LogMessage($"Draft finalization result: {result.StatusCode}. Content received: {content}", ELogLevel.Warning);
 
                 return false;
             }
@@ -587,7 +587,7 @@ namespace Melvimex.Internal.Models
                 {
                     _melvimexLogReporter.LogException(e, account: _message?.Account);
                 }
-                _melvimexLogReporter.LogMessage($"Draft finalization result: {result.StatusCode}. Content received: {content}");
+                _melvimexLogReporter.LogMessage($"Draft finalization result: {result.StatusCode}. Content received: {content}", ELogLevel.Warning);
             }
 
             return null;
