@@ -58,7 +58,7 @@ namespace Melvimex.Internal.Models
             var initialFileCount = _message.MessageFiles.Files.Count;
             var awaitedCounter = 0;
 
-            Func<IMelvimexFile, bool> validNotUploadedFilePredicate = f => !f.IsUploaded && f.Status != EFileStatus.Error;
+            Func<IMelvimexFile, bool> validNotUploadedFilePredicate = f => !f.IsUploaded && f.Status != EFileStatus.UploadFailedCannotRetry;
             while (_message.MessageFiles.Files.Any(validNotUploadedFilePredicate) && !cancelToken.IsCancellationRequested)
             {
                 if (!MelvimexCore.Get<NetworkState>().IsConnected)
@@ -535,7 +535,7 @@ namespace Melvimex.Internal.Models
                 apiClient => apiClient.Drafts.Finalize.Post(new DraftsFinalize.PostRequestParameter
                 {
                     Draft = _message.Conversation.CreateDraft(),
-                    NotificationSuppressions = MelvimexCore.Get<ISigningOrderProvider>().GetNotificationSuppressionsList(_message.MelvimexMessageId?.MessageId)?.ToList()
+                    NotificationSuppressions = _message.MelvimexMessageId == null ? null : MelvimexCore.Get<ISigningOrderProvider>().GetNotificationSuppressionsList(_message.MelvimexMessageId.MessageId)?.ToList()
                 }, cancelToken), _message.Account);
             _melvimexLogReporter.LogMessage("SendAsNew result obtained.", ELogLevel.Info);
 
@@ -546,7 +546,7 @@ namespace Melvimex.Internal.Models
                 _message.MessageIndex = (_message.Conversation.QuotedMessageIds?.Count() ?? 0) + 1;
                 LogAnalyticsEventSendWithMelvimex(_message, result.ContentOK.Conversation);
                 var content = result.RawContent.ReadAsStringAsync().ConfigureAwait(false).GetAwaiter().GetResult();
-                _melvimexLogReporter.LogMessage($"Draft finalization result: {result.StatusCode}. Content received: {content}");
+                _melvimexLogReporter.LogMessage($"Draft finalization result: {result.StatusCode}. Content received: {content}", ELogLevel.Info);
                 return true;
             }
 
@@ -572,7 +572,7 @@ namespace Melvimex.Internal.Models
                     _melvimexLogReporter.LogException(e, account: _message?.Account);
                 }
                 content = result.RawContent.ReadAsStringAsync().ConfigureAwait(false).GetAwaiter().GetResult();
-                _melvimexLogReporter.LogMessage($"Draft finalization result: {result.StatusCode}. Content received: {content}");
+                _melvimexLogReporter.LogMessage($"Draft finalization result: {result.StatusCode}. Content received: {content}", ELogLevel.Warning);
 
                 return false;
             }
@@ -587,7 +587,7 @@ namespace Melvimex.Internal.Models
                 {
                     _melvimexLogReporter.LogException(e, account: _message?.Account);
                 }
-                _melvimexLogReporter.LogMessage($"Draft finalization result: {result.StatusCode}. Content received: {content}");
+                _melvimexLogReporter.LogMessage($"Draft finalization result: {result.StatusCode}. Content received: {content}", ELogLevel.Warning);
             }
 
             return null;

@@ -76,5 +76,19 @@ namespace System
         {
             return transformation(source);
         }
+
+        /// <summary>
+        /// Adds the item only when the collection does not hold it yet; true when it was added.
+        /// </summary>
+        public static bool TryAdd<T>(this ICollection<T> collection, T item)
+        {
+            if (collection.Contains(item))
+            {
+                return false;
+            }
+
+            collection.Add(item);
+            return true;
+        }
     }
 }
