@@ -7,6 +7,7 @@ namespace Melvimex
     {
         Hour = 0,
         Day = 1,
-        Week = 2
+        Week = 2,
+        Month = 3
     }
 }

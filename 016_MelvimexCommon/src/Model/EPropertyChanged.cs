@@ -176,6 +176,17 @@ namespace Melvimex.Common.Model
         ReloadForwardAllCheckbox,
         FilesRemoved,
         FileStatus,
-        Secured
+        Secured,
+        // The draft message's steps the draft wrapper follows.
+        IsSaveAsDone,
+        CheckAccessRightsForAttachmentsDone,
+        ExternalWarningActionsDone,
+        VerificationMessageNeedsToBeAdded,
+        ViolationActionsDone,
+        MessageViolationLevelExternalChecksDone,
+        VerificationMessageExternalChecksDone,
+        MessageExternalChecksDone,
+        ScheduledExpirationExternalChecksDone,
+        SecureSendingTurnedOffManually
     }
 }

@@ -55,7 +55,7 @@ namespace Melvimex.Internal.WPF.Resources
         {
             // Menu popups are located through an ancestor grid named "DummyGrid" whose Tag holds
             // the popup; without that grid or Tag the call does nothing.
-            var parent = element.FindParent<Grid>("DummyGrid");
+            var parent = WPF.Utils.Utils.FindParent<Grid>(element, "DummyGrid");
             if (parent?.Tag is Popup popup)
             {
                 popup.IsOpen = false;
@@ -91,7 +91,7 @@ namespace Melvimex.Internal.WPF.Resources
                 {
                     // The copied HTML leaves out the attachment and PI blocks but keeps events,
                     // expiration and the border, all scoped to this message's id.
-                    var htmlBlock = messageWrapper.ZivMessage.GetMessageHtml(includeAttachmentBlock: false, includePIBlock: false, includeEventBlock: true, includeExpirationBlock: true, includeBorder: true, messageId: messageWrapper.Message.Id);
+                    var htmlBlock = messageWrapper.ZivMessage.GetMessageHtml(currentMessageOnly: true, messageId: messageWrapper.Message.Id);
                     GeneralUtils.AddHTMLToClipboard(htmlBlock);
                 }
             }

@@ -72,7 +72,7 @@ internal class ForwardMessageWrapper : MessageWrapper
     {
         // Re-sync only on a real mismatch. Without this, writing back in UpdateMessageIds would
         // bounce between this handler and the setter.
-        if (e.ChangedProperty == Common.Model.EPropertyChanged.QuotedMessageIds &&
+        if (e.ChangedProperty == Common.Model.EPropertyChanged.MelvimexMessageConversation_QuotedMessageIds &&
             ZivMessageConversation.QuotedMessageIds.Contains(Message.Id) != IsIncludedInForward)
         {
             SetupWhetherIncludedInForward();

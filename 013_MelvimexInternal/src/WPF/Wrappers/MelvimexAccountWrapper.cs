@@ -179,7 +179,7 @@ namespace Melvimex.Internal.WPF.Wrappers
             {
                 // Failures are logged at developer level and not rethrown, so the view keeps
                 // running.
-                MelvimexCore.Get<ILogger>().LogException(ex, Common.Types.ELogLevel.Developer, Item);
+                MelvimexCore.Get<ILogger>().LogException(ex, Common.Types.ELogLevel.Debug, Item);
             }
         }
 
@@ -192,7 +192,7 @@ namespace Melvimex.Internal.WPF.Wrappers
             }
             catch (Exception e)
             {
-                MelvimexCore.Get<ILogger>().LogException(e, Common.Types.ELogLevel.Developer, Item);
+                MelvimexCore.Get<ILogger>().LogException(e, Common.Types.ELogLevel.Debug, Item);
             }
         }
 

@@ -45,7 +45,7 @@ namespace Melvimex.Internal.WPF.Wrappers
         /// <value>
         ///   <c>true</c> if logged in; otherwise, <c>false</c>.
         /// </value>
-        public bool LoggedIn => _account?.ConnectionStatus == Models.ConnectionStatus.Connected;
+        public bool LoggedIn => _account?.ConnectionStatus == Models.ConnectionStatus.LoggedIn;
 
         /// <summary>
         /// Gets a value indicating whether [incompatible API].
@@ -53,7 +53,7 @@ namespace Melvimex.Internal.WPF.Wrappers
         /// <value>
         ///   <c>true</c> if [incompatible API]; otherwise, <c>false</c>.
         /// </value>
-        public bool IncompatibleAPI => _account?.ConnectionStatus == Models.ConnectionStatus.InvalidAPI;
+        public bool IncompatibleAPI => _account?.ConnectionStatus == Models.ConnectionStatus.IncompatibleAPI;
 
         /// <summary>
         /// Gets a value indicating whether [incomplete account].
@@ -61,7 +61,7 @@ namespace Melvimex.Internal.WPF.Wrappers
         /// <value>
         ///   <c>true</c> if [incomplete account]; otherwise, <c>false</c>.
         /// </value>
-        public bool IncompleteAccount => _account?.ConnectionStatus == Models.ConnectionStatus.IncompleteAccountDetails;
+        public bool IncompleteAccount => _account?.ConnectionStatus == Models.ConnectionStatus.IncompleteAccount;
 
         /// <summary>
         /// True for the states the user resolves by signing in; Unreachable, IncompatibleAPI and
@@ -83,7 +83,7 @@ namespace Melvimex.Internal.WPF.Wrappers
         /// <value>
         ///   <c>true</c> if [invalid account]; otherwise, <c>false</c>.
         /// </value>
-        public bool InvalidAccount => _account?.ConnectionStatus == Models.ConnectionStatus.InvalidCredentials;
+        public bool InvalidAccount => _account?.ConnectionStatus == Models.ConnectionStatus.InvalidAccount;
 
         /// <summary>
         /// Gets a value indicating whether this <see cref="MelvimexConnectionStatus"/> is not logged in.
@@ -91,7 +91,7 @@ namespace Melvimex.Internal.WPF.Wrappers
         /// <value>
         ///   <c>true</c> if not logged in; otherwise, <c>false</c>.
         /// </value>
-        public bool NotLoggedIn => _account?.ConnectionStatus == Models.ConnectionStatus.Disconnected;
+        public bool NotLoggedIn => _account?.ConnectionStatus == Models.ConnectionStatus.NotLoggedIn;
 
         /// <summary>
         /// Gets a value indicating whether [receive ok].

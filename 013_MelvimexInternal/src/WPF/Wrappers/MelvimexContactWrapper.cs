@@ -29,7 +29,7 @@ namespace Melvimex.Internal.WPF.Wrappers
                 // other type, or no verifications at all, gives grey.
                 if (Item?.Verifications?.Any() == true && Item.Verifications?.FirstOrDefault()?.VerificationType == EVerificationType.Melvimex)
                 {
-                    return Resources.PrimaryColor;
+                    return Common.Resources.PrimaryColor;
                 }
 
                 return Colors.Gray;
@@ -232,7 +232,7 @@ namespace Melvimex.Internal.WPF.Wrappers
         {
             // Picture or original-contact changes refresh Image and HasImage; verification changes
             // refresh Color and FirstCharacter.
-            if (e.ChangedProperty == EPropertyChanged.PictureUrl || e.ChangedProperty == EPropertyChanged.OriginalContact)
+            if (e.ChangedProperty == EPropertyChanged.PictureURL || e.ChangedProperty == EPropertyChanged.Original)
             {
                 OnPropertiesChanged(nameof(Image), nameof(HasImage));
             }

@@ -133,7 +133,7 @@ namespace Melvimex.Internal.WPF.Wrappers
         public ObservableCollection<MelvimexRecipientWrapper> CcRecipients => new(Recipients.Where(r => r.Item.RecipientType == RecipientType.CC));
 
         public bool ContainsAccessRightViolation =>
-            PendingViolations.Any(v => v.Item.ViolationType is EViolationType.DisallowArchivingViolation);
+            PendingViolations.Any(v => v.Item.ViolationType is EViolationType.AccessRights);
 
         private bool _displayDraftBarIcons = false;
         public bool DisplayDraftBarIcons
@@ -224,9 +224,9 @@ namespace Melvimex.Internal.WPF.Wrappers
                         // Methods other than Delete use the revoke text.
                         return ExpirationMethod switch
                         {
-                            ExpirationMethod.Reject =>
+                            Messages.ExpirationMethod.Revoke =>
                                 ResourceProvider.GetString("melvimexDraftPaneExpiration_TimeTillRevokeTooltip").Replace("{{duration}}", timeString),
-                            ExpirationMethod.Delete =>
+                            Messages.ExpirationMethod.Delete =>
                                 ResourceProvider.GetString("melvimexDraftPaneExpiration_TimeTillDeletionTooltip").Replace("{{duration}}", timeString),
                             _ =>
                                 ResourceProvider.GetString("melvimexDraftPaneExpiration_TimeTillRevokeTooltip").Replace("{{duration}}", timeString)
@@ -703,7 +703,7 @@ namespace Melvimex.Internal.WPF.Wrappers
         {
             switch (e.ChangedProperty)
             {
-                case EPropertyChanged.MelvimexModeSetDone:
+                case EPropertyChanged.SendWithMelvimex:
                     UpdateEnabled();
                     UpdateVerificationEnabled();
                     SetDisplayBarDraftIcons();
@@ -729,13 +729,13 @@ namespace Melvimex.Internal.WPF.Wrappers
                     UpdateHumanErrorDetection();
                     break;
 
-                case EPropertyChanged.MelvimexReplyMode:
+                case EPropertyChanged.IsReply:
                     UpdateVerificationEnabled();
                     UpdateMessageViolationLevel();
                     break;
 
                 case EPropertyChanged.RecipientAdded:
-                case EPropertyChanged.RecipientChanged:
+                case EPropertyChanged.Recipients:
                 case EPropertyChanged.RecipientRemoved:
                     UpdateRecipients();
                     UpdateVerificationEnabled();
@@ -744,11 +744,11 @@ namespace Melvimex.Internal.WPF.Wrappers
                     OnUIThread(() => MelvimexCore.Get<IMelvimexDraftMessageEventPublisher>().OnRecipientsChanged(Message));
                     break;
 
-                case EPropertyChanged.IsLoggedIn:
+                case EPropertyChanged.LoginStatus:
                     UpdateAccount();
                     break;
 
-                case EPropertyChanged.UsingNewAccount:
+                case EPropertyChanged.Account:
                     UpdateAccount();
                     SetDisplayBarDraftIcons();
                     OnPropertyChanged(nameof(DisplayMelvimexSignIcon));
@@ -756,7 +756,7 @@ namespace Melvimex.Internal.WPF.Wrappers
                     break;
 
                 case EPropertyChanged.MessageViolationLevelExternalChecksDone:
-                case EPropertyChanged.HandledHumanErrorAction:
+                case EPropertyChanged.ActionHandled:
                     UpdateViolations();
                     UpdateMessageViolationLevel();
                     UpdateHumanErrorDetection();
@@ -771,7 +771,7 @@ namespace Melvimex.Internal.WPF.Wrappers
                     UpdateScheduledExpiration();
                     break;
 
-                case EPropertyChanged.MelvimexLocked:
+                case EPropertyChanged.BlockTurnMelvimexToggleOn:
                     UpdateCanChangeEnabled();
                     OnPropertyChanged(nameof(MelvimexActiveStatus));
                     break;
@@ -1247,7 +1247,7 @@ namespace Melvimex.Internal.WPF.Wrappers
         private void Account_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // Only login changes matter here. Other account property changes are ignored.
-            if (e.ChangedProperty == EPropertyChanged.IsLoggedIn)
+            if (e.ChangedProperty == EPropertyChanged.LoginStatus)
             {
                 HandleAccountUpdates();
             }

@@ -107,7 +107,7 @@ namespace Melvimex.Internal.WPF.Wrappers
             // OpenedByInfo changes, and on the UI thread because bound collections are changed.
             OnPropertyChanged(nameof(Image));
 
-            if (e.ChangedProperty == EPropertyChanged.OpenedByInfo)
+            if (e.ChangedProperty == EPropertyChanged.OpenedBy)
             {
                 OnUIThread(UpdateOpenedBy);
             }

@@ -156,7 +156,7 @@ namespace Melvimex.Internal.WPF.Wrappers
                     return 0; // to skip the warning for insufficient security
                 }
                 // An unknown VerificationsId makes FindIndex return -1, which is clamped to 0.
-                var index = Item.Verifications.FindIndex(v => v.Id == Item.VerificationsId);
+                var index = Item.Verifications.ToList().FindIndex(v => v.Id == Item.VerificationsId);
                 return Math.Max(0, index);
             }
             set
@@ -271,7 +271,7 @@ namespace Melvimex.Internal.WPF.Wrappers
         /// <inheritdoc/>
         protected override void Item_PropertyChanged(object sender, Melvimex.Common.Model.PropertyChangedEventArgs e)
         {
-            if (e.ChangedProperty == Melvimex.Common.Model.EPropertyChanged.Contact || e.ChangedProperty == Melvimex.Common.Model.EPropertyChanged.Picture)
+            if (e.ChangedProperty == Melvimex.Common.Model.EPropertyChanged.Contact || e.ChangedProperty == Melvimex.Common.Model.EPropertyChanged.PictureURL)
             {
                 OnPropertyChanged(nameof(Image));
             }

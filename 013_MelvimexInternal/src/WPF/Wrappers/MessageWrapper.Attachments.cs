@@ -172,7 +172,7 @@ namespace Melvimex.Internal.WPF.Wrappers
             }
             catch (Exception e)
             {
-                MelvimexCore.Get<Common.Interfaces.ILogger>().LogException(e, ELogLevel.Fatal);
+                MelvimexCore.Get<Common.Interfaces.ILogger>().LogException(e, Common.Types.ELogLevel.Fatal);
             }
         }
 

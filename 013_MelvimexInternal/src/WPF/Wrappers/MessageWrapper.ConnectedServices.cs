@@ -26,7 +26,7 @@ namespace Melvimex.Internal.WPF.Wrappers
             bool sendSuccessful = false;
             if (CanSendToConnectedServices)
             {
-                await Internal.Management.Aspects.CallWrapper.WrapCallAsync(async () =>
+                await CallWrapper.WrapCallAsync(async () =>
                     sendSuccessful = await Wrapper.ZivMessage.Conversation.SendMessageToConnectedServiceAsync(Wrapper.Message.Id, serviceId));
             }
             return sendSuccessful;

@@ -238,7 +238,7 @@ namespace Melvimex.Internal.WPF.Wrappers
         {
             // Only participant changes matter here. The opened-by refresh touches bound state, so
             // it runs on the UI thread.
-            if (e.ChangedProperty == EPropertyChanged.Participants)
+            if (e.ChangedProperty == EPropertyChanged.OpenedBy)
             {
                 OnUIThread(RecipientInformation.UpdateOpenedBy);
             }
@@ -265,7 +265,7 @@ namespace Melvimex.Internal.WPF.Wrappers
         private async Task DownloadAllImplAsync(Action<bool> canDownloadAll, Action<bool> downloadingAll)
         {
             var controller = Melvimex.Common.MelvimexCore.Get<Common.Interfaces.IUIController>();
-            var folders = controller.ShowSelectFolderToAttachDialog();
+            var folders = controller.ShowSelectFolderToAttachDialog(false);
 
             // A null result means the folder dialog was cancelled. Only the first selected folder
             // is used.

@@ -137,12 +137,12 @@ public class MessageWrapperExpirationStatus : NotifyImpl
             // been taken from this same Message in the constructor.
             switch (Message.ScheduledExpiration.Action)
             {
-                case EMessageExpirationAction.SetScheduledExpiration:
-                    result = _isOwner ? ExpirationSetByOptions.SenderSelf : ExpirationSetByOptions.Sender;
+                case EMessageExpirationAction.Revoke:
+                    result = _isOwner ? ExpirationSetByOptions.RevokeScheduledByMe : ExpirationSetByOptions.RevokeScheduledByOther;
                     break;
 
-                case EMessageExpirationAction.DropScheduledExpiration:
-                    result = _isOwner ? ExpirationSetByOptions.RecipientSelf : ExpirationSetByOptions.Recipient;
+                case EMessageExpirationAction.Delete:
+                    result = _isOwner ? ExpirationSetByOptions.DeleteScheduledByMe : ExpirationSetByOptions.DeleteScheduledByOther;
                     break;
             }
         }

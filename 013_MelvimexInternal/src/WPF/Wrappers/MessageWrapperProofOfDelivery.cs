@@ -137,9 +137,9 @@ public class MessageWrapperProofOfDelivery
             // Request download token
             var tokenResponse = await MelvimexCore.Get<IApiService>().Request<GetResponse>(apiClient =>
                 apiClient.Conversations.ConversationByUuid.Messages.MessageById.Logs.Download.Get(
-                    conversationId: this._wrapper.ZivMessage.Conversation.ConversationId,
+                    conversationUuid: this._wrapper.ZivMessage.Conversation.ConversationId,
                     messageId: this._wrapper.Message.Id,
-                    accountId: this._accountId),
+                    recipient: this._accountId),
                 ((ITokenOwner)this._wrapper.ZivMessage.Account).AccessToken);
 
             // Returning here, before File.Create, means a failed request never creates or
@@ -154,7 +154,7 @@ public class MessageWrapperProofOfDelivery
             var downloadToken = tokenResponse.ContentOK.Token;
             var downloadResponse = await MelvimexCore.Get<IApiService>().Request<Content.GetResponse>(apiClient =>
                 apiClient.Conversations.ConversationByUuid.Messages.MessageById.Logs.Download.Content.Get(
-                    conversationId: this._wrapper.ZivMessage.Conversation.ConversationId,
+                    conversationUuid: this._wrapper.ZivMessage.Conversation.ConversationId,
                     messageId: this._wrapper.Message.Id,
                     downloadToken: downloadToken),
                 ((ITokenOwner)this._wrapper.ZivMessage.Account).AccessToken);

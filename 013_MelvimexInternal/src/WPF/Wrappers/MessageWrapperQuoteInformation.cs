@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Melvimex.Accounts;
+using Melvimex.Common.Extensions;
 using Melvimex.Communication.Api.Models;
 using Melvimex.Internal.Models.Interfaces;
 using Melvimex.Localization.Provider;
