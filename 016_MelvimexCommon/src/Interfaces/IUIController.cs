@@ -78,5 +78,6 @@ namespace Melvimex.Common.Interfaces
         void ShowUserSettingsDialog(object account);
         void ToggleMelvimexSignPane(bool? enable = null);
         DialogResult TroubleShootLogWarning();
+        void ShowContactDetailsDialog(object contact, object book, object recipient = null);
     }
 }

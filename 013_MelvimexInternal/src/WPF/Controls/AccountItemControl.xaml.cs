@@ -36,7 +36,7 @@ namespace Melvimex.Internal.WPF.Controls
             {
                 // Account is normally still unset during construction, so a null item may be
                 // logged.
-                Common.MelvimexCore.Get<Common.Interfaces.ILogger>().LogException(ex, Common.Types.ELogLevel.Assert, Account?.Item);
+                Common.MelvimexCore.Get<Common.Interfaces.ILogger>().LogException(ex, Common.Types.ELogLevel.Error, Account?.Item);
             }
         }
 

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Linq;
 using Melvimex.Common;
 using Melvimex.Common.Model;
+using Melvimex.Common.Extensions;
 using Melvimex.Communication.Api.Models;
 using Melvimex.Internal.Models;
 using Melvimex.Internal.Models.Interfaces;
@@ -126,10 +127,10 @@ namespace Melvimex.Internal.WPF.Controls
             // Only these changes rebuild the list, and the rebuild always runs on the UI thread.
             switch (e.ChangedProperty)
             {
-                case EPropertyChanged.ContactName:
-                case EPropertyChanged.DecrypterAccountId:
+                case EPropertyChanged.Contact:
+                case EPropertyChanged.AccountId:
                 case EPropertyChanged.Status:
-                case EPropertyChanged.ReplyRequested:
+                case EPropertyChanged.IsReply:
                     OnUIThread(UpdateMessage);
                     break;
             }
@@ -139,7 +140,7 @@ namespace Melvimex.Internal.WPF.Controls
         {
             switch (e.ChangedProperty)
             {
-                case EPropertyChanged.QuotedMessageIds:
+                case EPropertyChanged.MelvimexMessageConversation_QuotedMessageIds:
                     IndividualCheckboxChanged();
                     break;
             }

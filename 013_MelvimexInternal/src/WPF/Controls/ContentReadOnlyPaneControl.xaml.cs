@@ -208,7 +208,7 @@ namespace Melvimex.Internal.WPF.Controls
             var nameChanged = e.ChangedProperty;
             switch (nameChanged)
             {
-                case EPropertyChanged.ExternalImagesAllowedByUser:
+                case EPropertyChanged.eContainsNonCachedExternalImages:
                     ShowAllowExternalImagesPrompt.Value = (Message?.Item?.Conversation?.ContainsNonCachedExternalImages == true) && (Message?.Item?.Conversation?.ExternalImagesAllowedByUser == false);
                     UpdateMessageThrottled();
                     break;
@@ -235,7 +235,7 @@ namespace Melvimex.Internal.WPF.Controls
             // On logout, the cached conversation is invalidated and the details pane closed before
             // the status follows the account.
             if (Message?.Item != null &&
-                Message?.Item?.Account?.ConnectionStatus == Melvimex.Internal.Models.ConnectionStatus.LoggedOut)
+                Message?.Item?.Account?.ConnectionStatus == Melvimex.Internal.Models.ConnectionStatus.NotLoggedIn)
             {
                 Message.Item.Conversation.Invalidate();
                 SetDetailsPane(false);
@@ -252,7 +252,7 @@ namespace Melvimex.Internal.WPF.Controls
                 case EPropertyChanged.Account:
                     UpdateContentPane();
                     break;
-                case EPropertyChanged.NotifySubject:
+                case EPropertyChanged.NotificationSubject:
                     SetHtmlToCorrectStartPoint();
                     break;
             }
@@ -296,10 +296,10 @@ namespace Melvimex.Internal.WPF.Controls
             var nameChanged = e.ChangedProperty;
             switch (nameChanged)
             {
-                case EPropertyChanged.ConversationAccess:
-                case EPropertyChanged.AttachmentCount:
-                case EPropertyChanged.Conversation:
-                case EPropertyChanged.MessageCount:
+                case EPropertyChanged.Access:
+                case EPropertyChanged.Files:
+                case EPropertyChanged.eConversation:
+                case EPropertyChanged.Messages:
                     Dispatcher.BeginInvoke(new Action(() =>
                     {
                         // A 1 ms minimum makes these changes update practically at once. They are
@@ -477,7 +477,7 @@ namespace Melvimex.Internal.WPF.Controls
                     var v = eventsWrapped?.FirstOrDefault(
                         x => x.Event.Originator == participantWrapper.Item.Email &&
                             participantWrapper.Item.AccessRight.VerificationProblem &&
-                            x.Event.EventType == EConversationEventType.Verification);
+                            x.Event.EventType == EConversationEventType.Inaccessible);
 
                     if (v != null)
                     {
@@ -685,7 +685,7 @@ namespace Melvimex.Internal.WPF.Controls
         /// </summary>
         private void OnUpdateMessageTimer(object sender, ElapsedEventArgs args)
         {
-            MelvimexCore.Get<ILogger>()?.LogMessage("Timer for UpdateMessage hit; Recalling", ELogLevel.Information);
+            MelvimexCore.Get<ILogger>()?.LogMessage("Timer for UpdateMessage hit; Recalling", ELogLevel.Info);
 
             // The timer is stopped here, so its auto-repeat never fires a second time.
             TryStopUpdateMessageTimer();
@@ -844,7 +844,7 @@ namespace Melvimex.Internal.WPF.Controls
                 {
                     // The cached value is a deferred LINQ query. Each Contains call re-evaluates
                     // it against the participants and events present at that moment.
-                    _participantsWithIssues = Message.Item.Conversation.Participants.Where(p => p.AccessRight?.VerificationProblem == true && Message.Item.Conversation.Events.Any(e => e.EventType == EConversationEventType.Verification && e.Originator == p.Email));
+                    _participantsWithIssues = Message.Item.Conversation.Participants.Where(p => p.AccessRight?.VerificationProblem == true && Message.Item.Conversation.Events.Any(e => e.EventType == EConversationEventType.Inaccessible && e.Originator == p.Email));
                 }
                 return _participantsWithIssues;
             }
@@ -967,7 +967,7 @@ namespace Melvimex.Internal.WPF.Controls
                 e.Handled = true;
                 MenuPopUp.IsOpen = false;
                 var htmlText = Message.Item.GetMessageHtml(
-                    includeHeader: true
+                    doFullConversation: true, showAttachmentList: true
                 );
                 // The PDF file name is the conversation subject with ".pdf" appended.
                 var fileName = Message.Item.Conversation.Subject + ".pdf";
@@ -982,7 +982,7 @@ namespace Melvimex.Internal.WPF.Controls
             {
                 MenuPopUp.IsOpen = false;
                 e.Handled = true;
-                var htmlText = Message.Item.GetMessageHtml(includeHeader: true, includeStyledHeader: true);
+                var htmlText = Message.Item.GetMessageHtml(doFullConversation: true, hideFooter: true, showAttachmentList: true);
 
                 GeneralUtils.AddHTMLToClipboard(htmlText);
             });

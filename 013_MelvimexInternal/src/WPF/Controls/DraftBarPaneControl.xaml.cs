@@ -49,7 +49,7 @@ namespace Melvimex.Internal.WPF.Controls
             {
                 // Starts a refresh of the flag without waiting for it, so this getter can return a
                 // tooltip built from the previous value.
-                _ = Draft?.UpdateCanAddAttachmentViaMelvimex();
+                Draft?.UpdateCanAddAttachmentViaMelvimex();
 
                 if (!(Draft?.CanAddAttachmentViaMelvimex ?? false))
                 {
@@ -356,7 +356,7 @@ namespace Melvimex.Internal.WPF.Controls
             {
                 if (Draft.Message?.Account != null)
                 {
-                    _ = MelvimexCore.Get<IExplicitLogoutManager>().AddOrUpdateExplicitLogoutStatus(Draft.Message.Account, false);
+                    MelvimexCore.Get<IExplicitLogoutManager>().AddOrUpdateExplicitLogoutStatus(Draft.Message.Account, false);
                     _ = MelvimexCore.Get<ISessionManager>().SignInWithInteraction(Draft.Message.Account, true);
                 }
             });
@@ -514,7 +514,7 @@ namespace Melvimex.Internal.WPF.Controls
             if (Draft?.Message?.HumanErrorDetection?.MelvimexHumanErrorActions?.Count == 1)
             {
                 _ = Draft?.Message?.HumanErrorDetection?.MelvimexHumanErrorActions?.FirstOrDefault(c => c.Ignore());
-                _ = Draft?.Message?.Validation?.RevalidateEnvelope();
+                Draft?.Message?.Validation?.RevalidateEnvelope();
             }
             else if (Draft?.Message?.HumanErrorDetection?.MelvimexHumanErrorActions?.Count > 1)
             {

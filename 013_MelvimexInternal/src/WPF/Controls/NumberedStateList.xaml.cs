@@ -40,7 +40,7 @@ namespace Melvimex.Internal.WPF.Controls
             {
                 // Construction failures are logged, not rethrown, so the control can still be
                 // created without its content.
-                Melvimex.Common.MelvimexCore.Get<Melvimex.Common.Interfaces.ILogger>().LogException(ex, Melvimex.Common.Types.ELogLevel.Assert);
+                Melvimex.Common.MelvimexCore.Get<Melvimex.Common.Interfaces.ILogger>().LogException(ex, Melvimex.Common.Types.ELogLevel.Error);
             }
         }
     }

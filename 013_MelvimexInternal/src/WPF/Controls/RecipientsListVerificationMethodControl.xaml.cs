@@ -69,7 +69,7 @@ namespace Melvimex.Internal.WPF.Controls
                     // Each item template has its own grid with these names. Walking up from the
                     // clicked button to its row grid makes sure only the phone box in that same
                     // row is filled.
-                    Grid phoneNumberSelector = button.FindParent<Grid>("AccessRightDataGrid");
+                    Grid phoneNumberSelector = Utils.Utils.FindParent<Grid>(button, "AccessRightDataGrid");
                     TextBox phoneTextBox = phoneNumberSelector.FindChild<TextBox>("PhoneTextBox");
             
                     if (phoneTextBox != null)
@@ -96,7 +96,7 @@ namespace Melvimex.Internal.WPF.Controls
                 _recipientFromAddressBookDisplayed = true;
 
                 return
-                    AddinCallWrapper.WaitCall(() => _recipientStore.GetPhoneNumbersFromAddressBook(fromWindowsAddressBookShortCut: true));
+                    AddinCallWrapper.WaitCall(() => _recipientStore.GetPhoneNumbersFromAddressBook(true));
             }
             catch (System.Exception ex)
             {

@@ -127,7 +127,7 @@ namespace Melvimex.Internal.WPF.Dialogs
 				string.Format(ResourceProvider.GetString("melvimexUpdateContactAccessCode_Caption"), zr.Contact.EmailAddress.Original, zr.Contact.AccessCode, zr.AccessCode),
 				ResourceProvider.GetString("melvimexGeneralUIMessageBox_Title"),
 				MessageBoxButtons.YesNo
-			) == DialogResult.Yes;
+			) == System.Windows.Forms.DialogResult.Yes;
 
 			if (result)
 				await recipient.Item.Contact
@@ -140,7 +140,7 @@ namespace Melvimex.Internal.WPF.Dialogs
 
 			bool result = System.Windows.Forms.MessageBox.Show(
 				string.Format(ResourceProvider.GetString("melvimexUpdateContactPhone_Caption"), zr.Contact.EmailAddress.Original, 
-				zr.Contact.PhoneNumberMasked, zr.AccessPhoneNumber), ResourceProvider.GetString("melvimexGeneralUIMessageBox_Title"), MessageBoxButtons.YesNo) == DialogResult.Yes;
+				zr.Contact.PhoneNumberMasked, zr.AccessPhoneNumber), ResourceProvider.GetString("melvimexGeneralUIMessageBox_Title"), MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes;
 			
 			if (result)
 				await recipient.Item.Contact
@@ -166,7 +166,7 @@ namespace Melvimex.Internal.WPF.Dialogs
 				Unsecure.Value = RecipientsAreUnsecure();
 				Invalid.Value = !_message.ValidSecuritySettings();
 			}
-			else if (e.ChangedProperty == EPropertyChanged.RecipientContacts)
+			else if (e.ChangedProperty == EPropertyChanged.MelvimexRecipients_RecipientsChanged)
 			{
 				SetRecipients(_message.Recipients.Recipients);
 				

@@ -108,7 +108,7 @@ namespace Melvimex.Internal.WPF.Dialogs
 
         private void ContactUpdate(object sender, PropertyChangedEventArgs e)
         {
-            if (e.ChangedProperty == EPropertyChanged.DownloadProgress)
+            if (e.ChangedProperty == EPropertyChanged.MelvimexAddressBooksDownloadProgress)
             {
                 // Scales the fraction to the bar's 0..100 range, for example 0.375 becomes 37
                 // because the cast truncates.
@@ -259,9 +259,9 @@ namespace Melvimex.Internal.WPF.Dialogs
         {
             // Picks up only recipients that match an unticked address-book contact, so recipients
             // that did not come from the address books are kept.
-            List<IMelvimexRecipient> recipientsThatExist = _message.Recipients.Recipients.Where(r => _allContacts.Any(c => !c.IsChecked && r.Contact.EmailAddress.Canonical == c.AddressInformation.EmailAddress)).ToList();
+            List<Melvimex.Internal.Models.Interfaces.IMelvimexRecipient> recipientsThatExist = _message.Recipients.Recipients.Where(r => _allContacts.Any(c => !c.IsChecked && r.Contact.EmailAddress.Canonical == c.AddressInformation.EmailAddress)).ToList();
 
-            foreach (IMelvimexRecipient recipient in recipientsThatExist)
+            foreach (Melvimex.Internal.Models.Interfaces.IMelvimexRecipient recipient in recipientsThatExist)
             {
                 // The same address can be unticked in one book and ticked in another. It is kept
                 // in that case.

@@ -318,7 +318,7 @@ namespace Melvimex.Internal.WPF.Dialogs
             }
             else
             {
-                MessageBox.Show(ResourceProvider.GetString("melvimexCouldNotUpdateContactDetails_Text"), ResourceProvider.GetString("melvimexCouldNotUpdateContactDetails_Caption"));
+                System.Windows.Forms.MessageBox.Show(ResourceProvider.GetString("melvimexCouldNotUpdateContactDetails_Text"), ResourceProvider.GetString("melvimexCouldNotUpdateContactDetails_Caption"));
             }
 
             Close();

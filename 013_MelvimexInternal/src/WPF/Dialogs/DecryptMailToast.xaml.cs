@@ -88,7 +88,7 @@ namespace Melvimex.Internal.WPF.Dialogs
         {
             switch (e.ChangedProperty)
             {
-                case Common.Model.EPropertyChanged.FILESATTACHED:
+                case Common.Model.EPropertyChanged.MelvimexMessageIncomingMessageDecryptionAttachedFilesChanged:
                     // The event may be raised off the UI thread. Invoke runs the update on the
                     // dispatcher thread and waits for it to finish.
                     this.Dispatcher.Invoke(new Action(() =>

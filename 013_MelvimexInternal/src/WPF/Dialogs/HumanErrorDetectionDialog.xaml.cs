@@ -45,7 +45,7 @@ namespace Melvimex.Internal.WPF.Dialogs
 
         private void MelvimexMessage_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.ChangedProperty == EPropertyChanged.MelvimexHumanErrorActionChanged)
+            if (e.ChangedProperty == EPropertyChanged.MelvimexEmailHumanErrorActions)
             {
                 if (sender is IMelvimexMessageOutlookEmail melvimexMessage)
                 {

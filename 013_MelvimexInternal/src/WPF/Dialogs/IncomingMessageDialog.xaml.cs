@@ -24,7 +24,7 @@ namespace Melvimex.Internal.WPF.Dialogs
             {
                 this.InitializeComponent();
 
-                this.MessageControl.SetMessage(zivIncomingMessage);
+                this.MessageControl.SetMessage(zivIncomingMessage, false);
             }
             catch (Exception e)
             {

@@ -221,13 +221,13 @@ namespace Melvimex.Internal.WPF.Dialogs
 
             if (!successfull)
             {
-                this._melvimexUIController.ShowAlert(ResourceProvider.GetString("melvimexAccountVerificationProblemUpdateFailedError_Text"));
+                this._melvimexUIController.ShowAlert(ResourceProvider.GetString("melvimexAccountVerificationProblemUpdateFailedError_Text"), false);
             }
             else
             {
                 // The contact details are refreshed after the access rights are saved
                 // successfully.
-                var contact = this.Participant.Account.ContactBook.GetContact(new EmailAddress(this.Participant.Item.Email));
+                var contact = this.Participant.Account.ContactBook.GetContact(new EmailAddress(this.Participant.Item.Email), false);
 
                 await contact.Book.UpdateSecureEmailContactDetailsAsync(contact);
 
@@ -257,10 +257,10 @@ namespace Melvimex.Internal.WPF.Dialogs
 
             // This blocks on a Windows Forms message box; the phone number is updated only after
             // the user answers Yes.
-            var messageBoxResult = MessageBox.Show(
+            var messageBoxResult = System.Windows.Forms.MessageBox.Show(
                 messageToUser,
                 ResourceProvider.GetString("melvimexGeneralUIMessageBox_Title"),
-                MessageBoxButtons.YesNo) == DialogResult.Yes;
+                MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes;
 
             if (messageBoxResult)
             {
@@ -321,7 +321,7 @@ namespace Melvimex.Internal.WPF.Dialogs
             // the boolean puts the default SMS entry first and keeps the order of the rest,
             // because the sort is stable.
             return verificationMethods
-                .WhereNot(v => v.VerificationType == EVerificationType.Sms && !v.RequiresUserInput) // Can't be filled in - Provided by Melvimex
+                .Where(v => !(v.VerificationType == EVerificationType.Sms && !v.RequiresUserInput)) // Can't be filled in - Provided by Melvimex
                 .OrderByDescending(v => v.Id.ToLowerInvariant() == DEFAULT_SMS_ID_NAME); // For some reason the defaultSMS isn't always the last one
         }
 

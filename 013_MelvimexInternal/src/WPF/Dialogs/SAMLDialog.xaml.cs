@@ -249,7 +249,7 @@ namespace Melvimex.Internal.WPF.Dialogs
                     .Where(s => s.WorkingArea.Right > Left)
                     .OrderBy(s => s.WorkingArea.Left)
                     .Select(s => s.WorkingArea.Top)
-                    .FirstOrDefault(yScreen);
+                    .DefaultIfEmpty(yScreen).First();
             }
             catch (Exception exception)
             {

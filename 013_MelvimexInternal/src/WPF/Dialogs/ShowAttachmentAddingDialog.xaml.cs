@@ -58,13 +58,13 @@ public partial class ShowAttachmentAddingDialog
                 if (zivFile.Status is not EIncomingFileStatus.Local || !File.Exists(zivFile.LocalCopy))
                 {
                     zivFile.Status = EIncomingFileStatus.OnServer;
-                    await zivFile.StartAutoDownloadAsync();
+                    await zivFile.StartAutoDownloadAsync(false);
                 }
                 try
                 {
                     // Result=True -> File successfuly attached to email.
                     // Result=False -> Failed to attach file to email.
-                    zivFile.SuccessfullyAttachedToNonMelvimexMessage = MelvimexCore.Get<IPluginCaller>().AddFileToMail(_mail, zivFile);
+                    zivFile.SuccessfullyAttachedToNonMelvimexMessage = MelvimexCore.Get<IPluginCaller>().AddFileToMail(_mail, zivFile, false);
                 }
                 catch (Exception ex)
                 {

@@ -140,7 +140,7 @@ namespace Melvimex.Internal.WPF.Dialogs {
 
         private void Account_PropertyChanged(object sender, Melvimex.Common.Model.PropertyChangedEventArgs e) {
 
-            if (e.ChangedProperty == EPropertyChanged.IsSyncingSentItems) {
+            if (e.ChangedProperty == EPropertyChanged.SyncingChanged) {
 
                 object syncChange = e.ChangedData;
 
