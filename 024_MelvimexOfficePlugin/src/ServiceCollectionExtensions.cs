@@ -35,6 +35,7 @@ using Melvimex.Mail;
 using Melvimex.Messages;
 using Melvimex.Office.Interop;
 using Melvimex.Office.Interop.Messages;
+using Melvimex.Presentation.Component;
 using Melvimex.Presentation.Dialog;
 using Melvimex.Rules;
 using Melvimex.Sign.Analytics.Logger;
@@ -384,7 +385,7 @@ namespace Microsoft.Extensions.DependencyInjection
 
             _ = services.AddSingleton<Melvimex.Communication.IHostStatusTracker>(_ => new Melvimex.Communication.HostStatusTracker());
             _ = services.AddTransient<Melvimex.Communication.HostStatusTrackingHandler>();
-            _ = services.AddTransient<Melvimex.Communication.ApiLoggingHandler>();
+            _ = services.AddTransient<Melvimex.Communication.ApiGen.ApiLoggingHandler>();
 
             _ = services.AddHttpClient("melvimex-api-client", options =>
                     {
@@ -395,7 +396,7 @@ namespace Microsoft.Extensions.DependencyInjection
                     .ConfigurePrimaryHttpMessageHandler(serviceProvider => serviceProvider.GetRequiredService<System.Net.Http.WebRequestHandler>())
                     .SetHandlerLifetime(TimeSpan.FromMinutes(2))
                     .AddHttpMessageHandler<Melvimex.Communication.HostStatusTrackingHandler>()
-                    .AddHttpMessageHandler<Melvimex.Communication.ApiLoggingHandler>();
+                    .AddHttpMessageHandler<Melvimex.Communication.ApiGen.ApiLoggingHandler>();
 
             // Shares the primary handler setup with the API client but has no API logging handler.
             _ = services.AddHttpClient("sign-api-client", options =>
@@ -509,6 +510,14 @@ namespace Microsoft.Extensions.DependencyInjection
         {
             _ = services.AddScoped<Melvimex.Accounts.IAccountRepository, Melvimex.Accounts.AccountRepository>();
 
+            // Inspector sessions and mail-item events (interop)
+            _ = services.AddSingleton<Melvimex.Interop.Manager.Contracts.IInspectorSessionManager, Melvimex.Interop.Manager.InspectorSessionManager>();
+            _ = services.AddSingleton<Melvimex.Interop.Provider.Contracts.IInspectorSessionProvider, Melvimex.Interop.Provider.InspectorSessionProvider>();
+            _ = services.AddScoped<Melvimex.Interop.Provider.Contracts.ISmtpAddressProvider, Melvimex.Interop.Provider.SmtpAddressProvider>();
+            _ = services.AddSingleton<Melvimex.Common.Throttler.Contracts.IEventThrottler<Melvimex.Interop.Publisher.MailItemEventArgs>>(_ => new Melvimex.Common.Throttler.EventThrottler<Melvimex.Interop.Publisher.MailItemEventArgs>());
+            _ = services.AddSingleton<Melvimex.Interop.Publisher.MailItemEventPublisher>();
+            _ = services.AddScoped<Melvimex.Core.Account.Provider.Contracts.IActiveAccountProvider, Melvimex.Core.Account.Provider.ActiveAccountProvider>();
+
             // Session Provider
             _ = services.AddSingleton<ISignSessionProvider, SignSessionProvider>();
 
@@ -518,7 +527,7 @@ namespace Microsoft.Extensions.DependencyInjection
             //Presentation
             _ = services.AddScoped<ISignOverviewDialogProvider, SignOverviewDialogProvider>();
 
-            _ = services.AddScoped<ISigningOrderProcessor, SigningOrderProcessor>();
+            _ = services.AddScoped<Melvimex.Core.Message.Processor.Contracts.ISigningOrderProcessor, SigningOrderProcessor>();
             _ = services.AddScoped<ISigningOrderProvider, SigningOrderProvider>();
 
             // Document Controller
@@ -558,7 +567,7 @@ namespace Microsoft.Extensions.DependencyInjection
             _ = services.AddSingleton<IMelvimexDraftMessageEventPublisher, MelvimexDraftMessageEventPublisher>();
             // Registered as the concrete type only, so it is resolved by that type and not through
             // an interface.
-            _ = services.AddSingleton<MelvimexDraftMessageEventSubscriber>();
+            _ = services.AddSingleton<MailItemEventSubscriber>();
 
             // Processors
             _ = services.AddSingleton<IMelvimexMessageBodyPreProcessor, MelvimexMessageBodyPreProcessor>();

@@ -355,7 +355,7 @@ namespace Melvimex.OfficePlugin.Addin
             }
             catch (Exception ex)
             {
-                Logger.LogWarning(ex);
+                Logger.LogWarning(ex, ex.Message);
             }
         }
 

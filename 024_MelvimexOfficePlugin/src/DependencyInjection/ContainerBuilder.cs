@@ -44,6 +44,7 @@ using Melvimex.Legacy;
 using Melvimex.Office.Interop.Mail;
 using Melvimex.OfficePlugin.Labels;
 using Melvimex.OfficePlugin.Legacy;
+using Melvimex.Presentation.Component;
 using Melvimex.Rules;
 using Melvimex.Sign.Message.Processor;
 using Melvimex.Sign.Presentation.View;
@@ -253,7 +254,7 @@ namespace Melvimex.OfficePlugin.DependencyInjection
                                           versionSupportValidator,
                                           pluginCaller);
             var versionSupportMiddleware =
-                new VersionSupportMiddleware(versionSupportService);
+                new VersionSupportMiddleware(versionSupportService, serviceProvider.GetRequiredService<IApiService>());
 
             // ----
             // Misc
@@ -360,7 +361,7 @@ namespace Melvimex.OfficePlugin.DependencyInjection
         public static void Boot(IServiceProvider serviceProvider)
         {
             // MelvimexSignMessage
-            serviceProvider.GetRequiredService<MelvimexDraftMessageEventSubscriber>().Subscribe();
+            serviceProvider.GetRequiredService<MailItemEventSubscriber>().Subscribe();
             // Registers the attachment processor with the pre-send pipeline so it runs for
             // outgoing messages.
             serviceProvider.GetRequiredService<IMelvimexMessagePreSendProcessor>().Register(serviceProvider.GetRequiredService<MelvimexMessageAttachmentProcessor>());

@@ -118,7 +118,7 @@ internal class ApplicationConfiguration
         // any connection they open is checked by the pinning callback.
         SetCertificatePinning();
 
-        Common.MelvimexCore.Get<IUIController>().Initialize();
+        ((Melvimex.Internal.IInitializable)Common.MelvimexCore.Get<IUIController>()).Initialize();
         Common.MelvimexCore.Get<ITaskScheduler>().Initialize();
 
         // The culture override runs after the UI controller is initialized and before the web
@@ -133,7 +133,7 @@ internal class ApplicationConfiguration
         Common.MelvimexCore.Get<IPostSignInProcessor>().Register(Common.MelvimexCore.Get<AccountAliasProcessor>());
         Common.MelvimexCore.Get<IPostSignInProcessor>().Register(Common.MelvimexCore.Get<AccountUpdateProcessor>());
         Common.MelvimexCore.Get<IPostSignInProcessor>().Register(Common.MelvimexCore.Get<AccountPhoneValidationProcessor>());
-        Common.MelvimexCore.Get<IPostRemoveProcessor>().Register(Common.MelvimexCore.Get<AccountRemoveProcessor>());
+        ((IAccountMultiProcessor)Common.MelvimexCore.Get<IPostRemoveProcessor>()).Register(Common.MelvimexCore.Get<AccountRemoveProcessor>());
         Common.MelvimexCore.Get<IPostSignOutProcessor>().Register(Common.MelvimexCore.Get<AccountSignOutProcessor>());
 
         // Middleware is registered in this order; the order may decide which middleware sees a

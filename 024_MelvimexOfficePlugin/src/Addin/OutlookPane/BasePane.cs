@@ -324,7 +324,7 @@ namespace Melvimex.OfficePlugin.Addin.OutlookPane
 
         private void Account_PropertyChanged(object sender, Melvimex.Common.Model.PropertyChangedEventArgs e)
         {
-            if (e.ChangedProperty == EPropertyChanged.PrimaryStatus)
+            if (e.ChangedProperty == EPropertyChanged.ConnectionStatus)
             {
                 _controller.Refresh();
             }

@@ -6,6 +6,7 @@ using Microsoft.Extensions.Logging;
 using Melvimex.Common;
 using Melvimex.Messages;
 using Melvimex.Sign.Presentation.View;
+using Melvimex.Sign.Session;
 using ILogger = Microsoft.Extensions.Logging.ILogger;
 
 namespace Melvimex.OfficePlugin.Addin.OutlookPane

@@ -78,7 +78,7 @@ namespace Melvimex.OfficePlugin.Addin.OutlookPane {
 
     private void Message_PropertyChanged(object sender, Common.Model.PropertyChangedEventArgs e) {
       // Only an added attachment triggers a resize, and only once compliance results exist.
-      if (e.ChangedProperty == Common.Model.EPropertyChanged.AttachmentAdded) {
+      if (e.ChangedProperty == Common.Model.EPropertyChanged.FileAttached) {
         if (_message?.Validation.SecurityComplianceResults != null) {
           RunOnUIThread(() => {
             SetHeight();

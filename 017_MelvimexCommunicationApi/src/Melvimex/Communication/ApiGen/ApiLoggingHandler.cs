@@ -39,6 +39,14 @@ namespace Melvimex.Communication.ApiGen
 			this.InitializeTimer();
 		}
 
+		/// <summary>
+		/// For a handler chain built by the HTTP client factory, which sets the inner handler itself.
+		/// </summary>
+		public ApiLoggingHandler()
+		{
+			this.InitializeTimer();
+		}
+
 		private void InitializeTimer()
 		{
 			// The null check is not under a lock, so two handlers built at the same moment could

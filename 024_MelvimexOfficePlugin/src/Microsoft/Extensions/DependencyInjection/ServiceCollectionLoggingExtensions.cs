@@ -47,7 +47,7 @@ public static class ServiceCollectionLoggingExtensions
             {
                 options.MinimumLogLevel = systemConfiguration.FileLoggingLevel;
                 options.LogFilePath = logFilepath;
-                options.LogFileKeepPeriod = Resources.LoggingKeepPeriod;
+                options.LogFileKeepPeriod = Melvimex.Common.Resources.LoggingKeepPeriod;
             });
         });
 
