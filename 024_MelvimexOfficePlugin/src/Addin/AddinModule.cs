@@ -859,6 +859,7 @@ namespace Melvimex.OfficePlugin.Addin
                 Logger.LogInformation($"{nameof(OutlookEventListener_NewInspector)}, sender: {sender.GetType().Name}.");
 
                 Host.TryRun<IOutlookAppEvents>(e => { e.OnNewInspector(sender, inspector, folderName); });
+                Host.TryRun<Melvimex.Interop.Manager.Contracts.IInspectorSessionManager>(m => { m.StartSession((Microsoft.Office.Interop.Outlook.Inspector)inspector); });
 
                 // OutlookController is not null-checked here. Before Load has run, the exception
                 // is left to TryExecute.
@@ -878,6 +879,7 @@ namespace Melvimex.OfficePlugin.Addin
                 Logger.LogInformation($"{nameof(OutlookEventListener_InspectorActivate)}, sender: {sender.GetType().Name}.");
 
                 Host.TryRun<IOutlookAppEvents>(e => { e.OnInspectorActivate(sender, inspector, folderName); });
+                Host.TryRun<Melvimex.Interop.Manager.Contracts.IInspectorSessionManager>(m => { m.ActivateSession((Microsoft.Office.Interop.Outlook.Inspector)inspector); });
 
                 // Non-Inspector objects, and activations before the controllers exist, are
                 // skipped.
@@ -902,6 +904,7 @@ namespace Melvimex.OfficePlugin.Addin
             AddinCallWrapper.TryExecute(() =>
             {
                 Host.TryRun<IOutlookAppEvents>(e => { e.OnInspectorDeactivate(sender, inspector, folderName); });
+                Host.TryRun<Melvimex.Interop.Manager.Contracts.IInspectorSessionManager>(m => { m.DeactivateSession((Microsoft.Office.Interop.Outlook.Inspector)inspector); });
             });
 
             System.GC.Collect();
@@ -915,6 +918,7 @@ namespace Melvimex.OfficePlugin.Addin
             AddinCallWrapper.TryExecute(() =>
             {
                 Host.TryRun<IOutlookAppEvents>(e => { e.OnInspectorClose(sender, inspector, folderName); });
+                Host.TryRun<Melvimex.Interop.Manager.Contracts.IInspectorSessionManager>(m => { m.EndSession((Microsoft.Office.Interop.Outlook.Inspector)inspector); });
 
                 MelvimexCore.Get<Melvimex.Common.Interfaces.ILogger>().LogMessage("Executing outlookEventListener_InspectorClose",
                     ELogLevel.Verbose);

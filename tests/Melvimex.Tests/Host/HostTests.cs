@@ -59,15 +59,7 @@ namespace Melvimex.Tests.Host
 			Assert.Contains("settings: " + Path.Combine(_userData, "Melvimex", "OfficePlugin", "melvimex.config.xml") + " -> " + _backend.BaseUrl, output);
 			Assert.Contains("outlook: closed", output);
 
-			// Follow-up: once AddinModule (024) is in the build, replace this line by AssertAddinStartedAndStopped(exitCode, output).
-			AssertAddinMissing(exitCode, output);
-		}
-
-		/// <summary>AddinModule is not in the add-in assembly yet: the host says so and runs Outlook without it.</summary>
-		private static void AssertAddinMissing(int exitCode, string output)
-		{
-			Assert.Contains("addin: missing: type Melvimex.OfficePlugin.Addin.AddinModule is not in ", output);
-			Assert.Equal(3, exitCode);
+			AssertAddinStartedAndStopped(exitCode, output);
 		}
 
 		/// <summary>The add-in started (host built and started, controllers created, ribbon shown) and shutdown stopped it.</summary>
