@@ -176,6 +176,12 @@ namespace Melvimex.Common.Model
         ReloadForwardAllCheckbox,
         FilesRemoved,
         FileStatus,
-        Secured
+        Secured,
+        TO,
+        CC,
+        CustomMailProperties,
+        MessageContainsRemoteFiles,
+        MessageContainsLocalFiles,
+        MessageIsEncrypted
     }
 }

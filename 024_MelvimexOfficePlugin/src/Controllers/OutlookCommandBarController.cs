@@ -47,7 +47,7 @@ internal class OutlookCommandBarController : AddinControllerBase, IOutlookComman
 
     public void OnAccountsMainMenuButtonClicked(object? sender)
     {
-        _melvimexUIController.ShowAccountOverviewDialog();
+        _melvimexUIController.ShowAccountOverviewDialog(null, false, false);
     }
 
     public void OnHelpMainMenuClicked()

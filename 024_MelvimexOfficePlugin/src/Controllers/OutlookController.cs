@@ -34,6 +34,7 @@ using Melvimex.OfficePlugin.Mail;
 using Melvimex.OfficePlugin.Utils;
 using Melvimex.Preferences;
 using MediatR;
+using Melvimex.Common.Model;
 using Melvimex.OfficePlugin.Addin;
 
 namespace Melvimex.OfficePlugin.Controllers

@@ -340,7 +340,7 @@ namespace Melvimex.OfficePlugin.Controllers
                 {
                     return null;
                 }
-                else if (string.IsNullOrWhiteSpace(mail.SenderEmailType) || mail.SenderEmailType != "SMTP" || !mail.SenderEmailAddress.IsValidEmailAddress())
+                else if (string.IsNullOrWhiteSpace(mail.SenderEmailType) || mail.SenderEmailType != "SMTP" || !GeneralUtils.IsValidEmailAddress(mail.SenderEmailAddress))
                 {
                     return OutlookUtils.EmailAddressUtils.GetSMTPAddressFromExchangeAddress(mail.SenderEmailAddress);
                 }
@@ -809,7 +809,7 @@ namespace Melvimex.OfficePlugin.Controllers
             // Used as the stop condition for RunAndFind: a resolver's answer is accepted only if
             // it passes IsValidEmailAddress, so empty strings and Exchange-style addresses make
             // the chain go on to the next resolver.
-            return new Func<string, bool>(s => { return s.IsValidEmailAddress(); });
+            return new Func<string, bool>(s => { return GeneralUtils.IsValidEmailAddress(s); });
         }
 
         /// <summary>
@@ -854,7 +854,7 @@ namespace Melvimex.OfficePlugin.Controllers
             // Regex.Match.
             var mail = Regex.Match(sourceToFindEmailIn, emailPattern).ToString();
 
-            if (mail == null || !mail.IsValidEmailAddress())
+            if (mail == null || !GeneralUtils.IsValidEmailAddress(mail))
             {
                 return string.Empty;
             }

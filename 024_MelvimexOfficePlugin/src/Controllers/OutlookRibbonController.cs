@@ -321,7 +321,7 @@ namespace Melvimex.OfficePlugin.Controllers
                 MelvimexCore.Get<IExplicitLogoutManager>()
                         .AddOrUpdateExplicitLogoutStatus(mail.Account, false);
                 MelvimexCore.Get<ISessionManager>().SignInWithInteraction(mail.Account, 
-                                                                        isLogin: true);
+                                                                        isUserOriginated: true);
                 return;
             }
                 
@@ -331,7 +331,7 @@ namespace Melvimex.OfficePlugin.Controllers
                 MelvimexCore.Get<IExplicitLogoutManager>()
                         .AddOrUpdateExplicitLogoutStatus(incMessage.Account, false);
                 MelvimexCore.Get<ISessionManager>().SignInWithInteraction(incMessage.Account, 
-                                                                        isLogin: true);
+                                                                        isUserOriginated: true);
             }
         }
 
@@ -369,7 +369,7 @@ namespace Melvimex.OfficePlugin.Controllers
         /// <param name="control">The control of the button clicked.</param>
         /// <param name="pressed">True if the button was pressed, false if toggled off.</param>
         public void OnWizardButtonClicked(object sender, IRibbonControl control, bool pressed, Tutorials tutorial) =>
-            _melvimexUIController.ShowTutorialWizard(ignoreDlpConfiguration: false, forceTutorial: tutorial);
+            _melvimexUIController.ShowTutorialWizard(false, tutorial);
 
 
         /// <summary>
@@ -539,8 +539,8 @@ namespace Melvimex.OfficePlugin.Controllers
                 case EPropertyChanged.Account:
                     UpdateLogInOutButtons(message.Account);
                     UpdateAttachFileButton(message); break;
-                case EPropertyChanged.MessageMonitoringEnabled:
-                case EPropertyChanged.MessageIsEnabled:
+                case EPropertyChanged.MonitoringEnabled:
+                case EPropertyChanged.IsEnabled:
                     UpdateAttachFileButton(message); break;
             }
 
@@ -657,7 +657,7 @@ namespace Melvimex.OfficePlugin.Controllers
             switch (Updater.Status)
             {
                 case Updater.EUpdateStatus.Unknown:
-                    ButtonUpdate.Glyph = Resources.icn_melvimex_update_s;
+                    ButtonUpdate.Glyph = global::Melvimex.OfficePlugin.Properties.Resources.icn_melvimex_update_s;
                     ButtonUpdate.Visible = true;
                     break;
 
@@ -666,12 +666,12 @@ namespace Melvimex.OfficePlugin.Controllers
                     break;
 
                 case Updater.EUpdateStatus.UpdateAvaiable:
-                    ButtonUpdate.Glyph = Resources.icn_melvimex_outdated_s;
+                    ButtonUpdate.Glyph = global::Melvimex.OfficePlugin.Properties.Resources.icn_melvimex_outdated_s;
                     ButtonUpdate.Visible = true;
                     break;
 
                 case Updater.EUpdateStatus.UpToDate:
-                    ButtonUpdate.Glyph = Resources.icn_melvimex_updated_s;
+                    ButtonUpdate.Glyph = global::Melvimex.OfficePlugin.Properties.Resources.icn_melvimex_updated_s;
                     ButtonUpdate.Visible = true;
                     break;
             }

@@ -137,7 +137,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                 }
                 catch (Exception ex)
                 {
-                    _melvimexLogReporter.LogException(ex, ELogLevel.Info, message: message.Account);
+                    _melvimexLogReporter.LogException(ex, ELogLevel.Info, account: message.Account);
                 }
                 finally
                 {
@@ -210,9 +210,9 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
 
             foreach (var file in melvimexFilesToAttach)
             {
-                if (file.Status != EIncomingFileStatus.ReadyForUse)
+                if (file.Status != EIncomingFileStatus.Local)
                 {
-                    file.SetAutoDownload(true);
+                    file.SetAutoDownload(true, false);
                 }
             }
 
@@ -220,7 +220,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
             _retryManager.GetPolicyForResultHandling<bool>(5, true).Execute(() =>
             {
                 _melvimexLogReporter.LogMessage("Waiting for the files to become local files, before proceeding with attaching them.", ELogLevel.Info);
-                return melvimexFilesToAttach.All(f => f.Status == EIncomingFileStatus.ReadyForUse);
+                return melvimexFilesToAttach.All(f => f.Status == EIncomingFileStatus.Local);
             });
 
             var localpaths = melvimexFilesToAttach.Select(p => p.LocalCopy).ToList();
@@ -552,13 +552,13 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
 
                 if (message is null || message.IsHighlyConfidentialMessage)
                 {
-                    _melvimexLogReporter.LogMessage($"Not adding attachment with {nameof(MelvimexIdentifier)}.{nameof(attachmentInfo.Name)} '{attachmentInfo.Name}'. The message is a highly confidential. (isAttachmentEmbedded: {isAttachmentEmbedded})", ELogLevel.Info);
+                    _melvimexLogReporter.LogMessage($"Not adding attachment with {nameof(AttachmentInfo.Identifier)}.{nameof(attachmentInfo.Name)} '{attachmentInfo.Name}'. The message is a highly confidential. (isAttachmentEmbedded: {isAttachmentEmbedded})", ELogLevel.Info);
                     return false;
                 }
 
                 try
                 {
-                    _melvimexLogReporter.LogMessage($"Start adding attachment with {nameof(MelvimexIdentifier)}.{nameof(attachmentInfo.Name)} '{attachmentInfo.Name}'. (isAttachmentEmbedded: {isAttachmentEmbedded})", ELogLevel.Info);
+                    _melvimexLogReporter.LogMessage($"Start adding attachment with {nameof(AttachmentInfo.Identifier)}.{nameof(attachmentInfo.Name)} '{attachmentInfo.Name}'. (isAttachmentEmbedded: {isAttachmentEmbedded})", ELogLevel.Info);
 
                     // Property updates are suspended while the file is added and always resumed in
                     // finally. The comment below explains why.
@@ -572,16 +572,16 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                     {
                         // A null return is treated as success, covering both an already added file
                         // and the 50-file limit.
-                        _melvimexLogReporter.LogMessage($"Attachment with {nameof(MelvimexIdentifier)}.{nameof(attachmentInfo.Name)} '{attachmentInfo.Name}' is already added, or maximum number 50 of attachments reached. ", ELogLevel.Info);
+                        _melvimexLogReporter.LogMessage($"Attachment with {nameof(AttachmentInfo.Identifier)}.{nameof(attachmentInfo.Name)} '{attachmentInfo.Name}' is already added, or maximum number 50 of attachments reached. ", ELogLevel.Info);
 
                         return true;
                     }
 
-                    _melvimexLogReporter.LogMessage($"Finished adding attachment with {nameof(MelvimexIdentifier)}.{nameof(attachmentInfo.Name)} '{attachmentInfo.Name}' and path {fileAdded.Path}", ELogLevel.Info);
+                    _melvimexLogReporter.LogMessage($"Finished adding attachment with {nameof(AttachmentInfo.Identifier)}.{nameof(attachmentInfo.Name)} '{attachmentInfo.Name}' and path {fileAdded.Path}", ELogLevel.Info);
                 }
                 catch (Exception ex)
                 {
-                    _melvimexLogReporter.LogError($"Could not add attachment for with Identifier.Name '{attachmentInfo?.Name}'", ex, message: message?.Account);
+                    _melvimexLogReporter.LogError($"Could not add attachment for with Identifier.Name '{attachmentInfo?.Name}'", ex, account: message?.Account);
                     return false;
                 }
                 finally
@@ -595,7 +595,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
             }
             catch (Exception ex)
             {
-                _melvimexLogReporter.LogError("Could not add attachment: " + ex.Message, ex, message: message?.Account);
+                _melvimexLogReporter.LogError("Could not add attachment: " + ex.Message, ex, account: message?.Account);
                 return false;
             }
             finally
@@ -645,7 +645,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                 }
                 catch (Exception ex)
                 {
-                    _melvimexLogReporter.LogException(ex, message: message?.Account);
+                    _melvimexLogReporter.LogException(ex, account: message?.Account);
                 }
                 finally
                 {
@@ -704,7 +704,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
             }
             catch (Exception ex)
             {
-                _melvimexLogReporter.LogException(ex, ELogLevel.Warning, message: null);
+                _melvimexLogReporter.LogException(ex, ELogLevel.Warning, account: null);
                 return null;
             }
 
@@ -749,7 +749,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                     // Both tracking properties are cleared so that the next sync does not see any
                     // files as already added.
                     List<string> propertyValuesToRemove = new List<string> { "x-melvimex-AddedAttachment", "x-melvimex-AddedPlaceholderAttachment" };
-                    _userPropertyStore.Remove(propertyValuesToRemove, mail, incoming.MelvimexMessageId, saveMail, skipMonitoringCheck: true);
+                    _userPropertyStore.Remove(propertyValuesToRemove, mail, incoming.MelvimexMessageId, saveMail);
                 }
 
                 // If the attachments are removed, because the mail has been mailstubbed due to a revoke, the mail will NOT be saved
@@ -892,13 +892,13 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
         {
             // A placeholder file never needs a local copy, so it counts as ready even when it has
             // not been downloaded.
-            if (fileToAdd.Status != EIncomingFileStatus.ReadyForUse && !fileToAdd.AddFileAsHtmlLinkToDecryptedMessage)
+            if (fileToAdd.Status != EIncomingFileStatus.Local && !fileToAdd.AddFileAsHtmlLinkToDecryptedMessage)
             {
                 if (downloadFileIfNotYetDone)
                 {
                     // A download is started only when one is not already done or locked, so this
                     // avoids requesting it again.
-                    if (fileToAdd.Status != EIncomingFileStatus.Downloaded && fileToAdd.Status != EIncomingFileStatus.Locked)
+                    if (fileToAdd.Status != EIncomingFileStatus.Local && fileToAdd.Status != EIncomingFileStatus.Downloading)
                     {
                         fileToAdd.SetAutoDownload(true, true);
                     }
@@ -1047,7 +1047,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                     {
                         filesSuccesfullyAddedToMail = false;
                         hasCriticalErrors = true;
-                        _melvimexLogReporter.LogException(ex, message: incoming?.Account);
+                        _melvimexLogReporter.LogException(ex, account: incoming?.Account);
                     }
                 }
 
@@ -1156,7 +1156,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                 // Show message box when files need to be added
                 if (filesToAdd.Count > 0 && !SystemConfigurationFacade.CurrentValue.SkipFileAddingToast)
                 {
-                    _melvimexTaskScheduler.StartTask(() => MelvimexCore.Get<IUIController>().ShowBusyDecryptingToast(true, objForm: incoming, filesAlreadyAdded.Count));
+                    _melvimexTaskScheduler.StartTask(() => MelvimexCore.Get<IUIController>().ShowBusyDecryptingToast(true, incomingMessage: incoming, filesAlreadyAdded.Count));
                 }
 
                 _melvimexLogReporter.LogMessage($"{DateTime.Now:mm:ss:FFF}: Started adding {filesToAdd.Count} attachments to email with Subject: '{_generalUtilsFacade.CalculateSHA256Hash(mail.Subject)}'", ELogLevel.Info);
@@ -1190,12 +1190,12 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                             catch (Exception ex)
                             {
                                 filesSuccesfullyAddedToMail = false;
-                                _melvimexLogReporter.LogException(ex, message: incoming.Account);
+                                _melvimexLogReporter.LogException(ex, account: incoming.Account);
                             }
                         }
                     }
 
-                    _melvimexLogReporter.LogMessage($"{DateTime.Now:mm:ss:FFF}: Done adding {filesToAdd.Count} attachments to '{mail.Subject}'", message: incoming.Account);
+                    _melvimexLogReporter.LogMessage($"{DateTime.Now:mm:ss:FFF}: Done adding {filesToAdd.Count} attachments to '{mail.Subject}'", ELogLevel.Info, account: incoming.Account);
 
                     if (addedFilesOnServer.Count > 0)
                     {
@@ -1251,7 +1251,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                     }
                     catch (Exception ex)
                     {
-                        _melvimexLogReporter.LogException(ex, message: message.Account);
+                        _melvimexLogReporter.LogException(ex, account: message.Account);
                     }
                     finally
                     {
@@ -1310,7 +1310,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
             }
             catch (Exception ex)
             {
-                _melvimexLogReporter.LogException(ex, message: message.Account);
+                _melvimexLogReporter.LogException(ex, account: message.Account);
             }
             finally
             {

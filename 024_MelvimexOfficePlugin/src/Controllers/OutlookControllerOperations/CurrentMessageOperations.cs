@@ -188,13 +188,13 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                     return;
                 }
 
-                if (e.ChangedProperty == EPropertyChanged.StopDecryptProcess)
+                if (e.ChangedProperty == EPropertyChanged.MelvimexMessageCancelDecryptionProcess)
                 {
                     melvimexMessage.Decryption.CancelDecryptionProcess();
                     return;
                 }
             }
-            else if (sender is IMelvimexMessageOutlookEmail draftMessage && e.ChangedProperty == EPropertyChanged.MessageForwardMessageAsPlain)
+            else if (sender is IMelvimexMessageOutlookEmail draftMessage && e.ChangedProperty == EPropertyChanged.ForwardAsPlain)
             {
                 if (e.ChangedData is Tuple<IMelvimexIncomingMessage, IEnumerable<IMelvimexIncomingFile>> dataTuple)
                 {
@@ -220,7 +220,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
         {
             if (sender is MelvimexIncomingMessage melvimexMessage)
             {
-                if (e.ChangedProperty == EPropertyChanged.MessageFilesCollectionChanged)
+                if (e.ChangedProperty == EPropertyChanged.MelvimexMessageIncomingMessageDecryptionAttachedFilesChanged)
                 {
                     _outlookController.AttachmentOps.SyncMelvimexFilesWithIncomingMailAttachments(melvimexMessage);
                     return true;

@@ -150,7 +150,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                 }
 
                 // for inline responses and sent mails, we pass the Trash folder & subject, so the sent mail gets removed from trash
-                if (isMailItemConcerningInlineResponse || !entryId.IsNullOrWhiteSpace())
+                if (isMailItemConcerningInlineResponse || !string.IsNullOrWhiteSpace(entryId))
                     this.DeleteEmailFromFolderDelayed(subject, trashFolderId, 100);
             }
             catch

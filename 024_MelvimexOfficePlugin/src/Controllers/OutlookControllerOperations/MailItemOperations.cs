@@ -56,7 +56,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
             // The conversation is appended after an empty paragraph, so text already in the draft
             // stays above it.
             mail.HTMLBody = mail.HTMLBody + "<p>&nbsp;</p>" + html;
-            _attachmentOperations.AddFilesToEmail(mail, filesToAttach);
+            _attachmentOperations.AddFilesToEmail(mail, filesToAttach, false);
         }
 
         public void SetUpTroubleshootDraft(string to, string subject, string body, string attachmentFilePath)

@@ -342,7 +342,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
             message.Conversation.IsForwardAllOriginalValue = true;
             if (mailItem == null) return;
 
-            if (message.SetQuoteOn(incoming))
+            if (message.SetQuoteOn(incoming, true, false))
             {
                 Common.MelvimexCore.Get<ILogger>().LogMessage("Quote set on, activating inspector", ELogLevel.Info);
 
@@ -391,7 +391,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
             // address is logged and the loop continues with the rest.
             if (message.SetReplyOn(incoming))
             {
-                foreach (RequiredRecipient recipient in message.Recipients.RequiredRecipients)
+                foreach (RequiredRecipient recipient in message.Recipients.RequiredRecipients.Select(email => new RequiredRecipient(email, RecipientType.To)))
                 {
                     Recipient recp = null;
                     try

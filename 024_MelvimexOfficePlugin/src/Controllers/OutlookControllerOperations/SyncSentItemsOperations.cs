@@ -177,7 +177,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                         SaveLatestConversationDate(account, DateTime.Now.ToUniversalTime());
                     }
 
-                    _melvimexLogReporter.LogMessage($"SyncSentItems- Sync ending on {DateTime.Now}", sender: account);
+                    _melvimexLogReporter.LogMessage($"SyncSentItems- Sync ending on {DateTime.Now}", ELogLevel.Info, account: account);
                 }
                 finally
                 {

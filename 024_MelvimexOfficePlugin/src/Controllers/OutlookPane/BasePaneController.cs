@@ -6,6 +6,7 @@ using Melvimex.Messages;
 using Melvimex.OfficePlugin.Addin;
 using Melvimex.OfficePlugin.Addin.OutlookPane;
 using Melvimex.OfficePlugin.Utils;
+using Melvimex.OfficePlugin.Controllers.OutlookUtils;
 using Exception = System.Exception;
 
 namespace Melvimex.OfficePlugin.Controllers.OutlookPane;

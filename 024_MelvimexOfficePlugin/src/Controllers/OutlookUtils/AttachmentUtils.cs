@@ -69,7 +69,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
         }
 
         public static AttachmentInfo GetAttachmentInfo(
-            Outlook.Attachment attachment,
+            this Outlook.Attachment attachment,
             bool? updateAttachmentId = null)
         {
             Outlook.PropertyAccessor propAccessor = null;
@@ -127,7 +127,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
             }
         }
 
-        public static string GetFilePath(Attachment att, AttachmentInfo attachmentInfo = null)
+        public static string GetFilePath(this Attachment att, AttachmentInfo attachmentInfo = null)
         {
             try
             {
@@ -176,7 +176,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
             return null;
         }
 
-        public static bool HasCID(Outlook.Attachment attachment)
+        public static bool HasCID(this Outlook.Attachment attachment)
         {
             if (attachment == null)
                 return false;
@@ -200,7 +200,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
             }
         }
 
-        public static bool IsAttachmentEmbedded(Outlook.Attachment attachment, bool includeImages, AttachmentInfo attachmentInfo = null)
+        public static bool IsAttachmentEmbedded(this Outlook.Attachment attachment, bool includeImages, AttachmentInfo attachmentInfo = null)
         {
             if (attachmentInfo == null)
             {
@@ -329,7 +329,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
             }
         }
 
-        public static bool RemoveAttachments(MailItem mailItem, string fileToRemove)
+        public static bool RemoveAttachments(this MailItem mailItem, string fileToRemove)
         {
             // The one-item list is passed on and emptied if a match is found.
             return RemoveAttachments(mailItem, new List<string> { fileToRemove });

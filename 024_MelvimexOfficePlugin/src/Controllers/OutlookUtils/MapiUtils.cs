@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using Melvimex.Common.Utils;
+using static Melvimex.ApplicationConstants;
 
 namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 {

@@ -13,7 +13,7 @@ internal static class MelvimexObjectUtils
     /// for that id. A null result stays null, and any other type makes the cast throw.
     /// </summary>
     [Obsolete("Use IMelvimexMessageFactory.Create instead.")]
-    public static IMelvimexIncomingMessage? GetIncomingMessageFromMail(MailItem mail)
+    public static IMelvimexIncomingMessage? GetIncomingMessageFromMail(this MailItem mail)
     {
         var messageResolver = MelvimexCore.Get<IMelvimexMessageIdResolver>();
         var messageId = messageResolver.GetOrCreate(mail);
@@ -26,7 +26,7 @@ internal static class MelvimexObjectUtils
     /// Same flow as the incoming case, but sendWithMelvimex is passed to the draft factory.
     /// </summary>
     [Obsolete("Use IMelvimexDraftMessageFactory.Create instead.")]
-    public static IMelvimexMessageOutlookEmail? GetDraftMessageFromMail(MailItem mail, bool sendWithMelvimex = false)
+    public static IMelvimexMessageOutlookEmail? GetDraftMessageFromMail(this MailItem mail, bool sendWithMelvimex = false)
     {
         var messageResolver = MelvimexCore.Get<IMelvimexMessageIdResolver>();
         var messageId = messageResolver.GetOrCreate(mail);

@@ -48,7 +48,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 		/// Mail items take an extra lock before the shared one. The nesting order is always mail
 		/// lock, then object lock.
 		/// </summary>
-		public static void TryRelease(MailItem objectToRelease)
+		public static void TryRelease(this MailItem objectToRelease)
 		{
 			lock (tryReleaserMailItemlock)
 			{

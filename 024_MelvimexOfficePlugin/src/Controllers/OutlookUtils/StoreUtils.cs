@@ -36,7 +36,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 			// Only IsCachedExchange decides the mode. ExchangeStoreType is read but does not
 			// affect the result.
 			bool flag = store.IsCachedExchange;
-			ExchangeStoreType exchangeStoreType = store.ExchangeStoreType;
+			OlExchangeStoreType exchangeStoreType = store.ExchangeStoreType;
 			AccountMode accountMode = ((!flag) ? AccountMode.ExchangeOnlineMode : AccountMode.ExchangeCached);
 			storeModeDictionary[sId] = accountMode;
 			return accountMode;
