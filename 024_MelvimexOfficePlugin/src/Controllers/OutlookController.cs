@@ -457,7 +457,7 @@ namespace Melvimex.OfficePlugin.Controllers
 
             switch (eventArgs.ChangedProperty)
             {
-                case EPropertyChanged.AttachmentRemoved:
+                case EPropertyChanged.FilesRemoved:
                     AttachmentOps.RemoveAttachmentFromModel(message, eventArgs.ChangedData as IMelvimexFile);
                     break;
                 case EPropertyChanged.RecipientRemoved:
@@ -467,7 +467,7 @@ namespace Melvimex.OfficePlugin.Controllers
                     RecipientOps.AddRecipientFromModel(message, eventArgs.ChangedData as IMelvimexRecipient);
                     break;
                
-                case EPropertyChanged.RecipeintListChangedToMelvimexBCC:
+                case EPropertyChanged.MelvimexMessageRecipients_RecipientsMovedToBCC:
                     RecipientOps.MoveRecipientsToBcc(message);
                     break;
             }
