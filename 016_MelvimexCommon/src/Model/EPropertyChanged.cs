@@ -182,6 +182,7 @@ namespace Melvimex.Common.Model
         CustomMailProperties,
         MessageContainsRemoteFiles,
         MessageContainsLocalFiles,
-        MessageIsEncrypted
+        MessageIsEncrypted,
+        MessageFilesCollectionChanged
     }
 }

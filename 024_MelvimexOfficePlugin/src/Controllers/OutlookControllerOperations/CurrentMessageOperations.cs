@@ -220,7 +220,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
         {
             if (sender is MelvimexIncomingMessage melvimexMessage)
             {
-                if (e.ChangedProperty == EPropertyChanged.MelvimexMessageIncomingMessageDecryptionAttachedFilesChanged)
+                if (e.ChangedProperty == EPropertyChanged.MessageFilesCollectionChanged)
                 {
                     _outlookController.AttachmentOps.SyncMelvimexFilesWithIncomingMailAttachments(melvimexMessage);
                     return true;
