@@ -187,6 +187,13 @@ namespace Melvimex.Common.Model
         VerificationMessageExternalChecksDone,
         MessageExternalChecksDone,
         ScheduledExpirationExternalChecksDone,
-        SecureSendingTurnedOffManually
+        SecureSendingTurnedOffManually,
+        TO,
+        CC,
+        CustomMailProperties,
+        MessageContainsRemoteFiles,
+        MessageContainsLocalFiles,
+        MessageIsEncrypted,
+        MessageFilesCollectionChanged
     }
 }

@@ -34,6 +34,7 @@ using Melvimex.OfficePlugin.Mail;
 using Melvimex.OfficePlugin.Utils;
 using Melvimex.Preferences;
 using MediatR;
+using Melvimex.Common.Model;
 using Melvimex.OfficePlugin.Addin;
 
 namespace Melvimex.OfficePlugin.Controllers
@@ -456,7 +457,7 @@ namespace Melvimex.OfficePlugin.Controllers
 
             switch (eventArgs.ChangedProperty)
             {
-                case EPropertyChanged.AttachmentRemoved:
+                case EPropertyChanged.FilesRemoved:
                     AttachmentOps.RemoveAttachmentFromModel(message, eventArgs.ChangedData as IMelvimexFile);
                     break;
                 case EPropertyChanged.RecipientRemoved:
@@ -466,7 +467,7 @@ namespace Melvimex.OfficePlugin.Controllers
                     RecipientOps.AddRecipientFromModel(message, eventArgs.ChangedData as IMelvimexRecipient);
                     break;
                
-                case EPropertyChanged.RecipeintListChangedToMelvimexBCC:
+                case EPropertyChanged.MelvimexMessageRecipients_RecipientsMovedToBCC:
                     RecipientOps.MoveRecipientsToBcc(message);
                     break;
             }

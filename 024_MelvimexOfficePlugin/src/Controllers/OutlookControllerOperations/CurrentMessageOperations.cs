@@ -188,13 +188,13 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                     return;
                 }
 
-                if (e.ChangedProperty == EPropertyChanged.StopDecryptProcess)
+                if (e.ChangedProperty == EPropertyChanged.MelvimexMessageCancelDecryptionProcess)
                 {
                     melvimexMessage.Decryption.CancelDecryptionProcess();
                     return;
                 }
             }
-            else if (sender is IMelvimexMessageOutlookEmail draftMessage && e.ChangedProperty == EPropertyChanged.MessageForwardMessageAsPlain)
+            else if (sender is IMelvimexMessageOutlookEmail draftMessage && e.ChangedProperty == EPropertyChanged.ForwardAsPlain)
             {
                 if (e.ChangedData is Tuple<IMelvimexIncomingMessage, IEnumerable<IMelvimexIncomingFile>> dataTuple)
                 {
