@@ -121,6 +121,11 @@ namespace Melvimex.OfficePlugin
             return _mediator.Send(request).GetAwaiter().GetResult();
         }
 
+        public void Send(MediatR.IRequest request)
+        {
+            _mediator.Send(request).GetAwaiter().GetResult();
+        }
+
         /// <summary>
         /// Later calls replace the mediator for every subsequent Send.
         /// </summary>

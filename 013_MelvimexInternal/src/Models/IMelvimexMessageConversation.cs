@@ -14,7 +14,7 @@ namespace Melvimex.Internal.Models
     /// <summary>
     /// Outgoing conversation that can also reply to or forward a received message.
     /// </summary>
-    public interface IMelvimexMessageConversation : Melvimex.Conversations.IMelvimexMessageConversation
+    public interface IMelvimexMessageConversation : Melvimex.Conversations.IMelvimexMessageConversation, Melvimex.Common.Model.Contracts.IMelvimexBase
     {
         string IncomingDownloadGrant { get; }
 

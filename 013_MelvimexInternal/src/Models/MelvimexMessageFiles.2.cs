@@ -78,6 +78,32 @@ namespace Melvimex.Internal.Models
             }
         }
 
+        public IMelvimexFile AddFileFromIncoming(IMelvimexIncomingFile incomingFile)
+        {
+            var fileIdentifier = new MelvimexFileIdentifier(incomingFile.Name, incomingFile.Size, incomingFile.IdOnServer);
+            if (this.Files.Any(f => f.Identifier.Equals(fileIdentifier)))
+            {
+                return null;
+            }
+
+            // The file is rebuilt the way a stored draft file is: with its server id, so TryOpenFileSlot reuses it.
+            var preferences = new MelvimexFilePreferences
+            {
+                Identifier = new MelvimexFileIdPreferences { ID = incomingFile.IdOnServer, Name = incomingFile.Name, Size = incomingFile.Size },
+                OnServerID = incomingFile.IdOnServer,
+                IsAttachedViaMelvimex = true,
+                Removable = true,
+                Secured = true
+            };
+            if (CreateFile(preferences: preferences) is MelvimexFile file)
+            {
+                AddFile(file);
+                return file;
+            }
+
+            return null;
+        }
+
         /// <summary>
         /// Add files by path to the files attached by the user
         /// </summary>

@@ -28,6 +28,10 @@ namespace Melvimex.Internal.Models.Interfaces
     /// adds before one update.
     /// </summary>
     IMelvimexFile AddFileByLoader(IMelvimexFileIdentifier fileIdentifier, Task<string> fileLoader, bool skipUpdate = false, bool isAttachedViaMelvimex = false);
+    /// <summary>
+    /// A received file that is already on the server, added to the draft (a forward) without uploading it again.
+    /// </summary>
+    IMelvimexFile AddFileFromIncoming(IMelvimexIncomingFile incomingFile);
     IMelvimexFile AddFileByPath(IMelvimexFileIdentifier fileIdentifier, string filePath, bool skipUpdate = false, bool isAttachedViaMelvimex = false, string mimeType = null);
     IMelvimexFile AddFolder(IEnumerable<string> paths);
     /// <summary>
