@@ -23,6 +23,7 @@ using Melvimex.Internal.Utils;
 using Melvimex.Internal.WPF.Dialogs;
 using Melvimex.Internal.WPF.Wrappers;
 using Melvimex.Localization.Provider;
+using Melvimex.Presentation.Dialog;
 
 namespace Melvimex.Internal
 {
@@ -127,7 +128,7 @@ namespace Melvimex.Internal
                 var dialog = new Internal.WPF.Dialogs.MessageBox(
                     ResourceProvider.GetString("melvimexGeneralUIMessageBox_Title"), message,
                     isSuccess
-                        ? Internal.WPF.Dialogs.EMessageBoxIcon.Success
+                        ? Internal.WPF.Dialogs.EMessageBoxIcon.Information
                         : Internal.WPF.Dialogs.EMessageBoxIcon.Error, extraButtons);
 
                 ShowDialogWithParent(dialog);

@@ -321,5 +321,119 @@ namespace Melvimex.Internal.Utils
                 return true;
             }
         }
+
+        /// <summary>
+        /// What opening a local file for reading gives: readable, held by another program, denied,
+        /// or any other failure (missing file, bad path).
+        /// </summary>
+        public enum EFileStreamStatus
+        {
+            Ok,
+            InUse,
+            UnauthorizedAccess,
+            Unknown
+        }
+
+        private const int ErrorSharingViolation = 32;
+        private const int ErrorLockViolation = 33;
+
+        /// <summary>
+        /// Opens the file for reading (others may read too) and tells whether that worked; a sharing
+        /// or lock violation counts as in use.
+        /// </summary>
+        public static EFileStreamStatus CheckLocalFileStatus(string path)
+        {
+            try
+            {
+                using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                {
+                    return EFileStreamStatus.Ok;
+                }
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return EFileStreamStatus.UnauthorizedAccess;
+            }
+            catch (FileNotFoundException)
+            {
+                return EFileStreamStatus.Unknown;
+            }
+            catch (DirectoryNotFoundException)
+            {
+                return EFileStreamStatus.Unknown;
+            }
+            catch (IOException e)
+            {
+                int error = Marshal.GetHRForException(e) & 0xFFFF;
+                return error == ErrorSharingViolation || error == ErrorLockViolation
+                    ? EFileStreamStatus.InUse
+                    : EFileStreamStatus.Unknown;
+            }
+            catch (Exception)
+            {
+                return EFileStreamStatus.Unknown;
+            }
+        }
+
+        /// <summary>
+        /// The region's example (fixed line) number from the phone number metadata; null for an
+        /// unknown region.
+        /// </summary>
+        public static PhoneNumbers.PhoneNumber GetExamplePhoneNumberForRegion(string region)
+        {
+            return string.IsNullOrEmpty(region) ? null : PhoneNumbers.PhoneNumberUtil.GetInstance().GetExampleNumber(region);
+        }
+
+        /// <summary>
+        /// The number as dialled from within the region: the national format for a number of that
+        /// region, the international format otherwise.
+        /// </summary>
+        public static string GetFormattedPhoneNumberForRegion(PhoneNumbers.PhoneNumber phoneNumber, string region)
+        {
+            return PhoneNumbers.PhoneNumberUtil.GetInstance().FormatOutOfCountryCallingNumber(phoneNumber, region);
+        }
+
+        /// <summary>
+        /// Puts the text on the clipboard; null or empty text leaves the clipboard as it is.
+        /// </summary>
+        public static void AddTextToClipboard(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+            {
+                return;
+            }
+
+            System.Windows.Forms.Clipboard.SetText(text);
+        }
+
+        /// <summary>
+        /// Puts the HTML on the clipboard in the Windows HTML clipboard format (a header giving the
+        /// byte offsets of the document and of the fragment), with the same HTML as plain text beside
+        /// it. Null or empty HTML leaves the clipboard as it is.
+        /// </summary>
+        public static void AddHTMLToClipboard(string html)
+        {
+            if (string.IsNullOrEmpty(html))
+            {
+                return;
+            }
+
+            const string header = "Version:0.9\r\nStartHTML:{0:D10}\r\nEndHTML:{1:D10}\r\nStartFragment:{2:D10}\r\nEndFragment:{3:D10}\r\n";
+            const string prefix = "<html><body>\r\n<!--StartFragment-->";
+            const string suffix = "<!--EndFragment-->\r\n</body></html>";
+            var utf8 = System.Text.Encoding.UTF8;
+
+            int headerLength = string.Format(header, 0, 0, 0, 0).Length;
+            int startHtml = headerLength;
+            int startFragment = startHtml + utf8.GetByteCount(prefix);
+            int endFragment = startFragment + utf8.GetByteCount(html);
+            int endHtml = endFragment + utf8.GetByteCount(suffix);
+            string clipboardHtml = string.Format(header, startHtml, endHtml, startFragment, endFragment) + prefix + html + suffix;
+
+            var data = new System.Windows.Forms.DataObject();
+            data.SetData(System.Windows.Forms.DataFormats.Html, clipboardHtml);
+            data.SetData(System.Windows.Forms.DataFormats.UnicodeText, html);
+            System.Windows.Forms.Clipboard.SetDataObject(data, true);
+        }
     }
 }

@@ -50,7 +50,7 @@ namespace Melvimex.Internal.Webapp
 
             // The destination goes out as the redirect URI together with the refresh token. A 302
             // answer carries, in Location, the page address including the authorization code.
-            var response = await _apiService.Request(apiClient => apiClient.Authentication.Authorize.Get(EResponseType.Code, ClientId, destinationUri.ToString(), refreshToken: account.RefreshToken.Value), account);
+            var response = await _apiService.Request(apiClient => apiClient.Authentication.Authorize.Get(EResponseType.Code, ClientId, destinationUri.ToString(), scope: null, state: null, xMelvimexRefreshToken: account.RefreshToken.Value), account);
             // Any other status opens nothing and reports nothing to the caller.
             if (response.StatusCode == HttpStatusCode.Found)
             {

@@ -18,6 +18,11 @@ namespace Melvimex.Accounts
         /// <summary>
         /// SSO login is not possible.
         /// </summary>
-        Ineligible
+        Ineligible,
+
+        /// <summary>
+        /// SSO is set for the user without asking the server (a delegated account).
+        /// </summary>
+        Mandatory
     }
 }

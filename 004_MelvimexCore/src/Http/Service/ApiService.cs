@@ -48,12 +48,21 @@ public class ApiService : IApiService
   /// Fixed for the instance so every log line from one ApiService can be grouped by this prefix.
   /// </summary>
   private Guid _instanceId;
+  /// <summary>
+  /// Set by Disable; from then on every request fails before it is sent.
+  /// </summary>
+  private volatile bool _disabled;
 
   public ApiService(IApiClientFactory apiClientFactory, IHttpMiddlewareManager middlewareManager)
   {
     this._apiClientFactory = apiClientFactory;
     this._middlewareManager = middlewareManager;
     this._instanceId = Guid.NewGuid();
+  }
+
+  public void Disable()
+  {
+    this._disabled = true;
   }
 
   public async Task<T> Request<T>(Func<ApiClient, Task<T>> requestAction) where T : Response
@@ -128,6 +137,11 @@ public class ApiService : IApiService
     // Instance id plus a per-call id lets all lines of one call, across its retries, be matched
     // up.
     var processId = $"{this._instanceId} | {Guid.NewGuid()}";
+    if (this._disabled)
+    {
+      throw new System.InvalidOperationException("The API service is disabled: this version is no longer supported.");
+    }
+
     MelvimexCore.Get<ILogger>().LogMessage($"ApiService => {processId} => Start  => {typeof(T)}", Common.Types.ELogLevel.Info);
 
     try

@@ -50,7 +50,7 @@ namespace Melvimex.Internal.Account.Manager
                 if (isUserOriginated)
                 {
                     // The spinner is created once and reused until a final state closes it.
-                    _spinner ??= _uiController.ShowLoginDialog(account);
+                    _spinner ??= _uiController.ShowLoginDialog(account, LoginInteractionStage.Checking);
 
                     if (_loginDialog != null)
                     {
@@ -66,10 +66,10 @@ namespace Melvimex.Internal.Account.Manager
                 switch (account.LoginState)
                 {
                     // Start login flow
-                    case LoginState.Idle:
+                    case LoginState.AuthenticateWithSSO:
                         return await SSOLogin(account, isUserOriginated);
 
-                    case LoginState.SSO:
+                    case LoginState.MustChangePassword:
 
                         // An open dialog means this stage is already shown, so its result is
                         // reported instead of opening a second one.
@@ -83,10 +83,10 @@ namespace Melvimex.Internal.Account.Manager
                             _spinner?.Close();
                         });
 
-                        _loginDialog = _uiController.ShowLoginDialog(account, LoginInteractionStage.PasswordLogin, dismissable: true);
+                        _loginDialog = _uiController.ShowLoginDialog(account, LoginInteractionStage.PasswordChange);
                         return _uiController.RunOnUIThread(()=> _loginDialog?.DialogResult == true);
 
-                    case LoginState.SSOCompleted:
+                    case LoginState.Requires2FASetup:
 
                         if (account.Is2FASetupInProgress)
                         {
@@ -102,12 +102,12 @@ namespace Melvimex.Internal.Account.Manager
 
                         account.Is2FASetupInProgress = true;
                         Open2FASetupInWebApp(account);
-                        _loginDialog = _uiController.ShowLoginDialog(account, LoginInteractionStage.SetupProMFAState, dismissable: true);
+                        _loginDialog = _uiController.ShowLoginDialog(account, LoginInteractionStage.WaitForMFA);
 
                         // No null-conditional here: the dialog was assigned just above.
                         return _uiController.RunOnUIThread(()=> _loginDialog.DialogResult == true);
                     
-                    case LoginState.SetupProMfa:
+                    case LoginState.Requires2FA:
 
                         if (_loginDialog != null)
                         {
@@ -119,10 +119,10 @@ namespace Melvimex.Internal.Account.Manager
                             _spinner?.Close();
                         });
 
-                        _loginDialog = _uiController.ShowLoginDialog(account, LoginInteractionStage.ProMfaCode, dismissable: true);
+                        _loginDialog = _uiController.ShowLoginDialog(account, LoginInteractionStage.MFACode);
                         return _uiController.RunOnUIThread(()=> _loginDialog?.DialogResult == true);
 
-                    case LoginState.ProMfaCode:
+                    case LoginState.RequiresPassword:
                         
                         // Automatic sign-ins never open the 2FA dialog at this stage.
                         if (_loginDialog != null || !isUserOriginated)
@@ -135,11 +135,11 @@ namespace Melvimex.Internal.Account.Manager
                             _spinner?.Close();
                         });
 
-                        _loginDialog = _uiController.ShowLoginDialog(account, LoginInteractionStage.Setup2FA, dismissable: true);
+                        _loginDialog = _uiController.ShowLoginDialog(account, LoginInteractionStage.Password);
                         return _uiController.RunOnUIThread(()=> _loginDialog?.DialogResult == true);
 
                     // Finish login flow
-                    case LoginState.PasswordLogin:
+                    case LoginState.LoggedIn:
                     {
                         ((account as IMelvimexAccount)!).Profile.LoadProfile();
                         
@@ -200,7 +200,7 @@ namespace Melvimex.Internal.Account.Manager
                 // After a failed forced SSO the user is only shown the SSO dialog, with no new
                 // SAML attempt.
                 return _uiController.RunOnUIThread(()=> 
-                                                   _uiController.ShowLoginDialog(account, LoginInteractionStage.SSO, dismissable: true).DialogResult == true);
+                                                   _uiController.ShowLoginDialog(account, LoginInteractionStage.SSOFailed).DialogResult == true);
             }
 
             // Marked before the dialog so concurrent calls hit the in-progress check above.
@@ -228,7 +228,7 @@ namespace Melvimex.Internal.Account.Manager
             }
             catch (SAMLKeyAdoptionException exception)
             {
-                if (exception.Reason == SAMLKeyAdoptionErrorReason.MailboxRequiresPassword)
+                if (exception.Reason == SAMLKeyAdoptionErrorReason.RequiresConfirmation)
                 {
                     MelvimexCore.Get<ILogger>().LogMessage($"SAML key adoption failed with reason: {exception.Reason}. Trying to login with password for account with id '{account.AccountId}'.", ELogLevel.Info);
                     // The mailbox needs the password as well as the SAML code, so the flow
@@ -271,7 +271,7 @@ namespace Melvimex.Internal.Account.Manager
                 {
                     await MelvimexCore.Get<SignInService>().SignInWithSSO(account, authorizationCode, password);
                 }
-                catch (SAMLKeyAdoptionException exception) when (exception.Reason == SAMLKeyAdoptionErrorReason.MailboxRequiresPassword)
+                catch (SAMLKeyAdoptionException exception) when (exception.Reason == SAMLKeyAdoptionErrorReason.RequiresConfirmation)
                 {
                     // A wrong password asks again; each retry adds a level of recursion until the
                     // user gives up.

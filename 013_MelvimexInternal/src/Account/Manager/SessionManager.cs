@@ -126,7 +126,7 @@ namespace Melvimex.Internal.Account.Manager
 
                 // A revoked token is finalised before the SSO state check so the account does not
                 // keep the dead token.
-                if (exception.Reason == Core.Authentication.Exception.AuthenticationErrorReason.TokenRevoked)
+                if (exception.Reason == Core.Authentication.Exception.AuthenticationErrorReason.InvalidRefreshToken)
                 {
                     await _signOutService.FinalizeTokenRevokation(account);
                 }
@@ -191,7 +191,7 @@ namespace Melvimex.Internal.Account.Manager
             {
                 // Only an expired session leads to sign-out; other retrieval failures are just
                 // logged.
-                if (exception.Reason == SessionRetrievalErrorReason.SessionExpired)
+                if (exception.Reason == SessionRetrievalErrorReason.Unauthorized)
                 {
                     await SignOut(account);
                 }
@@ -199,7 +199,7 @@ namespace Melvimex.Internal.Account.Manager
             }
             catch (AuthenticationException exception)
             {
-                if (exception.Reason == AuthenticationErrorReason.TokenRevoked)
+                if (exception.Reason == AuthenticationErrorReason.InvalidRefreshToken)
                 {
                     await SignOut(account);
                 }
@@ -254,7 +254,7 @@ namespace Melvimex.Internal.Account.Manager
                         // A token that vanished between the caller's check and this point is
                         // reported as revoked, so waiting callers take the revocation path in
                         // SignInWithoutInteraction.
-                        taskCompletionSource.SetException(new AuthenticationException(Core.Authentication.Exception.AuthenticationErrorReason.TokenRevoked));
+                        taskCompletionSource.SetException(new AuthenticationException(Core.Authentication.Exception.AuthenticationErrorReason.InvalidRefreshToken));
                     }
                 }
                 catch (Exception exception)

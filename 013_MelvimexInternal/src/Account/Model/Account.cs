@@ -495,7 +495,7 @@ namespace Melvimex.Internal.Account.Model
         {
             if (!IsValidAccount)
             {
-                ConnectionStatus = Models.ConnectionStatus.NotSyncing;
+                ConnectionStatus = Models.ConnectionStatus.InvalidAccount;
                 _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.", ELogLevel.Info);
             }
             else if (HasDelegate && _delegate.IsLoggedIn)
@@ -513,23 +513,23 @@ namespace Melvimex.Internal.Account.Model
             else if (RequiresSSO || MustChangePassword)
             {
                 _melvimexLogReporter.LogMessage($"UpdateConnectionState => RequiresSSO || MustChangePassword", ELogLevel.Info);
-                ConnectionStatus = Models.ConnectionStatus.WaitingForLogin;
+                ConnectionStatus = Models.ConnectionStatus.NotLoggedIn;
                 _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.", ELogLevel.Info);
             }
             else if (Requires2FASetup)
             {
-                ConnectionStatus = Models.ConnectionStatus.RequiresTwoFASetup;
+                ConnectionStatus = Models.ConnectionStatus.MFARequired;
                 _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.", ELogLevel.Info);
             }
             else if (Requires2FA)
             {
-                ConnectionStatus = Models.ConnectionStatus.RequiresTwoFALogin;
+                ConnectionStatus = Models.ConnectionStatus.MFARequired;
                 _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.", ELogLevel.Info);
             }
             else 
             {
                 _melvimexLogReporter.LogMessage($"UpdateConnectionState => Out of if", ELogLevel.Info);
-                ConnectionStatus = Models.ConnectionStatus.WaitingForLogin;
+                ConnectionStatus = Models.ConnectionStatus.NotLoggedIn;
                 _melvimexLogReporter.LogMessage($"UpdateConnectionState => ConnectionStatus: {ConnectionStatus} => AccountId: {AccountId}.", ELogLevel.Info);
             }
         }
@@ -605,7 +605,7 @@ namespace Melvimex.Internal.Account.Model
             {
                 // Results are requested newest first. Offset and limit are passed through
                 // unchanged, so paging is the caller's job.
-                var result = await MelvimexCore.Get<IApiService>().Request(apiClient => apiClient.Conversations.Get(dateString, Melvimex.Communication.Api.Models.EOrder.Desc, offset, limit,filterLabel), this);
+                var result = await MelvimexCore.Get<IApiService>().Request(apiClient => apiClient.Conversations.Get(dateString, Melvimex.Communication.Api.Models.EOrder.Desc, offset, limit,filterLabel, null), this);
                 if (result.HasOKContent())
                 {
                     foreach (var item in result.ContentOK.Items)
@@ -854,11 +854,11 @@ namespace Melvimex.Internal.Account.Model
         private LoginState GetLoginState()
         {
             if (IsLoggedIn) return LoginState.LoggedIn;
-            if (RequiresSSO) return LoginState.RequiresSSOLogin;
-            if (Requires2FA) return LoginState.RequiresTwoFALogin;
-            if (Requires2FASetup) return LoginState.RequiresTwoFASetup;
-            if (MustChangePassword) return LoginState.RequiresPasswordChange;
-            return LoginState.NotLoggedIn;
+            if (RequiresSSO) return LoginState.AuthenticateWithSSO;
+            if (Requires2FA) return LoginState.Requires2FA;
+            if (Requires2FASetup) return LoginState.Requires2FASetup;
+            if (MustChangePassword) return LoginState.MustChangePassword;
+            return LoginState.RequiresPassword;
         }
 
         #endregion Methods

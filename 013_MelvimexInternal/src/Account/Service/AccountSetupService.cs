@@ -1,5 +1,6 @@
 using Melvimex.Accounts;
 using Melvimex.Common;
+using Melvimex.Common.Extensions;
 using Melvimex.Common.Interfaces;
 using Melvimex.Common.Types;
 using Melvimex.Core.Account.Service.Contracts;

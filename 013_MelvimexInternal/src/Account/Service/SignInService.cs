@@ -64,7 +64,7 @@ public class SignInService : ITokenSignInService
             // Delegated accounts must use the delegation refresh grant; the plain refresh grant is
             // used otherwise.
             AuthConfirmation refreshConfirmation = await _authenticationService.AuthenticateWithToken(
-                account.EmailAddress, account.RefreshToken, GetRefreshTokenLifetime(account), account.IsDelegated ? EGrantType.DelegationRefreshToken : EGrantType.RefreshToken
+                account.EmailAddress, account.RefreshToken, GetRefreshTokenLifetime(account), account.IsDelegated ? EGrantType.Delegate : EGrantType.RefreshToken
             );
 
             _logger.LogDebug($"SignInWithToken => AuthenticateWithToken Finished => AccessToken: '{refreshConfirmation?.AccessToken.HasValue}'");
@@ -202,7 +202,7 @@ public class SignInService : ITokenSignInService
     private TimeSpan GetRefreshTokenLifetime(IAccount account)
     {
         return account.StaySignedIn
-            ? Resources.LongRefreshTokenTTL
+            ? Common.Resources.LongRefreshTokenTTL
             : _systemConfiguration.CurrentValue.ShortRefreshTokenTTL;
     }
 }

@@ -23,5 +23,7 @@ namespace Melvimex.Common.Model.Contracts
         bool IsIndirectActive();
 
         Task Close();
+
+        void ReOpen();
     }
 }

@@ -22,5 +22,10 @@ namespace Melvimex.Core.Http.Service.Contracts
         Task<T> Request<T>(Func<ApiClient, Task<T>> requestAction, ITokenOwner tokenOwner) where T : Response;
 
         Task<T> Request<T>(Func<ApiClient, Task<T>> requestAction, Token accessToken) where T : Response;
+
+        /// <summary>
+        /// Cuts off every later request of this service (the running version is no longer supported).
+        /// </summary>
+        void Disable();
     }
 }
