@@ -25,5 +25,7 @@ namespace Melvimex.Common.Model.Contracts
         Task Close();
 
         bool StopPropertyUpdates { get; set; }
+
+        void ReOpen();
     }
 }
