@@ -220,6 +220,10 @@ namespace OutlookHost
 				var name = new AssemblyName(e.Name).Name;
 				var loaded = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == name);
 				var file = Path.Combine(folder, name + ".dll");
+				if (!File.Exists(file))
+				{
+					file = Path.Combine(folder, "wpf-stand-in", name + ".dll");
+				}
 				return loaded ?? (File.Exists(file) ? Assembly.LoadFrom(file) : null);
 			};
 			var type = Assembly.LoadFrom(_addinPath).GetType(Program.AddinTypeName);
@@ -670,7 +674,8 @@ namespace OutlookHost
 				bool wpf = inner.ToString().Contains("PresentationFramework") || inner.ToString().Contains("PresentationCore") || inner.ToString().Contains("System.Windows.Markup") || inner.ToString().Contains("WindowsFormsIntegration");
 				Console.WriteLine(wpf
 					? "addin: " + what + " reaches a WPF window, which does not run under Mono (" + inner.GetType().Name + ": " + inner.Message + ")"
-					: "error: " + what + ": " + inner.GetType().Name + ": " + inner.Message);
+					: "error: " + what + ": " + inner.GetType().Name + ": " + inner.Message
+						+ (Environment.GetEnvironmentVariable("OUTLOOKHOST_TRACE") == "1" ? "\n" + inner : string.Empty));
 			}
 		}
 

@@ -38,6 +38,8 @@ namespace Melvimex.Tests.Core
 
         public Task<T> Request<T>(Func<ApiClient, Task<T>> requestAction, ITokenOwner tokenOwner) where T : Response => Request(requestAction, new Token("eyJa.eyJb.sig", TimeSpan.FromHours(1)));
 
+        public void Disable() { }
+
         public Task<T> Request<T>(Func<ApiClient, Task<T>> requestAction, Token accessToken) where T : Response
         {
             var client = new ApiClient(_http) { OAuthAccessToken = accessToken.Value };

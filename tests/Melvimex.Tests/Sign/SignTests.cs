@@ -167,6 +167,7 @@ namespace Melvimex.Tests.Sign
             public async Task<RequestResult<T>> Request<T>(RequestClaim<T> requestClaim) where T : Response => new RequestResult<T>(await Request(requestClaim.RequestAction));
             public Task<T> Request<T>(Func<ApiClient, Task<T>> requestAction, ITokenOwner tokenOwner) where T : Response => requestAction(Client());
             public Task<T> Request<T>(Func<ApiClient, Task<T>> requestAction, Token accessToken) where T : Response => requestAction(Client());
+            public void Disable() { }
         }
 
         private sealed class FixedGrant : IDownloadGrantTokenRetrievalService

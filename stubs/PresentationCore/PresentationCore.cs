@@ -1,0 +1,11 @@
+// Stand-in for WPF's PresentationCore under Mono: the types the add-in's start-up touches.
+namespace System.Windows.Media
+{
+	public struct Color
+	{
+		public byte A { get; set; }
+		public byte R { get; set; }
+		public byte G { get; set; }
+		public byte B { get; set; }
+	}
+}
