@@ -1,19 +1,19 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
-using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Windows.Controls;
 using System.Windows.Documents;
+using PdfSharp.Drawing;
+using PdfSharp.Pdf;
 
 namespace Melvimex.Internal.Utils
 {
     /// <summary>
-    /// Prints a message's HTML or saves it as a PDF. No HTML renderer is available, so the PDF holds the
-    /// message's text (tags dropped, entities decoded) in plain lines of Helvetica, page after page.
+    /// Prints a message's HTML or saves it as a PDF. No HTML renderer is available, so the PDF (PDFsharp) holds
+    /// the message's text (tags dropped, entities decoded) in plain lines of Arial, page after page.
     /// </summary>
     public static class PrintAndPdfUtils
     {
@@ -48,60 +48,31 @@ namespace Melvimex.Internal.Utils
 
         public static void HtmlToPdf(string html, string path)
         {
-            var lines = new List<string>();
+            using var document = new PdfDocument();
+            var font = new XFont("Arial", 10);
+            XGraphics graphics = null;
+            var lineCount = 0;
             foreach (var paragraph in HtmlToText(html).Split('\n'))
             {
                 var rest = paragraph.TrimEnd();
                 do
                 {
+                    if (lineCount % LinesPerPage == 0)
+                    {
+                        graphics?.Dispose();
+                        graphics = XGraphics.FromPdfPage(document.AddPage());
+                    }
+
                     var take = Math.Min(CharsPerLine, rest.Length);
-                    lines.Add(rest.Substring(0, take));
+                    graphics.DrawString(rest.Substring(0, take).Replace("\t", "    "), font, XBrushes.Black, 40, 40 + 12 * (lineCount % LinesPerPage));
                     rest = rest.Substring(take);
+                    lineCount++;
                 }
                 while (rest.Length > 0);
             }
 
-            var pageCount = Math.Max(1, (lines.Count + LinesPerPage - 1) / LinesPerPage);
-            var objects = new List<string>
-            {
-                "<< /Type /Catalog /Pages 2 0 R >>",
-                null,
-                "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica /Encoding /WinAnsiEncoding >>",
-            };
-            var kids = new StringBuilder();
-            for (var page = 0; page < pageCount; page++)
-            {
-                var content = new StringBuilder("BT /F1 10 Tf 12 TL 40 800 Td\n");
-                for (var i = page * LinesPerPage; i < Math.Min(lines.Count, (page + 1) * LinesPerPage); i++)
-                {
-                    content.Append('(').Append(Escape(lines[i])).Append(") Tj T*\n");
-                }
-                content.Append("ET");
-                var pageObject = objects.Count + 1;
-                objects.Add($"<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 3 0 R >> >> /Contents {pageObject + 1} 0 R >>");
-                objects.Add($"<< /Length {Encoding.GetEncoding(1252).GetByteCount(content.ToString())} >>\nstream\n{content}\nendstream");
-                kids.Append($"{pageObject} 0 R ");
-            }
-            objects[1] = $"<< /Type /Pages /Kids [{kids.ToString().TrimEnd()}] /Count {pageCount} >>";
-
-            var encoding = Encoding.GetEncoding(1252);
-            using var stream = new MemoryStream();
-            void Write(string text) { var bytes = encoding.GetBytes(text); stream.Write(bytes, 0, bytes.Length); }
-            Write("%PDF-1.4\n");
-            var offsets = new List<long>();
-            for (var i = 0; i < objects.Count; i++)
-            {
-                offsets.Add(stream.Position);
-                Write($"{i + 1} 0 obj\n{objects[i]}\nendobj\n");
-            }
-            var xref = stream.Position;
-            Write($"xref\n0 {objects.Count + 1}\n0000000000 65535 f \n");
-            foreach (var offset in offsets)
-            {
-                Write($"{offset:D10} 00000 n \n");
-            }
-            Write($"trailer\n<< /Size {objects.Count + 1} /Root 1 0 R >>\nstartxref\n{xref}\n%%EOF\n");
-            File.WriteAllBytes(path, stream.ToArray());
+            graphics?.Dispose();
+            document.Save(path);
         }
 
         private static string HtmlToText(string html)
@@ -112,8 +83,5 @@ namespace Melvimex.Internal.Utils
             text = WebUtility.HtmlDecode(text).Replace("\r", string.Empty);
             return Regex.Replace(text, "\n{3,}", "\n\n").Trim();
         }
-
-        private static string Escape(string line) =>
-            line.Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)").Replace("\t", "    ");
     }
 }
