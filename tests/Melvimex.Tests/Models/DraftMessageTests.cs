@@ -336,6 +336,71 @@ namespace Melvimex.Tests.Models
 			Assert.Equal(ClientRecipientType.CC, RecipientType.CC.TransformRecipientType());
 			Assert.Equal(ClientRecipientType.BCC, RecipientType.BCC.TransformRecipientType());
 		}
+
+		private const string Violations = @"{ ""validDraft"": false, ""violations"": [
+			{ ""id"": 1, ""businessRuleId"": ""correspondenceclass:finance"", ""violationType"": ""withTransport"", ""violationLevel"": ""warning"", ""violationCategory"": ""securitycompliance"", ""showStopper"": false, ""description"": ""Finance mail"", ""recipients"": [], ""files"": [] },
+			{ ""id"": 2, ""businessRuleId"": ""wordlist:finance"", ""violationType"": ""withTransport"", ""violationLevel"": ""warning"", ""violationCategory"": ""securitycompliance"", ""showStopper"": false, ""description"": ""Word list"", ""recipients"": [], ""files"": [] },
+			{ ""id"": 3, ""businessRuleId"": ""limit"", ""violationType"": ""withTransport"", ""violationLevel"": ""error"", ""violationCategory"": ""securitycompliance"", ""showStopper"": true, ""description"": ""Too many"", ""recipients"": [""anna@example.org""], ""files"": [] },
+			{ ""id"": 4, ""businessRuleId"": ""limit"", ""violationType"": ""withTransport"", ""violationLevel"": ""error"", ""violationCategory"": ""securitycompliance"", ""showStopper"": true, ""description"": ""Too many"", ""recipients"": [""bob@example.org""], ""files"": [] },
+			{ ""id"": 5, ""businessRuleId"": ""typo"", ""violationType"": ""withTransport"", ""violationLevel"": ""suggestion"", ""violationCategory"": ""humanerror"", ""showStopper"": false, ""description"": ""Typo"", ""recipients"": [], ""files"": [] } ] }";
+
+		[Fact]
+		public void The_backend_check_of_a_draft_turns_its_business_rule_violations_into_actions_and_closes_those_no_longer_reported()
+		{
+			using (var backend = new Melvimex.Tests.Core.TestBackend())
+			{
+				// Registered as ContainerBuilder registers them; the backend is the stand-in on localhost.
+				MelvimexCore.Set<Melvimex.Core.Http.Service.Contracts.IApiService>(backend);
+				MelvimexCore.Set<Melvimex.OfficePlugin.Legacy.IRetryManager>(new Melvimex.Internal.Utils.RetryManager());
+				MelvimexCore.Set<Melvimex.Core.Message.Provider.Contracts.IMelvimexNestDocumentsProvider>(
+					new Melvimex.Sign.Document.Provider.MelvimexNestDocumentsProvider(new Melvimex.Sign.Session.Provider.SignSessionProvider(new Melvimex.Sign.Session.Manager.SignSessionManager(null)), null));
+				var store = new AccountStore(Microsoft.Extensions.Logging.Abstractions.NullLogger<AccountStore>.Instance);
+				var account = new PrimaryAccount(new EmailAddress("me@example.org"), true, "account-1", new Melvimex.Http.Token("refresh", TimeSpan.FromDays(1)), new Melvimex.Configuration.UserConfiguration.UserConfiguration());
+				account.TokenStore.SetAccessToken(new Melvimex.Http.Token("eyJa.eyJb.sig", TimeSpan.FromHours(1)));
+				store.Add(account);
+				MelvimexCore.Set<IAccountManager>(new AccountManager(new AccountRepository(store), null, store, null, null, null, null, null, Microsoft.Extensions.Logging.Abstractions.NullLogger<AccountManager>.Instance));
+				try
+				{
+					var draft = NewDraft();
+					draft.SetEmailAddress(new EmailAddress("me@example.org"));
+					draft.Recipients.AddRecipient(new EmailAddress("anna@example.org"), false);
+
+					var answered = backend.Answer(System.Net.HttpStatusCode.OK, Violations);
+					Assert.True(draft.Validation.RevalidateEnvelopeAsync(System.Threading.CancellationToken.None).Wait(TimeSpan.FromSeconds(30)));
+					Assert.True(answered.Wait(TimeSpan.FromSeconds(5)));
+					Assert.Equal("PUT", backend.Method);
+					Assert.Contains("anna@example.org", backend.Body);
+
+					// The word list is covered by the correspondence class of the same name, both "limit" hits are one
+					// action for the recipients of the draft, and a human-error finding is no compliance action.
+					Assert.Equal(new[] { "correspondenceclass:finance", "limit" }, draft.Validations.Actions.Keys.OrderBy(k => k));
+					var limit = draft.Validations.Actions["limit"];
+					Assert.True(limit.Blocking);
+					Assert.Equal(new[] { "anna@example.org" }, limit.ForItems.OfType<IMelvimexRecipient>().Select(r => r.Contact.EmailAddress.Canonical));
+					Assert.False(draft.Validation.IsValidatedAsCorrectMessageContent);
+					Assert.False(draft.Validations.IsValid);
+
+					// Next check: only "limit" remains; the finance rule is closed and reported as untriggered.
+					answered = backend.Answer(System.Net.HttpStatusCode.OK, @"{ ""validDraft"": false, ""violations"": [
+						{ ""id"": 3, ""businessRuleId"": ""limit"", ""violationType"": ""withTransport"", ""violationLevel"": ""error"", ""violationCategory"": ""securitycompliance"", ""showStopper"": true, ""description"": ""Too many"", ""recipients"": [""anna@example.org""], ""files"": [] } ] }");
+					Assert.True(draft.Validation.RevalidateEnvelopeAsync(System.Threading.CancellationToken.None).Wait(TimeSpan.FromSeconds(30)));
+					Assert.True(answered.Wait(TimeSpan.FromSeconds(5)));
+
+					Assert.True(draft.Validations.Actions["correspondenceclass:finance"].Handled);
+					Assert.False(draft.Validations.Actions["limit"].Handled);
+					var untriggered = _analytics.Events.Select(e => e.Item1).OfType<Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationChanged>()
+						.Single(e => e.BusinessRuleId == "correspondenceclass:finance");
+					Assert.Equal(Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationChanged.EViolationChangeType.UNTRIGGERED, untriggered.ViolationChangeType);
+					Assert.Equal(EventLevel.WARNING, untriggered.ViolationLevel);
+					Assert.Equal(EventViolationType.WITH_TRANSPORT, untriggered.ViolationType);
+				}
+				finally
+				{
+					MelvimexCore.Remove<Melvimex.Core.Http.Service.Contracts.IApiService>();
+					MelvimexCore.Remove<IAccountManager>();
+				}
+			}
+		}
 	}
 #pragma warning restore CS0618
 }
