@@ -380,14 +380,25 @@ namespace Melvimex.Tests.Models
 					Assert.False(draft.Validation.IsValidatedAsCorrectMessageContent);
 					Assert.False(draft.Validations.IsValid);
 
-					// Next check: only "limit" remains; the finance rule is closed and reported as untriggered.
+					// The user may dismiss (send anyway) a blocking rule, not a mere warning; dismissing is reported.
+					Assert.True(draft.Validations.UserInteractionRequired);
+					Assert.False(draft.Validations.Actions["correspondenceclass:finance"].CanIgnore);
+					Assert.True(limit.Ignore());
+					Assert.False(draft.Validations.UserInteractionRequired);
+					var dismissed = _analytics.Events.Select(e => e.Item1).OfType<Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationChanged>().Single();
+					Assert.Equal("limit", dismissed.BusinessRuleId);
+					Assert.Equal(Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationChanged.EViolationChangeType.DISMISSED, dismissed.ViolationChangeType);
+					Assert.True(dismissed.Blocking);
+					Assert.Equal(EventLevel.ERROR, dismissed.ViolationLevel);
+
+					// Next check: only "limit" remains, still dismissed; the finance rule is closed and reported as untriggered.
 					answered = backend.Answer(System.Net.HttpStatusCode.OK, @"{ ""validDraft"": false, ""violations"": [
 						{ ""id"": 3, ""businessRuleId"": ""limit"", ""violationType"": ""withTransport"", ""violationLevel"": ""error"", ""violationCategory"": ""securitycompliance"", ""showStopper"": true, ""description"": ""Too many"", ""recipients"": [""anna@example.org""], ""files"": [] } ] }");
 					Assert.True(draft.Validation.RevalidateEnvelopeAsync(System.Threading.CancellationToken.None).Wait(TimeSpan.FromSeconds(30)));
 					Assert.True(answered.Wait(TimeSpan.FromSeconds(5)));
 
 					Assert.True(draft.Validations.Actions["correspondenceclass:finance"].Handled);
-					Assert.False(draft.Validations.Actions["limit"].Handled);
+					Assert.True(draft.Validations.Actions["limit"].Handled);
 					var untriggered = _analytics.Events.Select(e => e.Item1).OfType<Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationChanged>()
 						.Single(e => e.BusinessRuleId == "correspondenceclass:finance");
 					Assert.Equal(Melvimex.Analytics.Models.Com.Melvimex.Client.BusinessRuleViolationChanged.EViolationChangeType.UNTRIGGERED, untriggered.ViolationChangeType);
@@ -400,6 +411,33 @@ namespace Melvimex.Tests.Models
 					MelvimexCore.Remove<IAccountManager>();
 				}
 			}
+		}
+
+		[Fact]
+		public void A_draft_reopened_after_a_failed_send_gets_back_its_secure_state_recipients_and_files_from_persistent_data()
+		{
+			// As MelvimexDraftMessageFactory does: preferences stored per message id, applied to the draft made anew.
+			var store = new Melvimex.Collections.PersistentDataStore(new MelvimexPersistentData(Path.Combine(_folder, "persistent")), Microsoft.Extensions.Logging.Abstractions.NullLogger<Melvimex.Collections.PersistentDataStore>.Instance);
+			var preferences = new Melvimex.Preferences.PreferencesManager(Microsoft.Extensions.Logging.Abstractions.NullLogger<Melvimex.Preferences.PreferencesManager>.Instance, store);
+			var id = new MelvimexMessageId(Guid.NewGuid());
+			var first = (IMelvimexMessageOutlookEmail)new LegacyMelvimexMessageFactory().CreateDraft(id);
+			_drafts.Add(first);
+			first.Recipients.AddRecipient(new EmailAddress("anna@example.org"), false, type: RecipientType.CC);
+			first.MessageFiles.AddFileByPath(LocalFile("plan.xlsx"), isAttachedViaMelvimex: true);
+			Assert.True(preferences.SavePreferencesAsUserPropertyOnPersistenData(first));
+
+			var reopened = (IMelvimexMessageOutlookEmail)new LegacyMelvimexMessageFactory().CreateDraft(id);
+			_drafts.Add(reopened);
+			Assert.False(reopened.SendWithMelvimex);
+			Assert.True(preferences.ApplyPreferences(reopened, store.GetPropertyValue(id, "MelvimexPreferences")));
+
+			Assert.True(reopened.SendWithMelvimex);
+			var recipient = Assert.Single(reopened.Recipients.Recipients);
+			Assert.Equal("anna@example.org", recipient.Contact.EmailAddress.Canonical);
+			Assert.Equal(RecipientType.CC, recipient.RecipientType);
+			var file = Assert.Single(reopened.MessageFiles.Files);
+			Assert.Equal("plan.xlsx", file.Identifier.Name);
+			Assert.True(file.IsAttachedViaMelvimex);
 		}
 	}
 #pragma warning restore CS0618
