@@ -264,7 +264,7 @@ namespace Melvimex.Internal.Models
         {
             // Removes without raising FilesRemoved, except for files attached through the add-in,
             // which RemoveFile still reports.
-            Files.Map(f => { RemoveFile(f, false); });
+            Files.ToList().Map(f => { RemoveFile(f, false); });
         }
 
         public void RemoveFiles(IMelvimexFileIdentifier fileIdentifier, bool shouldTriggerMelvimexModelChanged = false)

@@ -439,6 +439,23 @@ namespace Melvimex.Tests.Models
 			Assert.Equal("plan.xlsx", file.Identifier.Name);
 			Assert.True(file.IsAttachedViaMelvimex);
 		}
+
+		[Fact]
+		public void A_highly_confidential_recipient_that_blocks_secure_sending_turns_monitoring_off_and_detaches_the_files()
+		{
+			_configuration.HighlyConfidentialDomains = "vault.example";
+			_configuration.HighlyConfidentialDomainsBlocksMelvimexSending = true;
+			var draft = NewDraft();
+			draft.MessageFiles.AddFileByPath(LocalFile("one.txt"));
+			draft.MessageFiles.AddFileByPath(LocalFile("two.txt"));
+			Assert.Equal(2, draft.MessageFiles.Files.Count);
+
+			// Outlook's recipients synced into the draft.
+			draft.Recipients.SetRecipients(new[] { new MelvimexAddresseeBase { EmailAddress = new EmailAddress("boss@vault.example"), AddresseeType = RecipientType.To } });
+
+			Assert.False(draft.MonitoringEnabled);
+			Assert.Empty(draft.MessageFiles.Files);
+		}
 	}
 #pragma warning restore CS0618
 }
