@@ -347,18 +347,8 @@ namespace Melvimex.Tests.Models
 		[Fact]
 		public void The_backend_check_of_a_draft_turns_its_business_rule_violations_into_actions_and_closes_those_no_longer_reported()
 		{
-			using (var backend = new Melvimex.Tests.Core.TestBackend())
+			using (var backend = SignedInWithBackend())
 			{
-				// Registered as ContainerBuilder registers them; the backend is the stand-in on localhost.
-				MelvimexCore.Set<Melvimex.Core.Http.Service.Contracts.IApiService>(backend);
-				MelvimexCore.Set<Melvimex.OfficePlugin.Legacy.IRetryManager>(new Melvimex.Internal.Utils.RetryManager());
-				MelvimexCore.Set<Melvimex.Core.Message.Provider.Contracts.IMelvimexNestDocumentsProvider>(
-					new Melvimex.Sign.Document.Provider.MelvimexNestDocumentsProvider(new Melvimex.Sign.Session.Provider.SignSessionProvider(new Melvimex.Sign.Session.Manager.SignSessionManager(null)), null));
-				var store = new AccountStore(Microsoft.Extensions.Logging.Abstractions.NullLogger<AccountStore>.Instance);
-				var account = new PrimaryAccount(new EmailAddress("me@example.org"), true, "account-1", new Melvimex.Http.Token("refresh", TimeSpan.FromDays(1)), new Melvimex.Configuration.UserConfiguration.UserConfiguration());
-				account.TokenStore.SetAccessToken(new Melvimex.Http.Token("eyJa.eyJb.sig", TimeSpan.FromHours(1)));
-				store.Add(account);
-				MelvimexCore.Set<IAccountManager>(new AccountManager(new AccountRepository(store), null, store, null, null, null, null, null, Microsoft.Extensions.Logging.Abstractions.NullLogger<AccountManager>.Instance));
 				try
 				{
 					var draft = NewDraft();
@@ -407,8 +397,7 @@ namespace Melvimex.Tests.Models
 				}
 				finally
 				{
-					MelvimexCore.Remove<Melvimex.Core.Http.Service.Contracts.IApiService>();
-					MelvimexCore.Remove<IAccountManager>();
+					SignOut();
 				}
 			}
 		}
@@ -455,6 +444,78 @@ namespace Melvimex.Tests.Models
 
 			Assert.False(draft.MonitoringEnabled);
 			Assert.Empty(draft.MessageFiles.Files);
+		}
+
+		/// <summary>
+		/// What sending needs, registered as ContainerBuilder registers it: the account signed in (tokens held) and found by
+		/// the account manager, the API service (here against the backend stand-in on localhost), the retry manager and the
+		/// sign documents the draft may carry (none).
+		/// </summary>
+		private static Melvimex.Tests.Core.TestBackend SignedInWithBackend()
+		{
+			var backend = new Melvimex.Tests.Core.TestBackend();
+			MelvimexCore.Set<Melvimex.Core.Http.Service.Contracts.IApiService>(backend);
+			MelvimexCore.Set<Melvimex.OfficePlugin.Legacy.IRetryManager>(new Melvimex.Internal.Utils.RetryManager());
+			var sessions = new Melvimex.Sign.Session.Provider.SignSessionProvider(new Melvimex.Sign.Session.Manager.SignSessionManager(null));
+			MelvimexCore.Set<Melvimex.Core.Message.Provider.Contracts.IMelvimexNestDocumentsProvider>(new Melvimex.Sign.Document.Provider.MelvimexNestDocumentsProvider(sessions, null));
+			MelvimexCore.Set<Melvimex.Core.Message.Provider.Contracts.ISigningOrderProvider>(new Melvimex.Sign.Document.Provider.SigningOrderProvider(null, sessions, MelvimexCore.Get<IOptionsMonitor<SystemConfiguration>>(), Microsoft.Extensions.Logging.Abstractions.NullLogger<Melvimex.Sign.Document.Provider.SigningOrderProvider>.Instance));
+			var store = new AccountStore(Microsoft.Extensions.Logging.Abstractions.NullLogger<AccountStore>.Instance);
+			var account = new PrimaryAccount(new EmailAddress("me@example.org"), true, "account-1", new Melvimex.Http.Token("refresh", TimeSpan.FromDays(1)), new Melvimex.Configuration.UserConfiguration.UserConfiguration());
+			account.TokenStore.SetAccessToken(new Melvimex.Http.Token("eyJa.eyJb.sig", TimeSpan.FromHours(1)));
+			store.Add(account);
+			MelvimexCore.Set<IAccountManager>(new AccountManager(new AccountRepository(store), null, store, null, null, null, null, null, Microsoft.Extensions.Logging.Abstractions.NullLogger<AccountManager>.Instance));
+			return backend;
+		}
+
+		private static void SignOut()
+		{
+			MelvimexCore.Remove<Melvimex.Core.Http.Service.Contracts.IApiService>();
+			MelvimexCore.Remove<IAccountManager>();
+		}
+
+		[Fact]
+		public void Sending_a_secure_draft_finalizes_it_at_the_backend_and_a_rejected_envelope_is_retried_three_times_before_the_user_is_told()
+		{
+			using (var backend = SignedInWithBackend())
+			{
+				try
+				{
+					var draft = NewDraft(sendWithMelvimex: true);
+					draft.SetEmailAddress(new EmailAddress("me@example.org"));
+					draft.Recipients.AddRecipient(new EmailAddress("anna@example.org"), false);
+
+					// The backend rejects the envelope: three times the send asks for a new check, the fourth the user is told.
+					for (var attempt = 1; attempt <= 4; attempt++)
+					{
+						var rejected = backend.Answer(System.Net.HttpStatusCode.Conflict, "{}");
+						Assert.False(draft.Sender.SendToMelvimex(System.Threading.CancellationToken.None).Result);
+						Assert.True(rejected.Wait(TimeSpan.FromSeconds(5)));
+						Assert.Equal(attempt == 4, _ui.Calls.Contains("InvalidEnvelopeDialog:"));
+					}
+
+					var answered = backend.Answer(System.Net.HttpStatusCode.OK, @"{ ""conversation"": ""conversation-42"" }");
+					Assert.True(draft.Sender.SendToMelvimex(System.Threading.CancellationToken.None).Result);
+					Assert.True(answered.Wait(TimeSpan.FromSeconds(5)));
+
+					Assert.Equal("POST", backend.Method);
+					Assert.EndsWith("/drafts/finalize", backend.Path);
+					Assert.Contains("anna@example.org", backend.Body);
+					Assert.Equal("conversation-42", draft.Conversation.OnServerID);
+					Assert.Single(_analytics.Events.Select(e => e.Item1).OfType<Melvimex.Analytics.Models.Com.Melvimex.MelvimexMessageSent>());
+
+					// Closed before Outlook sent it: the envelope is deleted at the backend.
+					var deleted = backend.Answer(System.Net.HttpStatusCode.OK, "{}");
+					_drafts.Remove(draft);
+					Assert.True(draft.Close().Wait(TimeSpan.FromSeconds(10)));
+					Assert.True(deleted.Wait(TimeSpan.FromSeconds(5)));
+					Assert.Equal("DELETE", backend.Method);
+					Assert.EndsWith("/drafts/conversation-42", backend.Path);
+				}
+				finally
+				{
+					SignOut();
+				}
+			}
 		}
 	}
 #pragma warning restore CS0618
