@@ -178,7 +178,7 @@ namespace Melvimex.Tests.Models
 		}
 
 		[Fact]
-		public void A_locked_file_is_offered_for_retry_and_an_unreadable_or_missing_file_is_refused_with_its_warning()
+		public void A_locked_file_is_offered_for_retry_and_an_unreadable_file_is_refused_with_its_warning()
 		{
 			var draft = NewDraft();
 			var path = LocalFile("locked.docx");
