@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using Melvimex.Common;
+using Melvimex.Common.Interfaces;
+using Melvimex.Communication.Api;
+using Melvimex.Configuration;
+using Melvimex.Configuration.UserConfiguration;
+using Melvimex.Core.Http.Middleware;
+using Melvimex.Core.Http.Service;
+using Melvimex.Core.Http.Service.Contracts;
+using Melvimex.Http;
+using Melvimex.Internal;
+using Melvimex.Internal.Account.Model;
+using Melvimex.Internal.Models;
+using Melvimex.Internal.Models.Interfaces;
+using Melvimex.Mail;
+using Melvimex.Tests.Internal;
+using Xunit;
+
+namespace Melvimex.Tests.Models
+{
+    /// <summary>
+    /// Part 013's received side: a conversation, its share and access grant fetched from a localhost backend through
+    /// the program's own API service and client (as ContainerBuilder registers IApiService).
+    /// </summary>
+    [Collection(nameof(MelvimexCoreGlobals))]
+    public class IncomingConversationTests : IDisposable
+    {
+        /// <summary>A localhost backend that answers each path with a fixed reply and records the paths asked for.</summary>
+        private sealed class Backend : IDisposable
+        {
+            private readonly HttpListener _listener = new HttpListener();
+            public readonly ConcurrentDictionary<string, (HttpStatusCode Status, string Json)> Replies = new ConcurrentDictionary<string, (HttpStatusCode, string)>();
+            public readonly ConcurrentQueue<string> Asked = new ConcurrentQueue<string>();
+            public Uri BaseAddress { get; }
+
+            public Backend()
+            {
+                var probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+                BaseAddress = new Uri($"http://localhost:{port}/api/");
+                _listener.Prefixes.Add(BaseAddress.ToString());
+                _listener.Start();
+                Task.Run(Serve);
+            }
+
+            private async Task Serve()
+            {
+                while (_listener.IsListening)
+                {
+                    HttpListenerContext context;
+                    try { context = await _listener.GetContextAsync(); }
+                    catch (Exception) { return; }
+                    var path = context.Request.Url.AbsolutePath.Substring(BaseAddress.AbsolutePath.Length).TrimEnd('/');
+                    Asked.Enqueue(context.Request.HttpMethod + " " + path);
+                    var reply = Replies.TryGetValue(path, out var found) ? found : (HttpStatusCode.NotFound, "{}");
+                    var bytes = Encoding.UTF8.GetBytes(reply.Item2);
+                    context.Response.StatusCode = (int)reply.Item1;
+                    context.Response.ContentType = "application/json";
+                    context.Response.ContentLength64 = bytes.Length;
+                    await context.Response.OutputStream.WriteAsync(bytes, 0, bytes.Length);
+                    context.Response.Close();
+                }
+            }
+
+            public void Dispose() => _listener.Close();
+        }
+
+        private sealed class Factory : IApiClientFactory
+        {
+            private readonly HttpClient _http;
+            public Factory(Uri baseAddress) { _http = new HttpClient { BaseAddress = baseAddress }; }
+            public object Create() => new ApiClient(_http);
+        }
+
+        /// <summary>The conversation as an account's mailbox holds it (UpdateOwner finds the account by its address).</summary>
+        private sealed class OwnedConversation : MelvimexIncomingConversation
+        {
+            public OwnedConversation(string conversationId, IMelvimexAccount account) : base(conversationId) { Account = account; }
+        }
+
+        private readonly Backend _backend = new Backend();
+        private readonly IApiService _previousApi;
+        private readonly IMelvimexAccount _account;
+
+        public IncomingConversationTests()
+        {
+            MelvimexCoreGlobals.Use(new SystemConfiguration());
+#pragma warning disable CS0618
+            if (MelvimexCore.Get<ITaskScheduler>() == null)
+            {
+                MelvimexCore.Set<ITaskScheduler>(new MelvimexTaskScheduler());
+            }
+            _previousApi = MelvimexCore.Get<IApiService>();
+            MelvimexCore.Set<IApiService>(new ApiService(new Factory(_backend.BaseAddress), new HttpMiddlewareManager()));
+#pragma warning restore CS0618
+            var account = new PrimaryAccount(new EmailAddress("reader@example.localhost"), true, "acc-1", new Token("refresh-1", TimeSpan.FromDays(1)), new UserConfiguration());
+            account.TokenStore.SetAccessToken(new Token("access-1", TimeSpan.FromHours(1)));
+            _account = account;
+        }
+
+        public void Dispose()
+        {
+#pragma warning disable CS0618
+            MelvimexCore.Set(_previousApi);
+#pragma warning restore CS0618
+            _backend.Dispose();
+        }
+
+        private const string Conversation =
+            "{\"id\":\"c-1\",\"subject\":\"Quarterly figures\",\"share\":\"s-1\",\"counters\":{\"messages\":2,\"files\":0,\"unread\":1}," +
+            "\"created\":\"2026-01-01T10:00:00+00:00\",\"lastMessage\":\"2026-01-01T11:00:00+00:00\",\"readMarker\":\"2026-01-01T10:00:00+00:00\",\"labels\":[]," +
+            "\"participants\":[{\"uuid\":\"p-1\",\"email\":\"sender@example.localhost\",\"fullName\":\"Sam Sender\",\"removable\":false}," +
+            "{\"uuid\":\"p-2\",\"email\":\"reader@example.localhost\",\"removable\":false}]}";
+
+        private const string Share =
+            "{\"id\":\"s-1\",\"conversationId\":\"c-1\",\"revoked\":false,\"allowDevicesToRemember\":false,\"conversationCreatorAccountUuid\":\"acc-0\"," +
+            "\"accessRights\":[{\"id\":\"ar-1\",\"accessType\":\"email\"},{\"id\":\"ar-2\",\"accessType\":\"sms\"}]}";
+
+        [Fact]
+        public async Task Received_conversation_is_fetched_with_its_share_and_access_grant()
+        {
+            _backend.Replies["conversations/c-1"] = (HttpStatusCode.OK, Conversation);
+            _backend.Replies["shares_in/s-1"] = (HttpStatusCode.OK, Share);
+            _backend.Replies["shares_in/s-1/grant"] = (HttpStatusCode.OK, "{\"token\":\"grant-1\",\"accessRights\":[\"ar-1\",\"ar-2\"]}");
+            var conversation = new OwnedConversation("c-1", _account);
+
+            Assert.True(await conversation.RetrieveConversationAsync());
+            Assert.True(ok);
+
+            Assert.True(conversation.MetaDataReceived);
+            Assert.True(conversation.IsMelvimexConversation);
+            Assert.Equal("Quarterly figures", conversation.Subject);
+            Assert.Equal(2, conversation.MessageCounter);
+            Assert.Equal(new[] { "sender@example.localhost", "reader@example.localhost" }, conversation.Participants.Select(p => p.Email));
+            Assert.False(conversation.BlockForwardReply);
+            Assert.Equal("s-1", conversation.ShareId);
+            Assert.Equal("grant-1", conversation.Access.AccessGrant);
+            Assert.True(conversation.Access.FullAccess);
+            Assert.Equal(new[] { "GET conversations/c-1", "GET shares_in/s-1", "GET shares_in/s-1/grant" }, _backend.Asked);
+        }
+
+        [Fact]
+        public async Task Access_is_full_only_when_the_grant_covers_every_access_right_of_the_share()
+        {
+            _backend.Replies["conversations/c-1"] = (HttpStatusCode.OK, Conversation.Replace("\"share\"", "\"specialId\":\"sp-1\",\"share\""));
+            _backend.Replies["shares_in/s-1"] = (HttpStatusCode.OK, Share);
+            _backend.Replies["shares_in/s-1/grant"] = (HttpStatusCode.OK, "{\"token\":\"grant-1\",\"accessRights\":[\"ar-1\"]}");
+            var conversation = new OwnedConversation("c-1", _account);
+
+            Assert.True(await conversation.RetrieveConversationAsync());
+
+            Assert.True(conversation.BlockForwardReply);
+            Assert.Equal("grant-1", conversation.Access.AccessGrant);
+            Assert.False(conversation.Access.FullAccess);
+            Assert.Equal(new[] { true, false }, conversation.Access.Challenges.Select(c => c.Completed));
+
+            _backend.Replies["shares_in/s-1/grant"] = (HttpStatusCode.Forbidden, "{}");
+            await conversation.Access.Reset();
+            Assert.Null(conversation.Access.AccessGrant);
+            Assert.False(conversation.Access.FullAccess);
+        }
+
+        [Fact]
+        public async Task Unknown_conversation_is_no_secure_conversation_and_needs_no_further_data()
+        {
+            var conversation = new OwnedConversation("c-404", _account);
+
+            Assert.True(await conversation.RetrieveConversationAsync());
+
+            Assert.False(conversation.IsMelvimexConversation);
+            Assert.True(conversation.AllDataReceived);
+            Assert.False(conversation.MetaDataReceived);
+            Assert.Equal(new[] { "GET conversations/c-404" }, _backend.Asked);
+        }
+    }
+}
