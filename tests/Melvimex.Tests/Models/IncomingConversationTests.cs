@@ -135,7 +135,6 @@ namespace Melvimex.Tests.Models
             var conversation = new OwnedConversation("c-1", _account);
 
             Assert.True(await conversation.RetrieveConversationAsync());
-            Assert.True(ok);
 
             Assert.True(conversation.MetaDataReceived);
             Assert.True(conversation.IsMelvimexConversation);
