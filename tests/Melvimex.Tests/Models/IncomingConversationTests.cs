@@ -88,6 +88,24 @@ namespace Melvimex.Tests.Models
             public OwnedConversation(string conversationId, IMelvimexAccount account) : base(conversationId) { Account = account; }
         }
 
+        private sealed class Subscriptions : IMelvimexWebSocket
+        {
+            public readonly List<string> Conversations = new List<string>();
+            public bool HasWebSocket => true;
+            public void Initialize() { }
+            public void RegisterForConversationUpdates(Melvimex.Accounts.IAccount account, IEnumerable<string> conversationIds, IMelvimexIncomingConversation callback) => Conversations.AddRange(conversationIds);
+            public void UnsubscribeAccount(Melvimex.Accounts.IAccount account) { }
+        }
+
+        /// <summary>The scheduler as ApplicationConfiguration starts it (Initialize creates the named queues).</summary>
+        private static readonly Lazy<ITaskScheduler> Scheduler = new Lazy<ITaskScheduler>(() =>
+        {
+            ITaskScheduler scheduler = new MelvimexTaskScheduler();
+            scheduler.Initialize();
+            return scheduler;
+        });
+
+        private readonly Subscriptions _subscriptions = new Subscriptions();
         private readonly Backend _backend = new Backend();
         private readonly IApiService _previousApi;
         private readonly IMelvimexAccount _account;
@@ -96,11 +114,9 @@ namespace Melvimex.Tests.Models
         {
             MelvimexCoreGlobals.Use(new SystemConfiguration());
 #pragma warning disable CS0618
-            if (MelvimexCore.Get<ITaskScheduler>() == null)
-            {
-                MelvimexCore.Set<ITaskScheduler>(new MelvimexTaskScheduler());
-            }
+            MelvimexCore.Set<ITaskScheduler>(Scheduler.Value);
             _previousApi = MelvimexCore.Get<IApiService>();
+            MelvimexCore.Set<IMelvimexWebSocket>(_subscriptions);
             MelvimexCore.Set<IApiService>(new ApiService(new Factory(_backend.BaseAddress), new HttpMiddlewareManager()));
 #pragma warning restore CS0618
             var account = new PrimaryAccount(new EmailAddress("reader@example.localhost"), true, "acc-1", new Token("refresh-1", TimeSpan.FromDays(1)), new UserConfiguration());
@@ -181,5 +197,43 @@ namespace Melvimex.Tests.Models
             Assert.False(conversation.MetaDataReceived);
             Assert.Equal(new[] { "GET conversations/c-404" }, _backend.Asked);
         }
-    }
+    
+        private static string File(string id, string name) => "{\"id\":\"" + id + "\",\"name\":\"" + name + "\",\"size\":10,\"inline\":false,\"downloadable\":true}";
+
+        private static string Message(long id, string created, string files, string quote = null) =>
+            "{\"id\":" + id + ",\"sender\":\"sender@example.localhost\",\"participant\":{\"email\":\"sender@example.localhost\"},\"contentType\":\"text/plain\",\"body\":\"body " + id + "\"," +
+            "\"created\":\"" + created + "\",\"revoked\":false,\"bcc\":false,\"files\":[" + files + "]" + (quote == null ? "" : ",\"quote\":" + quote) + "}";
+
+        private static string Quoted(long id, bool revoked, string files) =>
+            "{\"id\":" + id + ",\"sender\":\"other@example.localhost\",\"participant\":{\"email\":\"other@example.localhost\"},\"contentType\":\"text/plain\",\"body\":\"quoted " + id + "\"," +
+            "\"created\":\"2025-12-01T10:00:00+00:00\",\"revoked\":" + (revoked ? "true" : "false") + ",\"bcc\":false,\"files\":[" + files + "]}";
+
+        [Fact]
+        public async Task Messages_load_in_order_with_their_files_and_revoked_quotes_of_others_lose_their_content()
+        {
+            _backend.Replies["conversations/c-1"] = (HttpStatusCode.OK, Conversation);
+            _backend.Replies["shares_in/s-1"] = (HttpStatusCode.OK, Share);
+            _backend.Replies["shares_in/s-1/grant"] = (HttpStatusCode.OK, "{\"token\":\"grant-1\",\"accessRights\":[\"ar-1\",\"ar-2\"]}");
+            var quote = "{\"conversation\":{\"id\":\"c-0\",\"hasAccess\":true},\"messages\":[" + Quoted(10, false, File("f-q", "quoted.pdf")) + "," + Quoted(11, true, File("f-r", "revoked.pdf")) + "]}";
+            _backend.Replies["conversations/c-1/messages"] = (HttpStatusCode.OK, "{\"items\":[" +
+                Message(2, "2026-01-01T11:00:00+00:00", File("f-2", "second.pdf"), quote) + "," +
+                Message(1, "2026-01-01T10:30:00+00:00", File("f-1", "first.pdf")) + "],\"events\":[]}");
+            var conversation = new OwnedConversation("c-1", _account);
+            Assert.True(await conversation.RetrieveConversationAsync());
+
+            Assert.True(await conversation.GetAllMessagesAsync());
+
+            Assert.True(conversation.AllDataReceived);
+            Assert.Equal(new long[] { 1, 2 }, conversation.Messages.Select(m => m.Id));
+            var quoted = conversation.Messages.Last().Quote.Messages;
+            Assert.Equal("quoted 10", quoted.First().Body);
+            Assert.Null(quoted.Last().Body);
+            Assert.Empty(quoted.Last().Files);
+            Assert.Equal(new[] { ("f-1", "1"), ("f-2", "2"), ("f-q", "2") }, conversation.Files.Keys.OrderBy(k => k.Item1));
+            Assert.Equal(new[] { "c-0", "c-1" }, _subscriptions.Conversations);
+            for (int i = 0; i < 50 && !_backend.Asked.Contains("PATCH conversations/c-1"); i++)
+                await Task.Delay(20);
+            Assert.Contains("PATCH conversations/c-1", _backend.Asked);
+        }
+}
 }
