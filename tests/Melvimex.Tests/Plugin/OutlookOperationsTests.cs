@@ -1,0 +1,208 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Melvimex.Accounts;
+using Melvimex.Configuration;
+using Melvimex.OfficePlugin.Controllers.OutlookUtils;
+using Melvimex.OfficePlugin.Utils;
+using Microsoft.Extensions.Logging.Abstractions;
+using Microsoft.Extensions.Options;
+using Microsoft.Office.Interop.Outlook;
+using Microsoft.Office.Interop.Outlook.InMemory;
+using Xunit;
+
+namespace Melvimex.Tests.Plugin
+{
+	using Mail = Microsoft.Office.Interop.Outlook.InMemory.Mail;
+
+#pragma warning disable CS0618 // the add-in's own legacy service locator and helpers
+	/// <summary>
+	/// The add-in's Outlook helpers (024 Controllers/OutlookUtils) on the in-memory Outlook: attachment info, inline
+	/// content ids and attachment removal, folders and stores found through the loaded add-in module, and the account
+	/// mode of the current folder's store.
+	/// </summary>
+	public class OutlookOperationsTests : IDisposable
+	{
+		private const string PR_RECORD_KEY = "http://schemas.microsoft.com/mapi/proptag/0x0FF90102";
+		private const string PR_ATTACH_CONTENT_ID = "http://schemas.microsoft.com/mapi/proptag/0x3712001E";
+
+		private sealed class Options : IOptionsMonitor<SystemConfiguration>
+		{
+			public SystemConfiguration CurrentValue { get; } = new SystemConfiguration();
+			public SystemConfiguration Get(string name) => CurrentValue;
+			public IDisposable OnChange(Action<SystemConfiguration, string> listener) => null;
+		}
+
+		private readonly string _folder = Path.Combine(Path.GetTempPath(), "melvimex-ops-" + Guid.NewGuid().ToString("N"));
+		private readonly AddinExpress.MSO.ADXAddinModule _previousAddin = OutlookActions.Addin;
+		private readonly OutlookApp _app = new OutlookApp("Alice", "alice@example.com");
+
+		public OutlookOperationsTests()
+		{
+			// As the add-in's start does: the service locator holds the logger and configuration, and
+			// OutlookActions the module that Outlook loaded.
+			if (Melvimex.Common.MelvimexCore.Get<Melvimex.Common.Interfaces.ILogger>() == null)
+			{
+				Melvimex.Common.MelvimexCore.Set<Melvimex.Common.Interfaces.ILogger>(new Melvimex.Internal.MelvimexLoggerFacade(NullLoggerFactory.Instance));
+			}
+
+			if (Melvimex.Common.MelvimexCore.Get<IOptionsMonitor<SystemConfiguration>>() == null)
+			{
+				Melvimex.Common.MelvimexCore.Set<IOptionsMonitor<SystemConfiguration>>(new Options());
+			}
+
+			var module = new AddinExpress.MSO.ADXAddinModule();
+			module.Connect(_app, "Outlook", "16.0");
+			OutlookActions.Addin = module;
+			Directory.CreateDirectory(_folder);
+		}
+
+		public void Dispose()
+		{
+			OutlookActions.Addin = _previousAddin;
+			Directory.Delete(_folder, true);
+		}
+
+		private string NewFile(string name, string content)
+		{
+			var path = Path.Combine(_folder, Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(path);
+			path = Path.Combine(path, name);
+			File.WriteAllText(path, content);
+			return path;
+		}
+
+		private Attachment Attach(Mail mail, string name, string content) => mail.Attachments.Add(NewFile(name, content));
+
+		private static string[] Names(Mail mail) => mail.AttachmentList.List.Select(a => a.FileName).ToArray();
+
+		[Fact]
+		public void Attachment_info_names_the_file_counts_an_empty_file_as_one_byte_and_reads_the_record_key_as_id()
+		{
+			var mail = new Mail(_app);
+			var report = Attach(mail, "report.txt", "abc");
+			report.PropertyAccessor.SetProperty(PR_RECORD_KEY, new byte[] { 1, 2, 3 });
+			var empty = Attach(mail, "empty.txt", string.Empty);
+
+			var info = report.GetAttachmentInfo(true);
+			Assert.Equal("report.txt", info.Name);
+			Assert.Equal(3, info.Identifier.Size);
+			Assert.Equal("AQID", info.Identifier.ID);
+			Assert.Equal("text/plain", info.MimeType);
+			Assert.False(info.HasErrors);
+
+			Assert.Equal(string.Empty, report.GetAttachmentInfo(false).Identifier.ID);
+			Assert.Equal(1, empty.GetAttachmentInfo(false).Identifier.Size);
+
+			// No record key to read: the info still names the file, marked as having errors.
+			var withoutKey = empty.GetAttachmentInfo(true);
+			Assert.True(withoutKey.HasErrors);
+			Assert.Equal("empty.txt", withoutKey.Name);
+		}
+
+		[Fact]
+		public void An_attachment_has_a_content_id_only_when_the_property_holds_text()
+		{
+			var mail = new Mail(_app);
+			var inline = Attach(mail, "logo.png", "png");
+			inline.PropertyAccessor.SetProperty(PR_ATTACH_CONTENT_ID, "logo@localhost");
+			var blank = Attach(mail, "blank.png", "png");
+			blank.PropertyAccessor.SetProperty(PR_ATTACH_CONTENT_ID, "  ");
+			var plain = Attach(mail, "plain.png", "png");
+
+			Assert.True(inline.HasCID());
+			Assert.False(blank.HasCID());
+			Assert.False(plain.HasCID());
+			Assert.False(((Attachment)null).HasCID());
+		}
+
+		[Fact]
+		public void Removing_by_name_takes_one_attachment_per_listed_name_and_remove_all_keeps_inline_images()
+		{
+			var mail = new Mail(_app);
+			Attach(mail, "a.txt", "1");
+			Attach(mail, "a.txt", "2");
+			Attach(mail, "b.txt", "333");
+			Attach(mail, "inline.png", string.Empty);
+
+			Assert.True(mail.RemoveAttachments("a.txt"));
+			Assert.Equal(new[] { "a.txt", "b.txt", "inline.png" }, Names(mail));
+
+			// A listed entry also matches the attachment's identifier, and matched entries leave the list.
+			var toRemove = new List<string> { "Name: b.txt, Size: 3, ID: ", "missing.txt" };
+			Assert.True(AttachmentUtils.RemoveAttachments(mail, toRemove));
+			Assert.Equal(new[] { "missing.txt" }, toRemove);
+			Assert.Equal(new[] { "a.txt", "inline.png" }, Names(mail));
+
+			Assert.False(mail.RemoveAttachments("missing.txt"));
+
+			Assert.True(AttachmentUtils.RemoveAttachments(mail));
+			Assert.Equal(new[] { "inline.png" }, Names(mail));
+			Assert.False(AttachmentUtils.RemoveAttachments(new Mail(_app)));
+		}
+
+		[Fact]
+		public void Folders_are_found_by_name_depth_first_and_by_entry_id_through_the_loaded_module()
+		{
+			var store = _app.Namespace.DefaultStore;
+			var projects = store.GetDefaultFolder(OlDefaultFolders.olFolderInbox).Folders.Add("Projects");
+			var archive = projects.Folders.Add("Archive");
+
+			Assert.Same(archive, FolderUtils.GetFolderByName(store, "Archive"));
+			Assert.Same(store.GetDefaultFolder(OlDefaultFolders.olFolderSentMail), FolderUtils.GetFolderByName(store.StoreID, "Sent Items"));
+			Assert.Null(FolderUtils.GetFolderByName(store, "archive"));
+
+			Assert.Same(archive, FolderUtils.GetFolder(archive.EntryID));
+			Assert.Null(FolderUtils.GetFolder("no-such-folder"));
+			Assert.Same(_app.ActiveExplorer().CurrentFolder, FolderUtils.GetCurrentFolder());
+		}
+
+		[Fact]
+		public void The_root_folder_of_an_address_is_its_store_by_display_name()
+		{
+			var shared = _app.Namespace.AddStore("team@example.com");
+
+			Assert.Same(shared.GetRootFolder(), FolderUtils.FindRootFolderForEmailAddress("team@example.com"));
+			Assert.Same(_app.Namespace.DefaultStore.GetRootFolder(), FolderUtils.FindRootFolderForEmailAddress("alice@example.com"));
+			Assert.Equal(shared.StoreID, StoreUtils.GetRootStoreID("team@example.com"));
+		}
+
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void Mails_are_searched_by_body_text_newest_first_with_or_without_instant_search(bool instantSearch)
+		{
+			_app.Namespace.DefaultStore.IsInstantSearchEnabled = instantSearch;
+			var first = _app.Deliver(new Mail(_app) { Subject = "first", Body = "Invoice 1 attached" });
+			_app.Deliver(new Mail(_app) { Subject = "other", Body = "hello" });
+			var third = _app.Deliver(new Mail(_app) { Subject = "third", Body = "your INVOICE 3" });
+			var inbox = _app.Namespace.GetDefaultFolder(OlDefaultFolders.olFolderInbox);
+
+			Assert.Equal(new[] { third, first }, FolderUtils.GetMailItemsFromFolder(inbox, "invoice"));
+			Assert.Equal(new[] { third }, FolderUtils.GetMailItemsFromFolder(inbox, "invoice", maxResults: 1));
+			Assert.Equal(new[] { first, third }, FolderUtils.GetMailItemsFromFolder(inbox, "invoice", reverseOrder: true));
+			Assert.Equal(3, FolderUtils.GetMailItemsFromFolder(inbox).Count);
+		}
+
+		[Fact]
+		public void Account_mode_follows_the_cached_exchange_flag_of_the_current_folders_store_and_is_resolved_once()
+		{
+			var store = _app.Namespace.DefaultStore;
+			store.IsCachedExchange = true;
+			var online = _app.Namespace.AddStore("online@example.com");
+			var resolver = new AccountModeResolver();
+
+			Assert.Equal(AccountMode.ExchangeCached, resolver.Resolve());
+			Assert.Equal(AccountMode.ExchangeOnlineMode, FolderUtils.GetAccountMode(online.GetRootFolder()));
+
+			((ExplorerWindow)_app.ActiveExplorer()).CurrentFolder = online.GetRootFolder();
+			Assert.Equal(AccountMode.ExchangeCached, resolver.Resolve());
+			Assert.Equal(AccountMode.ExchangeOnlineMode, new AccountModeResolver().Resolve());
+
+			((ExplorerWindow)_app.ActiveExplorer()).Close();
+			Assert.Equal(AccountMode.None, new AccountModeResolver().Resolve());
+		}
+	}
+#pragma warning restore CS0618
+}
