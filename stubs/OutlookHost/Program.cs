@@ -163,6 +163,8 @@ namespace OutlookHost
 				+ "  <MelvimexApi>" + api + "api/</MelvimexApi>\n"
 				+ "  <MelvimexWebSocket>ws://" + uri.Authority + "/api/ws/</MelvimexWebSocket>\n"
 				+ "  <SignApi>" + api + "sign/</SignApi>\n"
+				+ "  <MelvimexWebApp>" + api + "</MelvimexWebApp>\n"
+				+ "  <DefaultConnectionLimit>10</DefaultConnectionLimit>\n"
 				+ "  <MelvimexAnalyticsApiUrl>http://" + uri.Host + "</MelvimexAnalyticsApiUrl>\n"
 				+ "  <MelvimexAnalyticsPort>" + _collectorPort + "</MelvimexAnalyticsPort>\n"
 				+ "</SystemConfiguration>\n");
@@ -672,10 +674,10 @@ namespace OutlookHost
 			{
 				var inner = ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
 				bool wpf = inner.ToString().Contains("PresentationFramework") || inner.ToString().Contains("PresentationCore") || inner.ToString().Contains("System.Windows.Markup") || inner.ToString().Contains("WindowsFormsIntegration");
-				Console.WriteLine(wpf
+				Console.WriteLine((wpf
 					? "addin: " + what + " reaches a WPF window, which does not run under Mono (" + inner.GetType().Name + ": " + inner.Message + ")"
-					: "error: " + what + ": " + inner.GetType().Name + ": " + inner.Message
-						+ (Environment.GetEnvironmentVariable("OUTLOOKHOST_TRACE") == "1" ? "\n" + inner : string.Empty));
+					: "error: " + what + ": " + inner.GetType().Name + ": " + inner.Message)
+					+ (Environment.GetEnvironmentVariable("OUTLOOKHOST_TRACE") == "1" ? "\n" + inner : string.Empty));
 			}
 		}
 

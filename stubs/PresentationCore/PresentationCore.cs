@@ -9,3 +9,9 @@ namespace System.Windows.Media
 		public byte B { get; set; }
 	}
 }
+
+namespace System.Windows.Media.Imaging
+{
+	// The add-in's image caches declare fields of this type (loaded at start-up); no behaviour.
+	public class BitmapImage { }
+}

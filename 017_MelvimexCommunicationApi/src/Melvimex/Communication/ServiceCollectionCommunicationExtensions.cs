@@ -10,7 +10,7 @@ namespace Microsoft.Extensions.DependencyInjection
         /// </summary>
         public static IServiceCollection AddCommunicationServices(this IServiceCollection services)
         {
-            services.AddTransient<ApiClient>();
+            services.AddTransient(serviceProvider => new ApiClient(serviceProvider.GetRequiredService<System.Net.Http.IHttpClientFactory>(), serviceProvider.GetRequiredService<Microsoft.Extensions.Options.IOptionsMonitor<Melvimex.Configuration.SystemConfiguration>>()));
 
             return services;
         }
