@@ -673,6 +673,13 @@ namespace OutlookHost
 			catch (System.Exception ex)
 			{
 				var inner = ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
+				if (inner is ArgumentException && inner.StackTrace?.Contains("Marshal.ReleaseComObject") == true)
+				{
+					// The in-memory Outlook's objects are not COM objects, so there is no COM reference to release.
+					Console.WriteLine("outlook: " + what + ": the add-in released a COM reference to an in-memory object (nothing to release here)");
+					return;
+				}
+
 				bool wpf = inner.ToString().Contains("PresentationFramework") || inner.ToString().Contains("PresentationCore") || inner.ToString().Contains("System.Windows.Markup") || inner.ToString().Contains("WindowsFormsIntegration");
 				Console.WriteLine((wpf
 					? "addin: " + what + " reaches a WPF window, which does not run under Mono (" + inner.GetType().Name + ": " + inner.Message + ")"
