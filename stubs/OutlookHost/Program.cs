@@ -226,6 +226,11 @@ namespace OutlookHost
 				{
 					file = Path.Combine(folder, "wpf-stand-in", name + ".dll");
 				}
+
+				if (!File.Exists(file))
+				{
+					file = Path.Combine(Path.GetDirectoryName(typeof(Host).Assembly.Location), "wpf-stand-in", name + ".dll");
+				}
 				return loaded ?? (File.Exists(file) ? Assembly.LoadFrom(file) : null);
 			};
 			var type = Assembly.LoadFrom(_addinPath).GetType(Program.AddinTypeName);
