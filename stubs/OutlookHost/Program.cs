@@ -163,6 +163,8 @@ namespace OutlookHost
 				+ "  <MelvimexApi>" + api + "api/</MelvimexApi>\n"
 				+ "  <MelvimexWebSocket>ws://" + uri.Authority + "/api/ws/</MelvimexWebSocket>\n"
 				+ "  <SignApi>" + api + "sign/</SignApi>\n"
+				+ "  <MelvimexWebApp>" + api + "</MelvimexWebApp>\n"
+				+ "  <DefaultConnectionLimit>10</DefaultConnectionLimit>\n"
 				+ "  <MelvimexAnalyticsApiUrl>http://" + uri.Host + "</MelvimexAnalyticsApiUrl>\n"
 				+ "  <MelvimexAnalyticsPort>" + _collectorPort + "</MelvimexAnalyticsPort>\n"
 				+ "</SystemConfiguration>\n");
@@ -223,6 +225,11 @@ namespace OutlookHost
 				if (!File.Exists(file))
 				{
 					file = Path.Combine(folder, "wpf-stand-in", name + ".dll");
+				}
+
+				if (!File.Exists(file))
+				{
+					file = Path.Combine(Path.GetDirectoryName(typeof(Host).Assembly.Location), "wpf-stand-in", name + ".dll");
 				}
 				return loaded ?? (File.Exists(file) ? Assembly.LoadFrom(file) : null);
 			};
@@ -671,11 +678,18 @@ namespace OutlookHost
 			catch (System.Exception ex)
 			{
 				var inner = ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
+				if (inner is ArgumentException && inner.StackTrace?.Contains("Marshal.ReleaseComObject") == true)
+				{
+					// The in-memory Outlook's objects are not COM objects, so there is no COM reference to release.
+					Console.WriteLine("outlook: " + what + ": the add-in released a COM reference to an in-memory object (nothing to release here)");
+					return;
+				}
+
 				bool wpf = inner.ToString().Contains("PresentationFramework") || inner.ToString().Contains("PresentationCore") || inner.ToString().Contains("System.Windows.Markup") || inner.ToString().Contains("WindowsFormsIntegration");
-				Console.WriteLine(wpf
+				Console.WriteLine((wpf
 					? "addin: " + what + " reaches a WPF window, which does not run under Mono (" + inner.GetType().Name + ": " + inner.Message + ")"
-					: "error: " + what + ": " + inner.GetType().Name + ": " + inner.Message
-						+ (Environment.GetEnvironmentVariable("OUTLOOKHOST_TRACE") == "1" ? "\n" + inner : string.Empty));
+					: "error: " + what + ": " + inner.GetType().Name + ": " + inner.Message)
+					+ (Environment.GetEnvironmentVariable("OUTLOOKHOST_TRACE") == "1" ? "\n" + inner : string.Empty));
 			}
 		}
 
