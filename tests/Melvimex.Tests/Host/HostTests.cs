@@ -36,7 +36,7 @@ namespace Melvimex.Tests.Host
 			Directory.Delete(_userData, true);
 		}
 
-		[Fact]
+		[Fact(Skip = "The add-in's start always starts its WPF UI thread, whose DispatcherSynchronizationContext Mono's WindowsBase lacks (issue 12 open)")]
 		public void Outlook_runs_a_user_script_and_the_add_in_is_loaded_by_type_name()
 		{
 			var attachment = Path.Combine(_userData, "report.txt");
