@@ -40,7 +40,7 @@ namespace Melvimex.Tests.Plugin
 			public string HostName => "Outlook";
 			public string HostBitnessString => "x64";
 			public Microsoft.Office.Interop.Outlook._Application OutlookApp { get; }
-			public IOutlookController OutlookController => null;
+			public IOutlookController OutlookController { get; set; }
 			public IContainer GetContainer() => null;
 			public void ToggleMelvimexSignPane(bool? enable) { }
 			public void UninstallControls() { }
@@ -55,7 +55,7 @@ namespace Melvimex.Tests.Plugin
 			public Microsoft.Extensions.FileProviders.IFileProvider ContentRootFileProvider { get; set; }
 		}
 
-		public static IServiceProvider Build(OutlookApp app, Action<SystemConfiguration> configure = null)
+		public static IServiceProvider Build(OutlookApp app, Action<IServiceCollection> configure = null)
 		{
 			var module = new TestAddinModule(app);
 			var services = new ServiceCollection();
@@ -85,34 +85,122 @@ namespace Melvimex.Tests.Plugin
 					serviceProvider.GetRequiredService<IHighlyConfidentialDomainsRules>(),
 					serviceProvider.GetRequiredService<IMailBodyProvider>());
 			});
-			if (configure != null)
-			{
-				services.Configure(configure);
-			}
+			configure?.Invoke(services);
 
 			var provider = services.BuildServiceProvider().CreateScope().ServiceProvider;
 			Melvimex.Common.MelvimexCore.SetServiveProvider(provider);
+
+			// As the add-in's InitializeControllers does (without the ribbon, which needs Office's UI).
+			T Get<T>() where T : class => Melvimex.Common.MelvimexCore.Get<T>();
+			module.OutlookController = new Melvimex.OfficePlugin.Controllers.OutlookController(
+				module, Get<IAccountStore>(), Get<ISessionManager>(), Get<ICurrentMessageManager>(),
+				Get<Melvimex.OfficePlugin.Mail.IMailItemResolver>(), Get<Melvimex.Office.Interop.IComObjectManager>(),
+				Get<IUserPropertyStore>(), Get<IMailHeaderStore>(), Get<IAccountManager>(), Get<IMailStore>(),
+				Get<IMailIconUtilities>(), Get<Melvimex.OfficePlugin.Mail.IOutlookModeResolver>(), Get<IApplicationState>(),
+				Get<IMailBodyProvider>(), Get<Melvimex.IPathProvider>(), Get<IUserConfigurationManager>(), Get<Melvimex.OfficePlugin.Legacy.IRetryManager>(),
+				Get<Melvimex.OfficePlugin.Legacy.IGeneralUtilsFacade>(), Get<Melvimex.Messages.IMelvimexDraftMessageEventPublisher>());
 			return provider;
 		}
 	}
 
 	/// <summary>
-	/// The current-message commands (021) sent through MediatR as the add-in registers it (AddOfficePluginCoreServices).
+	/// The current-message commands (021) sent through MediatR as the add-in registers it (AddOfficePluginCoreServices);
+	/// item events are recorded where the add-in would connect them to Outlook.
 	/// </summary>
 	public class CurrentMessageCommandRegistrationTests
 	{
+		private sealed class RecordingConnections : Melvimex.OfficePlugin.Events.IOutlookItemEventsConnections
+		{
+			public System.Collections.Generic.List<object> Connected { get; } = new System.Collections.Generic.List<object>();
+			public bool ConnectTo(object olItem, bool eventClassReleasesComObject)
+			{
+				Connected.Add(olItem);
+				return true;
+			}
+
+			public void RemoveConnection() { }
+		}
+
 		private readonly OutlookApp _app = new OutlookApp("Alice", "alice@example.com");
+		private readonly RecordingConnections _connections = new RecordingConnections();
+		private readonly IServiceProvider _provider;
+		private readonly IApplicationState _state;
+		private readonly IMediator _mediator;
+
+		public CurrentMessageCommandRegistrationTests()
+		{
+			_provider = AddinServices.Build(_app, services => services.AddSingleton<Melvimex.OfficePlugin.Events.IOutlookItemEventsConnections>(_connections));
+			_state = _provider.GetRequiredService<IApplicationState>();
+			_state.Value.CurrentMessage = null;
+			_state.Value.IsAccountsSetupComplete = true;
+			_mediator = _provider.GetRequiredService<IMediator>();
+		}
+
+		// SetCurrentMessageCommand is internal to the add-in: it is built by name and sent as MediatR sends any request.
+		private IMelvimexMessageBase SetCurrent(Microsoft.Office.Interop.Outlook.MailItem mail) =>
+			(IMelvimexMessageBase)_mediator.Send(Activator.CreateInstance(
+				typeof(ClearCurrentMessageCommand).Assembly.GetType("Melvimex.OfficePlugin.CurrentMessage.SetCurrentMessageCommand"), mail)).GetAwaiter().GetResult();
+
+		private Microsoft.Office.Interop.Outlook.InMemory.Mail Received(string subject) => _app.Deliver(new Microsoft.Office.Interop.Outlook.InMemory.Mail(_app) { Subject = subject, Body = "hello" });
+
+		// A received mail's message as the add-in holds it once current (the ribbon step of Set reaches WPF's
+		// WeakEventManager, which doesn't run here, so the test makes it current itself).
+		private IMelvimexMessageBase CurrentMelvimexMessage()
+		{
+			var message = (IMelvimexMessage)SetCurrent(Received("current"));
+			message.IsMelvimexMessage = true;
+			_state.Value.CurrentMessage = message;
+			_connections.Connected.Clear();
+			return message;
+		}
 
 		[Fact]
-		public async Task Clear_empties_the_current_message()
+		public void Set_builds_the_mail_s_message_connects_its_item_events_and_returns_the_current_one_for_the_same_mail()
 		{
-			var provider = AddinServices.Build(_app);
-			var state = provider.GetRequiredService<IApplicationState>();
-			var mediator = provider.GetRequiredService<IMediator>();
+			var mail = Received("first");
 
-			await mediator.Send(new ClearCurrentMessageCommand());
+			var message = SetCurrent(mail);
 
-			Assert.Null(state.Value.CurrentMessage);
+			Assert.IsAssignableFrom<IMelvimexMessage>(message);
+			Assert.Equal(mail.EntryID, message.MelvimexMessageId.MailEntryId);
+			Assert.Equal(new object[] { mail }, _connections.Connected);
+
+			_state.Value.CurrentMessage = message;
+			Assert.Same(message, SetCurrent(mail));
+			Assert.Single(_connections.Connected);
+		}
+
+		[Fact]
+		public void Set_does_nothing_before_account_setup_is_complete_or_without_a_mail()
+		{
+			_state.Value.IsAccountsSetupComplete = false;
+			Assert.Null(SetCurrent(Received("early")));
+
+			_state.Value.IsAccountsSetupComplete = true;
+			Assert.Null(SetCurrent(null));
+			Assert.Empty(_connections.Connected);
+		}
+
+		[Fact]
+		public async Task Clear_detaches_item_events_and_empties_the_current_message()
+		{
+			CurrentMelvimexMessage();
+
+			await _mediator.Send(new ClearCurrentMessageCommand());
+
+			Assert.Equal(new object[] { null }, _connections.Connected);
+			Assert.Null(_state.Value.CurrentMessage);
+		}
+
+		[Fact]
+		public async Task Delete_detaches_item_events_and_deletes_the_current_message()
+		{
+			CurrentMelvimexMessage();
+
+			await _mediator.Send(new DeleteCurrentMessageCommand());
+
+			Assert.Equal(new object[] { null }, _connections.Connected);
+			Assert.Null(_state.Value.CurrentMessage);
 		}
 	}
 #pragma warning restore CS0618
