@@ -55,10 +55,35 @@ namespace Melvimex.Tests.Plugin
 			public Microsoft.Extensions.FileProviders.IFileProvider ContentRootFileProvider { get; set; }
 		}
 
+		private sealed class LegacyFallback : IServiceProvider
+		{
+			private readonly IServiceProvider _services;
+			public LegacyFallback(IServiceProvider services) => _services = services;
+			public object GetService(Type serviceType) => _services.GetService(serviceType) ?? Melvimex.Common.MelvimexCore.GetFromTypeContainer(serviceType);
+		}
+
+		/// <summary>The legacy locator back to its own entries, as the other tests expect it.</summary>
+		public static void Reset() => Melvimex.Common.MelvimexCore.SetServiveProvider(null);
+
+		/// <summary>
+		/// The add-in's registrations without its log sinks (the log file, configured once per process for log4net, and the
+		/// remote log API): the logging tests own those.
+		/// </summary>
+		private sealed class WithoutLogSinks : System.Collections.ObjectModel.Collection<ServiceDescriptor>, IServiceCollection
+		{
+			protected override void InsertItem(int index, ServiceDescriptor item)
+			{
+				if (item.ServiceType != typeof(ILoggerProvider))
+				{
+					base.InsertItem(index, item);
+				}
+			}
+		}
+
 		public static IServiceProvider Build(OutlookApp app, Action<IServiceCollection> configure = null)
 		{
 			var module = new TestAddinModule(app);
-			var services = new ServiceCollection();
+			var services = new WithoutLogSinks();
 			services.AddSingleton<IConfiguration>(new ConfigurationBuilder().AddInMemoryCollection(new System.Collections.Generic.Dictionary<string, string>
 			{
 				["SystemConfiguration:MelvimexWebApp"] = "https://localhost/",
@@ -88,7 +113,8 @@ namespace Melvimex.Tests.Plugin
 			configure?.Invoke(services);
 
 			var provider = services.BuildServiceProvider().CreateScope().ServiceProvider;
-			Melvimex.Common.MelvimexCore.SetServiveProvider(provider);
+			// As the add-in's host facade does: what the container lacks comes from the legacy locator.
+			Melvimex.Common.MelvimexCore.SetServiveProvider(new LegacyFallback(provider));
 
 			// As the add-in's InitializeControllers does (without the ribbon, which needs Office's UI).
 			T Get<T>() where T : class => Melvimex.Common.MelvimexCore.Get<T>();
@@ -107,7 +133,7 @@ namespace Melvimex.Tests.Plugin
 	/// The current-message commands (021) sent through MediatR as the add-in registers it (AddOfficePluginCoreServices);
 	/// item events are recorded where the add-in would connect them to Outlook.
 	/// </summary>
-	public class CurrentMessageCommandRegistrationTests
+	public class CurrentMessageCommandRegistrationTests : IDisposable
 	{
 		private sealed class RecordingConnections : Melvimex.OfficePlugin.Events.IOutlookItemEventsConnections
 		{
@@ -131,9 +157,19 @@ namespace Melvimex.Tests.Plugin
 		{
 			_provider = AddinServices.Build(_app, services => services.AddSingleton<Melvimex.OfficePlugin.Events.IOutlookItemEventsConnections>(_connections));
 			_state = _provider.GetRequiredService<IApplicationState>();
+			_setupComplete = _state.Value.IsAccountsSetupComplete;
 			_state.Value.CurrentMessage = null;
 			_state.Value.IsAccountsSetupComplete = true;
 			_mediator = _provider.GetRequiredService<IMediator>();
+		}
+
+		private readonly bool _setupComplete;
+
+		public void Dispose()
+		{
+			_state.Value.CurrentMessage = null;
+			_state.Value.IsAccountsSetupComplete = _setupComplete;
+			AddinServices.Reset();
 		}
 
 		// SetCurrentMessageCommand is internal to the add-in: it is built by name and sent as MediatR sends any request.

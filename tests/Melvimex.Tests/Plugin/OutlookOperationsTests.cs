@@ -204,5 +204,67 @@ namespace Melvimex.Tests.Plugin
 			Assert.Equal(AccountMode.None, new AccountModeResolver().Resolve());
 		}
 	}
+
+	/// <summary>
+	/// The operations the add-in's OutlookController builds (024 Controllers/OutlookControllerOperations), on the add-in's
+	/// services as its start builds them (see AddinServices) and the in-memory Outlook.
+	/// </summary>
+	public class OutlookControllerOperationsTests : IDisposable
+	{
+		private readonly OutlookApp _app = new OutlookApp("Alice", "alice@example.com");
+		private readonly Melvimex.OfficePlugin.Controllers.Interfaces.IOutlookController _controller;
+		private readonly Melvimex.Internal.MelvimexMain _main;
+
+		public OutlookControllerOperationsTests()
+		{
+			var provider = AddinServices.Build(_app);
+			_controller = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions
+				.GetRequiredService<Melvimex.OfficePlugin.Addin.IAddinModule>(provider).OutlookController;
+			_main = Melvimex.Common.MelvimexCore.Get<Melvimex.Internal.MelvimexMain>();
+		}
+
+		public void Dispose() => AddinServices.Reset();
+
+		[Fact]
+		public void Deleting_a_draft_mail_s_message_deletes_the_draft_message_as_unsaved()
+		{
+			var draft = new Mail(_app) { Subject = "draft", Body = "text" };
+			draft.Save();
+			var message = draft.GetDraftMessageFromMail();
+			message.IsSaved = true;
+
+			_controller.MailDeleteOperations.DeleteMessageFromMail(draft);
+
+			Assert.True(System.Threading.SpinWait.SpinUntil(() => !message.IsSaved, 5000));
+		}
+
+		[Fact]
+		public void Deleting_a_received_mail_s_message_stops_tracking_its_incoming_message()
+		{
+			var mail = _app.Deliver(new Mail(_app) { Subject = "received", Body = "text" });
+			var identifier = mail.GetIncomingMessageFromMail().Identifier;
+			var tracked = _main.GetOrCreateIncomingMessage(identifier);
+			Assert.Same(tracked, _main.GetOrCreateIncomingMessage(identifier));
+
+			_controller.MailDeleteOperations.DeleteMessageFromMail(mail);
+
+			Assert.True(System.Threading.SpinWait.SpinUntil(() => !ReferenceEquals(tracked, _main.GetOrCreateIncomingMessage(identifier)), 5000));
+		}
+
+		[Fact]
+		public void The_cancel_decryption_event_stops_the_decryption_and_drops_the_queued_files()
+		{
+			var mail = _app.Deliver(new Mail(_app) { Subject = "received", Body = "text" });
+			var message = mail.GetIncomingMessageFromMail();
+			message.Decryption.DecryptedFilesToAddToNormalMail.Add(null);
+
+			_controller.CurrentMessageOps.Message_PropertyChangedEvent(message, new Melvimex.Common.Model.PropertyChangedEventArgs(Melvimex.Common.Model.EPropertyChanged.Subject));
+			Assert.False(message.Decryption.CancelledDecryption);
+
+			_controller.CurrentMessageOps.Message_PropertyChangedEvent(message, new Melvimex.Common.Model.PropertyChangedEventArgs(Melvimex.Common.Model.EPropertyChanged.MelvimexMessageCancelDecryptionProcess));
+			Assert.True(message.Decryption.CancelledDecryption);
+			Assert.Empty(message.Decryption.DecryptedFilesToAddToNormalMail);
+		}
+	}
 #pragma warning restore CS0618
 }
