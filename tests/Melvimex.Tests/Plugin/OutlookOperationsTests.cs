@@ -251,6 +251,58 @@ namespace Melvimex.Tests.Plugin
 			Assert.True(System.Threading.SpinWait.SpinUntil(() => !ReferenceEquals(tracked, _main.GetOrCreateIncomingMessage(identifier)), 5000));
 		}
 
+		private Mail Draft(params (string Address, OlMailRecipientType Type)[] recipients)
+		{
+			var draft = new Mail(_app) { Subject = "draft", Body = "text" };
+			foreach (var (address, type) in recipients)
+			{
+				draft.Recipients.Add(address).Type = (int)type;
+			}
+
+			draft.Recipients.ResolveAll();
+			draft.Save();
+			return draft;
+		}
+
+		private static string[] ModelRecipients(Melvimex.Internal.Models.Interfaces.IMelvimexMessageOutlookEmail message) =>
+			message.Recipients.Recipients.Select(r => r.Contact.EmailAddress.Canonical + ":" + r.RecipientType).OrderBy(r => r).ToArray();
+
+		[Fact]
+		public void Syncing_recipients_brings_the_mail_s_addresses_and_types_into_the_draft_model()
+		{
+			var draft = Draft(("bob@example.com", OlMailRecipientType.olTo), ("carol@example.com", OlMailRecipientType.olCC));
+			var message = draft.GetDraftMessageFromMail();
+			var recipientOps = _controller.RecipientOps;
+
+			Assert.True(recipientOps.TrySyncMailRecipientsWithMelvimexModel(draft, message));
+			Assert.Equal(new[] { "bob@example.com:To", "carol@example.com:CC" }, ModelRecipients(message));
+			Assert.True(recipientOps.DoubleCheckRecipients(draft, message));
+
+			// Carol moves to To, Bob leaves the mail: the model follows.
+			draft.Recipients[2].Type = (int)OlMailRecipientType.olTo;
+			draft.Recipients.Remove(1);
+			Assert.False(recipientOps.DoubleCheckRecipients(draft, message));
+			Assert.True(recipientOps.TrySyncMailRecipientsWithMelvimexModel(draft, message));
+			Assert.True(System.Threading.SpinWait.SpinUntil(() => ModelRecipients(message).SequenceEqual(new[] { "carol@example.com:To" }), 5000));
+
+			Assert.False(recipientOps.TrySyncMailRecipientsWithMelvimexModel(null, message));
+		}
+
+		[Fact]
+		public void A_recipient_added_to_the_draft_model_reaches_its_open_mail_once_with_its_type()
+		{
+			var draft = Draft(("bob@example.com", OlMailRecipientType.olTo));
+			var message = draft.GetDraftMessageFromMail();
+			draft.Display();
+
+			_controller.RecipientOps.AddRecipientFromEmailAddressAndRecipientType(message, "carol@example.com", Melvimex.Recipients.RecipientType.CC);
+			_controller.RecipientOps.AddRecipientFromEmailAddressAndRecipientType(message, "carol@example.com", Melvimex.Recipients.RecipientType.CC);
+			_controller.RecipientOps.AddRecipientFromEmailAddressAndRecipientType(message, " ", Melvimex.Recipients.RecipientType.To);
+
+			Assert.Equal(new[] { "bob@example.com:" + (int)OlMailRecipientType.olTo, "carol@example.com:" + (int)OlMailRecipientType.olCC },
+				draft.RecipientList.List.Cast<MailRecipient>().Select(r => r.Address + ":" + r.Type).ToArray());
+		}
+
 		[Fact]
 		public void The_cancel_decryption_event_stops_the_decryption_and_drops_the_queued_files()
 		{
