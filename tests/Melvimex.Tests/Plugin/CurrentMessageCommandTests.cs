@@ -63,7 +63,11 @@ namespace Melvimex.Tests.Plugin
 		}
 
 		/// <summary>The legacy locator back to its own entries, as the other tests expect it.</summary>
-		public static void Reset() => Melvimex.Common.MelvimexCore.SetServiveProvider(null);
+		public static void Reset()
+		{
+			(Melvimex.Common.MelvimexCore.Get<ITaskScheduler>() as IDisposable)?.Dispose();
+			Melvimex.Common.MelvimexCore.SetServiveProvider(null);
+		}
 
 		/// <summary>
 		/// The add-in's registrations without its log sinks (the log file, configured once per process for log4net, and the
@@ -87,6 +91,7 @@ namespace Melvimex.Tests.Plugin
 			services.AddSingleton<IConfiguration>(new ConfigurationBuilder().AddInMemoryCollection(new System.Collections.Generic.Dictionary<string, string>
 			{
 				["SystemConfiguration:MelvimexWebApp"] = "https://localhost/",
+				["SystemConfiguration:SecondsToWaitToValidateBodyChanges"] = "5",
 			}).Build());
 			services.AddSingleton<IHostEnvironment>(new Environment());
 			services.AddMelvimexServices(module, serviceProvider =>
@@ -115,6 +120,9 @@ namespace Melvimex.Tests.Plugin
 			var provider = services.BuildServiceProvider().CreateScope().ServiceProvider;
 			// As the add-in's host facade does: what the container lacks comes from the legacy locator.
 			Melvimex.Common.MelvimexCore.SetServiveProvider(new LegacyFallback(provider));
+
+			// As the add-in's ApplicationConfiguration does: the task queues that file work runs on.
+			Melvimex.Common.MelvimexCore.Get<ITaskScheduler>().Initialize();
 
 			// As the add-in's InitializeControllers does (without the ribbon, which needs Office's UI).
 			T Get<T>() where T : class => Melvimex.Common.MelvimexCore.Get<T>();
@@ -237,6 +245,59 @@ namespace Melvimex.Tests.Plugin
 
 			Assert.Equal(new object[] { null }, _connections.Connected);
 			Assert.Null(_state.Value.CurrentMessage);
+		}
+
+		// A draft open in its window, with alice's account signed in, made current as Set would.
+		private (Microsoft.Office.Interop.Outlook.InMemory.Mail Mail, Melvimex.Internal.Models.Interfaces.IMelvimexMessageOutlookEmail Message) CurrentDraft()
+		{
+			var account = new Melvimex.Internal.Account.Model.PrimaryAccount(new Melvimex.Mail.EmailAddress("alice@example.com"), true, "account-1",
+				new Melvimex.Http.Token("refresh", TimeSpan.FromDays(1)), new UserConfiguration());
+			Melvimex.Common.MelvimexCore.Get<IAccountStore>().Add(account);
+			var mail = new Microsoft.Office.Interop.Outlook.InMemory.Mail(_app) { Subject = "draft", Body = "text" };
+			mail.Save();
+			mail.Display();
+			var message = Melvimex.OfficePlugin.Controllers.OutlookUtils.MelvimexObjectUtils.GetDraftMessageFromMail(mail);
+			message.SetEmailAddress(new Melvimex.Mail.EmailAddress("alice@example.com"));
+			_state.Value.CurrentMessage = message;
+			return (mail, message);
+		}
+
+		[Fact]
+		public async Task Sync_brings_the_open_draft_s_subject_into_the_current_message()
+		{
+			var (mail, message) = CurrentDraft();
+			mail.Subject = "new subject";
+
+			await _mediator.Send(new SyncCurrentMessageWithMailItemCommand(mail));
+
+			Assert.Equal("new subject", message.Conversation.Subject);
+			Assert.Empty(_state.Value.SyncingMessages);
+		}
+
+		[Fact]
+		public async Task Sync_leaves_the_message_while_sending_unless_forced_and_for_another_mail()
+		{
+			var (mail, message) = CurrentDraft();
+			mail.Subject = "new subject";
+			var other = new Microsoft.Office.Interop.Outlook.InMemory.Mail(_app) { Subject = "other" };
+			other.Save();
+
+			await _mediator.Send(new SyncCurrentMessageWithMailItemCommand(other));
+			Assert.NotEqual("new subject", message.Conversation.Subject);
+
+			_state.Value.IsBusySending = true;
+			try
+			{
+				await _mediator.Send(new SyncCurrentMessageWithMailItemCommand(mail));
+				Assert.NotEqual("new subject", message.Conversation.Subject);
+
+				await _mediator.Send(new SyncCurrentMessageWithMailItemCommand(mail, forceUpdate: true));
+				Assert.Equal("new subject", message.Conversation.Subject);
+			}
+			finally
+			{
+				_state.Value.IsBusySending = false;
+			}
 		}
 	}
 #pragma warning restore CS0618
