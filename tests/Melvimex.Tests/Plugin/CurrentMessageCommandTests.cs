@@ -62,11 +62,12 @@ namespace Melvimex.Tests.Plugin
 			public object GetService(Type serviceType) => _services.GetService(serviceType) ?? Melvimex.Common.MelvimexCore.GetFromTypeContainer(serviceType);
 		}
 
-		/// <summary>The legacy locator back to its own entries, as the other tests expect it.</summary>
+		/// <summary>The legacy locator back to its own entries, without the started task scheduler, as the other tests expect it.</summary>
 		public static void Reset()
 		{
-			(Melvimex.Common.MelvimexCore.Get<ITaskScheduler>() as IDisposable)?.Dispose();
 			Melvimex.Common.MelvimexCore.SetServiveProvider(null);
+			(Melvimex.Common.MelvimexCore.Get<ITaskScheduler>() as IDisposable)?.Dispose();
+			Melvimex.Common.MelvimexCore.Remove<ITaskScheduler>();
 		}
 
 		/// <summary>
@@ -298,6 +299,22 @@ namespace Melvimex.Tests.Plugin
 			{
 				_state.Value.IsBusySending = false;
 			}
+		}
+
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public async Task Sync_blocks_secure_sending_for_highly_confidential_drafts_or_turns_it_on(bool blocks)
+		{
+			var configuration = _provider.GetRequiredService<IOptionsMonitor<SystemConfiguration>>().CurrentValue;
+			configuration.HighlyConfidentialDomains = "secret.example";
+			configuration.HighlyConfidentialDomainsBlocksMelvimexSending = blocks;
+			var (mail, message) = CurrentDraft();
+
+			await _mediator.Send(new SyncCurrentMessageWithMailItemCommand(mail));
+
+			Assert.Equal(blocks, message.BlockTurnMelvimexToggleOn);
+			Assert.Equal(!blocks, message.SendWithMelvimex);
 		}
 	}
 #pragma warning restore CS0618
