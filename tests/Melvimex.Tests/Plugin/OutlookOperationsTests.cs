@@ -221,9 +221,20 @@ namespace Melvimex.Tests.Plugin
 			_controller = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions
 				.GetRequiredService<Melvimex.OfficePlugin.Addin.IAddinModule>(provider).OutlookController;
 			_main = Melvimex.Common.MelvimexCore.Get<Melvimex.Internal.MelvimexMain>();
+
+			// Folders are looked up through the module Outlook loaded, as on the host.
+			var module = new AddinExpress.MSO.ADXAddinModule();
+			module.Connect(_app, "Outlook", "16.0");
+			OutlookActions.Addin = module;
 		}
 
-		public void Dispose() => AddinServices.Reset();
+		private readonly AddinExpress.MSO.ADXAddinModule _previousAddin = OutlookActions.Addin;
+
+		public void Dispose()
+		{
+			OutlookActions.Addin = _previousAddin;
+			AddinServices.Reset();
+		}
 
 		[Fact]
 		public void Deleting_a_draft_mail_s_message_deletes_the_draft_message_as_unsaved()
@@ -301,6 +312,34 @@ namespace Melvimex.Tests.Plugin
 
 			Assert.Equal(new[] { "bob@example.com:" + (int)OlMailRecipientType.olTo, "carol@example.com:" + (int)OlMailRecipientType.olCC },
 				draft.RecipientList.List.Cast<MailRecipient>().Select(r => r.Address + ":" + r.Type).ToArray());
+		}
+
+		[Fact]
+		public void A_sent_mail_moves_into_the_sender_s_first_saved_sent_folder_and_is_copied_into_the_others()
+		{
+			var store = _app.Namespace.DefaultStore;
+			var sentItems = store.GetDefaultFolder(OlDefaultFolders.olFolderSentMail);
+			var teamSent = store.GetDefaultFolder(OlDefaultFolders.olFolderInbox).Folders.Add("Team sent");
+			var account = new Melvimex.Internal.Account.Model.PrimaryAccount(new Melvimex.Mail.EmailAddress("alice@example.com"), true, "account-1",
+				new Melvimex.Http.Token("refresh", TimeSpan.FromDays(1)), new Melvimex.Configuration.UserConfiguration.UserConfiguration());
+			account.Config.SentItemFolders.Add(sentItems.EntryID);
+			account.Config.SentItemFolders.Add("no-such-folder");
+			account.Config.SentItemFolders.Add(teamSent.EntryID);
+			Melvimex.Common.MelvimexCore.Get<IAccountStore>().Add(account);
+			var drafts = store.GetDefaultFolder(OlDefaultFolders.olFolderDrafts);
+			var mail = new Mail(_app) { Subject = "sent", Body = "text" };
+			mail.Move(drafts);
+
+			var folders = _controller.SentFoldersOps.GetSentItemsFolders("alice@example.com");
+			Assert.Equal(new[] { sentItems, teamSent }, folders);
+			Assert.Empty(_controller.SentFoldersOps.GetSentItemsFolders("bob@example.com"));
+
+			_controller.SentFoldersOps.MoveItemToSentFolders(mail, "alice@example.com", drafts.EntryID, folders);
+
+			Assert.Same(sentItems, mail.Parent);
+			Assert.Equal(0, drafts.Items.Count);
+			Assert.Equal(new[] { "sent" }, teamSent.Items.Cast<MailItem>().Select(m => m.Subject).ToArray());
+			Assert.NotSame(mail, teamSent.Items[1]);
 		}
 
 		[Fact]
