@@ -204,5 +204,158 @@ namespace Melvimex.Tests.Plugin
 			Assert.Equal(AccountMode.None, new AccountModeResolver().Resolve());
 		}
 	}
+
+	/// <summary>
+	/// The operations the add-in's OutlookController builds (024 Controllers/OutlookControllerOperations), on the add-in's
+	/// services as its start builds them (see AddinServices) and the in-memory Outlook.
+	/// </summary>
+	public class OutlookControllerOperationsTests : IDisposable
+	{
+		private readonly OutlookApp _app = new OutlookApp("Alice", "alice@example.com");
+		private readonly Melvimex.OfficePlugin.Controllers.Interfaces.IOutlookController _controller;
+		private readonly Melvimex.Internal.MelvimexMain _main;
+
+		public OutlookControllerOperationsTests()
+		{
+			var provider = AddinServices.Build(_app);
+			_controller = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions
+				.GetRequiredService<Melvimex.OfficePlugin.Addin.IAddinModule>(provider).OutlookController;
+			_main = Melvimex.Common.MelvimexCore.Get<Melvimex.Internal.MelvimexMain>();
+
+			// Folders are looked up through the module Outlook loaded, as on the host.
+			var module = new AddinExpress.MSO.ADXAddinModule();
+			module.Connect(_app, "Outlook", "16.0");
+			OutlookActions.Addin = module;
+		}
+
+		private readonly AddinExpress.MSO.ADXAddinModule _previousAddin = OutlookActions.Addin;
+
+		public void Dispose()
+		{
+			OutlookActions.Addin = _previousAddin;
+			AddinServices.Reset();
+		}
+
+		[Fact]
+		public void Deleting_a_draft_mail_s_message_deletes_the_draft_message_as_unsaved()
+		{
+			var draft = new Mail(_app) { Subject = "draft", Body = "text" };
+			draft.Save();
+			var message = draft.GetDraftMessageFromMail();
+			message.IsSaved = true;
+
+			_controller.MailDeleteOperations.DeleteMessageFromMail(draft);
+
+			Assert.True(System.Threading.SpinWait.SpinUntil(() => !message.IsSaved, 5000));
+		}
+
+		[Fact]
+		public void Deleting_a_received_mail_s_message_stops_tracking_its_incoming_message()
+		{
+			var mail = _app.Deliver(new Mail(_app) { Subject = "received", Body = "text" });
+			var identifier = mail.GetIncomingMessageFromMail().Identifier;
+			var tracked = _main.GetOrCreateIncomingMessage(identifier);
+			Assert.Same(tracked, _main.GetOrCreateIncomingMessage(identifier));
+
+			_controller.MailDeleteOperations.DeleteMessageFromMail(mail);
+
+			Assert.True(System.Threading.SpinWait.SpinUntil(() => !ReferenceEquals(tracked, _main.GetOrCreateIncomingMessage(identifier)), 5000));
+		}
+
+		private Mail Draft(params (string Address, OlMailRecipientType Type)[] recipients)
+		{
+			var draft = new Mail(_app) { Subject = "draft", Body = "text" };
+			foreach (var (address, type) in recipients)
+			{
+				draft.Recipients.Add(address).Type = (int)type;
+			}
+
+			draft.Recipients.ResolveAll();
+			draft.Save();
+			return draft;
+		}
+
+		private static string[] ModelRecipients(Melvimex.Internal.Models.Interfaces.IMelvimexMessageOutlookEmail message) =>
+			message.Recipients.Recipients.Select(r => r.Contact.EmailAddress.Canonical + ":" + r.RecipientType).OrderBy(r => r).ToArray();
+
+		[Fact]
+		public void Syncing_recipients_brings_the_mail_s_addresses_and_types_into_the_draft_model()
+		{
+			var draft = Draft(("bob@example.com", OlMailRecipientType.olTo), ("carol@example.com", OlMailRecipientType.olCC));
+			var message = draft.GetDraftMessageFromMail();
+			var recipientOps = _controller.RecipientOps;
+
+			Assert.True(recipientOps.TrySyncMailRecipientsWithMelvimexModel(draft, message));
+			Assert.Equal(new[] { "bob@example.com:To", "carol@example.com:CC" }, ModelRecipients(message));
+			Assert.True(recipientOps.DoubleCheckRecipients(draft, message));
+
+			// Carol moves to To, Bob leaves the mail: the model follows.
+			draft.Recipients[2].Type = (int)OlMailRecipientType.olTo;
+			draft.Recipients.Remove(1);
+			Assert.False(recipientOps.DoubleCheckRecipients(draft, message));
+			Assert.True(recipientOps.TrySyncMailRecipientsWithMelvimexModel(draft, message));
+			Assert.True(System.Threading.SpinWait.SpinUntil(() => ModelRecipients(message).SequenceEqual(new[] { "carol@example.com:To" }), 5000));
+
+			Assert.False(recipientOps.TrySyncMailRecipientsWithMelvimexModel(null, message));
+		}
+
+		[Fact]
+		public void A_recipient_added_to_the_draft_model_reaches_its_open_mail_once_with_its_type()
+		{
+			var draft = Draft(("bob@example.com", OlMailRecipientType.olTo));
+			var message = draft.GetDraftMessageFromMail();
+			draft.Display();
+
+			_controller.RecipientOps.AddRecipientFromEmailAddressAndRecipientType(message, "carol@example.com", Melvimex.Recipients.RecipientType.CC);
+			_controller.RecipientOps.AddRecipientFromEmailAddressAndRecipientType(message, "carol@example.com", Melvimex.Recipients.RecipientType.CC);
+			_controller.RecipientOps.AddRecipientFromEmailAddressAndRecipientType(message, " ", Melvimex.Recipients.RecipientType.To);
+
+			Assert.Equal(new[] { "bob@example.com:" + (int)OlMailRecipientType.olTo, "carol@example.com:" + (int)OlMailRecipientType.olCC },
+				draft.RecipientList.List.Cast<MailRecipient>().Select(r => r.Address + ":" + r.Type).ToArray());
+		}
+
+		[Fact]
+		public void A_sent_mail_moves_into_the_sender_s_first_saved_sent_folder_and_is_copied_into_the_others()
+		{
+			var store = _app.Namespace.DefaultStore;
+			var sentItems = store.GetDefaultFolder(OlDefaultFolders.olFolderSentMail);
+			var teamSent = store.GetDefaultFolder(OlDefaultFolders.olFolderInbox).Folders.Add("Team sent");
+			var account = new Melvimex.Internal.Account.Model.PrimaryAccount(new Melvimex.Mail.EmailAddress("alice@example.com"), true, "account-1",
+				new Melvimex.Http.Token("refresh", TimeSpan.FromDays(1)), new Melvimex.Configuration.UserConfiguration.UserConfiguration());
+			account.Config.SentItemFolders.Add(sentItems.EntryID);
+			account.Config.SentItemFolders.Add("no-such-folder");
+			account.Config.SentItemFolders.Add(teamSent.EntryID);
+			Melvimex.Common.MelvimexCore.Get<IAccountStore>().Add(account);
+			var drafts = store.GetDefaultFolder(OlDefaultFolders.olFolderDrafts);
+			var mail = new Mail(_app) { Subject = "sent", Body = "text" };
+			mail.Move(drafts);
+
+			var folders = _controller.SentFoldersOps.GetSentItemsFolders("alice@example.com");
+			Assert.Equal(new[] { sentItems, teamSent }, folders);
+			Assert.Empty(_controller.SentFoldersOps.GetSentItemsFolders("bob@example.com"));
+
+			_controller.SentFoldersOps.MoveItemToSentFolders(mail, "alice@example.com", drafts.EntryID, folders);
+
+			Assert.Same(sentItems, mail.Parent);
+			Assert.Equal(0, drafts.Items.Count);
+			Assert.Equal(new[] { "sent" }, teamSent.Items.Cast<MailItem>().Select(m => m.Subject).ToArray());
+			Assert.NotSame(mail, teamSent.Items[1]);
+		}
+
+		[Fact]
+		public void The_cancel_decryption_event_stops_the_decryption_and_drops_the_queued_files()
+		{
+			var mail = _app.Deliver(new Mail(_app) { Subject = "received", Body = "text" });
+			var message = mail.GetIncomingMessageFromMail();
+			message.Decryption.DecryptedFilesToAddToNormalMail.Add(null);
+
+			_controller.CurrentMessageOps.Message_PropertyChangedEvent(message, new Melvimex.Common.Model.PropertyChangedEventArgs(Melvimex.Common.Model.EPropertyChanged.Subject));
+			Assert.False(message.Decryption.CancelledDecryption);
+
+			_controller.CurrentMessageOps.Message_PropertyChangedEvent(message, new Melvimex.Common.Model.PropertyChangedEventArgs(Melvimex.Common.Model.EPropertyChanged.MelvimexMessageCancelDecryptionProcess));
+			Assert.True(message.Decryption.CancelledDecryption);
+			Assert.Empty(message.Decryption.DecryptedFilesToAddToNormalMail);
+		}
+	}
 #pragma warning restore CS0618
 }
