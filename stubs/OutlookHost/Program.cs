@@ -45,12 +45,25 @@ namespace OutlookHost
 				}
 			}
 
-			AppDomain.CurrentDomain.UnhandledException += (s, e) => Console.WriteLine("error: unhandled: " + e.ExceptionObject);
+			AppDomain.CurrentDomain.UnhandledException += (s, e) => Console.WriteLine(Host.IsComRelease(e.ExceptionObject as System.Exception)
+				? "outlook: a finalizer of the add-in released a COM reference to an in-memory object (nothing to release here)"
+				: "error: unhandled: " + e.ExceptionObject);
 			var host = new Host(addin ?? DefaultAddinPath(), backend, collectorPort, user);
 			int code = host.Run(Console.In);
+
+			// Outlook runs the add-in on .NET Framework, which ends the process when its exit handlers take more than
+			// 2 seconds; Mono waits for them (the add-in's host, stopped but not disposed, waits in its own).
+			new Thread(() =>
+			{
+				Thread.Sleep(2000);
+				ExitNow(code);
+			}) { IsBackground = true }.Start();
 			Environment.Exit(code);
 			return code;
 		}
+
+		[System.Runtime.InteropServices.DllImport("libc", EntryPoint = "_exit")]
+		private static extern void ExitNow(int code);
 
 		/// <summary>The add-in next to the host, else the add-in project's build output in the same checkout.</summary>
 		private static string DefaultAddinPath()
@@ -165,6 +178,7 @@ namespace OutlookHost
 				+ "  <SignApi>" + api + "sign/</SignApi>\n"
 				+ "  <MelvimexWebApp>" + api + "</MelvimexWebApp>\n"
 				+ "  <DefaultConnectionLimit>10</DefaultConnectionLimit>\n"
+				+ "  <RemoteLoggingLevel>Warning</RemoteLoggingLevel>\n"
 				+ "  <MelvimexAnalyticsApiUrl>http://" + uri.Host + "</MelvimexAnalyticsApiUrl>\n"
 				+ "  <MelvimexAnalyticsPort>" + _collectorPort + "</MelvimexAnalyticsPort>\n"
 				+ "</SystemConfiguration>\n");
@@ -668,6 +682,9 @@ namespace OutlookHost
 			}
 		}
 
+		/// <summary>The add-in released a COM reference to one of the in-memory Outlook's objects, which are not COM objects.</summary>
+		internal static bool IsComRelease(System.Exception ex) => ex is ArgumentException && ex.StackTrace?.Contains("Marshal.ReleaseComObject") == true;
+
 		/// <summary>Runs a step; what it throws is printed (a WPF window, which doesn't run under Mono, is named as such).</summary>
 		private static void Guard(string what, Action action)
 		{
@@ -678,7 +695,7 @@ namespace OutlookHost
 			catch (System.Exception ex)
 			{
 				var inner = ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
-				if (inner is ArgumentException && inner.StackTrace?.Contains("Marshal.ReleaseComObject") == true)
+				if (IsComRelease(inner))
 				{
 					// The in-memory Outlook's objects are not COM objects, so there is no COM reference to release.
 					Console.WriteLine("outlook: " + what + ": the add-in released a COM reference to an in-memory object (nothing to release here)");

@@ -36,7 +36,7 @@ namespace Melvimex.Tests.Host
 			Directory.Delete(_userData, true);
 		}
 
-		[Fact(Skip = "The add-in's start always starts its WPF UI thread, whose DispatcherSynchronizationContext Mono's WindowsBase lacks (issue 12 open)")]
+		[Fact]
 		public void Outlook_runs_a_user_script_and_the_add_in_is_loaded_by_type_name()
 		{
 			var attachment = Path.Combine(_userData, "report.txt");
@@ -87,6 +87,8 @@ namespace Melvimex.Tests.Host
 				RedirectStandardError = true,
 			};
 			start.EnvironmentVariables["XDG_CONFIG_HOME"] = _userData;
+			// Mono's own WindowsBase lacks the dispatcher's synchronization context: the host's stand-in comes first.
+			start.EnvironmentVariables["MONO_PATH"] = Path.Combine(Path.GetDirectoryName(exe), "wpf-stand-in");
 			using var process = Process.Start(start);
 			process.StandardInput.Write(string.Join("\n", commands) + "\n");
 			process.StandardInput.Close();
