@@ -2,7 +2,7 @@
 // by assembly and type name as Add-in Express does, raises its lifecycle events, and turns simple commands read on
 // standard input into what Outlook raises for a user's act. It prints what the add-in did, so that a run can be read.
 // Start (from the repository root, the backend stand-in started first):
-//   xvfb-run -a mono stubs/OutlookHost/bin/Debug/OutlookHost.exe [--addin PATH] [--backend http://localhost:18080/]
+//   MONO_PATH=$PWD/stubs/OutlookHost/bin/Debug/wpf-stand-in xvfb-run -a mono stubs/OutlookHost/bin/Debug/OutlookHost.exe [--addin PATH] [--backend http://localhost:18080/]
 //     [--collector-port 9090] [--user "Alice <alice@example.com>"] < script.txt
 using System;
 using System.Collections.Concurrent;
