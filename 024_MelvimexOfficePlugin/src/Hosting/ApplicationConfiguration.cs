@@ -72,6 +72,7 @@ internal class ApplicationConfiguration
         // The mediator facade is set first so that code run later in this method, which may send
         // through it, finds a mediator in place.
         MediaterFacade.Instance.SetMediator(_mediator);
+        SystemConfigurationManager.Instance.Initialize(_serviceProvider.GetRequiredService<IOptionsMonitor<SystemConfiguration>>(), _serviceProvider.GetRequiredService<Microsoft.Extensions.Configuration.IConfiguration>());
 
         // The resolver is hooked before any dependency is resolved, so assemblies that load while
         // the processors and middleware are set up can go through it.
