@@ -58,6 +58,8 @@ namespace Melvimex.Tests.Host
 			Assert.Contains(" now in Sent Items", output);
 			Assert.Contains("settings: " + Path.Combine(_userData, "Melvimex", "OfficePlugin", "melvimex.config.xml") + " -> " + _backend.BaseUrl, output);
 			Assert.Contains("outlook: closed", output);
+			// What the add-in saves back into its settings keeps the backend the host pointed it at.
+			Assert.Contains("<MelvimexApi>" + _backend.BaseUrl.TrimEnd('/') + "/api/</MelvimexApi>", File.ReadAllText(Path.Combine(_userData, "Melvimex", "OfficePlugin", "melvimex.config.xml")));
 
 			AssertAddinStartedAndStopped(exitCode, output);
 		}
