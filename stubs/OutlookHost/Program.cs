@@ -45,9 +45,7 @@ namespace OutlookHost
 				}
 			}
 
-			AppDomain.CurrentDomain.UnhandledException += (s, e) => Console.WriteLine(Host.IsComRelease(e.ExceptionObject as System.Exception)
-				? "outlook: a finalizer of the add-in released a COM reference to an in-memory object (nothing to release here)"
-				: "error: unhandled: " + e.ExceptionObject);
+			AppDomain.CurrentDomain.UnhandledException += (s, e) => Console.WriteLine("error: unhandled: " + e.ExceptionObject);
 			var host = new Host(addin ?? DefaultAddinPath(), backend, collectorPort, user);
 			int code = host.Run(Console.In);
 
@@ -682,9 +680,6 @@ namespace OutlookHost
 			}
 		}
 
-		/// <summary>The add-in released a COM reference to one of the in-memory Outlook's objects, which are not COM objects.</summary>
-		internal static bool IsComRelease(System.Exception ex) => ex is ArgumentException && ex.StackTrace?.Contains("Marshal.ReleaseComObject") == true;
-
 		/// <summary>Runs a step; what it throws is printed (a WPF window, which doesn't run under Mono, is named as such).</summary>
 		private static void Guard(string what, Action action)
 		{
@@ -695,7 +690,7 @@ namespace OutlookHost
 			catch (System.Exception ex)
 			{
 				var inner = ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
-				if (IsComRelease(inner))
+				if (inner is ArgumentException && inner.StackTrace?.Contains("Marshal.ReleaseComObject") == true)
 				{
 					// The in-memory Outlook's objects are not COM objects, so there is no COM reference to release.
 					Console.WriteLine("outlook: " + what + ": the add-in released a COM reference to an in-memory object (nothing to release here)");
