@@ -2,7 +2,7 @@
 // by assembly and type name as Add-in Express does, raises its lifecycle events, and turns simple commands read on
 // standard input into what Outlook raises for a user's act. It prints what the add-in did, so that a run can be read.
 // Start (from the repository root, the backend stand-in started first):
-//   xvfb-run -a mono stubs/OutlookHost/bin/Debug/OutlookHost.exe [--addin PATH] [--backend http://localhost:18080/]
+//   MONO_PATH=$PWD/stubs/OutlookHost/bin/Debug/wpf-stand-in xvfb-run -a mono stubs/OutlookHost/bin/Debug/OutlookHost.exe [--addin PATH] [--backend http://localhost:18080/]
 //     [--collector-port 9090] [--user "Alice <alice@example.com>"] < script.txt
 using System;
 using System.Collections.Concurrent;
@@ -48,9 +48,20 @@ namespace OutlookHost
 			AppDomain.CurrentDomain.UnhandledException += (s, e) => Console.WriteLine("error: unhandled: " + e.ExceptionObject);
 			var host = new Host(addin ?? DefaultAddinPath(), backend, collectorPort, user);
 			int code = host.Run(Console.In);
+
+			// Outlook runs the add-in on .NET Framework, which ends the process when its exit handlers take more than
+			// 2 seconds; Mono waits for them (the add-in's host, stopped but not disposed, waits in its own).
+			new Thread(() =>
+			{
+				Thread.Sleep(2000);
+				ExitNow(code);
+			}) { IsBackground = true }.Start();
 			Environment.Exit(code);
 			return code;
 		}
+
+		[System.Runtime.InteropServices.DllImport("libc", EntryPoint = "_exit")]
+		private static extern void ExitNow(int code);
 
 		/// <summary>The add-in next to the host, else the add-in project's build output in the same checkout.</summary>
 		private static string DefaultAddinPath()
@@ -165,6 +176,7 @@ namespace OutlookHost
 				+ "  <SignApi>" + api + "sign/</SignApi>\n"
 				+ "  <MelvimexWebApp>" + api + "</MelvimexWebApp>\n"
 				+ "  <DefaultConnectionLimit>10</DefaultConnectionLimit>\n"
+				+ "  <RemoteLoggingLevel>Warning</RemoteLoggingLevel>\n"
 				+ "  <MelvimexAnalyticsApiUrl>http://" + uri.Host + "</MelvimexAnalyticsApiUrl>\n"
 				+ "  <MelvimexAnalyticsPort>" + _collectorPort + "</MelvimexAnalyticsPort>\n"
 				+ "</SystemConfiguration>\n");

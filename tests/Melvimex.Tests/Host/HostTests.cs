@@ -36,7 +36,7 @@ namespace Melvimex.Tests.Host
 			Directory.Delete(_userData, true);
 		}
 
-		[Fact(Skip = "The add-in's start always starts its WPF UI thread, whose DispatcherSynchronizationContext Mono's WindowsBase lacks (issue 12 open)")]
+		[Fact]
 		public void Outlook_runs_a_user_script_and_the_add_in_is_loaded_by_type_name()
 		{
 			var attachment = Path.Combine(_userData, "report.txt");
@@ -58,6 +58,8 @@ namespace Melvimex.Tests.Host
 			Assert.Contains(" now in Sent Items", output);
 			Assert.Contains("settings: " + Path.Combine(_userData, "Melvimex", "OfficePlugin", "melvimex.config.xml") + " -> " + _backend.BaseUrl, output);
 			Assert.Contains("outlook: closed", output);
+			// What the add-in saves back into its settings keeps the backend the host pointed it at.
+			Assert.Contains("<MelvimexApi>" + _backend.BaseUrl.TrimEnd('/') + "/api/</MelvimexApi>", File.ReadAllText(Path.Combine(_userData, "Melvimex", "OfficePlugin", "melvimex.config.xml")));
 
 			AssertAddinStartedAndStopped(exitCode, output);
 		}
@@ -87,6 +89,8 @@ namespace Melvimex.Tests.Host
 				RedirectStandardError = true,
 			};
 			start.EnvironmentVariables["XDG_CONFIG_HOME"] = _userData;
+			// Mono's own WindowsBase lacks the dispatcher's synchronization context: the host's stand-in comes first.
+			start.EnvironmentVariables["MONO_PATH"] = Path.Combine(Path.GetDirectoryName(exe), "wpf-stand-in");
 			using var process = Process.Start(start);
 			process.StandardInput.Write(string.Join("\n", commands) + "\n");
 			process.StandardInput.Close();
