@@ -11,7 +11,7 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
     {
         public Dictionary<string, object> Values { get; } = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 
-        public object GetProperty(string SchemaName)
+        public virtual object GetProperty(string SchemaName)
         {
             if (SchemaName != null && Values.TryGetValue(SchemaName, out var value))
             {

@@ -1,4 +1,5 @@
-// Stand-in for Outlook's object model (Microsoft.Office.Interop.Outlook): in-memory stores, folders and accounts.
+// Stand-in for Outlook's object model (Microsoft.Office.Interop.Outlook): in-memory stores, folders and accounts; a store's
+// PropertyAccessor answers the MAPI entry-id properties of its IPM subtree and default folders.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +15,7 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
             Owner = session;
             DisplayName = displayName;
             Root = new MailFolder(displayName, this, null);
+            PropertyAccessor = new StoreProperties(this);
             AddDefault(OlDefaultFolders.olFolderInbox, "Inbox");
             AddDefault(OlDefaultFolders.olFolderDrafts, "Drafts");
             AddDefault(OlDefaultFolders.olFolderOutbox, "Outbox");
@@ -29,7 +31,7 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         public bool IsCachedExchange { get; set; }
         public bool IsInstantSearchEnabled { get; set; } = true;
         public NameSpace Session => Owner;
-        public PropertyAccessor PropertyAccessor { get; } = new PropertyBag();
+        public PropertyAccessor PropertyAccessor { get; }
 
         public MAPIFolder GetRootFolder() => Root;
 
@@ -38,6 +40,65 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         public IEnumerable<MailFolder> AllFolders() => Root.SelfAndDescendants();
 
         private void AddDefault(OlDefaultFolders type, string name) => _defaultFolders[type] = (MailFolder)Root.FolderList.Add(name);
+
+        internal bool TryGetDefaultFolder(OlDefaultFolders type, out MailFolder folder) => _defaultFolders.TryGetValue(type, out folder);
+    }
+
+    /// <summary>
+    /// A store's MAPI properties: the entry ids of its IPM subtree (the root folder) and of its default folders
+    /// (PR_IPM_SUBTREE_ENTRYID, PR_IPM_OUTBOX_ENTRYID, PR_IPM_WASTEBASKET_ENTRYID, PR_IPM_SENTMAIL_ENTRYID,
+    /// PR_IPM_DRAFTS_ENTRYID) as binary, read from the store's folders; any other property as set.
+    /// </summary>
+    public class StoreProperties : PropertyBag
+    {
+        private const string PropTag = "http://schemas.microsoft.com/mapi/proptag/0x";
+
+        private static readonly Dictionary<string, OlDefaultFolders?> EntryIdTags = new Dictionary<string, OlDefaultFolders?>(StringComparer.OrdinalIgnoreCase)
+        {
+            [PropTag + "35E00102"] = null,
+            [PropTag + "35E20102"] = OlDefaultFolders.olFolderOutbox,
+            [PropTag + "35E30102"] = OlDefaultFolders.olFolderDeletedItems,
+            [PropTag + "35E40102"] = OlDefaultFolders.olFolderSentMail,
+            [PropTag + "36D70102"] = OlDefaultFolders.olFolderDrafts,
+        };
+
+        private readonly MessageStore _store;
+
+        public StoreProperties(MessageStore store)
+        {
+            _store = store;
+        }
+
+        public override object GetProperty(string SchemaName)
+        {
+            if (SchemaName != null && !Values.ContainsKey(SchemaName) && EntryIdTags.TryGetValue(SchemaName, out var type))
+            {
+                MailFolder folder = _store.Root;
+                if (type is OlDefaultFolders defaultType && !_store.TryGetDefaultFolder(defaultType, out folder))
+                {
+                    folder = null;
+                }
+
+                if (folder != null)
+                {
+                    return EntryIdBytes(folder.EntryID);
+                }
+            }
+
+            return base.GetProperty(SchemaName);
+        }
+
+        /// <summary>An entry id (hex text, two characters a byte) as the bytes MAPI holds.</summary>
+        private static byte[] EntryIdBytes(string entryId)
+        {
+            var bytes = new byte[entryId.Length / 2];
+            for (int i = 0; i < bytes.Length; i++)
+            {
+                bytes[i] = Convert.ToByte(entryId.Substring(2 * i, 2), 16);
+            }
+
+            return bytes;
+        }
     }
 
     public class MailFolder : Folder
