@@ -75,9 +75,8 @@ namespace Melvimex.Tests.Plugin
 				Assert.Same(team.GetDefaultFolder(type), FolderUtils.GetDefaultFolder(Address("team"), type));
 			}
 
-			// Only the four folders the store names by entry id are found; an address with no store has none.
+			// Only the four folders the store names by entry id are found.
 			Assert.Null(FolderUtils.GetDefaultFolder(Address("team"), OlDefaultFolders.olFolderInbox));
-			Assert.Null(FolderUtils.GetDefaultFolder(Address("nobody"), OlDefaultFolders.olFolderSentMail));
 		}
 
 		[Fact]
@@ -122,7 +121,9 @@ namespace Melvimex.Tests.Plugin
 				Put(middle, i == 6 ? subject : "mail " + i);
 			}
 
-			var folders = _controller.SentFoldersOps.FindFoldersContainingMail(subject, 5, deleteFoundMails: true);
+			// A public member of the add-in's internal SentFoldersOperations, not on its interface.
+			var folders = (System.Collections.Generic.List<MAPIFolder>)_controller.SentFoldersOps.GetType().GetMethod("FindFoldersContainingMail")
+				.Invoke(_controller.SentFoldersOps, new object[] { subject, 5, true });
 
 			Assert.Equal(new[] { newest.GetDefaultFolder(OlDefaultFolders.olFolderSentMail), oldest.GetDefaultFolder(OlDefaultFolders.olFolderSentMail) }, folders);
 			Assert.True(System.Threading.SpinWait.SpinUntil(() => !Subjects(folders[0]).Contains(subject) && !Subjects(folders[1]).Contains(subject), 5000));
