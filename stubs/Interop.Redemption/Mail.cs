@@ -1,11 +1,13 @@
 // Stand-in for Redemption (Interop.Redemption): messages with their recipients, attachments, user
-// properties and MAPI properties by tag, written from the callers and kept in memory.
+// properties and MAPI properties by tag, written from the callers and kept in memory; a message in a
+// folder of Outlook's session is written into that folder as an Outlook item when saved.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace Redemption
 {
@@ -35,29 +37,95 @@ namespace Redemption
 		public RDOUserProperties UserProperties { get; } = new RDOUserProperties();
 		public RDOFields Fields { get; } = new RDOFields();
 
-		/// <summary>Gives the message an EntryID on its first save and files it in its folder.</summary>
+		/// <summary>The Outlook item this message is, once saved in a folder of Outlook's session.</summary>
+		internal Outlook.InMemory.Mail OutlookItem { get; private set; }
+
+		/// <summary>Gives the message an EntryID on its first save and files it in its folder; in a folder of
+		/// Outlook's session it is written there as an Outlook item, whose EntryID it takes.</summary>
 		public void Save()
 		{
-			if (string.IsNullOrEmpty(EntryID))
+			if (Parent.OutlookFolder != null)
+			{
+				WriteToOutlook(Parent.OutlookFolder);
+				EntryID = OutlookItem.EntryID;
+			}
+			else if (string.IsNullOrEmpty(EntryID))
 			{
 				EntryID = RDOIds.New();
 			}
 
 			Parent.Items.Saved(this);
 		}
+
+		/// <summary>Writes the message's properties on its Outlook item (made on the first save), as MAPI
+		/// writes them: no item events are raised.</summary>
+		private void WriteToOutlook(Outlook.InMemory.MailFolder folder)
+		{
+			var session = Parent.Store.OutlookNamespace;
+			OutlookItem ??= new Outlook.InMemory.Mail((Outlook.InMemory.OutlookApp)session.Application);
+			var item = OutlookItem;
+			item.Subject = Subject;
+			item.HTMLBody = HTMLBody;
+			item.Sender = Sender?.OutlookEntry
+				?? (string.IsNullOrEmpty(SenderEmailAddress) ? null : new Outlook.InMemory.AddressBookEntry(Sender?.Name ?? SenderEmailAddress, SenderEmailAddress, Outlook.OlAddressEntryUserType.olSmtpAddressEntry));
+			item.SentOnBehalfOfName = SentOnBehalfOf?.Name ?? string.Empty;
+
+			// Outlook's object model only reads these; MAPI writes them.
+			SetReadOnly(item, nameof(Sent), Sent);
+			SetReadOnly(item, nameof(SentOn), Sent ? SentOn : Outlook.InMemory.Mail.NoDate);
+			SetReadOnly(item, nameof(ReceivedTime), Sent ? ReceivedTime : Outlook.InMemory.Mail.NoDate);
+
+			item.RecipientList.List.Clear();
+			foreach (RDORecipient recipient in Recipients)
+			{
+				var copy = new Outlook.InMemory.MailRecipient(session, recipient.Address ?? recipient.Name, recipient.Type);
+				copy.Resolve();
+				item.RecipientList.List.Add(copy);
+			}
+
+			item.AttachmentList.List.Clear();
+			foreach (RDOAttachment attachment in Attachments)
+			{
+				item.AttachmentList.List.Add(new Outlook.InMemory.MailAttachment(item.AttachmentList, attachment.FileName, attachment.Data, Outlook.OlAttachmentType.olByValue) { DisplayName = attachment.DisplayName });
+			}
+
+			item.UserPropertyList.List.Clear();
+			foreach (RDOUserProperty property in UserProperties)
+			{
+				item.UserPropertyList.Add(property.Name, Outlook.OlUserPropertyType.olText).Value = property.Value;
+			}
+
+			foreach (var field in Fields.All())
+			{
+				item.Properties.Values[field.Key is int tag ? RDOFields.ProptagPrefix + unchecked((uint)tag).ToString("X8", CultureInfo.InvariantCulture) : (string)field.Key] = field.Value;
+			}
+
+			if (!ReferenceEquals(item.Folder, folder))
+			{
+				folder.AddItem(item);
+			}
+		}
+
+		private static void SetReadOnly(Outlook.InMemory.Mail item, string property, object value) =>
+			typeof(Outlook.InMemory.Mail).GetProperty(property).SetValue(item, value);
 	}
 
 	/// <summary>MAPI properties by tag: an int tag, a "http://schemas.microsoft.com/mapi/proptag/0x..." name
 	/// (the same property), or any other named-property name.</summary>
 	public class RDOFields
 	{
-		private const string ProptagPrefix = "http://schemas.microsoft.com/mapi/proptag/0x";
+		internal const string ProptagPrefix = "http://schemas.microsoft.com/mapi/proptag/0x";
 		private readonly Dictionary<object, object> _values = new Dictionary<object, object>();
 
 		public object this[object propTag]
 		{
 			get { lock (_values) return _values.TryGetValue(Key(propTag), out var value) ? value : null; }
 			set { lock (_values) _values[Key(propTag)] = value; }
+		}
+
+		internal List<KeyValuePair<object, object>> All()
+		{
+			lock (_values) return _values.ToList();
 		}
 
 		private static object Key(object propTag)
@@ -129,6 +197,15 @@ namespace Redemption
 			if (Entry != null)
 			{
 				return true;
+			}
+
+			var outlook = _store.OutlookNamespace;
+			if (outlook != null)
+			{
+				// A store of Outlook's session: Outlook's address book.
+				var recipient = outlook.CreateRecipient(Name);
+				Entry = recipient.Resolve() ? RDOAddressEntry.Of(recipient.AddressEntry) : null;
+				return Entry != null;
 			}
 
 			lock (_store.AddressBook)

@@ -1,12 +1,16 @@
 // Stand-in for Redemption (Interop.Redemption): session, store, folders, address book and the select-names
-// dialog, written from the callers. All sessions share one in-memory store (RDOStore.Default) that a host
-// can fill: folders hold the messages saved into them, the address book holds the entries recipients
-// resolve against.
+// dialog, written from the callers. A session handed Outlook's namespace (MAPIOBJECT, the in-memory Outlook
+// stand-in) works on Outlook's stores: folders, messages and address entries are Outlook's, and messages
+// saved here land in Outlook's folders. A session without one uses the in-memory store (RDOStore.Default)
+// that a host can fill: folders hold the messages saved into them, the address book holds the entries
+// recipients resolve against.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
+using Outlook = Microsoft.Office.Interop.Outlook;
+using OutlookSession = Microsoft.Office.Interop.Outlook.InMemory.Session;
 
 namespace Redemption
 {
@@ -45,13 +49,35 @@ namespace Redemption
 
 		private readonly Dictionary<rdoDefaultFolders, RDOFolder> _defaultFolders = new Dictionary<rdoDefaultFolders, RDOFolder>();
 
-		public string EntryID { get; } = RDOIds.New();
+		public RDOStore()
+		{
+			EntryID = RDOIds.New();
+		}
+
+		/// <summary>A store of Outlook's session.</summary>
+		internal RDOStore(Outlook.InMemory.MessageStore outlookStore)
+		{
+			OutlookStore = outlookStore;
+			EntryID = outlookStore.StoreID;
+		}
+
+		public string EntryID { get; }
+
+		internal Outlook.InMemory.MessageStore OutlookStore { get; }
+
+		internal OutlookSession OutlookNamespace => (OutlookSession)OutlookStore?.Session;
 
 		/// <summary>Entries that recipients resolve against and GetAddressEntryFromID finds.</summary>
 		public List<RDOAddressEntry> AddressBook { get; } = new List<RDOAddressEntry>();
 
 		public RDOFolder GetDefaultFolder(rdoDefaultFolders folderType)
 		{
+			if (OutlookStore != null)
+			{
+				var type = (Outlook.OlDefaultFolders)Enum.Parse(typeof(Outlook.OlDefaultFolders), folderType.ToString());
+				return new RDOFolder(this, (Outlook.InMemory.MailFolder)OutlookStore.GetDefaultFolder(type));
+			}
+
 			lock (_defaultFolders)
 			{
 				if (!_defaultFolders.TryGetValue(folderType, out var folder))
@@ -78,26 +104,59 @@ namespace Redemption
 
 	public class RDOSession : IRDOSession
 	{
-		private readonly RDOStore _store;
+		private RDOStore _store;
+		private readonly RDOStore _ownStore;
+		private object _mapiObject;
 
 		internal RDOSession(RDOStore store)
 		{
 			_store = store;
+			_ownStore = store;
 		}
 
-		/// <summary>The MAPI session this session shares (Outlook's namespace MAPIOBJECT).</summary>
-		public object MAPIOBJECT { get; set; }
+		/// <summary>The MAPI session this session shares (Outlook's namespace MAPIOBJECT): given Outlook's, the
+		/// session works on Outlook's stores, its default store being Outlook's.</summary>
+		public object MAPIOBJECT
+		{
+			get => _mapiObject;
+			set
+			{
+				_mapiObject = value;
+				OutlookNamespace = value as OutlookSession;
+				_store = OutlookNamespace != null ? new RDOStore(OutlookNamespace.DefaultStore) : _ownStore;
+			}
+		}
+
+		internal OutlookSession OutlookNamespace { get; private set; }
 
 		public RDOFolder GetDefaultFolder(rdoDefaultFolders folderType) => _store.GetDefaultFolder(folderType);
 
 		public RDOFolder GetFolderFromID(string entryIDFolder, object entryIDStore = null, object flags = null)
 		{
+			if (OutlookNamespace != null)
+			{
+				// Outlook's look-up throws a COMException when no folder has the id.
+				var folder = (Outlook.InMemory.MailFolder)OutlookNamespace.GetFolderFromID(entryIDFolder, entryIDStore as string);
+				return new RDOFolder(new RDOStore(folder.OwnerStore), folder);
+			}
+
 			return _store.Folders.FirstOrDefault(f => f.EntryID == entryIDFolder)
 				?? throw new COMException("The folder was not found: " + entryIDFolder);
 		}
 
 		public RDOAddressEntry GetAddressEntryFromID(string entryID, object flags = null)
 		{
+			if (OutlookNamespace != null)
+			{
+				Outlook.InMemory.AddressBookEntry entry;
+				lock (OutlookNamespace.AddressBook)
+				{
+					entry = OutlookNamespace.AddressBook.FirstOrDefault(a => a.ID == entryID);
+				}
+
+				return entry != null ? RDOAddressEntry.Of(entry) : throw new COMException("The address entry was not found: " + entryID);
+			}
+
 			lock (_store.AddressBook)
 			{
 				return _store.AddressBook.FirstOrDefault(a => a.ID == entryID)
@@ -116,13 +175,26 @@ namespace Redemption
 		{
 			Store = store;
 			Name = name;
+			EntryID = RDOIds.New();
 			Items = new RDOItems(this);
 		}
 
-		public string EntryID { get; } = RDOIds.New();
+		/// <summary>A folder of Outlook's session.</summary>
+		internal RDOFolder(RDOStore store, Outlook.InMemory.MailFolder outlookFolder)
+		{
+			Store = store;
+			OutlookFolder = outlookFolder;
+			Name = outlookFolder.Name;
+			EntryID = outlookFolder.EntryID;
+			Items = new RDOItems(this);
+		}
+
+		public string EntryID { get; }
 		public string Name { get; }
 		public RDOStore Store { get; }
 		public RDOItems Items { get; }
+
+		internal Outlook.InMemory.MailFolder OutlookFolder { get; }
 	}
 
 	/// <summary>The saved messages of a folder.</summary>
@@ -175,7 +247,7 @@ namespace Redemption
 			Type = type;
 		}
 
-		public string ID { get; } = RDOIds.New();
+		public string ID { get; private set; } = RDOIds.New();
 		public string Name { get; set; }
 		public string Address { get; set; }
 		/// <summary>"SMTP", or "EX" for a directory entry.</summary>
@@ -189,6 +261,21 @@ namespace Redemption
 		public RDOContactItem Contact { get; set; }
 
 		public RDOContactItem GetContact() => Contact;
+
+		/// <summary>The Outlook address entry this entry stands for, if it is one of Outlook's.</summary>
+		internal Outlook.AddressEntry OutlookEntry { get; private set; }
+
+		/// <summary>An Outlook address entry as seen through Redemption: same id, name and addresses.</summary>
+		internal static RDOAddressEntry Of(Outlook.AddressEntry entry)
+		{
+			bool smtp = entry.AddressEntryUserType == Outlook.OlAddressEntryUserType.olSmtpAddressEntry;
+			return new RDOAddressEntry(entry.Name, entry.Address, smtp ? "SMTP" : "EX")
+			{
+				ID = entry.ID,
+				OutlookEntry = entry,
+				SmtpAddressOfDirectoryEntry = (entry as Outlook.InMemory.AddressBookEntry)?.PrimarySmtpAddress,
+			};
+		}
 	}
 
 	public class RDOContactItem
