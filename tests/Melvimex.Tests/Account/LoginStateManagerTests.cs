@@ -21,7 +21,9 @@ using Melvimex.Internal;
 using Melvimex.Internal.Account.Manager;
 using Melvimex.Internal.Account.Model;
 using Melvimex.Internal.Webapp;
+using Melvimex.Internal.Account.Service;
 using Melvimex.Mail;
+using Microsoft.Extensions.Logging.Abstractions;
 using Melvimex.Tests.Internal;
 using Xunit;
 
@@ -87,6 +89,10 @@ namespace Melvimex.Tests.Account
 						Calls.Add("Saml");
 						result = Task.FromResult(SamlCode);
 						break;
+					case nameof(IUIController.ShowSamlPasswordDialog):
+						Calls.Add("SamlPassword");
+						result = Task.FromResult<string>(null);
+						break;
 					default:
 						Calls.Add(method.Name);
 						if (method.ReturnType.IsValueType && method.ReturnType != typeof(void))
@@ -104,13 +110,15 @@ namespace Melvimex.Tests.Account
 		{
 			private readonly HttpClient _http;
 			public readonly List<string> Requests = new List<string>();
+			public readonly Queue<HttpStatusCode> Answers = new Queue<HttpStatusCode>();
 
 			public RecordingApi() { _http = new HttpClient(this) { BaseAddress = new Uri("http://api.localhost/") }; }
 
 			protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
 			{
-				lock (Requests) Requests.Add(Uri.UnescapeDataString(request.RequestUri.PathAndQuery));
-				return Task.FromResult(new HttpResponseMessage(HttpStatusCode.BadRequest) { Content = new StringContent("{}") });
+				lock (Requests) Requests.Add(request.Method + " " + Uri.UnescapeDataString(request.RequestUri.PathAndQuery));
+				var status = Answers.Count > 0 ? Answers.Dequeue() : HttpStatusCode.BadRequest;
+				return Task.FromResult(new HttpResponseMessage(status) { Content = new StringContent("{}") });
 			}
 
 			public string[] Seen(int count)
@@ -155,6 +163,7 @@ namespace Melvimex.Tests.Account
 		{
 			MelvimexCore.Remove<IApiService>();
 			MelvimexCore.Remove<WebappLauncher>();
+			MelvimexCore.Remove<SignInService>();
 		}
 
 		private static PrimaryAccount NewAccount()
@@ -245,6 +254,41 @@ namespace Melvimex.Tests.Account
 			Assert.True(await _manager.Next(account, isUserOriginated: true));
 			Assert.True(account.SsoState.HasFailed);
 			Assert.Equal(new[] { "Show:Checking", "Saml", "Close:Checking", "Show:Password" }, _ui.Calls);
+		}
+
+		[Fact]
+		public async Task An_SSO_code_the_backend_refuses_fails_SSO_and_one_needing_confirmation_asks_for_the_mailbox_password()
+		{
+			// As ContainerBuilder builds the sign-in service; only the SAML key adoption is reached here.
+			var options = MelvimexCore.Get<Microsoft.Extensions.Options.IOptionsMonitor<SystemConfiguration>>();
+			var trustedClients = new Melvimex.Core.Authentication.Service.TrustedClientService(_api);
+			MelvimexCore.Set(new SignInService(
+				new Melvimex.Core.Authentication.Service.AuthenticationService(_api, options, NullLogger<Melvimex.Core.Authentication.Service.AuthenticationService>.Instance),
+				trustedClients,
+				new Melvimex.Core.Authentication.Service.SSOService(_api),
+				new Melvimex.Core.Authentication.Service.MFAService(_api),
+				new Melvimex.Core.Account.Processor.AuthConfirmationProcessor(new Melvimex.Core.Account.Service.AccountProfileService(_api), trustedClients),
+				new Melvimex.Internal.Account.Processor.AccountProcessor(new AccountRepository(new AccountStore(NullLogger<AccountStore>.Instance))),
+				options,
+				NullLogger<SignInService>.Instance));
+			_ui.SamlCode = "saml-code";
+			_ui.Answer = true;
+
+			var refused = NewAccount();
+			refused.SsoState = new SSOState(SSOEligibility.Eligible);
+			_api.Answers.Enqueue(HttpStatusCode.BadRequest);
+			Assert.True(await _manager.Next(refused, isUserOriginated: true));
+			Assert.True(refused.SsoState.HasFailed);
+			Assert.Equal(new[] { "Show:Checking", "Saml", "Close:Checking", "Show:Password" }, _ui.Calls);
+			Assert.StartsWith("PUT ", _api.Seen(1).Single());
+
+			var unconfirmed = NewAccount();
+			unconfirmed.SsoState = new SSOState(SSOEligibility.Eligible);
+			_ui.Calls.Clear();
+			_api.Answers.Enqueue(HttpStatusCode.Conflict);
+			Assert.False(await new LoginStateManager(_ui.Controller, _logger).Next(unconfirmed));
+			Assert.True(unconfirmed.SsoState.HasFailed);
+			Assert.Equal(new[] { "Saml", "SamlPassword" }, _ui.Calls);
 		}
 
 		[Fact]
