@@ -63,13 +63,10 @@ namespace Melvimex.Internal
             {
                 // Tooltips stay visible for 30000 ms (30 seconds). OverrideMetadata throws if this
                 // type is already overridden, and the empty catch lets that pass.
-                OverrideToolTipDuration();
+                ToolTipService.ShowDurationProperty.OverrideMetadata(
+                    typeof(DependencyObject), new FrameworkPropertyMetadata(30000));
             }
             catch { }
-
-            // A method of its own, so that WPF's types load only when it runs.
-            static void OverrideToolTipDuration() => ToolTipService.ShowDurationProperty.OverrideMetadata(
-                    typeof(DependencyObject), new FrameworkPropertyMetadata(30000));
 
             TimerUtils.DelayedStart(TimeSpan.FromSeconds(5), () =>
             {

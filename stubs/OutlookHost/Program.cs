@@ -693,7 +693,7 @@ namespace OutlookHost
 				if (inner is ArgumentException && inner.StackTrace?.Contains("Marshal.ReleaseComObject") == true)
 				{
 					// The in-memory Outlook's objects are not COM objects, so there is no COM reference to release.
-					Console.WriteLine("outlook: " + what + ": the add-in released a COM reference to an in-memory object (nothing to release here)");
+					Console.WriteLine("outlook: " + what + ": the add-in's handler stopped where it released a COM reference to an in-memory object, which is no COM object (Outlook's are)");
 					return;
 				}
 

@@ -15,3 +15,12 @@ namespace System.Windows.Media.Imaging
 	// The add-in's image caches declare fields of this type (loaded at start-up); no behaviour.
 	public class BitmapImage { }
 }
+
+namespace System.Windows.Media.Animation
+{
+	// ApplicationConfiguration may override the timelines' frame rate.
+	public abstract class Timeline : DependencyObject
+	{
+		public static readonly DependencyProperty DesiredFrameRateProperty = DependencyProperty.Register("DesiredFrameRate", typeof(int?), typeof(Timeline));
+	}
+}

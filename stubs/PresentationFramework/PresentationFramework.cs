@@ -1,4 +1,5 @@
-// Stand-in for WPF's PresentationFramework under Mono: the base types and interfaces of the add-in's WPF classes, empty.
+// Stand-in for WPF's PresentationFramework under Mono: the base types and interfaces of the add-in's WPF classes, empty, and the
+// dependency properties whose metadata the add-in's start-up overrides.
 namespace System.Windows
 {
 	public class FrameworkElement : DependencyObject { }
@@ -6,6 +7,14 @@ namespace System.Windows
 	public class ResourceDictionary { }
 	public class Window : Controls.ContentControl { }
 	public class Application { }
+
+	// MelvimexMain.Start overrides the tooltip duration's metadata.
+	public class FrameworkPropertyMetadata : PropertyMetadata
+	{
+		public FrameworkPropertyMetadata() { }
+
+		public FrameworkPropertyMetadata(object defaultValue) : base(defaultValue) { }
+	}
 }
 
 namespace System.Windows.Controls
@@ -19,6 +28,11 @@ namespace System.Windows.Controls
 	public class WrapPanel : Panel { }
 	public class TextBlock : FrameworkElement { }
 	public class DataTemplateSelector { }
+
+	public static class ToolTipService
+	{
+		public static readonly DependencyProperty ShowDurationProperty = DependencyProperty.Register("ShowDuration", typeof(int), typeof(ToolTipService));
+	}
 }
 
 namespace System.Windows.Data

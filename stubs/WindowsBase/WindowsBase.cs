@@ -175,12 +175,54 @@ namespace System.Windows
 	{
 	}
 
+	/// <summary>
+	/// A registered property with its metadata per type: overriding a type's metadata twice throws, as in WPF.
+	/// </summary>
 	public sealed class DependencyProperty
 	{
+		private readonly Dictionary<Type, PropertyMetadata> _metadata = new Dictionary<Type, PropertyMetadata>();
+
+		private DependencyProperty(string name, Type propertyType, Type ownerType)
+		{
+			Name = name;
+			PropertyType = propertyType;
+			OwnerType = ownerType;
+		}
+
+		public string Name { get; }
+
+		public Type PropertyType { get; }
+
+		public Type OwnerType { get; }
+
+		public static DependencyProperty Register(string name, Type propertyType, Type ownerType) => new DependencyProperty(name, propertyType, ownerType);
+
+		public void OverrideMetadata(Type forType, PropertyMetadata typeMetadata)
+		{
+			lock (_metadata)
+			{
+				if (_metadata.ContainsKey(forType))
+				{
+					throw new ArgumentException("Metadata of " + Name + " is already overridden for " + forType + ".");
+				}
+
+				_metadata[forType] = typeMetadata;
+			}
+		}
 	}
 
 	public class PropertyMetadata
 	{
+		public PropertyMetadata()
+		{
+		}
+
+		public PropertyMetadata(object defaultValue)
+		{
+			DefaultValue = defaultValue;
+		}
+
+		public object DefaultValue { get; set; }
 	}
 
 	public struct DependencyPropertyChangedEventArgs

@@ -86,11 +86,8 @@ internal class ApplicationConfiguration
             {
                 // With the option set, timelines that don't set their own rate default to 1 frame
                 // per second instead of the WPF default.
-                OverrideTimelineFrameRate();
+                Timeline.DesiredFrameRateProperty.OverrideMetadata(typeof(Timeline), new FrameworkPropertyMetadata { DefaultValue = 1 });
             }
-
-            // A method of its own, so that WPF's types load only when the option is set.
-            static void OverrideTimelineFrameRate() => Timeline.DesiredFrameRateProperty.OverrideMetadata(typeof(Timeline), new FrameworkPropertyMetadata { DefaultValue = 1 });
         }
         catch (Exception ex)
         {
