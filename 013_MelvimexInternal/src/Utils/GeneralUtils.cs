@@ -354,14 +354,6 @@ namespace Melvimex.Internal.Utils
             {
                 return EFileStreamStatus.UnauthorizedAccess;
             }
-            catch (FileNotFoundException)
-            {
-                return EFileStreamStatus.Unknown;
-            }
-            catch (DirectoryNotFoundException)
-            {
-                return EFileStreamStatus.Unknown;
-            }
             catch (IOException e)
             {
                 int error = Marshal.GetHRForException(e) & 0xFFFF;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using Melvimex.Analytics;
@@ -19,10 +18,7 @@ namespace Melvimex.Tests.Analytics
 		[Fact]
 		public async Task TrackedEventReachesTheCollectorWithSchemaDataAndContexts()
 		{
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
+			var port = Melvimex.Tests.Api.LocalBackend.FreePort();
 			var collector = new HttpListener();
 			collector.Prefixes.Add($"http://localhost:{port}/");
 			collector.Start();

@@ -16,13 +16,20 @@ namespace Melvimex.Tests.Api
 
 		public LocalBackend()
 		{
+			int port = FreePort();
+			BaseAddress = new Uri($"http://localhost:{port}/api/");
+			_listener.Prefixes.Add(BaseAddress.ToString());
+			_listener.Start();
+		}
+
+		/// <summary>A port on localhost that nothing listens on now.</summary>
+		public static int FreePort()
+		{
 			var probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
 			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 			probe.Stop();
-			BaseAddress = new Uri($"http://localhost:{port}/api/");
-			_listener.Prefixes.Add(BaseAddress.ToString());
-			_listener.Start();
+			return port;
 		}
 
 		public Uri BaseAddress { get; }

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using BackendStandIn;
@@ -44,10 +43,7 @@ namespace Melvimex.Tests.Backend
 
 		public BackendClientTests()
 		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
+			var port = Melvimex.Tests.Api.LocalBackend.FreePort();
 			var options = new StandInOptions { Port = port };
 			options.Users["alice@example.com"] = "secret";
 			options.Users["bob@example.com"] = "bob-secret";

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using BackendStandIn;
 using Melvimex.Analytics;
@@ -24,10 +23,7 @@ namespace Melvimex.Tests.Backend
 	{
 		private static StandInServer StartServer()
 		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
+			var port = Melvimex.Tests.Api.LocalBackend.FreePort();
 			var options = new StandInOptions { Port = port };
 			options.Users["alice@example.com"] = "secret";
 			options.ApiKeys.Add("scim-key");

@@ -31,7 +31,7 @@ namespace Melvimex.Tests.Foundation
 
         public RemoteConfigurationTests()
         {
-            var port = FreePort();
+            var port = Melvimex.Tests.Api.LocalBackend.FreePort();
             _url = $"http://localhost:{port}/officeplugin/config.json";
             _listener.Prefixes.Add($"http://localhost:{port}/");
             _listener.Start();
@@ -47,15 +47,6 @@ namespace Melvimex.Tests.Foundation
                 _host.Dispose();
             }
             File.Delete(_xmlPath);
-        }
-
-        private static int FreePort()
-        {
-            var socket = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            var port = ((IPEndPoint)socket.LocalEndpoint).Port;
-            socket.Stop();
-            return port;
         }
 
         private async Task Serve()

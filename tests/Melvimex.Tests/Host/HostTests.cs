@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using BackendStandIn;
 using Xunit;
 
@@ -19,10 +18,7 @@ namespace Melvimex.Tests.Host
 
 		public HostTests()
 		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
+			var port = Melvimex.Tests.Api.LocalBackend.FreePort();
 			var options = new StandInOptions { Port = port };
 			options.Users["alice@example.com"] = "secret";
 			_backend = new StandInServer(options);

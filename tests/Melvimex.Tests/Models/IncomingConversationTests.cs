@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using Melvimex.Common;
@@ -43,10 +42,7 @@ namespace Melvimex.Tests.Models
 
             public Backend()
             {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
+                int port = Melvimex.Tests.Api.LocalBackend.FreePort();
                 BaseAddress = new Uri($"http://localhost:{port}/api/");
                 _listener.Prefixes.Add(BaseAddress.ToString());
                 _listener.Start();

@@ -104,8 +104,7 @@ namespace Melvimex.Tests.Sign
     using System.Linq;
     using System.Net;
     using System.Net.Http;
-    using System.Net.Sockets;
-    using System.Threading;
+        using System.Threading;
     using BackendStandIn;
     using Melvimex.Communication.Api;
     using Melvimex.Communication.Api.Models;
@@ -136,10 +135,7 @@ namespace Melvimex.Tests.Sign
 
         public SignDocumentControllerTests()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            var port = Melvimex.Tests.Api.LocalBackend.FreePort();
             var options = new StandInOptions { Port = port };
             options.Users["alice@example.com"] = "secret";
             options.Users["bob@example.com"] = "bob-secret";

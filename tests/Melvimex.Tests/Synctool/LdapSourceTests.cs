@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using LDAPLibrary.Enums;
@@ -27,10 +26,7 @@ namespace Melvimex.Tests.Synctool
 		public LdapSourceTests()
 		{
 			Directory.CreateDirectory(Path.Combine(_dir, "db"));
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			_port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
+			_port = Melvimex.Tests.Api.LocalBackend.FreePort();
 			var config = Path.Combine(_dir, "slapd.conf");
 			File.WriteAllText(config, string.Join("\n",
 				"include /etc/ldap/schema/core.schema",

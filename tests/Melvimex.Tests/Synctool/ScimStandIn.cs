@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
@@ -23,10 +22,7 @@ namespace Melvimex.Tests.Synctool
 
 		public ScimStandIn()
 		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
+			var port = Melvimex.Tests.Api.LocalBackend.FreePort();
 			ApiUri = $"http://localhost:{port}/api/";
 			_listener.Prefixes.Add(ApiUri);
 			_listener.Start();
