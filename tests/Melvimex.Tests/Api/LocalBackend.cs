@@ -38,10 +38,20 @@ namespace Melvimex.Tests.Api
 		public string Body { get; private set; }
 		public string Authorization { get; private set; }
 
-		/// <summary>Answers the next request with the given status and JSON body, and records the request.</summary>
-		public async Task Answer(HttpStatusCode status, string json)
+		/// <summary>
+		/// Answers the next request with the given status and JSON body, and records the request. With a path ending, a
+		/// request to another path (the client's own background work) is answered 404 first, unrecorded.
+		/// </summary>
+		public async Task Answer(HttpStatusCode status, string json, string pathEnding = null)
 		{
 			var context = await _listener.GetContextAsync();
+			while (pathEnding != null && !context.Request.Url.AbsolutePath.EndsWith(pathEnding))
+			{
+				context.Response.StatusCode = (int)HttpStatusCode.NotFound;
+				context.Response.Close();
+				context = await _listener.GetContextAsync();
+			}
+
 			Method = context.Request.HttpMethod;
 			Path = context.Request.Url.AbsolutePath;
 			Authorization = context.Request.Headers["Authorization"];

@@ -30,7 +30,7 @@ namespace Melvimex.Tests.Core
         public string Path => _backend.Path;
         public string Body => _backend.Body;
 
-        public Task Answer(HttpStatusCode status, string json) => _backend.Answer(status, json);
+        public Task Answer(HttpStatusCode status, string json, string pathEnding = null) => _backend.Answer(status, json, pathEnding);
 
         public Task<T> Request<T>(Func<ApiClient, Task<T>> requestAction) where T : Response => requestAction(new ApiClient(_http));
 

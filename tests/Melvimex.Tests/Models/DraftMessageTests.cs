@@ -487,13 +487,13 @@ namespace Melvimex.Tests.Models
 					// The backend rejects the envelope: three times the send asks for a new check, the fourth the user is told.
 					for (var attempt = 1; attempt <= 4; attempt++)
 					{
-						var rejected = backend.Answer(System.Net.HttpStatusCode.Conflict, "{}");
+						var rejected = backend.Answer(System.Net.HttpStatusCode.Conflict, "{}", "/drafts/finalize");
 						Assert.False(draft.Sender.SendToMelvimex(System.Threading.CancellationToken.None).Result);
 						Assert.True(rejected.Wait(TimeSpan.FromSeconds(5)));
 						Assert.Equal(attempt == 4, _ui.Calls.Contains("InvalidEnvelopeDialog:"));
 					}
 
-					var answered = backend.Answer(System.Net.HttpStatusCode.OK, @"{ ""conversation"": ""conversation-42"" }");
+					var answered = backend.Answer(System.Net.HttpStatusCode.OK, @"{ ""conversation"": ""conversation-42"" }", "/drafts/finalize");
 					Assert.True(draft.Sender.SendToMelvimex(System.Threading.CancellationToken.None).Result);
 					Assert.True(answered.Wait(TimeSpan.FromSeconds(5)));
 
@@ -504,7 +504,7 @@ namespace Melvimex.Tests.Models
 					Assert.Single(_analytics.Events.Select(e => e.Item1).OfType<Melvimex.Analytics.Models.Com.Melvimex.MelvimexMessageSent>());
 
 					// Closed before Outlook sent it: the envelope is deleted at the backend.
-					var deleted = backend.Answer(System.Net.HttpStatusCode.OK, "{}");
+					var deleted = backend.Answer(System.Net.HttpStatusCode.OK, "{}", "/drafts/conversation-42");
 					_drafts.Remove(draft);
 					Assert.True(draft.Close().Wait(TimeSpan.FromSeconds(10)));
 					Assert.True(deleted.Wait(TimeSpan.FromSeconds(5)));
