@@ -1,8 +1,8 @@
 // Stand-in for MaterialDesignThemes.Wpf's attached helpers (no registry serves it here), written from the add-in's
 // login dialog XAML: HintAssist.Hint carries a hint text; PasswordBoxAssist.Password binds a PasswordBox's
-// password both ways.
+// password both ways (MahApps.Metro's PasswordBoxBindingBehavior.Password, under this name too).
 using System.Windows;
-using System.Windows.Controls;
+using MahApps.Metro.Behaviors;
 
 namespace MaterialDesignThemes.Wpf
 {
@@ -18,33 +18,10 @@ namespace MaterialDesignThemes.Wpf
 
     public static class PasswordBoxAssist
     {
-        /// <summary>
-        /// Starts unset (null), so that any bound value, an empty one too, hooks the box.
-        /// </summary>
-        public static readonly DependencyProperty PasswordProperty = DependencyProperty.RegisterAttached(
-            "Password", typeof(string), typeof(PasswordBoxAssist),
-            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnPasswordChanged));
+        public static readonly DependencyProperty PasswordProperty = PasswordBoxBindingBehavior.PasswordProperty.AddOwner(typeof(PasswordBoxAssist));
 
-        public static string GetPassword(DependencyObject element) => (string)element.GetValue(PasswordProperty);
+        public static string GetPassword(DependencyObject element) => PasswordBoxBindingBehavior.GetPassword(element);
 
-        public static void SetPassword(DependencyObject element, string value) => element.SetValue(PasswordProperty, value);
-
-        private static void OnPasswordChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            if (d is PasswordBox box)
-            {
-                box.PasswordChanged -= Box_PasswordChanged;
-                var value = (string)e.NewValue ?? string.Empty;
-                if (box.Password != value)
-                    box.Password = value;
-                box.PasswordChanged += Box_PasswordChanged;
-            }
-        }
-
-        private static void Box_PasswordChanged(object sender, RoutedEventArgs e)
-        {
-            var box = (PasswordBox)sender;
-            SetPassword(box, box.Password);
-        }
+        public static void SetPassword(DependencyObject element, string value) => PasswordBoxBindingBehavior.SetPassword(element, value);
     }
 }

@@ -201,7 +201,10 @@ namespace Melvimex.Synctool.App.Services
             // finish.
             using var progress = _progressService.CreateProgress();
 
-            return await steps.Go(progress);
+            _busy = true;
+            var result = await steps.Go(progress);
+            _busy = false;
+            return result;
         }
 
         public async Task<bool> TestEmailReport()

@@ -1,6 +1,6 @@
 // Stand-in for Prism's regions in Prism.Regions (no registry serves them here), written from the Synctool app's
-// callers: named regions (a ContentControl marked with RegionManager.RegionName), RequestNavigate showing the page
-// registered under a name, the pages' navigation callbacks, the Navigated event and a back journal.
+// callers: named regions (a ContentControl marked with RegionManager.RegionName, gone with it), RequestNavigate
+// showing the page registered under a name, the pages' navigation callbacks, the Navigated event and a back journal.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -81,10 +81,16 @@ namespace Prism.Regions
             if (e.NewValue is string name && d is ContentControl host
                 && ContainerLocator.Container?.Resolve<IRegionManager>() is IRegionManager manager)
             {
-                if (manager.Regions.ContainsRegionWithName(name))
+                if (manager.Regions.ContainsRegionWithName(name) && ((Region)manager.Regions[name]).Host == null)
                     ((Region)manager.Regions[name]).Host = host;
                 else
                     manager.Regions.Add(new Region(name, ContainerLocator.Container) { Host = host });
+                host.Unloaded += (s, _) =>
+                {
+                    // A region goes with its host, so that its pages are not shown again in a later host of that name.
+                    if (manager.Regions.ContainsRegionWithName(name) && ReferenceEquals(((Region)manager.Regions[name]).Host, host))
+                        ((RegionCollection)manager.Regions).Remove(name);
+                };
             }
         }
 
@@ -121,6 +127,8 @@ namespace Prism.Regions
             public bool ContainsRegionWithName(string regionName) => _regions.ContainsKey(regionName);
 
             public void Add(IRegion region) => _regions[region.Name] = region;
+
+            internal void Remove(string regionName) => _regions.Remove(regionName);
         }
     }
 
