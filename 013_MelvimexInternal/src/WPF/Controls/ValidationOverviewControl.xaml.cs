@@ -35,6 +35,8 @@ namespace Melvimex.Internal.WPF.Controls
         public static readonly DependencyProperty LargeModeProperty =
             DependencyProperty.Register("LargeMode", typeof(bool), typeof(ValidationOverviewControl), new PropertyMetadata(true));
 
+        public NotifyWrapper<bool> ShowDismissed { get; }
+
         /// <summary>
         /// InitializeComponent failures are logged and swallowed, so the control is still
         /// constructed, possibly without its XAML content.
@@ -43,6 +45,8 @@ namespace Melvimex.Internal.WPF.Controls
         {
             try
             {
+                // Created before InitializeComponent: the XAML binds ShowDismissed.Value.
+                ShowDismissed = new NotifyWrapper<bool>(false, Dispatcher);
                 this.InitializeComponent();
             }
             catch(Exception e)
@@ -115,17 +119,13 @@ namespace Melvimex.Internal.WPF.Controls
         }
 
         /// <summary>
-        /// Toggles whether dismissed items are shown; does nothing while Draft or its ShowDismissed
-        /// holder is null.
+        /// Toggles whether dismissed items are shown.
         /// </summary>
         private void Grid_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             CallWrapper.WrapCall(() =>
             {
-                if (Draft?.ShowDismissed != null)
-                {
-                    Draft.ShowDismissed.Value = !Draft.ShowDismissed.Value;
-                }
+                ShowDismissed.Value = !ShowDismissed.Value;
             });
         }
     }
