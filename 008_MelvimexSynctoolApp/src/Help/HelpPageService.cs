@@ -28,7 +28,9 @@ namespace Melvimex.Synctool.App.Help
             public Dictionary<string, HelpPage> Pages { get; set; }
         }
 
-        private static readonly Dictionary<string, HelpPage> _defaultPages = new Dictionary<string, HelpPage>();
+        // The built-in pages: HelpPages.json, embedded in the assembly.
+        private static readonly Dictionary<string, HelpPage> _defaultPages = JsonConvert.DeserializeObject<HelpPages>(
+            new StreamReader(typeof(HelpPageService).Assembly.GetManifestResourceStream("Melvimex.Synctool.App.Help.HelpPages.json")).ReadToEnd()).Pages;
 
         private IAppSettingsService _appSettings;
 
@@ -207,10 +209,11 @@ namespace Melvimex.Synctool.App.Help
             _currentView = eventData.ViewName;
             _currentSource = eventData.Source;
             // Picks the default page for the view. With a source, the page's SourceType must
-            // match. CurrentPage becomes null if nothing matches.
+            // match or be unset (any source, as for help buttons). CurrentPage becomes null if
+            // nothing matches.
             var entry = _pages.Values.FirstOrDefault(p =>
                 (p.View == _currentView)
-                    && (_currentSource == null || p.SourceType == _currentSource.SettingsType)
+                    && (_currentSource == null || p.SourceType == null || p.SourceType == _currentSource.SettingsType)
                     && p.IsDefault);
             CurrentPage = entry;
         }
