@@ -26,17 +26,17 @@ namespace Melvimex.Internal
         public void LogError(string message, Exception exception, ELogLevel level = ELogLevel.Debug, INonPIAccount account = null, bool forceLog = false, [CallerMemberName] string callingMethod = "", [CallerLineNumber] int callingFileLineNumber = 0) =>
             _loggerFactory
                 .CreateLogger(new StackFrame(1).GetMethod().DeclaringType)
-                .Log(TranslateLogLevel(level), exception, message, account, null);
+                .Log(TranslateLogLevel(level), exception, AsText(message), account, null);
 
         public void LogException(Exception exception, ELogLevel level = ELogLevel.Debug, INonPIAccount account = null, bool forceLog = false, [CallerMemberName] string callingMethod = "", [CallerLineNumber] int callingFileLineNumber = 0) =>
             _loggerFactory
                 .CreateLogger(new StackFrame(1).GetMethod().DeclaringType)
-                .Log(TranslateLogLevel(level), exception, exception.Message, account, null);
+                .Log(TranslateLogLevel(level), exception, AsText(exception.Message), account, null);
 
         public void LogMessage(string message, ELogLevel level, INonPIAccount account = null, bool forceLog = false, [CallerMemberName] string callingMethod = "", [CallerLineNumber] int callingFileLineNumber = 0) =>
             _loggerFactory
                 .CreateLogger(new StackFrame(1).GetMethod().DeclaringType)
-                .Log(TranslateLogLevel(level), null, message, account, null);
+                .Log(TranslateLogLevel(level), null, AsText(message), account, null);
 
         /// <summary>
         /// Analytics events become Information entries. The data dictionary goes in the formatter
@@ -45,7 +45,12 @@ namespace Melvimex.Internal
         public void LogEvent(EAnalyticsEvents analyticsEvent, Dictionary<string, object> data = null, INonPIAccount account = null) =>
             _loggerFactory
                 .CreateLogger(new StackFrame(1).GetMethod().DeclaringType)
-                .Log(LogLevel.Information, null, GetAnalyticsEventName(analyticsEvent), account, data);
+                .Log(LogLevel.Information, null, AsText(GetAnalyticsEventName(analyticsEvent)), account, data);
+
+        /// <summary>
+        /// The texts go in the message template's slot: braces doubled, so that they are logged as written.
+        /// </summary>
+        private static string AsText(string text) => text?.Replace("{", "{{").Replace("}", "}}");
 
         /// <summary>
         /// An unmapped event gives an empty name rather than throwing, so it is still logged, just

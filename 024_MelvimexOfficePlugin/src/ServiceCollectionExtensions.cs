@@ -502,6 +502,7 @@ namespace Microsoft.Extensions.DependencyInjection
             _ = services.AddScoped<IMelvimexDraftMessageValidator, MelvimexDraftMessageValidatorFacade>();
             _ = services.AddScoped<IAutoSignInManagerFacade, AutoSignInManagerFacade>();
             _ = services.AddScoped<IGeneralUtilsFacade, GeneralUtilsFacade>();
+            _ = services.AddScoped<IApiClientFactoryFacade, ApiClientFactoryFacade>();
             return services;
         }
         #endregion

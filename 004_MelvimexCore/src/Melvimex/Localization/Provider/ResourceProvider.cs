@@ -1,8 +1,10 @@
 using System.Globalization;
-using Melvimex.Localization.Properties;
 
 namespace Melvimex.Localization.Provider
 {
+    // Inside the namespace, so that Resources is this one and not Melvimex.Resources.
+    using Melvimex.Localization.Properties;
+
     /// <summary>
     /// Looks up the add-in's texts by key.
     /// </summary>
