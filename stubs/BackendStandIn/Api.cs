@@ -24,6 +24,8 @@ namespace BackendStandIn
 		public Dictionary<string, DateTime> ReadMarkers = new Dictionary<string, DateTime>();
 		public HashSet<string> Labels = new HashSet<string>();
 		public Dictionary<long, HashSet<string>> OpenedBy = new Dictionary<long, HashSet<string>>();
+		/// <summary>Access rights set up for participants (PATCH participants/{id}/verification), by account uuid.</summary>
+		public Dictionary<string, JObject> AccessRights = new Dictionary<string, JObject>();
 	}
 
 	/// <summary>An uploaded file: what POST files_out announced and the bytes sent since.</summary>
@@ -72,8 +74,6 @@ namespace BackendStandIn
 				var score = Math.Min(4, password.Length / 4 + (password.Any(char.IsDigit) ? 1 : 0) - (password.All(char.IsLetter) ? 1 : 0));
 				return Resp.Json(new JObject { ["score"] = Math.Max(0, score), ["acceptable"] = score >= 2 });
 			}, open: true);
-			Map("GET", "api/authentication/multifactor", r => Resp.Json(new JObject { ["factors"] = new JArray() }));
-			Map("POST", "api/authentication/multifactor/{factor_uuid}", r => Resp.Error(404, "no such factor: this stand-in's accounts have no second factor"));
 			Map("GET", "api/authentication/trusted-clients", r => Resp.Json(new JObject { ["items"] = new JArray(_trustedClients.Where(t => t.Value == r.User).Select(t => new JObject { ["token"] = t.Key })) }));
 			Map("POST", "api/authentication/trusted-clients", r =>
 			{
@@ -81,11 +81,14 @@ namespace BackendStandIn
 				_trustedClients[token] = r.User;
 				return Resp.Json(new JObject { ["token"] = token });
 			});
+			// A trusted client's token stands for the second factor of the sign-in that shows it.
 			Map("PUT", "api/authentication/trusted-clients", r =>
-				_trustedClients.TryGetValue(r.Json.Value<string>("token") ?? "", out var owner) && owner == r.User
-					? Resp.Json(new JObject { ["token"] = r.Json.Value<string>("token"), ["scope"] = "trusted_client" })
-					: Resp.Error(404, "unknown trusted client"));
-			Map("GET", "api/authentication/login/support", r => Resp.Json(new JObject { ["password"] = true, ["sso"] = false }), open: true);
+			{
+				if (!_trustedClients.TryGetValue(r.Json.Value<string>("token") ?? "", out var owner) || owner != r.User) return Resp.Error(404, "unknown trusted client");
+				r.Session.MfaPending = false;
+				return Resp.Json(new JObject { ["token"] = r.Json.Value<string>("token"), ["scope"] = "trusted_client" });
+			});
+			MapSignIn();
 
 			// Sessions
 			Map("GET", "api/sessions/current", r => Resp.Json(SessionJson(r.Session, r.Session)));
@@ -102,14 +105,15 @@ namespace BackendStandIn
 				["canSendFromWebapp"] = r.User.Password != null,
 				["hasPhoneNumber"] = !string.IsNullOrEmpty(r.User.Profile.Value<string>("phoneNumber")),
 				["hasConnectedServices"] = ConnectedServices(r.User).Any(),
-				["hasSecondAuthenticationFactor"] = false,
+				// The add-in asks for a second factor to be set up when this is false.
+				["hasSecondAuthenticationFactor"] = r.User.Factors.Any() || !r.User.MfaSetupMissing,
 				["hasJitp"] = false,
 				["hasProofOfDelivery"] = true,
 				["hasRechtspraakbarCheck"] = false,
-				["isSignEnabled"] = true,
+				["isSignEnabled"] = r.User.Registered,
 				["mustVerifyPassword"] = false,
 			}));
-			Map("GET", "api/profile/{account_uuid}/aliases", r => Resp.Json(new JArray(Accounts.FirstOrDefault(a => a.Uuid == r.Arg("account_uuid"))?.Aliases.Select(a => new JObject { ["email"] = a }) ?? Enumerable.Empty<JObject>())));
+			Map("GET", "api/profile/{account_uuid}/aliases", r => Resp.Json(new JObject { ["items"] = new JArray(Accounts.FirstOrDefault(a => a.Uuid == r.Arg("account_uuid"))?.Aliases.Select(a => new JObject { ["emailAddress"] = a }) ?? Enumerable.Empty<JObject>()) }));
 			// User settings travel as {"settings":[{"keyName":...,"valueData":...}]}; stored here as keyName -> valueData.
 			Map("GET", "api/settings/user", r => Resp.Json(SettingsJson(r.User)));
 			Map("PUT", "api/settings/user", r =>
@@ -138,7 +142,7 @@ namespace BackendStandIn
 			Map("GET", "api/contacts/personal/{contact_uuid}", r => PersonalContact(r, c => Resp.Json(c)));
 			Map("PUT", "api/contacts/personal/{contact_uuid}", r => PersonalContact(r, c => { c.Merge(r.Json); c["uuid"] = r.Arg("contact_uuid"); return Resp.Json(c); }));
 			Map("DELETE", "api/contacts/personal/{contact_uuid}", r => PersonalContact(r, c => { r.User.Contacts.Remove(c); return Resp.Empty(); }));
-			Map("GET", "api/contacts/organization", r => Resp.Json(Page(Accounts.Where(a => a.Password != null && OrgId(a.Email) == OrgId(r.User.Email)).Select(ContactJson).ToList(), r)));
+			Map("GET", "api/contacts/organization", r => Resp.Json(Page(Accounts.Where(a => a.Registered && OrgId(a.Email) == OrgId(r.User.Email)).Select(ContactJson).ToList(), r)));
 			Map("GET", "api/contacts/search", r => Resp.Json(Page(SearchContacts(r), r)));
 			Map("GET", "api/contacts/autocomplete", r => Resp.Json(new JObject { ["items"] = new JArray(SearchContacts(r)) }));
 			Map("GET", "api/contacts", r => Resp.Json(Page(SearchContacts(r), r)));
@@ -148,14 +152,16 @@ namespace BackendStandIn
 				var personal = r.User.Contacts.FirstOrDefault(c => string.Equals(c.Value<string>("email"), email, StringComparison.OrdinalIgnoreCase));
 				var account = Accounts.FirstOrDefault(a => a.Email == email);
 				if (personal == null && account == null) return Resp.Error(404, "unknown contact");
-				var json = account != null ? ContactJson(account) : new JObject { ["email"] = email, ["verifications"] = new JArray("email") };
+				var json = account != null ? ContactJson(account) : new JObject { ["email"] = email, ["verifications"] = Verifications(null, personal?.Value<string>("phoneNumber")) };
 				if (personal != null) json["personal"] = personal;
-				if (account?.Password != null && OrgId(account.Email) == OrgId(r.User.Email))
+				if (account?.Registered == true && OrgId(account.Email) == OrgId(r.User.Email))
 					json["organization"] = new JObject { ["id"] = OrgId(account.Email), ["name"] = account.Profile["organizationName"] };
 				return Resp.Json(json);
 			});
 
 			// Drafts and sending
+			// Before api/drafts/{draft_uuid}, which would take "validation" for a draft's id.
+			Map("PUT", "api/drafts/validation", r => Resp.Json(Validation(r.Json["draft"] as JObject ?? r.Json, r.User)));
 			Map("GET", "api/drafts/{draft_uuid}", r => Drafts.TryGetValue(r.Arg("draft_uuid"), out var d) && d.Value<string>("owner") == r.User.Uuid ? Resp.Json(DraftJson(d)) : Resp.Error(404, "no such draft"));
 			Map("PUT", "api/drafts/{draft_uuid}", r =>
 			{
@@ -168,7 +174,6 @@ namespace BackendStandIn
 				return Resp.Json(DraftJson(draft));
 			});
 			Map("DELETE", "api/drafts/{draft_uuid}", r => Drafts.Remove(r.Arg("draft_uuid")) ? Resp.Empty() : Resp.Error(404, "no such draft"));
-			Map("PUT", "api/drafts/validation", r => Resp.Json(Validation(r.Json["draft"] as JObject ?? r.Json)));
 			Map("POST", "api/drafts/metadata", r => DraftMetadata(r, null));
 			Map("POST", "api/drafts/finalize", r => SendNew(r));
 			// A report that a draft went out as plain e-mail, without this backend: recorded, no conversation made.
@@ -180,11 +185,11 @@ namespace BackendStandIn
 				SentWithoutBackend.Add(draft);
 				return Resp.Empty();
 			});
-			Map("PUT", "api/conversations/{conversation_uuid}/draft/validation", r => InConversation(r, c => Resp.Json(Validation(r.Json["draft"] as JObject ?? r.Json))));
+			Map("PUT", "api/conversations/{conversation_uuid}/draft/validation", r => InConversation(r, c => Resp.Json(Validation(r.Json["draft"] as JObject ?? r.Json, r.User))));
 			Map("POST", "api/conversations/{conversation_uuid}/draft/metadata", r => InConversation(r, c => DraftMetadata(r, c)));
 			Map("POST", "api/conversations/{conversation_uuid}/draft/finalize", r => InConversation(r, c =>
 			{
-				var check = Validation(r.Json["draft"] as JObject);
+				var check = Validation(r.Json["draft"] as JObject, r.User);
 				if (!check.Value<bool>("validDraft")) return Resp.Json(check, 409);
 				var message = AddMessage(c, r.User, (JObject)r.Json["draft"]);
 				return Resp.Json(new JObject { ["messageId"] = message["id"], ["message"] = MessageJson(c, message) });
@@ -213,6 +218,7 @@ namespace BackendStandIn
 				return Resp.Json(ConversationJson(c, r.User));
 			}));
 			Map("DELETE", "api/conversations/{conversation_uuid}", r => InConversation(r, c => { c.Participants.Remove(r.User); return Resp.Empty(); }));
+			Map("PATCH", "api/conversations/{conversation_uuid}/participants/{participant_uuid}/verification", r => InConversation(r, c => SetUpAccessRight(r, c)));
 			Map("GET", "api/conversations/{conversation_uuid}/messages", r => InConversation(r, c =>
 			{
 				foreach (var m in c.Messages) OpenedSet(c, m).Add(r.User.Uuid);
@@ -315,6 +321,29 @@ namespace BackendStandIn
 				["openedBy"] = new JArray(c.Participants.Where(p => c.Messages.Any(m => OpenedSet(c, m).Contains(p.Uuid))).Select(p => p.Email)),
 			}))));
 
+			// A guest's share key, from the notification mail (X-Melvimex-GuestMessageShareToken): who may adopt it, and adopting it.
+			Map("PUT", "api/keys/adopt_share_key", r => _shareTokens.TryGetValue(r.Json.Value<string>("shareToken") ?? "", out var key)
+				? Resp.Json(new JObject { ["isAdoptable"] = !_adoptedShareTokens.Contains(r.Json.Value<string>("shareToken")), ["canBeAdoptedBy"] = key.Account.Email })
+				: Resp.Error(404, "unknown share token"));
+			Map("POST", "api/keys/adopt_share_key", r =>
+			{
+				var token = r.Json.Value<string>("shareToken") ?? "";
+				if (!_shareTokens.TryGetValue(token, out var key)) return Resp.Error(404, "unknown share token");
+				if (key.Account != r.User) return Resp.Error(403, "this share key is for " + key.Account.Email);
+				_adoptedShareTokens.Add(token);
+				return Resp.Empty();
+			});
+			// External images in a message go through the backend: the answer names a URL here that leads to the image.
+			Map("POST", "api/media/image_resize", r => Uri.TryCreate(r.Json.Value<string>("source"), UriKind.Absolute, out var source) && source.Scheme.StartsWith("http")
+				? Resp.Json(new JObject { ["url"] = BaseUrl + "api/media/image?source=" + Uri.EscapeDataString(source.AbsoluteUri) })
+				: Resp.Error(400, "source must be an http(s) URL"));
+			Map("GET", "api/media/image", r =>
+			{
+				var moved = Resp.Empty(302);
+				moved.Headers["Location"] = r.Query["source"];
+				return moved;
+			}, open: true);
+
 			// Geo
 			Map("PUT", "api/geo/phonenumbers/validate", ValidatePhoneNumber, open: true);
 			// Region -> calling code, and region -> country name, for the regions the phone number library knows.
@@ -353,23 +382,34 @@ namespace BackendStandIn
 				case "password":
 					var account = Accounts.FirstOrDefault(a => a.Password != null && a.Email == (form["username"] ?? "").Trim().ToLowerInvariant());
 					if (account == null || account.Password != form["password"])
-						return Resp.Json(new JObject { ["error"] = "invalid_grant", ["error_description"] = "wrong username or password" }, 400);
-					session = new Session { Account = account, UserAgent = r.Headers?["User-Agent"], RemoteAddress = r.RemoteAddress };
+						return Refused("wrong username or password");
+					session = new Session { Account = account, UserAgent = r.Headers?["User-Agent"], RemoteAddress = r.RemoteAddress, MfaPending = account.Factors.Any() };
 					Sessions.Add(session);
 					break;
 				case "refresh_token":
 					session = Sessions.FirstOrDefault(s => s.RefreshToken == form["refresh_token"]);
 					if (session == null)
-						return Resp.Json(new JObject { ["error"] = "invalid_grant", ["error_description"] = "unknown refresh token" }, 400);
+						return Refused("unknown refresh token");
 					session.AccessToken = Tokens.New();
 					break;
 				case "authorization_code":
 					var code = _codes.FirstOrDefault(c => c.Key == form["code"]);
 					if (code.Value == null)
-						return Resp.Json(new JObject { ["error"] = "invalid_grant", ["error_description"] = "unknown code" }, 400);
+						return Refused("unknown code");
 					_codes.Remove(code.Key);
 					session = new Session { Account = code.Value, UserAgent = r.Headers?["User-Agent"], RemoteAddress = r.RemoteAddress };
 					Sessions.Add(session);
+					break;
+				// A delegated account signs in with the refresh token of the account that acts for it.
+				case "delegate":
+					var holder = Sessions.FirstOrDefault(s => s.RefreshToken == form["refresh_token"] && !s.MfaPending);
+					var acting = holder?.Owner ?? holder?.Account;
+					var target = Accounts.FirstOrDefault(a => a.Email == (form["username"] ?? "").Trim().ToLowerInvariant());
+					if (acting == null || target == null || !target.Delegates.Contains(acting.Email))
+						return Refused("not a delegate of " + form["username"]);
+					session = holder.Account == target ? holder : new Session { Account = target, Owner = acting, UserAgent = r.Headers?["User-Agent"], RemoteAddress = r.RemoteAddress };
+					session.AccessToken = Tokens.New();
+					if (!Sessions.Contains(session)) Sessions.Add(session);
 					break;
 				default:
 					return Resp.Json(new JObject { ["error"] = "unsupported_grant_type" }, 400);
@@ -385,14 +425,19 @@ namespace BackendStandIn
 				["sessionId"] = session.Id,
 				["username"] = session.Account.Email,
 				["scope"] = string.IsNullOrEmpty(form["scope"]) ? "user" : form["scope"],
-				["mfa_required"] = false,
+				["mfa_required"] = session.MfaPending,
 			});
 		}
+
+		/// <summary>Credentials refused: 401 with INVALID_CREDENTIALS, as the add-in tells a wrong password, code or expired sign-in.</summary>
+		private static Resp Refused(string description) => Resp.Json(new JObject { ["error"] = "INVALID_CREDENTIALS", ["error_description"] = description }, 401);
 
 		private readonly Dictionary<string, Account> _codes = new Dictionary<string, Account>();
 		private readonly Dictionary<string, Account> _trustedClients = new Dictionary<string, Account>();
 		private readonly Dictionary<string, Account> _downloadTokens = new Dictionary<string, Account>();
 		private readonly Dictionary<string, (Account Account, string Share)> _grants = new Dictionary<string, (Account, string)>();
+		private readonly Dictionary<string, (Conversation Conversation, Account Account)> _shareTokens = new Dictionary<string, (Conversation, Account)>();
+		private readonly HashSet<string> _adoptedShareTokens = new HashSet<string>();
 
 		private string NewCode(Req r)
 		{
@@ -429,7 +474,7 @@ namespace BackendStandIn
 			["accessExpiry"] = Iso(s.AccessExpiry),
 			["refreshExpiry"] = Iso(s.Created.AddDays(30)),
 			["isCurrent"] = s == current,
-			["mfaRequired"] = false,
+			["mfaRequired"] = s.MfaPending,
 			["remoteAddress"] = s.RemoteAddress,
 			["userAgent"] = s.UserAgent,
 		};
@@ -465,12 +510,29 @@ namespace BackendStandIn
 				{
 					["fullName"] = a.Profile["fullName"],
 					["picture"] = a.Profile["picture"],
-					["maskedPhonenumber"] = string.IsNullOrEmpty(phone) || phone.Length < 4 ? null : new string('*', phone.Length - 3) + phone.Substring(phone.Length - 3),
+					["maskedPhonenumber"] = Masked(phone),
 					["organizationName"] = a.Profile["organizationName"],
 					["organizationLogo"] = null,
 				},
-				["verifications"] = new JArray(string.IsNullOrEmpty(phone) ? new[] { "email" } : new[] { "email", "sms" }),
+				["verifications"] = Verifications(a, phone),
 			};
+		}
+
+		private static string Masked(string phone) => string.IsNullOrEmpty(phone) || phone.Length < 4 ? null : new string('*', phone.Length - 3) + phone.Substring(phone.Length - 3);
+
+		/// <summary>
+		/// The ways a recipient can be verified (EntityVerification): the account, if registered, then e-mail, SMS (the number
+		/// to be entered unless known) and an access code. The ids are what a participant's access right is set up with.
+		/// </summary>
+		private static JArray Verifications(Account a, string phone)
+		{
+			JObject Way(string id, string name, string type, bool input) => new JObject { ["id"] = id, ["name"] = name, ["verificationType"] = type, ["requiresUserInput"] = input };
+			var ways = new JArray();
+			if (a?.Registered == true) ways.Add(Way("melvimex", "Melvimex account", "melvimex", false));
+			ways.Add(Way("email", "E-mail", "email", false));
+			ways.Add(Way("defaultsms", "SMS", "sms", string.IsNullOrEmpty(phone)));
+			ways.Add(Way("password", "Access code", "password", true));
+			return ways;
 		}
 
 		private Resp PersonalContact(Req r, Func<JObject, Resp> action)
@@ -501,29 +563,51 @@ namespace BackendStandIn
 			return json;
 		}
 
-		/// <summary>The rules a draft must meet before it can be sent: recipients with an address, and files that were uploaded.</summary>
-		private JObject Validation(JObject draft)
+		private static readonly string[] Rules = { "recipients:none", "recipients:invalid", "notready", "recipients:external", "attachments:forgotten" };
+
+		/// <summary>
+		/// The business rules a draft is checked against, each violation in the add-in's Violation shape. Blocking (a draft
+		/// with any is not valid): no recipients, an address that isn't one, files not (fully) uploaded. Warnings (the add-in
+		/// shows them as information): recipients outside the sender's domain, a body that speaks of an attachment when no
+		/// file is attached.
+		/// </summary>
+		private JObject Validation(JObject draft, Account sender)
 		{
 			var violations = new JArray();
-			var recipients = draft?["recipients"] as JArray ?? new JArray();
-			if (recipients.Count == 0)
-				violations.Add(new JObject { ["type"] = "NO_RECIPIENTS", ["level"] = "error" });
-			foreach (var recipient in recipients)
+			void Violate(string rule, string type, string level, string description, IEnumerable<string> recipients = null, IEnumerable<string> files = null) => violations.Add(new JObject
 			{
-				var email = recipient.Value<string>("email");
-				if (string.IsNullOrWhiteSpace(email) || !System.Text.RegularExpressions.Regex.IsMatch(email, @"^[^@\s]+@[^@\s]+\.[^@\s]+$"))
-					violations.Add(new JObject { ["type"] = "INVALID_EMAIL", ["level"] = "error", ["value"] = email });
-			}
-			foreach (var id in (draft?["files"] as JArray ?? new JArray()).Values<string>())
-				if (!Files.TryGetValue(id, out var file) || file.Content == null)
-					violations.Add(new JObject { ["type"] = "FILE_NOT_UPLOADED", ["level"] = "error", ["value"] = id });
-			return new JObject { ["validDraft"] = violations.Count == 0, ["violations"] = violations, ["classifications"] = new JArray() };
+				["id"] = Array.IndexOf(Rules, rule) + 1,
+				["businessRuleId"] = rule,
+				["violationType"] = type,
+				["violationLevel"] = level,
+				["violationCategory"] = "securitycompliance",
+				["showStopper"] = level == "error",
+				["description"] = description,
+				["recipients"] = new JArray(recipients ?? Enumerable.Empty<string>()),
+				["files"] = new JArray(files ?? Enumerable.Empty<string>()),
+			});
+			var emails = (draft?["recipients"] as JArray ?? new JArray()).Select(x => x.Value<string>("email")?.Trim() ?? "").ToList();
+			var invalid = emails.Where(e => !System.Text.RegularExpressions.Regex.IsMatch(e, @"^[^@\s]+@[^@\s]+\.[^@\s]+$")).ToList();
+			var external = emails.Except(invalid).Where(e => OrgId(e) != OrgId(sender.Email) && !sender.Aliases.Any(a => OrgId(a) == OrgId(e))).ToList();
+			var files = (draft?["files"] as JArray ?? new JArray()).Values<string>().ToList();
+			var notReady = files.Where(id => !Files.TryGetValue(id, out var file) || file.Content == null).ToList();
+			if (emails.Count == 0)
+				Violate("recipients:none", "withTransport", "error", "The message has no recipients.");
+			if (invalid.Any())
+				Violate("recipients:invalid", "withTransport", "error", "Not an e-mail address: " + string.Join(", ", invalid), invalid);
+			if (notReady.Any())
+				Violate("notready", "files", "error", "Files not uploaded yet.", files: notReady);
+			if (external.Any())
+				Violate("recipients:external", "toRecipients", "warning", $"Recipients outside {sender.Email.Split('@').Last()}: {string.Join(", ", external)}", external);
+			if (files.Count == 0 && System.Text.RegularExpressions.Regex.IsMatch(draft?.Value<string>("body") ?? "", @"\battach", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+				Violate("attachments:forgotten", "files", "warning", "The message speaks of an attachment, but has no file.");
+			return new JObject { ["validDraft"] = !violations.Any(v => v.Value<bool>("showStopper")), ["violations"] = violations, ["classifications"] = new JArray() };
 		}
 
 		private Resp DraftMetadata(Req r, Conversation conversation)
 		{
 			var draft = r.Json["draft"] as JObject ?? new JObject();
-			var check = Validation(draft);
+			var check = Validation(draft, r.User);
 			if (!check.Value<bool>("validDraft")) return Resp.Json(check, 409);
 			var recipients = (draft["recipients"] as JArray ?? new JArray()).Select(x => x.Value<string>("email").ToLowerInvariant()).ToList();
 			var files = (draft["files"] as JArray ?? new JArray()).Values<string>().Select(id => Files[id]).ToList();
@@ -534,7 +618,7 @@ namespace BackendStandIn
 				{
 					["recipientCount"] = recipients.Count,
 					["newRecipients"] = new JArray(recipients.Where(e => conversation == null || conversation.Participants.All(p => p.Email != e))),
-					["guestRecipients"] = new JArray(recipients.Where(e => Accounts.FirstOrDefault(a => a.Email == e)?.Password == null)),
+					["guestRecipients"] = new JArray(recipients.Where(e => Accounts.FirstOrDefault(a => a.Email == e)?.Registered != true)),
 					["fileCount"] = files.Count,
 					["totalFileSize"] = files.Sum(f => f.Size),
 				},
@@ -545,7 +629,7 @@ namespace BackendStandIn
 		private Resp SendNew(Req r)
 		{
 			var draft = r.Json["draft"] as JObject;
-			var check = Validation(draft);
+			var check = Validation(draft, r.User);
 			if (!check.Value<bool>("validDraft")) return Resp.Json(check, 409);
 			var conversation = new Conversation { Subject = draft.Value<string>("subject") };
 			conversation.Participants.Add(r.User);
@@ -588,6 +672,13 @@ namespace BackendStandIn
 			conversation.Messages.Add(message);
 			OpenedSet(conversation, message).Add(sender.Uuid);
 			Notify(conversation, message);
+			// The notification mails, printed as the backend would send them; a guest's carries its share key.
+			foreach (var recipient in recipients)
+			{
+				var token = recipient.Registered ? null : Tokens.New();
+				if (token != null) _shareTokens[token] = (conversation, recipient);
+				Console.WriteLine($"mail to {recipient.Email}: message {message["id"]} from {sender.Email} in conversation {conversation.Id} \"{conversation.Subject}\"" + (token == null ? "" : ", X-Melvimex-GuestMessageShareToken: " + token));
+			}
 			return message;
 		}
 
@@ -606,8 +697,41 @@ namespace BackendStandIn
 			["picture"] = a.Profile["picture"],
 			["active"] = c.Participants.Contains(a),
 			["removable"] = false,
-			["accessRight"] = new JObject { ["accessRightType"] = a.Password != null ? "melvimex" : "email", ["canChangeAccessRight"] = false, ["verificationProblem"] = false },
+			["accessRight"] = c.AccessRights.TryGetValue(a.Uuid, out var right) ? right : new JObject { ["accessRightType"] = a.Registered ? "melvimex" : "email", ["canChangeAccessRight"] = !a.Registered, ["verificationProblem"] = false },
 		};
+
+		/// <summary>
+		/// A participant's access right set up again by another participant (Recipient2FADialog): the verification id as
+		/// Verifications names it, with the phone number (SMS) or access code (password) it needs.
+		/// </summary>
+		private Resp SetUpAccessRight(Req r, Conversation c)
+		{
+			var participant = c.Participants.FirstOrDefault(p => p.Uuid == r.Arg("participant_uuid"));
+			if (participant == null) return Resp.Error(404, "no such participant");
+			if (participant == r.User) return Resp.Error(403, "participants don't set up their own access right");
+			var setup = r.Json["accessRightSetup"] as JObject ?? new JObject();
+			var phone = setup.Value<string>("phonenumber")?.Trim();
+			var right = new JObject { ["canChangeAccessRight"] = !participant.Registered, ["verificationProblem"] = false };
+			switch (setup.Value<string>("id"))
+			{
+				case "defaultsms" when !string.IsNullOrEmpty(phone):
+					(right["accessRightType"], right["verificationMethod"], right["challengeInformation"]) = ("sms", "ContactSms", Masked(phone));
+					break;
+				case "password" when !string.IsNullOrEmpty(setup.Value<string>("password")):
+					(right["accessRightType"], right["verificationMethod"]) = ("password", "ContactPassword");
+					break;
+				case "email":
+					(right["accessRightType"], right["verificationMethod"]) = ("email", "Email");
+					break;
+				case "melvimex" when participant.Registered:
+					(right["accessRightType"], right["verificationMethod"]) = ("melvimex", "DefaultMelvimex");
+					break;
+				default:
+					return Resp.Error(400, "not a verification for this participant, or its phone number or access code is missing");
+			}
+			c.AccessRights[participant.Uuid] = right;
+			return Resp.Json(right);
+		}
 
 		private JObject MessageJson(Conversation c, JObject m)
 		{
@@ -711,7 +835,7 @@ namespace BackendStandIn
 		private JObject AccessRightJson(Conversation c, Account a) => new JObject
 		{
 			["id"] = c.Shares[a.Uuid],
-			["accessType"] = a.Password != null ? "melvimex" : "email",
+			["accessType"] = c.AccessRights.TryGetValue(a.Uuid, out var right) ? right["accessRightType"] : a.Registered ? "melvimex" : "email",
 			["challengeInformation"] = null,
 		};
 

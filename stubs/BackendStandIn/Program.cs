@@ -3,6 +3,7 @@
 // Start: BackendStandIn.exe [--port 18080] [--collector-port 9090] --user alice@example.com:secret [--api-key KEY]
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 
 namespace BackendStandIn
@@ -19,16 +20,12 @@ namespace BackendStandIn
 				{
 					case "--port": options.Port = int.Parse(next()); break;
 					case "--collector-port": options.CollectorPort = int.Parse(next()); break;
-					case "--user":
-						var user = next();
-						var colon = user.IndexOf(':');
-						if (colon <= 0) throw new ArgumentException("--user takes EMAIL:PASSWORD");
-						options.Users[user.Substring(0, colon)] = user.Substring(colon + 1);
-						break;
+					case "--user": options.AddUser(next()); break;
 					case "--api-key": options.ApiKeys.Add(next()); break;
 					case "--country": options.Country = next(); break;
+					case "--rate-limit": options.RateLimitedWrites = int.Parse(next()); break;
 					default:
-						Console.Error.WriteLine("usage: BackendStandIn [--port N] [--collector-port N] --user EMAIL:PASSWORD [--api-key KEY] [--country CC]");
+						Console.Error.WriteLine("usage: BackendStandIn [--port N] [--collector-port N] --user EMAIL[,WHAT...]:PASSWORD [--api-key KEY] [--country CC] [--rate-limit N]");
 						return 2;
 				}
 			}
@@ -50,7 +47,25 @@ namespace BackendStandIn
 		public int Port { get; set; } = 18080;
 		public int? CollectorPort { get; set; }
 		public Dictionary<string, string> Users { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+		/// <summary>
+		/// What a user has besides a password, by e-mail address: "mfa=email" or "mfa=PHONE" (a second factor, the code
+		/// sent by mail or SMS), "mfa=setup" (must still set one up), "sso" or "sso=forced", "delegate=EMAIL" (EMAIL may
+		/// act for the user), "alias=EMAIL".
+		/// </summary>
+		public Dictionary<string, List<string>> Has { get; } = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
 		public List<string> ApiKeys { get; } = new List<string>();
 		public string Country { get; set; } = "NL";
+		/// <summary>This many SCIM writes are answered 429 with Retry-After: 1 before any is done.</summary>
+		public int RateLimitedWrites { get; set; }
+
+		/// <summary>A --user value: EMAIL:PASSWORD, with what the user has after the address, e.g. bob@example.com,mfa=email,sso:secret.</summary>
+		public void AddUser(string user)
+		{
+			var colon = user.IndexOf(':');
+			if (colon <= 0) throw new ArgumentException("--user takes EMAIL[,WHAT...]:PASSWORD");
+			var head = user.Substring(0, colon).Split(',');
+			Users[head[0]] = user.Substring(colon + 1);
+			Has[head[0]] = head.Skip(1).ToList();
+		}
 	}
 }

@@ -12,6 +12,7 @@ namespace BackendStandIn
 	{
 		public const string ScimMediaType = "application/scim+json";
 		private const string UserExtension = "urn:ietf:params:scim:schemas:melvimex:0.1:User";
+		private const string GroupExtension = "urn:ietf:params:scim:schemas:melvimex:0.1:Group";
 		private static readonly string[] UserExtensionAttributes = { "delegates", "aliases", "password", "SsoAccountKey" };
 		public readonly Dictionary<string, List<JObject>> Scim = new Dictionary<string, List<JObject>> { ["Users"] = new List<JObject>(), ["Groups"] = new List<JObject>() };
 		public readonly List<JObject> CollectedEvents = new List<JObject>();
@@ -110,14 +111,14 @@ namespace BackendStandIn
 			return resource == null ? ScimJson(ScimError(404, "resource not found"), 404) : action(resource);
 		}
 
-		/// <summary>userName (users) and displayName (groups) are required and unique; group members must be existing users.</summary>
+		/// <summary>userName (users) and displayName (groups) are required, userName unique; group members must be existing users.</summary>
 		private Resp CheckScim(string kind, JObject resource, string ownId)
 		{
 			var key = kind == "Users" ? "userName" : "displayName";
 			var value = resource.Value<string>(key);
 			if (string.IsNullOrWhiteSpace(value))
 				return ScimJson(ScimError(400, key + " is required", "invalidValue"), 400);
-			if (Scim[kind].Any(x => x.Value<string>("id") != ownId && string.Equals(x.Value<string>(key), value, StringComparison.OrdinalIgnoreCase)))
+			if (kind == "Users" && Scim[kind].Any(x => x.Value<string>("id") != ownId && string.Equals(x.Value<string>(key), value, StringComparison.OrdinalIgnoreCase)))
 				return ScimJson(ScimError(409, $"{key} {value} already exists", "uniqueness"), 409);
 			if (kind == "Groups")
 				foreach (var member in resource["members"] as JArray ?? new JArray())
@@ -140,27 +141,41 @@ namespace BackendStandIn
 				resource["schemas"] = new JArray(kind == "Users" ? "urn:ietf:params:scim:schemas:core:2.0:User" : "urn:ietf:params:scim:schemas:core:2.0:Group");
 		}
 
-		/// <summary>A synced user with a password can sign in to the API like the users the server was started with.</summary>
+		/// <summary>
+		/// A synced user has the aliases and delegates it was given; with a password it can sign in to the API like the
+		/// users the server was started with, with an SSO account key through SSO.
+		/// </summary>
 		private void Secret(string kind, JObject resource)
 		{
 			if (kind != "Users") return;
-			var password = resource[UserExtension]?.Value<string>("password");
-			if (string.IsNullOrEmpty(password)) return;
+			var extension = resource[UserExtension] as JObject;
+			var password = extension?.Value<string>("password");
 			var account = AccountFor(resource.Value<string>("userName"));
+			account.Aliases = Strings(extension?["aliases"]);
+			account.Delegates = Strings(extension?["delegates"]);
+			account.Sso |= !string.IsNullOrEmpty(extension?.Value<string>("SsoAccountKey"));
+			if (string.IsNullOrEmpty(password)) return;
 			account.Password = password;
 			account.Profile["registered"] = true;
 			account.Profile["fullName"] = resource["name"]?.Value<string>("formatted") ?? account.Profile["fullName"];
 		}
 
-		/// <summary>Passwords and SSO keys are write-only: they never come back.</summary>
+		private static List<string> Strings(JToken list) => (list as JArray)?.Values<string>().Where(x => !string.IsNullOrWhiteSpace(x)).Select(x => x.Trim().ToLowerInvariant()).ToList() ?? new List<string>();
+
+		/// <summary>
+		/// Passwords and SSO keys are write-only: they never come back. The multi-valued attributes the Synctool reads
+		/// (phoneNumbers, members, the extensions' aliases and delegates) are always there, empty when empty.
+		/// </summary>
 		private static JObject Visible(JObject resource)
 		{
 			var copy = (JObject)resource.DeepClone();
-			if (copy[UserExtension] is JObject extension)
-			{
-				extension.Remove("password");
-				extension.Remove("SsoAccountKey");
-			}
+			var user = copy["meta"]?.Value<string>("resourceType") == "User";
+			var extensionName = user ? UserExtension : GroupExtension;
+			var extension = copy[extensionName] as JObject ?? (JObject)(copy[extensionName] = new JObject());
+			extension.Remove("password");
+			extension.Remove("SsoAccountKey");
+			foreach (var (owner, name) in user ? new[] { (copy, "phoneNumbers"), (extension, "aliases"), (extension, "delegates") } : new[] { (copy, "members"), (extension, "aliases") })
+				if (!(owner[name] is JArray)) owner[name] = new JArray();
 			return copy;
 		}
 

@@ -61,6 +61,15 @@ namespace BackendStandIn
 		public List<JObject> Contacts = new List<JObject>();
 		public List<string> Aliases = new List<string>();
 		public DateTime Created = DateTime.UtcNow;
+		/// <summary>Who may act for this account (the accounts it is delegated to).</summary>
+		public List<string> Delegates = new List<string>();
+		/// <summary>Second factors: where the code goes, "email" or a phone number.</summary>
+		public List<(string Id, string To)> Factors = new List<(string, string)>();
+		public bool MfaSetupMissing;
+		public bool Sso;
+		public bool SsoForced;
+		public bool SsoAdopted;
+		public bool Registered => Password != null || Sso;
 	}
 
 	/// <summary>A sign-in: its access and refresh tokens and whose they are.</summary>
@@ -74,6 +83,10 @@ namespace BackendStandIn
 		public DateTime AccessExpiry;
 		public string UserAgent;
 		public string RemoteAddress;
+		/// <summary>Signed in with a password, the second factor still to come: only sign-in routes answer.</summary>
+		public bool MfaPending;
+		/// <summary>For a delegated sign-in: the account that acts for Account.</summary>
+		public Account Owner;
 	}
 
 	/// <summary>Tokens in the three-part form the API client's validators ask for (eyJ....eyJ....sig); the stand-in only looks them up.</summary>
@@ -97,13 +110,18 @@ namespace BackendStandIn
 
 		public readonly List<Account> Accounts = new List<Account>();
 		public readonly List<Session> Sessions = new List<Session>();
+		/// <summary>Every request received, as "METHOD path".</summary>
+		public readonly List<string> Received = new List<string>();
+		/// <summary>This many SCIM writes are still to be answered 429 (--rate-limit).</summary>
+		public int RateLimitedWrites;
 		public const int AccessSeconds = 3600;
 
 		public StandInServer(StandInOptions options)
 		{
 			_options = options;
+			RateLimitedWrites = options.RateLimitedWrites;
 			foreach (var user in options.Users)
-				Accounts.Add(NewAccount(user.Key, user.Value));
+				Accounts.Add(NewAccount(user.Key, string.IsNullOrEmpty(user.Value) ? null : user.Value, options.Has.TryGetValue(user.Key, out var has) ? has : null));
 			MapApi();
 			MapSign();
 			MapScim();
@@ -205,6 +223,7 @@ namespace BackendStandIn
 					RemoteAddress = remote,
 					Body = ReadBody(stream, headers),
 				};
+				lock (Received) Received.Add(req.Method + " " + req.Path);
 				Resp resp;
 				try { resp = Route(req); }
 				catch (Exception ex) { resp = Resp.Error(500, ex.Message); }
@@ -289,12 +308,21 @@ namespace BackendStandIn
 						{
 							if (token == null || !_options.ApiKeys.Contains(token))
 								return Resp.Json(ScimError(401, "invalid API key"), 401, ScimMediaType);
+							if (req.Method != "GET" && RateLimitedWrites > 0)
+							{
+								RateLimitedWrites--;
+								var busy = Resp.Json(ScimError(429, "too many requests"), 429, ScimMediaType);
+								busy.Headers["Retry-After"] = "1";
+								return busy;
+							}
 						}
 						else
 						{
 							req.Session = Sessions.FirstOrDefault(s => s.AccessToken == token && s.AccessExpiry > DateTime.UtcNow);
 							if (req.Session == null)
 								return Resp.Error(401, "invalid_token");
+							if (req.Session.MfaPending && !req.Path.StartsWith("api/authentication/", StringComparison.OrdinalIgnoreCase) && !req.Path.StartsWith("api/profile/progress", StringComparison.OrdinalIgnoreCase))
+								return Resp.Error(403, "mfa_required");
 							req.User = req.Session.Account;
 						}
 					}
@@ -304,9 +332,23 @@ namespace BackendStandIn
 			return pathMatched ? Resp.Error(405, "method not allowed") : Resp.Error(404, "not found: " + req.Path);
 		}
 
-		private Account NewAccount(string email, string password)
+		private Account NewAccount(string email, string password, IEnumerable<string> has = null)
 		{
 			var account = new Account { Email = email.Trim().ToLowerInvariant(), Password = password };
+			foreach (var item in has ?? Enumerable.Empty<string>())
+			{
+				var parts = item.Split(new[] { '=' }, 2);
+				var value = parts.Length > 1 ? parts[1].Trim() : null;
+				switch (parts[0].Trim().ToLowerInvariant())
+				{
+					case "mfa" when value == "setup": account.MfaSetupMissing = true; break;
+					case "mfa" when !string.IsNullOrEmpty(value): account.Factors.Add((Guid.NewGuid().ToString(), value)); break;
+					case "sso": account.Sso = true; account.SsoForced = value == "forced"; break;
+					case "delegate" when !string.IsNullOrEmpty(value): account.Delegates.Add(value.ToLowerInvariant()); break;
+					case "alias" when !string.IsNullOrEmpty(value): account.Aliases.Add(value.ToLowerInvariant()); break;
+					default: throw new ArgumentException($"{email}: unknown '{item}' (mfa=email|PHONE|setup, sso[=forced], delegate=EMAIL, alias=EMAIL)");
+				}
+			}
 			var name = account.Email.Split('@')[0];
 			account.Profile = new JObject
 			{
@@ -316,10 +358,10 @@ namespace BackendStandIn
 				["nickName"] = name,
 				["language"] = "en",
 				["timezone"] = "Europe/Amsterdam",
-				["accountType"] = password != null ? "business" : "guest",
-				["registered"] = password != null,
-				["organizationName"] = password != null ? account.Email.Split('@').Last() : null,
-				["organizationId"] = password != null ? OrgId(account.Email) : null,
+				["accountType"] = account.Registered ? "business" : "guest",
+				["registered"] = account.Registered,
+				["organizationName"] = account.Registered ? account.Email.Split('@').Last() : null,
+				["organizationId"] = account.Registered ? OrgId(account.Email) : null,
 				["phoneNumber"] = null,
 				["picture"] = null,
 				["showRealSender"] = false,

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using BackendStandIn;
 using Melvimex.Synctool.App.SilentMode;
 using Melvimex.Synctool.Worker;
 using Melvimex.Synctool.Worker.Common;
@@ -14,14 +15,14 @@ namespace Melvimex.Tests.App
 {
 	/// <summary>
 	/// The Synctool's silent mode (-s -p PROFILE [-w PASSWORD]) on the path its Run takes after parsing: DoSync
-	/// loads the profile, decrypts and validates it, syncs it to a local SCIM stand-in and returns the exit code.
+	/// loads the profile, decrypts and validates it, syncs it to the backend stand-in's SCIM API and returns the exit code.
 	/// </summary>
 	public class SilentModeTests : IDisposable
 	{
 		private static readonly MethodInfo DoSync = typeof(SilentMode).GetMethod("DoSync", BindingFlags.NonPublic | BindingFlags.Static);
 
 		private readonly string _dir = Path.Combine(Path.GetTempPath(), "silentmode-" + Guid.NewGuid().ToString("N"));
-		private readonly ScimStandIn _server = new ScimStandIn();
+		private readonly StandInServer _server = SyncTests.StartServer();
 		private readonly SyncWorker _worker = new SyncWorker();
 
 		public SilentModeTests()
@@ -42,8 +43,8 @@ namespace Melvimex.Tests.App
 			var path = SaveProfile(s => { });
 
 			Assert.Equal(SilentMode.RESULT_OK, Run(path));
-			Assert.Equal(3, _server.Users.Count);
-			Assert.Equal(3, _server.Writes.Count(r => r == "POST Users"));
+			Assert.Equal(3, _server.Scim["Users"].Count);
+			Assert.Equal(3, SyncTests.Writes(_server).Count(r => r == "POST Users"));
 		}
 
 		[Fact]
@@ -57,9 +58,9 @@ namespace Melvimex.Tests.App
 
 			Assert.Equal(SilentMode.ERROR_DECRYPTION_FAILED, Run(path, "wrong"));
 			Assert.Equal(SilentMode.ERROR_DECRYPTION_FAILED, Run(path));
-			Assert.Empty(_server.Requests);
+			Assert.Empty(_server.Received);
 			Assert.Equal(SilentMode.RESULT_OK, Run(path, "correct horse"));
-			Assert.Equal(3, _server.Users.Count);
+			Assert.Equal(3, _server.Scim["Users"].Count);
 		}
 
 		[Fact]
@@ -68,7 +69,7 @@ namespace Melvimex.Tests.App
 			var path = SaveProfile(s => s.ApiSettings.ApiKey = "");
 
 			Assert.Equal(SilentMode.ERROR_VALIDATION_FAILED, Run(path));
-			Assert.Empty(_server.Requests);
+			Assert.Empty(_server.Received);
 		}
 
 		[Fact]
@@ -87,8 +88,8 @@ namespace Melvimex.Tests.App
 			var path = Path.Combine(_dir, "profile.xml");
 			var settings = _worker.CreateNewSettings(path);
 			settings.ProfileName = "silent";
-			settings.ApiSettings.ApiURI = _server.ApiUri;
-			settings.ApiSettings.ApiKey = ScimStandIn.ApiKey;
+			settings.ApiSettings.ApiURI = _server.BaseUrl + "api/";
+			settings.ApiSettings.ApiKey = SyncTests.ApiKey;
 			settings.UpdateSettings.AddUsers = true;
 			var source = SourceSettings.Create(EMelvimexLocalSyncSettingsType.Random);
 			source.Name = "random";

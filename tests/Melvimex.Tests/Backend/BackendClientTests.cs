@@ -73,8 +73,7 @@ namespace Melvimex.Tests.Backend
 		{
 			var client = new ApiClient(_http);
 			var refused = await client.Authentication.Login.Post(new LoginParameter { GrantType = EGrantType.Password, Username = "alice@example.com", Password = "wrong", ClientId = "outlook" });
-			Assert.Equal(HttpStatusCode.BadRequest, refused.StatusCode);
-			Assert.Equal(EOauthErrorEnum.InvalidGrant, refused.ContentBadRequest.Error);
+			Assert.Equal(HttpStatusCode.Unauthorized, refused.StatusCode);
 
 			var login = await client.Authentication.Login.Post(new LoginParameter { GrantType = EGrantType.Password, Username = "alice@example.com", Password = "secret", ClientId = "outlook" });
 			Assert.True(login.ContentOK.Validate());
@@ -187,14 +186,13 @@ namespace Melvimex.Tests.Backend
 
 				var first = await Sync("Alice", true);
 				Assert.True(first.Target.Users.Single(u => u.Filter("carol")).IsActive);
-				Assert.Equal("Team", first.Target.Groups.Single(g => g.Filter("team@example.com")).Name);
+				var team = first.Target.Groups.Single(g => g.Filter("team@example.com"));
+				Assert.Equal("Team", team.Name);
+				Assert.Equal("alice@example.com", team.Members.Single().PrimaryEmailAddress.Canonical);
 
 				var second = await Sync("Alice New", false);
 				Assert.Equal("Alice New", second.Target.Users.Single(u => u.Filter("alice")).Name);
 				Assert.False(second.Target.Users.Single(u => u.Filter("carol")).IsActive);
-				// Membership is checked after the second run: in the first, the updater cannot read the answer to a new user's POST
-				// when it has no phoneNumbers (GetListArray on a missing key throws), so the new group gets no members yet.
-				Assert.Equal("alice@example.com", second.Target.Groups.Single(g => g.Filter("team@example.com")).Members.Single().PrimaryEmailAddress.Canonical);
 
 				var third = await Sync("Alice New", false);
 				Assert.DoesNotContain(third.Target.Users, u => u.Filter("carol"));

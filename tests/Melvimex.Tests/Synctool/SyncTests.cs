@@ -1,37 +1,77 @@
 using System;
+using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
+using BackendStandIn;
 using Melvimex.Synctool.Worker;
 using Melvimex.Synctool.Worker.Common;
 using Melvimex.Synctool.Worker.Comparer;
 using Melvimex.Synctool.Worker.Loggers;
 using Melvimex.Synctool.Worker.Settings.Current;
 using Melvimex.Synctool.Worker.Source;
+using Newtonsoft.Json.Linq;
 using NPOI.XSSF.UserModel;
 using Xunit;
 
 namespace Melvimex.Tests.Synctool
 {
 	/// <summary>
-	/// Syncs from files and random data to the SCIM endpoints of a local stand-in, through the
+	/// Syncs from files and random data to the SCIM API of the backend stand-in, through the
 	/// worker's own process (load sources, load target, compare, update, report).
 	/// </summary>
 	public class SyncTests : IDisposable
 	{
+		public const string ApiKey = "test-api-key";
 		private static readonly string[] UserHeader = { "E-mail", "Full name", "MelvimexAccountKey", "Mobile phone", "Is active" };
 		private static readonly string[] GroupHeader = { "GroupName", "GroupEmailAddress", "GroupMembers" };
 
 		private readonly string _dir = Path.Combine(Path.GetTempPath(), "synctool-" + Guid.NewGuid().ToString("N"));
-		private readonly ScimStandIn _server = new ScimStandIn();
+		private readonly StandInServer _server;
 		private readonly DebugLogger _logger = new DebugLogger(ESyncLogLevel.Error);
 		private readonly SyncWorker _worker = new SyncWorker();
 
 		public SyncTests()
 		{
+			_server = StartServer();
 			Directory.CreateDirectory(_dir);
 			_worker.Initialize(_logger, null, new ApplicationSettings { IgnoreVersionChecker = true });
+		}
+
+		/// <summary>The backend stand-in on a free loopback port, with the tests' SCIM API key.</summary>
+		public static StandInServer StartServer()
+		{
+			var options = new StandInOptions { Port = Melvimex.Tests.Api.LocalBackend.FreePort() };
+			options.ApiKeys.Add(ApiKey);
+			var server = new StandInServer(options);
+			server.Start();
+			return server;
+		}
+
+		/// <summary>The SCIM writes the stand-in received, as "METHOD Users" or "METHOD Groups/ID".</summary>
+		public static string[] Writes(StandInServer server) => server.Received.Where(r => !r.StartsWith("GET")).Select(r => r.Replace("api/scim/v2/", "")).ToArray();
+
+		private JObject User(string userName) => _server.Scim["Users"].SingleOrDefault(u => (string)u["userName"] == userName);
+
+		private JObject Group(string externalId) => _server.Scim["Groups"].SingleOrDefault(g => (string)g["externalId"] == externalId);
+
+		private JObject UserById(string id) => _server.Scim["Users"].Single(u => (string)u["id"] == id);
+
+		private string AddUser(string userName, string name, bool active = true) =>
+			Add("Users", new JObject { ["userName"] = userName, ["name"] = new JObject { ["formatted"] = name }, ["active"] = active });
+
+		/// <summary>A resource the target holds before the sync, created by the stand-in's own SCIM route, not over the wire.</summary>
+		private string Add(string kind, JObject resource)
+		{
+			var created = _server.Route(new Req
+			{
+				Method = "POST",
+				Path = "api/scim/v2/" + kind,
+				Headers = new NameValueCollection { ["Authorization"] = "Bearer " + ApiKey },
+				Body = Encoding.UTF8.GetBytes(resource.ToString()),
+			});
+			return (string)JObject.Parse(Encoding.UTF8.GetString(created.Body))["id"];
 		}
 
 		public void Dispose()
@@ -43,9 +83,9 @@ namespace Melvimex.Tests.Synctool
 		[Fact]
 		public async Task ExcelSyncCreatesUpdatesDisablesAndRemoves()
 		{
-			var alice = _server.AddUser("alice@example.com", "Alice Old");
-			_server.AddUser("bob@example.com", "Bob");
-			_server.AddUser("dave@example.com", "Dave", active: false);
+			var alice = AddUser("alice@example.com", "Alice Old");
+			AddUser("bob@example.com", "Bob");
+			AddUser("dave@example.com", "Dave", active: false);
 			var path = WriteWorkbook("people.xlsx",
 				new[] { new[] { "alice@example.com", "Alice New", "k1", "", "yes" }, new[] { "carol@example.com", "Carol", "k2", "", "yes" } },
 				new[] { new[] { "Team", "team@example.com", "alice@example.com,carol@example.com" } });
@@ -55,26 +95,39 @@ namespace Melvimex.Tests.Synctool
 			var progress = await Sync(settings);
 
 			Assert.False(progress.HasFatalError, Errors(progress));
-			Assert.Equal("Alice New", (string)_server.Users[alice]["name"]["formatted"]);
-			Assert.True((bool)_server.User("carol@example.com")["active"]);
-			Assert.False((bool)_server.User("bob@example.com")["active"]);
-			Assert.Null(_server.User("dave@example.com"));
-			var team = _server.Group("team@example.com");
+			Assert.Equal("Alice New", (string)UserById(alice)["name"]["formatted"]);
+			Assert.True((bool)User("carol@example.com")["active"]);
+			Assert.False((bool)User("bob@example.com")["active"]);
+			Assert.Null(User("dave@example.com"));
+			var team = Group("team@example.com");
 			Assert.Equal("Team", (string)team["displayName"]);
 			Assert.Contains(alice, team["members"].Select(m => (string)m["value"]));
 		}
 
 		[Fact]
+		public async Task ANewUserWithoutAPhoneNumberIsCreatedAndJoinsItsNewGroupInOneRun()
+		{
+			var path = WriteWorkbook("people.xlsx", new[] { new[] { "carol@example.com", "Carol", "k2", "", "yes" } },
+				new[] { new[] { "Team", "team@example.com", "carol@example.com" } });
+
+			var progress = await Sync(NewProfile(ExcelSource(path)));
+
+			// The updater reads the created user back from the answer; its group is created with it as a member.
+			Assert.Empty(progress.ErrorLog);
+			Assert.Equal((string)User("carol@example.com")["id"], (string)Group("team@example.com")["members"].Single()["value"]);
+		}
+
+		[Fact]
 		public async Task DeletingWithoutTheSafetyOverrideIsRefused()
 		{
-			_server.AddUser("dave@example.com", "Dave", active: false);
+			AddUser("dave@example.com", "Dave", active: false);
 			var path = WriteWorkbook("people.xlsx", new[] { new[] { "carol@example.com", "Carol", "k2", "", "yes" } }, new string[0][]);
 
 			var progress = await Sync(NewProfile(ExcelSource(path)));
 
 			Assert.True(progress.HasFatalError);
-			Assert.Empty(_server.Writes);
-			Assert.NotNull(_server.User("dave@example.com"));
+			Assert.Empty(Writes(_server));
+			Assert.NotNull(User("dave@example.com"));
 		}
 
 		[Fact]
@@ -90,8 +143,8 @@ namespace Melvimex.Tests.Synctool
 			var progress = await Sync(settings);
 
 			Assert.False(progress.HasFatalError, Errors(progress));
-			Assert.Equal("Alice Excel", (string)_server.User("alice@example.com")["name"]["formatted"]);
-			Assert.Equal("Erin", (string)_server.User("erin@example.com")["name"]["formatted"]);
+			Assert.Equal("Alice Excel", (string)User("alice@example.com")["name"]["formatted"]);
+			Assert.Equal("Erin", (string)User("erin@example.com")["name"]["formatted"]);
 		}
 
 		[Fact]
@@ -104,7 +157,7 @@ namespace Melvimex.Tests.Synctool
 			var progress = await Sync(settings);
 
 			Assert.True(progress.HasFatalError);
-			Assert.Empty(_server.Writes);
+			Assert.Empty(Writes(_server));
 		}
 
 		[Fact]
@@ -119,14 +172,14 @@ namespace Melvimex.Tests.Synctool
 			var progress = await Sync(settings);
 
 			Assert.False(progress.HasFatalError, Errors(progress));
-			Assert.Equal(4, _server.Users.Count);
-			Assert.All(_server.Users.Values, u => Assert.EndsWith("@random.example", (string)u["userName"]));
+			Assert.Equal(4, _server.Scim["Users"].Count);
+			Assert.All(_server.Scim["Users"], u => Assert.EndsWith("@random.example", (string)u["userName"]));
 		}
 
 		[Fact]
 		public async Task TrialRunChangesNothing()
 		{
-			_server.AddUser("bob@example.com", "Bob");
+			AddUser("bob@example.com", "Bob");
 			var path = WriteWorkbook("people.xlsx", new[] { new[] { "carol@example.com", "Carol", "k2", "", "yes" } }, new string[0][]);
 			var process = _worker.CreateProcess(NewProfile(ExcelSource(path)));
 			var progress = new SyncProgress(_logger, null);
@@ -139,14 +192,14 @@ namespace Melvimex.Tests.Synctool
 			Assert.False(progress.HasFatalError, Errors(progress));
 			Assert.Equal("carol@example.com", process.Changes.MissingUsersInTarget.Single().PrimaryEmailAddress.Canonical);
 			Assert.Equal("bob@example.com", process.Changes.MissingUsersInSource.Single().PrimaryEmailAddress.Canonical);
-			Assert.Empty(_server.Writes);
-			Assert.True((bool)_server.User("bob@example.com")["active"]);
+			Assert.Empty(Writes(_server));
+			Assert.True((bool)User("bob@example.com")["active"]);
 		}
 
 		[Fact]
 		public async Task WrongApiKeyStopsTheSync()
 		{
-			_server.AddUser("bob@example.com", "Bob");
+			AddUser("bob@example.com", "Bob");
 			var path = WriteWorkbook("people.xlsx", new[] { new[] { "carol@example.com", "Carol", "k2", "", "yes" } }, new string[0][]);
 			var settings = NewProfile(ExcelSource(path));
 			settings.ApiSettings.ApiKey = "wrong-key";
@@ -155,7 +208,7 @@ namespace Melvimex.Tests.Synctool
 
 			Assert.True(progress.HasFatalError);
 			Assert.Contains(progress.ErrorLog, e => e.EventId == EEventId.SCIMLoadUsersAuthorizationError);
-			Assert.Empty(_server.Writes);
+			Assert.Empty(Writes(_server));
 		}
 
 		[Fact]
@@ -167,14 +220,14 @@ namespace Melvimex.Tests.Synctool
 			var progress = await Sync(NewProfile(ExcelSource(path)));
 
 			Assert.False(progress.HasFatalError, Errors(progress));
-			Assert.Equal(3, _server.Writes.Count(r => r == "POST Users"));
-			Assert.NotNull(_server.User("carol@example.com"));
+			Assert.Equal(3, Writes(_server).Count(r => r == "POST Users"));
+			Assert.NotNull(User("carol@example.com"));
 		}
 
 		[Fact]
 		public async Task DomainFilterLeavesFilteredAccountsAlone()
 		{
-			_server.AddUser("bob@blocked.example", "Bob");
+			AddUser("bob@blocked.example", "Bob");
 			var path = WriteWorkbook("people.xlsx",
 				new[] { new[] { "carol@example.com", "Carol", "k2", "", "yes" }, new[] { "frank@blocked.example", "Frank", "k4", "", "yes" } },
 				new string[0][]);
@@ -184,9 +237,9 @@ namespace Melvimex.Tests.Synctool
 
 			await Sync(settings);
 
-			Assert.NotNull(_server.User("carol@example.com"));
-			Assert.Null(_server.User("frank@blocked.example"));
-			Assert.True((bool)_server.User("bob@blocked.example")["active"]);
+			Assert.NotNull(User("carol@example.com"));
+			Assert.Null(User("frank@blocked.example"));
+			Assert.True((bool)User("bob@blocked.example")["active"]);
 		}
 
 		private static string Errors(SyncProgress progress) => string.Join("\n", progress.ErrorLog.Select(e => e.Message + " " + e.Details));
@@ -201,8 +254,8 @@ namespace Melvimex.Tests.Synctool
 		private SyncSettings NewProfile(params SourceSettings[] sources)
 		{
 			var settings = _worker.CreateNewSettings(Path.Combine(_dir, "profile.xml"));
-			settings.ApiSettings.ApiURI = _server.ApiUri;
-			settings.ApiSettings.ApiKey = ScimStandIn.ApiKey;
+			settings.ApiSettings.ApiURI = _server.BaseUrl + "api/";
+			settings.ApiSettings.ApiKey = ApiKey;
 			var update = settings.UpdateSettings;
 			update.AddUsers = update.UpdateUsers = update.DisableUsers = update.DeleteDisabledUsers = true;
 			update.AddGroups = update.UpdateGroups = update.DisableGroups = true;
