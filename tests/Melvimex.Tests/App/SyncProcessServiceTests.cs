@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using BackendStandIn;
 using Melvimex.Synctool.App.Services;
 using Melvimex.Synctool.App.Services.Interfaces;
 using Melvimex.Synctool.Worker;
@@ -16,12 +17,12 @@ namespace Melvimex.Tests.App
 {
 	/// <summary>
 	/// The window's sync phases as its pages start them (SyncProcessService.StartPhase, built as WorkerService
-	/// builds it), against a local SCIM stand-in.
+	/// builds it), against the backend stand-in's SCIM API.
 	/// </summary>
 	public class SyncProcessServiceTests : IDisposable
 	{
 		private readonly string _path = Path.GetTempFileName();
-		private readonly ScimStandIn _server = new ScimStandIn();
+		private readonly StandInServer _server = SyncTests.StartServer();
 
 		public void Dispose()
 		{
@@ -39,8 +40,8 @@ namespace Melvimex.Tests.App
 			var worker = new SyncWorker();
 			worker.Initialize(logger, null, new ApplicationSettings { IgnoreVersionChecker = true });
 			var settings = worker.CreateNewSettings(_path);
-			settings.ApiSettings.ApiURI = _server.ApiUri;
-			settings.ApiSettings.ApiKey = ScimStandIn.ApiKey;
+			settings.ApiSettings.ApiURI = _server.BaseUrl + "api/";
+			settings.ApiSettings.ApiKey = SyncTests.ApiKey;
 			var source = SourceSettings.Create(EMelvimexLocalSyncSettingsType.Random);
 			source.RandomSourceSettings.Domains = "example.com";
 			source.RandomSourceSettings.UserCount = 3;
@@ -52,7 +53,7 @@ namespace Melvimex.Tests.App
 
 			Assert.False(await loadTarget);
 			Assert.True(await compare);
-			Assert.Single(_server.Requests, r => r == "GET Users");
+			Assert.Single(_server.Received, r => r == "GET api/scim/v2/Users");
 			Assert.True(await service.StartPhase(ESyncProcessPhase.Compare));
 		}
 	}
