@@ -22,6 +22,8 @@ namespace BackendStandIn
 		public List<JObject> Messages = new List<JObject>();
 		public Dictionary<string, string> Shares = new Dictionary<string, string>();
 		public Dictionary<string, DateTime> ReadMarkers = new Dictionary<string, DateTime>();
+		/// <summary>When each account first opened the conversation, by account uuid.</summary>
+		public Dictionary<string, DateTime> FirstOpened = new Dictionary<string, DateTime>();
 		public HashSet<string> Labels = new HashSet<string>();
 		public Dictionary<long, HashSet<string>> OpenedBy = new Dictionary<long, HashSet<string>>();
 		/// <summary>Access rights set up for participants (PATCH participants/{id}/verification), by account uuid.</summary>
@@ -223,6 +225,7 @@ namespace BackendStandIn
 			{
 				foreach (var m in c.Messages) OpenedSet(c, m).Add(r.User.Uuid);
 				c.ReadMarkers[r.User.Uuid] = DateTime.UtcNow;
+				if (!c.FirstOpened.ContainsKey(r.User.Uuid)) c.FirstOpened[r.User.Uuid] = DateTime.UtcNow;
 				return Resp.Json(new JObject
 				{
 					["items"] = new JArray(c.Messages.Where(m => !m.Value<bool>("deleted")).Select(m => MessageJson(c, m))),
@@ -826,7 +829,7 @@ namespace BackendStandIn
 			["id"] = c.Shares[a.Uuid],
 			["conversationId"] = c.Id,
 			["conversationCreatorAccountUuid"] = c.Messages.First().Value<string>("sender"),
-			["opened"] = c.Messages.Any(m => OpenedSet(c, m).Contains(a.Uuid)),
+			["opened"] = c.FirstOpened.TryGetValue(a.Uuid, out var opened) ? opened : (DateTime?)null,
 			["revoked"] = c.Messages.All(m => m.Value<bool>("revoked")),
 			["allowDevicesToRemember"] = false,
 			["accessRights"] = new JArray(AccessRightJson(c, a)),
