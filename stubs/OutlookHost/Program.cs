@@ -11,6 +11,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using AddinExpress.MSO;
 using AddinExpress.OL;
@@ -99,7 +100,20 @@ namespace OutlookHost
 			var address = lt > 0 ? user.Substring(lt + 1).TrimEnd('>', ' ') : user;
 			_app = new OutlookApp(name, address);
 			_explorer = (ExplorerWindow)_app.ActiveExplorer();
+			AddProfile(address);
 			Connect();
+		}
+
+		/// <summary>Outlook's profile holds the mailbox's account: a service whose section names it (as Redemption's profile manager reads it).</summary>
+		private static void AddProfile(string address)
+		{
+			const int PR_DISPLAY_NAME_W = 0x3001001F, PR_PROFILE_USER_SMTP_EMAIL_ADDRESS_W = 0x6641001F;
+			var service = new ProfMan.Service();
+			service.ProfSect[PR_DISPLAY_NAME_W] = address;
+			service.ProfSect[PR_PROFILE_USER_SMTP_EMAIL_ADDRESS_W] = address;
+			var profile = new ProfMan.Profile { Name = "Outlook" };
+			profile.Services.Items.Add(service);
+			ProfMan.ProfManLoader.Configured.Add(profile);
 		}
 
 		private IEnumerable<ADXOutlookAppEvents> AppEvents => _module?.GetComponents<ADXOutlookAppEvents>() ?? Enumerable.Empty<ADXOutlookAppEvents>();
@@ -444,7 +458,8 @@ namespace OutlookHost
 					int n = 0;
 					foreach (var mail in Items())
 					{
-						Console.WriteLine($"  {++n}. '{mail.Subject}' from {mail.SenderEmailAddress} to {mail.RecipientList.Names(OlMailRecipientType.olTo)}, {mail.AttachmentList.Count} attachment(s){(mail.Sent ? ", sent" : string.Empty)}");
+						Console.WriteLine($"  {++n}. '{mail.Subject}' from {mail.SenderEmailAddress} to {mail.RecipientList.Names(OlMailRecipientType.olTo)}, {mail.AttachmentList.Count} attachment(s){(mail.Sent ? ", sent" : string.Empty)}"
+							+ (mail.Properties.Values.TryGetValue("http://schemas.microsoft.com/mapi/proptag/0x10800003", out var icon) ? ", icon " + icon : string.Empty));
 					}
 
 					break;
@@ -486,6 +501,13 @@ namespace OutlookHost
 					break;
 				case "send":
 					var sending = CurrentMail ?? throw new InvalidOperationException("no mail is open in an inspector");
+					if (sending.RecipientList.Count == 0)
+					{
+						// Outlook's Send refuses a mail without recipients before it sends anything (no send events).
+						Console.WriteLine("outlook: sending '" + sending.Subject + "' is refused: There must be at least one name or contact group in the To, Cc, or Bcc box.");
+						break;
+					}
+
 					sending.Send();
 					Console.WriteLine(sending.Sent
 						? $"sent: '{sending.Subject}' from {sending.SenderEmailAddress} to {sending.RecipientList.Names(OlMailRecipientType.olTo)}, {sending.AttachmentList.Count} attachment(s), body {sending.Body.Length} chars, now in {sending.Folder?.Name}"
@@ -493,6 +515,37 @@ namespace OutlookHost
 					break;
 				case "deliver":
 					Deliver(rest);
+					break;
+				case "reply":
+				case "replyall":
+				case "forward":
+					var original = CurrentMail ?? _explorer.SelectedItems.List.OfType<Mail>().FirstOrDefault() ?? throw new InvalidOperationException("no mail is open or selected");
+					Console.WriteLine("outlook: " + (verb == "reply" ? "Reply" : verb == "replyall" ? "ReplyAll" : "Forward") + " on '" + original.Subject + "'");
+					var response = (Mail)(verb == "reply" ? original.Reply() : verb == "replyall" ? original.ReplyAll() : original.Forward());
+					if (response == null)
+					{
+						Console.WriteLine("outlook: " + verb + " to '" + original.Subject + "' was cancelled");
+						break;
+					}
+
+					Hook(response);
+					response.Display();
+					break;
+				case "delete":
+					var deleting = CurrentMail ?? _explorer.SelectedItems.List.OfType<Mail>().FirstOrDefault() ?? throw new InvalidOperationException("no mail is open or selected");
+					var from = deleting.Folder?.Name;
+					Console.WriteLine("outlook: BeforeDelete on '" + deleting.Subject + "'");
+					deleting.Delete();
+					Console.WriteLine(deleting.Folder?.Name == from ? "outlook: deleting '" + deleting.Subject + "' was cancelled"
+						: "outlook: '" + deleting.Subject + "' deleted" + (from == null ? string.Empty : " from " + from) + (deleting.Folder == null ? string.Empty : " to " + deleting.Folder.Name));
+					if (_explorer.SelectedItems.List.Contains(deleting))
+					{
+						_explorer.Select(_explorer.SelectedItems.List.Where(i => i != deleting).ToArray());
+					}
+
+					break;
+				case "signin":
+					SignIn(rest);
 					break;
 				case "close":
 					var closing = CurrentMail ?? throw new InvalidOperationException("no mail is open in an inspector");
@@ -530,12 +583,15 @@ namespace OutlookHost
 					Pump(int.Parse(rest));
 					break;
 				default:
-					Console.WriteLine("unknown command: " + verb + " (folder, list, select, open, new, to, cc, bcc, subject, body, attach, send, deliver, close, click, menu, key, ribbon, wait, quit)");
+					Console.WriteLine("unknown command: " + verb + " (folder, list, select, open, new, to, cc, bcc, subject, body, attach, send, deliver, reply, replyall, forward, delete, close, signin, click, menu, key, ribbon, wait, quit)");
 					break;
 			}
 		}
 
-		/// <summary>"deliver FROM | SUBJECT | BODY": a mail arrives in the Inbox (BODY "@file" is read as HTML from the file).</summary>
+		/// <summary>
+		/// "deliver FROM | SUBJECT | BODY [| NAME=VALUE | NAME: VALUE ...]": a mail arrives in the Inbox (BODY "@file" is read as
+		/// HTML from the file), with the user properties (NAME=VALUE) and internet headers (NAME: VALUE) given after it.
+		/// </summary>
 		private void Deliver(string rest)
 		{
 			var parts = rest.Split('|').Select(p => p.Trim()).ToArray();
@@ -554,12 +610,83 @@ namespace OutlookHost
 				mail.Body = body;
 			}
 
+			var headers = "From: " + parts[0] + "\r\nTo: " + _app.Namespace.DefaultAccount.SmtpAddress + "\r\nSubject: " + mail.Subject + "\r\n";
+			foreach (var field in parts.Skip(3).Where(p => p.Length > 0))
+			{
+				int mark = field.IndexOfAny(new[] { '=', ':' });
+				if (mark <= 0)
+				{
+					throw new ArgumentException("'" + field + "' is neither a user property (NAME=VALUE) nor a header (NAME: VALUE)");
+				}
+
+				if (field[mark] == '=')
+				{
+					mail.UserPropertyList.Add(field.Substring(0, mark).Trim(), OlUserPropertyType.olText).Value = field.Substring(mark + 1).Trim();
+				}
+				else
+				{
+					headers += field.Substring(0, mark).Trim() + ": " + field.Substring(mark + 1).Trim() + "\r\n";
+				}
+			}
+
+			// The internet headers it came with, which Outlook keeps as the transport headers (PR_TRANSPORT_MESSAGE_HEADERS).
+			mail.Properties.SetProperty("http://schemas.microsoft.com/mapi/proptag/0x007D001E", headers);
+			mail.Properties.SetProperty("http://schemas.microsoft.com/mapi/proptag/0x007D001F", headers);
+
 			mail.RecipientList.Add(_app.Namespace.DefaultAccount.SmtpAddress);
 			mail.RecipientList.ResolveAll();
 			Hook(mail);
 			_app.Deliver(mail);
 			Console.WriteLine("outlook: delivered '" + mail.Subject + "' from " + parts[0] + " to the Inbox");
 		}
+
+		/// <summary>
+		/// "signin PASSWORD" stands in for the add-in's WPF login dialog, which doesn't run under Mono: for the mailbox's
+		/// account it does what the dialog's sign-in click does, on the add-in's UI thread (SignInService.SignInWithPassword,
+		/// then ILoginStateManager.Next), so that the add-in signs in and keeps the account through its own code.
+		/// </summary>
+		private void SignIn(string password)
+		{
+			var address = _app.Namespace.DefaultAccount.SmtpAddress;
+			var email = Activator.CreateInstance(AddinType("Melvimex.Mail.EmailAddress"), address);
+			var account = AddinCall("Melvimex.Accounts.IAccountRepository", "Find", email) ?? throw new InvalidOperationException("the add-in has no account for " + address);
+			Task<bool> click = null;
+			AddinCall("Melvimex.Common.Interfaces.IUIController", "RunOnUIThread", (Action)(() => click = LoginClick(account, password)));
+			var until = DateTime.UtcNow.AddSeconds(30);
+			while (click != null && !click.IsCompleted && DateTime.UtcNow < until)
+			{
+				Pump(50);
+			}
+
+			var refused = click?.Exception?.GetBaseException();
+			Console.WriteLine(refused != null
+				? "signin: " + address + " is refused: " + refused.GetType().Name + " " + (refused.GetType().GetProperty("Reason")?.GetValue(refused) ?? refused.Message)
+				: "signin: " + address + " " + account.GetType().GetProperty("LoginState").GetValue(account) + " (the login dialog's result: " + (click?.IsCompleted == true ? click.Result.ToString() : "none") + ")");
+		}
+
+		private async Task<bool> LoginClick(object account, string password)
+		{
+			await (Task)AddinCall("Melvimex.Internal.Account.Service.SignInService", "SignInWithPassword", account, password);
+			return await (Task<bool>)AddinCall("Melvimex.Accounts.ILoginStateManager", "Next", account, true);
+		}
+
+		/// <summary>Calls a method of the add-in's service of the given type, as its code gets it (MelvimexCore.Get).</summary>
+		private static object AddinCall(string serviceType, string method, params object[] args)
+		{
+			var type = AddinType(serviceType);
+			var service = AddinType("Melvimex.Common.MelvimexCore").GetMethod("Get").MakeGenericMethod(type).Invoke(null, null);
+			try
+			{
+				return type.GetMethod(method, args.Select(a => a.GetType()).ToArray()).Invoke(service, args);
+			}
+			catch (TargetInvocationException e)
+			{
+				throw e.InnerException;
+			}
+		}
+
+		private static Type AddinType(string name) =>
+			AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null) ?? throw new InvalidOperationException("the add-in has no " + name);
 
 		private void UserEdit(Action<Mail> edit)
 		{

@@ -155,6 +155,8 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
                 return;
             }
 
+            Inspector?.Closed();
+            Inspector = null;
             var deleted = Store?.GetDefaultFolder(OlDefaultFolders.olFolderDeletedItems) as MailFolder;
             if (deleted == null || Folder == deleted)
             {
@@ -280,6 +282,9 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
             if (user != null && string.IsNullOrEmpty(ReceivedByName))
             {
                 ReceivedByName = user.DisplayName;
+                // PR_RECEIVED_BY_EMAIL_ADDRESS, which a received mail carries.
+                Properties.Values["http://schemas.microsoft.com/mapi/proptag/0x0076001E"] = user.SmtpAddress;
+                Properties.Values["http://schemas.microsoft.com/mapi/proptag/0x0076001F"] = user.SmtpAddress;
             }
         }
 

@@ -60,6 +60,26 @@ namespace Melvimex.Tests.Host
 			AssertAddinStartedAndStopped(exitCode, output);
 		}
 
+		[Fact]
+		public void The_login_dialogs_sign_in_signs_the_add_in_in_and_the_stored_account_signs_in_by_itself_at_the_next_start()
+		{
+			var (exitCode, output) = RunHost("signin wrong", "signin secret", "quit");
+
+			Assert.Contains("signin: alice@example.com is refused: AuthenticationException", output);
+			Assert.Contains("(the login dialog's result: ", output);
+			var session = Assert.Single(_backend.Sessions);
+			var accessToken = session.AccessToken;
+			AssertAddinStartedAndStopped(exitCode, output);
+
+			(exitCode, output) = RunHost("wait 3000", "quit");
+
+			// The account the add-in kept signs in with its refresh token: the backend's session gets a new access token.
+			Assert.Contains("Sign-in with token succeeded for account " + session.Account.Uuid, output);
+			Assert.Same(session, Assert.Single(_backend.Sessions));
+			Assert.NotEqual(accessToken, session.AccessToken);
+			AssertAddinStartedAndStopped(exitCode, output);
+		}
+
 		/// <summary>The add-in started (host built and started, controllers created, ribbon shown) and shutdown stopped it.</summary>
 		private static void AssertAddinStartedAndStopped(int exitCode, string output)
 		{
