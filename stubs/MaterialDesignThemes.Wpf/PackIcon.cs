@@ -13,9 +13,11 @@ namespace MaterialDesignThemes.Wpf
         Close,
         ContentCopy,
         DotsVertical,
+        InformationOutline,
         Plus,
         Refresh,
         Reload,
+        ReplyAll,
         ShieldAlert
     }
 
