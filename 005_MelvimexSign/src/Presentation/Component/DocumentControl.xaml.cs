@@ -137,16 +137,6 @@ namespace Melvimex.Sign.Presentation.Component
         }
 
         /// <summary>
-        /// A recipient row's type choice: the first selection (nothing removed) is the bound type,
-        /// not a change; a change passes the previous type on.
-        /// </summary>
-        private void OnRecipientTypeSelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
-        {
-            if (e.AddedItems.Count > 0 && e.RemovedItems.Count > 0)
-                OnRecipientTypeChanged(sender, new RecipientAwareEventArgs((RecipientViewModel)((FrameworkElement)sender).DataContext, (ViewModel.RecipientType)e.RemovedItems[0]));
-        }
-
-        /// <summary>
         /// Keeps the document's preparation status in step with recipient roles, then raises
         /// RecipientTypeChanged on every path except a cancelled warning.
         /// </summary>
