@@ -10,12 +10,15 @@ using Xunit;
 namespace Melvimex.Tests.Plugin
 {
 	using Mail = Microsoft.Office.Interop.Outlook.InMemory.Mail;
+	using Recipient = Melvimex.OfficePlugin.Models.Recipient;
 
 #pragma warning disable CS0618 // the add-in's own legacy service locator and helpers
 	/// <summary>
 	/// Job 10's sent items (024 FolderUtils, StoreUtils, SentFoldersOperations): default folders of an address read from its
-	/// store's entry-id properties, the sender's sent folders, and the folders a test mail landed in, on the add-in's
-	/// services as its start builds them (see AddinServices) and the in-memory Outlook.
+	/// store's entry-id properties, the sender's sent folders, the folders a test mail landed in, and the sent-items sync
+	/// writing a sent secure message into a sent folder (FolderUtils.CreateMailInFolder: a Redemption session on Outlook's
+	/// own MAPI session opens the folder by entry id and saves the mail there, which the add-in then reopens through
+	/// Outlook), on the add-in's services as its start builds them (see AddinServices) and the in-memory Outlook.
 	/// </summary>
 	public class SentItemsTests : IDisposable
 	{
@@ -150,6 +153,40 @@ namespace Melvimex.Tests.Plugin
 			Assert.Equal(new[] { sentItems.EntryID }, account.Config.SentItemFolders);
 			Assert.True(System.Threading.SpinWait.SpinUntil(() => !ReferenceEquals(testMail.Parent, sentItems), 5000));
 			Assert.Equal(0, drafts.Items.Count);
+		}
+
+		[Fact]
+		public void A_synced_sent_message_is_created_as_sent_in_the_sent_folder_it_is_given()
+		{
+			var team = _app.Namespace.AddStore("Team mailbox");
+			var sentItems = (MailFolder)team.GetDefaultFolder(OlDefaultFolders.olFolderSentMail);
+			var sentOn = new DateTime(2026, 3, 4, 10, 30, 0);
+
+			var mail = FolderUtils.CreateMailInFolder(sentItems.EntryID, team.StoreID, "team@example.com", "Quarterly figures", "<p>secure</p>",
+				new[] { new Recipient("bob@example.com", "Bob", Melvimex.OfficePlugin.Models.MapiRecipientType.MapiTo) }, sentDate: sentOn);
+
+			Assert.NotNull(mail);
+			Assert.Same(mail, Assert.Single(sentItems.Items.Cast<MailItem>()));
+			Assert.Equal(("Quarterly figures", "team@example.com", true, sentOn), (mail.Subject, mail.SenderEmailAddress, mail.Sent, mail.SentOn));
+			Assert.Contains("secure", mail.HTMLBody);
+			var recipient = Assert.Single(mail.Recipients.Cast<Microsoft.Office.Interop.Outlook.Recipient>());
+			Assert.Equal(("bob@example.com", Melvimex.OfficePlugin.Models.MapiRecipientType.MapiTo), (recipient.Address, recipient.Type));
+		}
+
+		[Fact]
+		public void Without_a_folder_the_mail_is_an_unsent_draft_of_the_default_store_and_an_unknown_folder_creates_none()
+		{
+			var drafts = _app.Namespace.DefaultStore.GetDefaultFolder(OlDefaultFolders.olFolderDrafts);
+
+			var draft = FolderUtils.CreateMailInFolder(null, null, "alice@example.com", "draft", "<p>text</p>");
+
+			Assert.Same(draft, Assert.Single(drafts.Items.Cast<MailItem>()));
+			Assert.False(draft.Sent);
+
+			var sentItems = _app.Namespace.DefaultStore.GetDefaultFolder(OlDefaultFolders.olFolderSentMail);
+			Assert.Null(FolderUtils.CreateMailInFolder("00000000000000000000000000000000", _app.Namespace.DefaultStore.StoreID, "alice@example.com", "lost", sentDate: DateTime.Now));
+			Assert.Equal(0, sentItems.Items.Count);
+			Assert.Single(drafts.Items.Cast<MailItem>());
 		}
 	}
 #pragma warning restore CS0618
