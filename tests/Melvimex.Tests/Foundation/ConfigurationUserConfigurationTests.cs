@@ -44,25 +44,21 @@ namespace Melvimex.Tests.Foundation
 			File.WriteAllText(Path.Combine(dir, "user.config"), content);
 		}
 
-		private void Write(UserConfiguration configuration)
-		{
-			// The writer queue is internal to the add-in: reach it as the container hands it out.
-			var queueType = typeof(UserConfiguration).Assembly.GetType("Melvimex.Configuration.UserConfiguration.IUserConfigurationFileWriterQueue");
-			var queue = _services.GetRequiredService(queueType);
-			queueType.GetMethod("Write").Invoke(queue, new object[] { configuration });
-		}
+		private void Write(UserConfiguration configuration) => Queue.GetType().GetMethod("Write").Invoke(Queue, new object[] { configuration });
 
-		private List<UserConfiguration> LoadUntil(Func<List<UserConfiguration>, bool> done)
-		{
-			// The queue writes on its own thread: poll for up to five seconds.
-			var loaded = Manager.Load().ToList();
-			for (int i = 0; i < 100 && !done(loaded); i++)
-			{
-				Thread.Sleep(50);
-				loaded = Manager.Load().ToList();
-			}
+		// The writer queue is internal to the add-in: reach it as the container hands it out.
+		private object Queue => _services.GetRequiredService(typeof(UserConfiguration).Assembly.GetType("Melvimex.Configuration.UserConfiguration.IUserConfigurationFileWriterQueue"));
 
-			return loaded;
+		private List<UserConfiguration> LoadWritten()
+		{
+			// The queue writes on its own thread, one configuration after another, and passes over one without an account
+			// id: once it has taken such a marker, every write queued before it is done. Loading while it writes would
+			// hold the file open, and the write would fail.
+			Write(new UserConfiguration());
+			var pending = (System.Collections.ICollection)Queue.GetType()
+				.GetField("_pendingUserConfigurations", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Queue);
+			Assert.True(SpinWait.SpinUntil(() => pending.Count == 0, 5000));
+			return Manager.Load().ToList();
 		}
 
 		[Fact]
@@ -72,7 +68,7 @@ namespace Melvimex.Tests.Foundation
 			_mailboxes.Add("jane@example.com");
 			_mailboxes.Add("new@example.com");
 
-			var loaded = LoadUntil(list => list.Any(c => c.AccountId == "acc1"));
+			var loaded = LoadWritten();
 
 			Assert.Equal(2, loaded.Count);
 			var saved = loaded.Single(c => c.AccountId == "acc1");
@@ -85,7 +81,7 @@ namespace Melvimex.Tests.Foundation
 		{
 			Write(new UserConfiguration { AccountId = "acc2", EmailAddress = "a@example.com", SentTestMailSubject = new string('x', 2000) });
 			Write(new UserConfiguration { AccountId = "acc2", EmailAddress = "a@example.com" });
-			var loaded = LoadUntil(list => list.Count == 1 && list[0].SentTestMailSubject == null).SingleOrDefault();
+			var loaded = LoadWritten().SingleOrDefault();
 
 			Assert.NotNull(loaded);
 			Assert.Null(loaded.SentTestMailSubject);
