@@ -33,7 +33,7 @@ namespace Melvimex.Extensions.Configuration.Xml
 
             // OpenOrCreate leaves an empty file when the path did not exist, which the zero-length
             // branch below treats as empty settings.
-            using (FileStream fs = new FileStream(configurationPath, createIfNotExists ? FileMode.OpenOrCreate : FileMode.Open, FileAccess.ReadWrite))
+            using (FileStream fs = new FileStream(configurationPath, createIfNotExists ? FileMode.OpenOrCreate : FileMode.Open, FileAccess.Read))
             {
                 if (fs.Length > 0)
                 {
