@@ -66,7 +66,7 @@ namespace Melvimex.Core.Authentication.Service
                 _logger.LogDebug($"AuthenticationService => AuthenticateWithToken => Result Finished => result.StatusCode: '{ result?.StatusCode }'");
                 _logger.LogDebug($"AuthenticationService => AuthenticateWithToken => Result Finished => result.ContentOK.AccountId: '{ result?.ContentOK?.AccountId }'");
 
-                return await ProcessAuthenticationResponse(result, EGrantType.RefreshToken);
+                return await ProcessAuthenticationResponse(result, EGrantType.RefreshToken, refreshTokenLifetime);
             }
             catch (HttpRequestException exception)
             {
@@ -95,7 +95,7 @@ namespace Melvimex.Core.Authentication.Service
                             MelvimexSessionDuration = (long)refreshTokenLifetime.TotalSeconds
                         })).ConfigureAwait(continueOnCapturedContext: false);
 
-                return await ProcessAuthenticationResponse(result, EGrantType.Password);
+                return await ProcessAuthenticationResponse(result, EGrantType.Password, refreshTokenLifetime);
             }
             catch (HttpRequestException exception)
             {
@@ -129,7 +129,7 @@ namespace Melvimex.Core.Authentication.Service
                     throw new AuthenticationException(AuthenticationErrorReason.InvalidAuthorizationCode);
                 }
 
-                return await ProcessAuthenticationResponse(result, EGrantType.AuthorizationCode);
+                return await ProcessAuthenticationResponse(result, EGrantType.AuthorizationCode, refreshTokenLifetime);
             }
             catch (HttpRequestException exception)
             {
@@ -172,7 +172,7 @@ namespace Melvimex.Core.Authentication.Service
         /// Turns a login response into an AuthConfirmation or throws. The order matters: 401 bodies
         /// are inspected first, then 429, then any other failure.
         /// </summary>
-        private async Task<AuthConfirmation> ProcessAuthenticationResponse(PostResponse response, EGrantType grantType)
+        private async Task<AuthConfirmation> ProcessAuthenticationResponse(PostResponse response, EGrantType grantType, TimeSpan refreshTokenLifetime)
         {
             if (response.StatusCode == HttpStatusCode.Unauthorized)
             {
@@ -196,7 +196,7 @@ namespace Melvimex.Core.Authentication.Service
 
             return new AuthConfirmation(
                 new Token(response.ContentOK.AccessToken, TimeSpan.FromSeconds(response.ContentOK.ExpiresIn)),
-                new Token(response.ContentOK.RefreshToken, _systemConfiguration.CurrentValue.ShortRefreshTokenTTL),
+                new Token(response.ContentOK.RefreshToken, refreshTokenLifetime),
                 response.ContentOK.AccountId,
                 scope.Length == 1 && scope.Contains("CHANGEPASSWORD"),
                 response.ContentOK.MfaRequired ?? false
