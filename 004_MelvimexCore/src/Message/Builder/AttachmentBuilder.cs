@@ -18,8 +18,8 @@ public class AttachmentBuilder : IAttachmentBuilder
         var parentPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
         Directory.CreateDirectory(parentPath);
 
-        // GetFileName strips any directory part. A null displayName makes Path.Combine throw.
-        var fileName = Path.GetFileName(displayName);
+        // GetFileName strips any directory part. A null displayName gets a random file name.
+        var fileName = Path.GetFileName(displayName ?? Path.GetRandomFileName());
         var tempFilePath = Path.GetFullPath(Path.Combine(parentPath, fileName));
         // Rejects names that resolve outside parentPath, for example "..".
         if (!string.Equals(Path.GetDirectoryName(tempFilePath), Path.GetFullPath(parentPath),
