@@ -113,9 +113,9 @@ public class AnalyticsLoggerWrapper : IAnalyticsLoggerWrapper
     public void LogRecipientsChanged(IEnumerable<IMelvimexRecipient> recipients,
         IEnumerable<RecipientViewModel> oldRecipients, IEnumerable<Document.Model.Document> documents, IAccount account)
     {
-        // The guard returns only when both lists are null. If just one is null, the Where calls
-        // below throw.
-        if (recipients is null && oldRecipients is null)
+        // The guard returns when either list is null, so the Where calls below never see a null
+        // list.
+        if (recipients is null || oldRecipients is null)
         {
             string errorMessage = "Could not create a RecipientsUpdated tracking event";
             _logger.LogMessage($"{errorMessage}", Common.Types.ELogLevel.Error);
