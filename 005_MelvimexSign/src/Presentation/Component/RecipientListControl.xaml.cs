@@ -121,7 +121,9 @@ namespace Melvimex.Sign.Presentation.Component
             // Drag-and-drop state follows the document's IsSigningOrderEnabled through this
             // subscription. A DocumentControl ancestor with a Document must exist by the first
             // render.
+            DocumentControlParent.Document.PropertyChanged -= OnDocumentPropertyChanged;
             DocumentControlParent.Document.PropertyChanged += OnDocumentPropertyChanged;
+            OnDocumentPropertyChanged(DocumentControlParent.Document, new PropertyChangedEventArgs("IsSigningOrderEnabled"));
         }
 
         private void OnDocumentPropertyChanged(object sender, PropertyChangedEventArgs e)
