@@ -246,14 +246,23 @@ public partial class MelvimexSignPaneView : ContainerAwareControl
 
         _isInPrepareFlow = true;
 
-        await _prepareController.Prepare(e.Document, Account);
+        try
+        {
+            await _prepareController.Prepare(e.Document, Account);
 
-        var window = _dialogFactory.CreatePrepareDialog(e.Document, Account, ViewModel.Documents);
-        _melvimexUIController.ShowDialogWithParent(window, true);
-
-        // Reset only after the dialog returns; if Prepare throws, the flag stays set and later
-        // prepare requests are ignored.
-        _isInPrepareFlow = false;
+            var window = _dialogFactory.CreatePrepareDialog(e.Document, Account, ViewModel.Documents);
+            _melvimexUIController.ShowDialogWithParent(window, true);
+        }
+        catch (Exception ex)
+        {
+            _logger.LogMessage($"Document prepare failed: {ex}", Common.Types.ELogLevel.Error);
+        }
+        finally
+        {
+            // Reset after the dialog returns or when the prepare flow fails, so later prepare
+            // requests are handled.
+            _isInPrepareFlow = false;
+        }
     }
 
     private async void OnDocumentUpload(object sender, DocumentAwareEventArgs e)
