@@ -250,8 +250,8 @@ namespace Melvimex.Synctool.App.Services
                         }
                     }
                     // Zero-padded names keep string order equal to numeric order, so Recent002
-                    // comes before Recent010. Recent001 comes first.
-                    return dic.OrderBy(kv => kv.Key).Select(kv => kv.Value).ToList();
+                    // comes before Recent010. Sorted descending, so Recent001, the newest, comes last.
+                    return dic.OrderByDescending(kv => kv.Key).Select(kv => kv.Value).ToList();
                 }
             }
             catch (Exception ex)
