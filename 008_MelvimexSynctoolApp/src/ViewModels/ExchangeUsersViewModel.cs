@@ -39,6 +39,7 @@ namespace Melvimex.Synctool.App.ViewModels
                 new SelectableItem<string>(i, BoxTypesToSyncSelected)));
             UserBoxTypesToSync.ForEach(i => i.Selected = Source.ExchangeSettings.UserBoxTypesToSync.Contains(i.Item));
             // A null server variable list adds no options.
+            FieldOptions.Clear();
             FieldOptions.AddRange(Source.ExchangeSyncVariables.ServerVariablesList ?? new List<string>());
         }
 
