@@ -8,9 +8,9 @@ namespace Melvimex.Interop.Model
     /// </summary>
     public enum OutlookRecipientType
     {
-        To  = OlMailRecipientType.olTo,
-        Cc  = OlMailRecipientType.olCC,
-        Bcc = OlMailRecipientType.olBCC
+        To  = (int)OlMailRecipientType.olTo,
+        Cc  = (int)OlMailRecipientType.olCC,
+        Bcc = (int)OlMailRecipientType.olBCC
     }
 }
 
