@@ -144,9 +144,9 @@ public class AccountDelegationProcessor : IAccountProcessor
         }
         catch (SecureDataEncryptionException e)
         {
-            // If encryption fails, the owner's refresh token is stored unencrypted so the delegate
-            // can still sign in.
-            config.Secret = owner.RefreshToken.Value;
+            // If encryption fails, no secret is stored; the delegate still receives the owner's
+            // refresh token through its token store.
+            config.Secret = null;
             _logger.LogError("Failed to encrypt the token for account " + config.AccountId, e);
         }
 
