@@ -30,13 +30,13 @@ public class AccountProcessor : IPostSignInProcessor, IAccountMultiProcessor, IP
         {
             await processor.Process(account);
 
-            // A delegated account is processed only by the first processor, and its own delegates
+            // A delegated account is processed by every processor, but its own delegates
             // are never visited.
             if (account is DelegatedAccount)
             {
-                //once we have reached a delegate we want to exit, otherwise delegated account to another 
+                //once we have reached a delegate we skip its delegates, otherwise delegated account to another 
                 //delegated account will not work
-                return;
+                continue;
             }
 
             //the account is a main user, so if there are delegates, we want to perform the operations for those as well
