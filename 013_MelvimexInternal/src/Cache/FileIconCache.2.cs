@@ -20,7 +20,7 @@ namespace Melvimex.Internal.Cache
         protected override Task<Image> CreateImage(string path)
         {
             var image = path.GetFileIcon(IconHelper.IconSize.Large).ToBitmap();
-            return Task.FromResult(image);
+            return Task.FromResult<Image>(image);
         }
     }
 }
