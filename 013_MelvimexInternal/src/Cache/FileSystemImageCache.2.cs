@@ -29,7 +29,7 @@ namespace Melvimex.Internal.Cache
             try
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(fullPath));
-                using (var fileStream = new FileStream(fullPath, FileMode.OpenOrCreate, FileAccess.Write))
+                using (var fileStream = new FileStream(fullPath, FileMode.Create, FileAccess.Write))
                 {
                     imageStream.CopyTo(fileStream);
                 }
