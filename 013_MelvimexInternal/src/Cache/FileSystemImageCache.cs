@@ -43,7 +43,7 @@ namespace Melvimex.Internal.Cache
                 // Creates any missing folders, since the path may contain subfolders.
                 Directory.CreateDirectory(Path.GetDirectoryName(target));
                 
-                using var fs = new FileStream(target, FileMode.OpenOrCreate, FileAccess.Write);
+                using var fs = new FileStream(target, FileMode.Create, FileAccess.Write);
                 imageStream.CopyTo(fs);
             }
             catch (Exception ex)
