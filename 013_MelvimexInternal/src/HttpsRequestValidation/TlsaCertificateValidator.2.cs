@@ -75,7 +75,7 @@ namespace Melvimex.Internal.HttpsRequestValidation
             var reCheckTlsaRecords = _tlsaRecordsWithEndDate?.Any() == true &&
                                      _tlsaRecordsWithEndDate.All(tlsa => tlsa.ExpirationDate < currentDateTime);
 
-            return (noTlsaRecordsPreviouslyFound || reCheckTlsaRecords) && !_dnsLookupDone;
+            return noTlsaRecordsPreviouslyFound || reCheckTlsaRecords;
         }
 
         internal static void Reset()

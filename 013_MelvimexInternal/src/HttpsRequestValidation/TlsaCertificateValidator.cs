@@ -60,8 +60,7 @@ namespace Melvimex.Internal.HttpsRequestValidation
                     return false;
                 }
 
-                // The flag is set even when the lookup throws or finds nothing, so at most one
-                // lookup runs until Reset clears it.
+                // The flag is set even when the lookup throws or finds nothing; Reset clears it.
                 if (ShouldObtainTlsaRecords(currentDateTime))
                 {
                     ObtainTlsaRecords();
@@ -97,9 +96,9 @@ namespace Melvimex.Internal.HttpsRequestValidation
             // If there are TLSA records and they are all expired, we try to obtain them again
             var dnsLookupDoneAndAllExpired = _tlsaRecordsWithEndDate?.Any() == true && _tlsaRecordsWithEndDate.All(tlsa => tlsa.ExpirationDate < currentDateTime);
 
-            // After a lookup this stays false until Reset, whatever the retry interval or expiry
-            // dates say. A loaded list that is not fully expired never triggers a lookup.
-            return (dnsLookupDoneAndRetryTimeoutReached || dnsLookupDoneAndAllExpired) && !_dnsLookupDone;
+            // A lookup runs again once the retry interval has passed or all records have expired.
+            // A loaded list that is not fully expired never triggers a lookup.
+            return dnsLookupDoneAndRetryTimeoutReached || dnsLookupDoneAndAllExpired;
         }
 
         /// <summary>
