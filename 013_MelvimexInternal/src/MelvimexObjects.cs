@@ -157,7 +157,7 @@ namespace Melvimex.Internal
       bool changed = false;
       lock (_incomingMessagesLock)
       {
-        current = _incomingMessages.FirstOrDefault(m => m.Identifier.Equals(identifier));
+        current = _incomingMessages.FirstOrDefault(m => m.Identifier?.Equals(identifier) == true);
         if (current != null)
         {
           // The message is removed under the lock but closed after it, because Close is awaited
@@ -197,7 +197,7 @@ namespace Melvimex.Internal
     {
       lock (_incomingMessagesLock)
       {
-        IMelvimexIncomingMessage message = _incomingMessages.FirstOrDefault(m => m.Identifier.Equals(identifier));
+        IMelvimexIncomingMessage message = _incomingMessages.FirstOrDefault(m => m.Identifier?.Equals(identifier) == true);
 
         if (message == null)
         {
@@ -224,6 +224,7 @@ namespace Melvimex.Internal
           message = new MelvimexIncomingMessage(new MelvimexMessageId());
           MelvimexCore.Get<ILogger>().LogMessage("About to set message info", ELogLevel.Debug);
           message.SetMessageInfo(accountEmail, conversationId, messageIndex);
+          _incomingMessages.Add(message);
         }
 
         return message;
