@@ -70,6 +70,7 @@ namespace Melvimex.Internal
         /// </summary>
         public bool Remove(string bucket)
         {
+            using (_writeReadLock.Lock())
             lock (_data)
             {
                 try
@@ -198,12 +199,13 @@ namespace Melvimex.Internal
         void WriteData()
         {
             // If the lock cannot be taken within one second, this write is skipped. The changed
-            // flags stay set, so the data is written on a later sync.
+            // flags stay set and another sync is scheduled, so the data is written later.
             using (var lockResult = _writeReadLock.Lock(TimeSpan.FromSeconds(1)))
             {
                 if (!lockResult.HasLock)
                 {
                     MelvimexCore.Get<ILogger>().LogMessage("Could not get a read-write lock on persistent data", ELogLevel.Verbose);
+                    SyncData();
                     return;
                 }
 

@@ -76,6 +76,7 @@ namespace Melvimex.Internal
         /// <param name="bucket">The bucket.</param>
         public bool Remove(string bucket)
         {
+            using (_writeReadLock.Lock())
             lock (_data)
             {
                 try
@@ -218,12 +219,13 @@ namespace Melvimex.Internal
         private void WriteData()
         {
             // If the lock is not free within 1 second, this write is skipped. The Changed flags
-            // stay set, so a later write picks the buckets up.
+            // stay set and another write is scheduled, so the buckets are written later.
             using (var tryLock = _writeReadLock.Lock(TimeSpan.FromSeconds(1)))
             {
                 if (!tryLock.HasLock)
                 {
                     MelvimexCore.Get<ILogger>().LogMessage("Could not get a read-write lock on persistent data", Common.Types.ELogLevel.Verbose);
+                    SyncData();
                     return;
                 }
 
