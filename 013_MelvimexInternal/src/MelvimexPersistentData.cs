@@ -44,7 +44,10 @@ namespace Melvimex.Internal
         {
             // Only the in-memory copy is cleared. Files on disk stay and are read again by the
             // next Initialize.
-            _data.Clear();
+            lock (_data)
+            {
+                _data.Clear();
+            }
         }
 
         /// <summary>Gets the specified key.</summary>
