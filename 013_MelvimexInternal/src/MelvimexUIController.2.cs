@@ -17,8 +17,8 @@ namespace Melvimex.Internal
     public class MelvimexUIControllerBase : IDisposable
     {
         /// <summary>
-        /// One event shared by all waiters; each waiter rechecks its own IsFinished flag, so a
-        /// signal meant for another caller only causes another loop.
+        /// Not used for waiting; each posted call gets its own event in SendTheWork, so one
+        /// caller's reset cannot hide another caller's signal.
         /// </summary>
         private readonly ManualResetEvent _isSomethingFinished = new ManualResetEvent(false);
         /// <summary>
@@ -292,7 +292,7 @@ namespace Melvimex.Internal
             {
                 // Post is asynchronous, so the caller blocks in WaitForState until DoSendPostWork
                 // marks the data finished.
-                data.WaitEvent = _isSomethingFinished;
+                data.WaitEvent = new ManualResetEvent(false);
                 _syncContext.Post(DoSendPostWork, data);
                 WaitForState(data);
             }
@@ -306,9 +306,9 @@ namespace Melvimex.Internal
         {
             while (!data.IsFinished)
             {
-                _isSomethingFinished.WaitOne();
-                // Only the waiter whose work finished resets the shared event; others sleep 1 ms
-                // and check again.
+                data.WaitEvent.WaitOne();
+                // The event belongs to this call alone; it is reset once the work has finished,
+                // otherwise sleep 1 ms and check again.
                 if (data.IsFinished)
                 {
                     data.WaitEvent.Reset();
