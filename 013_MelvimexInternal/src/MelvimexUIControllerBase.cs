@@ -270,8 +270,7 @@ namespace Melvimex.Internal
         }
 
         /// <summary>
-        /// One event is shared by all posted work. Each waiter resets it after its own item has
-        /// finished.
+        /// Posted work no longer waits on this event; each posted item carries its own event.
         /// </summary>
         private readonly ManualResetEvent _isSomethingFinished = new (false);
         private readonly ThreadLocal<Action> _runBeforeShow = new (() => null);
@@ -343,7 +342,7 @@ namespace Melvimex.Internal
             }
             else
             {
-                data.WaitEvent = _isSomethingFinished;
+                data.WaitEvent = new ManualResetEvent(false);
                 // The work is posted, not sent; this thread then blocks in WaitForState until the
                 // item completes.
                 _syncContext.Post(DoSendPostWork, data);
@@ -358,14 +357,14 @@ namespace Melvimex.Internal
         }
 
         /// <summary>
-        /// The event is shared, so a wake-up may belong to another item. Sleep(1) keeps the loop
-        /// from spinning hot while the event stays set by someone else's finished item.
+        /// Each posted item carries its own event, so one waiter's reset cannot hide another
+        /// item's wake-up. Sleep(1) keeps the loop from spinning hot if the event is set early.
         /// </summary>
         private void WaitForState(IStateObject data)
         {
             while (!data.IsFinished)
             {
-                _isSomethingFinished.WaitOne();
+                data.WaitEvent.WaitOne();
                 if (data.IsFinished)
                 {
                     data.WaitEvent.Reset();
