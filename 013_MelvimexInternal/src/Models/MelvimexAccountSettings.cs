@@ -308,7 +308,7 @@ namespace Melvimex.Internal.Models
                     .Where(s => !response.ContentOK.Settings.Any(x => x.KeyName == s.Key))
                     .Map(settings =>
                     {
-                        hasAnySettingChanged = hasAnySettingChanged || settings.SetDefault();
+                        hasAnySettingChanged = settings.SetDefault() || hasAnySettingChanged;
                     });
             }
 
