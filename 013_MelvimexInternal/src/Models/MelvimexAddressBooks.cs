@@ -139,6 +139,12 @@ namespace Melvimex.Internal.Models
       _personalContacts.Clear();
       _organisationalContacts.Clear();
       this.Contacts = Enumerable.Empty<IContactInformation>();
+      lock (_currentAddressBooksCountLock)
+      {
+        _currentContactsCount = 0;
+        _totalContactsCount = 0;
+        _currentAddressBooksCount = 0;
+      }
     }
 
     /// <summary>
