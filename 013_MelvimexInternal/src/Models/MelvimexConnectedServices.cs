@@ -57,8 +57,7 @@ namespace Melvimex.Internal.Models
     /// <returns></returns>
     private async Task GetConnectedServices()
     {
-      // Appends to Services without clearing it, so every token change that reaches here adds
-      // another copy of each service.
+      // Replaces the contents of Services with the services returned by the backend.
       try
       {
         GetResponse response = await MelvimexCore.Get<IApiService>().Request(
@@ -66,6 +65,7 @@ namespace Melvimex.Internal.Models
         // A missing item list is treated the same as a failed response: nothing is added.
         if (!response.HasOKContent() || response.ContentOK.Items == null)
           return;
+        Services.Clear();
         foreach (var serviceDataEntity in response.ContentOK.Items)
         {
           Services.Add(new ConnectedService { 
