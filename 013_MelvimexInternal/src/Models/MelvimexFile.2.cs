@@ -1096,6 +1096,10 @@ public sealed partial class MelvimexFile : MelvimexViolationBase, IMelvimexFile,
                 }
                 catch (Exception ex)
                 {
+                    if (!cancelToken.IsCancellationRequested)
+                    {
+                        Status = EFileStatus.UploadFailedCanRetry;
+                    }
                     _melvimexLogReporter.LogException(ex, ELogLevel.Error, Message?.Account);
                 }
                 finally
