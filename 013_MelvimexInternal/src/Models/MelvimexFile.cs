@@ -1088,6 +1088,10 @@ namespace Melvimex.Internal.Models
                     }
                     catch (Exception e)
                     {
+                        if (!cancelToken.IsCancellationRequested)
+                        {
+                            Status = EFileStatus.UploadFailedCanRetry;
+                        }
                         _melvimexLogReporter.LogException(e, ELogLevel.Warning);
                     }
                     finally
