@@ -789,7 +789,8 @@ namespace Melvimex.Internal.Models
         private static string FilterUnicode( string str )
         {
             // Walks every "&#" numeric character reference in the HTML and replaces hex ones, such
-            // as "&#x41;", with the character they encode. After an insert the search resumes at i
+            // as "&#x41;", with the character they encode. Markup characters such as '<' are kept as
+            // decimal references instead. After an insert the search resumes at i
             // + 1, so it never runs past the start of the next reference.
             for ( int i = str.IndexOf( "&#", StringComparison.OrdinalIgnoreCase );
                   i > -1;
@@ -817,7 +818,9 @@ namespace Melvimex.Internal.Models
                     // those, so such references are dropped and become an empty string. A very
                     // long digit run can overflow the long into a negative value, which this range
                     // check also drops.
-                    if ( value >= 0L && value <= 1114111L && ( value < 55296L || value > 57343L ) )
+                    if ( value == '<' || value == '>' || value == '&' || value == '"' || value == '\'' )
+                        s = "&#" + value + ";";
+                    else if ( value >= 0L && value <= 1114111L && ( value < 55296L || value > 57343L ) )
                         s = char.ConvertFromUtf32( (int)value );
                     str = str.Insert( i, s );
                 }
@@ -1082,6 +1085,7 @@ namespace Melvimex.Internal.Models
                             {
                                 if (Account?.ForEmailAddress(newMessage.Participant.Email) != true)
                                 {
+                                    newMessage.Body = null;
                                     newMessage.Files.Clear();
                                 }
                             }
@@ -1134,18 +1138,24 @@ namespace Melvimex.Internal.Models
                                 {
                                     if (Account?.ForEmailAddress(newMessage.Participant.Email) != true)
                                     {
+                                        newMessage.Body = null;
                                         newMessage.Files.Clear();
                                     }
                                 }
 
-                                // When a quoted message's revoked state flips, its files are
-                                // removed and added again so the Files entries reflect the new
-                                // visibility.
+                                // When a quoted message's revoked state flips, its old files are
+                                // removed and its current ones added so the Files entries reflect
+                                // the new visibility.
                                 if (oldMessage != null && newMessage.Revoked != oldMessage.Revoked)
                                 {
-                                    newMessage.Files.Map(f =>
+                                    oldMessage.Files.Map(f =>
                                         Files.RemoveItems(r => r.Value.IdOnServer == f.Id));
                                     newMessage.Files.Map(f => AddFile(f, oldMsg));
+                                    changes = true;
+                                }
+                                else if (oldMessage == null)
+                                {
+                                    changes = true;
                                 }
 
                                 if (newMessage.ContentType == "text/html")
@@ -1155,8 +1165,11 @@ namespace Melvimex.Internal.Models
                                 }
                             }
                         }
+                        if (message.Quote == null)
+                        {
+                            changes = true;
+                        }
                         oldMsg.Quote = message.Quote;
-                        changes = true;
                     }
                 }
             }
@@ -1342,9 +1355,12 @@ namespace Melvimex.Internal.Models
 
             if ( !string.IsNullOrWhiteSpace( externalUrl ) )
             {
-                // new Uri throws on a relative or malformed URL. The exception reaches the
-                // caller's catch block.
-                string fileLocation = MelvimexIncomingFile.GetLocalFilePath( Account.AccountId, new Uri( externalUrl ) );
+                // A relative or malformed URL cannot name a cached file, so it yields null.
+                if ( !Uri.TryCreate( externalUrl, UriKind.Absolute, out Uri absoluteUri ) )
+                {
+                    return null;
+                }
+                string fileLocation = MelvimexIncomingFile.GetLocalFilePath( Account.AccountId, absoluteUri );
                 if ( File.Exists( fileLocation ) )
                 {
                     long fileLength = new FileInfo( fileLocation ).Length;
