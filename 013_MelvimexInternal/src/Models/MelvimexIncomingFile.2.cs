@@ -259,6 +259,7 @@ namespace Melvimex.Internal.Models
         public void CancelDownload()
         {
             _downloadTask.Cancel();
+            _tempDownloadTask.Cancel();
         }
 
         public void CancelTempDownload()
@@ -549,7 +550,7 @@ namespace Melvimex.Internal.Models
                         }
 
                         downloadStream = await response.RawContent.ReadAsStreamAsync();
-                        downloaded = await SaveStreamAsync(token, downloadStream, outputStream, total, starting, skipProgress);
+                        downloaded += await SaveStreamAsync(token, downloadStream, outputStream, total, starting, skipProgress);
                     }
                     catch (Exception ex)
                     {
@@ -590,8 +591,8 @@ namespace Melvimex.Internal.Models
             {
                 DownloadAttachmentQueueUtil.AddFilePathToQueue(path, downloadingForDecryption);
 
-                // File.OpenWrite writes from the start without truncating an existing file.
-                using (FileStream outputStream = File.OpenWrite(path))
+                // File.Create truncates an existing file before writing.
+                using (FileStream outputStream = File.Create(path))
                 {
                     Status = EIncomingFileStatus.Downloading;
 
@@ -602,6 +603,11 @@ namespace Melvimex.Internal.Models
                     else
                     {
                         DownloadExternalFileAsync(cancelToken, outputStream).Wait();
+                    }
+
+                    if (cancelToken.IsCancellationRequested || (IsMelvimexFile && outputStream.Length < Size))
+                    {
+                        throw new Exception("Download incomplete");
                     }
 
                     LocalCopy = path;

@@ -341,6 +341,7 @@ namespace Melvimex.Internal.Models
         public void CancelDownload()
         {
             _downloadTask.Cancel();
+            _tempDownloadTask.Cancel();
         }
 
         public void CancelTempDownload()
@@ -626,7 +627,7 @@ namespace Melvimex.Internal.Models
                         }
                         downloadStream = await r.RawContent.ReadAsStreamAsync();
 
-                        downloaded = await SaveStreamAsync(token, downloadStream, outputStream, total, starting, skipProgress);
+                        downloaded += await SaveStreamAsync(token, downloadStream, outputStream, total, starting, skipProgress);
                     }
                     catch (Exception ex)
                     {
@@ -671,9 +672,8 @@ namespace Melvimex.Internal.Models
             try
             {
                 DownloadAttachmentQueueUtil.AddFilePathToQueue(path, downloadingForDecryption);
-                // OpenWrite does not truncate an existing file, so bytes beyond what this download
-                // writes stay in place.
-                using (var stream = File.OpenWrite(path))
+                // File.Create truncates an existing file before writing.
+                using (var stream = File.Create(path))
                 {
                     Status = EIncomingFileStatus.Downloading;
                     if (IsMelvimexFile)
@@ -683,6 +683,11 @@ namespace Melvimex.Internal.Models
                     else
                     {
                         DownloadExternalFileAsync(cancelToken, stream).Wait();
+                    }
+
+                    if (cancelToken.IsCancellationRequested || (IsMelvimexFile && stream.Length < Size))
+                    {
+                        throw new Exception("Download incomplete");
                     }
 
                     // LocalCopy is set before Status turns Local, so handlers of that change
