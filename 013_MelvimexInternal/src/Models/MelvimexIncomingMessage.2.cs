@@ -265,17 +265,6 @@ namespace Melvimex.Internal.Models
         {
             StringBuilder allMessagesSB = new StringBuilder();
 
-            // An explicit messageId wins. Otherwise a full conversation ends at the highest
-            // message id and a single view ends at MessageIndex. Max throws on an empty Messages
-            // list, and the outer catch logs that.
-            long currentMsgId = messageId ?? (doFullConversation
-                ? Conversation.Messages.Max(x => x.Id)
-                : MessageIndex);
-            if (!messageId.HasValue)
-            {
-                messageId = currentMsgId;
-            }
-
             if (!forConversationHashMatchingOnly)
             {
                 allMessagesSB.Append(GetHtmlMessageHeader());
@@ -283,6 +272,17 @@ namespace Melvimex.Internal.Models
 
             try
             {
+                // An explicit messageId wins. Otherwise a full conversation ends at the highest
+                // message id and a single view ends at MessageIndex. Max throws on an empty Messages
+                // list, and the outer catch logs that.
+                long currentMsgId = messageId ?? (doFullConversation
+                    ? Conversation.Messages.Max(x => x.Id)
+                    : MessageIndex);
+                if (!messageId.HasValue)
+                {
+                    messageId = currentMsgId;
+                }
+
                 var messageListToProcess = new List<ConversationMessageResponse>();
                 // Nothing is rendered until all conversation data has arrived and the target id is
                 // present either as a message or as a quoted message.
@@ -403,14 +403,14 @@ namespace Melvimex.Internal.Models
                                             allMessagesSB.Append(forConversationHashMatchingOnly ? string.Empty : "</blockquote>");
                                         }
                                     }
-                                    // In single-message mode each earlier message closes its quote
-                                    // block at once. In full-conversation mode the block stays
-                                    // open and the finally block closes it.
-                                    if (!doFullConversation && !currentMessage && quote)
-                                    {
-                                        allMessagesSB.Append("</blockquote>").Append("</td></tr></table>");
-                                        quote = false;
-                                    }
+                                }
+                                // In single-message mode each earlier message closes its quote
+                                // block at once. In full-conversation mode the block stays
+                                // open and the finally block closes it.
+                                if (!doFullConversation && !currentMessage && quote)
+                                {
+                                    allMessagesSB.Append("</blockquote>").Append("</td></tr></table>");
+                                    quote = false;
                                 }
                                 if (currentMessage && !doFullConversation && !forConversationHashMatchingOnly && !hideFooter)
                                 {
@@ -451,7 +451,7 @@ namespace Melvimex.Internal.Models
             }
             catch (Exception exception)
             {
-                MelvimexCore.Get<ILogger>().LogException(exception, ELogLevel.Information, Conversation.Account, false);
+                MelvimexCore.Get<ILogger>().LogException(exception, ELogLevel.Information, Conversation?.Account, false);
             }
             finally
             {
@@ -485,6 +485,7 @@ namespace Melvimex.Internal.Models
                     {
                         Conversation.Messages.ConditionalReverse(Account?.Settings?.ReverseMessageOrdering?.Value == true)
                             .Where(m => m.Id <= messageId)
+                            .OrderByDescending(m => m.Id)
                             .ToList()
                             .ForEach(m => messageListToProcess.Add(m));
                     }
@@ -500,9 +501,8 @@ namespace Melvimex.Internal.Models
                         Dictionary<string, string> senders = Conversation.Participants.ToDictionary(p => p.Email, p => FormatParticipantHtml(p.FullName, p.Email));
                         if (senders.Count > 0)
                         {
-                            // The first message in processing order is treated as the current one,
-                            // whatever its id. With reversed ordering this is the lowest remaining
-                            // id, not MessageIndex.
+                            // The first message in processing order is treated as the current one.
+                            // Messages are processed newest first, so this is MessageIndex.
                             bool currentMessage = true;
                             foreach (ConversationMessageResponse message in messageListToProcess)
                             {
