@@ -283,7 +283,7 @@ namespace Melvimex.Internal.Models
 
             // Determine the starting message ID
             messageId ??= doFullConversation
-                ? Conversation.Messages.Max(x => x.Id)
+                ? Conversation.Messages.Select(x => x.Id).DefaultIfEmpty().Max()
                 : MessageIndex;
 
             if (!forConversationHashMatchingOnly)
@@ -592,7 +592,7 @@ namespace Melvimex.Internal.Models
             try
             {
                 int messageCounter = 0;
-                foreach (var msg in messages)
+                foreach (var msg in messages.OrderByDescending(m => m.Id))
                 {
                     bool isCurrentMessage = msg.Id == MessageIndex;
 
