@@ -105,7 +105,7 @@ namespace Melvimex.Internal.Models
         /// </summary>
         public void ResetExpiration()
         {
-            ExpirationSet = false;
+            SetExpirationSet(false);
             // The task is discarded, so an exception inside it is never observed here.
             _ = TrySetAdminExpiration();
         }
