@@ -149,6 +149,11 @@ namespace Melvimex.Internal.Models
                 return null;
             }
 
+            if (CheckFileCount() == false)
+            {
+                return null;
+            }
+
             var file = AddFileByPath(path, true, isAttachedViaMelvimex, isInline, mimeType);
             if (file != null)
             {

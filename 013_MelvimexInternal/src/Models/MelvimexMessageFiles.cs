@@ -102,6 +102,11 @@ namespace Melvimex.Internal.Models
                 return null;
             }
 
+            if (!CheckFileCount())
+            {
+                return null;
+            }
+
             // This private overload is called with skipUpdate set, so the list-changed event is
             // raised only when a file was actually added.
             var file = AddFileByPath(path, skipUpdate: true, isAttachedViaMelvimex: isAttachedViaMelvimex, isInline: isInline, mimeType);
