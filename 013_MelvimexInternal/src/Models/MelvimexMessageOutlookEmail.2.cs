@@ -802,7 +802,7 @@ namespace Melvimex.Internal.Models
             _emailAddress = email;
 
             // Nothing happens when the address already belongs to the current account.
-            if ((Account?.ForEmailAddress(email)).IsNull())
+            if (Account?.ForEmailAddress(email) == true)
             {
                 return false;
             }
