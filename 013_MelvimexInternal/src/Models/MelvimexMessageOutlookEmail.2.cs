@@ -213,7 +213,7 @@ namespace Melvimex.Internal.Models
             }
         }
 
-        public bool IsLocked { get; private set; }
+        public bool IsLocked { get => _isLocked; private set => _isLocked = value; }
 
         public bool IsPreferencesSaved { get; set; }
 
@@ -284,8 +284,8 @@ namespace Melvimex.Internal.Models
                 return _monitoringEnabled;
             }
 
-            // Writes are ignored while _isLocked is set. SetPreferences sets that field, but the
-            // IsLocked property does not.
+            // Writes are ignored while _isLocked is set, by SetPreferences or the IsLocked
+            // property.
             protected set
             {
                 if (_monitoringEnabled != value)
@@ -1334,8 +1334,7 @@ namespace Melvimex.Internal.Models
         public void SetPreferences(bool sendWithMelvimex, bool isLocked, bool monitoringEnabled, string parentMailEntryId, MelvimexMessageExpirationPreferences expiration)
         {
             MelvimexMessage.SendWithMelvimex = sendWithMelvimex;
-            // Writes the fields directly and raises no events. This is the only place that sets
-            // _isLocked.
+            // Writes the fields directly and raises no events.
             _isLocked = isLocked;
             _monitoringEnabled = monitoringEnabled;
             ParentMailEntryId = parentMailEntryId;

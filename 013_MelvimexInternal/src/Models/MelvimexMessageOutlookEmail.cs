@@ -165,7 +165,7 @@ public class MelvimexMessageOutlookEmail : LegacyMelvimexMessageBase<IMelvimexDr
     public bool IsHighlyConfidentialMessage
         => Recipients.ConsiderAsHighlyConfidential && !SendWithMelvimex;
 
-    public bool IsLocked { get; private set; }
+    public bool IsLocked { get => _isLocked; private set => _isLocked = value; }
     public bool IsPreferencesSaved { get; set; }
 
     /// <summary>
@@ -747,7 +747,7 @@ public class MelvimexMessageOutlookEmail : LegacyMelvimexMessageBase<IMelvimexDr
     {
         _emailAddress = email;
 
-        if ((Account?.ForEmailAddress(email)).IsNull())
+        if (Account?.ForEmailAddress(email) == true)
         {
             return false;
         }
