@@ -161,8 +161,8 @@ namespace Melvimex.Internal.Models
         public IEnumerable<EmailAddress> SetRecipients(IEnumerable<MelvimexAddresseeBase> addresses)
         {
             // Skips all work only when both the incoming list and the current recipients are
-            // empty; a null list with existing recipients still enters and reaches the Any call
-            // below on null.
+            // empty; a null list is treated as empty, so existing recipients are removed.
+            addresses = addresses ?? Enumerable.Empty<MelvimexAddresseeBase>();
             if (addresses?.Count() > 0 || this.Recipients?.Count > 0)
             {
                 bool hasPropertyChange = false;
