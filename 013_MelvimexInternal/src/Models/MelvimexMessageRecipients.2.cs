@@ -269,6 +269,7 @@ namespace Melvimex.Internal.Models
             if (_removedRecipients.ContainsKey(emailAddress))
             {
                 melvimexRecipient = _removedRecipients[emailAddress];
+                _removedRecipients.Remove(emailAddress);
                 melvimexRecipient.ReOpen(updateWithSecureEmailData);
             }
             else

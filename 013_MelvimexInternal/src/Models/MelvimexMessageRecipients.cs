@@ -163,6 +163,7 @@ namespace Melvimex.Internal.Models
         {
             // Nothing is done when both the incoming addresses and the current recipients are
             // empty.
+            addresses = addresses ?? Enumerable.Empty<MelvimexAddresseeBase>();
             if (addresses?.Count() > 0 || Recipients?.Count > 0)
             {
                 bool modified = false;
@@ -261,10 +262,11 @@ namespace Melvimex.Internal.Models
         {
             IMelvimexRecipient recipient;
             // A previously removed address is brought back with its earlier state through ReOpen.
-            // The dictionary entry is kept, and a later removal overwrites it.
+            // The dictionary entry is dropped, and a later removal stores it again.
             if (_removedRecipients.ContainsKey(emailAddress))
             {
                 recipient = _removedRecipients[emailAddress];
+                _removedRecipients.Remove(emailAddress);
                 recipient.ReOpen(updateWithSecureEmailData);
             }
             else
