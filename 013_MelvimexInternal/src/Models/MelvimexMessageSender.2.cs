@@ -298,8 +298,8 @@ namespace Melvimex.Internal.Models
                 }
 
                 // A null result from SendAsReply or SendAsNew (a conflict that asks for
-                // revalidation, or an unhandled status) also comes out as false here.
-                return result.GetValueOrDefault();
+                // revalidation) is passed on to the caller as null.
+                return result;
             }
             catch (Exception e)
             {
@@ -526,7 +526,7 @@ namespace Melvimex.Internal.Models
 
         /// <summary>
         /// Finalizes a new conversation. True means it was sent, false means a conflict after all
-        /// retries, and null means a retry or an unhandled status.
+        /// retries or an unhandled status, and null means a retry.
         /// </summary>
         private async Task<bool?> SendAsNew(CancellationToken cancelToken)
         {
@@ -590,7 +590,7 @@ namespace Melvimex.Internal.Models
                 _melvimexLogReporter.LogMessage($"Draft finalization result: {result.StatusCode}. Content received: {content}", ELogLevel.Warning);
             }
 
-            return null;
+            return false;
         }
 
         /// <summary>
@@ -660,7 +660,7 @@ namespace Melvimex.Internal.Models
                 }
             }
 
-            return null;
+            return false;
         }
 
         /// <summary>

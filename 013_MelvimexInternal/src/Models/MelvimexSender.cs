@@ -181,10 +181,10 @@ namespace Melvimex.Internal.Models
 
       // Same rule as the other steps: a missing message or a cancelled token gives false without
       // calling the sender.
-      var result = Message is not null && !cancelToken.IsCancellationRequested;
+      bool? result = Message is not null && !cancelToken.IsCancellationRequested;
 
-      if (result)
-        result = await Message.Sender.SendToMelvimex(cancelToken) == true;
+      if (result == true)
+        result = await Message.Sender.SendToMelvimex(cancelToken);
 
       return result;
     }
