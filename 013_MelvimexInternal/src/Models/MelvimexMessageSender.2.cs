@@ -352,7 +352,7 @@ namespace Melvimex.Internal.Models
 
                 if (_message.Conversation.QuotedMessageIds == null)
                 {
-                    _message.Conversation.QuotedMessageIds = new List<long> { 1 };
+                    _message.Conversation.QuotedMessageIds = new List<long>();
                 }
 
                 return true;

@@ -351,12 +351,12 @@ public class MelvimexMessageSender(IMelvimexMessageOutlookEmail message) : Melvi
                 return false;
             }
             var conversation = _message.Conversation;
-            // A missing list becomes a single-entry list holding 1. QuotedMessageIds is therefore
-            // non-null afterwards, and a new-message index computed from it is 1 + 1 = 2.
+            // A missing list becomes an empty list. QuotedMessageIds is therefore
+            // non-null afterwards, and a new-message index computed from it is 0 + 1 = 1.
             if (conversation.QuotedMessageIds == null)
             {
                 var conversation2 = conversation;
-                var source = new List<long> { 1L };
+                var source = new List<long>();
                 var quotedMessageIds = source;
                 conversation2.QuotedMessageIds = quotedMessageIds;
             }
