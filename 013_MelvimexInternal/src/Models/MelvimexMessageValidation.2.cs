@@ -183,13 +183,13 @@ public class MelvimexMessageValidation : MelvimexBase, Melvimex.Internal.Models.
     }
 
     /// <summary>
-    /// Sets NoValidation to false for the scope. Disposing the result gives the delegate the value
+    /// Sets NoValidation to true for the scope. Disposing the result gives the delegate the value
     /// saved here, so the earlier value is restored.
     /// </summary>
     public DisposableAction<bool> NoValidating()
     {
         var altered = NoValidation;
-        NoValidation = false;
+        NoValidation = true;
         return new DisposableAction<bool>(altered, disposing => { NoValidation = disposing; });
     }
 
@@ -435,6 +435,7 @@ public class MelvimexMessageValidation : MelvimexBase, Melvimex.Internal.Models.
         // branches instead of being stored.
         if (response.HasOKContent() && !cancelToken.IsCancellationRequested)
         {
+            IsValidated = true;
             IsValidatedAsCorrectMessageContent = response.ContentOK.ValidDraft;
 
 
@@ -449,6 +450,7 @@ public class MelvimexMessageValidation : MelvimexBase, Melvimex.Internal.Models.
         {
             if (response.ContentAccepted?.Violations?.Count > 0)
             {
+                IsValidated = true;
                 IsValidatedAsCorrectMessageContent = response.ContentAccepted.ValidDraft;
 
                 SetViolations(response.ContentAccepted.Violations.ToList());
@@ -571,6 +573,7 @@ public class MelvimexMessageValidation : MelvimexBase, Melvimex.Internal.Models.
         // is logged.
         if (response.HasOKContent() && !cancelToken.IsCancellationRequested)
         {
+            IsValidated = true;
             IsValidatedAsCorrectMessageContent = response.ContentOK.ValidDraft;
 
             SetViolations(response.ContentOK.Violations.ToList());
@@ -584,6 +587,7 @@ public class MelvimexMessageValidation : MelvimexBase, Melvimex.Internal.Models.
         {
             if (response.ContentAccepted?.Violations?.Count > 0)
             {
+                IsValidated = true;
                 IsValidatedAsCorrectMessageContent = response.ContentAccepted.ValidDraft;
 
                 SetViolations(response.ContentAccepted.Violations.ToList());
