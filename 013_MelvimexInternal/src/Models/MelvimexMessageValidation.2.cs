@@ -493,6 +493,7 @@ public class MelvimexMessageValidation : MelvimexBase, Melvimex.Internal.Models.
 
         if (bothNull || (allOldViolationsFound && allNewViolationsAreOld))
         {
+            _previousViolations = _violations;
             IsValidated = true;
             _melvimexLogReporter.LogMessage($"Message with id {_message.MelvimexMessageId} is validated: No new violations found or violations do not overlap.");
             return;

@@ -180,7 +180,7 @@ namespace Melvimex.Internal.Models {
         /// <returns>The original value of NoValidation. When the object is disposed it will set the original value back</returns>
         public DisposableAction<bool> NoValidating() {
             var prev = NoValidation;
-            NoValidation = false;
+            NoValidation = true;
 
             return new DisposableAction<bool>(prev, (mode) => {
                 NoValidation = mode;
@@ -403,6 +403,7 @@ namespace Melvimex.Internal.Models {
             // Successful call (expected).
             if (response.HasOKContent() && !cancelToken.IsCancellationRequested) {
                 IsValidatedAsCorrectMessageContent = response.ContentOK.ValidDraft;
+                IsValidated = true;
                 var rawContent = response.RawContent.ReadAsStringAsync().ConfigureAwait(false)
                     .GetAwaiter()
                     .GetResult();
@@ -461,6 +462,7 @@ namespace Melvimex.Internal.Models {
             var previousOverlapsWithNew = newViolations != null && _violations != null && newViolations.All(v => _violations.Any(_v => _v.Id == v.Id)) && _violations.All(_v => newViolations.Any(v => v.Id == _v.Id));
             
             if (bothNullOrEmpty || previousOverlapsWithNew) {
+                _previousViolations = _violations;
                 IsValidated = true;
                 _melvimexLogReporter.LogMessage($"Message with id {_message.MelvimexMessageId} is validated: No new violations found or violations do not overlap.", ELogLevel.Info);
                 return;
@@ -532,6 +534,7 @@ namespace Melvimex.Internal.Models {
             // Successful call (expected).
             if (response.HasOKContent() && !cancelToken.IsCancellationRequested) {
                 IsValidatedAsCorrectMessageContent = response.ContentOK.ValidDraft;
+                IsValidated = true;
                 SetViolations(response.ContentOK.Violations.ToList());
                 LogBackendBRAnalytics();
                 var rawContent = response.RawContent.ReadAsStringAsync().ConfigureAwait(false)
