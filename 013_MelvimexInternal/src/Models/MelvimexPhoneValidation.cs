@@ -24,7 +24,7 @@ namespace Melvimex.Internal.Models
     /// <summary>
     /// Validates phone numbers for SMS and holds the country, dialling code and default region
     /// data. The per-instance cache holds both valid and invalid results. The static lookup data is
-    /// shared by every instance, but each constructor resets it.
+    /// shared by every instance and is created only by the first constructor.
     /// </summary>
     public class MelvimexPhoneValidation : MelvimexBase, IMelvimexPhoneValidation
     {
@@ -43,13 +43,13 @@ namespace Melvimex.Internal.Models
         public MelvimexPhoneValidation(IAccount account)
         {
             _validPhoneNumberCache = new List<PhoneValidationResult>();
-            // Creating any new instance clears the static country and dialling code data, so
-            // LoadPhoneValidationDataAsync has to run again before validation works.
-            _countries = new Dictionary<String, String>();
-            _countryCodes = new Dictionary<String, Int64>();
+            // The static country and dialling code data is created by the first instance and
+            // kept by later instances.
+            _countries = _countries ?? new Dictionary<String, String>();
+            _countryCodes = _countryCodes ?? new Dictionary<String, Int64>();
             _validationLock = new SimpleAsyncLock();
-            _countryIsoCodeNameMap = new List<CountryIsoCodeName>();
-            _usersDefaultRegion = string.Empty;
+            _countryIsoCodeNameMap = _countryIsoCodeNameMap ?? new List<CountryIsoCodeName>();
+            _usersDefaultRegion = _usersDefaultRegion ?? string.Empty;
             _account = account;
         }
 
