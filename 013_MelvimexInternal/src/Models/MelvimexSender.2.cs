@@ -329,6 +329,11 @@ namespace Melvimex.Internal.Models
                 // is read, so listeners see the state change even if reading the result throws.
                 workResult = await work(_cancelSource.Token).ContinueWith(t =>
                 {
+                    lock (_cancelLock)
+                    {
+                        _canceled = false;
+                    }
+
                     Running = false;
 
                     // Any exception from the work is rethrown here by GetResult and caught below,

@@ -25,8 +25,8 @@ namespace Melvimex.Internal.Models
     /// </summary>
     private readonly object _cancelLock = new();
     /// <summary>
-    /// Never cleared in this class, so after any Cancel every later StartWork begins with an
-    /// already cancelled token.
+    /// Cleared when a workflow ends, so a Cancel only affects the workflow that is running or
+    /// about to start.
     /// </summary>
     private bool _canceled;
 
@@ -342,6 +342,9 @@ namespace Melvimex.Internal.Models
           .ContinueWith(
             t =>
             {
+              lock (_cancelLock)
+                _canceled = false;
+
               Running = false;
               return t.IsCompleted && t.GetAwaiter().GetResult();
             }
