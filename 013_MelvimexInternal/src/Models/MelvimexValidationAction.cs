@@ -144,7 +144,7 @@ namespace Melvimex.Internal.Models
 
 				using (Message.Validations.DoAction())
 				{
-					HandleAction(ActionResolve ?? ActionAccept, handleMode);
+					HandleAction(CanResolve ? ActionResolve : ActionAccept, handleMode);
 					return Handled;
 				}
 			}
