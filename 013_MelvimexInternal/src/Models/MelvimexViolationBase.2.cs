@@ -64,7 +64,7 @@ namespace Melvimex.Internal.Models
 
                 ViolationResult = newViolationResult;
 
-                OnPropertyChanged(EPropertyChanged.IgnoredViolations);
+                OnPropertyChanged(EPropertyChanged.ViolationResult);
             }
         }
 
