@@ -29,7 +29,11 @@ namespace Melvimex.Internal.Support.Middleware
             where T : Response
         {
             var versionCheckResult = await _versionSupportService.CheckCurrentVersion();
-            // CheckCurrentVersion can return null, in which case this line throws.
+            // CheckCurrentVersion can return null when the check fails; the request is let through then.
+            if (versionCheckResult == null)
+            {
+                return requestResult;
+            }
             var validationResult = versionCheckResult.ValidationResult;
             if (validationResult.IsVersionSupported)
             {
