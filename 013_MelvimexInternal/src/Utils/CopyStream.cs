@@ -189,11 +189,15 @@ namespace Melvimex.Internal.Utils
 			}
 
 			/// <summary>
-			/// Disposing either end disposes the shared CopyStream, which closes both ends.
+			/// Disposing the read end disposes the shared CopyStream, which closes both ends.
+			/// Disposing the write end marks it complete so the reader can drain what remains.
 			/// </summary>
 			protected override void Dispose(bool disposing)
 			{
-				_stream.Dispose();
+				if (_isRead)
+					_stream.Dispose();
+				else
+					_stream.Complete();
 			}
 
 			/// <summary>
