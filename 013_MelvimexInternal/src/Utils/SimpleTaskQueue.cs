@@ -28,18 +28,20 @@ namespace Melvimex.Internal.Utils
         }
 
         /// <summary>
-        /// After closing, queued tasks are dropped without starting and new ones are disposed. Only
+        /// After closing, queued tasks are dropped without starting and new ones are not started. Only
         /// tasks already running are awaited.
         /// </summary>
         public async Task Close()
         {
+            Task[] running;
             lock (_taskLock)
             {
                 _running = false;
                 _scheduledTasks.Clear();
+                running = _runningTasks.ToArray();
             }
 
-            await Task.WhenAll(_runningTasks);
+            await Task.WhenAll(running);
         }
 
         public Task ScheduleTask(Task task, string key = null)
@@ -48,7 +50,10 @@ namespace Melvimex.Internal.Utils
             {
                 if (!_running)
                 {
-                    task.Dispose();
+                    if (task.IsCompleted)
+                    {
+                        task.Dispose();
+                    }
                     return Task.CompletedTask;
                 }
 
