@@ -59,6 +59,13 @@ namespace Melvimex.Internal.Utils
             }
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                Dispose();
+            base.Dispose(disposing);
+        }
+
         public override void Flush()
         {
             _internalStream.Flush();
