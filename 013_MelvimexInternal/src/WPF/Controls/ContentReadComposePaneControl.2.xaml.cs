@@ -93,6 +93,10 @@ namespace Melvimex.Internal.WPF.Controls
             {
                 var oldRealMessage = _realMessage;
                 _realMessage = message;
+                if (oldRealMessage != null && oldRealMessage != message)
+                {
+                    oldRealMessage.PropertyChanged -= RealMessage_PropertyChanged;
+                }
 
                 // A null message or null conversation gives a null item, which clears the list in
                 // UpdateMessage.
@@ -185,8 +189,9 @@ namespace Melvimex.Internal.WPF.Controls
                 if (incomingMessage != null && _realMessage != null)
                 {
                     IsForwardAll.Value = _realMessage.Conversation.IsForwardAll;
-                    // The handler is added on every update and never removed, so repeated updates
-                    // can subscribe the same message more than once.
+                    // The handler is removed before it is added, so repeated updates subscribe the
+                    // message once; SetMessage removes it from a replaced message.
+                    _realMessage.PropertyChanged -= RealMessage_PropertyChanged;
                     _realMessage.PropertyChanged += RealMessage_PropertyChanged;
 
                     // There are three modes. A quote without forward-all lists only the quoted

@@ -70,6 +70,10 @@ namespace Melvimex.Internal.WPF.Controls
             {
                 var previousMessage = _realMessage;
                 _realMessage = message;
+                if (previousMessage != null && previousMessage != message)
+                {
+                    previousMessage.PropertyChanged -= RealMessage_PropertyChanged;
+                }
                 var incomingMessage = message?.Conversation?.IncomingMessage;
                 // The list is rebuilt on the first call, when the conversation's incoming message
                 // changes, or when a different message object is passed.
@@ -161,6 +165,7 @@ namespace Melvimex.Internal.WPF.Controls
                 {
                     //Always listen to changes because forward all request can be made in the message itself
                     IsForwardAll.Value = _realMessage.Conversation.IsForwardAll;
+                    _realMessage.PropertyChanged -= RealMessage_PropertyChanged;
                     _realMessage.PropertyChanged += RealMessage_PropertyChanged;
 
                     // A non-quote with forward-all on matches none of the branches below and
