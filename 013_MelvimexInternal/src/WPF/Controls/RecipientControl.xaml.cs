@@ -194,6 +194,12 @@ namespace Melvimex.Internal.WPF.Controls
 		private static void ContactPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			var rControl = d as RecipientControl;
+			var oldContact = e.OldValue as MelvimexContactWrapper;
+
+			if(rControl != null && oldContact?.Item != null)
+			{
+				oldContact.Item.PropertyChanged -= rControl.Contact_PropertyChanged;
+			}
 
 			// Only an enabled control whose contact has an Item subscribes to changes and fills
 			// the fields. Recipient is read here too, so Contact is expected to be set only after
@@ -274,7 +280,7 @@ namespace Melvimex.Internal.WPF.Controls
 			{
 				// Passing true lets an unknown or missing contact language fall back once to
 				// DefaultNotificationLanguage.
-				SetNotificationLanguageBasedOnSender(Contact.Item?.NotificationLanguage, true);
+				SetNotificationLanguageBasedOnSender(Contact?.Item?.NotificationLanguage, true);
 			}
 		}
 
@@ -285,6 +291,11 @@ namespace Melvimex.Internal.WPF.Controls
 			OnUIThread(() =>
 			{
 				ChangeDisplayOfNotificationLanguage();		
+
+				if(Contact == null || Recipient == null)
+				{
+					return;
+				}
 
 				NameOrEmail.Value = Contact.NameOrEmail;
 				RecipientType.Value = Recipient.RecipientType;
