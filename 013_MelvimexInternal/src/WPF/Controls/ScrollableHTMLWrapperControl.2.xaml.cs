@@ -154,9 +154,14 @@ namespace Melvimex.Internal.WPF.Controls
 
             if (indexWidthstring > -1)
             {
-              // The value runs up to the next space. A width written last in the tag finds no
-              // space, so Substring throws and the result is 0.
-              var widthText = imgTag.Substring(indexWidthstring, imgTag.IndexOf(" ", indexWidthstring + 1) - indexWidthstring);
+              // The value runs up to the next space, or to the end of the tag when the width is
+              // written last.
+              var indexWidthEnd = imgTag.IndexOf(" ", indexWidthstring + 1);
+              if (indexWidthEnd < 0)
+              {
+                indexWidthEnd = imgTag.Length;
+              }
+              var widthText = imgTag.Substring(indexWidthstring, indexWidthEnd - indexWidthstring);
               maxWidthHTML = Convert.ToInt32(widthText.Trim().Replace("\"", "").Replace("px", ""));
             }
           }

@@ -70,9 +70,13 @@ namespace Melvimex.Internal.WPF.Controls
                         if (widthIndex > -1)
                         {
                             int widthStartIndex = widthIndex + "width=".Length;
-                            // If no space follows the value, the length comes out negative.
-                            // Substring then throws, the error is logged and 0 is returned.
-                            string newWidth = imgTag.Substring(widthStartIndex, (imgTag.IndexOf(" ", widthStartIndex + 1) - widthStartIndex));
+                            // If no space follows the value, the value runs to the end of the tag.
+                            int widthEndIndex = imgTag.IndexOf(" ", widthStartIndex + 1);
+                            if (widthEndIndex < 0)
+                            {
+                                widthEndIndex = imgTag.Length;
+                            }
+                            string newWidth = imgTag.Substring(widthStartIndex, (widthEndIndex - widthStartIndex));
                             width = Convert.ToInt32(newWidth.Trim().Replace("\"", "").Replace("px", ""));
                         }
                     }
