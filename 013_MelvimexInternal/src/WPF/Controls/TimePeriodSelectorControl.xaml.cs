@@ -14,8 +14,8 @@ namespace Melvimex.Internal.WPF.Controls
         # region Members
         
         /// <summary>
-        /// Records which wording the combo box holds now. The singular branch of SetPeriodTextItems
-        /// only runs while this is false.
+        /// Records which wording the combo box holds now. SetPeriodTextItems updates it each time
+        /// it rebuilds the items.
         /// </summary>
         private bool _isSetToSingular = true;
 
@@ -104,7 +104,7 @@ namespace Melvimex.Internal.WPF.Controls
         {
             int index = PeriodSelector.SelectedIndex;
             PeriodSelector.Items.Clear();
-            if (singular && !_isSetToSingular)
+            if (singular)
             {
                 PeriodSelector.Items.Add(ResourceProvider.GetString("melvimexTimePeriodSelectorPeriodHour_Text"));
                 PeriodSelector.Items.Add(ResourceProvider.GetString("melvimexTimePeriodSelectorPeriodDay_Text"));
