@@ -45,7 +45,7 @@ namespace Melvimex.Internal.WPF.Converters
         private double? GetDoubleValue(object expression)
         {
             double value;
-            if (double.TryParse(expression.ToString(), out value))
+            if (expression != null && double.TryParse(expression.ToString(), out value))
             {
                 return value;
             }
