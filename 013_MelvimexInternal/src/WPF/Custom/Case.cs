@@ -219,9 +219,9 @@ namespace Melvimex.Internal.WPF.Custom
             var diplPowerSet = cases.Zip(data, (a, b) => Tuple.Create(a, b)).Where(t => !(t.Item1 is DefaultValue));
             // A case with no values set yields a single false.
             var results = diplPowerSet.Select(t => Compare(t.Item1, t.Item2)).DefaultIfEmpty(false).ToList();
-            // Aggregate returns a lone result unchanged, so NOR on one result is handled here as
-            // plain negation.
-            return results.Count == 1 && method == ECaseCompare.NOR ? !results[0] : results.Aggregate((a, b) => Aggregate(a, b, method));
+            // NOR holds only when no result is true, so it is handled here as the negation of
+            // any match rather than folded pairwise.
+            return method == ECaseCompare.NOR ? !results.Any(r => r) : results.Aggregate((a, b) => Aggregate(a, b, method));
         }
 
         public void SetActive(bool active)

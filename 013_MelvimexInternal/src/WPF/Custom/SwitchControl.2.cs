@@ -160,14 +160,12 @@ namespace Melvimex.Internal.WPF.Custom
                 .Select(t => Compare(t.Item1, t.Item2))
                 .DefaultIfEmpty(false)
                 .ToList();
-            // A lone result under NOR is negated, because a fold of one item never calls
-            // Aggregate.
-            if (values.Count == 1 && compare == ECaseCompare.NOR)
+            // NOR holds only when no result is true, so it is not folded pairwise.
+            if (compare == ECaseCompare.NOR)
             {
-                return !values[0];
+                return !values.Any(v => v);
             }
-            // The fold is pairwise. For NOR, three false results give NOR(NOR(false,false),false)
-            // = NOR(true,false) = false.
+            // The fold is pairwise.
             return values.Aggregate((a, b) => Aggregate(a, b, compare));
         }
 
