@@ -124,11 +124,11 @@ namespace Melvimex.Internal.WPF.Custom
                         break;
                     case 'M':   // Minutes & Months 
                         // A month counts as 30.44 days, e.g. P2M gives 61 days. Minutes go to
-                        // whole hours, e.g. PT90M gives 2 hours.
+                        // whole hours, e.g. PT90M gives 2 hours, added to any hours already read.
                         if (datePart)   // Months
                             toReturn.Days = Math.Max(0, Math.Round(num * 30.44, MidpointRounding.AwayFromZero));
                         else            // Minutes
-                            toReturn.Hours = Math.Max(0, Math.Round(num / 60, MidpointRounding.AwayFromZero));
+                            toReturn.Hours += Math.Max(0, Math.Round(num / 60, MidpointRounding.AwayFromZero));
                         break;
                     case 'W':   // Weeks
                         toReturn.Weeks = num;

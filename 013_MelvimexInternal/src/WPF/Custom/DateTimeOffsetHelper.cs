@@ -11,8 +11,8 @@ namespace Melvimex.Internal.WPF.Custom
     {
         /// <summary>
         /// Parses an ISO-8601 duration such as "P1DT12H". Null, empty or input not starting with
-        /// "P" gives an empty TimeConstruct. Later parts overwrite earlier ones writing the same
-        /// field: "P1DT2H30M" ends with Hours 1, not 2.
+        /// "P" gives an empty TimeConstruct. Minutes are added to the hours already read:
+        /// "P1DT2H30M" ends with Hours 3.
         /// </summary>
         public static TimeConstruct DateTimeOffsetToTimeConstruct(string dateTimeOffset)
         {
@@ -104,7 +104,7 @@ namespace Melvimex.Internal.WPF.Custom
                         if (datePart)
                             toReturn.Days = Math.Max(0, Math.Round(result * 30.44, MidpointRounding.AwayFromZero));
                         else
-                            toReturn.Hours = Math.Max(0, Math.Round(result / 60D, MidpointRounding.AwayFromZero));
+                            toReturn.Hours += Math.Max(0, Math.Round(result / 60D, MidpointRounding.AwayFromZero));
                         break;
 
                     case 'S':
