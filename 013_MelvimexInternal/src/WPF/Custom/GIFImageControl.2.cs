@@ -71,9 +71,9 @@ namespace Melvimex.Internal.WPF.Custom
             Boolean lockTaken = false;
             try
             {
-                // Locking as Format32bppArgb gives 4 bytes per pixel. This matches the Pbgra32
-                // WriteableBitmap, so rows line up for the raw copy.
-                bitmapData = _bitmap.LockBits(new Rectangle(0, 0, _bitmap.Width, _bitmap.Height), System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+                // Locking as Format32bppPArgb gives 4 premultiplied bytes per pixel. This matches
+                // the Pbgra32 WriteableBitmap, so rows line up for the raw copy.
+                bitmapData = _bitmap.LockBits(new Rectangle(0, 0, _bitmap.Width, _bitmap.Height), System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
 
                 //Copy the data from the bitmap to the write back store
                 if (_writeableBitmap.TryLock(TimeSpan.FromSeconds(0)))
@@ -237,7 +237,8 @@ namespace Melvimex.Internal.WPF.Custom
             }
 
             // An existing file path wins. Otherwise the resource is searched in this control's
-            // assembly, then the calling assembly, then the entry assembly. If none has it,
+            // assembly, then the calling assembly, then the other loaded assemblies, then the entry
+            // assembly. If none has it,
             // FileNotFoundException is thrown.
             if (System.IO.File.Exists((GIFSource)))
             {
@@ -251,6 +252,21 @@ namespace Melvimex.Internal.WPF.Custom
                 {
                     assemblyToSearch = Assembly.GetCallingAssembly();
                     _bitmap = GetBitmapResourceFromAssembly(assemblyToSearch);
+                    if (_bitmap == null)
+                    {
+                        foreach (var loadedAssembly in AppDomain.CurrentDomain.GetAssemblies())
+                        {
+                            if (loadedAssembly.IsDynamic)
+                            {
+                                continue;
+                            }
+                            _bitmap = GetBitmapResourceFromAssembly(loadedAssembly);
+                            if (_bitmap != null)
+                            {
+                                break;
+                            }
+                        }
+                    }
                     if (_bitmap == null)
                     {
                         assemblyToSearch = Assembly.GetEntryAssembly();

@@ -123,7 +123,7 @@ namespace Melvimex.Internal.WPF.Custom
                 bitmapData = _bitmap.LockBits(
                     new Rectangle(new Point(), _bitmap.Size),
                     System.Drawing.Imaging.ImageLockMode.ReadOnly,
-                    System.Drawing.Imaging.PixelFormat.Format32bppArgb
+                    System.Drawing.Imaging.PixelFormat.Format32bppPArgb
                     );
                 // A zero timeout skips this frame instead of blocking the UI thread while WPF
                 // holds the back buffer.
@@ -247,6 +247,21 @@ namespace Melvimex.Internal.WPF.Custom
                 {
                     assemblyToSearch = Assembly.GetCallingAssembly();
                     _bitmap = GetBitmapResourceFromAssembly(assemblyToSearch);
+                    if (_bitmap == null)
+                    {
+                        foreach (var loadedAssembly in AppDomain.CurrentDomain.GetAssemblies())
+                        {
+                            if (loadedAssembly.IsDynamic)
+                            {
+                                continue;
+                            }
+                            _bitmap = GetBitmapResourceFromAssembly(loadedAssembly);
+                            if (_bitmap != null)
+                            {
+                                break;
+                            }
+                        }
+                    }
 
                     if (_bitmap == null)
                     {
