@@ -12,7 +12,7 @@ namespace Melvimex.Internal.WPF.Custom
         #region Props
 
         public static readonly DependencyProperty BoundPasswordProperty =
-            DependencyProperty.RegisterAttached("BoundPassword", typeof(string), typeof(PasswordboxHelper), new PropertyMetadata(string.Empty, OnBoundPasswordChanged));
+            DependencyProperty.RegisterAttached("BoundPassword", typeof(string), typeof(PasswordboxHelper), new PropertyMetadata(null, OnBoundPasswordChanged));
 
         #endregion Props
 

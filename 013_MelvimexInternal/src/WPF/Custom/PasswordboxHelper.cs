@@ -12,7 +12,7 @@ namespace Melvimex.Internal.WPF.Custom
             "BoundPassword",
             typeof(string),
             typeof(PasswordboxHelper),
-            new PropertyMetadata(string.Empty, OnBoundPasswordChanged));
+            new PropertyMetadata(null, OnBoundPasswordChanged));
 
         public static string GetBoundPassword(DependencyObject dp)
         {
