@@ -265,6 +265,12 @@ namespace Melvimex.Internal.WPF.Custom
         {
             Initialized -= RotatingItemPanel_Initialized;
             CompositionTarget.Rendering += CompositionTarget_Rendering;
+            Loaded += (s, args) =>
+            {
+                CompositionTarget.Rendering -= CompositionTarget_Rendering;
+                CompositionTarget.Rendering += CompositionTarget_Rendering;
+            };
+            Unloaded += (s, args) => CompositionTarget.Rendering -= CompositionTarget_Rendering;
         }
     }
 }
