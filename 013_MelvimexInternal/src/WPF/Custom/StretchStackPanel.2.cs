@@ -84,9 +84,9 @@ namespace Melvimex.Internal.WPF.Custom
 
             // Each stretching child gets an equal share of the leftover length. Example: width 300
             // with fixed children of 100 and 50 and two stretching children gives 75 each. If the
-            // fixed children exceed the length, the share is negative. With no stretching
+            // fixed children exceed the length, the share is 0. With no stretching
             // children, the share is 0.
-            Double stretchSize = stretchCount > 0 ? ((orientation == Orientation.Horizontal ? finalSize.Width : finalSize.Height) - sizeW) / stretchCount : 0;
+            Double stretchSize = stretchCount > 0 ? Math.Max(0, ((orientation == Orientation.Horizontal ? finalSize.Width : finalSize.Height) - sizeW) / stretchCount) : 0;
 
             // Children are placed back to back, in collection order, starting at 0. The cross axis
             // always gets the full final size.
