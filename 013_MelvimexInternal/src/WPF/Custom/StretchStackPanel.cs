@@ -93,7 +93,7 @@ namespace Melvimex.Internal.WPF.Custom
             // Leftover space is split evenly among stretched children, e.g. width 300 with fixed
             // children of 50 and 70 and two stretched ones gives (300 - 120) / 2 = 90 each. With
             // no stretched child this is 0, which avoids dividing by zero.
-            double stretchSize = stretchedItems > 0 ? ((orientation == Orientation.Horizontal ? finalSize.Width : finalSize.Height) - allChildrenTakeUp) / stretchedItems : 0;
+            double stretchSize = stretchedItems > 0 ? System.Math.Max(0, ((orientation == Orientation.Horizontal ? finalSize.Width : finalSize.Height) - allChildrenTakeUp) / stretchedItems) : 0;
 
             double offset = 0;
             for (int i = 0; i < childrenCount; i++)
