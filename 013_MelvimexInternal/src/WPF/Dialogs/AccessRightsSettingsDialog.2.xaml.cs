@@ -335,12 +335,12 @@ namespace Melvimex.Internal.WPF.Dialogs
             var wrappedRecipients = recipients
                 .OrderBy(r => r.Contact?.Verifications?.Any() == true && r.Contact?.Verifications[0]?.VerificationType == EVerificationType.None)
                 .ThenBy(r => r.Contact?.EmailAddress?.Canonical, StringComparer.OrdinalIgnoreCase)
-                .Select(r => new MelvimexRecipientWrapper(r, Dispatcher, this));
+                .Select(r => new MelvimexRecipientWrapper(r, Dispatcher, this))
+                .ToList();
 
-            // wrappedRecipients is a deferred query, so each enumeration builds new wrapper
-            // objects. This list, _recipients, _unverifiedRecipients and _verifiedRecipients each
-            // get their own set of wrappers, so a saved index is written back to wrappers that are
-            // not the ones held in _recipients.
+            // wrappedRecipients is built once, so this list, _recipients, _unverifiedRecipients
+            // and _verifiedRecipients all share the same wrapper objects, and a saved index is
+            // written back to the wrappers held in _recipients.
             _startingRecipientSecurityIndex = wrappedRecipients
                 .Select(r => Tuple.Create(r, r.SecurityIndex))
                 .ToList();

@@ -198,7 +198,7 @@ namespace Melvimex.Internal.WPF.Dialogs
 
 			// Recipients whose contact's first verification is Unset sort last, because false
 			// orders before true. Ties are ordered by canonical address, ignoring case.
-			IEnumerable<MelvimexRecipientWrapper> sorted = recipients.OrderBy(r => ((r.Contact?.Verifications?.Any() == true) && r.Contact?.Verifications[0]?.VerificationType == Communication.Api.Models.EVerificationType.None)).ThenBy(r => r.Contact?.EmailAddress?.Canonical, StringComparer.OrdinalIgnoreCase).Select(r => new MelvimexRecipientWrapper(r, Dispatcher, this));
+			IEnumerable<MelvimexRecipientWrapper> sorted = recipients.OrderBy(r => ((r.Contact?.Verifications?.Any() == true) && r.Contact?.Verifications[0]?.VerificationType == Communication.Api.Models.EVerificationType.None)).ThenBy(r => r.Contact?.EmailAddress?.Canonical, StringComparer.OrdinalIgnoreCase).Select(r => new MelvimexRecipientWrapper(r, Dispatcher, this)).ToList();
 
 			// Records each wrapper's security index at creation. OnFirstShown and a contacts
 			// reload write these values back.
