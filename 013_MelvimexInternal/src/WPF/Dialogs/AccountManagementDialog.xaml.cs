@@ -29,6 +29,8 @@ namespace Melvimex.Internal.WPF.Dialogs
         /// </summary>
         private IMelvimexAccount _addNewAccount;
 
+        private bool _isClosed;
+
         public ObservableCollection<MelvimexAccountWrapper> Accounts { get; }
 
         public NotifyWrapper<string> FirstAccountContent { get; }
@@ -118,7 +120,8 @@ namespace Melvimex.Internal.WPF.Dialogs
 
             // Subscribed only after the first UpdateAccounts and the optional picker. A second
             // OnFirstShown would not double-subscribe, because of the removal above.
-            Common.MelvimexCore.Get<IAccountStore>().CollectionChanged += OnAccountStoreCollectionChanged;
+            if (!_isClosed)
+                Common.MelvimexCore.Get<IAccountStore>().CollectionChanged += OnAccountStoreCollectionChanged;
 
         }
 
@@ -129,6 +132,7 @@ namespace Melvimex.Internal.WPF.Dialogs
         {
             base.OnClosed(e);
 
+            _isClosed = true;
             Accounts.CollectionChanged -= OnAccountsCollectionChanged;
             Common.MelvimexCore.Get<IAccountStore>().CollectionChanged -= OnAccountStoreCollectionChanged;
         }
