@@ -218,7 +218,10 @@ namespace Melvimex.Internal.WPF.Dialogs
 				// An account already chosen is marked selected; otherwise the first invalid
 				// account is marked.
 				if( SelectedAccount.HasValue ) {
-					SelectedAccount.IsSelected = true;
+					var current = Accounts.FirstOrDefault( a => a.Item.EmailAddress == SelectedAccount.Item.EmailAddress );
+					if( current != null ) {
+						current.IsSelected = true;
+					}
 				} else {
 					invalidAccount.IsSelected = true;
 				}
