@@ -292,7 +292,7 @@ namespace Melvimex.Internal.WPF.Dialogs
 
         private void SearchBox_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (AllDataLoaded.Value)
+            if (AllDataLoaded.Value && SelectingCombobox.SelectedItem != null)
             {
                 ContactsToDisplay.Value = SetCorrectContactsToDisplay();
                 SetChecksCorrectlyOnDisplayChange();
