@@ -403,7 +403,7 @@ namespace Melvimex.Internal.WPF.Dialogs
             _settings.FirstOrDefault(s => s.SettingName == "MelvimexApi")?.SetValue($"https://{subdomain}.qa.test-host.example:8080/api/");
             _settings.FirstOrDefault(s => s.SettingName == "SignApi")?.SetValue(_backends[value].SignApiUrl);
             _settings.FirstOrDefault(s => s.SettingName == "MelvimexWebApp")?.SetValue($"https://{subdomain}.qa.test-host.example:8080/");
-            _settings.FirstOrDefault(s => s.SettingName == "MelvimexWebSocket")?.SetValue($"ws://{subdomain}.qa.test-host.example:8080/api/ws");
+            _settings.FirstOrDefault(s => s.SettingName == "MelvimexWebSocket")?.SetValue($"wss://{subdomain}.qa.test-host.example:8080/api/ws");
             _settings.FirstOrDefault(s => s.SettingName == "MelvimexAnalyticsApiUrl")?.SetValue($"https://{subdomain}.qa.test-host.example:8085");
             _settings.FirstOrDefault(s => s.SettingName == "MelvimexAnalyticsPort")?.SetValue(_backends[value].AnalyticsPort);
             _settings.FirstOrDefault(s => s.SettingName == "IsHttpsAnalytics")?.SetValue(_backends[value].IsAnalyticsHttps);

@@ -280,7 +280,10 @@ namespace Melvimex.Internal.WPF.Dialogs
             foreach (var setting in changedSettings.Where(s => urlPropertiesWithoutAttributes.Contains(s.SettingName)))
             {
                 var value = setting.GetValue()?.ToString();
-                if (!string.IsNullOrEmpty(value) && !IsValidUrl(value))
+                var isHostSetting = setting.SettingName == nameof(SystemConfiguration.MelvimexApiFallbackHost)
+                    || setting.SettingName == nameof(SystemConfiguration.SignApiFallbackHost);
+                if (!string.IsNullOrEmpty(value) && !IsValidUrl(value)
+                    && !(isHostSetting && System.Uri.CheckHostName(value) != System.UriHostNameType.Unknown))
                 {
                     validationErrors.Add($"• {setting.Name}: '{value}' is not a valid URL");
                 }
@@ -545,7 +548,7 @@ namespace Melvimex.Internal.WPF.Dialogs
 
             var apiUrl = $"https://{param}.qa.backend-org.example:8080/api/";
             var webAppUrl = $"https://{param}.qa.backend-org.example:8080/";
-            var websocketUrl = $"ws://{param}.qa.backend-org.example:8080/api/ws";
+            var websocketUrl = $"wss://{param}.qa.backend-org.example:8080/api/ws";
             var analyticsApiUrl = $"https://{param}.qa.backend-org.example:8085";
 
             if (!IsValidUrl(apiUrl) || !IsValidUrl(webAppUrl) || !IsValidUrl(websocketUrl) || !IsValidUrl(analyticsApiUrl))
