@@ -418,14 +418,14 @@ namespace Melvimex.Internal.WPF.Dialogs
 
         private void Everyone_Press_Enter(object sender, System.Windows.Input.KeyEventArgs e)
         {
-            if (e.Key != Key.Return)
+            if (e.Key == Key.Return)
             {
                 this.IsDelete.Value = true;
             }
         }
         private void Recipients_Press_Enter(object sender, System.Windows.Input.KeyEventArgs e)
         {
-            if (e.Key != Key.Return)
+            if (e.Key == Key.Return)
             {
                 this.IsDelete.Value = false;
             }
