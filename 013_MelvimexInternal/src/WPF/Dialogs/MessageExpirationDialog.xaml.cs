@@ -552,7 +552,7 @@ namespace Melvimex.Internal.WPF.Dialogs
 
         private void Everyone_Press_Enter(object sender, System.Windows.Input.KeyEventArgs e)
         {
-            if (e.Key != System.Windows.Input.Key.Return)
+            if (e.Key == System.Windows.Input.Key.Return)
             {
                 IsDelete.Value = true;
             }
@@ -560,7 +560,7 @@ namespace Melvimex.Internal.WPF.Dialogs
 
         private void Recipients_Press_Enter(object sender, System.Windows.Input.KeyEventArgs e)
         {
-            if (e.Key != System.Windows.Input.Key.Return)
+            if (e.Key == System.Windows.Input.Key.Return)
             {
                 IsDelete.Value = false;
             }
