@@ -425,16 +425,18 @@ namespace Melvimex.Internal.WPF.Dialogs
                     // every 100 ms, and then sends automatically. SendAutomatic holds the whole
                     // seconds shown to the user.
                     ChangedDuringSend.Value = true;
-                    _timerTime = DateTimeOffset.Now;
-                    _sendAutomaticTimout = 5000;
-                    
-                    SendAutomatic.Value = _sendAutomaticTimout / 1000;
-                    // The handler is added each time this branch runs. If state 4 is reported more
-                    // than once, Timer_Tick runs more than once per tick. Every run after the
-                    // first then finds the timer disposed.
-                    _timer.Tick += Timer_Tick;
-                    _timer.Interval = 100;
-                    _timer.Enabled = true;
+                    // A countdown already running is left alone, and the handler is added once.
+                    if (!_timer.Enabled)
+                    {
+                        _timerTime = DateTimeOffset.Now;
+                        _sendAutomaticTimout = 5000;
+
+                        SendAutomatic.Value = _sendAutomaticTimout / 1000;
+                        _timer.Tick -= Timer_Tick;
+                        _timer.Tick += Timer_Tick;
+                        _timer.Interval = 100;
+                        _timer.Enabled = true;
+                    }
                 }
             }
         }

@@ -240,16 +240,20 @@ namespace Melvimex.Internal.WPF.Dialogs
                 {
                     ChangedDuringSend.Value = true;
 
-                    _timerTime = DateTimeOffset.Now;
-                    // Countdown in milliseconds; 5000 shows as 5 seconds.
-                    _sendAutomaticTimout = 5000;
-                    SendAutomatic.Value = _sendAutomaticTimout / 1000;
+                    if (!_timer.Enabled)
+                    {
+                        _timerTime = DateTimeOffset.Now;
+                        // Countdown in milliseconds; 5000 shows as 5 seconds.
+                        _sendAutomaticTimout = 5000;
+                        SendAutomatic.Value = _sendAutomaticTimout / 1000;
 
-                    _timer.Tick += Timer_Tick;
-                    // Ticks every 100 ms, but Timer_Tick counts real elapsed time, so late ticks
-                    // do not stretch the countdown.
-                    _timer.Interval = 100;
-                    _timer.Enabled = true;
+                        _timer.Tick -= Timer_Tick;
+                        _timer.Tick += Timer_Tick;
+                        // Ticks every 100 ms, but Timer_Tick counts real elapsed time, so late ticks
+                        // do not stretch the countdown.
+                        _timer.Interval = 100;
+                        _timer.Enabled = true;
+                    }
                 }
             }
         }
