@@ -125,7 +125,10 @@ namespace Melvimex.Internal.WPF.Dialogs
                     string subject = Melvimex.Localization.Provider.ResourceProvider.GetString("melvimexTroubleshootEmailLogSubject_Text");
                     string body = "\r\n\r\n\r\n" + Melvimex.Localization.Provider.ResourceProvider.GetString("melvimexTroubleshootEmailLogBody_Text");
 
-                    _melvimexPluginCaller.SetUpTroubleshootDraft(to, subject, body, troubleshooterZipFilePath);
+                    if (File.Exists(troubleshooterZipFilePath))
+                    {
+                        _melvimexPluginCaller.SetUpTroubleshootDraft(to, subject, body, troubleshooterZipFilePath);
+                    }
                 });
 
             }
@@ -149,10 +152,12 @@ namespace Melvimex.Internal.WPF.Dialogs
                 FileName = GetTroubleshooterZipFileName("melvimex.officeplugin.troubleshooter.zip"),
             };
 
-            // The dialog result is not checked. A cancel leaves FileName as the suggested default,
-            // which is non-empty, so the archive is still written, relative to the current
-            // directory.
-            saveFileDialog.ShowDialog();
+            // A cancel leaves FileName as the suggested default, so the dialog result is checked
+            // and nothing is written unless the user confirmed a location.
+            if (saveFileDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+            {
+                return;
+            }
 
             string troubleshooterZipFilePath = saveFileDialog.FileName;
 
@@ -242,7 +247,7 @@ namespace Melvimex.Internal.WPF.Dialogs
                 string[] excluded = { "cache" };
                 // Both account and email data must be present. If either source folder is missing,
                 // no archive is created and the method returns without one, so the email path
-                // still attaches the expected zip path.
+                // sets up no draft.
                 CopyDirectory(
                     Path.Combine(PathProvider.UserPluginPath, "accounts"),
                     Path.Combine(tempDir.FullName, "accounts"),
