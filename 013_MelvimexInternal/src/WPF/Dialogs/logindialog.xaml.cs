@@ -199,9 +199,14 @@ namespace Melvimex.Internal.WPF.Dialogs
 
             SecondPasswordFailed.Visibility = Visibility.Hidden;
 
-            // First throws if no option matches _selectedMFA; this assumes SelectMFA ran after the
-            // last LoadMFAOptions.
-            SelectableMFAOption selection = MFASelections.First(s => s.Id == _selectedMFA);
+            // FirstOrDefault yields null if no option matches _selectedMFA; StartWaiting already
+            // ran, so the early return must undo it.
+            SelectableMFAOption selection = MFASelections.FirstOrDefault(s => s.Id == _selectedMFA);
+            if (selection == null)
+            {
+                StopWaiting();
+                return;
+            }
             try
             {
                 await MelvimexCore.Get<SignInService>().VerifyMFACode(_account, selection, MFACode.Text, TrustDevice.Value);
