@@ -31,7 +31,7 @@ namespace Melvimex.Internal.WPF.Utils
 			try
 			{
 				// Infinite space gives the width the text wants; with ellipsis trimming this is
-				// compared against the full text's minimum width.
+				// compared against the rendered width.
 				textBlock.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
 				var desiredSize = textBlock.DesiredSize.Width;
 
@@ -48,7 +48,7 @@ namespace Melvimex.Internal.WPF.Utils
 
 				// The tooltip is shown only when the text is wider than the measured width, that
 				// is, when it is cut off.
-				if (formattedText.MinWidth > desiredSize)
+				if (desiredSize > textBlock.ActualWidth)
 				{
 					ToolTipService.SetToolTip(textBlock, textBlock.Text);
 				}

@@ -32,8 +32,8 @@ namespace Melvimex.Internal.WPF.Utils
         {
             try
             {
-                textBlock.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
-                var actualWidth = textBlock.DesiredSize.Width;
+                textBlock.Measure(new Size(textBlock.ActualWidth, double.PositiveInfinity));
+                var actualWidth = textBlock.ActualWidth;
                 var formattedText = new FormattedText(textBlock.Text,
                                                       System.Globalization.CultureInfo.CurrentCulture, textBlock.FlowDirection,
                                                       new Typeface(textBlock.FontFamily, textBlock.FontStyle, textBlock.FontWeight, textBlock.FontStretch),
@@ -41,9 +41,9 @@ namespace Melvimex.Internal.WPF.Utils
                                                       // This brush does not matter since we use the geometry of the text.
                                                       new SolidColorBrush(Colors.Black));
 
-                // The tooltip holds the full text only when the text's minimum width exceeds the
-                // measured width. Otherwise it is cleared, so text that fits has no tooltip.
-                if (formattedText.MinWidth > actualWidth)
+                // The tooltip holds the full text only when the text's width exceeds the
+                // rendered width. Otherwise it is cleared, so text that fits has no tooltip.
+                if (formattedText.Width > actualWidth)
                 {
                     textBlock.SetValue(ToolTipService.ToolTipProperty, textBlock.Text);
                 }
