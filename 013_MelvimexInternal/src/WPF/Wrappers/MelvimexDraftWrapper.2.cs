@@ -248,6 +248,7 @@ namespace Melvimex.Internal.WPF.Wrappers
                 }
                 catch (Exception e)
                 {
+                    _updating = false;
                     MelvimexCore.Get<ILogger>().LogException(e, elogLevel: Common.Types.ELogLevel.Warn, account: Message?.Account);
                 }
             }
@@ -860,6 +861,7 @@ namespace Melvimex.Internal.WPF.Wrappers
             finally
             {
                 _noActions = false;
+                _isNewMessage = false;
             }
         }
 
@@ -1176,8 +1178,7 @@ namespace Melvimex.Internal.WPF.Wrappers
         private void UpdateViolations()
         {
             // Collections are reconciled when the message has actions or when stale pending ones
-            // need removing. Otherwise pending and dismissed are cleared, but
-            // FilteredPendingViolations is left as it is.
+            // need removing. Otherwise pending, filtered and dismissed are cleared.
             if (Message?.Validations?.ActionList != null && (Message.Validations.ActionList.Count > 0 || (PendingViolations?.Count ?? 0) > 0))
             {
                 UpdateCollection(PendingViolations, Message.Validations.ActionList.Where(a => !a.Handled).Cast<MelvimexValidationAction>(), a => new WrapperBase<MelvimexValidationAction>(a, _dispatcher));
@@ -1191,6 +1192,7 @@ namespace Melvimex.Internal.WPF.Wrappers
             else
             {
                 ClearCollection(PendingViolations);
+                ClearCollection(FilteredPendingViolations);
                 ClearCollection(DismissedViolations);
             }
 

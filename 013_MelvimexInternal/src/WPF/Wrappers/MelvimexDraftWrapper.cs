@@ -835,6 +835,7 @@ namespace Melvimex.Internal.WPF.Wrappers
             finally
             {
                 _noActions = false;
+                _isNewMessage = false;
             }
         }
 
@@ -1193,9 +1194,10 @@ namespace Melvimex.Internal.WPF.Wrappers
             }
             else
             {
-                // Only the pending list is cleared here. The filtered and dismissed lists keep
-                // their contents.
+                // The pending and filtered lists are cleared here. The dismissed list keeps its
+                // contents.
                 ClearCollection(PendingViolations);
+                ClearCollection(FilteredPendingViolations);
             }
 
             OnPropertyChanged(nameof(ContainsAccessRightViolation));
