@@ -204,6 +204,7 @@ namespace Melvimex.Internal.WPF.Wrappers
                 }
                 catch (Exception ex)
                 {
+                    _updating = false;
                     MelvimexCore.Get<ILogger>().LogException(ex, account: Message?.Account);
                 }
             }
