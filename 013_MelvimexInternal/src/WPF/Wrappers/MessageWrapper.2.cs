@@ -261,7 +261,7 @@ public class MessageWrapper : ConversationItemWrapper, IMessageViewModel
 
         // After the report is written, its containing folder is opened in the shell.
         var directory = System.IO.Path.GetDirectoryName(filePath);
-        _ = System.Diagnostics.Process.Start(directory!);
+        _ = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(directory!) { UseShellExecute = true });
     }
 
     private async Task DownloadAllImplAsync(Action<bool> canDownloadAll, Action<bool> downloadingAll)
@@ -297,7 +297,7 @@ public class MessageWrapper : ConversationItemWrapper, IMessageViewModel
         // so each is saved once.
         var allFiles = Attachments.Files.Union(QuoteInformation.QuotedMessages?.SelectMany(model => model.QuoteFiles)).ToList();
         await MessageWrapperAttachments.SaveAttachmentsToDisk(folder, canDownloadAll, downloadingAll, allFiles);
-        _ = System.Diagnostics.Process.Start(folder!);
+        _ = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(folder!) { UseShellExecute = true });
     }
 
     /// <summary>
