@@ -166,10 +166,6 @@ namespace Melvimex.Internal.WPF.Wrappers
             _canSetScheduledExpiration = SetExpiration;
 
             MessageWrap.ExpireStatus.ScheduledExpirationSet = !SetExpiration;
-
-            // Reset messages when not succesful with Deletion or Revoke.
-            MessageWrap.Message.Revoked = false;
-            MessageWrap.Message.Deleted = false;
         }
 
         private void SetPropertiesToDelete(bool isDelete)

@@ -186,15 +186,12 @@ namespace Melvimex.Internal.WPF.Wrappers
         }
 
         /// <summary>
-        /// True means an expiration can be set, i.e. none is scheduled. Both outcomes clear the
-        /// message's Revoked and Deleted flags.
+        /// True means an expiration can be set, i.e. none is scheduled.
         /// </summary>
         private void SetPropertiesForScheduledExpiration(bool SetExpiration)
         {
             _canSetScheduledExpiration = SetExpiration;
             MessageWrap.ExpireStatus.ScheduledExpirationSet = !SetExpiration;
-            MessageWrap.Message.Revoked = false;
-            MessageWrap.Message.Deleted = false;
         }
 
         /// <summary>
