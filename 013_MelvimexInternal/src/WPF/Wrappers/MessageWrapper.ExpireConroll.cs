@@ -72,11 +72,11 @@ namespace Melvimex.Internal.WPF.Wrappers
                 SetPropertiesForScheduledExpiration(true);
                 MessageWrap.ExpireStatus.RefreshScheduledExpirationAction();
 
-                // The continuation runs on a thread-pool thread. GetResult rethrows a fault from
-                // the server call inside it.
+                // The continuation runs on a thread-pool thread. A faulted or cancelled server call
+                // counts as a failure.
                 MessageWrap.ZivMessage.Conversation.RemoveScheduledExpirationAsync(MessageWrap.Message.Id).ContinueWith(t =>
                 {
-                    if (!t.GetAwaiter().GetResult())
+                    if (t.Exception != null || t.IsCanceled || !t.Result)
                         SetPropertiesForScheduledExpiration(false);
 
                     MessageWrap.ExpireStatus.RefreshScheduledExpirationAction();
@@ -93,7 +93,7 @@ namespace Melvimex.Internal.WPF.Wrappers
                 SetPropertiesToDelete(true);
                 MessageWrap.ZivMessage.Conversation.DeleteMessageAsync(MessageWrap.Message.Id).ContinueWith(t =>
                 {
-                    if (!t.GetAwaiter().GetResult())
+                    if (t.Exception != null || t.IsCanceled || !t.Result)
                         SetPropertiesToDelete(false);
                 });
             }
@@ -106,7 +106,7 @@ namespace Melvimex.Internal.WPF.Wrappers
                 SetPropertiesToRevoke(true);
                 MessageWrap.ZivMessage.Conversation.RevokeMessageAsync(MessageWrap.Message.Id).ContinueWith(t =>
                 {
-                    if (!t.GetAwaiter().GetResult())
+                    if (t.Exception != null || t.IsCanceled || !t.Result)
                         SetPropertiesToRevoke(false);
                 });
             }
@@ -135,7 +135,7 @@ namespace Melvimex.Internal.WPF.Wrappers
             // change the shown state and banner.
             MessageWrap.ZivMessage.Conversation.SetScheduledExpirationAsync(MessageWrap.Message.Id).ContinueWith(t =>
             {
-                if (!t.GetAwaiter().GetResult())
+                if (t.Exception != null || t.IsCanceled || !t.Result)
                     SetPropertiesForScheduledExpiration(true);
 
                 MessageWrap.ExpireStatus.RefreshScheduledExpirationSetByValue();
@@ -152,7 +152,7 @@ namespace Melvimex.Internal.WPF.Wrappers
                 SetPropertiesToUnRevoke(true);
                 MessageWrap.ZivMessage.Conversation.UnRevokeMessageAsync(MessageWrap.Message.Id).ContinueWith(t =>
                 {
-                    if (!t.GetAwaiter().GetResult())
+                    if (t.Exception != null || t.IsCanceled || !t.Result)
                         SetPropertiesToUnRevoke(false);
                 });
             }

@@ -79,7 +79,7 @@ namespace Melvimex.Internal.WPF.Wrappers
                 MessageWrap.ExpireStatus.RefreshScheduledExpirationAction();
                 MessageWrap.ZivMessage.Conversation.RemoveScheduledExpirationAsync(MessageWrap.Message.Id).ContinueWith(t =>
                 {
-                    if (!t.GetAwaiter().GetResult())
+                    if (t.Exception != null || t.IsCanceled || !t.Result)
                     {
                         SetPropertiesForScheduledExpiration(false);
                     }
@@ -100,7 +100,7 @@ namespace Melvimex.Internal.WPF.Wrappers
 
                 MessageWrap.ZivMessage.Conversation.DeleteMessageAsync(MessageWrap.Message.Id).ContinueWith(t =>
                 {
-                    if (!t.GetAwaiter().GetResult())
+                    if (t.Exception != null || t.IsCanceled || !t.Result)
                     {
                         SetPropertiesToDelete(false);
                     }
@@ -120,7 +120,7 @@ namespace Melvimex.Internal.WPF.Wrappers
 
                 MessageWrap.ZivMessage.Conversation.RevokeMessageAsync(MessageWrap.Message.Id).ContinueWith(t =>
                 {
-                    if (!t.GetAwaiter().GetResult())
+                    if (t.Exception != null || t.IsCanceled || !t.Result)
                     {
                         SetPropertiesToRevoke(false);
                     }
@@ -154,7 +154,7 @@ namespace Melvimex.Internal.WPF.Wrappers
             MessageWrap.ZivMessage.Conversation.SetScheduledExpirationAsync(MessageWrap.Message.Id).ContinueWith(t =>
             {
                 // If something went wrong on the backend, set the interface back in the correct state
-                if (!t.GetAwaiter().GetResult())
+                if (t.Exception != null || t.IsCanceled || !t.Result)
                 {
                     SetPropertiesForScheduledExpiration(true);
                 }
@@ -177,7 +177,7 @@ namespace Melvimex.Internal.WPF.Wrappers
 
                 MessageWrap.ZivMessage.Conversation.UnRevokeMessageAsync(MessageWrap.Message.Id).ContinueWith(t =>
                 {
-                    if (!t.GetAwaiter().GetResult())
+                    if (t.Exception != null || t.IsCanceled || !t.Result)
                     {
                         SetPropertiesToUnRevoke(false);
                     }
