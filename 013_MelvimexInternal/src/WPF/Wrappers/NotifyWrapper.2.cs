@@ -101,7 +101,7 @@ public class NotifyWrapper<T> : NotifyImpl, INotifyDataErrorInfo
             var newError = await AsyncErrorChecker(Value);
             // If Value changed during the await, this result is stale and is dropped; the newer
             // change has started its own check.
-            if (preValue.Equals(Value))
+            if (EqualityComparer<T>.Default.Equals(preValue, Value))
             {
                 if (string.IsNullOrWhiteSpace(newError))
                 {

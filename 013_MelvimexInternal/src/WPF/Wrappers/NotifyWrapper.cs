@@ -136,7 +136,7 @@ namespace Melvimex.Internal.WPF.Wrappers
 
                 // If Value changed while awaiting, this result is stale and is dropped. The later
                 // check sets the errors.
-                if (loadingValue.Equals(Value))
+                if (EqualityComparer<T>.Default.Equals(loadingValue, Value))
                 {
                     if (string.IsNullOrWhiteSpace(err))
                     {
