@@ -107,6 +107,7 @@ public class ParticipantWrapper : NotifyImpl
         {
             _showAccessCode = value;
             OnPropertyChanged(nameof(ShowAccessCode));
+            OnPropertyChanged(nameof(AccessCode));
         }
     }
 
@@ -147,6 +148,7 @@ public class ParticipantWrapper : NotifyImpl
                 if (VerificationMethods is null && Account is not null && !string.IsNullOrEmpty(Item!.Email))
                 {
                     VerificationMethods = await Account.ContactBook.GetVerificationMethod(Item.Email);
+                    OnPropertyChanged(nameof(VerificationMethods));
                 }
             }
         }

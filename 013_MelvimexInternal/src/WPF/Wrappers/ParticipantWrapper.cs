@@ -127,7 +127,7 @@ namespace Melvimex.Internal.WPF.Wrappers
         public long QuoteCount { get; set; }
 
         /// <summary>
-        /// Raises only ShowAccessCode. Bindings on AccessCode are not told to refresh.
+        /// Raises ShowAccessCode and AccessCode, so bindings on AccessCode refresh.
         /// </summary>
         public bool ShowAccessCode
         {
@@ -137,6 +137,7 @@ namespace Melvimex.Internal.WPF.Wrappers
                 _showAccessCode = value;
 
                 OnPropertyChanged(nameof(ShowAccessCode));
+                OnPropertyChanged(nameof(AccessCode));
             }
         }
 
@@ -165,6 +166,7 @@ namespace Melvimex.Internal.WPF.Wrappers
                     if (VerificationMethods is null && Account is not null && !string.IsNullOrEmpty(Item.Email))
                     {
                         VerificationMethods = await Account.ContactBook.GetVerificationMethod(Item.Email);
+                        OnPropertyChanged(nameof(VerificationMethods));
                     }
                 }
             }
