@@ -453,8 +453,9 @@ namespace Melvimex.Internal.WPF.Wrappers
                 // Check if there is any connectivity
                 if (connectivity == 0)
                 {
-                    // A state of 0 means no flag is set. The method returns early here, so
-                    // WindowsReportsConnection keeps whatever value it had before.
+                    // A state of 0 means no flag is set. The method returns early here, after
+                    // WindowsReportsConnection is set to false.
+                    WindowsReportsConnection = false;
                     NetworkConnectivityStatements = new List<string>{"All networks disconnected"};
                     return;
                 }
@@ -823,7 +824,7 @@ namespace Melvimex.Internal.WPF.Wrappers
 
         /// <summary>
         /// Sets CanAccessMelvimexApi from the version endpoint response. If the request throws, the
-        /// flag keeps its previous value, which is false on the first run.
+        /// flag is set to false.
         /// </summary>
         private void CheckApiAccess()
         {
@@ -837,15 +838,21 @@ namespace Melvimex.Internal.WPF.Wrappers
             }
             catch (HttpRequestException webReq)
             {
+                CanAccessMelvimexApi = false;
                 // A network-level failure is expected when offline, so it is logged only at trace
-                // level. Other HTTP request errors are not logged.
+                // level. Other HTTP request errors are logged normally.
                 if (webReq.InnerException is WebException)
                 {
                     MelvimexCore.Get<ILogger>().LogException(webReq, ELogLevel.Trace);
                 }
+                else
+                {
+                    MelvimexCore.Get<ILogger>().LogException(webReq);
+                }
             }
             catch (Exception e)
             {
+                CanAccessMelvimexApi = false;
                 MelvimexCore.Get<ILogger>().LogException(e);
             }
         }
@@ -958,13 +965,13 @@ namespace Melvimex.Internal.WPF.Wrappers
         {
             RegistryKey hkcuLoadBehavior = Registry.CurrentUser.OpenSubKey(
                 @"SOFTWARE\Microsoft\Office\Outlook\Addins\MelvimexOfficePlugin.AddinModule");
-            // When the key exists but the value does not, ToString is called on null.
-            string hkcuLoadBehaviorValue = hkcuLoadBehavior?.GetValue("LoadBehavior").ToString();
+            // When the key or the value does not exist, the stored value is null.
+            string hkcuLoadBehaviorValue = hkcuLoadBehavior?.GetValue("LoadBehavior")?.ToString();
             RegistryValues.TryAdd("HKCU LoadBehavior", hkcuLoadBehaviorValue);
 
             RegistryKey hklmLoadBehavior = Registry.LocalMachine.OpenSubKey(
                 @"SOFTWARE\Microsoft\Office\Outlook\Addins\MelvimexOfficePlugin.AddinModule");
-            string hklmLoadBehaviorValue = hklmLoadBehavior?.GetValue("LoadBehavior").ToString();
+            string hklmLoadBehaviorValue = hklmLoadBehavior?.GetValue("LoadBehavior")?.ToString();
             RegistryValues.TryAdd("HKLM LoadBehavior", hklmLoadBehaviorValue);
         }
 

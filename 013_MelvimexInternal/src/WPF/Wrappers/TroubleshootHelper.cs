@@ -576,10 +576,11 @@ namespace Melvimex.Internal.WPF.Wrappers
                 // needed.
                 dynamic networkListManager = Activator.CreateInstance(networkListManagerType);
                 ConnectivityStates connectivity = (ConnectivityStates)networkListManager.GetConnectivity();
-                // This early return leaves WindowsReportsConnection as it was, including any value
-                // from an earlier run.
+                // This early return sets WindowsReportsConnection to false first, so no value from
+                // an earlier run is kept.
                 if (connectivity == ConnectivityStates.Disconnected)
                 {
+                    WindowsReportsConnection = false;
                     NetworkConnectivityStatements = new List<string>() { "All networks disconnected" };
                     return;
                 }
@@ -927,13 +928,19 @@ namespace Melvimex.Internal.WPF.Wrappers
             }
             catch (HttpRequestException ex)
             {
+                CanAccessMelvimexApi = false;
                 if (ex.InnerException is WebException)
                 {
                     MelvimexCore.Get<ILogger>().LogException(ex, ELogLevel.Verbose);
                 }
+                else
+                {
+                    MelvimexCore.Get<ILogger>().LogException(ex);
+                }
             }
             catch (Exception ex)
             {
+                CanAccessMelvimexApi = false;
                 MelvimexCore.Get<ILogger>().LogException(ex);
             }
         }
