@@ -330,9 +330,8 @@ namespace Melvimex.Internal.WPF.Wrappers
             {
                 logs.AddRange(GetGeneralInfo());
                 MelvimexCore.Get<ILogger>().LogMessage("Ready getting General info in Troubleshoorterlog");
-                // Builds from the flags and statements set by HandleInternetChecks.
-                // NetworkConnectivityStatements must already be assigned, because AddRange needs a
-                // non-null list.
+                // Builds from the flags and statements set by HandleInternetChecks. Before that,
+                // NetworkConnectivityStatements is null and no network statements are listed.
                 logs.AddRange(GetInternetInfo());
                 MelvimexCore.Get<ILogger>().LogMessage("Ready getting Internet info in Troubleshoorterlog");
                 logs.AddRange(GetLatestConnectionResults());
@@ -635,7 +634,7 @@ namespace Melvimex.Internal.WPF.Wrappers
 
             List<string> logText = new List<string>();
             logText.Add("------------------Internet checks------------------");
-            logText.AddRange(NetworkConnectivityStatements);
+            logText.AddRange(NetworkConnectivityStatements ?? Enumerable.Empty<string>());
             logText.AddRange(new List<string>() { "Windows internet check: " + windowsInternet,
                 "Proxy check: " + proxy,
                 "HTTPS check: " + sslTest,

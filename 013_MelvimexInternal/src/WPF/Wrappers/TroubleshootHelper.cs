@@ -403,9 +403,8 @@ namespace Melvimex.Internal.WPF.Wrappers
         /// <summary>
         /// The sections are added in this fixed order and all go into one list. If any step throws,
         /// the catch ends the log, but the sections already added are still returned.
-        /// GetInternetInfo depends on HandleInternetChecks having run first: before that,
-        /// NetworkConnectivityStatements is null, AddRange throws, and the log stops after General
-        /// info.
+        /// Before HandleInternetChecks has run, NetworkConnectivityStatements is null and the
+        /// Internet section lists no network statements.
         /// </summary>
         public List<string> GetTroubleShooterLogs()
         {
@@ -746,7 +745,7 @@ namespace Melvimex.Internal.WPF.Wrappers
             {
                 "------------------Internet checks------------------"
             };
-            internetLogItems.AddRange(NetworkConnectivityStatements);
+            internetLogItems.AddRange(NetworkConnectivityStatements ?? Enumerable.Empty<string>());
             internetLogItems.AddRange(new List<string>()
             {
                 "Windows internet check: " + windowsReportsConnection,
@@ -1044,14 +1043,14 @@ namespace Melvimex.Internal.WPF.Wrappers
         {
             RegistryKey hkcuResiliency = null;
             hkcuResiliency = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Office\Outlook\Addins\MelvimexOfficePlugin.AddinModule");
-            string hkcuLoadBehavior = hkcuResiliency?.GetValue("LoadBehavior").ToString();
+            string hkcuLoadBehavior = hkcuResiliency?.GetValue("LoadBehavior")?.ToString();
             // TryAdd keeps the first value stored under a key, so later runs do not refresh these
             // entries.
             RegistryValues.TryAdd("HKCU LoadBehavior", hkcuLoadBehavior);
 
             RegistryKey hklmResiliency = null;
             hklmResiliency = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Office\Outlook\Addins\MelvimexOfficePlugin.AddinModule");
-            string hklmLoadBehavior = hklmResiliency?.GetValue("LoadBehavior").ToString();
+            string hklmLoadBehavior = hklmResiliency?.GetValue("LoadBehavior")?.ToString();
             RegistryValues.TryAdd("HKLM LoadBehavior", hklmLoadBehavior);
         }
 
