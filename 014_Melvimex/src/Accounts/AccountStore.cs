@@ -8,8 +8,8 @@ namespace Melvimex.Accounts
     using Microsoft.Extensions.Logging;
 
     /// <summary>
-    /// Observable account list whose mutations are serialized on Lock; reading Accounts does not
-    /// take that lock.
+    /// Observable account list whose mutations are serialized on Lock; reading Accounts returns
+    /// a snapshot taken under that lock.
     /// </summary>
     public class AccountStore : IAccountStore
     {
@@ -20,7 +20,7 @@ namespace Melvimex.Accounts
             _logger = logger;
         }
 
-        public IEnumerable<IAccount> Accounts => _accounts.AsEnumerable();
+        public IEnumerable<IAccount> Accounts { get { lock (Lock) { return _accounts.ToList(); } } }
 
         public object Lock { get; } = new object();
 
