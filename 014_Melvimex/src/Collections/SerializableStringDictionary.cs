@@ -55,17 +55,19 @@ namespace Melvimex.Collections
         /// </summary>
         public void ReadXml(XmlReader reader)
         {
-            reader.Read();
             if (reader.IsEmptyElement)
             {
+                reader.Read();
                 return;
             }
 
-            while (reader.NodeType != XmlNodeType.EndElement)
+            reader.Read();
+            while (reader.MoveToContent() != XmlNodeType.EndElement)
             {
                 var key = reader.LocalName;
                 reader.Read();
                 var value = reader.ReadContentAsString();
+                reader.ReadEndElement();
                 // Add throws on a duplicate key, unlike the indexer used for JSON.
                 this.Add(key, value);
             }
