@@ -107,9 +107,9 @@ namespace Melvimex.Configuration.UserConfiguration
                 }
                 catch (Exception exception)
                 {
-                    // If encryption throws, the refresh token is kept as plain text rather than
-                    // being dropped.
-                    userConfiguration.Secret = account.GetRefreshTokenValue();
+                    // If encryption throws, the secret is cleared so the refresh token is not
+                    // written to disk.
+                    userConfiguration.Secret = null;
                     _logger.LogDebug(exception, $@"Failed to encrypt the token for account {userConfiguration.AccountId}");
                 }
             }
