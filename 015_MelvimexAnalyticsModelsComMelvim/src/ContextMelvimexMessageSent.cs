@@ -44,7 +44,7 @@ namespace Melvimex.Analytics.Models.Com.Melvimex
         /// <summary>
         /// BusinessRuleViolationContext
         /// </summary>
-        [JsonProperty(PropertyName = "business_rule_violation_context")]
+        [JsonProperty(PropertyName = "business_rule_violation_context_platform")]
         [Display(Name = "BusinessRuleViolationContext")]
         public List<global::Melvimex.Analytics.Models.Com.Melvimex.Platform.BusinessRuleViolationContext> BusinessRuleViolationContextPlatform;
         /// <summary>
@@ -92,7 +92,7 @@ namespace Melvimex.Analytics.Models.Com.Melvimex
         /// <summary>
         /// RecipientContext
         /// </summary>
-        [JsonProperty(PropertyName = "recipient_context")]
+        [JsonProperty(PropertyName = "recipient_context_platform")]
         [Display(Name = "RecipientContext")]
         public List<global::Melvimex.Analytics.Models.Com.Melvimex.Platform.RecipientContext> RecipientContextPlatform;
         /// <summary>
