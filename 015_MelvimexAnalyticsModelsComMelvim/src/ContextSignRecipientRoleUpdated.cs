@@ -47,7 +47,7 @@ namespace Melvimex.Analytics.Models.Com.Melvimex
         /// <summary>
         /// RecipientContext
         /// </summary>
-        [JsonProperty(PropertyName = "recipient_context")]
+        [JsonProperty(PropertyName = "recipient_context_platform")]
         [Display(Name = "RecipientContext")]
         public List<RecipientContextPlatform> RecipientContextPlatform;
         /// <summary>
