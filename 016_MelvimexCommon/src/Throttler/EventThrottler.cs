@@ -73,9 +73,9 @@ namespace Melvimex.Common.Throttler
                     // A null handler simply results in nothing being raised.
                     _eventClaim.EventHandler?.Invoke(_eventClaim.Sender, _eventClaim.EventArgs);
                 }
-                catch (InvalidComObjectException ex)
+                catch (Exception ex)
                 {
-                    // Only InvalidComObjectException is caught; other exceptions pass on to
+                    // Exceptions from the handler are logged here and do not pass on to
                     // SynchronizedTimer.Callback.
                     MelvimexCore.Get<Interfaces.ILogger>()?.LogException(ex);
                 }
