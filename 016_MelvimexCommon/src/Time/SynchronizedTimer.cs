@@ -39,15 +39,15 @@ namespace Melvimex.Common.Time
         public SynchronizedTimer(TimerCallback callback, long dueTime, long period)
         {
             // Always ensure we have a synchronization context.
-            if (SynchronizationContext.Current == null)
+            if (SynchronizationContext.Current == null && !Thread.CurrentThread.IsThreadPoolThread && !Thread.CurrentThread.IsBackground)
             {
                 // With no context present, a Windows Forms context is installed on the
                 // constructing thread. Callbacks then need that thread to pump messages.
                 SynchronizationContext.SetSynchronizationContext(new System.Windows.Forms.WindowsFormsSynchronizationContext());
             }
-            // The context is captured once, so callbacks always go to the thread that created the
-            // timer.
-            _context = SynchronizationContext.Current;
+            // The context is captured once, so callbacks go to the thread that created the timer.
+            // Background threads have no message loop, so there callbacks run on the pool thread.
+            _context = SynchronizationContext.Current ?? new SynchronizationContext();
             _callback = callback;
             _logger = MelvimexCore.Get<Interfaces.ILogger>();
             // System.Threading.Timer ticks on a thread-pool thread. Times are in ms, and a period
