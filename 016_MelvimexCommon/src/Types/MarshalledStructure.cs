@@ -84,6 +84,11 @@ namespace Melvimex.Common.Types
             catch (Exception ex)
             {
                 MelvimexCore.Get<Interfaces.ILogger>()?.LogException(ex);
+                if (lpTarget != IntPtr.Zero && !_pointers.Contains(lpTarget))
+                {
+                    Marshal.FreeHGlobal(lpTarget);
+                }
+                lpTarget = IntPtr.Zero;
             }
             // The structure's unmanaged size, from Marshal.SizeOf, is what gets allocated.
             return lpTarget;
