@@ -126,7 +126,7 @@ namespace Melvimex.Communication.Api
 
             // Each ApiClient built this way creates and owns its own HttpClient.
             _client = new HttpClient();
-            _client.BaseAddress = new Uri(endpointUrl);
+            _client.BaseAddress = new Uri(endpointUrl.TrimEnd('/') + "/");
         }
 
         /// <summary>
