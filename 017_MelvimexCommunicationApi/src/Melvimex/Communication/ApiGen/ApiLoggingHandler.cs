@@ -21,7 +21,7 @@ namespace Melvimex.Communication.ApiGen
 		private const int _timerDurationinSecs = 60;
 		private const int _thresHoldToReportApiCalls = 10;
 		private const int _topXApiCallsToReport = 5;
-		private readonly object _locker = new object();
+		private static readonly object _locker = new object();
 		/// <summary>
 		/// Static, so one timer serves every handler instance; the first constructed handler
 		/// creates it.
