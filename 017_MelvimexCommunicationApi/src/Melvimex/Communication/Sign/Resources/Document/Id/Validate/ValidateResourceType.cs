@@ -28,9 +28,9 @@ public class ValidateResourceType
             if (string.IsNullOrWhiteSpace(uuid)) throw new ArgumentException("Uri parameter uuid cannot be null or empty!");
             if (string.IsNullOrWhiteSpace(downloadGrantToken)) throw new ArgumentException("Uri parameter downloadGrantToken can't be null or empty!");
         // The placeholder in the template is named {downloadToken}, not the parameter name, and
-        // the value goes into the query string without escaping. For example, a token "a&b" would
-        // split into two query parameters.
-        _path = _path.Replace("{uuid}", uuid).Replace("{downloadToken}", downloadGrantToken);
+        // both values are escaped before they go into the path and query string. For example, a
+        // token "a&b" stays a single query parameter.
+        _path = _path.Replace("{uuid}", Uri.EscapeDataString(uuid)).Replace("{downloadToken}", Uri.EscapeDataString(downloadGrantToken));
         var _request = new HttpRequestMessage(new HttpMethod("GET"), _path);
         if (!string.IsNullOrEmpty(_proxy.OAuthAccessToken))
             _request.Headers.Add("Authorization", $"Bearer {_proxy.OAuthAccessToken}");
