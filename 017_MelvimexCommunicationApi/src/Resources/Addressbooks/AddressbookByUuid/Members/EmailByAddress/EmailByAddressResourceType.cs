@@ -48,9 +48,9 @@ namespace Melvimex.Communication.Api.Resources.Addressbooks.AddressbookByUuid.Me
             {
                 throw new ArgumentException("Uri parameter emailAddress cannot be null or empty!");
             }
-            // Inserted without URL encoding, so an address containing "+", "/" or "#" reaches the
-            // server changed or splits the path.
-            path = path.Replace("{email_address}", emailAddress.ToString());
+            // Escaped as a single path segment, so characters such as "+", "/" or "#" reach the
+            // server as they are.
+            path = path.Replace("{email_address}", Uri.EscapeDataString(emailAddress.ToString()));
 
             var request = new HttpRequestMessage(new HttpMethod("GET"), path);
             // An empty token counts as missing, so the call throws rather than sending an
