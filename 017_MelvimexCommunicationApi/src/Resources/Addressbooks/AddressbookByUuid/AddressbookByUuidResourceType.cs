@@ -68,7 +68,7 @@ namespace Melvimex.Communication.Api.Resources.Addressbooks.AddressbookByUuid {
 			var uri = Url;
 			if (string.IsNullOrWhiteSpace(addressbookUuid))
 				throw new ArgumentException("Uri parameter addressbookUuid cannot be null or empty!");
-			uri = uri.Replace("{addressbook_uuid}", addressbookUuid);
+			uri = uri.Replace("{addressbook_uuid}", Uri.EscapeDataString(addressbookUuid));
 			var msg = new HttpRequestMessage(new HttpMethod("GET"), uri);
 			if (!string.IsNullOrEmpty(proxy.OAuthAccessToken)) {
 				msg.Headers.Add("Authorization", "Bearer " + proxy.OAuthAccessToken);
@@ -137,7 +137,7 @@ namespace Melvimex.Communication.Api.Resources.Addressbooks.AddressbookByUuid {
 			var uri = Url;
 			if (string.IsNullOrWhiteSpace(addressbookUuid))
 				throw new ArgumentException("Uri parameter addressbookUuid cannot be null or empty!");
-			uri = uri.Replace("{addressbook_uuid}", addressbookUuid);
+			uri = uri.Replace("{addressbook_uuid}", Uri.EscapeDataString(addressbookUuid));
 			var msg = new HttpRequestMessage(new HttpMethod("POST"), uri);
 			if (!string.IsNullOrEmpty(proxy.OAuthAccessToken)) {
 				msg.Headers.Add("Authorization", "Bearer " + proxy.OAuthAccessToken);
@@ -184,7 +184,7 @@ namespace Melvimex.Communication.Api.Resources.Addressbooks.AddressbookByUuid {
 			var uri = Url;
 			if (string.IsNullOrWhiteSpace(addressbookUuid))
 				throw new ArgumentException("Uri parameter addressbookUuid cannot be null or empty!");
-			uri = uri.Replace("{addressbook_uuid}", addressbookUuid);
+			uri = uri.Replace("{addressbook_uuid}", Uri.EscapeDataString(addressbookUuid));
 			var msg = new HttpRequestMessage(new HttpMethod("DELETE"), uri);
 			if (!string.IsNullOrEmpty(proxy.OAuthAccessToken)) {
 				msg.Headers.Add("Authorization", "Bearer " + proxy.OAuthAccessToken);

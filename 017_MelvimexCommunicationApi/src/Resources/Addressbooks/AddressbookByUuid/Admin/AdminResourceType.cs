@@ -46,8 +46,8 @@ namespace Melvimex.Communication.Api.Resources.Addressbooks.AddressbookByUuid.Ad
             {
                 throw new ArgumentException("Uri parameter addressbookUuid cannot be null or empty!");
             }
-            // Inserted without escaping, so "/" or "?" in the id alters the request path.
-            path = path.Replace("{addressbook_uuid}", addressbookUuid.ToString());
+            // Escaped as a single path segment, so "/" or "?" in the id cannot alter the request path.
+            path = path.Replace("{addressbook_uuid}", Uri.EscapeDataString(addressbookUuid.ToString()));
 
             var request = new HttpRequestMessage(new HttpMethod("GET"), path);
             // An empty token is treated as missing and throws instead of sending an
@@ -91,7 +91,7 @@ namespace Melvimex.Communication.Api.Resources.Addressbooks.AddressbookByUuid.Ad
             {
                 throw new ArgumentException("Uri parameter addressbookUuid cannot be null or empty!");
             }
-            path = path.Replace("{addressbook_uuid}", addressbookUuid.ToString());
+            path = path.Replace("{addressbook_uuid}", Uri.EscapeDataString(addressbookUuid.ToString()));
 
             // PATCH is built from a string since HttpMethod in this framework has no static PATCH
             // member.
@@ -141,9 +141,9 @@ namespace Melvimex.Communication.Api.Resources.Addressbooks.AddressbookByUuid.Ad
             {
                 throw new ArgumentException("Uri parameter addressbookUuid cannot be null or empty!");
             }
-            // Unescaped insertion; a reserved character in the id would send the DELETE to another
+            // Escaped insertion, so a reserved character in the id cannot send the DELETE to another
             // path.
-            path = path.Replace("{addressbook_uuid}", addressbookUuid.ToString());
+            path = path.Replace("{addressbook_uuid}", Uri.EscapeDataString(addressbookUuid.ToString()));
 
             var request = new HttpRequestMessage(new HttpMethod("DELETE"), path);
             if (!string.IsNullOrEmpty(proxy.OAuthAccessToken))

@@ -44,9 +44,9 @@ namespace Melvimex.Communication.Api.Resources.Addressbooks.AddressbookByUuid.Me
             {
                 throw new ArgumentException("Uri parameter addressbookUuid cannot be null or empty!");
             }
-            // The id is inserted unescaped, so characters such as "/" or "?" change the request
+            // The id is escaped, so characters such as "/" or "?" cannot change the request
             // path.
-            path = path.Replace("{addressbook_uuid}", addressbookUuid.ToString());
+            path = path.Replace("{addressbook_uuid}", Uri.EscapeDataString(addressbookUuid.ToString()));
 
             // The path is relative and resolves against the HttpClient base address.
             var request = new HttpRequestMessage(new HttpMethod("GET"), path);

@@ -47,9 +47,13 @@ namespace Melvimex.Communication.Api.Resources.Addressbooks.AddressbookByUuid.Me
             {
                 throw new ArgumentException("Uri parameter addressbookUuid cannot be null or empty!");
             }
-            // The uuid goes into the path unescaped, so reserved URL characters would change the
+            // The uuid is escaped as a single path segment, so reserved URL characters cannot change the
             // target.
-            path = path.Replace("{addressbook_uuid}", addressbookUuid.ToString());
+            if (addressbookUuid == "." || addressbookUuid == "..")
+            {
+                throw new ArgumentException("Uri parameter addressbookUuid cannot be a dot segment!");
+            }
+            path = path.Replace("{addressbook_uuid}", Uri.EscapeDataString(addressbookUuid.ToString()));
 
             var request = new HttpRequestMessage(new HttpMethod("GET"), path);
             // The token is read at call time, so a token changed on the client applies to the next

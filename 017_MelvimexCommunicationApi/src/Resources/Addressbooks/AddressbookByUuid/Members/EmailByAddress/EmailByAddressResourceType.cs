@@ -40,7 +40,7 @@ namespace Melvimex.Communication.Api.Resources.Addressbooks.AddressbookByUuid.Me
             {
                 throw new ArgumentException("Uri parameter addressbookUuid cannot be null or empty!");
             }
-            path = path.Replace("{addressbook_uuid}", addressbookUuid.ToString());
+            path = path.Replace("{addressbook_uuid}", Uri.EscapeDataString(addressbookUuid.ToString()));
 
             // The e-mail is checked only for blankness here; its format is not validated on the
             // way out.
