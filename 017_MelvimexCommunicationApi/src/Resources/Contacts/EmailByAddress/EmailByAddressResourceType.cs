@@ -57,7 +57,7 @@ namespace Melvimex.Communication.Api.Resources.Contacts.EmailByAddress
             { 
                 throw new System.ArgumentException("Uri parameter emailAddress cannot be null or empty!");
             }
-            _url = _url.Replace("{email_address}", emailAddress.ToString());
+            _url = _url.Replace("{email_address}", Uri.EscapeDataString(emailAddress.ToString()));
             
             // Prepare request
             var _req = new HttpRequestMessage(new HttpMethod("GET"), _url);

@@ -47,9 +47,9 @@ public virtual async Task<DeleteResponse> Delete(string accountUuid,string email
 	if (string.IsNullOrWhiteSpace(emailAddress?.ToString())) {
 	   throw new System.ArgumentException("Uri parameter emailAddress cannot be null or empty!");
 	}
-				// The address is inserted unescaped; characters it may hold, such as '#', '?' or
-				// '/', alter the URL.
-				sUrl = sUrl.Replace("{email_address}", emailAddress.ToString());
+				// The address is escaped, so characters it may hold, such as '#', '?' or
+				// '/', stay within its path segment.
+				sUrl = sUrl.Replace("{email_address}", Uri.EscapeDataString(emailAddress.ToString()));
 	   
 	//Build request
     var request = new HttpRequestMessage(new HttpMethod("DELETE"), sUrl);
@@ -115,8 +115,8 @@ public virtual async Task<PatchResponse> Patch(string accountUuid,string emailAd
 	if (string.IsNullOrWhiteSpace(emailAddress?.ToString())) {
 	   throw new System.ArgumentException("Uri parameter emailAddress cannot be null or empty!");
 	}
-				// The same unescaped substitution as in Delete applies to the address.
-				sUrl = sUrl.Replace("{email_address}", emailAddress.ToString());
+				// The address is escaped as in Delete.
+				sUrl = sUrl.Replace("{email_address}", Uri.EscapeDataString(emailAddress.ToString()));
 	   
 	//Build request
     var request = new HttpRequestMessage(new HttpMethod("PATCH"), sUrl);
