@@ -36,7 +36,7 @@ namespace Melvimex.Communication.Api.Resources.Geo.Countries
 			// When the body has no extra members, AdditionalProperties stays null.
 			if(_additionalProperties != null)
 			{
-				AdditionalProperties = _additionalProperties.ToDictionary(kv => kv.Key, kv => kv.Value.ToString());
+				AdditionalProperties = _additionalProperties.ToDictionary(kv => kv.Key, kv => kv.Value?.ToString());
 			}
 		}
 
