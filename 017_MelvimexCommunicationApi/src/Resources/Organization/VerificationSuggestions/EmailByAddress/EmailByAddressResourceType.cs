@@ -134,9 +134,9 @@ namespace Melvimex.Communication.Api.Resources.Organization.VerificationSuggesti
             var uri = "organization/verification_suggestions/{email_address}";
             // Null, empty or whitespace-only addresses throw before any request is built.
             if (string.IsNullOrWhiteSpace(emailAddress?.ToString())) { throw new ArgumentException("Uri parameter emailAddress cannot be null or empty!"); }
-            // The address is inserted as is, without escaping; characters such as '/', '?' or '#'
-            // change the path or the query.
-            uri = uri.Replace("{email_address}", emailAddress.ToString());
+            // The address is escaped, so characters such as '/', '?' or '#' stay within the
+            // single path segment.
+            uri = uri.Replace("{email_address}", Uri.EscapeDataString(emailAddress.ToString()));
             var request = new HttpRequestMessage(new HttpMethod("GET"), uri);
 
             if (!string.IsNullOrEmpty(proxy.OAuthAccessToken))
@@ -179,9 +179,9 @@ namespace Melvimex.Communication.Api.Resources.Organization.VerificationSuggesti
             var uri = "organization/verification_suggestions/{email_address}";
             // Same guard as Get: a blank address never reaches the service.
             if (string.IsNullOrWhiteSpace(emailAddress?.ToString())) { throw new ArgumentException("Uri parameter emailAddress cannot be null or empty!"); }
-            // As in Get, the raw address becomes part of the path, so the same characters change
-            // which URI is deleted.
-            uri = uri.Replace("{email_address}", emailAddress.ToString());
+            // As in Get, the address is escaped, so characters such as '/', '?' or '#' stay
+            // within the single path segment.
+            uri = uri.Replace("{email_address}", Uri.EscapeDataString(emailAddress.ToString()));
             var request = new HttpRequestMessage(new HttpMethod("DELETE"), uri);
 
             if (!string.IsNullOrEmpty(proxy.OAuthAccessToken))
