@@ -20,7 +20,7 @@ namespace Melvimex.Communication.Api.Resources.Insights.Download.Content
 				{
 					case HttpStatusCode.OK:
 						// Only status 200 is parsed; other statuses yield null Content.
-						_typedContent = this.RawContent.ReadAsAsync<GetOKContent>().ConfigureAwait(false).GetAwaiter().GetResult();
+						_typedContent = new GetOKContent();
 						break;
 				}
 

@@ -43,9 +43,8 @@ namespace Melvimex.Communication.Api.Resources.AuditLogs.Archives.Download.FileB
                 switch (this.StatusCode)
                 {
                     case System.Net.HttpStatusCode.OK:
-                        // ReadAsAsync needs a JSON-compatible media type, so reading a binary
-                        // archive this way can throw; read RawContent directly for the file.
-                        this._typedContent = this.RawContent.ReadAsAsync<GetOKContent>().ConfigureAwait(false).GetAwaiter().GetResult();
+                        // The archive is binary; read RawContent directly for the file.
+                        this._typedContent = new GetOKContent();
                         break;
                     case System.Net.HttpStatusCode.NotFound:
                         this._typedContent = this.RawContent.ReadAsAsync<GetNotFoundContent>().ConfigureAwait(false).GetAwaiter().GetResult();

@@ -24,7 +24,7 @@ namespace Melvimex.Communication.Api.Resources.SharesIn.InShareUuid.FilesFileUui
                     case HttpStatusCode.OK:
                                 // These marker types have no fields, so parsing yields only a type
                                 // tag. Read the file data from RawContent.
-                                _typedContent = RawContent.ReadAsAsync<Melvimex.Communication.Api.Resources.SharesIn.InShareUuid.FilesFileUuid.Download.Content.GetOKContent>().ConfigureAwait(false).GetAwaiter().GetResult();
+                                _typedContent = new Melvimex.Communication.Api.Resources.SharesIn.InShareUuid.FilesFileUuid.Download.Content.GetOKContent();
                                 break;
                     case HttpStatusCode.Forbidden:
                                 _typedContent = RawContent.ReadAsAsync<Melvimex.Communication.Api.Resources.SharesIn.InShareUuid.FilesFileUuid.Download.Content.GetForbiddenContent>().ConfigureAwait(false).GetAwaiter().GetResult();

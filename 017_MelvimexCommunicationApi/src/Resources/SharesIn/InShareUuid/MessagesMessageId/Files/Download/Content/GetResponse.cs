@@ -23,10 +23,9 @@ namespace Melvimex.Communication.Api.Resources.SharesIn.InShareUuid.MessagesMess
                 switch (this.StatusCode) {
                     
                     case HttpStatusCode.OK:
-                                // This blocks synchronously on the async read. The result is the
-                                // empty marker type, so any archive bytes must be taken from
-                                // RawContent instead.
-                                _typedContent = RawContent.ReadAsAsync<Melvimex.Communication.Api.Resources.SharesIn.InShareUuid.MessagesMessageId.Files.Download.Content.GetOKContent>().ConfigureAwait(false).GetAwaiter().GetResult();
+                                // The result is the empty marker type, so any archive bytes
+                                // must be taken from RawContent instead.
+                                _typedContent = new Melvimex.Communication.Api.Resources.SharesIn.InShareUuid.MessagesMessageId.Files.Download.Content.GetOKContent();
                                 break;
                     case HttpStatusCode.BadRequest:
                                 _typedContent = RawContent.ReadAsAsync<Melvimex.Communication.Api.Resources.SharesIn.InShareUuid.MessagesMessageId.Files.Download.Content.GetBadRequestContent>().ConfigureAwait(false).GetAwaiter().GetResult();
