@@ -51,7 +51,8 @@ internal class MemoryCacheProvider : ICacheProvider
 
         // The stored object is cast back to T, so reading a key with a different type than was
         // stored throws InvalidCastException.
-        return (T?)_cache.Get(cacheKey);
+        var cached = _cache.Get(cacheKey);
+        return cached is null ? default : (T?)cached;
     }
 
     public void Remove<T>(string cacheKey)
