@@ -42,7 +42,7 @@ namespace Melvimex.Office.Interop.Mail {
 			// The cache is checked first, keyed by the message's EntryID. Only non-blank results
 			// are stored, so a failed lookup is retried on every call.
 			var senderEmailAddress = _cache.Get(mailItem.EntryID);
-			if (!string.IsNullOrWhiteSpace(senderEmailAddress)) {
+			if (!string.IsNullOrWhiteSpace(senderEmailAddress) && (listOwnerMustBeIn == null || !listOwnerMustBeIn.Any() || listOwnerMustBeIn.Contains(senderEmailAddress))) {
 				source = EmailAddress.CreateValid(senderEmailAddress);
 			} else {
 				// The result is lowercased before caching, so cache hits and list membership
