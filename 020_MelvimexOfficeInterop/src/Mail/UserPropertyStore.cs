@@ -472,6 +472,22 @@ namespace Melvimex.Office.Interop.Mail
 
 			if (melvimexMessageId != null && !melvimexMessageId.IsEmpty())
 			{
+				var onDisk = GetPropertiesFromDisk(melvimexMessageId);
+				var keptOnDisk = onDisk.Where(p => p.PropertyName == null || !(propertiesToRemove.Contains(p.PropertyName) || (!propertyNameMustBeExactMatch && propertiesToRemove.Any(r => p.PropertyName.IndexOf(r, StringComparison.OrdinalIgnoreCase) >= 0)))).ToList();
+				if (keptOnDisk.Count < onDisk.Count)
+				{
+					removed.AddRange(onDisk.Where(p => !keptOnDisk.Contains(p)).Select(p => p.PropertyName));
+					string diskFilePath = Path.Combine(PropertiesFolderPath, GetSafeFileName($"{melvimexMessageId}.json"));
+					try
+					{
+						File.WriteAllText(diskFilePath, JsonConvert.SerializeObject(keptOnDisk.Select(p => new PropertyData(p.PropertyName, p.PropertyValue)).ToList(), Formatting.Indented));
+					}
+					catch (Exception ex)
+					{
+						_logger.LogError(ex, $"Failed to save properties to file {diskFilePath}");
+					}
+				}
+
 				foreach (string removedPropertyName in removed)
 				{
 					_valueCache.Remove(melvimexMessageId, removedPropertyName);
@@ -763,7 +779,7 @@ namespace Melvimex.Office.Interop.Mail
 					if (melvimexMessageUserProperty != null)
 					{
 						// Mail item belongs to a draft but the melvimexMessageId does not.
-						if (mailItem.IsMailDraft() && !MelvimexMessageId.FromGuidString(melvimexMessageUserProperty.MelvimexMessageId).BelongsToDraft)
+						if (mailItem.IsMailDraft() && MelvimexMessageId.FromGuidString(melvimexMessageUserProperty.MelvimexMessageId)?.BelongsToDraft == false)
 						{
 							melvimexMessageUserProperty.PropertiesInheritedFromParent = true;
 						}
@@ -941,7 +957,10 @@ namespace Melvimex.Office.Interop.Mail
 
 			try
 			{
-				var propertyDataList = propertiesToSave.Select(p => new PropertyData(p.PropertyName, p.PropertyValue)).ToList();
+				var propertyDataList = GetPropertiesFromDisk(melvimexMessageId)
+					.Where(existing => !propertiesToSave.Any(p => string.Equals(p.PropertyName, existing.PropertyName, StringComparison.OrdinalIgnoreCase)))
+					.Concat(propertiesToSave)
+					.Select(p => new PropertyData(p.PropertyName, p.PropertyValue)).ToList();
 				string jsonString = JsonConvert.SerializeObject(propertyDataList, Formatting.Indented);
 				File.WriteAllText(fullPathToFile, jsonString);
 			}
