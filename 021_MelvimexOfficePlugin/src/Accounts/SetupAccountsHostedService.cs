@@ -46,9 +46,16 @@ namespace Melvimex.OfficePlugin.Accounts
 
         private void SetupAccounts(object state)
         {
-            // Blocks the timer thread until the command completes; an exception from it is not
-            // caught here.
-            _mediator.Send(new SetupAccountsCommand()).GetAwaiter().GetResult();
+            // Blocks the timer thread until the command completes; an exception from it is
+            // logged here.
+            try
+            {
+                _mediator.Send(new SetupAccountsCommand()).GetAwaiter().GetResult();
+            }
+            catch (Exception ex)
+            {
+                _logger.LogError(ex, "Account setup failed.");
+            }
         }
     }
 }
