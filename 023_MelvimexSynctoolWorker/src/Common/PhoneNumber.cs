@@ -23,7 +23,7 @@ namespace Melvimex.Synctool.Worker.Common
 			get
 			{
 				return _regions ?? (_regions = System.Globalization.CultureInfo.GetCultures(System.Globalization.CultureTypes.SpecificCultures)
-					.Select(c => c.LCID)
+					.Select(c => c.Name)
 					.Distinct()
 					.Select(c => new System.Globalization.RegionInfo(c))
 					.Select(r => (countryCode: PhoneNumberUtilInstance.GetCountryCodeForRegion(r.TwoLetterISORegionName), isoCode: r.TwoLetterISORegionName,
