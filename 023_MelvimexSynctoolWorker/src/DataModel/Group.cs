@@ -7,7 +7,7 @@ namespace Melvimex.Synctool.Worker.DataModel
 {
     public class Group : Resource
     {
-        public string MembersSortable => SortableList(this.Members?.Select(e => e.PrimaryEmailAddress.Canonical));
+        public string MembersSortable => SortableList(this.Members?.Select(e => e.PrimaryEmailAddress?.Canonical));
 
         public List<Resource> Members { get; set; } = new List<Resource>();
 
