@@ -48,7 +48,15 @@ namespace Melvimex.Synctool.Worker.Filters
         private bool AcceptEmail(EmailAddress email)
         {
             // An empty domain list accepts every address.
-            return !_domains.Any(d => email?.Canonical?.EndsWith(d) == true);
+            return !_domains.Any(d => MatchesDomain(email?.Canonical, d));
+        }
+
+        private static bool MatchesDomain(string address, string domain)
+        {
+            if (address == null || !address.EndsWith(domain)) return false;
+            int boundary = address.Length - domain.Length - 1;
+            return domain.Length == 0 || domain.StartsWith("@") || domain.StartsWith(".")
+                || (boundary >= 0 && (address[boundary] == '@' || address[boundary] == '.'));
         }
     }
 }
