@@ -85,6 +85,26 @@ namespace Melvimex.Synctool.Worker.Settings.Current
             EEventId.SCIMUpdateProcessingError
         };
 
+        [XmlIgnore]
         public HashSet<EEventId> EventsToReport { get; set; } = new HashSet<EEventId>(_defaultEvents);
+
+        /// <summary>
+        /// Stored form of EventsToReport. Loading replaces the set instead of adding to the defaults.
+        /// </summary>
+        [Browsable(false)]
+        [XmlArray(ElementName = "EventsToReport")]
+        [XmlArrayItem(ElementName = "EEventId")]
+        public EEventId[] EventsToReportXml
+        {
+            get
+            {
+                if (EventsToReport == null)
+                    return null;
+                var items = new EEventId[EventsToReport.Count];
+                EventsToReport.CopyTo(items);
+                return items;
+            }
+            set { EventsToReport = new HashSet<EEventId>(value ?? new EEventId[0]); }
+        }
     }
 }
