@@ -108,9 +108,8 @@ namespace Melvimex.Synctool.Worker.Settings.Current
                 using (var ms = new MemoryStream())
                 {
                     serializer.Serialize(ms, this);
-                    // ASCII turns every non-ASCII character into "?", and the XML declaration
-                    // emitted by the stream writer still names UTF-8.
-                    return Encoding.ASCII.GetString(ms.ToArray());
+                    // The stream writer emits UTF-8 bytes, so they are decoded as UTF-8.
+                    return Encoding.UTF8.GetString(ms.ToArray());
                 }
             }
         }
