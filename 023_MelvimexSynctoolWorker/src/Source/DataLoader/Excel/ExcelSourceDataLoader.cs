@@ -431,10 +431,13 @@ namespace Melvimex.Synctool.Worker.Source.DataLoader.Excel
                     //choice made not to overwrite fields because all domains need to be checked anyway and it becomes hard to figure out which fields are from which domain
                     //updating only the members in order to merge members of different email addresses for the same group
                     group.Members.AddRange(memberEmailAddresses.Where(m => m.IsValid).Select(e => new DataModel.MemberUser { PrimaryEmailAddress = e }));//only add valid addresses
-
-                    //update Created Group to inactive if group has no valid members after filtering invalid email addresses earlier
-                    group.IsActive = group.IsActive && group.Members.Any();
                 }
+            }
+
+            //update Created Group to inactive if group has no valid members after filtering invalid email addresses earlier
+            foreach (var g in groups)
+            {
+                g.IsActive = g.IsActive && g.Members.Any();
             }
             return groups;
         }
@@ -590,9 +593,9 @@ namespace Melvimex.Synctool.Worker.Source.DataLoader.Excel
             
             try
             {
-                var extension = Path.GetExtension(filePath);
+                var extension = Path.GetExtension(filePath).ToLowerInvariant();
 
-                // The extension match is exact and case-sensitive, so ".XLSX" or ".txt" load
+                // The extension match ignores case, and other extensions such as ".txt" load
                 // nothing and produce no error here.
                 if (extension == ".xlsx")
                 {
