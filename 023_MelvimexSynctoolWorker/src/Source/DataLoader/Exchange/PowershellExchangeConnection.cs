@@ -42,24 +42,30 @@ namespace Melvimex.Synctool.Worker.Source.DataLoader.Exchange
         /// </summary>
         void IDisposable.Dispose()
         {
-            if (!_closed)
-                CloseConnection(null);
-            if (_powerShell != null)
+            try
             {
-                _powerShell.Dispose();
-                _powerShell = null;
+                if (!_closed)
+                    CloseConnection(null);
             }
-
-            if (_runspace != null)
+            finally
             {
-                _runspace.Dispose();
-                _runspace = null;
-            }
+                if (_powerShell != null)
+                {
+                    _powerShell.Dispose();
+                    _powerShell = null;
+                }
 
-            if (_instance != null)
-            {
-                _instance.Dispose();
-                _instance = null;
+                if (_runspace != null)
+                {
+                    _runspace.Dispose();
+                    _runspace = null;
+                }
+
+                if (_instance != null)
+                {
+                    _instance.Dispose();
+                    _instance = null;
+                }
             }
         }
 
