@@ -11,9 +11,9 @@ namespace Melvimex.Synctool.Worker.Source.DataLoader.LDAP
     internal class LDAPMemberMapper : SourceWorkerBase, ILDAPMemberMapper
     {
         /// <summary>
-        /// Static, so every instance shares the last GroupInGroups value set by any constructor.
+        /// Per instance, so each mapper keeps the GroupInGroups value of its own source.
         /// </summary>
-        private static bool _recursive = true;
+        private bool _recursive = true;
         private readonly List<string> _memberOfFields;
         private readonly List<string> _memberTreeFields;
         private readonly List<string> _memberUserFields;
