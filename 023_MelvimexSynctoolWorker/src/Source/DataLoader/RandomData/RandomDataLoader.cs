@@ -195,9 +195,9 @@ namespace Melvimex.Synctool.Worker.Source.DataLoader.RandomData
                 _sources.Groups.ForEach(g =>
                 {
                     if (!progress.CanContinue) return;
-                    // The member count can be at most 2 × AverageMembers − 1. It must not be
-                    // larger than the number of users, or the unique draw never ends.
-                    g.Members.AddRange(memMail.Next(rnd, memDist.Next(rnd), true));
+                    // The member count can be at most 2 × AverageMembers − 1. It is capped at
+                    // the number of users, so the unique draw always ends.
+                    g.Members.AddRange(memMail.Next(rnd, Math.Min(memDist.Next(rnd), _sources.Users.Count), true));
                     cnt++;
                 });
 
@@ -326,7 +326,7 @@ namespace Melvimex.Synctool.Worker.Source.DataLoader.RandomData
                     user.Delegates.AddRange(
                         mails.Next(
                             rnd,
-                            delegateDist.Next(rnd),
+                            Math.Min(delegateDist.Next(rnd), _sources.Users.Count - 1),
                             true,
                             e => e != user.PrimaryEmailAddress));
                     cnt++;
