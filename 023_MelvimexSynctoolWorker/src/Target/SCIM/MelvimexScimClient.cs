@@ -254,9 +254,10 @@ namespace Melvimex.Synctool.Worker.Target.SCIM
             }
             catch (Exception ex)
             {
-                // Exceptions are reported as a 404 response carrying the message in ReasonPhrase,
+                // Exceptions are reported as a 503 response carrying the message in ReasonPhrase,
                 // so callers see a response rather than an exception.
-                var response = new HttpResponseMessage(HttpStatusCode.NotFound);
+                _logger.LogError("SCIM request failed", ex, ESyncLogLevel.Error);
+                var response = new HttpResponseMessage(HttpStatusCode.ServiceUnavailable);
                 response.ReasonPhrase = "Exception: " + ex.Message.Replace("\n", "");
                 return response;
             }
