@@ -67,6 +67,7 @@ namespace Melvimex.OfficePlugin.Addin
         private bool _isStarted;
         private bool _isShuttingDown;
         private OutlookMode? _outlookMode;
+        private SynchronizationContext _uiContext;
 
         #region Writing to log
 
@@ -463,6 +464,8 @@ namespace Melvimex.OfficePlugin.Addin
 
             InitializeControllers();
 
+            _uiContext = SynchronizationContext.Current;
+
             // These three tasks are only queued to background threads. The "complete" log lines
             // that follow mean they were started, not that they finished, and the tasks may run in
             // any order.
@@ -492,8 +495,11 @@ namespace Melvimex.OfficePlugin.Addin
             // add-in untouched.
             if (versionCheckResult?.ValidationResult.IsVersionSupported == false)
             {
-                Common.MelvimexCore.Get<IUIController>().ShowAlertForDisabled(versionCheckResult.ValidationResult.Message, versionCheckResult.UpdateAvailable);
-                HideMelvimex();
+                _uiContext.Send(_ =>
+                {
+                    Common.MelvimexCore.Get<IUIController>().ShowAlertForDisabled(versionCheckResult.ValidationResult.Message, versionCheckResult.UpdateAvailable);
+                    HideMelvimex();
+                }, null);
             }
         }
 
