@@ -60,6 +60,7 @@ namespace Melvimex.OfficePlugin.Addin.OutlookPane
 
         private void OnDisposed(object sender, EventArgs e)
         {
+            _melvimexDraftMessageEventPublisher.CurrentMessageChanged -= CurrentMessage_Changed;
             // The session started for the draft ends with the pane.
             melvimexSignPaneView.EndSession();
         }
