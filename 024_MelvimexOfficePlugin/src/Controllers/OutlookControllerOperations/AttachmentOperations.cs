@@ -717,6 +717,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
             // Bytes are converted to MiB. For example, 1572864 bytes gives 1.5, which is shown
             // rounded to 2 decimals.
             double sizeInMb = fileSizeInBytes / Math.Pow(1024, 2);
+            fileName = System.Net.WebUtility.HtmlEncode(fileName);
 #pragma warning disable S1192 // Avoid repeating strings as this is HTML
             string htmlForAttachmentPlaceholder = $@"
             <div style ='font-family: Segoe UI; font-size:12px;'>{fileName} {attachmentTooLargeForAdding}</div><br>
@@ -1063,18 +1064,16 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
 
                     if (!string.IsNullOrWhiteSpace(incoming.Identifier.EntryId))
                     {
-                        // retryCounter++ passes the value before the increment to the scheduled
-                        // call. The delay is computed on the next line, after the lambda is
-                        // created but before it runs, so it still uses the original value: 2 s,
-                        // then 4 s, and so on.
+                        // retryCounter + 1 is passed to the scheduled call. The delay is computed
+                        // on the next line from the current value: 2 s, then 4 s, and so on.
                         Melvimex.OfficePlugin.Utils.GeneralAddinUtils.DelayedStart(
-                        () => SyncMelvimexFilesWithMailAttachments(incoming, incoming.Identifier.EntryId, filesToAttach, forceRefresh, retryCounter++)
+                        () => SyncMelvimexFilesWithMailAttachments(incoming, incoming.Identifier.EntryId, filesToAttach, forceRefresh, retryCounter + 1)
                         , TimeSpan.FromSeconds(2 * (retryCounter + 1)));
                     }
                     else
                     {
                         Melvimex.OfficePlugin.Utils.GeneralAddinUtils.DelayedStart(
-                                    () => SyncMelvimexFilesWithMailAttachments(mailItem, incoming, filesToAttach, false, forceRefresh, retryCounter++)
+                                    () => SyncMelvimexFilesWithMailAttachments(mailItem, incoming, filesToAttach, false, forceRefresh, retryCounter + 1)
                                     , TimeSpan.FromSeconds(2 * (retryCounter + 1)));
                     }
 
@@ -1199,10 +1198,10 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
 
                     if (addedFilesOnServer.Count > 0)
                     {
-                        // includeExistingAttachments is false, so the property holds only the
-                        // files added in this pass. After the full reset above, that is the
-                        // complete set.
-                        SetMelvimexAttachmentAddedPropertyValue(mail, addedFilesOnServer, incoming?.MelvimexMessageId, false, false);
+                        // includeExistingAttachments is false, so the property holds the files
+                        // added in this pass plus those already recorded. After the full reset
+                        // above, filesAlreadyAdded is empty and this is the complete set.
+                        SetMelvimexAttachmentAddedPropertyValue(mail, addedFilesOnServer.Concat(filesAlreadyAdded).ToList(), incoming?.MelvimexMessageId, false, false);
 
                         needsSaving = true;
                         // Success is reported only when every file that should have been added was
