@@ -232,6 +232,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
             finally
             {
                 ReleaserUtils.TryRelease(originalMail);
+                SingleMessageId = null;
                 if (incoming != null)
                 {
                     incoming.StopPropertyUpdates = false;
@@ -486,7 +487,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookControllerOperations
                 _mailItemOperations.AddMelvimexConversationToDraftMessageBody(
                     newMail,
                     incoming,
-                    incoming.GetFilesOfIncomingMessage(ids).ToList());
+                    incoming.GetFilesOfIncomingMessage(ids)?.ToList());
             }
             else
             {
