@@ -20,6 +20,10 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 		/// is not synchronized.
 		/// </summary>
 		private static readonly Dictionary<string, HashSet<string>> _cachedStmpAddressesByAddressEntryId = new Dictionary<string, HashSet<string>>();
+		/// <summary>
+		/// IDs of entries whose members are currently being resolved; access is not synchronized.
+		/// </summary>
+		private static readonly HashSet<string> _resolvingAddressEntryIds = new HashSet<string>();
 
 		/// <summary>
 		/// Gets the Outlook AddressEntry object for the supplied email address
@@ -98,13 +102,20 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 		{
 			AddressEntries members = null;
 			PropertyAccessor propertyAccessorEntry;
+			string entryId = entry.ID;
+			bool isTracked = !string.IsNullOrWhiteSpace(entryId);
+			if (isTracked && !_resolvingAddressEntryIds.Add(entryId))
+			{
+				// This entry is already being resolved further up; its members are collected there.
+				return new HashSet<string>();
+			}
 			try
 			{
 				// For a distribution list, each member is resolved instead of the list itself; a
 				// non-empty member set ends the lookup.
 				members = entry.Members;
 				// Members are resolved through GetSmtpAddresses, which can recurse into nested
-				// lists; no visited set guards against lists that contain each other.
+				// lists; entries already being resolved are skipped.
 				HashSet<string> addresses = GetSmtpAddresses(members);
 				if (addresses.Count > 0)
 				{
@@ -118,6 +129,10 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 			finally
 			{
 				ReleaserUtils.TryRelease(members);
+				if (isTracked)
+				{
+					_resolvingAddressEntryIds.Remove(entryId);
+				}
 			}
 			MelvimexCore.Get<ILogger>().LogMessage($"Trying to find email address for '{entry.Name}' of type '{entry.AddressEntryUserType}'", ELogLevel.Info);
 
