@@ -204,9 +204,18 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
         {
             if (attachmentInfo == null)
             {
-                // Without passed-in info, MimeType and AttachmentType come from GetName alone,
-                // which does not set them.
+                // Without passed-in info, MimeType comes from GetName alone, which does not set
+                // it. AttachmentType is read from the attachment.
                 attachmentInfo = GetName(attachment, true);
+                try
+                {
+                    if (attachment != null)
+                        attachmentInfo.AttachmentType = attachment.Type;
+                }
+                catch (Exception e)
+                {
+                    MelvimexCore.Get<Common.Interfaces.ILogger>().LogException(e);
+                }
             }
 
             int size = 0;
