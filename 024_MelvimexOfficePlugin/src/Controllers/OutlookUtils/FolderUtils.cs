@@ -361,7 +361,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
             try
             {
                 // This is a cache hit from an earlier resolve. If GetFolder now fails, for example
-                // because the store was removed, null is returned and the stale entry stays.
+                // because the store was removed, the stale entry is dropped and the stores are searched again.
                 mailAddressRootFolderDictionary.TryGetValue(address, out string folderidStoreidToUse);
                 if (!string.IsNullOrWhiteSpace(folderidStoreidToUse))
                 {
@@ -371,7 +371,11 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
                     try
                     {
                         sharedFolderToUse = GetFolder(folderidStoreid[0], folderidStoreid[1]);
-                        return sharedFolderToUse;
+                        if (sharedFolderToUse != null)
+                        {
+                            return sharedFolderToUse;
+                        }
+                        mailAddressRootFolderDictionary.Remove(address);
                     }
                     catch (Exception ex)
                     {
@@ -569,7 +573,10 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
                 {
                     OfficeOL.MailItem mailItem = null;
                     mailItem = restrictitems[i] as OfficeOL.MailItem;
-                    result.Add(mailItem);
+                    if (mailItem != null)
+                    {
+                        result.Add(mailItem);
+                    }
                 }
             }
             finally
@@ -637,12 +644,13 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
                         if (mailItem != null)
                         {
                             result.Add(mailItem);
+                            mailItem = null;
                         }
                     }
                     finally
                     {
-                        // Each item is released right after it is added to the result, so callers
-                        // receive items that have already been passed to TryRelease.
+                        // Items added to the result are owned by the caller and are not released
+                        // here; only an item left unadded is passed to TryRelease.
                         ReleaserUtils.TryRelease(mailItem);
                     }
                 }
