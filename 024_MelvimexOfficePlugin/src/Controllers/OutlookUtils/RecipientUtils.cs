@@ -96,6 +96,7 @@ namespace Melvimex.OfficePlugin.Controllers.OutlookUtils
 						// the other paths.
 						if (!string.IsNullOrWhiteSpace(emailAddress))
 						{
+							address = address ?? new HashSet<string>();
 							address.Add(emailAddress);
 						}
 					}
