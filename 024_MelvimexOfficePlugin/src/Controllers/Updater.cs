@@ -66,13 +66,13 @@ namespace Melvimex.OfficePlugin.Controllers
                 {
                     MelvimexCore.Get<ILogger>()
                                .LogException(e, ELogLevel.Error);
-                    // After a failed check appPath is still null, so execution continues into the
-                    // else branch below. That overwrites this status with UpToDate and can show a
-                    // second dialog.
+                    // After a failed check the status stays Unknown and the branches below are
+                    // skipped, so only one dialog is shown.
                     Status = EUpdateStatus.Unknown;
 
                     if (showFailureDialogs)
                         uiController.ShowUpdateNotFound();
+                    return;
                 }
 
                 if (!string.IsNullOrEmpty(appPath))
