@@ -66,23 +66,25 @@ namespace Melvimex.OfficePlugin.Labels
 
             if (IsWordDocument(filePath))
             {
-                // The document is opened for editing even though this path only reads it, so a
-                // file that is read-only or open elsewhere makes Open throw.
-                using (WordprocessingDocument wordDocument = WordprocessingDocument.Open(filePath, true))
+                // The document is opened for reading only, sharing the file with other processes.
+                using (FileStream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (WordprocessingDocument wordDocument = WordprocessingDocument.Open(stream, false))
                 {
                     effectivePropertyList = GetMsipLabelFromOfficeDocument(wordDocument);
                 }
             }
             else if (IsPresentation(filePath))
             {
-                using (PresentationDocument presentationDocument = PresentationDocument.Open(filePath, true))
+                using (FileStream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (PresentationDocument presentationDocument = PresentationDocument.Open(stream, false))
                 {
                     effectivePropertyList = GetMsipLabelFromOfficeDocument(presentationDocument);
                 }
             }
             else if (IsSpreadSheet(filePath))
             {
-                using (SpreadsheetDocument spreadsheetDocument = SpreadsheetDocument.Open(filePath, true))
+                using (FileStream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (SpreadsheetDocument spreadsheetDocument = SpreadsheetDocument.Open(stream, false))
                 {
                     effectivePropertyList = GetMsipLabelFromOfficeDocument(spreadsheetDocument);
                 }
