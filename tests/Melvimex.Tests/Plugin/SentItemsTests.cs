@@ -95,6 +95,23 @@ namespace Melvimex.Tests.Plugin
 		}
 
 		[Fact]
+		public void An_address_whose_store_was_removed_and_added_again_is_found_in_the_new_store()
+		{
+			var shared = _app.Namespace.AddStore("Team mailbox");
+			var account = _app.Namespace.AddAccount("Team", Address("team"), shared);
+			new Mail(_app) { Subject = "hello", Body = "text", SendUsingAccount = account }.Send();
+			Assert.Same(shared.GetRootFolder(), FolderUtils.FindRootFolderForEmailAddress(Address("team")));
+
+			_app.Namespace.StoreList.List.Remove(shared);
+			_app.Namespace.AccountList.List.Remove(account);
+			var readded = _app.Namespace.AddStore("Team mailbox");
+			account = _app.Namespace.AddAccount("Team", Address("team"), readded);
+			new Mail(_app) { Subject = "hello again", Body = "text", SendUsingAccount = account }.Send();
+
+			Assert.Same(readded.GetRootFolder(), FolderUtils.FindRootFolderForEmailAddress(Address("team")));
+		}
+
+		[Fact]
 		public void Without_saved_sent_folders_the_default_one_is_taken_when_asked_and_saved_for_the_account()
 		{
 			var store = _app.Namespace.AddStore(Address("bob"));
