@@ -214,10 +214,11 @@ namespace Melvimex.Tests.Plugin
 		private readonly OutlookApp _app = new OutlookApp("Alice", "alice@example.com");
 		private readonly Melvimex.OfficePlugin.Controllers.Interfaces.IOutlookController _controller;
 		private readonly Melvimex.Internal.MelvimexMain _main;
+		private readonly IServiceProvider _provider;
 
 		public OutlookControllerOperationsTests()
 		{
-			var provider = AddinServices.Build(_app);
+			var provider = _provider = AddinServices.Build(_app);
 			_controller = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions
 				.GetRequiredService<Melvimex.OfficePlugin.Addin.IAddinModule>(provider).OutlookController;
 			_main = Melvimex.Common.MelvimexCore.Get<Melvimex.Internal.MelvimexMain>();
@@ -247,6 +248,34 @@ namespace Melvimex.Tests.Plugin
 			_controller.MailDeleteOperations.DeleteMessageFromMail(draft);
 
 			Assert.True(System.Threading.SpinWait.SpinUntil(() => !message.IsSaved, 5000));
+		}
+
+		[Fact]
+		public void Properties_kept_on_disk_by_separate_sets_are_all_read_back_in_a_later_session()
+		{
+			// Each store has a value cache of its own, empty as after a restart of Outlook.
+			var options = Options.Create(new SystemConfiguration { UserPropertiesToSaveToDisk = "*" });
+			var assembly = typeof(Melvimex.Office.Interop.Mail.IUserPropertyStore).Assembly;
+			Melvimex.Office.Interop.Mail.IUserPropertyStore NewStore()
+			{
+				var services = Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.CreateScope(_provider).ServiceProvider;
+				object New(string type, params object[] args) => Microsoft.Extensions.DependencyInjection.ActivatorUtilities.CreateInstance(services, assembly.GetType(type), args);
+				var memoryCache = assembly.GetType("Melvimex.Extensions.Caching.MemoryCacheProvider").GetConstructors()[0].GetParameters()[0].ParameterType;
+				var cache = New("Melvimex.Office.Interop.Mail.UserPropertyValueCacheProvider",
+					New("Melvimex.Extensions.Caching.MemoryCacheProvider", Activator.CreateInstance(memoryCache, Guid.NewGuid().ToString("N"), null)));
+				return (Melvimex.Office.Interop.Mail.IUserPropertyStore)New("Melvimex.Office.Interop.Mail.UserPropertyStore", options, cache);
+			}
+
+			var mail = new Mail(_app) { Subject = "draft", Body = "text" };
+			var id = new Melvimex.Messages.MelvimexMessageId(Guid.NewGuid());
+
+			var store = NewStore();
+			store.Set("x-melvimex-first", "one", mail, id);
+			store.Set("x-melvimex-second", "two", mail, id);
+
+			var later = NewStore();
+			Assert.Equal("one", later.Get("x-melvimex-first", mail, id));
+			Assert.Equal("two", later.Get("x-melvimex-second", mail, id));
 		}
 
 		[Fact]
