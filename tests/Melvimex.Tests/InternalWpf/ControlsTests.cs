@@ -33,5 +33,13 @@ namespace Melvimex.Tests.InternalWpf
 			Assert.Contains("\"min-width: 5px\"", prepared);
 			Assert.Null(new ScrollableWrapper(Dispatcher.CurrentDispatcher, null).Body);
 		}
+
+		[Fact]
+		public void PolicyDurationWithHoursAndMinutesKeepsTheHours()
+		{
+			var construct = Melvimex.Internal.WPF.Custom.DateTimeOffsetHelper.DateTimeOffsetToTimeConstruct("PT2H30M");
+
+			Assert.Equal(3, construct.Hours);
+		}
 	}
 }
