@@ -41,5 +41,13 @@ namespace Melvimex.Tests.InternalWpf
 
 			Assert.Equal(3, construct.Hours);
 		}
+
+		[Fact]
+		public void LargerThanWithAnUnsetValueIsFalse()
+		{
+			var converter = new Melvimex.Internal.WPF.Converters.LargerThanMultiverter();
+
+			Assert.Equal(false, converter.Convert(new object[] { null, 1.0 }, typeof(bool), null, System.Globalization.CultureInfo.InvariantCulture));
+		}
 	}
 }
