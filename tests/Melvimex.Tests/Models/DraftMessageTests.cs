@@ -488,7 +488,7 @@ namespace Melvimex.Tests.Models
 					for (var attempt = 1; attempt <= 4; attempt++)
 					{
 						var rejected = backend.Answer(System.Net.HttpStatusCode.Conflict, "{}", "/drafts/finalize");
-						Assert.False(draft.Sender.SendToMelvimex(System.Threading.CancellationToken.None).Result);
+						Assert.Equal(attempt == 4 ? false : (bool?)null, draft.Sender.SendToMelvimex(System.Threading.CancellationToken.None).Result);
 						Assert.True(rejected.Wait(TimeSpan.FromSeconds(5)));
 						Assert.Equal(attempt == 4, _ui.Calls.Contains("InvalidEnvelopeDialog:"));
 					}
