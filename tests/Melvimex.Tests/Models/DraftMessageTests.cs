@@ -277,6 +277,21 @@ namespace Melvimex.Tests.Models
 		}
 
 		[Fact]
+		public void A_recipient_removed_added_again_and_moved_to_cc_in_outlook_is_listed_once_as_cc()
+		{
+			var draft = NewDraft();
+			MelvimexAddresseeBase[] Anna(RecipientType type) => new[] { new MelvimexAddresseeBase { EmailAddress = new EmailAddress("anna@example.org"), AddresseeType = type } };
+
+			draft.Recipients.SetRecipients(Anna(RecipientType.To));
+			draft.Recipients.SetRecipients(new MelvimexAddresseeBase[0]);
+			draft.Recipients.SetRecipients(Anna(RecipientType.To));
+			draft.Recipients.SetRecipients(Anna(RecipientType.CC));
+
+			var recipient = Assert.Single(draft.Recipients.Recipients);
+			Assert.Equal(RecipientType.CC, recipient.RecipientType);
+		}
+
+		[Fact]
 		public void A_draft_counts_as_highly_confidential_by_its_recipients_domains_unless_it_is_sent_securely()
 		{
 			_configuration.HighlyConfidentialDomains = "@Secret.example; vault.example";
