@@ -232,5 +232,23 @@ namespace Melvimex.Tests.Models
                 await Task.Delay(20);
             Assert.Contains("PATCH conversations/c-1", _backend.Asked);
         }
+
+        [Fact]
+        public async Task Angle_brackets_written_as_hex_references_stay_text_in_an_html_body()
+        {
+            _backend.Replies["conversations/c-1"] = (HttpStatusCode.OK, Conversation);
+            _backend.Replies["shares_in/s-1"] = (HttpStatusCode.OK, Share);
+            _backend.Replies["shares_in/s-1/grant"] = (HttpStatusCode.OK, "{\"token\":\"grant-1\",\"accessRights\":[\"ar-1\",\"ar-2\"]}");
+            _backend.Replies["conversations/c-1/messages"] = (HttpStatusCode.OK, "{\"items\":[" +
+                Message(1, "2026-01-01T10:30:00+00:00", "").Replace("text/plain", "text/html").Replace("\"body 1\"", "\"<p>if a &#x3C;b&#x3E; c</p>\"") + "],\"events\":[]}");
+            var conversation = new OwnedConversation("c-1", _account);
+            Assert.True(await conversation.RetrieveConversationAsync());
+
+            Assert.True(await conversation.GetAllMessagesAsync());
+
+            var body = conversation.Messages.Single().Body;
+            Assert.DoesNotContain("<b>", body);
+            Assert.Contains("a &#60;b&#62; c", body);
+        }
 }
 }
