@@ -137,8 +137,9 @@ namespace Melvimex.Tests.Account
         private sealed class Versions : IVersionSupportService
         {
             public bool Supported;
+            public bool Failed;
             public Task<VersionCheckResult> CheckCurrentVersion(string lang = "")
-                => Task.FromResult(new VersionCheckResult("1.0", new VersionValidationResult(Supported), false));
+                => Task.FromResult(Failed ? null : new VersionCheckResult("1.0", new VersionValidationResult(Supported), false));
             public Task<VersionCheckResult> CheckVersion(string productVersion, string lang = "") => throw new NotSupportedException();
         }
 
@@ -221,6 +222,20 @@ namespace Melvimex.Tests.Account
 
             // Cut off before it is sent: nothing answers on the backend, so a request that went out would hang.
             await Assert.ThrowsAnyAsync<Exception>(() => api.Request(client => client.Profile.Get(), account));
+        }
+
+        [Fact]
+        public async Task Failed_version_check_lets_the_request_through()
+        {
+            using var backend = new LocalBackend();
+            var (api, middleware) = NewApi(backend);
+            middleware.Register(new VersionSupportMiddleware(new Versions { Failed = true }, api));
+            var account = NewAccount(refresh: Refresh);
+            account.TokenStore.SetAccessToken(new Token("access-1", TimeSpan.FromHours(1)));
+
+            var answered = backend.Answer(HttpStatusCode.OK, Profile);
+            Assert.Equal(HttpStatusCode.OK, (await api.Request(client => client.Profile.Get(), account)).StatusCode);
+            await answered;
         }
     }
 }
