@@ -237,5 +237,31 @@ namespace Melvimex.Tests.Account
             Assert.Equal(HttpStatusCode.OK, (await api.Request(client => client.Profile.Get(), account)).StatusCode);
             await answered;
         }
+
+        private sealed class Recorder : IAccountProcessor
+        {
+            public readonly List<IAccount> Seen = new List<IAccount>();
+            public Task Process(IAccount account)
+            {
+                Seen.Add(account);
+                return Task.CompletedTask;
+            }
+        }
+
+        [Fact]
+        public async Task Processing_a_delegated_account_runs_every_registered_processor()
+        {
+            var processor = new Melvimex.Internal.Account.Processor.AccountProcessor(new AccountRepository(new AccountStore(NullLogger<AccountStore>.Instance)));
+            var first = new Recorder();
+            var second = new Recorder();
+            processor.Register(first);
+            processor.Register(second);
+            var delegated = new DelegatedAccount(new EmailAddress("delegate@example.localhost"), false, "acc-2", Refresh, new UserConfiguration(), "acc-1");
+
+            await processor.Process(delegated);
+
+            Assert.Equal(new IAccount[] { delegated }, first.Seen);
+            Assert.Equal(new IAccount[] { delegated }, second.Seen);
+        }
     }
 }
