@@ -88,6 +88,20 @@ namespace Melvimex.Tests.Foundation
 		}
 
 		[Fact]
+		public void TutorialsWithSeveralEntriesAreReadBack()
+		{
+			var tutorials = new Melvimex.Collections.SerializableStringDictionary();
+			tutorials.Add("compose", "shown");
+			tutorials.Add("sign", "later");
+			Write(new UserConfiguration { AccountId = "acc3", EmailAddress = "t@example.com", Tutorials = tutorials });
+
+			var loaded = LoadWritten().Single();
+
+			Assert.Equal("shown", loaded.Tutorials["compose"]);
+			Assert.Equal("later", loaded.Tutorials["sign"]);
+		}
+
+		[Fact]
 		public void EmptyOrBrokenFilesAreSkippedAndRemoveDeletesTheAccountFolder()
 		{
 			WriteFile("empty", "");
