@@ -138,5 +138,22 @@ namespace Melvimex.Tests.Api
 				Assert.Equal("<div>card</div>", await response.RawContent.ReadAsStringAsync());
 			}
 		}
+
+		[Fact]
+		public async Task ContactLookupSendsAnAddressWithAQuestionMarkWhole()
+		{
+			using (var backend = new LocalBackend())
+			using (var http = new HttpClient { BaseAddress = backend.BaseAddress })
+			{
+				var client = new ApiClient(http) { OAuthAccessToken = "eyJa.eyJb.sig" };
+				var answered = backend.Answer(HttpStatusCode.NotFound, "{}");
+
+				await client.Contacts.EmailByAddress.Get("sales?eu@example.com");
+				await answered;
+
+				Assert.Equal("GET", backend.Method);
+				Assert.Equal("/api/contacts/sales?eu@example.com", Uri.UnescapeDataString(backend.RawUrl.Split('?')[0]));
+			}
+		}
 	}
 }

@@ -35,6 +35,7 @@ namespace Melvimex.Tests.Api
 		public Uri BaseAddress { get; }
 		public string Method { get; private set; }
 		public string Path { get; private set; }
+		public string RawUrl { get; private set; }
 		public string Body { get; private set; }
 		public string Authorization { get; private set; }
 
@@ -54,6 +55,7 @@ namespace Melvimex.Tests.Api
 
 			Method = context.Request.HttpMethod;
 			Path = context.Request.Url.AbsolutePath;
+			RawUrl = context.Request.RawUrl;
 			Authorization = context.Request.Headers["Authorization"];
 			using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
 				Body = await reader.ReadToEndAsync();
