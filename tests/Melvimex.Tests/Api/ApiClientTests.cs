@@ -155,5 +155,22 @@ namespace Melvimex.Tests.Api
 				Assert.Equal("/api/contacts/sales?eu@example.com", Uri.UnescapeDataString(backend.RawUrl.Split('?')[0]));
 			}
 		}
+
+		[Fact]
+		public async Task CountriesWithANullMemberStillLoad()
+		{
+			using (var backend = new LocalBackend())
+			using (var http = new HttpClient { BaseAddress = backend.BaseAddress })
+			{
+				var client = new ApiClient(http) { OAuthAccessToken = "eyJa.eyJb.sig" };
+				var answered = backend.Answer(HttpStatusCode.OK, "{\"NL\":\"Netherlands\",\"XK\":null}");
+
+				var response = await client.Geo.Countries.Get();
+				await answered;
+
+				Assert.Equal("Netherlands", response.ContentOK.AdditionalProperties["NL"]);
+				Assert.Null(response.ContentOK.AdditionalProperties["XK"]);
+			}
+		}
 	}
 }
