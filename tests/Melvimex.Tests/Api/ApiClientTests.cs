@@ -172,5 +172,27 @@ namespace Melvimex.Tests.Api
 				Assert.Null(response.ContentOK.AdditionalProperties["XK"]);
 			}
 		}
+
+		[Fact]
+		public async Task SignReportSendsTheGrantTokenIntact()
+		{
+			using (var backend = new LocalBackend())
+			{
+				var services = new ServiceCollection()
+					.AddHttpClient()
+					.Configure<SystemConfiguration>(c => { c.MelvimexApi = "http://localhost:1/api/"; c.SignApi = backend.BaseAddress.ToString(); })
+					.BuildServiceProvider();
+				var client = new ApiClient(services.GetRequiredService<System.Net.Http.IHttpClientFactory>(), services.GetRequiredService<IOptionsMonitor<SystemConfiguration>>());
+				client.OAuthAccessToken = "eyJa.eyJb.sig";
+				var answered = backend.Answer(HttpStatusCode.OK, "{\"valid\":true}");
+
+				await client.Sign.Document.Id.Validate.Get("doc-1", "k1+/a&b=");
+				await answered;
+
+				Assert.Equal("/api/api/v1/document/doc-1/validate", backend.Path);
+				var parameter = Assert.Single(backend.RawUrl.Substring(backend.RawUrl.IndexOf('?') + 1).Split('&'));
+				Assert.Equal("downloadGrantToken=k1+/a&b=", Uri.UnescapeDataString(parameter));
+			}
+		}
 	}
 }
