@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics.Metrics;
 using System;
+using Melvimex.Core.Message.Builder;
 using Melvimex.Core.Metrics;
 using Melvimex.Core.Security.Exception;
 using Melvimex.Core.Security.Service;
@@ -73,6 +74,15 @@ namespace Melvimex.Tests.Core
             var bytes = Convert.FromBase64String(encrypted);
             bytes[bytes.Length / 2] ^= 0x5A;
             Assert.Throws<SecureDataDecryptionException>(() => SecureDataEncryptor.Decrypt(key, Convert.ToBase64String(bytes)));
+        }
+
+        [Fact]
+        public void Attachment_built_from_data_alone_is_written_to_a_file()
+        {
+            var attachment = new AttachmentBuilder().Build(new System.IO.MemoryStream(new byte[] { 1, 2, 3 }));
+
+            Assert.Equal(new byte[] { 1, 2, 3 }, System.IO.File.ReadAllBytes(attachment.Path));
+            Assert.Null(attachment.DisplayName);
         }
     }
 }
