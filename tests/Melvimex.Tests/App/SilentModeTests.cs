@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using BackendStandIn;
 using Melvimex.Synctool.App.SilentMode;
 using Melvimex.Synctool.Worker;
@@ -45,6 +46,26 @@ namespace Melvimex.Tests.App
 			Assert.Equal(SilentMode.RESULT_OK, Run(path));
 			Assert.Equal(3, _server.Scim["Users"].Count);
 			Assert.Equal(3, SyncTests.Writes(_server).Count(r => r == "POST Users"));
+		}
+
+		[Fact]
+		public async Task RandomProfileWithMoreMembersAndDelegatesThanUsersIsSynced()
+		{
+			var path = SaveProfile(s =>
+			{
+				s.UpdateSettings.AddGroups = true;
+				var random = s.Sources.Single().RandomSourceSettings;
+				random.UserCount = 2;
+				random.GroupCount = 1;
+				random.AverageMembers = 6;
+				random.AverageDelegates = 6;
+			});
+
+			var run = Task.Run(() => Run(path));
+			Assert.True(await Task.WhenAny(run, Task.Delay(TimeSpan.FromSeconds(60))) == run, "the sync did not end");
+			Assert.Equal(SilentMode.RESULT_OK, await run);
+			Assert.Equal(2, _server.Scim["Users"].Count);
+			Assert.Single(_server.Scim["Groups"]);
 		}
 
 		[Fact]
