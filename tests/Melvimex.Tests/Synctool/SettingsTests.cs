@@ -62,6 +62,19 @@ namespace Melvimex.Tests.Synctool
 		}
 
 		[Fact]
+		public void TemplateKeepsNonAsciiText()
+		{
+			var path = Path.Combine(_dir, "template.xml");
+			var settings = _worker.CreateNewSettings(Path.Combine(_dir, "profile.xml"));
+			settings.ProfileName = "Zürich – Süd";
+
+			_worker.SaveSettings(settings, path, true);
+			var loaded = _worker.LoadSettings(path);
+
+			Assert.Equal("Zürich – Süd", loaded.ProfileName);
+		}
+
+		[Fact]
 		public void VersionZeroProfileIsMigrated()
 		{
 			var path = Path.Combine(_dir, "old.xml");
