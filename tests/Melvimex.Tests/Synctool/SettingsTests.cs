@@ -75,6 +75,20 @@ namespace Melvimex.Tests.Synctool
 		}
 
 		[Fact]
+		public void EventRemovedFromReportingStaysRemoved()
+		{
+			var path = Path.Combine(_dir, "events.xml");
+			var settings = _worker.CreateNewSettings(path);
+			settings.ReportingSettings.EventsToReport.Remove(EEventId.SCIMUpdateSuccess);
+
+			_worker.SaveSettings(settings, path);
+			var loaded = _worker.LoadSettings(path);
+
+			Assert.DoesNotContain(EEventId.SCIMUpdateSuccess, loaded.ReportingSettings.EventsToReport);
+			Assert.Contains(EEventId.SCIMUpdateDeleted, loaded.ReportingSettings.EventsToReport);
+		}
+
+		[Fact]
 		public void VersionZeroProfileIsMigrated()
 		{
 			var path = Path.Combine(_dir, "old.xml");
