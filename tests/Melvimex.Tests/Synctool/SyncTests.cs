@@ -242,6 +242,20 @@ namespace Melvimex.Tests.Synctool
 			Assert.True((bool)User("bob@blocked.example")["active"]);
 		}
 
+		[Fact]
+		public async Task DomainFilterKeepsDomainsThatOnlyEndInTheSameText()
+		{
+			var path = WriteWorkbook("people.xlsx", new[] { new[] { "grace@unblocked.example", "Grace", "k5", "", "yes" } }, new string[0][]);
+			var settings = NewProfile(ExcelSource(path));
+			settings.ApplyEmailFilter = true;
+			settings.EmailFilterText = "blocked.example";
+
+			var progress = await Sync(settings);
+
+			Assert.False(progress.HasFatalError, Errors(progress));
+			Assert.NotNull(User("grace@unblocked.example"));
+		}
+
 		private static string Errors(SyncProgress progress) => string.Join("\n", progress.ErrorLog.Select(e => e.Message + " " + e.Details));
 
 		private async Task<SyncProgress> Sync(SyncSettings settings)
