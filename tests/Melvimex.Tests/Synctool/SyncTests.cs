@@ -256,6 +256,17 @@ namespace Melvimex.Tests.Synctool
 			Assert.NotNull(User("grace@unblocked.example"));
 		}
 
+		[Fact]
+		public async Task UpperCaseFileExtensionIsLoaded()
+		{
+			var path = WriteWorkbook("PEOPLE.XLSX", new[] { new[] { "carol@example.com", "Carol", "k2", "", "yes" } }, new string[0][]);
+
+			var progress = await Sync(NewProfile(ExcelSource(path)));
+
+			Assert.False(progress.HasFatalError, Errors(progress));
+			Assert.NotNull(User("carol@example.com"));
+		}
+
 		private static string Errors(SyncProgress progress) => string.Join("\n", progress.ErrorLog.Select(e => e.Message + " " + e.Details));
 
 		private async Task<SyncProgress> Sync(SyncSettings settings)
