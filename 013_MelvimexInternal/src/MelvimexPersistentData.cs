@@ -44,7 +44,10 @@ namespace Melvimex.Internal
         {
             // Only the in-memory copy is cleared. Files on disk stay and are read again by the
             // next Initialize.
-            _data.Clear();
+            lock (_data)
+            {
+                _data.Clear();
+            }
         }
 
         /// <summary>Gets the specified key.</summary>
@@ -76,6 +79,7 @@ namespace Melvimex.Internal
         /// <param name="bucket">The bucket.</param>
         public bool Remove(string bucket)
         {
+            using (_writeReadLock.Lock())
             lock (_data)
             {
                 try
@@ -218,12 +222,13 @@ namespace Melvimex.Internal
         private void WriteData()
         {
             // If the lock is not free within 1 second, this write is skipped. The Changed flags
-            // stay set, so a later write picks the buckets up.
+            // stay set and another write is scheduled, so the buckets are written later.
             using (var tryLock = _writeReadLock.Lock(TimeSpan.FromSeconds(1)))
             {
                 if (!tryLock.HasLock)
                 {
                     MelvimexCore.Get<ILogger>().LogMessage("Could not get a read-write lock on persistent data", Common.Types.ELogLevel.Verbose);
+                    SyncData();
                     return;
                 }
 

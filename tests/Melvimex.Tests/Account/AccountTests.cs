@@ -137,8 +137,9 @@ namespace Melvimex.Tests.Account
         private sealed class Versions : IVersionSupportService
         {
             public bool Supported;
+            public bool Failed;
             public Task<VersionCheckResult> CheckCurrentVersion(string lang = "")
-                => Task.FromResult(new VersionCheckResult("1.0", new VersionValidationResult(Supported), false));
+                => Task.FromResult(Failed ? null : new VersionCheckResult("1.0", new VersionValidationResult(Supported), false));
             public Task<VersionCheckResult> CheckVersion(string productVersion, string lang = "") => throw new NotSupportedException();
         }
 
@@ -221,6 +222,46 @@ namespace Melvimex.Tests.Account
 
             // Cut off before it is sent: nothing answers on the backend, so a request that went out would hang.
             await Assert.ThrowsAnyAsync<Exception>(() => api.Request(client => client.Profile.Get(), account));
+        }
+
+        [Fact]
+        public async Task Failed_version_check_lets_the_request_through()
+        {
+            using var backend = new LocalBackend();
+            var (api, middleware) = NewApi(backend);
+            middleware.Register(new VersionSupportMiddleware(new Versions { Failed = true }, api));
+            var account = NewAccount(refresh: Refresh);
+            account.TokenStore.SetAccessToken(new Token("access-1", TimeSpan.FromHours(1)));
+
+            var answered = backend.Answer(HttpStatusCode.OK, Profile);
+            Assert.Equal(HttpStatusCode.OK, (await api.Request(client => client.Profile.Get(), account)).StatusCode);
+            await answered;
+        }
+
+        private sealed class Recorder : IAccountProcessor
+        {
+            public readonly List<IAccount> Seen = new List<IAccount>();
+            public Task Process(IAccount account)
+            {
+                Seen.Add(account);
+                return Task.CompletedTask;
+            }
+        }
+
+        [Fact]
+        public async Task Processing_a_delegated_account_runs_every_registered_processor()
+        {
+            var processor = new Melvimex.Internal.Account.Processor.AccountProcessor(new AccountRepository(new AccountStore(NullLogger<AccountStore>.Instance)));
+            var first = new Recorder();
+            var second = new Recorder();
+            processor.Register(first);
+            processor.Register(second);
+            var delegated = new DelegatedAccount(new EmailAddress("delegate@example.localhost"), false, "acc-2", Refresh, new UserConfiguration(), "acc-1");
+
+            await processor.Process(delegated);
+
+            Assert.Equal(new IAccount[] { delegated }, first.Seen);
+            Assert.Equal(new IAccount[] { delegated }, second.Seen);
         }
     }
 }

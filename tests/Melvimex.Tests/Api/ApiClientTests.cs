@@ -138,5 +138,61 @@ namespace Melvimex.Tests.Api
 				Assert.Equal("<div>card</div>", await response.RawContent.ReadAsStringAsync());
 			}
 		}
+
+		[Fact]
+		public async Task ContactLookupSendsAnAddressWithAQuestionMarkWhole()
+		{
+			using (var backend = new LocalBackend())
+			using (var http = new HttpClient { BaseAddress = backend.BaseAddress })
+			{
+				var client = new ApiClient(http) { OAuthAccessToken = "eyJa.eyJb.sig" };
+				var answered = backend.Answer(HttpStatusCode.NotFound, "{}");
+
+				await client.Contacts.EmailByAddress.Get("sales?eu@example.com");
+				await answered;
+
+				Assert.Equal("GET", backend.Method);
+				Assert.Equal("/api/contacts/sales?eu@example.com", Uri.UnescapeDataString(backend.RawUrl.Split('?')[0]));
+			}
+		}
+
+		[Fact]
+		public async Task CountriesWithANullMemberStillLoad()
+		{
+			using (var backend = new LocalBackend())
+			using (var http = new HttpClient { BaseAddress = backend.BaseAddress })
+			{
+				var client = new ApiClient(http) { OAuthAccessToken = "eyJa.eyJb.sig" };
+				var answered = backend.Answer(HttpStatusCode.OK, "{\"NL\":\"Netherlands\",\"XK\":null}");
+
+				var response = await client.Geo.Countries.Get();
+				await answered;
+
+				Assert.Equal("Netherlands", response.ContentOK.AdditionalProperties["NL"]);
+				Assert.Null(response.ContentOK.AdditionalProperties["XK"]);
+			}
+		}
+
+		[Fact]
+		public async Task SignReportSendsTheGrantTokenIntact()
+		{
+			using (var backend = new LocalBackend())
+			{
+				var services = new ServiceCollection()
+					.AddHttpClient()
+					.Configure<SystemConfiguration>(c => { c.MelvimexApi = "http://localhost:1/api/"; c.SignApi = backend.BaseAddress.ToString(); })
+					.BuildServiceProvider();
+				var client = new ApiClient(services.GetRequiredService<System.Net.Http.IHttpClientFactory>(), services.GetRequiredService<IOptionsMonitor<SystemConfiguration>>());
+				client.OAuthAccessToken = "eyJa.eyJb.sig";
+				var answered = backend.Answer(HttpStatusCode.OK, "{\"valid\":true}");
+
+				await client.Sign.Document.Id.Validate.Get("doc-1", "k1+/a&b=");
+				await answered;
+
+				Assert.Equal("/api/api/v1/document/doc-1/validate", backend.Path);
+				var parameter = Assert.Single(backend.RawUrl.Substring(backend.RawUrl.IndexOf('?') + 1).Split('&'));
+				Assert.Equal("downloadGrantToken=k1+/a&b=", Uri.UnescapeDataString(parameter));
+			}
+		}
 	}
 }

@@ -33,5 +33,21 @@ namespace Melvimex.Tests.InternalWpf
 			Assert.Contains("\"min-width: 5px\"", prepared);
 			Assert.Null(new ScrollableWrapper(Dispatcher.CurrentDispatcher, null).Body);
 		}
+
+		[Fact]
+		public void PolicyDurationWithHoursAndMinutesKeepsTheHours()
+		{
+			var construct = Melvimex.Internal.WPF.Custom.DateTimeOffsetHelper.DateTimeOffsetToTimeConstruct("PT2H30M");
+
+			Assert.Equal(3, construct.Hours);
+		}
+
+		[Fact]
+		public void LargerThanWithAnUnsetValueIsFalse()
+		{
+			var converter = new Melvimex.Internal.WPF.Converters.LargerThanMultiverter();
+
+			Assert.Equal(false, converter.Convert(new object[] { null, 1.0 }, typeof(bool), null, System.Globalization.CultureInfo.InvariantCulture));
+		}
 	}
 }

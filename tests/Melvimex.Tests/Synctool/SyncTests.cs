@@ -242,6 +242,31 @@ namespace Melvimex.Tests.Synctool
 			Assert.True((bool)User("bob@blocked.example")["active"]);
 		}
 
+		[Fact]
+		public async Task DomainFilterKeepsDomainsThatOnlyEndInTheSameText()
+		{
+			var path = WriteWorkbook("people.xlsx", new[] { new[] { "grace@unblocked.example", "Grace", "k5", "", "yes" } }, new string[0][]);
+			var settings = NewProfile(ExcelSource(path));
+			settings.ApplyEmailFilter = true;
+			settings.EmailFilterText = "blocked.example";
+
+			var progress = await Sync(settings);
+
+			Assert.False(progress.HasFatalError, Errors(progress));
+			Assert.NotNull(User("grace@unblocked.example"));
+		}
+
+		[Fact]
+		public async Task UpperCaseFileExtensionIsLoaded()
+		{
+			var path = WriteWorkbook("PEOPLE.XLSX", new[] { new[] { "carol@example.com", "Carol", "k2", "", "yes" } }, new string[0][]);
+
+			var progress = await Sync(NewProfile(ExcelSource(path)));
+
+			Assert.False(progress.HasFatalError, Errors(progress));
+			Assert.NotNull(User("carol@example.com"));
+		}
+
 		private static string Errors(SyncProgress progress) => string.Join("\n", progress.ErrorLog.Select(e => e.Message + " " + e.Details));
 
 		private async Task<SyncProgress> Sync(SyncSettings settings)
