@@ -1,44 +1,10 @@
 namespace Melvimex.Communication.Api.Resources.Specials.Organization.SpecialByUuid.Users.SpecialUserUuid
 {
-  using System.Net;
-  using System.Net.Http;
-  using System.Threading.Tasks;
-  
-  using Melvimex.Communication.Api.Base;
-
-  /// <summary>
-  /// Typed view of the update reply. A 200 body is parsed as PutOKContent and cached.
-  /// </summary>
-  public partial class PutResponse : Response
-  {
-    private ResponseContent _typedContent;
-    public override ResponseContent Content
+    /// <summary>
+    /// Response of HTTP-operation put
+    /// </summary>
+    public partial class PutResponse: Melvimex.Communication.Api.Base.Response
     {
-      get
-      {
-        if (_typedContent != null)
-        {
-          return _typedContent;
-        }
-
-        switch (this.StatusCode)
-        {
-          case HttpStatusCode.OK:
-            // Blocks on the read. Other statuses give null content.
-            _typedContent = this.RawContent.ReadAsAsync<PutOKContent>().ConfigureAwait(continueOnCapturedContext:false).GetAwaiter().GetResult();
-            break;
-        }
-
-        return _typedContent;
-      }
+        // The typed Content (parsed for 200) and ContentOK are in PutResponse.TypedContent.cs.
     }
-		public virtual PutOKContent ContentOK
-		{
-			get
-			{
-				return Content as PutOKContent;
-			}
-		}
-
-  }
-} 
+}
