@@ -22,6 +22,16 @@ namespace Melvimex.Tests.Api
 	/// </summary>
 	public class ApiClientTests
 	{
+		/// <summary>The client as the add-in configures it, with the Sign API at the local backend.</summary>
+		private static ApiClient SignApiClient(LocalBackend backend)
+		{
+			var services = new ServiceCollection()
+				.AddHttpClient()
+				.Configure<SystemConfiguration>(c => { c.MelvimexApi = "http://localhost:1/api/"; c.SignApi = backend.BaseAddress.ToString(); })
+				.BuildServiceProvider();
+			return new ApiClient(services.GetRequiredService<System.Net.Http.IHttpClientFactory>(), services.GetRequiredService<IOptionsMonitor<SystemConfiguration>>()) { OAuthAccessToken = "eyJa.eyJb.sig" };
+		}
+
 		private static PostRequestParameter PasswordLogin() => new PostRequestParameter
 		{
 			GrantType = EGrantType.Password,
@@ -116,12 +126,7 @@ namespace Melvimex.Tests.Api
 		{
 			using (var backend = new LocalBackend())
 			{
-				var services = new ServiceCollection()
-					.AddHttpClient()
-					.Configure<SystemConfiguration>(c => { c.MelvimexApi = "http://localhost:1/api/"; c.SignApi = backend.BaseAddress.ToString(); })
-					.BuildServiceProvider();
-				var client = new ApiClient(services.GetRequiredService<System.Net.Http.IHttpClientFactory>(), services.GetRequiredService<IOptionsMonitor<SystemConfiguration>>());
-				client.OAuthAccessToken = "eyJa.eyJb.sig";
+				var client = SignApiClient(backend);
 				var answered = backend.Answer(HttpStatusCode.OK, "<div>card</div>");
 
 				var response = await client.Sign.Card.Post(new Melvimex.Communication.Sign.Resources.Card.PostRequestParameter
@@ -178,12 +183,7 @@ namespace Melvimex.Tests.Api
 		{
 			using (var backend = new LocalBackend())
 			{
-				var services = new ServiceCollection()
-					.AddHttpClient()
-					.Configure<SystemConfiguration>(c => { c.MelvimexApi = "http://localhost:1/api/"; c.SignApi = backend.BaseAddress.ToString(); })
-					.BuildServiceProvider();
-				var client = new ApiClient(services.GetRequiredService<System.Net.Http.IHttpClientFactory>(), services.GetRequiredService<IOptionsMonitor<SystemConfiguration>>());
-				client.OAuthAccessToken = "eyJa.eyJb.sig";
+				var client = SignApiClient(backend);
 				var answered = backend.Answer(HttpStatusCode.OK, "{\"valid\":true}");
 
 				await client.Sign.Document.Id.Validate.Get("doc-1", "k1+/a&b=");
