@@ -16,8 +16,9 @@ using Melvimex.Synctool.Worker.Target.SCIM;
 namespace Melvimex.Synctool.Worker.Target.DataLoader.SCIM
 {
     /// <summary>
-    /// Reads the accounts that already exist at the SCIM target. Both reads issue one GET with no
-    /// paging, so only the resources in that single response are loaded.
+    /// Reads the accounts that already exist at the SCIM target. Both reads ask for page after page,
+    /// each from the first resource not yet loaded, until totalResults are loaded or a page brings
+    /// none.
     /// </summary>
     internal class SCIMDataLoader : SCIMClientWorkerBase, ITargetDataLoader
     {
@@ -159,40 +160,47 @@ namespace Melvimex.Synctool.Worker.Target.DataLoader.SCIM
             // here and would fail the whole load.
             var userIdMapping = users.ToDictionary(p => p.InternalId);
             var groupList = new List<Group>();
-            var response = await _scimClient.GetAsync("Groups");
-
-            if (response.StatusCode == HttpStatusCode.Unauthorized)
+            int totalResults = 0, loaded;
+            do
             {
-                progress.ReportError("You are not authorized to get Groups from the Melvimex-API. Did you enter the correct API-key?", true, eventId: EEventId.SCIMLoadGroupsAuthorizationError);
-            }
-            else if (!response.IsSuccessStatusCode)
-            {
-                progress.ReportError("Unable to get Groups from Melvimex API", true, eventId: EEventId.SCIMLoadGroupsResponseError, details: response.ReasonPhrase);
-            }
-            else
-            {
+                loaded = groupList.Count;
+                var response = await _scimClient.GetAsync($"Groups?startIndex={loaded + 1}");
 
-                // Progress is 0.2 once the response is in. Parsing then advances it from 0.5 to 1.
-                progress.Report(0.2);
+                if (response.StatusCode == HttpStatusCode.Unauthorized)
+                {
+                    progress.ReportError("You are not authorized to get Groups from the Melvimex-API. Did you enter the correct API-key?", true, eventId: EEventId.SCIMLoadGroupsAuthorizationError);
+                }
+                else if (!response.IsSuccessStatusCode)
+                {
+                    progress.ReportError("Unable to get Groups from Melvimex API", true, eventId: EEventId.SCIMLoadGroupsResponseError, details: response.ReasonPhrase);
+                }
+                else
+                {
 
-                _logger.Log("Reading json data from SCIM stream", ESyncLogLevel.Trace);
-                var json = await response.Content.ReadAsStringAsync();
-                _logger.Log($"Finished reading json data from SCIM stream - {json.Length} charactes", ESyncLogLevel.Trace);
+                    // Progress is 0.2 once a page is in. Parsing then advances it from 0.5 to 1.
+                    progress.Report(0.2);
 
-                // Parsing runs on the thread pool so the CPU-bound deserialization does not block
-                // the caller's context.
-                groupList = await Task.Run(() => ParseGroupData(progress, userIdMapping, json));
-            }
+                    _logger.Log("Reading json data from SCIM stream", ESyncLogLevel.Trace);
+                    var json = await response.Content.ReadAsStringAsync();
+                    _logger.Log($"Finished reading json data from SCIM stream - {json.Length} charactes", ESyncLogLevel.Trace);
+
+                    // Parsing runs on the thread pool so the CPU-bound deserialization does not block
+                    // the caller's context.
+                    groupList.AddRange(await Task.Run(() => ParseGroupData(progress, userIdMapping, json, out totalResults)));
+                }
+            } while (groupList.Count > loaded && groupList.Count < totalResults);
 
             _logger.Log("Finished loading groups from SCIM stream", ESyncLogLevel.Trace);
 
-            // On an HTTP error an empty list is returned, after the error has been reported.
+            // On an HTTP error the groups of the pages before it are returned, after the error has
+            // been reported.
             return groupList;
         }
 
-        private List<Group> ParseGroupData(ISyncProgress progress, Dictionary<string, User> userIdMapping, string json)
+        private List<Group> ParseGroupData(ISyncProgress progress, Dictionary<string, User> userIdMapping, string json, out int totalResults)
         {
             var arrayGroups = new List<Group>();
+            totalResults = 0;
             try
             {
                 var scimSerializer = new JavaScriptSerializer { MaxJsonLength = int.MaxValue };
@@ -202,7 +210,7 @@ namespace Melvimex.Synctool.Worker.Target.DataLoader.SCIM
                 // The raw ArrayList is kept next to the typed deserializer because extension
                 // attributes are read from the untyped dictionaries.
                 var allResources = dictObject["Resources"] as ArrayList;
-                var totalResults = dictObject["totalResults"];
+                totalResults = Convert.ToInt32(dictObject["totalResults"]);
 
                 var counter = new CountProgress(progress, allResources.Count, 0.5, end: 1);
 
@@ -248,37 +256,42 @@ namespace Melvimex.Synctool.Worker.Target.DataLoader.SCIM
         {
             progress.ReportStatus("Loading users from SCIM API", eventId: EEventId.SCIMLoadUsers);
             var userList = new List<User>();
-
-            var response = await _scimClient.GetAsync("Users");
-
-            if (response.StatusCode == HttpStatusCode.Unauthorized)
+            int totalResults = 0, loaded;
+            do
             {
-                progress.ReportError("You are not authorized to get Users from the Melvimex-API. Did you enter the correct API-key?", true, eventId: EEventId.SCIMLoadUsersAuthorizationError);
-            }
-            else if (!response.IsSuccessStatusCode)
-            {
-                progress.ReportError("Unable to get Users from Melvimex API", true, eventId: EEventId.SCIMLoadUsersResponseError, details: response.ReasonPhrase);
-            }
-            else
-            {
-                // Same progress scheme as for groups: 0.2 after the response, then 0.5 to 1 while
-                // parsing.
-                progress.Report(0.2);
+                loaded = userList.Count;
+                var response = await _scimClient.GetAsync($"Users?startIndex={loaded + 1}");
 
-                _logger.Log("Reading json data from SCIM stream", ESyncLogLevel.Trace);
-                var json = await response.Content.ReadAsStringAsync();
-                _logger.Log($"Finished reading json data from SCIM stream - {json.Length} charactes", ESyncLogLevel.Trace);
+                if (response.StatusCode == HttpStatusCode.Unauthorized)
+                {
+                    progress.ReportError("You are not authorized to get Users from the Melvimex-API. Did you enter the correct API-key?", true, eventId: EEventId.SCIMLoadUsersAuthorizationError);
+                }
+                else if (!response.IsSuccessStatusCode)
+                {
+                    progress.ReportError("Unable to get Users from Melvimex API", true, eventId: EEventId.SCIMLoadUsersResponseError, details: response.ReasonPhrase);
+                }
+                else
+                {
+                    // Same progress scheme as for groups: 0.2 after each page, then 0.5 to 1 while
+                    // parsing.
+                    progress.Report(0.2);
 
-                userList = await Task.Run(() => ParseUserData(progress, json));
-            }
+                    _logger.Log("Reading json data from SCIM stream", ESyncLogLevel.Trace);
+                    var json = await response.Content.ReadAsStringAsync();
+                    _logger.Log($"Finished reading json data from SCIM stream - {json.Length} charactes", ESyncLogLevel.Trace);
+
+                    userList.AddRange(await Task.Run(() => ParseUserData(progress, json, out totalResults)));
+                }
+            } while (userList.Count > loaded && userList.Count < totalResults);
             _logger.Log("Finished loading users from SCIM stream", ESyncLogLevel.Trace);
 
             return userList;
         }
 
-        private List<User> ParseUserData(ISyncProgress progress, string json)
+        private List<User> ParseUserData(ISyncProgress progress, string json, out int totalResults)
         {
             var arrayUsers = new List<User>();
+            totalResults = 0;
             try
             {
                 var scimSerializer = new JavaScriptSerializer { MaxJsonLength = int.MaxValue };
@@ -286,7 +299,7 @@ namespace Melvimex.Synctool.Worker.Target.DataLoader.SCIM
                 var userDeserializer = new QueryResponseJsonDeserializingFactory<Core2EnterpriseUser>(new SchematizedJsonDeserializingFactory());
 
                 var allResources = dictObject["Resources"] as ArrayList;
-                var totalResults = dictObject["totalResults"];
+                totalResults = Convert.ToInt32(dictObject["totalResults"]);
 
                 var counter = new CountProgress(progress, allResources.Count, 0.5, end: 1);
 
