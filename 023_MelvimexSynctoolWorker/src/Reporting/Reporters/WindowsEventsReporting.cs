@@ -46,19 +46,19 @@ namespace Melvimex.Synctool.Worker.Reporting.Reporters
                 const string sourceName = "Melvimex Sync Tool";
                 const string logName = "Melvimex Sync Tool";
 
-                // Create the source, if it does not already exist.
-                if (!EventLog.SourceExists(sourceName))
-                {
-                    // An event log source should not be created and immediately used.
-                    // There is a latency time to enable the source, it should be created
-                    // prior to executing the application that uses the source.
-                    EventLog.CreateEventSource(sourceName, logName);
-                }
-                
-                // Failures opening or writing the log are reported as non-fatal rather than thrown
-                // to the caller.
+                // Failures creating the source or opening or writing the log are reported as
+                // non-fatal rather than thrown to the caller.
                 try
                 {
+                    // Create the source, if it does not already exist.
+                    if (!EventLog.SourceExists(sourceName))
+                    {
+                        // An event log source should not be created and immediately used.
+                        // There is a latency time to enable the source, it should be created
+                        // prior to executing the application that uses the source.
+                        EventLog.CreateEventSource(sourceName, logName);
+                    }
+
                     using (var eventLog = new EventLog(logName))
                     {
                         eventLog.Source = sourceName;
