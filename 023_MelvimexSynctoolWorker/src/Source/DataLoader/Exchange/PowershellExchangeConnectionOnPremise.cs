@@ -40,8 +40,7 @@ namespace Melvimex.Synctool.Worker.Source.DataLoader.Exchange
                     command.AddParameter("ConnectionUri", new Uri(_source.ExchangeSettings.ExchangeServerLocation));
                     command.AddParameter("Credential", credential);
                     // Using Kerberos relies on a required Service Principal Name being set up in Active Directory - see here: https://docs.microsoft.com/en-us/Exchange/sending-email/set-up-an-email-app-that-uses-exchange-web-services-ews-in-your-organization#set-up-oauth-2-0-authentication-for-an-ews-java-etc-App-on-Windows
-                    if (_source.ExchangeSettings.UseKerberos)
-                        command.AddParameter("Authentication", _source.ExchangeSettings.UseKerberos ? "Kerberos" : "Basic");
+                    command.AddParameter("Authentication", _source.ExchangeSettings.UseKerberos ? "Kerberos" : "Basic");
                     powershell.Commands = command;
                     powershell.Runspace = runspace;
                     var commandResults = powershell.Invoke();
