@@ -59,8 +59,8 @@ namespace Melvimex.Synctool.App.Services
             var json = _settingService.Current?.SerializeToString(true);
             if (json != _setttingsBeforeCheck)
             {
-                _setttingsBeforeCheck = json;
                 SyncSettings original = SyncSettings.DeserializeFromString(_setttingsBeforeCheck);
+                _setttingsBeforeCheck = json;
                 return _settingService.Current!.FindChanges(original!);
             }
 
