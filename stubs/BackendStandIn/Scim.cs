@@ -16,6 +16,8 @@ namespace BackendStandIn
 		private static readonly string[] UserExtensionAttributes = { "delegates", "aliases", "password", "SsoAccountKey" };
 		public readonly Dictionary<string, List<JObject>> Scim = new Dictionary<string, List<JObject>> { ["Users"] = new List<JObject>(), ["Groups"] = new List<JObject>() };
 		public readonly List<JObject> CollectedEvents = new List<JObject>();
+		/// <summary>At most this many resources in one SCIM list answer, whatever count the client asks for, as a server's page limit.</summary>
+		public int ScimPageSize = int.MaxValue;
 
 		private void MapScim()
 		{
@@ -232,7 +234,7 @@ namespace BackendStandIn
 			var all = found.ToList();
 			var start = int.TryParse(r.Query["startIndex"], out var s) && s > 0 ? s : 1;
 			var count = int.TryParse(r.Query["count"], out var c) && c >= 0 ? c : all.Count;
-			var page = all.Skip(start - 1).Take(count).Select(Visible).ToList();
+			var page = all.Skip(start - 1).Take(Math.Min(count, ScimPageSize)).Select(Visible).ToList();
 			return ScimJson(new JObject
 			{
 				["schemas"] = new JArray("urn:ietf:params:scim:api:messages:2.0:ListResponse"),

@@ -197,6 +197,24 @@ namespace Melvimex.Tests.Synctool
 		}
 
 		[Fact]
+		public async Task TargetUsersPastTheServersFirstPageAreLoaded()
+		{
+			_server.ScimPageSize = 1;
+			AddUser("alice@example.com", "Alice");
+			AddUser("bob@example.com", "Bob");
+			var path = WriteWorkbook("people.xlsx", new[] { new[] { "alice@example.com", "Alice", "k1", "", "yes" }, new[] { "bob@example.com", "Bob", "k2", "", "yes" } }, new string[0][]);
+			var process = _worker.CreateProcess(NewProfile(ExcelSource(path)));
+			var progress = new SyncProgress(_logger, null);
+
+			await process.LoadSources(progress);
+			await process.LoadTarget(progress);
+			await process.Compare(progress);
+
+			Assert.False(progress.HasFatalError, Errors(progress));
+			Assert.Empty(process.Changes.MissingUsersInTarget);
+		}
+
+		[Fact]
 		public async Task WrongApiKeyStopsTheSync()
 		{
 			AddUser("bob@example.com", "Bob");
