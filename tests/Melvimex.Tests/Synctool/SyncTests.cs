@@ -285,6 +285,28 @@ namespace Melvimex.Tests.Synctool
 			Assert.NotNull(User("carol@example.com"));
 		}
 
+		[Fact]
+		public async Task EventLogThatCannotBeWrittenIsReportedAsANonFatalError()
+		{
+			var path = WriteWorkbook("people.xlsx", new[] { new[] { "carol@example.com", "Carol", "k2", "", "yes" } }, new string[0][]);
+			var settings = NewProfile(ExcelSource(path));
+			settings.ReportingSettings.WindowsEventsReport = true;
+			// Mono keeps its event log in this folder: with a file in its place no event source can be created.
+			Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + path);
+			SyncProgress progress;
+			try
+			{
+				progress = await Sync(settings);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", null);
+			}
+
+			Assert.False(progress.HasFatalError, Errors(progress));
+			Assert.Contains(progress.ErrorLog, e => e.EventId == EEventId.WindowsEventsError && !e.Fatal);
+		}
+
 		private static string Errors(SyncProgress progress) => string.Join("\n", progress.ErrorLog.Select(e => e.Message + " " + e.Details));
 
 		private async Task<SyncProgress> Sync(SyncSettings settings)
