@@ -194,7 +194,7 @@ namespace Melvimex.Internal.Models
         /// </summary>
         private string AddAccessRightsViolation(Violation violation)
         {
-            var mustBeNotifiedAboutMissingAccessRight = _message.Recipients.Recipients.FirstOrDefault(r => r.ValidSecurity == false).Verifications.Any(x => x.VerificationType == EVerificationType.Password);
+            var mustBeNotifiedAboutMissingAccessRight = _message.Recipients.Recipients.FirstOrDefault(r => r.ValidSecurity == false)?.Verifications.Any(x => x.VerificationType == EVerificationType.Password) == true;
             return AddViolationAction(
                 violation,
                 ignore: mustBeNotifiedAboutMissingAccessRight ? () =>
@@ -232,19 +232,21 @@ namespace Melvimex.Internal.Models
                 afterAutoResolve(action.AutoResolve(), action.Id);
             }
 
-            if (Actions.ContainsKey(action.Id))
+            // Read once: while the message is highly confidential each read gives a new dictionary.
+            var actions = Actions;
+            if (actions.ContainsKey(action.Id))
             {
-                Actions[action.Id].Replace(action, keepHandled || Actions[action.Id].HandledMode == HandledMode.AutoResolve);
+                actions[action.Id].Replace(action, keepHandled || actions[action.Id].HandledMode == HandledMode.AutoResolve);
             }
             else
             {
-                Actions[action.Id] = action;
+                actions[action.Id] = action;
 
                 action.PropertyChanged += Action_PropertyChanged;
 
                 OnPropertyChanged(EPropertyChanged.Actions);
             }
-            return Actions[action.Id];
+            return actions[action.Id];
         }
 
         /// <summary>
@@ -1539,7 +1541,7 @@ namespace Melvimex.Internal.Models
             {
                 case EViolationLevel.Suggestion:
                     {
-                        return ActionType.Error;
+                        return ActionType.Information;
                     }
                 case EViolationLevel.Warning:
                     {
@@ -1547,7 +1549,7 @@ namespace Melvimex.Internal.Models
                     }
                 case EViolationLevel.Error:
                     {
-                        return ActionType.Information;
+                        return ActionType.Error;
                     }
                 // Unknown levels map like RequireAcknowledgement.
                 default:
