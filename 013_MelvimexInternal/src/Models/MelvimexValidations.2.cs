@@ -178,7 +178,7 @@ namespace Melvimex.Internal.Models
     /// </summary>
     private string AddAccessRightsViolation(Violation violation)
     {
-      var userWithoutGSK = _message.Recipients.Recipients.FirstOrDefault(r => !r.ValidSecurity).Verifications.FirstOrDefault(x => x.VerificationType == EVerificationType.Direct) != null;
+      var userWithoutGSK = _message.Recipients.Recipients.FirstOrDefault(r => !r.ValidSecurity)?.Verifications.FirstOrDefault(x => x.VerificationType == EVerificationType.Direct) != null;
 
       return AddViolationAction(violation, null, null, null, userWithoutGSK ? delegate
       {
@@ -215,18 +215,20 @@ namespace Melvimex.Internal.Models
 
       // A duplicate id never raises EPropertyChanged.Actions, because the set of keys is
       // unchanged; only new ids raise it.
-      if (Actions.ContainsKey(action.Id))
+      // Read once: while the message is highly confidential each read gives a new dictionary.
+      var actions = Actions;
+      if (actions.ContainsKey(action.Id))
       {
-        Actions[action.Id].Replace(action, keepHandled || Actions[action.Id].HandledMode == HandledMode.AutoResolve);
+        actions[action.Id].Replace(action, keepHandled || actions[action.Id].HandledMode == HandledMode.AutoResolve);
       }
       else
       {
-        Actions[action.Id] = action;
+        actions[action.Id] = action;
         action.PropertyChanged += Action_PropertyChanged;
         OnPropertyChanged(EPropertyChanged.Actions);
       }
 
-      return Actions[action.Id];
+      return actions[action.Id];
     }
 
     /// <summary>
@@ -1413,11 +1415,11 @@ namespace Melvimex.Internal.Models
       switch (level)
       {
         case EViolationLevel.Info:
-          return ActionType.Error;
+          return ActionType.Information;
         case EViolationLevel.Warn:
           return ActionType.Blocking;
         case EViolationLevel.Error:
-          return ActionType.Information;
+          return ActionType.Error;
         default:
           return ActionType.Information;
       }
