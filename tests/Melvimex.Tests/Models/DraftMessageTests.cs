@@ -317,6 +317,23 @@ namespace Melvimex.Tests.Models
 		}
 
 		[Fact]
+		public void Secure_sending_is_turned_off_without_error_on_a_highly_confidential_reply_whose_subject_was_changed()
+		{
+			_configuration.HighlyConfidentialDomains = "vault.example";
+			var draft = NewDraft(sendWithMelvimex: true);
+			draft.Recipients.AddRecipient(new EmailAddress("boss@vault.example"), false);
+			draft.Conversation.IsReply = true;
+			draft.Bodies.OriginalSubject = "Budget";
+			draft.Bodies.BodyText = "See below.";
+			draft.Conversation.Subject = "Re: Budget 2025";
+
+			draft.SendWithMelvimex = false;
+
+			Assert.True(draft.IsHighlyConfidentialMessage);
+			Assert.Empty(draft.Validations.Actions);
+		}
+
+		[Fact]
 		public void Analytics_report_the_draft_type_expiry_and_business_rule_violations_in_their_own_terms()
 		{
 			var conversation = (MelvimexMessageConversation)NewDraft().Conversation;
