@@ -435,6 +435,30 @@ namespace Melvimex.Tests.Models
 		}
 
 		[Fact]
+		public void A_server_error_on_access_rights_becomes_an_error_action_also_when_no_recipient_lacks_security()
+		{
+			using (var backend = SignedInWithBackend())
+			{
+				try
+				{
+					var draft = NewDraft();
+					draft.SetEmailAddress(new EmailAddress("me@example.org"));
+
+					var answered = backend.Answer(System.Net.HttpStatusCode.OK, @"{ ""validDraft"": true, ""violations"": [
+						{ ""id"": 1, ""businessRuleId"": ""accessrights"", ""violationType"": ""accessRights"", ""violationLevel"": ""error"", ""violationCategory"": ""securitycompliance"", ""showStopper"": false, ""description"": ""Access rights missing"", ""recipients"": [], ""files"": [] } ] }");
+					Assert.True(draft.Validation.RevalidateEnvelopeAsync(System.Threading.CancellationToken.None).Wait(TimeSpan.FromSeconds(30)));
+					Assert.True(answered.Wait(TimeSpan.FromSeconds(5)));
+
+					Assert.Equal(ActionType.Error, draft.Validations.Actions["accessrights"].ActionType);
+				}
+				finally
+				{
+					SignOut();
+				}
+			}
+		}
+
+		[Fact]
 		public void A_draft_reopened_after_a_failed_send_gets_back_its_secure_state_recipients_and_files_from_persistent_data()
 		{
 			// As MelvimexDraftMessageFactory does: preferences stored per message id, applied to the draft made anew.
