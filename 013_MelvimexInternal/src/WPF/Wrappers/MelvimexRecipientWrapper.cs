@@ -289,11 +289,12 @@ namespace Melvimex.Internal.WPF.Wrappers
         {
             base.ItemChanged(oldItem, newItem);
 
+            // A recipient counts as a reply recipient only when it has a message whose
+            // conversation is a reply. A null item or message gives false. Set first, so the
+            // properties raised below are read under the new flag.
+            IsReplyRecipient = newItem?.Message != null && newItem.Message.Conversation.IsReply;
             OnPropertiesChanged(nameof(AccessPhoneNumber), nameof(AccessCode), nameof(CanEnterAccessCode),
                 nameof(CanEnterPhonenumber), nameof(Verifications), nameof(SecurityIndex), nameof(NoneVerification));
-            // A recipient counts as a reply recipient only when it has a message whose
-            // conversation is a reply. A null item or message gives false.
-            IsReplyRecipient = newItem?.Message != null && newItem.Message.Conversation.IsReply;
         }
 
         /// <summary>
