@@ -303,6 +303,10 @@ public class MelvimexRecipientWrapper : WrapperBase<MelvimexRecipient>, INotifyD
     {
         base.ItemChanged(oldItem, newItem);
 
+        // Derived from the message's conversation. Set first, so the properties raised below are
+        // read under the new flag.
+        this.IsReplyRecipient = newItem is not null && newItem.Message is not null && newItem.Message.Conversation.IsReply;
+
         OnPropertiesChanged(
             nameof(AccessPhoneNumber),
             nameof(AccessCode),
@@ -311,10 +315,6 @@ public class MelvimexRecipientWrapper : WrapperBase<MelvimexRecipient>, INotifyD
             nameof(Verifications),
             nameof(SecurityIndex),
             nameof(NoneVerification));
-
-        // Derived from the message's conversation. Only IsReplyRecipient itself is raised when
-        // this flips.
-        this.IsReplyRecipient = newItem is not null && newItem.Message is not null && newItem.Message.Conversation.IsReply;
     }
 
     private EVerificationType ConvertTypes(EAccessRightType input)
