@@ -152,9 +152,9 @@ public static class ToastSingleton<T> where T : Window
             if (index != -1)
             {
                 toast.Close();
-                // The entry is removed only when closed through this method; a window closed any
-                // other way stays listed.
-                _openToast.RemoveAt(index);
+                // The Closed handler has removed the entry if the window closed; this removes it
+                // otherwise.
+                _openToast.Remove(toast);
             }
         }
     }
@@ -164,8 +164,10 @@ public static class ToastSingleton<T> where T : Window
         if (!DialogIsOpen(type))
         {
             // args must match a constructor of type, and the created instance must be a T or the
-            // cast throws.
-            _openToast.Add((T)Activator.CreateInstance(type, args));
+            // cast throws. A window closed any other way than CloseDialogBase leaves the list too.
+            var toast = (T)Activator.CreateInstance(type, args);
+            toast.Closed += (_, _) => _openToast.Remove(toast);
+            _openToast.Add(toast);
         }
 
         return _openToast.First(toast => toast.GetType() == type);
