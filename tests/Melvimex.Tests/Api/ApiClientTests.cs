@@ -102,6 +102,12 @@ namespace Melvimex.Tests.Api
 		}
 
 		[Fact]
+		public void AValueThatIsAMultipleOfAFractionalStepPassesTheNumberCheck()
+		{
+			Assert.True(new Melvimex.Communication.Api.Base.ValidatorNumber(0.1, null, false, null, false, true).Validate(0.3));
+		}
+
+		[Fact]
 		public async Task SecuredCallsNeedATokenAndSendItAsBearer()
 		{
 			using (var backend = new LocalBackend())
