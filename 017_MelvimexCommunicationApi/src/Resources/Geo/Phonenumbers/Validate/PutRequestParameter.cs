@@ -28,6 +28,6 @@ namespace Melvimex.Communication.Api.Resources.Geo.Phonenumbers.Validate
 		/// DefaultRegion must be exactly two characters and is not nullable under this validator.
 		/// </summary>
 		public static Base.ValidatorString DefaultRegion_Validator = new Base.ValidatorString(2, 2, null, true);
-		public static Base.ValidatorString PhoneNumber_Validator = new Base.ValidatorString(null, 255, null, false);
+		public static Base.ValidatorString PhoneNumber_Validator = new Base.ValidatorString(255, null, null, false);
 	}
 }
