@@ -108,6 +108,12 @@ namespace Melvimex.Tests.Api
 		}
 
 		[Fact]
+		public void AnOrdinaryPhoneNumberPassesTheCheckOfThePhoneValidationBody()
+		{
+			Assert.True(new Melvimex.Communication.Api.Resources.Geo.Phonenumbers.Validate.PutRequestParameter { PhoneNumber = "+31612345678" }.Validate());
+		}
+
+		[Fact]
 		public async Task SecuredCallsNeedATokenAndSendItAsBearer()
 		{
 			using (var backend = new LocalBackend())
