@@ -24,7 +24,7 @@ namespace Melvimex.Communication.Api.Resources.Organization.EmailFooters
         {
             get 
             {
-                return "organization/emailFooters"; 
+                return "organization/email_footers"; 
             }
         }
     
