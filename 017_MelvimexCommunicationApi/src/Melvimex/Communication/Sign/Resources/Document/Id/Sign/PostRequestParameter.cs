@@ -11,4 +11,12 @@ public class PostRequestParameter
 
 public DocumentField DocumentField { get; set; }
 
+/// <summary>
+/// Always true: the body has no rules, so OnValidationError is never raised for it.
+/// </summary>
+public bool Validate()
+{
+    return true;
+}
+
 }

@@ -42,9 +42,9 @@ public class SignResourceType
             }
         }
 
-        // The validation hook runs with the body before it is attached, after the headers are set.
-        // Whatever the hook does to contentBody is what gets sent.
-        _proxy.OnValidationError?.Invoke(contentBody);
+        // The validation hook runs with a body that fails its check, before it is attached, after the
+        // headers are set. Whatever the hook does to contentBody is what gets sent.
+        if (_proxy.OnValidationError != null && !contentBody.Validate()) _proxy.OnValidationError(contentBody);
 
         _request.Content = new ObjectContent<PostRequestParameter>(contentBody, new JsonMediaTypeFormatter());
         if (!cancellationToken.HasValue && _proxy.DefaultCancelTokenFactory != null)
