@@ -157,6 +157,24 @@ namespace Melvimex.Tests.Api
 		}
 
 		[Fact]
+		public async Task SigningADocumentFieldRaisesNoValidationError()
+		{
+			using (var backend = new LocalBackend())
+			{
+				var client = SignApiClient(backend);
+				object failed = null;
+				client.OnValidationError = body => failed = body;
+				var answered = backend.Answer(HttpStatusCode.OK, "{}");
+
+				var response = await client.Sign.Document.Id.Sign.Post("doc-1", new Melvimex.Communication.Sign.Resources.Document.Id.Sign.PostRequestParameter { DocumentField = new DocumentField() });
+				await answered;
+
+				Assert.Equal("/api/api/v1/document/doc-1/sign", backend.Path);
+				Assert.Null(failed);
+			}
+		}
+
+		[Fact]
 		public async Task ContactLookupSendsAnAddressWithAQuestionMarkWhole()
 		{
 			using (var backend = new LocalBackend())
