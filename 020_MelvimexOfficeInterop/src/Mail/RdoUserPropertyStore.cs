@@ -38,11 +38,11 @@ namespace Melvimex.Office.Interop.Mail
             var existingPropertyValue = GetFromProperties(propertyName, mail);
 
             // Writes when the property is empty, when replacing with a different value, or when
-            // appending a value not yet contained; the containment check is substring based, so
-            // "ab" counts as present in "xab|c".
+            // appending a value that is not yet one of the pipe-separated entries, so "ab" is
+            // appended to "xab|c".
             if (String.IsNullOrEmpty(existingPropertyValue)
                 || !appendValueIfPropertyAlreadyExists && existingPropertyValue != propertyValue
-                || appendValueIfPropertyAlreadyExists && !existingPropertyValue.Contains(propertyValue))
+                || appendValueIfPropertyAlreadyExists && !existingPropertyValue.Split('|').Contains(propertyValue))
             {
                 var appendValue = appendValueIfPropertyAlreadyExists && !String.IsNullOrEmpty(existingPropertyValue);
                 // Appended values are joined with a pipe, so "a" plus "b" stores "a|b".
