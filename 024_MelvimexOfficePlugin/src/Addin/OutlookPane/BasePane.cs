@@ -280,6 +280,8 @@ namespace Melvimex.OfficePlugin.Addin.OutlookPane
 
                 if ((OldMessage as IMelvimexMessageOutlookEmail) is IMelvimexMessageOutlookEmail OldOutlookEmailMessage)
                 {
+                    MelvimexCore.Get<Melvimex.Accounts.IAccountStore>().CollectionChanged -= OnAccountStoreCollectionChanged;
+
                     if (OldOutlookEmailMessage.Account != null)
                     {
                         OldOutlookEmailMessage.Account.PropertyChanged -= Account_PropertyChanged;
@@ -293,8 +295,7 @@ namespace Melvimex.OfficePlugin.Addin.OutlookPane
 
                 if ((messageToSetAsActive as IMelvimexMessageOutlookEmail) is IMelvimexMessageOutlookEmail NewOutlookEmailMessage)
                 {
-                    // This subscribes once per email message made active and is never removed, so
-                    // each such activation adds another handler to the account store.
+                    // Removed again above when this email message stops being the active one.
                     MelvimexCore.Get<Melvimex.Accounts.IAccountStore>().CollectionChanged += OnAccountStoreCollectionChanged;
 
                     if (NewOutlookEmailMessage.Account != null)
@@ -407,11 +408,12 @@ namespace Melvimex.OfficePlugin.Addin.OutlookPane
             // because we assume it was closed, but outlook forgot to send the event.
             if (_controller != null)
             {
-                // This clears the draft directly on the event thread, before the delayed selection
-                // handler runs, so the handler does not see a draft that may already be closed.
+                // This clears the draft and detaches its handlers directly on the event thread,
+                // before the delayed selection handler runs, so the handler does not see a draft
+                // that may already be closed.
                 if (_controller.CurrentActiveMessage?.IsDraft ?? false)
                 {
-                    _controller.CurrentActiveMessage = null;
+                    UpdateSetActiveMessage(null);
                 }
             }
 
