@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Melvimex.Common;
 using Melvimex.Common.Interfaces;
@@ -10,6 +11,7 @@ namespace Melvimex.Internal.Support.Validator
     public class SignSessionValidator:ISignSessionValidator
     {
         private readonly IUIController _melvimexUIController;
+        private readonly HashSet<Guid> _endedSessionIds = new HashSet<Guid>();
 
         public SignSessionValidator(IUIController melvimexUIController)
         {
@@ -18,13 +20,13 @@ namespace Melvimex.Internal.Support.Validator
 
         /// <summary>
         /// Always hides the sign pane first, then reports whether the message has any nest
-        /// documents; a null or empty set gives false.
+        /// documents and its session was not ended before; a null or empty set gives false.
         /// </summary>
         public bool EvaluateEndingSession(Guid melvimexMessageId)
         {
             _melvimexUIController.ToggleMelvimexSignPane(false);
             var nestDocumentIds = MelvimexCore.Get<IMelvimexNestDocumentsProvider>().ByMelvimexMessageId(melvimexMessageId);
-            return nestDocumentIds is null || !nestDocumentIds.Any() ? false : true;
+            return nestDocumentIds is null || !nestDocumentIds.Any() ? false : _endedSessionIds.Add(melvimexMessageId);
         }
     }
 }
