@@ -261,5 +261,18 @@ namespace Melvimex.Tests.Interop
 			Assert.Null(cache.Get(id, " "));
 			Assert.Null(cache.Get(new MelvimexMessageId(), "Status"));
 		}
+
+		[Fact]
+		public void AppendingAValueInsideAnExistingEntryStillAddsItAsItsOwnEntry()
+		{
+			var mail = Redemption.RedemptionLoader.new_RDOSession().GetDefaultFolder(Redemption.rdoDefaultFolders.olFolderDrafts).Items.Add();
+			var store = new RdoUserPropertyStore(new UserPropertyValueCacheProvider(NewCache()), NewComManager(), NullLogger<UserPropertyStore>.Instance, null);
+			var id = new MelvimexMessageId();
+
+			store.Set("Files", "report.pdf", mail, id, appendValueIfPropertyAlreadyExists: true);
+			store.Set("Files", "port.pdf", mail, id, appendValueIfPropertyAlreadyExists: true);
+
+			Assert.Equal("report.pdf|port.pdf", mail.UserProperties.Find("Files").Value);
+		}
 	}
 }
