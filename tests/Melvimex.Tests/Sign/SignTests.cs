@@ -237,3 +237,63 @@ namespace Melvimex.Tests.Sign
         }
     }
 }
+
+namespace Melvimex.Tests.Sign
+{
+    using Melvimex.Common;
+    using Melvimex.Common.Interfaces;
+    using Melvimex.Core.Message.Provider.Contracts;
+    using Melvimex.Internal.Support.Validator;
+
+    /// <summary>
+    /// The sign session check (part 013) made when secure sending is turned off: a message with sign documents ends its
+    /// session once. It reads the documents from the process-wide locator, so it runs with the tests that set it.
+    /// </summary>
+    [Collection(nameof(Melvimex.Tests.Internal.MelvimexCoreGlobals))]
+    public class SignSessionValidatorTests
+    {
+        /// <summary>The add-in's UI (WPF, which can't run here): every call does nothing.</summary>
+        private sealed class QuietUi : System.Runtime.Remoting.Proxies.RealProxy
+        {
+            public QuietUi() : base(typeof(IUIController)) { }
+
+            public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage message)
+            {
+                var call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)message;
+                return new System.Runtime.Remoting.Messaging.ReturnMessage(null, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        private sealed class OneDocument : IMelvimexNestDocumentsProvider
+        {
+            public bool HasSignDocuments(Guid melvimexMessageId) => true;
+            public IEnumerable<string> ByMelvimexMessageId(Guid melvimexMessageId) => new[] { "doc-1" };
+            public Task<bool> CheckAreSignDocumentsPrepared(IAccount account, Guid melvimexMessageId) => Task.FromResult(true);
+        }
+
+        [Fact]
+        public void A_message_with_sign_documents_ends_its_sign_session_only_once()
+        {
+#pragma warning disable CS0618
+            var previous = MelvimexCore.Get<IMelvimexNestDocumentsProvider>();
+            MelvimexCore.Set<IMelvimexNestDocumentsProvider>(new OneDocument());
+            try
+            {
+                var validator = new SignSessionValidator((IUIController)new QuietUi().GetTransparentProxy());
+                var messageId = Guid.NewGuid();
+
+                Assert.True(validator.EvaluateEndingSession(messageId));
+                Assert.False(validator.EvaluateEndingSession(messageId));
+            }
+            finally
+            {
+                MelvimexCore.Remove<IMelvimexNestDocumentsProvider>();
+                if (previous != null)
+                {
+                    MelvimexCore.Set(previous);
+                }
+            }
+#pragma warning restore CS0618
+        }
+    }
+}
