@@ -23,7 +23,8 @@ namespace Melvimex.Communication.Api.Base
             // For example, with Maximum 10, an input of 10 fails when ExclusiveMaximum is true and
             // passes when it is false. MultipleOf allows for floating-point rounding in the quotient,
             // so 0.3 with MultipleOf 0.1 passes.
-            if (MultipleOf != null && System.Math.Abs(input / MultipleOf.Value - System.Math.Round(input / MultipleOf.Value)) > System.Math.Abs(input / MultipleOf.Value) * 1e-12 || Maximum != null && ExclusiveMaximum && input >= Maximum || Maximum != null && !ExclusiveMaximum && input > Maximum || Minimum != null && ExclusiveMinimum && input <= Minimum || Minimum != null && !ExclusiveMinimum && input < Minimum)
+            var quotient = input / MultipleOf;
+            if (quotient != null && System.Math.Abs(quotient.Value - System.Math.Round(quotient.Value)) > System.Math.Abs(quotient.Value) * 1e-12 || Maximum != null && ExclusiveMaximum && input >= Maximum || Maximum != null && !ExclusiveMaximum && input > Maximum || Minimum != null && ExclusiveMinimum && input <= Minimum || Minimum != null && !ExclusiveMinimum && input < Minimum)
             {
                 return false;
             }
