@@ -333,6 +333,39 @@ namespace Melvimex.Tests.Models
 			Assert.Empty(draft.Validations.Actions);
 		}
 
+		/// <summary>The sign documents of every message: one.</summary>
+		private sealed class OneDocument : Melvimex.Core.Message.Provider.Contracts.IMelvimexNestDocumentsProvider
+		{
+			public bool HasSignDocuments(Guid melvimexMessageId) => true;
+			public IEnumerable<string> ByMelvimexMessageId(Guid melvimexMessageId) => new[] { "doc-1" };
+			public Task<bool> CheckAreSignDocumentsPrepared(IAccount account, Guid melvimexMessageId) => Task.FromResult(true);
+		}
+
+		[Fact]
+		public void A_message_with_sign_documents_ends_its_sign_session_only_once()
+		{
+#pragma warning disable CS0618
+			var previous = MelvimexCore.Get<Melvimex.Core.Message.Provider.Contracts.IMelvimexNestDocumentsProvider>();
+			MelvimexCore.Set<Melvimex.Core.Message.Provider.Contracts.IMelvimexNestDocumentsProvider>(new OneDocument());
+			try
+			{
+				var validator = new Melvimex.Internal.Support.Validator.SignSessionValidator(_ui.Controller);
+				var messageId = Guid.NewGuid();
+
+				Assert.True(validator.EvaluateEndingSession(messageId));
+				Assert.False(validator.EvaluateEndingSession(messageId));
+			}
+			finally
+			{
+				MelvimexCore.Remove<Melvimex.Core.Message.Provider.Contracts.IMelvimexNestDocumentsProvider>();
+				if (previous != null)
+				{
+					MelvimexCore.Set(previous);
+				}
+			}
+#pragma warning restore CS0618
+		}
+
 		[Fact]
 		public void Analytics_report_the_draft_type_expiry_and_business_rule_violations_in_their_own_terms()
 		{
