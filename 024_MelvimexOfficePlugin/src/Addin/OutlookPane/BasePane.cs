@@ -68,8 +68,14 @@ namespace Melvimex.OfficePlugin.Addin.OutlookPane
         /// </summary>
         public void ReallyClose()
         {
-            // The controller is set to null after closing. Later handlers that check for null then
-            // skip it, and the next before-show creates a new one.
+            // The active message's handlers are detached first, since they call the controller
+            // without a null check. The controller is set to null after closing, and the next
+            // before-show creates a new one.
+            if (_controller != null)
+            {
+                UpdateSetActiveMessage(null);
+            }
+
             _controller?.Close();
             _controller = null;
         }
