@@ -230,11 +230,16 @@ namespace Melvimex.Internal.WPF.Wrappers
 
         protected override void Item_PropertyChanged(object? sender, PropertyChangedEventArgs e)
         {
-            // Picture or original-contact changes refresh Image and HasImage; verification changes
-            // refresh Color and FirstCharacter.
-            if (e.ChangedProperty == EPropertyChanged.PictureURL || e.ChangedProperty == EPropertyChanged.Original)
+            // Picture changes refresh Image and HasImage; original-contact changes refresh the
+            // properties that read OriginalContact; verification changes refresh Color and
+            // FirstCharacter.
+            if (e.ChangedProperty == EPropertyChanged.PictureURL)
             {
                 OnPropertiesChanged(nameof(Image), nameof(HasImage));
+            }
+            else if (e.ChangedProperty == EPropertyChanged.Original)
+            {
+                OnPropertiesChanged(nameof(DisplayName), nameof(HasOrganizationInfo), nameof(HasPersonalInfo), nameof(OrganizationImage), nameof(HasOrganizationImage));
             }
             else if(e.ChangedProperty == EPropertyChanged.Verifications)
             {
