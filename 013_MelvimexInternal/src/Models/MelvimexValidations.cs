@@ -401,7 +401,7 @@ namespace Melvimex.Internal.Models
                     ignoreTooltip: violation.Description + " (" + invalidRecipientsString + ")",
                     resolve: disableReplacementButton ? (System.Func<bool>)null : () =>
                     {
-                        _message.Recipients.Recipients.Map(async r => await _message.Recipients.RemoveRecipientAsync(r.Contact.EmailAddress));
+                        invalidRecipients.Map(s => _message.Recipients.RemoveRecipientAsync(new EmailAddress(s)).Wait());
                         LogPluginBusinessRule(violation.BusinessRuleId, violation.ShowStopper, ActionType.Error,
                                         BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
                         return true;
@@ -1605,11 +1605,11 @@ namespace Melvimex.Internal.Models
 
         /// <summary>
         /// True only when the message is among the quoted ids and its quote holds at least one
-        /// non-BCC message. A null Quote counts as false.
+        /// non-BCC message. A null Quote or null quoted ids count as false.
         /// </summary>
         private bool IsQuotedWithVisibleRecipients(ConversationMessageResponse m)
         {
-            return _message.Conversation.QuotedMessageIds.Contains(m.Id) && m.Quote?.Messages.Any(qm => !qm.Bcc) == true;
+            return _message.Conversation.QuotedMessageIds?.Contains(m.Id) == true && m.Quote?.Messages.Any(qm => !qm.Bcc) == true;
         }
     }
 }
