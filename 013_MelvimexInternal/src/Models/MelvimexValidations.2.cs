@@ -374,9 +374,9 @@ namespace Melvimex.Internal.Models
       {
         return AddViolationAction(violation, null, null, null, () => IgnoreAction(violation), null, $"{violation.Description} ({recipientEmails})", null, null, toMany ? (Func<bool>)null : delegate
         {
-          // The removals are started per recipient and not awaited, so the callback returns true
-          // before they finish.
-          _message.Recipients.Recipients.Map(async r => await _message.Recipients.RemoveRecipientAsync(r.Contact.EmailAddress));
+          // Only the recipients named by the violation are removed, each waited for before true is
+          // returned.
+          recipients.Map(s => _message.Recipients.RemoveRecipientAsync(new EmailAddress(s)).Wait());
 
           LogPluginBusinessRule(violation.BusinessRuleId, violation.ShowStopper, ActionType.Error, BusinessRuleViolationChanged.EViolationChangeType.RESOLVED);
           return true;
