@@ -492,6 +492,74 @@ namespace Melvimex.Tests.Models
 		}
 
 		[Fact]
+		public void Resolving_a_trusted_recipients_warning_removes_only_the_recipients_it_names()
+		{
+			using (var backend = SignedInWithBackend())
+			{
+				try
+				{
+					var draft = NewDraft();
+					draft.SetEmailAddress(new EmailAddress("me@example.org"));
+					draft.Recipients.AddRecipient(new EmailAddress("anna@example.org"), false);
+					draft.Recipients.AddRecipient(new EmailAddress("bob@example.org"), false);
+
+					var answered = backend.Answer(System.Net.HttpStatusCode.OK, @"{ ""validDraft"": false, ""violations"": [
+						{ ""id"": 1, ""businessRuleId"": ""trusted"", ""violationType"": ""trustedRecipients"", ""violationLevel"": ""warning"", ""violationCategory"": ""securitycompliance"", ""showStopper"": false, ""description"": ""Not trusted"", ""recipients"": [""bob@example.org""], ""files"": [] } ] }");
+					Assert.True(draft.Validation.RevalidateEnvelopeAsync(System.Threading.CancellationToken.None).Wait(TimeSpan.FromSeconds(30)));
+					Assert.True(answered.Wait(TimeSpan.FromSeconds(5)));
+
+					draft.Validations.Actions["trusted"].Resolve();
+
+					Assert.Equal(new[] { "anna@example.org" }, draft.Recipients.Recipients.Select(r => r.Contact.EmailAddress.Canonical));
+				}
+				finally
+				{
+					SignOut();
+				}
+			}
+		}
+
+		/// <summary>
+		/// Plays an interface of the incoming side without its backend: answers the given property getters, any other call
+		/// with its default.
+		/// </summary>
+		private sealed class StandIn<T> : System.Runtime.Remoting.Proxies.RealProxy
+		{
+			private readonly Dictionary<string, object> _properties;
+
+			public StandIn(Dictionary<string, object> properties) : base(typeof(T)) { _properties = properties; }
+
+			public T Instance => (T)GetTransparentProxy();
+
+			public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage message)
+			{
+				var call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)message;
+				var method = (System.Reflection.MethodInfo)call.MethodBase;
+				object result = null;
+				if (!_properties.TryGetValue(method.Name.Replace("get_", ""), out result) && method.ReturnType.IsValueType && method.ReturnType != typeof(void))
+				{
+					result = Activator.CreateInstance(method.ReturnType);
+				}
+				return new System.Runtime.Remoting.Messaging.ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+			}
+		}
+
+		[Fact]
+		public void Secure_sending_is_turned_on_for_a_forward_that_quotes_no_message_without_a_quote_warning()
+		{
+			var draft = NewDraft();
+			var received = new StandIn<IMelvimexIncomingConversation>(new Dictionary<string, object> { ["Messages"] = new[] { new ConversationMessageResponse { Id = 7 } } });
+			draft.Conversation.IncomingMessage = new StandIn<IMelvimexIncomingMessage>(new Dictionary<string, object> { ["Conversation"] = received.Instance }).Instance;
+			draft.Conversation.IsForwardSingle = true;
+			draft.Conversation.QuotedMessageIds = null;
+
+			draft.SendWithMelvimex = true;
+
+			Assert.True(draft.SendWithMelvimex);
+			Assert.DoesNotContain("direct:forwardQuoteIncludedInForward", draft.Validations.Actions.Keys);
+		}
+
+		[Fact]
 		public void A_draft_reopened_after_a_failed_send_gets_back_its_secure_state_recipients_and_files_from_persistent_data()
 		{
 			// As MelvimexDraftMessageFactory does: preferences stored per message id, applied to the draft made anew.
