@@ -6,7 +6,8 @@ namespace Melvimex.Internal.Utils
     /// <summary>
     /// Keeps track, by local path, of the attachment downloads of this session: the ones running and
     /// the ones done, and whether each was asked for to be attached to the mail or only to be
-    /// decrypted. A path is known from AddFilePathToQueue on, so a second download of it is skipped.
+    /// decrypted. A path is known from AddFilePathToQueue until RemoveFilePathFromQueue, so a second
+    /// download of it meanwhile is skipped.
     /// </summary>
     public static class DownloadAttachmentQueueUtil
     {
@@ -45,6 +46,14 @@ namespace Melvimex.Internal.Utils
             {
                 download.Completed = true;
             }
+        }
+
+        /// <summary>
+        /// Forgets the path, so a download of it that failed can be started again.
+        /// </summary>
+        public static void RemoveFilePathFromQueue(string path)
+        {
+            _downloads.TryRemove(path, out _);
         }
 
         /// <summary>
