@@ -706,7 +706,9 @@ namespace Melvimex.Internal.Models
             }
             catch (Exception ex)
             {
-                // Errors from Wait arrive wrapped in AggregateException.
+                // Errors from Wait arrive wrapped in AggregateException. The path leaves the
+                // queue, so a later download of it is not dropped.
+                DownloadAttachmentQueueUtil.RemoveFilePathFromQueue(path);
                 Status = EIncomingFileStatus.Error;
                 _melvimexLogReporter.LogException(ex, ELogLevel.Error, Conversation.Account, false);
             }
@@ -801,13 +803,13 @@ namespace Melvimex.Internal.Models
 
                 return downloaded;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                // Like the caller, this logs only failures before any byte arrived, and returns
-                // the count written so far.
+                // A failure before any byte arrived, and not caused by cancellation, is thrown
+                // for the caller to log; otherwise the count written so far is returned.
                 if (downloaded == 0 && !token.IsCancellationRequested)
                 {
-                    _melvimexLogReporter.LogException(ex, ELogLevel.Error, Conversation.Account, false);
+                    throw;
                 }
 
                 return downloaded;
