@@ -626,6 +626,8 @@ namespace Melvimex.Internal.Models
             }
             catch (Exception ex)
             {
+                // The path leaves the queue, so a later download of it is not dropped.
+                DownloadAttachmentQueueUtil.RemoveFilePathFromQueue(path);
                 Status = EIncomingFileStatus.Error;
                 _melvimexLogReporter.LogException(ex, ELogLevel.Warning, Conversation.Account);
             }
@@ -640,8 +642,9 @@ namespace Melvimex.Internal.Models
         }
 
         /// <summary>
-        /// Copies in 4096-byte reads and returns the bytes written by this call. Errors are not
-        /// thrown: the count so far is returned and logged only when it is zero and not canceled.
+        /// Copies in 4096-byte reads and returns the bytes written by this call. An error is thrown
+        /// for the caller to log only when the count is zero and not canceled; otherwise the count
+        /// so far is returned.
         /// </summary>
         private async Task<long> SaveStreamAsync(CancellationToken token, Stream downloadStream, Stream outputStream,
             long total = 0, long starting = 0, bool skipProgress = false)
@@ -723,11 +726,11 @@ namespace Melvimex.Internal.Models
 
                 return downloaded;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 if (downloaded == 0 && !token.IsCancellationRequested)
                 {
-                    _melvimexLogReporter.LogException(ex, ELogLevel.Warning, Conversation.Account);
+                    throw;
                 }
                 return downloaded;
             }
