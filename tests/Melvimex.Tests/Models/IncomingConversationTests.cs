@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using Melvimex.Common;
 using Melvimex.Common.Interfaces;
 using Melvimex.Communication.Api;
+using Melvimex.Communication.Api.Models;
 using Melvimex.Configuration;
 using Melvimex.Configuration.UserConfiguration;
 using Melvimex.Core.Http.Middleware;
@@ -249,6 +250,105 @@ namespace Melvimex.Tests.Models
             var body = conversation.Messages.Single().Body;
             Assert.DoesNotContain("<b>", body);
             Assert.Contains("a &#60;b&#62; c", body);
+        }
+
+        /// <summary>
+        /// Takes the share's requests from the backend (a longer prefix on the same port wins), reading each request's body
+        /// so the next request on the connection is parsed whole: the download token request gets a token, a content
+        /// request the given answer along with its count, anything else 404.
+        /// </summary>
+        private HttpListener ShareListener(Action<HttpListenerResponse, int> content)
+        {
+            var listener = new HttpListener();
+            listener.Prefixes.Add(new Uri(_backend.BaseAddress, "shares_in/s-1/").ToString());
+            listener.Start();
+            int count = 0;
+            Task.Run(async () =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext context;
+                    try { context = await listener.GetContextAsync(); }
+                    catch (Exception) { return; }
+                    await context.Request.InputStream.CopyToAsync(System.IO.Stream.Null);
+                    if (context.Request.Url.AbsolutePath.EndsWith("/download/content"))
+                    {
+                        content(context.Response, ++count);
+                        continue;
+                    }
+                    var token = context.Request.Url.AbsolutePath.EndsWith("/download");
+                    var bytes = Encoding.UTF8.GetBytes(token ? "{\"token\":\"eyJa.b.c\"}" : "{}");
+                    context.Response.StatusCode = (int)(token ? HttpStatusCode.OK : HttpStatusCode.NotFound);
+                    context.Response.ContentType = "application/json";
+                    context.Response.ContentLength64 = bytes.Length;
+                    await context.Response.OutputStream.WriteAsync(bytes, 0, bytes.Length);
+                    context.Response.Close();
+                }
+            });
+            return listener;
+        }
+
+        private static void Answer(HttpListenerResponse response, HttpStatusCode status, string body)
+        {
+            var bytes = Encoding.UTF8.GetBytes(body);
+            response.StatusCode = (int)status;
+            response.ContentLength64 = bytes.Length;
+            response.OutputStream.Write(bytes, 0, bytes.Length);
+            response.Close();
+        }
+
+        /// <summary>
+        /// A 10-byte file of a received conversation with full access, and a new local path to save it to.
+        /// </summary>
+        private async Task<(MelvimexIncomingFile, string)> ReceivedTenByteFileAsync()
+        {
+            _backend.Replies["conversations/c-1"] = (HttpStatusCode.OK, Conversation);
+            _backend.Replies["shares_in/s-1"] = (HttpStatusCode.OK, Share);
+            _backend.Replies["shares_in/s-1/grant"] = (HttpStatusCode.OK, "{\"token\":\"grant-1\",\"accessRights\":[\"ar-1\",\"ar-2\"]}");
+            var conversation = new OwnedConversation("c-1", _account);
+            Assert.True(await conversation.RetrieveConversationAsync());
+            var file = new MelvimexIncomingFile(conversation, new FileInResponse { Id = "f-1", Name = "first.pdf", Size = 10, Downloadable = true }, 1);
+            var path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pdf");
+            return (file, path);
+        }
+
+        [Fact]
+        public async Task A_failed_file_download_can_be_started_again_for_the_same_path()
+        {
+            var (file, path) = await ReceivedTenByteFileAsync();
+            int asked = 0;
+            // The content is not found at first, so the first download ends short.
+            using (ShareListener((response, n) => { asked = n; Answer(response, n == 1 ? HttpStatusCode.NotFound : HttpStatusCode.OK, n == 1 ? "{}" : "0123456789"); }))
+            {
+                await file.SaveAsAsync(path);
+                Assert.Equal(0, new System.IO.FileInfo(path).Length);
+
+                await file.SaveAsAsync(path);
+
+                Assert.Equal(2, asked);
+                Assert.Equal("0123456789", System.IO.File.ReadAllText(path));
+            }
+            System.IO.File.Delete(path);
+        }
+
+        [Fact]
+        public async Task A_file_download_whose_content_connection_drops_before_the_first_byte_asks_once_and_ends()
+        {
+            var (file, path) = await ReceivedTenByteFileAsync();
+            int asked = 0;
+            // The headers promise 10 bytes, then the connection closes.
+            using (ShareListener((response, n) => { asked = n; response.ContentLength64 = 10; response.OutputStream.Write(new byte[0], 0, 0); response.Abort(); }))
+            {
+                var download = file.SaveAsAsync(path);
+                var ended = await Task.WhenAny(download, Task.Delay(TimeSpan.FromSeconds(5))) == download;
+                file.CancelDownload();
+                await download;
+
+                Assert.True(ended);
+                Assert.Equal(1, asked);
+                Assert.Equal(0, new System.IO.FileInfo(path).Length);
+            }
+            System.IO.File.Delete(path);
         }
 }
 }
