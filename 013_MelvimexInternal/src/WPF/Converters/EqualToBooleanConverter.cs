@@ -36,7 +36,8 @@ public class EqualToBooleanConverter : IValueConverter
         {
             foreach (var p in items)
             {
-                if (GetBoolean(value, p))
+                // Each item is tested by this class's own rule, not an inverting override's.
+                if (new EqualToBooleanConverter().GetBoolean(value, p))
                 {
                     return true;
                 }
