@@ -55,8 +55,8 @@ public class EqualToVisibilityConverter : IValueConverter
             foreach (var p in (Array)parameter)
             {
                 // Each array item is tested recursively, so nested arrays are searched and a null
-                // item matches only a null value.
-                if ((Visibility)GetVisibility(value, p) == Visibility.Visible)
+                // item matches only a null value; by this class's own rule, not an inverting override's.
+                if ((Visibility)new EqualToVisibilityConverter(_notVisible).GetVisibility(value, p) == Visibility.Visible)
                 {
                     return Visibility.Visible;
                 }
