@@ -49,5 +49,15 @@ namespace Melvimex.Tests.InternalWpf
 
 			Assert.Equal(false, converter.Convert(new object[] { null, 1.0 }, typeof(bool), null, System.Globalization.CultureInfo.InvariantCulture));
 		}
+
+		[Fact]
+		public void NotEqualWithAnArrayParameterIsTrueOnlyWhenNoItemMatches()
+		{
+			var converter = new Melvimex.Internal.WPF.Converters.NotEqualToBooleanConverter();
+			var items = new object[] { "Sent", "Draft" };
+
+			Assert.Equal(true, converter.Convert("Read", typeof(bool), items, System.Globalization.CultureInfo.InvariantCulture));
+			Assert.Equal(false, converter.Convert("Draft", typeof(bool), items, System.Globalization.CultureInfo.InvariantCulture));
+		}
 	}
 }
