@@ -24,7 +24,7 @@ namespace Melvimex.Communication.Api.Resources.Organization.AdminRoles
         {
             get 
             {
-                return "organization/AdminRoles"; 
+                return "organization/admin_roles"; 
             }
         }
     
