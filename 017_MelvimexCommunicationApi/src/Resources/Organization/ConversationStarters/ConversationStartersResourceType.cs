@@ -24,7 +24,7 @@ namespace Melvimex.Communication.Api.Resources.Organization.ConversationStarters
         {
             get 
             {
-                return "organization/conversationStarters"; 
+                return "organization/conversation_starters"; 
             }
         }
     
