@@ -24,7 +24,7 @@ namespace Melvimex.Communication.Api.Resources.Organization.DomainEmail
         {
             get 
             {
-                return "organization/domainEmail"; 
+                return "organization/domain_email"; 
             }
         }
     
