@@ -24,7 +24,7 @@ namespace Melvimex.Communication.Api.Resources.Organization.DomainOwnership
         {
             get 
             {
-                return "organization/domainOwnership"; 
+                return "organization/domain_ownership"; 
             }
         }
     
