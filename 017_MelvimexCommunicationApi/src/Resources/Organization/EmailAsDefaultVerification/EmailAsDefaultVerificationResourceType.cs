@@ -25,7 +25,7 @@ namespace Melvimex.Communication.Api.Resources.Organization.EmailAsDefaultVerifi
         {
             get 
             {
-                return "organization/emailAsDefaultVerification"; 
+                return "organization/email_as_default_verification"; 
             }
         }
     
