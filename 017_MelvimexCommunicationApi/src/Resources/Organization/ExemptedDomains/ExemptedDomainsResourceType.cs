@@ -24,7 +24,7 @@ namespace Melvimex.Communication.Api.Resources.Organization.ExemptedDomains
         {
             get 
             {
-                return "organization/exemptedDomains"; 
+                return "organization/exempted_domains"; 
             }
         }
     
