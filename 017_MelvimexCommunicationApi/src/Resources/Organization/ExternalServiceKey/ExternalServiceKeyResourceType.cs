@@ -24,7 +24,7 @@ namespace Melvimex.Communication.Api.Resources.Organization.ExternalServiceKey
         {
             get 
             {
-                return "organization/externalServiceKey"; 
+                return "organization/external_service_key"; 
             }
         }
     
