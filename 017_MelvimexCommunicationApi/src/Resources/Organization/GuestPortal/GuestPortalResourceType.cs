@@ -24,7 +24,7 @@ namespace Melvimex.Communication.Api.Resources.Organization.GuestPortal
         {
             get 
             {
-                return "organization/GuestPortal"; 
+                return "organization/guest_portal"; 
             }
         }
     
