@@ -24,7 +24,7 @@ namespace Melvimex.Communication.Api.Resources.Organization.MessageExpirationPol
         {
             get 
             {
-                return "organization/messageExpirationPolicy"; 
+                return "organization/message_expiration_policy"; 
             }
         }
     
