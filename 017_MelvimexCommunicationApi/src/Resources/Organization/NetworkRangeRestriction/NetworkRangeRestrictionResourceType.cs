@@ -25,7 +25,7 @@ namespace Melvimex.Communication.Api.Resources.Organization.NetworkRangeRestrict
         {
             get 
             {
-                return "organization/networkRangeRestriction"; 
+                return "organization/network_range_restriction"; 
             }
         }
     
