@@ -24,7 +24,7 @@ namespace Melvimex.Communication.Api.Resources.Organization.PreNotification
         {
             get 
             {
-                return "organization/preNotification"; 
+                return "organization/pre_notification"; 
             }
         }
     
