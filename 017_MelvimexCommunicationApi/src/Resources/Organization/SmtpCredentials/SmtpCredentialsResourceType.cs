@@ -24,7 +24,7 @@ namespace Melvimex.Communication.Api.Resources.Organization.SmtpCredentials
         {
             get 
             {
-                return "organization/smtpCredentials"; 
+                return "organization/smtp_credentials"; 
             }
         }
     
