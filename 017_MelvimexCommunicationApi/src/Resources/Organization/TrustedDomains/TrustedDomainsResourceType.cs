@@ -24,7 +24,7 @@ namespace Melvimex.Communication.Api.Resources.Organization.TrustedDomains
         {
             get 
             {
-                return "organization/trustedDomains"; 
+                return "organization/trusted_domains"; 
             }
         }
     
