@@ -24,7 +24,7 @@ namespace Melvimex.Communication.Api.Resources.Organization.VerificationMethods
         {
             get 
             {
-                return "organization/verificationMethods"; 
+                return "organization/verification_methods"; 
             }
         }
     
