@@ -24,7 +24,7 @@ namespace Melvimex.Communication.Api.Resources.Organization.VerificationSuggesti
         {
             get 
             {
-                return "organization/VerificationSuggestions"; 
+                return "organization/verification_suggestions"; 
             }
         }
     
