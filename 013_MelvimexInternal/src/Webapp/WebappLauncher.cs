@@ -19,7 +19,7 @@ namespace Melvimex.Internal.Webapp
         /// <summary>
         /// Sent as the OAuth client_id on every authorization request.
         /// </summary>
-        private const string ClientId = "YOUR_CLIENT_ID";
+        private const string ClientId = "com.melvimex.webapp";
         /// <summary>
         /// Read once per instance from configuration. A malformed value makes the constructor throw
         /// UriFormatException.
